@@ -17,7 +17,7 @@ public class Academy : BuildingObject
 		_BuildingFeatures = new FeatureButton[] { FeatureButton._InfoButton, FeatureButton._UpgradeButton, FeatureButton._ResearchButton };
 		_MaxLevelBuildingFeatures = new FeatureButton[] { FeatureButton._InfoButton, FeatureButton._ResearchButton };
 		
-		if (state == PreBuildedState.Built)
+		if (state == BuildingState.Normal)
 		{
 			_Features = new FeatureButton[] { FeatureButton._InfoButton, FeatureButton._UpgradeButton, FeatureButton._ResearchButton };
 			SetBuildingButtons();

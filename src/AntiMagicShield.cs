@@ -20,7 +20,7 @@ public class AntiMagicShield : Trap
         _BuildingFeatures = new FeatureButton[] { FeatureButton._InfoButton, FeatureButton._UpgradeButton, FeatureButton._ChargeShieldButton };
         _MaxLevelBuildingFeatures = new FeatureButton[] { FeatureButton._InfoButton, FeatureButton._ChargeShieldButton };
 
-        if (state == PreBuildedState.Built)
+        if (state == BuildingState.Normal)
         {
             _Features = new FeatureButton[] { FeatureButton._InfoButton, FeatureButton._UpgradeButton, FeatureButton._ChargeShieldButton };
             SetBuildingButtons();

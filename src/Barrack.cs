@@ -28,7 +28,7 @@ public class Barrack : BuildingObject
 		_BuildingFeatures = new FeatureButton[] { FeatureButton._InfoButton, FeatureButton._UpgradeButton, FeatureButton._RecruitSoldierButton };
 		_MaxLevelBuildingFeatures = new FeatureButton[] { FeatureButton._InfoButton, FeatureButton._RecruitSoldierButton };
 		
-		if (state == PreBuildedState.Built)
+		if (state == BuildingState.Normal)
 		{
 			_Features = new FeatureButton[] { FeatureButton._InfoButton, FeatureButton._UpgradeButton, FeatureButton._RecruitSoldierButton};
 			SetBuildingButtons();

@@ -109,7 +109,7 @@ public abstract class BattleInfoWindow : MonoBehaviour {
     /// <summary>
     /// Formation sent with the start request. Defaults to the first formation.
     /// </summary>
-    protected int _currentFormationIndex = (int)Constant.FORMATION.F_FORMATION1;
+    protected int _currentFormationIndex = (int)BattleFormationType.F_1_4;
 
     public UIWindow ID {
         get { return _id; }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using PacketProtocol;
+using static PacketProtocol;
 using NetworkModule;
 
 

@@ -246,9 +246,9 @@ public class BattleReward : MonoBehaviour
             return;
         }
         
-        // Only ITEM_TYPE.HERO picks the hero-soul panel. Every other item type falls through to
+        // Only ITEM_TYPE.IT_HERO_PIECE picks the hero-soul panel. Every other item type falls through to
         // the item-piece panel.
-        if (item_type == (int)Constant.ITEM_TYPE.HERO)
+        if (item_type == (int)Constant.ITEM_TYPE.IT_HERO_PIECE)
         {
             NGUITools.SetActive(_rewardHeroSoul, true);
             _heroSoulNameLabel.text = name;

@@ -13,4 +13,6 @@ public enum BattleStartType
 	FRIEND,				//증표
 	DUALCONTROL,		//결투-컨트롤
 	MAX,				//타입이 추가되면 ECalcMode 타입의 사이즈가 늘어나기때문에 MAX 선언 전에 타입 추가해 주세요.
+
+	NORMAL = SUPPRESSION,	// 일반 스테이지(진압)
 }

@@ -312,7 +312,7 @@ public class BattleTutorial : MonoBehaviour {
 			int movedCnt =0;
 			for( int i=0; i<stageManager._unitControllerManager._controllerData[0]._heroList.Length; ++i)
 			{
-				if(stageManager._unitControllerManager._controllerData[0]._heroList[i]._unitState == E_UnitState.ON_BATTLE)
+				if(stageManager._unitControllerManager._controllerData[0]._heroList[i]._unitState == BaseController.UnitState.Idle)
 					movedCnt++;
 			}
 			

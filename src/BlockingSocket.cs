@@ -7,7 +7,7 @@ using System.Net;
 using System.Threading;
 
 using NetworkModule;
-using PacketProtocol;
+using static PacketProtocol;
 
 /// <summary>
 /// Blocking TCP connection. Outgoing packets are numbered with a send sequence; incoming bytes are

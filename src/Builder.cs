@@ -10,7 +10,7 @@ public class Builder : BuildingObject
 		_BuildingFeatures = new FeatureButton[1];
 		_MaxLevelBuildingFeatures = new FeatureButton[1];
 		
-		if (state == PreBuildedState.Built)
+		if (state == BuildingState.Normal)
 		{
 			_Features = new FeatureButton[1];
 		}

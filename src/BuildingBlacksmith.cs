@@ -26,7 +26,7 @@ public class BuildingBlacksmith : BuildingObject
 		_BuildingFeatures = new FeatureButton[] { FeatureButton._InfoButton, FeatureButton._UpgradeButton, FeatureButton._CraftWeaponButton, FeatureButton._BlueprintAssembleButton };
 		_MaxLevelBuildingFeatures = new FeatureButton[] { FeatureButton._InfoButton, FeatureButton._CraftWeaponButton, FeatureButton._BlueprintAssembleButton };
 		
-		if (state == PreBuildedState.Built)
+		if (state == BuildingState.Normal)
 		{
 			_Features = new FeatureButton[] { FeatureButton._InfoButton, FeatureButton._UpgradeButton, FeatureButton._CraftWeaponButton, FeatureButton._BlueprintAssembleButton };
 			SetBuildingButtons();

@@ -232,7 +232,7 @@ public class BuildingManger : ClassSingleton<BuildingManger>
         foreach (BuildingObject b in _produceBuildingList)
         {
             // if in building.
-            if (b.state != BuildingObject.BUILDING_STATES.BUILDING_STATES_IN)
+            if (b.state != BuildingState.Normal)
                 continue;
 
             // Only buildings in BUILDING_STATES_IN get their making list refreshed.
@@ -562,7 +562,7 @@ public class BuildingManger : ClassSingleton<BuildingManger>
                 continue;
             }
             // Every training center object must carry a TrainingCenter component.
-            if (target.GetComponent<TrainingCenter>().state != BuildingObject.BUILDING_STATES.BUILDING_STATES_IN)
+            if (target.GetComponent<TrainingCenter>().state != BuildingState.Normal)
             {
                 continue;
             }
@@ -587,7 +587,7 @@ public class BuildingManger : ClassSingleton<BuildingManger>
                 continue;
             }
             // Every magic tower object must carry a MagicTower component.
-            if (target.GetComponent<MagicTower>().state != BuildingObject.BUILDING_STATES.BUILDING_STATES_IN)
+            if (target.GetComponent<MagicTower>().state != BuildingState.Normal)
             {
                 continue;
             }

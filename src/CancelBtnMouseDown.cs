@@ -11,6 +11,22 @@ public class CSVIDColumnRetuner
 
 public class CSVData
 {
+	/// <summary>
+	/// Column names of the data tables.
+	/// </summary>
+	public static class Key
+	{
+		public const string ICON = "ICON";
+		public const string NAME_ID = "NAME_ID";
+		public const string TYPE_NAME_ID = "TYPE_NAME_ID";
+		public const string PROFILE_ID = "PROFILE_ID";
+		public const string SKILL_NAME_ID = "SKILL_NAME_ID";
+		public const string SKILL_LEVEL = "SKILL_LEVEL";
+		public const string POWER_INFO_ID = "POWER_INFO_ID";
+		public const string STRUCTURE_LEVEL_REQUIRED = "STRUCTURE_LEVEL_REQUIRED";
+		public const string COUNT_LIMIT = "COUNT_LIMIT";
+	}
+
 	private string strFileName;
 	private Dictionary<string, int> _header;
 	private Dictionary<int, List<string>> _data;

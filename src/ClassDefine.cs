@@ -12,6 +12,10 @@ public enum PositionType
 	MainHero	,
 	SubHero		,
 	SiegeWeapon ,
+
+	// Deck slots 0-4 are main heroes, 5 and up extras.
+	Hero		= MainHero,
+	Extra		= SubHero,
 }
 
 /// <summary>
@@ -113,7 +117,8 @@ public enum WorkerState
 {
 	WAIT,
 	BUILD,
-	RUN
+	RUN,
+	NONE = WAIT,	// Worker's start state
 }
 #endregion
 
@@ -128,7 +133,11 @@ public enum ProductType
 	GEM			,
 	BUILDER		,
 	SHIELD		,
-	BATTLEKEY
+	BATTLEKEY	,
+
+	// shop_product PRODUCT_TYPE numbers the instant shop lists (see eProductType)
+	CASH_ITEM	= (int)eProductType.ITEM,
+	AD			= (int)eProductType.AD_SHOPCLASS,
 }
 
 #endregion

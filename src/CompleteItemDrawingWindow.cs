@@ -548,10 +548,10 @@ public class ItemDrawing : MonoBehaviour
         cInventoryItem.Count = 1;
         cInventoryItem.btGrade = (byte)rank;
         cInventoryItem.nReinforceCount = 0;
-        cInventoryItem.nrgStat[(int)EQUIP_STAT.HP] = (short)hp;
-        cInventoryItem.nrgStat[(int)EQUIP_STAT.ATTACK] = (short)atk;
-        cInventoryItem.nrgStat[(int)EQUIP_STAT.DEFENCE] = (short)def;
-        cInventoryItem.nrgStat[(int)EQUIP_STAT.DEXTERITY] = (short)dex;
+        cInventoryItem.nrgStat[(int)STAT_ARG.SA_HP] = (short)hp;
+        cInventoryItem.nrgStat[(int)STAT_ARG.SA_ATK] = (short)atk;
+        cInventoryItem.nrgStat[(int)STAT_ARG.SA_DEF] = (short)def;
+        cInventoryItem.nrgStat[(int)STAT_ARG.SA_DEX] = (short)dex;
 
         Item item = new Item();
 

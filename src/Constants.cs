@@ -161,6 +161,8 @@ public static class Constants
 	/// This is also the price above which CalculateItemPrice and CalculateItemEnchantCost round
 	/// down to hundreds.
 	/// </summary>
+	public const int TIME_SECOND_PER_MINUTE = 60;
+	public const int TIME_MINUTE_PER_HOUR = 60;
 	public const int POPUP_WINDOW_START_DEPTH = 100;		// 팝업 윈도우 시작 뎁스 
 	public const int FAIL_BONUS = 5;						// 실패시 보너스 성공 수치 
 	public const int CONSUME_ITEM_FIRST_ID = 10080000;		// 소모성 아이템 시작 번호 
@@ -296,6 +298,14 @@ public static class Constants
 		}
 		//If we have no description attribute, just return the ToString of the enum
 		return enumerationValue.ToString();
+	}
+
+	/// <summary>
+	/// EnumToString&lt;T&gt; for callers that name no T (the generic one does not use it).
+	/// </summary>
+	public static string EnumToString(this object enumerationValue)
+	{
+		return EnumToString<int>(enumerationValue);
 	}
 
 

@@ -88,11 +88,11 @@ public class ConsumeItem {
         get {
             UnitDefenceElemental unitDefenceElemental = new UnitDefenceElemental();
 
-            unitDefenceElemental.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ET_IMPACT] = _fixedData.ResImpact;
-            unitDefenceElemental.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ET_HOLY] = _fixedData.ResHoly;
-            unitDefenceElemental.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ET_FIRE] = _fixedData.ResFire;
-            unitDefenceElemental.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ET_ICE] = _fixedData.ResIce;
-            unitDefenceElemental.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ET_LIGHTNING] = _fixedData.ResLightning;
+            unitDefenceElemental.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_IMPACT - 1] = _fixedData.ResImpact;
+            unitDefenceElemental.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_HOLY - 1] = _fixedData.ResHoly;
+            unitDefenceElemental.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_FIRE - 1] = _fixedData.ResFire;
+            unitDefenceElemental.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_FROST - 1] = _fixedData.ResIce;
+            unitDefenceElemental.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_LIGHTNING - 1] = _fixedData.ResLightning;
 
             return unitDefenceElemental;
         }
@@ -164,15 +164,15 @@ public class ConsumeItem {
             float amountPercent = developAmountCSVData.GetFloatValue(developLevel, "CONSUMEITEM_AMOUNT_PERCENT") * 0.01f;
 
             // HP 300 at 50 percent gives 450. The int cast drops any fraction toward zero.
-            _status.HP = (int)(itemServerData.nrgStat[(int)Constant.Stat.STAT_HP] * (1 + amountPercent));
-            _status.ATK = (int)(itemServerData.nrgStat[(int)Constant.Stat.STAT_ATK] * (1 + amountPercent));
-            _status.DEF = (int)(itemServerData.nrgStat[(int)Constant.Stat.STAT_DEF] * (1 + amountPercent));
-            _status.DEX = (int)(itemServerData.nrgStat[(int)Constant.Stat.STAT_DEX] * (1 + amountPercent));
+            _status.HP = (int)(itemServerData.nrgStat[(int)STAT_ARG.SA_HP] * (1 + amountPercent));
+            _status.ATK = (int)(itemServerData.nrgStat[(int)STAT_ARG.SA_ATK] * (1 + amountPercent));
+            _status.DEF = (int)(itemServerData.nrgStat[(int)STAT_ARG.SA_DEF] * (1 + amountPercent));
+            _status.DEX = (int)(itemServerData.nrgStat[(int)STAT_ARG.SA_DEX] * (1 + amountPercent));
         } else {
-            _status.HP = itemServerData.nrgStat[(int)Constant.Stat.STAT_HP];
-            _status.ATK = itemServerData.nrgStat[(int)Constant.Stat.STAT_ATK];
-            _status.DEF = itemServerData.nrgStat[(int)Constant.Stat.STAT_DEF];
-            _status.DEX = itemServerData.nrgStat[(int)Constant.Stat.STAT_DEX];
+            _status.HP = itemServerData.nrgStat[(int)STAT_ARG.SA_HP];
+            _status.ATK = itemServerData.nrgStat[(int)STAT_ARG.SA_ATK];
+            _status.DEF = itemServerData.nrgStat[(int)STAT_ARG.SA_DEF];
+            _status.DEX = itemServerData.nrgStat[(int)STAT_ARG.SA_DEX];
         }
     }
 

@@ -184,7 +184,7 @@ class DevelopItemMainInfo
         _itemIconTexture.mainTexture = MonoSingleton<AssetController>.UniqueInstance.GetAsset<Texture2D>("ArtAsset/UI/ItemIcon", itemData.ItemIconName);
 
         // The attack elemental panel is shown only for an attack type other than NONE.
-        if (itemData.AttackElementalType != Constant.ELEMENTAL_TYPE.NONE)
+        if (itemData.AttackElementalType != Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_NONE)
         {
             NGUITools.SetActive(_attackElemental, true);
 

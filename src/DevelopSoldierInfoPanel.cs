@@ -101,7 +101,7 @@ public class DevelopSoldierInfoPanel : MonoBehaviour
 		_soldierIconTexture.mainTexture = MonoSingleton<AssetController>.UniqueInstance.GetAsset<Texture2D>("ArtAsset/UI/SoldierIcon", _currentSoldierData.SoldierIconName);
 		
 		// Set ResistancePower_Unit
-		if (_currentSoldierData.AttackElementalType != Constant.ELEMENTAL_TYPE.NONE)
+		if (_currentSoldierData.AttackElementalType != Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_NONE)
 		{
 			NGUITools.SetActive(_attackElementalSprite.gameObject, true);
 			_attackElementalSprite.spriteName = Constants.EnumToString<Constant.ELEMENTAL_TYPE>(_currentSoldierData.AttackElementalType);
@@ -234,7 +234,7 @@ public class DevelopSoldierInfoPanel : MonoBehaviour
 		}
 		
 		// available structure & resource
-		List<Structure> commanderTentList = ClassSingleton<StructureManger>.Instance.GetCertainTypeList(Constant.STRUCTURE_TYPE.SOLDIER_CAMP);
+		List<Structure> commanderTentList = ClassSingleton<StructureManger>.Instance.GetCertainTypeList((int)Constant.STRUCTURE_TYPE.SOLDIER_CAMP);
 		
 		// 제작 시간
 		int makeTime = soldierCSV.GetIntValue(_currentSoldierData.ID, "MAKE_TIME");

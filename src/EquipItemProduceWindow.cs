@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PacketProtocol;
+using static PacketProtocol;
 using NetworkModule;
 using Constant;
 

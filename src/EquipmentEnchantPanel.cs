@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ClientCommon;
 using UnityEngine;
 
 [System.Serializable]

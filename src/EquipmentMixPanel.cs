@@ -153,13 +153,13 @@ class EquipmentMixPanel
                     switch (_errorCode)
                     {
                         case Constant.ErrorCode.NOT_ENOUGH_FOOD:
-                            param.ResourceType = (int)eSpecialCommercialType.BUY_FOOD;
+                            param.ResourceType = (int)Constant.RESOURCE_TYPE.RT_FOOD;
                             break;
                         case Constant.ErrorCode.NOT_ENOUGH_GOLD:
-                            param.ResourceType = (int)eSpecialCommercialType.BUY_GOLD;
+                            param.ResourceType = (int)Constant.RESOURCE_TYPE.RT_GOLD;
                             break;
                         case Constant.ErrorCode.NOT_ENOUGH_MANA:
-                            param.ResourceType = (int)eSpecialCommercialType.BUY_MANASTONE;
+                            param.ResourceType = (int)Constant.RESOURCE_TYPE.RT_MANASTONE;
                             break;
                     }
                     // Confirming the purchase runs this method again. RefreshButton, registered

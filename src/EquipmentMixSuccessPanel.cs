@@ -46,11 +46,11 @@ class EquipmentMixSuccessPanel
     {
         // A mix counts as one enchant step on the local copy.
         item.LiquidData.EnchantCount++;
-        // Stats are replaced with the server array, indexed by ABIL_SN.
-        item.Status.HP = itemServerData.nrgStat[(int)Constant.ABIL_SN.HP];
-        item.Status.ATK = itemServerData.nrgStat[(int)Constant.ABIL_SN.ATK];
-        item.Status.DEF = itemServerData.nrgStat[(int)Constant.ABIL_SN.DEF];
-        item.Status.DEX = itemServerData.nrgStat[(int)Constant.ABIL_SN.DEX];
+        // Stats are replaced with the server array, indexed by STAT_ARG.
+        item.Status.HP = itemServerData.nrgStat[(int)STAT_ARG.SA_HP];
+        item.Status.ATK = itemServerData.nrgStat[(int)STAT_ARG.SA_ATK];
+        item.Status.DEF = itemServerData.nrgStat[(int)STAT_ARG.SA_DEF];
+        item.Status.DEX = itemServerData.nrgStat[(int)STAT_ARG.SA_DEX];
         // The server grade is cast straight to the rank enum.
         item.LiquidData.Rank = (Constant.COMMON_RANK)itemServerData.btGrade;
         // Must run after the stat assignments above, or RankValue would reflect the old stats.

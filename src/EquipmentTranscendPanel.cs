@@ -82,7 +82,7 @@ class EquipmentTranscendPanel
             if (_itemList[0] == null)
             {
                 // SS급 아닌 장비가 베이스
-                if (item.LiquidData.Rank < Constant.COMMON_RANK.SS)
+                if (item.LiquidData.Rank < Constant.COMMON_RANK.CR_SS)
                 {
                     MessagePopupWindowParam param = new MessagePopupWindowParam();
                     param.Text = ServiceText.GetSerivceText(ServiceText.eTextID.UNDER_SS_RATE_CAN_NOT_RISE_ABOVE);
@@ -106,7 +106,7 @@ class EquipmentTranscendPanel
             else if (_itemList[1] == null)
             {
                 // SS급 아닌 장비 재료
-                if (item.LiquidData.Rank < Constant.COMMON_RANK.SS)
+                if (item.LiquidData.Rank < Constant.COMMON_RANK.CR_SS)
                 {
                     MessagePopupWindowParam param = new MessagePopupWindowParam();
                     param.Text = ServiceText.GetSerivceText(ServiceText.eTextID.ONLY_SS_RATE_ITEM_RISE_ABOVE);
@@ -170,13 +170,13 @@ class EquipmentTranscendPanel
                     switch (_errorCode)
                     {
                         case Constant.ErrorCode.NOT_ENOUGH_FOOD:
-                            param.ResourceType = (int)eSpecialCommercialType.BUY_FOOD;
+                            param.ResourceType = (int)Constant.RESOURCE_TYPE.RT_FOOD;
                             break;
                         case Constant.ErrorCode.NOT_ENOUGH_GOLD:
-                            param.ResourceType = (int)eSpecialCommercialType.BUY_GOLD;
+                            param.ResourceType = (int)Constant.RESOURCE_TYPE.RT_GOLD;
                             break;
                         case Constant.ErrorCode.NOT_ENOUGH_MANA:
-                            param.ResourceType = (int)eSpecialCommercialType.BUY_MANASTONE;
+                            param.ResourceType = (int)Constant.RESOURCE_TYPE.RT_MANASTONE;
                             break;
                     }
                     param._delOK = ClickEnchantBtn;

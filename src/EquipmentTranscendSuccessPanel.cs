@@ -58,10 +58,10 @@ class EquipmentTranscendSuccessPanel
 
         // Local count +1. For example, a base at 5 shows "+6" below.
         item.LiquidData.EnchantCount++;
-        item.Status.HP = itemServerData.nrgStat[(int)Constant.ABIL_SN.HP];
-        item.Status.ATK = itemServerData.nrgStat[(int)Constant.ABIL_SN.ATK];
-        item.Status.DEF = itemServerData.nrgStat[(int)Constant.ABIL_SN.DEF];
-        item.Status.DEX = itemServerData.nrgStat[(int)Constant.ABIL_SN.DEX];
+        item.Status.HP = itemServerData.nrgStat[(int)STAT_ARG.SA_HP];
+        item.Status.ATK = itemServerData.nrgStat[(int)STAT_ARG.SA_ATK];
+        item.Status.DEF = itemServerData.nrgStat[(int)STAT_ARG.SA_DEF];
+        item.Status.DEX = itemServerData.nrgStat[(int)STAT_ARG.SA_DEX];
         item.LiquidData.Rank = (Constant.COMMON_RANK)itemServerData.btGrade;
         // Recomputed only after the new stats are in place.
         item.LiquidData.RankValue = ClassSingleton<RankManager>.Instance.CalculateRankValue(item.Status.HP,

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Facebook.MiniJSON;
 using Facebook.Unity;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Drives the Facebook login, profile request and photo downloads. Results go back through the

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using NetworkModule;
-using PacketProtocol;
+using static PacketProtocol;
 using System;
 using System.Collections.Generic;
 

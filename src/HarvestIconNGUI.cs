@@ -87,7 +87,7 @@ public class HarvestIconNGUI : MonoBehaviour
 		ShowResourceTypeSprite(kindOfResourceType);
 		
         // 건물 업그레이드 중이면, 리턴
-		int structId = target._fixedData.Srl;
+		long structId = target._fixedData.Srl;
 		// While upgrading, the icon is hidden. Clearing _targetTm also stops LateUpdate from
 		// positioning it.
 		if (ClassSingleton<StructureManger>.Instance.GetStruct(structId).IsUpgrading)

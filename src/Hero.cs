@@ -130,7 +130,7 @@ public class HeroFixedData : UnitFixedData
         get { return _resLightning; }
     }
 
-    private Constant.ELEMENTAL_TYPE _attackElementalType = Constant.ELEMENTAL_TYPE.ET_NONE;
+    private Constant.ELEMENTAL_TYPE _attackElementalType = Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_NONE;
     public Constant.ELEMENTAL_TYPE AttackElementalType
     {
         get { return _attackElementalType; }

@@ -179,7 +179,7 @@ public class HeroInfoLeftPanel
 
 		// The attack element of the item in slot 0 overrides the hero's own. This needs at least
 		// one slot holding a non-null Item.
-		if(_hero.ItemSlotList[0].Item.FixedData.AttackElementalType != Constant.ELEMENTAL_TYPE.NONE)
+		if(_hero.ItemSlotList[0].Item.FixedData.AttackElementalType != Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_NONE)
 		{
 			_attackTypeSprite.spriteName = Constants.EnumToString<Constant.ELEMENTAL_TYPE>(_hero.ItemSlotList[0].Item.FixedData.AttackElementalType);
 			_attackTypeNameLabel.stringId = Constants.ELEMENTAL_TYPE_NAME_ID_LIST[(int)_hero.ItemSlotList[0].Item.FixedData.AttackElementalType];
@@ -187,7 +187,7 @@ public class HeroInfoLeftPanel
 		}
 		else
 		{
-			if(_hero.FixedData.AttackElementalType != Constant.ELEMENTAL_TYPE.NONE)
+			if(_hero.FixedData.AttackElementalType != Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_NONE)
 				_attackTypeSprite.spriteName = Constants.EnumToString<Constant.ELEMENTAL_TYPE>(_hero.FixedData.AttackElementalType);
 			else
 				NGUITools.SetActive(_attackTypeSprite.gameObject, false);

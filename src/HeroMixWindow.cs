@@ -170,9 +170,9 @@ class HeroMixPanel
 				param.Amount = _requireCost;
 				switch (_errorCode)
 				{
-					case Constant.ErrorCode.NOT_ENOUGH_FOOD  : 		param.ResourceType= (int)ResourcesType.FOOD; 		break;
-					case Constant.ErrorCode.NOT_ENOUGH_GOLD  : 		param.ResourceType= (int)ResourcesType.GOLD; 		break;
-					case Constant.ErrorCode.NOT_ENOUGH_MANA  : 		param.ResourceType= (int)ResourcesType.CASH; 		break;
+					case Constant.ErrorCode.NOT_ENOUGH_FOOD  : 		param.ResourceType= (int)Constant.RESOURCE_TYPE.RT_FOOD; 		break;
+					case Constant.ErrorCode.NOT_ENOUGH_GOLD  : 		param.ResourceType= (int)Constant.RESOURCE_TYPE.RT_GOLD; 		break;
+					case Constant.ErrorCode.NOT_ENOUGH_MANA  : 		param.ResourceType= (int)Constant.RESOURCE_TYPE.RT_MANASTONE; 		break;
 				}
 				// The popup's OK callback re-enters this method, which then branches on _errorCode
 				// again.

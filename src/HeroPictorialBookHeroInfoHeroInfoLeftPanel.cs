@@ -109,7 +109,7 @@ class HeroPictorialBookHeroInfoHeroInfoLeftPanel
 		// Shown again first, because a previous hero with no attack element left it hidden.
 		NGUITools.SetActive( _attackTypeSprite.gameObject, true );
 
-		if( _data.AttackElementalType != Constant.ELEMENTAL_TYPE.ET_NONE )
+		if( _data.AttackElementalType != Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_NONE )
 		{
 			_attackTypeSprite.spriteName		= Constants.EnumToString<Constant.ELEMENTAL_TYPE>( _data.AttackElementalType );
 		}
@@ -128,7 +128,7 @@ class HeroPictorialBookHeroInfoHeroInfoLeftPanel
 
         // Covers ET_IMPACT up to, but not including, ET_MAX. Both UI lists need one entry per
         // element, in enum order, at the value minus one.
-        for( elemental = ( int )ELEMENTAL_TYPE.ET_IMPACT; elemental < ( int )ELEMENTAL_TYPE.ET_MAX; ++elemental )
+        for( elemental = ( int )ELEMENTAL_TYPE.ELEMENTAL_TYPE_IMPACT; elemental < ( int )ELEMENTAL_TYPE.ELEMENTAL_TYPE_MAX; ++elemental )
 		{
 			// Example: +20 shows "+20%" in the positive colour, -20 shows "-20%" (the sign comes
 			// from the number), and 0 dims the icon to 0.3 alpha and shows "0%".

@@ -110,7 +110,7 @@ public class HeroPictorialBookSoldierInfoPanel : MonoBehaviour
         _soldierIconTexture.mainTexture =
             MonoSingleton<AssetController>.UniqueInstance.GetAsset<Texture2D>("ArtAsset/UI/SoldierIcon",
                 _currentSoldierData.SoldierIconName, false);
-        if (_currentSoldierData.AttackElementalType != Constant.ELEMENTAL_TYPE.NONE)
+        if (_currentSoldierData.AttackElementalType != Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_NONE)
         {
             NGUITools.SetActive(_attackElementalSprite.gameObject, true);
             _attackElementalSprite.spriteName =

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using NetworkModule;
-using PacketProtocol;
+using static PacketProtocol;
 
 [System.Serializable]
 class HeroTranscendPanel

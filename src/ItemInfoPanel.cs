@@ -47,7 +47,7 @@ class ItemInfoPanel
 			= MonoSingleton<AssetController>.UniqueInstance.GetAsset<Texture2D>(
 			"ArtAsset/UI/ItemIcon", data.ItemIconName);
 
-		if(data.AttackElementalType != Constant.ELEMENTAL_TYPE.ET_NON)
+		if(data.AttackElementalType != Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_NONE)
 		{
 			NGUITools.SetActive(_attackElemental, true);
 

@@ -14,9 +14,9 @@ public class ItemManager : ClassSingleton<ItemManager> {
         _jobClassEquipSlotItemTable = new Dictionary<Constant.JOB_CLASS, Dictionary<Constant.EQUIP_SLOT, List<Item>>>();
         _itemTypeItemTable = new Dictionary< Constant.ITEM_TYPE, List<Item> >();
 
-        // Both bounds are inclusive, so every class from JC_COMMON to JC_ENCHANTER gets a full set
+        // Both bounds are inclusive, so every class from JC_WARRIOR to JC_DWARF_WARRIOR gets a full set
         // of slot lists from ES_2H_WEAPON to ES_ACCESSORY.
-        for(int jobClassIndex = (int)Constant.JOB_CLASS.JC_COMMON; jobClassIndex <= (int)Constant.JOB_CLASS.JC_ENCHANTER; ++jobClassIndex)
+        for(int jobClassIndex = (int)Constant.JOB_CLASS.JC_WARRIOR; jobClassIndex <= (int)Constant.JOB_CLASS.JC_DWARF_WARRIOR; ++jobClassIndex)
         {
             Dictionary<Constant.EQUIP_SLOT, List<Item>> temp = new Dictionary<Constant.EQUIP_SLOT, List<Item>>();
             for(int equipSlotIndex = (int)Constant.EQUIP_SLOT.ES_2H_WEAPON; equipSlotIndex <= (int)Constant.EQUIP_SLOT.ES_ACCESSORY; ++equipSlotIndex)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using BattleCharacter;
 
 /// <summary>
 /// The loading screen runs in stages over successive Update frames. The first frame shows a tip,

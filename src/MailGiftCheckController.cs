@@ -345,7 +345,7 @@ public class MailGiftCheckController : MonoBehaviour
                         int nCompleteHero = pPieceData.GetIntValue(pMail.nPresentID, "COMPLETE_ID");
                         this.labelType.text = strName;
                         NGUITools.SetActive(this.textureIcon.gameObject, true);
-                        CSVData pHeroData = ClassSingleton<CSVDataManager>.Instance.GetData("hero");
+                        pHeroData = ClassSingleton<CSVDataManager>.Instance.GetData("hero");
                         this.textureIcon.mainTexture = MonoSingleton<AssetController>.UniqueInstance.GetAsset<Texture2D>("ArtAsset/UI/portraitui108", Util.GetTextFromCSV(pHeroData, nCompleteHero, "PORTRAIT"));
                         NGUITools.SetActive(this.labelQustionMark.gameObject, false);
                     }

@@ -156,7 +156,7 @@ public class MainCameraController : MonoBehaviour
         _maxHeight = _copyCamera.transform.position.y - 0.1f;
         // Adventure modes apply only under MATCHING or HEROWAR starts; they pan along Z only,
         // between the CameraField collider's bounds.
-        if (ClassSingleton<BattleInfoManager>.Instance.BattleStartType == BattleStartType.MATCHING ||
+        if (ClassSingleton<BattleInfoManager>.Instance.BattleStartType == BattleStartType.SUPPRESSION ||
             ClassSingleton<BattleInfoManager>.Instance.BattleStartType == BattleStartType.HEROWAR)
         {
             if (GSingleton<UserManager>.UniqueInstance.BattleType == Constant.BATTLE_TYPE.BT_ADVENTURE_MELEE ||

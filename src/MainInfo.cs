@@ -51,7 +51,7 @@ class MainInfo
 		
 		bool bArmor = false;
 		
-		if( atkEleType != Constant.ELEMENTAL_TYPE.NONE )
+		if( atkEleType != Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_NONE )
 		{
 			NGUITools.SetActive( _attackElemental, true );
 

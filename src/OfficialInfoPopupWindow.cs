@@ -10,7 +10,6 @@ public class OfficialInfoPopupWindow : PopupUIWindowBase
 	{
 	}
 
-	[SerializeField]
 	public override void Open(UIParam param)
 	{
 

@@ -322,7 +322,7 @@ public class LoginController : MonoSingleton<LoginController>
     public LoginController.DelDoingProcessOnCloseWebview _delDoingProcessOnCloseWebview = null;
 
 
-    private string _szServerIP = "192.168.0.5";
+    private string _szServerIP = "auth.playhub.example";
     private int nServerPort         = 6251;
 
     public string _strNotice = string.Empty;

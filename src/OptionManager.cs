@@ -3,10 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public delegate void ClickYesBtn();
-public delegate void ClickNoBtn();
-public delegate void ProcessingBackBtn();
-
 /// <summary>
 /// Persists options in PlayerPrefs and owns the back-button stack. The object survives scene loads,
 /// so its log and back-button handlers stay active for the whole session.
@@ -41,6 +37,9 @@ public class OptionManager : Singleton<OptionManager>
 	private Stack<ProcessingBackBtnStruct> _funcProcessingBackBtnStack;
 
 	public bool _bOpenQuitGame = false;
+
+	// 로그 서버 주소 (예: http://127.0.0.1). 환경 변수 LOG_SERVER_URL에서 읽으며, 비어 있으면 로그를 보내지 않는다.
+	public static string LogServerUrl = System.Environment.GetEnvironmentVariable("LOG_SERVER_URL");
 
 	public bool IsBGMSound
 	{
@@ -295,9 +294,9 @@ public class OptionManager : Singleton<OptionManager>
 
 	public IEnumerator SendLogMessage(string log, bool quit = false)
 	{
-		WWW www = new WWW("http://203.0.113.10:8000/?log=" + log);
-
-		yield return www;
+		// 로그 서버 주소가 정해지지 않았으면 보내지 않는다.
+		if (!string.IsNullOrEmpty(LogServerUrl))
+			yield return new WWW(LogServerUrl + "/?log=" + log);
 
 		if (quit)
 		{

@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Facebook.Unity;
-using JsonFx.Json;
 using System.Text;
-using Jalmelio;
-using BestHTTP;
 using LitJson;
-using Security;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Advertisements;
-using cmd;
 using NetworkModule;
 public class ReplayStruct
 {
@@ -54,7 +49,7 @@ public partial class PacketHandler : GSingleton<PacketHandler>
         if (err == Constant.ErrorCode.SUCCESS)
         {
             byte btSlot = iPacket.Decode1();
-            long nSrc = iPacket.Decode8();
+            long nSrc = (long)iPacket.Decode8();
             // A zero serial means the slot is empty, so the empty-slot callback gets the slot
             // number instead of an item.
             if (nSrc != 0)
@@ -98,7 +93,7 @@ public partial class PacketHandler : GSingleton<PacketHandler>
         int nFormationSavedID;
         if (err == Constant.ErrorCode.SUCCESS)
         {
-            nFormationSavedID = iPacket.Decode4();
+            nFormationSavedID = (int)iPacket.Decode4();
             // One-shot callback. It is cleared after use so a later reply cannot run it again.
             if (funcBattleSavedFormationIDResult != null)
             {
@@ -188,7 +183,7 @@ public partial class PacketHandler : GSingleton<PacketHandler>
             LimitedSingleton<UIManager>.Instance.CloseLoadingPopup();
 
         Debug.Log("OnLobbyRescreening");
-        int csn = iPacket.Decode4();
+        int csn = (int)iPacket.Decode4();
     } 
 
     public void OnLobbyRescreeningResult(InPacket iPacket, InPacket iPacketForReplay = null, bool bIsBattle = false)
@@ -196,8 +191,8 @@ public partial class PacketHandler : GSingleton<PacketHandler>
         if ( LimitedSingleton<UIManager>.Instance != null )
             LimitedSingleton<UIManager>.Instance.CloseLoadingPopup();
 
-        long needAmount = iPacket.Decode8();
-        int csn = iPacket.Decode4();
+        long needAmount = (long)iPacket.Decode8();
+        int csn = (int)iPacket.Decode4();
         // Food to hand back is the current food minus the server's needAmount. With 500 food and
         // needAmount 200, 300 goes to SetBenefit. It is only applied when the result is positive
         // and the csn in the packet matches this user's CSN.
@@ -351,9 +346,9 @@ public partial class PacketHandler : GSingleton<PacketHandler>
         if (err == Constant.ErrorCode.SUCCESS)
         {
 
-            long nBuildingSN = iPacket.Decode8();
+            long nBuildingSN = (long)iPacket.Decode8();
             Constant.TREASURE_REWARD_TYPE eType = (Constant.TREASURE_REWARD_TYPE)iPacket.Decode1();
-            long nAmount = iPacket.Decode8();
+            long nAmount = (long)iPacket.Decode8();
 
             Constant.RESOURCE_TYPE eFromResDir = Constant.RESOURCE_TYPE.RT_NONE;
             UserInfo info = GSingleton<UserManager>.UniqueInstance.UserInfo;
@@ -367,26 +362,26 @@ public partial class PacketHandler : GSingleton<PacketHandler>
                 case Constant.TREASURE_REWARD_TYPE.TREASURE_REWARD_TYPE_EXP:
                     // EXP rewards send a level and an exp value. Only the level reaches the popup.
                     nLevel = (short)iPacket.Decode2();
-                    long nExp = iPacket.Decode8();
+                    long nExp = (long)iPacket.Decode8();
                     break;
                 case Constant.TREASURE_REWARD_TYPE.TREASURE_REWARD_TYPE_FOOD:
-                    long nFood = iPacket.Decode8();
+                    long nFood = (long)iPacket.Decode8();
                     nAmount = nFood;
                     break;
                 case Constant.TREASURE_REWARD_TYPE.TREASURE_REWARD_TYPE_GOLD:
-                    long nGold = iPacket.Decode8();
+                    long nGold = (long)iPacket.Decode8();
                     nAmount = nGold;
                     break;                
                 case Constant.TREASURE_REWARD_TYPE.TREASURE_REWARD_TYPE_MANASTONE:
-                    long nMana = iPacket.Decode8();
+                    long nMana = (long)iPacket.Decode8();
                     nAmount = nMana;
                     break;
                 case Constant.TREASURE_REWARD_TYPE.TREASURE_REWARD_TYPE_GEM:
-                    long nGem = iPacket.Decode8();
+                    long nGem = (long)iPacket.Decode8();
                     nAmount = nGem;
                     break;
                 case Constant.TREASURE_REWARD_TYPE.TREASURE_REWARD_TYPE_FIGHT_MONEY:
-                    long nFightMoney = iPacket.Decode8();
+                    long nFightMoney = (long)iPacket.Decode8();
                     nAmount = nFightMoney;
                     break;
                 case Constant.TREASURE_REWARD_TYPE.TREASURE_REWARD_TYPE_KEY:
@@ -462,7 +457,7 @@ public partial class PacketHandler : GSingleton<PacketHandler>
         if (err == Constant.ErrorCode.SUCCESS)
         {
             byte nViewUnityAd = iPacket.Decode1();
-            long nCurGem = iPacket.Decode8();
+            long nCurGem = (long)iPacket.Decode8();
             UserInfo info = GSingleton<UserManager>.UniqueInstance.UserInfo;
             long nBefGem = info.Gem;
             info.ViewUnityAd = nViewUnityAd;
@@ -505,8 +500,8 @@ public partial class PacketHandler : GSingleton<PacketHandler>
         if (err == Constant.ErrorCode.SUCCESS)
         {
             // Read order is equipment serial, gem serial, then slot index.
-            long nUsedCubicSrl = iPacket.Decode8();
-            long nCubicSrl = iPacket.Decode8();
+            long nUsedCubicSrl = (long)iPacket.Decode8();
+            long nCubicSrl = (long)iPacket.Decode8();
             byte nSlot = iPacket.Decode1();
 
             CInventoryManager inven = GSingleton<UserManager>.UniqueInstance.InventoryManager;
@@ -559,9 +554,9 @@ public partial class PacketHandler : GSingleton<PacketHandler>
         {
             // Read order is removed serial, equipment serial, gem serial, then slot. The removed
             // item is a separate serial from the gem taken out of the slot.
-            long nRemovedCubicSrl = iPacket.Decode8();
-            long nUsedCubicSrl = iPacket.Decode8();
-            long nCubicSrl = iPacket.Decode8();
+            long nRemovedCubicSrl = (long)iPacket.Decode8();
+            long nUsedCubicSrl = (long)iPacket.Decode8();
+            long nCubicSrl = (long)iPacket.Decode8();
             byte nSlot = iPacket.Decode1();
 
             CInventoryManager inven = GSingleton<UserManager>.UniqueInstance.InventoryManager;
@@ -737,7 +732,7 @@ public partial class PacketHandler : GSingleton<PacketHandler>
         if (LimitedSingleton<UIManager>.Instance != null)
             LimitedSingleton<UIManager>.Instance.CloseLoadingPopup();
 
-        int eventId = iPacket.Decode4();
+        int eventId = (int)iPacket.Decode4();
         byte buff_add = iPacket.Decode1();
         short duringMin = (short)iPacket.Decode2();
 

@@ -9,7 +9,7 @@ using NetworkModule;
 /// error code first and reads the payload only when it is NONE, so the fields must be read in
 /// exactly the order the server writes them.
 /// </summary>
-public class PacketHandler : GSingleton<PacketHandler> {
+public partial class PacketHandler : GSingleton<PacketHandler> {
     /// <summary>
     /// Reads three lists in a fixed order: finished queue entries, the items they produced, and
     /// entries still running whose timers moved.
@@ -182,15 +182,15 @@ public class PacketHandler : GSingleton<PacketHandler> {
 
         Constant.ErrorCode error = (Constant.ErrorCode)iPacket.Decode4();
         if (error == Constant.ErrorCode.NONE) {
-            long lSlotSrl = iPacket.Decode8();
+            long lSlotSrl = (long)iPacket.Decode8();
             int iCount = (int)iPacket.Decode4();
-            long lStructureSrl = iPacket.Decode8();
+            long lStructureSrl = (long)iPacket.Decode8();
             int iParam = (int)iPacket.Decode4();
             DateTime dtEndTime = iPacket.DecodeDateTime();
-            long lRemainedTime = iPacket.Decode8();
+            long lRemainedTime = (long)iPacket.Decode8();
             Constant.RESOURCE_TYPE eType = (Constant.RESOURCE_TYPE)iPacket.Decode4();
-            long lCost = iPacket.Decode8();
-            long lBonusCost = iPacket.Decode8();
+            long lCost = (long)iPacket.Decode8();
+            long lBonusCost = (long)iPacket.Decode8();
 
             UserInfo userInfo = GSingleton<UserManager>.UniqueInstance.UserInfo;
             long lPrevCost = userInfo.GetResource(eType);
@@ -263,9 +263,9 @@ public class PacketHandler : GSingleton<PacketHandler> {
         
         Constant.ErrorCode error = (Constant.ErrorCode)iPacket.Decode4();
         if (error == Constant.ErrorCode.NONE) {
-            long lSrl = iPacket.Decode8();
+            long lSrl = (long)iPacket.Decode8();
             Constant.RESOURCE_TYPE eType = (Constant.RESOURCE_TYPE)iPacket.Decode4();
-            long lCost = iPacket.Decode8();
+            long lCost = (long)iPacket.Decode8();
 
             UserInfo userInfo = GSingleton<UserManager>.UniqueInstance.UserInfo;
             long lRes = userInfo.GetResource(eType);
@@ -331,11 +331,11 @@ public class PacketHandler : GSingleton<PacketHandler> {
             CInventoryItem cInventoryItem = new CInventoryItem();
             cInventoryItem.Decodefrom(iPacket);
 
-            long lMaterialSrl = iPacket.Decode8();
-            long lHeroSrl = iPacket.Decode8();
+            long lMaterialSrl = (long)iPacket.Decode8();
+            long lHeroSrl = (long)iPacket.Decode8();
             int iSlotIndex = (int)iPacket.Decode4();
             Constant.RESOURCE_TYPE eType = (Constant.RESOURCE_TYPE)iPacket.Decode4();
-            long lCost = iPacket.Decode8();
+            long lCost = (long)iPacket.Decode8();
 
             UserInfo userInfo = GSingleton<UserManager>.UniqueInstance.UserInfo;
             long lPrevCost = userInfo.GetResource(eType);
@@ -407,18 +407,18 @@ public class PacketHandler : GSingleton<PacketHandler> {
         if (error == Constant.ErrorCode.NONE) {
             // The materials come first, each as item serial, wearer serial and slot index. A
             // wearer serial of 0 means the item was not worn.
-            long lMaterialItemSrl1 = iPacket.Decode8();   // 재료1
-            long lHeroSrl1 = iPacket.Decode8();   // 재료1
+            long lMaterialItemSrl1 = (long)iPacket.Decode8();   // 재료1
+            long lHeroSrl1 = (long)iPacket.Decode8();   // 재료1
             int iSlotIndex1 = (int)iPacket.Decode4();    // 재료1
 
-            long lMaterialItemSrl2 = iPacket.Decode8();   // 재료2
-            long lHeroSrl2 = iPacket.Decode8();   // 재료2
+            long lMaterialItemSrl2 = (long)iPacket.Decode8();   // 재료2
+            long lHeroSrl2 = (long)iPacket.Decode8();   // 재료2
             int iSlotIndex2 = (int)iPacket.Decode4();    // 재료2
 
             CInventoryItem cInventoryItem = new CInventoryItem();
             cInventoryItem.Decodefrom(iPacket);
             Constant.RESOURCE_TYPE eType = (Constant.RESOURCE_TYPE)iPacket.Decode4();
-            long lCost = iPacket.Decode8();
+            long lCost = (long)iPacket.Decode8();
 
             UserInfo userInfo = GSingleton<UserManager>.UniqueInstance.UserInfo;
             long lPrevCost = userInfo.GetResource(eType);
@@ -486,11 +486,11 @@ public class PacketHandler : GSingleton<PacketHandler> {
             cHero.Decodefrom(iPacket);
 
             Constant.RESOURCE_TYPE eType = (Constant.RESOURCE_TYPE)iPacket.Decode4();
-            long lCost = iPacket.Decode8();
+            long lCost = (long)iPacket.Decode8();
 
             // These two fields are read after the cost, matching the server's field order.
             byte bIsJewelHero = iPacket.Decode1();
-            short shCreatePlus = iPacket.Decode2();
+            short shCreatePlus = (short)iPacket.Decode2();
 
             UserInfo userInfo = GSingleton<UserManager>.UniqueInstance.UserInfo;
             long lPrevCost = userInfo.GetResource(eType);
@@ -533,10 +533,10 @@ public class PacketHandler : GSingleton<PacketHandler> {
             cHero.Decodefrom(iPacket);
 
             Constant.RESOURCE_TYPE eType = (Constant.RESOURCE_TYPE)iPacket.Decode4();
-            long lCost = iPacket.Decode8();
+            long lCost = (long)iPacket.Decode8();
 
             byte bIsJewelHero = iPacket.Decode1();
-            short shCreatePlus = iPacket.Decode2();
+            short shCreatePlus = (short)iPacket.Decode2();
 
             // The mail block is in the packet only when this flag is 1, so it must be decoded
             // here, before anything else is read.
@@ -587,9 +587,9 @@ public class PacketHandler : GSingleton<PacketHandler> {
         
         Constant.ErrorCode error = (Constant.ErrorCode)iPacket.Decode4();
         if (error == Constant.ErrorCode.NONE) {
-            long lSrl = iPacket.Decode8();
+            long lSrl = (long)iPacket.Decode8();
             Constant.RESOURCE_TYPE eType = (Constant.RESOURCE_TYPE)iPacket.Decode4();
-            long lCost = iPacket.Decode8();
+            long lCost = (long)iPacket.Decode8();
 
             UserInfo userInfo = GSingleton<UserManager>.UniqueInstance.UserInfo;
             long lRes = userInfo.GetResource(eType);
@@ -650,7 +650,7 @@ public class PacketHandler : GSingleton<PacketHandler> {
             cHero.Decodefrom(iPacket);
 
             Constant.RESOURCE_TYPE eType = (Constant.RESOURCE_TYPE)iPacket.Decode4();
-            long lCost = iPacket.Decode8();
+            long lCost = (long)iPacket.Decode8();
 
             UserInfo userInfo = GSingleton<UserManager>.UniqueInstance.UserInfo;
             long lPrevCost = userInfo.GetResource(eType);
@@ -685,9 +685,9 @@ public class PacketHandler : GSingleton<PacketHandler> {
 
             // The consumed hero's serial comes after the resulting hero and before the resource
             // fields.
-            long lDeleteHeroSrl = iPacket.Decode8();
+            long lDeleteHeroSrl = (long)iPacket.Decode8();
             Constant.RESOURCE_TYPE eType = (Constant.RESOURCE_TYPE)iPacket.Decode4();
-            long lCost = iPacket.Decode8();
+            long lCost = (long)iPacket.Decode8();
 
             UserInfo userInfo = GSingleton<UserManager>.UniqueInstance.UserInfo;
             long lPrevCost = userInfo.GetResource(eType);
@@ -760,13 +760,13 @@ public class PacketHandler : GSingleton<PacketHandler> {
 
         Constant.ErrorCode error = (Constant.ErrorCode)iPacket.Decode4();
         if (error == Constant.ErrorCode.NONE) {
-            long lMaterialHeroSrl1 = iPacket.Decode8();
-            long lMaterialHeroSrl2 = iPacket.Decode8();
+            long lMaterialHeroSrl1 = (long)iPacket.Decode8();
+            long lMaterialHeroSrl2 = (long)iPacket.Decode8();
             CHero cHero = new CHero();
             cHero.Decodefrom(iPacket);
 
             Constant.RESOURCE_TYPE eType = (Constant.RESOURCE_TYPE)iPacket.Decode4();
-            long lCost = iPacket.Decode8();
+            long lCost = (long)iPacket.Decode8();
 
             UserInfo userInfo = GSingleton<UserManager>.UniqueInstance.UserInfo;
             long lPrevCost = userInfo.GetResource(eType);
@@ -820,11 +820,11 @@ public class PacketHandler : GSingleton<PacketHandler> {
         if (error == Constant.ErrorCode.NONE) {
             // Field order: target hero and slot index, the item it now wears, then the other hero
             // and that hero's item for the same slot.
-            long lUnequipHeroSrl = iPacket.Decode8();
+            long lUnequipHeroSrl = (long)iPacket.Decode8();
             int iSlotIndex = (int)iPacket.Decode4();
-            long lEquipItemSrl = iPacket.Decode8();
-            long lElseHeroSrl = iPacket.Decode8();
-            long lElseItemSrl = iPacket.Decode8();
+            long lEquipItemSrl = (long)iPacket.Decode8();
+            long lElseHeroSrl = (long)iPacket.Decode8();
+            long lElseItemSrl = (long)iPacket.Decode8();
 
             CHeroManager cHeroManager = GSingleton<UserManager>.UniqueInstance.HeroManager;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
-using MEC;
-using PacketProtocol;
+using static PacketProtocol;
 using UnityEngine;
 
 public partial class PacketHandler : GSingleton<PacketHandler>

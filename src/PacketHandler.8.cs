@@ -89,7 +89,7 @@ public partial class PacketHandler : GSingleton<PacketHandler>
 			{
 				// Every other packet goes to the network manager, including an end packet whose
 				// type doesn't match btIsSiege. That handler must consume the body itself.
-				MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.HandleReplayPacket(ePacket, iPacket);
+				MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.HandleReplayPacket(ePacket, iPacket, null);
 			}
 		}
 	}

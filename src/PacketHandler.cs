@@ -1,11 +1,7 @@
 using UnityEngine;
 
 
-using DataRepositoryLib;
 using NetworkModule;
-using PacketRepositoryLib;
-using MelvadexPlugin.Socket;
-using FacebookInfo;
 
 public partial class PacketHandler : GSingleton<PacketHandler>
 {
@@ -50,11 +46,6 @@ public partial class PacketHandler : GSingleton<PacketHandler>
 
 	public UnityEngine.GameObject objectWaitRoomAcceptPopup = null;
 
-	/// <summary>
-	/// Receives the result, the received buy data and the goods type, so a caller can attach its
-	/// own step to a resource purchase.
-	/// </summary>
-	public delegate void OnBuyResourceWithCustomAction(ushort result, RCV_BuyResource recvData, GameServerInfo.eGameGoodsType type);
 	public OnBuyResourceWithCustomAction _delBuyResourceWithCustomAction = null;
 
 	PopupUIWindowBase pCurrentPopup = null;

@@ -196,11 +196,11 @@ public class PictorialBookItemData
 
 			// The slot is the enum value minus one. The hero left panel's defence loop reads the
 			// list with the same mapping.
-			data.DefenceElementalList[( int )( ELEMENTAL_TYPE.ET_IMPACT ) - 1]			= this.ResImpact;
-			data.DefenceElementalList[( int )( ELEMENTAL_TYPE.ET_HOLY ) - 1]				= this.ResHoly;
-			data.DefenceElementalList[( int )( ELEMENTAL_TYPE.ET_FIRE ) - 1]				= this.ResFire;
-			data.DefenceElementalList[( int )( ELEMENTAL_TYPE.ET_ICE ) - 1]					= this.ResIce;
-			data.DefenceElementalList[( int )( ELEMENTAL_TYPE.ET_LIGHTNING ) - 1]			= this.ResLightning;
+			data.DefenceElementalList[( int )( ELEMENTAL_TYPE.ELEMENTAL_TYPE_IMPACT ) - 1]			= this.ResImpact;
+			data.DefenceElementalList[( int )( ELEMENTAL_TYPE.ELEMENTAL_TYPE_HOLY ) - 1]				= this.ResHoly;
+			data.DefenceElementalList[( int )( ELEMENTAL_TYPE.ELEMENTAL_TYPE_FIRE ) - 1]				= this.ResFire;
+			data.DefenceElementalList[( int )( ELEMENTAL_TYPE.ELEMENTAL_TYPE_FROST ) - 1]					= this.ResIce;
+			data.DefenceElementalList[( int )( ELEMENTAL_TYPE.ELEMENTAL_TYPE_LIGHTNING ) - 1]			= this.ResLightning;
 
 			return	data;
 		}

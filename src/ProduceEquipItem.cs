@@ -193,10 +193,10 @@ public class ProduceEquipItem : MonoBehaviour
 		item.Count = 1;
 		item.btGrade = (byte)itemRank;
 		item.nReinforceCount = 0;
-		item.nrgStat[(int)Item.InventoryInfo.eItemStatus.ITEM_STATUS_HP] = (short)hp;
-		item.nrgStat[(int)Item.InventoryInfo.eItemStatus.ITEM_STATUS_ATK] = (short)atk;
-		item.nrgStat[(int)Item.InventoryInfo.eItemStatus.ITEM_STATUS_DEF] = (short)def;
-		item.nrgStat[(int)Item.InventoryInfo.eItemStatus.ITEM_STATUS_DEX] = (short)dex;
+		item.nrgStat[(int)STAT_ARG.SA_HP] = (short)hp;
+		item.nrgStat[(int)STAT_ARG.SA_ATK] = (short)atk;
+		item.nrgStat[(int)STAT_ARG.SA_DEF] = (short)def;
+		item.nrgStat[(int)STAT_ARG.SA_DEX] = (short)dex;
 		var itemData1 = new Item();
 		itemData1.ImportServerData(item);
 		var param = new ItemInfoPopupWindowParam();

@@ -8,6 +8,8 @@ using UnityEngine;
 /// </summary>
 public class PvPBattleHistoryWindow : UIWindowBase
 {
+	public enum PAGE_NUM { FIRST = 1 }	// 메일 페이지는 1부터
+
 	#region Refs to GameObj.
 	[SerializeField]
 	private UILabel _mailTabLabel;

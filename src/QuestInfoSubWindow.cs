@@ -162,7 +162,7 @@ public class QuestInfoSubWindow : MonoBehaviour
 			// Only the shortfall is offered for purchase. For example, a cost of 6,000 with 4,500
 			// gold asks to buy 1,500.
 			param.Amount = cost - (int)ClassSingleton<LordManager>.Instance.Gold;
-			param.ResourceType = (int)Constant.WORLD_RESOURCE_TYPE.WRT_GOLD;  
+			param.ResourceType = (int)Constant.RESOURCE_TYPE.RT_GOLD;  
 			NGUITools.SetActive(_questGiveUpPopupPanel, false);   
 			// After a successful purchase this method runs again and re-checks gold, so the
 			// renewal request goes out only once gold covers the cost.

@@ -144,7 +144,7 @@ public class RankingDualWindow : UIWindowBase
     {
         if (_pvpRankingManager.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_GRADE))
         {
-            _pvpRankingManager.SendRequest(isMainTab: true, Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_GRADE);
+            _pvpRankingManager.SendRequest(bIsControl: true, Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_GRADE);
             return;
         }
         // The values are copied into a list because the dictionary cannot be sorted in place.
@@ -172,7 +172,7 @@ public class RankingDualWindow : UIWindowBase
     {
         if (_pvpRankingManager.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_ALL))
         {
-            _pvpRankingManager.SendRequest(isMainTab: true, Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_ALL);
+            _pvpRankingManager.SendRequest(bIsControl: true, Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_ALL);
             return;
         }
         List<CPVPRanking> list = new List<CPVPRanking>(_pvpRankingManager.dictRankingSeason[0].Values);
@@ -196,7 +196,7 @@ public class RankingDualWindow : UIWindowBase
     {
         if (_pvpRankingManager.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL))
         {
-            _pvpRankingManager.SendRequest(isMainTab: true, Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL);
+            _pvpRankingManager.SendRequest(bIsControl: true, Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL);
             return;
         }
         List<CPVPRanking> list = new List<CPVPRanking>(_pvpRankingManager.dictRankingTotal[0].Values);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using PacketProtocol;
+using static PacketProtocol;
 
 /// <summary>
 /// Button that recharges every earth, fire, holy, ice and wind trap at once, priced as the sum of

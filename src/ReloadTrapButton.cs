@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using PacketProtocol;
+using static PacketProtocol;
 
 /// <summary>
 /// Recharge button for the single trap shown in the building outline.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using PacketProtocol;
+using static PacketProtocol;
 
 /// <summary>
 /// Remove button that shows the removal price and blocks the request when resources are short.

@@ -1,5 +1,4 @@
 using NetworkModule;
-using PacketProtocol;
 using UnityEngine;
 
 /// <summary>

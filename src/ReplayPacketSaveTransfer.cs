@@ -29,7 +29,7 @@ public class ReplayPacketSaveTransfer : MonoBehaviour
 		_loading = true;
 		_iPacket = packet;
 
-		long	fileCreateTime = _iPacket.Decode8();
+		long	fileCreateTime = (long)_iPacket.Decode8();
 
 		if(!bIsControl)
 		{

@@ -525,6 +525,9 @@ public class ReplaySceneManager : MonoBehaviour
 
 		if(iResult == 0)
 		{
+			// Side byte, read as BattlePacketManager.OnUnitChange and PacketHandler.OnUnitChange
+			// read it, so the group fields after it line up.
+			byte bGroup = iPacket.Decode1();
 			int groupWidthA = (int)iPacket.Decode4();
 			int groupWidthB = (int)iPacket.Decode4();
 

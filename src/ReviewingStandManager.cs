@@ -364,8 +364,8 @@ public class ReviewingStandManager : ClassSingleton<ReviewingStandManager>
 
         charModel.Horse = null;
 
-        string modelPatch   = hero.ItemSlotList[(int)Constant.EQUIP_ITEM_SLOT.HERO_BODY].Item.FixedData.ModelPrefabPath;
-        string modelName    = hero.ItemSlotList[(int)Constant.EQUIP_ITEM_SLOT.HERO_BODY].Item.FixedData.PrefabName;
+        string modelPatch   = hero.ItemSlotList[(int)Constant.EQUIP_SLOT.ES_ARMOR].Item.FixedData.ModelPrefabPath;
+        string modelName    = hero.ItemSlotList[(int)Constant.EQUIP_SLOT.ES_ARMOR].Item.FixedData.PrefabName;
         GameObject charModelPrefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(modelPatch, modelName, false);
 
         if (charModelPrefab == null)
@@ -378,8 +378,8 @@ public class ReviewingStandManager : ClassSingleton<ReviewingStandManager>
             model = Object.Instantiate(charModelPrefab, pos, Quaternion.identity) as GameObject;
         }
 
-        modelPatch   = hero.ItemSlotList[(int)Constant.EQUIP_ITEM_SLOT.HERO_WEAPON].Item.FixedData.ModelPrefabPath;
-        modelName    = hero.ItemSlotList[(int)Constant.EQUIP_ITEM_SLOT.HERO_WEAPON].Item.FixedData.PrefabName;
+        modelPatch   = hero.ItemSlotList[(int)Constant.EQUIP_SLOT.ES_WEAPON].Item.FixedData.ModelPrefabPath;
+        modelName    = hero.ItemSlotList[(int)Constant.EQUIP_SLOT.ES_WEAPON].Item.FixedData.PrefabName;
         charModelPrefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(modelPatch, modelName, false);
 
         if (charModelPrefab == null)
@@ -391,8 +391,8 @@ public class ReviewingStandManager : ClassSingleton<ReviewingStandManager>
             weapon = Object.Instantiate(charModelPrefab, pos, Quaternion.identity) as GameObject;
         }
 
-        modelPatch = hero.ItemSlotList[(int)Constant.EQUIP_ITEM_SLOT.HERO_SHIELD].Item.FixedData.ModelPrefabPath;
-        modelName = hero.ItemSlotList[(int)Constant.EQUIP_ITEM_SLOT.HERO_SHIELD].Item.FixedData.PrefabName;
+        modelPatch = hero.ItemSlotList[(int)Constant.EQUIP_SLOT.ES_SHIELD].Item.FixedData.ModelPrefabPath;
+        modelName = hero.ItemSlotList[(int)Constant.EQUIP_SLOT.ES_SHIELD].Item.FixedData.PrefabName;
         charModelPrefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(modelPatch, modelName, false);
 
         if (charModelPrefab == null)
@@ -404,8 +404,8 @@ public class ReviewingStandManager : ClassSingleton<ReviewingStandManager>
             shield = Object.Instantiate(charModelPrefab, pos, Quaternion.identity) as GameObject;
         }
 
-        modelPatch = hero.ItemSlotList[(int)Constant.EQUIP_ITEM_SLOT.HERO_HORSE].Item.FixedData.ModelPrefabPath;
-        modelName = hero.ItemSlotList[(int)Constant.EQUIP_ITEM_SLOT.HERO_HORSE].Item.FixedData.PrefabName;
+        modelPatch = hero.ItemSlotList[(int)Constant.EQUIP_SLOT.ES_HORSE].Item.FixedData.ModelPrefabPath;
+        modelName = hero.ItemSlotList[(int)Constant.EQUIP_SLOT.ES_HORSE].Item.FixedData.PrefabName;
         charModelPrefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(modelPatch, modelName, false);
 
         if (charModelPrefab == null)

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using PacketProtocol;
 
 /// <summary>
 /// Opens the rune equip window for the building held by the BuildingFeatureEventsNGUI two levels

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using PacketProtocol;
+using static PacketProtocol;
 
 /// <summary>
 /// Sell button that shows the amount gained as REMOVE_PRICE with a plus sign.

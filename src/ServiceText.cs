@@ -183,6 +183,13 @@ public class ServiceText
 		ASK_REMOVE_CUBIC = 701,
 		ASK_QUIT_GAME = 703,
 		BUY_FAIL_MESSAGE = 790,
+
+		HERO_COMBINE_LEVEL_RATE = 670,
+		EQUIPMENT_COMBINE_LEVEL_RATE = 671,
+		REGULAR_BACKGROUND = 672,
+		REGULAR_FILTER = 674,
+		REGULAR_PREMIUM = 676,
+		STRID_HERO_WAR_2 = 677,
 	}
 
 	public static string GetSerivceText(eTextID id, UILabel lable = null)

@@ -63,11 +63,11 @@ public class Soldier
 		{
 			UnitDefenceElemental ret = new UnitDefenceElemental();
 
-			ret.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.IMPACT] = this._fixedData.ResImpact;
-			ret.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.HOLY] = this._fixedData.ResHoly;
-			ret.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.FIRE] = this._fixedData.ResFire;
-			ret.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ICE] = this._fixedData.ResIce;
-			ret.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.LIGHTNING] = this._fixedData.ResLightning;
+			ret.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_IMPACT - 1] = this._fixedData.ResImpact;
+			ret.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_HOLY - 1] = this._fixedData.ResHoly;
+			ret.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_FIRE - 1] = this._fixedData.ResFire;
+			ret.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_FROST - 1] = this._fixedData.ResIce;
+			ret.DefenceElementalList[(int)Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_LIGHTNING - 1] = this._fixedData.ResLightning;
 
 			return ret;
 		}
@@ -214,10 +214,10 @@ public class Soldier
 				}
 			}
 
-			this._statusOrigin.HP = soldierServerData.nrgStat[(int)Constant.UNIT_STATE.HP];
-			this._statusOrigin.ATK = soldierServerData.nrgStat[(int)Constant.UNIT_STATE.ATK];
-			this._statusOrigin.DEF = soldierServerData.nrgStat[(int)Constant.UNIT_STATE.DEF];
-			this._statusOrigin.DEX = soldierServerData.nrgStat[(int)Constant.UNIT_STATE.DEX];
+			this._statusOrigin.HP = soldierServerData.nrgStat[(int)STAT_ARG.SA_HP];
+			this._statusOrigin.ATK = soldierServerData.nrgStat[(int)STAT_ARG.SA_ATK];
+			this._statusOrigin.DEF = soldierServerData.nrgStat[(int)STAT_ARG.SA_DEF];
+			this._statusOrigin.DEX = soldierServerData.nrgStat[(int)STAT_ARG.SA_DEX];
 
 			// A level of 0 or below means no bonus, so Status equals StatusOrigin.
 			if (0 < level) 
@@ -227,16 +227,16 @@ public class Soldier
 				// The table row is keyed by develop level and the value is a percentage. For
 				// example, 15 gives ×1.15, so HP 200 becomes 230, truncated toward zero.
 				float researchPercent = researchCSV.GetFloatValue (level, "SOLDIER_AMOUNT_PERCENT") * 0.01f;
-				this._status.HP = (int)(soldierServerData.nrgStat[(int)Constant.UNIT_STATE.HP] * (1 + researchPercent));
-				this._status.ATK = (int)(soldierServerData.nrgStat[(int)Constant.UNIT_STATE.ATK] * (1 + researchPercent));
-				this._status.DEF = (int)(soldierServerData.nrgStat[(int)Constant.UNIT_STATE.DEF] * (1 + researchPercent));
-				this._status.DEX = (int)(soldierServerData.nrgStat[(int)Constant.UNIT_STATE.DEX] * (1 + researchPercent));
+				this._status.HP = (int)(soldierServerData.nrgStat[(int)STAT_ARG.SA_HP] * (1 + researchPercent));
+				this._status.ATK = (int)(soldierServerData.nrgStat[(int)STAT_ARG.SA_ATK] * (1 + researchPercent));
+				this._status.DEF = (int)(soldierServerData.nrgStat[(int)STAT_ARG.SA_DEF] * (1 + researchPercent));
+				this._status.DEX = (int)(soldierServerData.nrgStat[(int)STAT_ARG.SA_DEX] * (1 + researchPercent));
 				this._liquidData.DevelopLevel = level;
 			} else {
-				this._status.HP = soldierServerData.nrgStat[(int)Constant.UNIT_STATE.HP];
-				this._status.ATK = soldierServerData.nrgStat[(int)Constant.UNIT_STATE.ATK];
-				this._status.DEF = soldierServerData.nrgStat[(int)Constant.UNIT_STATE.DEF];
-				this._status.DEX = soldierServerData.nrgStat[(int)Constant.UNIT_STATE.DEX];
+				this._status.HP = soldierServerData.nrgStat[(int)STAT_ARG.SA_HP];
+				this._status.ATK = soldierServerData.nrgStat[(int)STAT_ARG.SA_ATK];
+				this._status.DEF = soldierServerData.nrgStat[(int)STAT_ARG.SA_DEF];
+				this._status.DEX = soldierServerData.nrgStat[(int)STAT_ARG.SA_DEX];
 				this._liquidData.DevelopLevel = 0;
 			}
 

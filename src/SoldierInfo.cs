@@ -53,7 +53,7 @@ internal class SoldierInfo
 			// Shown as "/20" beside the current count.
 			_maxCountLabel.text = string.Format("/{0}", soldier.LiquidData.MaxCount);
 		}
-		if (soldier.FixedData.AttackElementalType != Constant.ELEMENTAL_TYPE.NONE)
+		if (soldier.FixedData.AttackElementalType != Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_NONE)
 		{
 			NGUITools.SetActive(_attackElementalSprite.gameObject, true);
 			_attackElementalSprite.spriteName = Constants.EnumToString<Constant.ELEMENTAL_TYPE>(soldier.FixedData.AttackElementalType);

@@ -49,7 +49,7 @@ public class SoldierInfoPopupWindow : PopupUIWindowBase
         _currentCountLabel.text = hero.Soldier.LiquidData.CurrentCount.ToString();
         _maxCountLabel.text = string.Format("/{0}", hero.Soldier.LiquidData.MaxCount);
 
-        if (hero.Soldier.FixedData.AttackElementalType != Constant.ELEMENTAL_TYPE.NONE)
+        if (hero.Soldier.FixedData.AttackElementalType != Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_NONE)
         {
             NGUITools.SetActive(_attackElementalSprite.gameObject, true);
             // The sprite name is the enum member's name, so the atlas sprites must be named after

@@ -44,7 +44,7 @@ public class SoldierInfoSubWindow : MonoBehaviour
 		_currentCountLabel.text = _hero.Soldier.LiquidData.CurrentCount.ToString();
 		_maxCountLabel.text = string.Format("/{0}", _hero.Soldier.LiquidData.MaxCount);
 		
-		if(_hero.Soldier.FixedData.AttackElementalType != Constant.ELEMENTAL_TYPE.NONE)
+		if(_hero.Soldier.FixedData.AttackElementalType != Constant.ELEMENTAL_TYPE.ELEMENTAL_TYPE_NONE)
 		{
 			NGUITools.SetActive(_attackElementalSprite.gameObject, true);
 			_attackElementalSprite.spriteName = Constants.EnumToString<Constant.ELEMENTAL_TYPE>(_hero.Soldier.FixedData.AttackElementalType);

@@ -289,7 +289,7 @@ public class SquadInfoWindow : UIWindowBase
 		    List<long> listHeroSrl = DeckManager.Instance.CurrentSelectDeck;
 
 		    // 현재 연구중인 건물을 가져온다.
-		    List<Structure> ResearchStaffList = StructureManger.Instance.GetCertainTypeList((int)eStructType.RESEARCH_STAFF);
+		    List<Structure> ResearchStaffList = StructureManger.Instance.GetCertainTypeList((int)Constant.STRUCTURE_TYPE.BUILDING_DISPLAY_STAND);
 		    // Counts RESEARCH_STAFF structures that are not upgrading. Only deck slots with an
 		    // index below this count can be filled. Example: with 2 idle structures, slots 0 and 1
 		    // can be filled, and the first empty slot at index 2 brings up

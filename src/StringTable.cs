@@ -22,6 +22,32 @@ public class StringTable : GSingleton<StringTable>
 		END,
 	}
 
+	//---------------------------
+	// 코드에서 이름으로 쓰는 문자열 ID
+	//---------------------------
+	public enum TEXT_STRING_INDEX : int
+	{
+		STRING_SHEET = 77025,			// 보상 팝업 안쪽 제목
+		RESOURCE_GET = 617,				// 보상 팝업 제목
+		COUPON_ACHIEVE = 77026,			// 쿠폰 보상
+		RESOURCE_LABEL_RT_LV = 432,
+		RESOURCE_LABEL_RT_FOOD = 606,
+		RESOURCE_LABEL_RT_GOLD = 607,
+		RESOURCE_LABEL_RT_MANASTONE = 608,
+		RESOURCE_LABEL_RT_GEM = 425,
+		RESOURCE_LABEL_RT_FIGHT_MONEY = 440,
+		RESOURCE_LABEL_RT_ENTRY_TICKET = 434,
+		MAIL_PRESENT_TYPE_MAIL_PRESENT_TYPE_RESOURCE = 438,
+		MAIL_PRESENT_TYPE_MAIL_PRESENT_TYPE_GEM = 425,
+		MAIL_PRESENT_TYPE_MAIL_PRESENT_TYPE_HERO = 438,
+		MAIL_PRESENT_TYPE_MAIL_PRESENT_TYPE_EQUIPITEM = 438,
+		MAIL_PRESENT_TYPE_MAIL_PRESENT_TYPE_PIECE = 438,
+		MAIL_PRESENT_TYPE_MAIL_PRESENT_TYPE_RUNE = 438,
+		MAIL_PRESENT_TYPE_MAIL_PRESENT_TYPE_CONSUME = 438,
+		FRIEND_MESSAGE_0 = 464,			// 친구에게 선물을 보냄
+		FRIEND_MESSAGE_2 = 466,			// 친구의 선물을 받음
+	}
+
 	public eLanguage curLanguage = eLanguage.KOR;	// 언어
 
 	private Dictionary<eLanguage, Dictionary<int, string>> m_mTranslationTable = new Dictionary<eLanguage, Dictionary<int, string>>() { };
@@ -65,6 +91,7 @@ public class StringTable : GSingleton<StringTable>
 			_OnLoadString(curLanguage, strToken, bIsLogin);
 		}
 
+		UILabel.stringLookup = id => GetString(id, !m_mTranslationTable.ContainsKey(curLanguage));
 		LoadFont(curLanguage);
 		LoadDynamicFont(curLanguage);
 	}
@@ -235,7 +262,7 @@ public class StringTable : GSingleton<StringTable>
 		return 0;
 	}
 
-	public string GetString(int uKey, bool bIsLogin)
+	public string GetString(int uKey, bool bIsLogin = false)
 	{
 		try
 		{

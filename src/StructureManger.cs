@@ -7,6 +7,16 @@ using NetworkModule;
 //다른 클래스 참조하지 마세요 사용하는 측 에서 관리 & 갱신을 신경 써줘야한다
 public class Structure
 {
+    /// <summary>
+    /// Structure types (TYPE_ID) as plain ints for GetCertainTypeList; the same ids as
+    /// Constant.STRUCTURE_TYPE.
+    /// </summary>
+    public static class BuildType
+    {
+        public const int INCOME_INN = (int)Constant.STRUCTURE_TYPE.STT_INN;
+        public const int INCOME_COMMAND_CENTER = (int)Constant.STRUCTURE_TYPE.SOLDIER_CAMP;
+    }
+
     private StructureFixedData _fixedData;
     private UnitStatus _Status;
     private int _level;

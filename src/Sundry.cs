@@ -91,7 +91,7 @@ public class Sundry : BuildingObject
 
 		List<CStructureMakedList> tmpList = new List<CStructureMakedList>();
 		
-		foreach (KeyValuePair<string, CStructureMakedList> pair in structureManager.dictStructureMakedList) 
+		foreach (KeyValuePair<long, CStructureMakedList> pair in structureManager.dictStructureMakedList) 
 		{
 			if (pair.Value.StructureSrl == _fixedData.Srl)
             {

@@ -84,7 +84,7 @@ public class Temple : BuildingObject
 		
 		List<CStructureMakedList> tmpList = new List<CStructureMakedList>();
 		
-		foreach (KeyValuePair<string, CStructureMakedList> pair in structureManager.dictStructureMakedList) 
+		foreach (KeyValuePair<long, CStructureMakedList> pair in structureManager.dictStructureMakedList) 
 		{
 			if (pair.Value.StructureSrl == _fixedData.Srl)
 				tmpList.Add (pair.Value);			

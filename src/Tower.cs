@@ -20,7 +20,7 @@ public class Tower:BuildingObject
 		_BuildingFeatures = new FeatureButton[]{FeatureButton._InfoButton,FeatureButton._UpgradeButton};
 		_MaxLevelBuildingFeatures = new FeatureButton[]{FeatureButton._InfoButton};
 		
-		if(state == Constant.eSTATE.Built)
+		if(state == BuildingState.Normal)
 		{
 			_Features = new FeatureButton[]{FeatureButton._InfoButton,FeatureButton._UpgradeButton};
 			SetBuildingButtons();

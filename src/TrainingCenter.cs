@@ -27,7 +27,7 @@ public class TrainingCenter : BuildingObject
 		_BuildingFeatures = new FeatureButton[]{FeatureButton._InfoButton,FeatureButton._UpgradeButton,FeatureButton._TrainingHeroButton};
 		_MaxLevelBuildingFeatures = new FeatureButton[]{FeatureButton._InfoButton,FeatureButton._TrainingHeroButton};
 
-		if(state == Constant.eSTATE.Built)
+		if(state == BuildingState.Normal)
 		{
 			_Features = new FeatureButton[]{FeatureButton._InfoButton,FeatureButton._UpgradeButton,FeatureButton._TrainingHeroButton};
 			SetBuildingButtons();

@@ -20,7 +20,7 @@ public class Trap : BuildingObject
 		_BuildingFeatures = new FeatureButton[]{FeatureButton._InfoButton,FeatureButton._UpgradeButton,FeatureButton._ReloadTrapButton};
 		_MaxLevelBuildingFeatures = new FeatureButton[]{FeatureButton._InfoButton,FeatureButton._ReloadTrapButton};
 		
-		if(state == Constant.eSTATE.Built)
+		if(state == BuildingState.Normal)
 		{
 			_Features = new FeatureButton[]{FeatureButton._InfoButton,FeatureButton._UpgradeButton,FeatureButton._ReloadTrapButton};
 			SetBuildingButtons();

@@ -1779,13 +1779,13 @@ public class UnitControllerManager : BaseManager
 				{
 					if (num > 0)
 					{
-						controller.SetAttackAnimSpeed(fAttackCoolSecods, prevent: false);
+						controller.SetAttackAnimSpeed(fAttackCoolSecods, false);
 					}
 					controller.SetAddSpeed(moveSpeed);
 					controller.AddBuff(skillID);
 					if (flag)
 					{
-						controller.SetSkillButtonCollide(prevent: false);
+						controller.SetSkillButtonCollide(false);
 					}
 				}
 				return;
@@ -1795,13 +1795,13 @@ public class UnitControllerManager : BaseManager
 			{
 				if (num > 0)
 				{
-					controller2.SetAttackAnimSpeed(fAttackCoolSecods, prevent: false);
+					controller2.SetAttackAnimSpeed(fAttackCoolSecods, false);
 				}
 				controller2.SetAddSpeed(moveSpeed);
 				controller2.AddBuff(skillID);
 				if (flag)
 				{
-					controller2.SetSkillButtonCollide(prevent: false);
+					controller2.SetSkillButtonCollide(false);
 				}
 			}
 		}
@@ -1829,7 +1829,7 @@ public class UnitControllerManager : BaseManager
 					{
 						if (num > 0)
 						{
-							controller3.SetAttackAnimSpeed(fAttackCoolSecods, prevent: true);
+							controller3.SetAttackAnimSpeed(fAttackCoolSecods, true);
 						}
 						controller3.SetAddSpeed(moveSpeed);
 						controller3.RemoveBuff(skillID);
@@ -1839,7 +1839,7 @@ public class UnitControllerManager : BaseManager
 						}
 						if (flag)
 						{
-							controller3.SetSkillButtonCollide(prevent: true);
+							controller3.SetSkillButtonCollide(true);
 						}
 					}
 				}
@@ -1850,7 +1850,7 @@ public class UnitControllerManager : BaseManager
 			{
 				if (num > 0)
 				{
-					controller4.SetAttackAnimSpeed(fAttackCoolSecods, prevent: true);
+					controller4.SetAttackAnimSpeed(fAttackCoolSecods, true);
 				}
 				controller4.SetAddSpeed(moveSpeed);
 				controller4.RemoveBuff(skillID);
@@ -1861,7 +1861,7 @@ public class UnitControllerManager : BaseManager
 				}
 				if (flag)
 				{
-					controller4.SetSkillButtonCollide(prevent: true);
+					controller4.SetSkillButtonCollide(true);
 				}
 			}
 		}

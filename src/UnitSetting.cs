@@ -883,7 +883,7 @@ public class UnitSetting
             // manager at spawn.
             if (!string.IsNullOrEmpty(skillChangeMissileName))
             {
-                _skillEffectManager.SkillMissileAdd(skillChangeMissileName);
+                _skillEffectManager.SkillMissileAdd(skillChangeMissileName, string.Empty, string.Empty);
             }
 
             switch (skillAnimationClipName)

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using PacketProtocol;
+using static PacketProtocol;
 
 /// <summary>
 /// Outline upgrade button that shows the next level's price and opens either the upgrade window or

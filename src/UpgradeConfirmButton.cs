@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using PacketProtocol;
+using static PacketProtocol;
 
 /// <summary>
 /// Confirm button inside the upgrade window; Init must give it the building before a click.

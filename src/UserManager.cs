@@ -30,7 +30,7 @@ public class UserManager : GSingleton<UserManager>
     /* [Summary] Client와 DB의 Time 차이값 및 따른 Client의 시간 오차를 계산하기 위한 필드 */
     public DateTime dtServerTime;
     /* [Summary] Client와 DB의 Time 차이값 및 따른 Client의 시간 오차를 계산하기 위한 필드 */
-    public double nTimeSpan = new double();
+    public float nTimeSpan = new float();
 
     //! 어떤 한쪽이 공성전에서 방어상태인지 [PVP SIEGE]
     public bool bIsDefending = false;
@@ -212,7 +212,7 @@ public class UserManager : GSingleton<UserManager>
         // a server time of 12:00:00 gives nTimeSpan 10 seconds.
         TimeSpan ts = now - dtServerTime;
         /* [Summary] Client와 DB의 Time 차이값 및 따른 Client의 시간 오차를 계산 */
-        nTimeSpan = ts.TotalSeconds;
+        nTimeSpan = (float)ts.TotalSeconds;
 
         // Any nonzero flag byte counts as true.
         byte bIsDefending_tmp = iPacket.Decode1();

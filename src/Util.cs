@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using PacketEnums = NetworkModule.PacketEnums;
-using PacketProtocol = NetworkModule.PacketProtocol;
 
 public class Util
 {
@@ -394,7 +392,7 @@ public class Util
 	//직업 
 	public static string GetStringByJob( Constant.JOB_CLASS eClass )
 	{
-		if( eClass == Constant.JOB_CLASS.JC_NONE )
+		if( eClass == Constant.JOB_CLASS.JC_WARRIOR )
 		{
 			return GSingleton< StringTable >.UniqueInstance.GetString( 40001 );
 		}

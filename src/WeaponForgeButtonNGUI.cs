@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using PacketProtocol;
 
 public class WeaponForgeButtonNGUI : MonoBehaviour
 {

@@ -18,7 +18,7 @@ public class WizardTower: BuildingObject
 		_BuildingFeatures = new FeatureButton[]{FeatureButton._InfoButton,FeatureButton._UpgradeButton,FeatureButton._CraftScrollButton};
 		_MaxLevelBuildingFeatures = new FeatureButton[]{FeatureButton._InfoButton,FeatureButton._CraftScrollButton};
 
-		if(state == Constant.eSTATE.Built)
+		if(state == BuildingState.Normal)
 		{
 			_Features = new FeatureButton[]{FeatureButton._InfoButton,FeatureButton._UpgradeButton,FeatureButton._CraftScrollButton};
 			SetBuildingButtons();

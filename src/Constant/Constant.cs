@@ -35,6 +35,15 @@ namespace Constant
 		BT_ADVENTURE_RAIDBOSS	= 7,
 
 		BT_MAX					= 8,
+
+		/// <summary>
+		/// Live PvP (dual control) before the mode is chosen; the lobby sets BT_NONE.
+		/// </summary>
+		BT_PVP					= BT_NONE,
+		/// <summary>
+		/// Slot 0 of the ranking arrays: the list over every battle type.
+		/// </summary>
+		BATTLE_TYPE_ALL			= BT_NONE,
 	}
 	public enum BATTLE_DIFFICULTY
 	{
@@ -141,6 +150,7 @@ namespace Constant
 		ACHIEVEMENT_TYPE_MAKE_SABER_TIGER					= 36,
 
 		ACHIEVEMENT_TYPE_MAX								= 37,
+		MAX													= ACHIEVEMENT_TYPE_MAX,
 	}
 
 	/// <summary>
@@ -218,6 +228,11 @@ namespace Constant
 	{
 		COMBAT_UNIT_STATE_UPDATE_DAMAGE	= 0,
 		COMBAT_UNIT_STATE_UPDATE_HEAL,
+
+		/// <summary>
+		/// The damage entry under the name PacketHandler uses; both read the same 12-byte tail.
+		/// </summary>
+		COMBAT_UNIT_STATE_UPDATE_ATTACKED	= COMBAT_UNIT_STATE_UPDATE_DAMAGE,
 	}
 	public enum COMBAT_UNIT_GROUP
 	{
@@ -226,7 +241,13 @@ namespace Constant
 		/// <summary>
 		/// CUG_MAX is 2, one past CUG_ENEMY.
 		/// </summary>
-		CUG_MAX
+		CUG_MAX,
+
+		// Other names of the two sides: the local user's side is the attacker and team 1.
+		CUG_MY							= CUG_ALLY,
+		CUG_ATTACKER					= CUG_ALLY,
+		COMBAT_UNIT_GROUP_TEAM01		= CUG_ALLY,
+		COMBAT_UNIT_GROUP_TEAM02		= CUG_ENEMY,
 	}
 	/// <summary>
 	/// Each value equals the star count, 0 to 3.
@@ -256,6 +277,11 @@ namespace Constant
 		COMBAT_ACTOR_MOVE_MODE_ATTACK,
 
 		COMBAT_ACTOR_MOVE_MODE_END,
+
+		/// <summary>
+		/// Move-and-attack; its move entries carry a second coordinate pair.
+		/// </summary>
+		CAMM_MOVE_ATTACK				= COMBAT_ACTOR_MOVE_MODE_ATTACK,
 	}
 	public enum COMBAT_ATTACK_TYPE
 	{
@@ -385,6 +411,11 @@ namespace Constant
 		ES_RING = ES_HORSE,
 		
 		ES_MAX = 4,
+
+		// range names of ItemManager: every slot from the first to the last
+		ES_2H_WEAPON = ES_WEAPON,
+		ES_ACCESSORY = ES_RING,
+		MAX = ES_MAX,
 	}
 
 	public enum EPaymentType

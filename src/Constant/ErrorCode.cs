@@ -18,6 +18,7 @@ namespace Constant
         /// reads as SUCCESS.
         /// </summary>
         SUCCESS               = 0,                      //성공
+        None = SUCCESS, NONE = SUCCESS, COMMON_SUCCESS = SUCCESS, ERR_SUCCESS = SUCCESS, EC_SUCCESS = SUCCESS,   // 성공 (패킷 핸들러별 이름)
         /// <summary>
         /// This value is separate from SUCCESS, so a test that compares only against SUCCESS treats
         /// 1 as a failure.
@@ -62,6 +63,7 @@ namespace Constant
         /// Last implicit member, 26. Values 27-99 are free before the grid block.
         /// </summary>
         NOT_EXIST_AUTHEN, //(26)
+        ANOTHER_PLATFORM_ACCESS, //(27) 다른 플랫폼에서 접속함
 		#endregion
 
 		#region Grid Error

@@ -75,5 +75,11 @@ namespace Constant
 		IT_SPAWN_OBJECT,
 		IT_CUBIC,
 		IT_CUBIC_REMOVER,
+
+		// range names of ItemManager / ConsumeItemManager: first equipment type, and the
+		// consumables IT_POTION to IT_SIEGEWEAPON
+		IT_WEAPON = IT_SWORD,
+		IT_CONSUME = IT_POTION,
+		IT_HOLY_WATER = IT_SIEGEWEAPON,
     };
 }

@@ -1,0 +1,11 @@
+/// <summary>
+/// The reward of an opened treasure, for the TREASURE_INFO popup. bShowBox plays the box opening
+/// before the reward; false shows the reward at once.
+/// </summary>
+public class TreasureReceivePopupWindowParam : UIParam
+{
+	public Constant.TREASURE_REWARD_TYPE eTreasureType;
+	public long nAmount;
+	public short nLevel;
+	public bool bShowBox = false;
+}

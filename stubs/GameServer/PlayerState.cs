@@ -1,0 +1,436 @@
+// Stand-in for the game server's player records: one player per account id, kept in memory.
+using System;
+using System.Collections.Generic;
+using NetworkModule;
+
+namespace GameServer
+{
+	public class HeroState
+	{
+		public long Srl;
+		public int ID;
+		public short Level = 1;
+		public long Exp;
+		public short[] Stat = new short[4];
+		public int SkillID;
+		public short ReinforceCount;
+		public long[] EquipItem = new long[4];
+		public byte Grade = 1;
+
+		public int SoldierID;
+		public short SoldierLevel = 1;
+		public long SoldierExp;
+		public int SoldierCount = 10;
+		public int SoldierMaxCount = 10;
+		public short[] SoldierStat = new short[4];
+		public short SoldierReinforceCount;
+
+		// CHero.Decodefrom, then CSoldier.Decodefrom
+		public void Encode(OutPacket p)
+		{
+			p.Encode8(Srl);
+			p.Encode4(ID);
+			p.Encode2(Level);
+			p.Encode8(Exp);
+			for (int i = 0; i < 4; i++)
+				p.Encode2(Stat[i]);
+			p.Encode4(SkillID);
+			p.Encode2(ReinforceCount);
+			for (int i = 0; i < 4; i++)
+				p.Encode8(EquipItem[i]);
+			p.Encode1(Grade);
+
+			p.Encode4(SoldierID);
+			p.Encode2(SoldierLevel);
+			p.Encode8(SoldierExp);
+			p.Encode4(SoldierCount);
+			p.Encode4(SoldierMaxCount);
+			for (int i = 0; i < 4; i++)
+				p.Encode2(SoldierStat[i]);
+			p.Encode2(SoldierReinforceCount);
+		}
+	}
+
+	public class ItemState
+	{
+		public long Srl;
+		public int ID;
+		public int Count = 1;
+		public short[] Stat = new short[4];
+		public short ReinforceCount;
+		public byte Grade = 1;
+		public long MakedSrl;
+		public byte CubicCount;
+		public long[] CubicSrl = new long[4];
+
+		// CInventoryItem.Decodefrom
+		public void Encode(OutPacket p)
+		{
+			p.Encode8(Srl);
+			p.Encode4(ID);
+			p.Encode4(Count);
+			for (int i = 0; i < 4; i++)
+				p.Encode2(Stat[i]);
+			p.Encode2(ReinforceCount);
+			p.Encode1(Grade);
+			p.Encode8(MakedSrl);
+			p.Encode1(CubicCount);
+			for (int i = 0; i < 4; i++)
+				p.Encode8(CubicSrl[i]);
+		}
+	}
+
+	public class StructureState
+	{
+		public long Srl;
+		public int TypeID;
+		public short Level = 1;
+		public DateTime UpgradeEnd;		// MinValue: not building
+		public DateTime EffectEnd;		// MinValue: no effect running
+		public short X;
+		public short Y;
+		public long TargetSrl;
+		public long Param;
+
+		// structure table id = TYPE_ID * 100 + level
+		public int ID { get { return TypeID * 100 + Level; } }
+
+		// CStructure.DecodeFrom
+		public void Encode(OutPacket p, DateTime now)
+		{
+			p.Encode8(Srl);
+			p.Encode4(ID);
+			p.Encode2(Level);
+			p.Encode8(RemainSeconds(UpgradeEnd, now));
+			Packets.EncodeDateTime(p, UpgradeEnd == DateTime.MinValue ? now : UpgradeEnd);
+			p.Encode8(RemainSeconds(EffectEnd, now));
+			Packets.EncodeDateTime(p, EffectEnd == DateTime.MinValue ? now : EffectEnd);
+			p.Encode2(X);
+			p.Encode2(Y);
+			p.Encode8(TargetSrl);
+			p.Encode8(Param);
+		}
+
+		static long RemainSeconds(DateTime end, DateTime now)
+		{
+			if (end <= now)
+				return 0;
+			return (long)(end - now).TotalSeconds;
+		}
+	}
+
+	public class MailState
+	{
+		public long Srl;
+		public string Message = string.Empty;
+		public int TextID;
+		public int[] TextParam = new int[2];
+		public byte PresentType;
+		public int PresentID;
+		public byte GradeRandom;
+		public byte CategoryRandom;
+
+		// MailInfo.Decodefrom
+		public void Encode(OutPacket p)
+		{
+			p.Encode8(Srl);
+			p.EncodeStr(Message);
+			p.Encode4(TextID);
+			for (int i = 0; i < TextParam.Length; i++)
+				p.Encode4(TextParam[i]);
+			p.Encode1(PresentType);
+			p.Encode4(PresentID);
+			p.Encode1(GradeRandom);
+			p.Encode1(CategoryRandom);
+		}
+	}
+
+	/// <summary>
+	/// One player's state: what IC_DBUser carries and what the replies read. Lists that the login
+	/// jobs don't fill (research, histories, friends, albums...) go out empty.
+	/// </summary>
+	public class PlayerState
+	{
+		public string AccountID;
+		public uint CSN;
+		public string Name;
+		public short Level = 1;
+		public long Exp;
+		public long Fame;
+		public long Food = 5000;
+		public long Gold = 5000;
+		public long ManaStone = 1000;
+		public long Gem = 500;
+		public byte CurrentDeck;
+		public int EntryTicketCount = 5;
+		public long FightMoney;
+		public int UnlockStageNum = 1;
+		public byte TutorialGrade;			// 0: Opening and the tutorial follow; 12: done
+		public long RankPoint;
+		public string PhotoUrl = string.Empty;
+		public string FacebookID = string.Empty;
+		public string UserCode = string.Empty;
+		public int VIPLevel;
+
+		public List<HeroState> Heroes = new List<HeroState>();
+		public long[][] Decks = new long[5][];
+		public List<ItemState> Items = new List<ItemState>();
+		public List<StructureState> Structures = new List<StructureState>();
+		public List<MailState> Mails = new List<MailState>();
+
+		public int CommuterShopID;			// 0: no commuter pass
+		public byte CommuterTotalDay;
+		public byte CommuterRemainDay;
+		public byte[] CommuterDay = new byte[25];
+
+		public byte DailyGiftIndex;
+		public byte[] DailyGiftDay = new byte[7];
+		public DateTime DailyGiftDate = DateTime.MinValue;
+
+		long _nextSrl = 1000;
+
+		public long NextSrl()
+		{
+			return ++_nextSrl;
+		}
+
+		public PlayerState(string accountID, uint csn, string name)
+		{
+			AccountID = accountID;
+			CSN = csn;
+			Name = name;
+			UserCode = "U" + csn.ToString("D8");
+			for (int i = 0; i < Decks.Length; i++)
+				Decks[i] = new long[10];
+		}
+
+		/// <summary>
+		/// What a new character starts with: a castle, a builder, a farm, a gold mine, a mana tree
+		/// and their storages, two heroes (in deck 0) and two pieces of equipment.
+		/// </summary>
+		public void SetStartingState()
+		{
+			AddStructure(28, 50, 50);	// castle
+			AddStructure(9, 44, 52);	// builder
+			AddStructure(11, 56, 44);	// farm
+			AddStructure(12, 44, 44);	// gold mine
+			AddStructure(13, 56, 56);	// mana tree
+			AddStructure(15, 60, 50);	// food storage
+			AddStructure(14, 40, 50);	// gold storage
+
+			// ids of the data tables (hero.csv with its SKILL_ID and SOLDIER_TYPE, soldier.csv, item.csv)
+			HeroState hero1 = AddHero(100001, 1010, 200201);
+			HeroState hero2 = AddHero(100002, 1020, 200501);
+			Decks[0][0] = hero1.Srl;
+			Decks[0][1] = hero2.Srl;
+
+			AddItem(10001001);
+			AddItem(10007001);
+		}
+
+		public StructureState AddStructure(int typeID, short x, short y)
+		{
+			StructureState s = new StructureState();
+			s.Srl = NextSrl();
+			s.TypeID = typeID;
+			s.X = x;
+			s.Y = y;
+			Structures.Add(s);
+			return s;
+		}
+
+		public HeroState AddHero(int id, int skillID, int soldierID)
+		{
+			HeroState h = new HeroState();
+			h.Srl = NextSrl();
+			h.ID = id;
+			h.SkillID = skillID;
+			h.SoldierID = soldierID;
+			Heroes.Add(h);
+			return h;
+		}
+
+		public ItemState AddItem(int id)
+		{
+			ItemState item = new ItemState();
+			item.Srl = NextSrl();
+			item.ID = id;
+			Items.Add(item);
+			return item;
+		}
+
+		/// <summary>
+		/// IC_DBUser body in the order of UserManager.InitFromDBUser, then the VIP level
+		/// (PacketHandler.OnDBUser).
+		/// </summary>
+		public void EncodeDBUser(OutPacket p)
+		{
+			DateTime now = DateTime.Now;
+
+			// UserInfo.Decodefrom
+			p.Encode4(CSN);
+			p.EncodeStr(Name);
+			p.Encode2(Level);
+			p.Encode8(Exp);
+			p.Encode8(Fame);
+			p.Encode8(Food);
+			p.Encode8(Gold);
+			p.Encode8(ManaStone);
+			p.Encode8(Gem);
+			p.Encode1(CurrentDeck);
+			p.Encode8((long)0);					// shield time (0: no date follows)
+			p.Encode4(EntryTicketCount);
+			p.Encode1((byte)0);					// ticket buying count
+			p.Encode1((byte)0);					// update ticket buying count
+			p.Encode8((long)0);					// update ticket timer
+			Packets.EncodeDateTime(p, now);
+			p.Encode8(FightMoney);
+			p.Encode4(UnlockStageNum);
+			p.Encode1(TutorialGrade);
+			p.Encode1((byte)0);					// send gift to friend count
+			p.Encode1((byte)0);					// send invitation message count
+			p.Encode2((short)0);				// accumulated invitations
+			p.Encode1((byte)0);					// receive coupon
+			p.EncodeStr(PhotoUrl);
+			p.Encode8(RankPoint);
+			p.Encode1((byte)0);					// view unity ad
+			p.EncodeStr(FacebookID);
+			p.EncodeStr(UserCode);
+
+			// CHeroManager.Decodefrom
+			p.Encode4(Heroes.Count);
+			foreach (HeroState h in Heroes)
+				h.Encode(p);
+
+			// CDeckManager.Decodefrom: five decks
+			for (int i = 0; i < 5; i++)
+			{
+				p.Encode1((byte)i);
+				for (int j = 0; j < 10; j++)
+					p.Encode8(Decks[i][j]);
+			}
+
+			// CInventoryManager.Decodefrom
+			p.Encode4(Items.Count);
+			foreach (ItemState item in Items)
+				item.Encode(p);
+
+			// CStructureManager.Decodefrom: structures, then making lists
+			p.Encode4(Structures.Count);
+			foreach (StructureState s in Structures)
+				s.Encode(p, now);
+			p.Encode4(0);
+
+			// CResearchManager.Decodefrom: research list, update flag
+			p.Encode4(0);
+			p.Encode1((byte)0);
+
+			p.Encode4(0);						// battle history (pre data)
+			for (int i = 0; i < 4; i++)
+				p.Encode4(0);					// pvp siege/match attack/defense histories
+
+			p.Encode1((byte)0);					// training
+			p.Encode1((byte)0);					// runes
+			p.Encode1((byte)0);					// achievements
+
+			// CDailyQuest.DecodeFrom
+			p.Encode1((byte)0);
+			p.Encode4(0);
+			p.Encode4(0);
+			p.Encode1((byte)0);
+
+			p.Encode4(0);						// hero album
+			p.Encode4(0);						// item album
+			p.Encode4(0);						// friends
+			p.Encode4(0);						// friend requests sent
+			p.Encode4(0);						// friend requests received
+			p.Encode4(0);						// pvp control match history
+
+			Packets.EncodeDateTime(p, now);		// server time
+			p.Encode1((byte)0);					// defending
+			p.Encode1((byte)0);					// targetted
+			p.Encode1((byte)0);					// defending battle type
+			p.Encode4(0);						// battle map id
+			p.Encode4(0);						// trap charge counts
+
+			p.Encode4(VIPLevel);
+		}
+	}
+
+	/// <summary>
+	/// All players, by account id. Every method locks, since each connection runs on its own thread.
+	/// </summary>
+	public class PlayerStore
+	{
+		readonly object _lock = new object();
+		readonly Dictionary<string, PlayerState> _players = new Dictionary<string, PlayerState>();
+		readonly Dictionary<string, uint> _csnByAccount = new Dictionary<string, uint>();
+		uint _nextCsn = 100000;
+
+		public object SyncRoot { get { return _lock; } }
+
+		public PlayerState Find(string accountID)
+		{
+			lock (_lock)
+			{
+				PlayerState p;
+				_players.TryGetValue(accountID, out p);
+				return p;
+			}
+		}
+
+		public PlayerState FindByCSN(uint csn)
+		{
+			lock (_lock)
+			{
+				foreach (PlayerState p in _players.Values)
+				{
+					if (p.CSN == csn)
+						return p;
+				}
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// The CSN stays the same for one account id, from the first login on.
+		/// </summary>
+		public uint GetCSN(string accountID)
+		{
+			lock (_lock)
+			{
+				uint csn;
+				if (!_csnByAccount.TryGetValue(accountID, out csn))
+				{
+					csn = ++_nextCsn;
+					_csnByAccount.Add(accountID, csn);
+				}
+				return csn;
+			}
+		}
+
+		public bool IsNameUsed(string name)
+		{
+			lock (_lock)
+			{
+				foreach (PlayerState p in _players.Values)
+				{
+					if (string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase))
+						return true;
+				}
+				return false;
+			}
+		}
+
+		public PlayerState Create(string accountID, string name)
+		{
+			lock (_lock)
+			{
+				PlayerState p = new PlayerState(accountID, GetCSN(accountID), name);
+				p.SetStartingState();
+				_players[accountID] = p;
+				return p;
+			}
+		}
+	}
+}
