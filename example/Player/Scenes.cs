@@ -10,25 +10,26 @@ public static class Scenes
 	static readonly Dictionary<string, string[]> Table = new Dictionary<string, string[]>
 	{
 		{ "GameStartScene",    new[] { "GameStartSceneMain" } },
-		{ "Splash",            new[] { "SplashMain" } },
-		{ "1_Login",           new[] { "UIManager", "Login" } },
+		{ "Splash",            new[] { "SplashMain", "SplashWiring" } },
+		{ "1_Login",           new[] { "UIManager", "Login", "LoginWiring" } },
 		{ "2_CreateCharacter", new[] { "UIManager", "CreateCharacter" } },
 		{ "Opening",           new[] { "OpeningMain" } },
 		{ "LoadingScene",      new[] { "LoadingSceneMain" } },
-		{ "TerritoryManage01", new[] { "UIManager", "BuildControl", "BasicUI", "TerritoryManageUIController" } },
-		{ "territory01",       new[] { "TerritoryLoadScene" } },
+		{ "TerritoryManage01", new[] { "UIManager", "BuildControl", "BasicUI", "TerritoryManageUIController", "TerritoryLoadScene", "TerritoryWiring" } },
+		{ "territory01",       new string[0] },
 	};
 
 	// Registers every scene with the scripts the build holds; a script not yet built is reported.
 	public static void RegisterAll()
 	{
 		var game = typeof(ClassSingleton<>).Assembly;
+		var host = typeof(SceneWiring).Assembly;
 		foreach (var scene in Table)
 		{
 			var types = new List<Type>();
 			foreach (string name in scene.Value)
 			{
-				Type t = game.GetType(name);
+				Type t = game.GetType(name) ?? host.GetType(name);
 				if (t == null)
 					Console.Error.WriteLine("[Player] scene " + scene.Key + ": script " + name + " is not in the build");
 				else

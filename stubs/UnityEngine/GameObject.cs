@@ -10,6 +10,8 @@ namespace UnityEngine
 		[NonSerialized] internal Transform m_Transform;
 		[NonSerialized] internal bool m_ActiveSelf = true;
 		[NonSerialized] internal bool m_IsAsset;
+		// a blank placeholder for missing art: it answers GetComponent with a blank component of the asked type
+		[NonSerialized] internal bool m_IsBlank;
 		[NonSerialized] internal bool m_InScene;
 		[NonSerialized] internal bool m_DontDestroyOnLoad;
 		[NonSerialized] string m_Tag = "Untagged";
@@ -143,6 +145,13 @@ namespace UnityEngine
 				Component c = m_Components[i];
 				if (!c.m_Destroyed && type.IsInstanceOfType(c))
 					return c;
+			}
+			if (m_IsBlank && !m_Destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
+			{
+				Component blank = AddComponentSilently(type);
+				Placeholders.Fill(blank);
+				World.ComponentAdded(blank);
+				return blank;
 			}
 			return null;
 		}

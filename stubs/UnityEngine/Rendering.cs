@@ -138,7 +138,7 @@ namespace UnityEngine
 	{
 		Dictionary<string, object> m_Properties = new Dictionary<string, object>();
 
-		public Material() { }
+		public Material() { shader = Shader.Find(string.Empty); }
 
 		public Material(Shader shader)
 		{

@@ -130,6 +130,7 @@ namespace UnityEngine
 		static GameObject LoadPrefab(string shortName)
 		{
 			GameObject go = new GameObject(shortName, true);
+			go.m_IsBlank = true;
 			Type script = FindScriptType(shortName);
 			if (script != null)
 			{

@@ -93,6 +93,7 @@ namespace UnityEngine
 			dst.tag = src.tag;
 			dst.layer = src.layer;
 			dst.isStatic = src.isStatic;
+			dst.m_IsBlank = src.m_IsBlank;
 			map[src] = dst;
 			foreach (Component c in src.m_Components)
 			{
@@ -274,7 +275,10 @@ namespace UnityEngine
 				{
 					if (!Cloner.IsSerializedField(f) || f.IsDefined(typeof(HideInInspector), false))
 						continue;
-					if (f.GetValue(target) != null)
+					object current = f.GetValue(target);
+					if (current is Array)
+						FillElements((Array)current, f, holder, depth, chain);
+					if (current != null)
 						continue;
 					object value = Make(f, holder, depth, chain);
 					if (value != null)
@@ -284,9 +288,22 @@ namespace UnityEngine
 			chain.RemoveAt(chain.Count - 1);
 		}
 
+		// an array the script sizes itself (new T[7]) comes from the asset with that many entries
+		static void FillElements(Array array, FieldInfo f, GameObject holder, int depth, List<Type> chain)
+		{
+			Type et = array.GetType().GetElementType();
+			for (int i = 0; i < array.Length; i++)
+				if (array.GetValue(i) == null)
+					array.SetValue(Make(et, f.Name + i, holder, depth, chain), i);
+		}
+
 		static object Make(FieldInfo f, GameObject holder, int depth, List<Type> chain)
 		{
-			Type ft = f.FieldType;
+			return Make(f.FieldType, f.Name, holder, depth, chain);
+		}
+
+		static object Make(Type ft, string name, GameObject holder, int depth, List<Type> chain)
+		{
 			if (ft == typeof(string))
 				return "";
 			if (ft.IsArray)
@@ -294,7 +311,11 @@ namespace UnityEngine
 			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
 				return Activator.CreateInstance(ft);
 			if (ft == typeof(GameObject))
-				return NewChild(holder, f.Name);
+			{
+				GameObject blank = NewChild(holder, name);
+				blank.m_IsBlank = true;
+				return blank;
+			}
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
 				if (ft.IsAbstract || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour) || ft.ContainsGenericParameters)
@@ -305,7 +326,7 @@ namespace UnityEngine
 							return existing;
 				if (depth >= MaxDepth || chain.Contains(ft))
 					return null;
-				GameObject child = NewChild(holder, f.Name);
+				GameObject child = NewChild(holder, name);
 				Component c = child.AddComponentSilently(ft);
 				if (c != null && !(c is Transform))
 					Fill(c, child, depth + 1, chain);

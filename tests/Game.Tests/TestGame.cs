@@ -1,0 +1,61 @@
+extern alias server;
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using StandInServer = server::GameServer.Server;
+using StandInWeb = server::GameServer.WebServer;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// One game for the whole test run, as on a device: the stand-in server runs beside it, the Player's
+// scene table builds the scenes, and a test goes back to the start the way the game itself does.
+public static class TestGame
+{
+	public const string Notice = "2~First notice.~Second notice.";
+	public static StandInServer Server;
+	public static StandInWeb Web;
+	static bool s_Started;
+
+	public static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+	public static void EnsureServer()
+	{
+		if (Server != null)
+			return;
+		EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Server = new StandInServer(6251, 0);
+		Server.Start();
+		Web = new StandInWeb(80, Notice);
+		Web.Start();
+		OptionManager.LogServerUrl = "http://127.0.0.1";
+		Scenes.RegisterAll();
+	}
+
+	// Runs frames until the condition holds; fails the test with the scene it stopped in.
+	public static void RunUntil(Func<bool> done, float seconds, string what)
+	{
+		if (!EngineHost.RunUntil(done, seconds))
+			Assert.Fail("timed out waiting for " + what + " (scene " + Scene + ")");
+	}
+
+	// From the first scene (or back to it, as after a disconnect) to the touch-to-play screen.
+	public static void ToLoginScreen()
+	{
+		EnsureServer();
+		if (!s_Started)
+		{
+			s_Started = true;
+			SceneManager.LoadScene("GameStartScene");
+		}
+		else
+			MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.ChangeStartScene();
+		RunUntil(() => Scene == "1_Login" && MonoSingleton<AssetController>.UniqueInstance.IsAllAssetDownOK(), 60, "the login screen");
+	}
+
+	public static T Find<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+}
