@@ -316,7 +316,7 @@ public class BattleTutorial : MonoBehaviour {
 					movedCnt++;
 			}
 			
-			// The phase advances only once no hero is ON_BATTLE.
+			// The phase advances only once no hero is still Idle.
 			if(movedCnt == 0){
 				_dialog.Hide();
 				SetDisableAlpha(1.0f);

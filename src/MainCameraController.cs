@@ -154,7 +154,7 @@ public class MainCameraController : MonoBehaviour
         _minHeight = 20f;
         // Zoom-out cap sits 0.1 below the reference camera, e.g. copy camera at y=50 gives 49.9.
         _maxHeight = _copyCamera.transform.position.y - 0.1f;
-        // Adventure modes apply only under MATCHING or HEROWAR starts; they pan along Z only,
+        // Adventure modes apply only under SUPPRESSION or HEROWAR starts; they pan along Z only,
         // between the CameraField collider's bounds.
         if (ClassSingleton<BattleInfoManager>.Instance.BattleStartType == BattleStartType.SUPPRESSION ||
             ClassSingleton<BattleInfoManager>.Instance.BattleStartType == BattleStartType.HEROWAR)

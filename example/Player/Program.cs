@@ -1,5 +1,6 @@
 // The Player: starts the game from GameStartScene and runs its frames in real time, as Unity's
-// player would. Usage: dotnet run --project example/Player [-- seconds]
+// player would. The console's Enter is the device's Return key (on the title screen: log in), and
+// "esc" is its back key. Usage: dotnet run --project example/Player [-- seconds]
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -12,22 +13,31 @@ public static class Program
 	{
 		double limit = args.Length > 0 ? double.Parse(args[0]) : double.MaxValue;
 		Scenes.RegisterAll();
+		EngineHost.SceneBuilt += name => Console.WriteLine("[Player] scene " + name);
 		SceneManager.LoadScene("GameStartScene");
 
-		const float frame = 1f / 30f;
+		Thread keys = new Thread(ReadKeys);
+		keys.IsBackground = true;
+		keys.Start();
+
+		// one FixedUpdate a frame, as the game's fixed step is 0.02 s
+		const float frame = 1f / 50f;
 		var clock = Stopwatch.StartNew();
-		string scene = null;
 		while (clock.Elapsed.TotalSeconds < limit)
 		{
 			double start = clock.Elapsed.TotalSeconds;
 			EngineHost.Frame(frame);
-			string now = SceneManager.GetActiveScene().name;
-			if (now != scene)
-				Console.WriteLine("[Player] scene " + (scene = now));
 			int wait = (int)((start + frame - clock.Elapsed.TotalSeconds) * 1000);
 			if (wait > 0)
 				Thread.Sleep(wait);
 		}
 		return 0;
+	}
+
+	static void ReadKeys()
+	{
+		string line;
+		while ((line = Console.ReadLine()) != null)
+			EngineHost.PressKey(line.Trim() == "esc" ? KeyCode.Escape : KeyCode.Return);
 	}
 }

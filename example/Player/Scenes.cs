@@ -11,12 +11,15 @@ public static class Scenes
 	{
 		{ "GameStartScene",    new[] { "GameStartSceneMain" } },
 		{ "Splash",            new[] { "SplashMain", "SplashWiring" } },
-		{ "1_Login",           new[] { "UIManager", "Login", "LoginWiring" } },
+		{ "1_Login",           new[] { "UIManager", "Login", "LoginWiring", "NoticeWiring", "NetworkCheckerWiring" } },
 		{ "2_CreateCharacter", new[] { "UIManager", "CreateCharacter" } },
-		{ "Opening",           new[] { "OpeningMain" } },
+		{ "Opening",           new[] { "OpeningMain", "OpeningWiring" } },
 		{ "LoadingScene",      new[] { "LoadingSceneMain" } },
-		{ "TerritoryManage01", new[] { "UIManager", "BuildControl", "BasicUI", "TerritoryManageUIController", "TerritoryLoadScene", "TerritoryWiring" } },
+		{ "TerritoryManage01", new[] { "UIManager", "BuildControl", "BasicUI", "TerritoryManageUIController", "TerritoryLoadScene", "VillageController", "TerritoryTutorial", "TerritoryWiring", "ChattingWindowController", "SocialWiring", "HeroWiring", "ItemWiring" } },
 		{ "territory01",       new string[0] },
+		{ "BattleScene",       new[] { "UIManager", "BattleMapPreLoader", "BattleSceneWiring" } },
+		{ "BattleTypeChoice",  new[] { "UIManager", "BattleTypeChoiceWindow" } },
+		{ "BattleQuest",       new[] { "UIManager", "BattleQuestWindow", "BattleQuestWiring" } },
 	};
 
 	// Registers every scene with the scripts the build holds; a script not yet built is reported.

@@ -14,7 +14,7 @@ namespace GameServer
 {
 	public delegate void RequestHandler(ClientSession session, InPacket packet);
 
-	public class Server
+	public partial class Server
 	{
 		static readonly object s_logLock = new object();
 
@@ -54,7 +54,21 @@ namespace GameServer
 			Handlers[CI.CI_MailListRequest] = OnMailList;
 			Handlers[CI.CI_CommuterCheckRequest] = OnCommuterCheck;
 			Handlers[CI.CI_DailyGiftCheckRequest] = OnDailyGiftCheck;
+			RegisterStart();
+			RegisterTerritory();
+			RegisterHeroes();
+			RegisterItems();
+			RegisterBattle();
+			RegisterSocial();
 		}
+
+		// each area's requests, in a file of its own (Server.<Area>.cs)
+		partial void RegisterStart();
+		partial void RegisterTerritory();
+		partial void RegisterHeroes();
+		partial void RegisterItems();
+		partial void RegisterBattle();
+		partial void RegisterSocial();
 
 		public void Start()
 		{

@@ -82,9 +82,20 @@ namespace UnityEngine
 			}
 			foreach (GameObject go in roots)
 				Cloner.ActivateNew(go);
+			if (SceneBuilt != null)
+				SceneBuilt(sceneName);
 		}
 
-		// one whole frame: pending scene loads, Start, FixedUpdate(s), Update, coroutines, LateUpdate, end-of-frame coroutines, destroys
+		// one whole frame: pending scene loads, Start, FixedUpdate(s), Update, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, destroys
+		// raised when a scene (single or additive) has been built, for the host to show
+		public static event Action<string> SceneBuilt;
+
+		// a key press the player makes (the console's Enter for Return); down during the next frame
+		public static void PressKey(KeyCode key)
+		{
+			Input.Press(key);
+		}
+
 		public static void Frame(float deltaTime)
 		{
 			if (s_InFrame)
@@ -94,6 +105,7 @@ namespace UnityEngine
 			try
 			{
 				Application.FlushLogs();
+				Input.BeginFrame();
 				SceneManager.ProcessPendingLoads();
 				Scheduler.StartQueued();
 
@@ -125,6 +137,7 @@ namespace UnityEngine
 				Scheduler.RunInvokes();
 				Scheduler.RunNormal();
 				World.RunMessage("LateUpdate");
+				World.RunMessage("OnGUI");
 				Scheduler.RunEndOfFrame();
 				World.ProcessDestroys();
 			}

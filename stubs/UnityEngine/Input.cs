@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine: Input (no touches, no keys down, mouse at zero: tests call the click methods directly).
+// Stand-in for the Unity engine: Input (no touches, mouse at zero: tests call the click methods directly; keys the host presses are down for one frame).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public enum TouchPhase
@@ -59,8 +61,23 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
-		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		// keys the host pressed are down for one frame
+		static readonly List<KeyCode> s_Pressed = new List<KeyCode>();
+		static List<KeyCode> s_Down = new List<KeyCode>();
+
+		internal static void Press(KeyCode key) { lock (s_Pressed) s_Pressed.Add(key); }
+
+		internal static void BeginFrame()
+		{
+			lock (s_Pressed)
+			{
+				s_Down = new List<KeyCode>(s_Pressed);
+				s_Pressed.Clear();
+			}
+		}
+
+		public static bool GetKey(KeyCode key) { return s_Down.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetKey(string name) { return false; }
 		public static bool GetKeyDown(string name) { return false; }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -19,5 +21,170 @@ public class StartTests
 		Assert.Equal(1, ClassSingleton<BuildingManger>.Instance.GetTypeCount((int)Constant.STRUCTURE_TYPE.CASTLE));
 		Assert.Equal(1, ClassSingleton<BuildingManger>.Instance.GetTypeCount((int)Constant.STRUCTURE_TYPE.TYPE_FARM));
 		Assert.Equal("Returning", GSingleton<UserManager>.UniqueInstance.UserInfo.StrGameName);
+	}
+}
+
+// J2: a new account gets "user does not exist", names its character, sees the opening, and reaches the territory.
+public class NewPlayerStartTests
+{
+	// the device gets an account id the server has never seen (the keychain holds the game's id)
+	static string UseFreshAccount()
+	{
+		string id = "new-" + Guid.NewGuid().ToString("N");
+		KeyChainBinding.SetKeyChainData("kingdomslayerkey", id);
+		return id;
+	}
+
+	static void RestoreAccount(string id)
+	{
+		KeyChainBinding.SetKeyChainData("kingdomslayerkey", id);
+	}
+
+	static UILabel NameInput()
+	{
+		return TestGame.Find<CreateCharacter>().transform.Find("_nameInputLabel").GetComponent<UILabel>();
+	}
+
+	static void ToCreateCharacter()
+	{
+		TestGame.Find<Login>().ClickPressTouch();
+		TestGame.RunUntil(() => TestGame.Scene == "2_CreateCharacter" && TestGame.Find<CreateCharacter>() != null, 30, "the create character scene");
+	}
+
+	[Fact]
+	public void NewPlayerNamesACharacterWatchesTheOpeningAndReachesTheTerritory()
+	{
+		TestGame.ToLoginScreen();
+		string oldID = Util.GetUniqueID();
+		string id = UseFreshAccount();
+		try
+		{
+			ToCreateCharacter();
+			NameInput().text = "Newcomer";
+			TestGame.Find<CreateCharacter>().ClickCreateCharacterBtn();
+
+			TestGame.RunUntil(() => TestGame.Scene == "Opening" && TestGame.Find<OpeningMain>() != null, 30, "the opening");
+			Assert.Equal("Newcomer", TestGame.Server.Players.Find(id).Name);
+			// a tap moves on to the second caption; the other captions play out, then the territory loads
+			TestGame.Find<OpeningMain>().ClickScreen();
+			TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory");
+
+			Assert.Equal("Newcomer", GSingleton<UserManager>.UniqueInstance.UserInfo.StrGameName);
+			Assert.Equal(1, ClassSingleton<BuildingManger>.Instance.GetTypeCount((int)Constant.STRUCTURE_TYPE.CASTLE));
+		}
+		finally
+		{
+			RestoreAccount(oldID);
+		}
+	}
+
+	[Fact]
+	public void ANameWithASpaceIsRefused()
+	{
+		TestGame.ToLoginScreen();
+		string oldID = Util.GetUniqueID();
+		string id = UseFreshAccount();
+		try
+		{
+			ToCreateCharacter();
+			NameInput().text = "New comer";
+			TestGame.Find<CreateCharacter>().ClickCreateCharacterBtn();
+			TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 5, "the message popup");
+
+			MessagePopupWindow popup = TestGame.Find<MessagePopupWindow>();
+			Assert.Equal(ServiceText.GetSerivceText(ServiceText.eTextID.DO_NOT_EMPTY_STRING), popup.transform.Find("_textLabel").GetComponent<UILabel>().text);
+			Assert.Equal(string.Empty, NameInput().text);
+			EngineHost.RunUntil(() => false, 1);
+			Assert.Null(TestGame.Server.Players.Find(id));
+			Assert.Equal("2_CreateCharacter", TestGame.Scene);
+		}
+		finally
+		{
+			RestoreAccount(oldID);
+		}
+	}
+}
+
+// J3: the notices on the notice server are shown in the title's notice window before the touch to start.
+public class NoticeStartTests
+{
+	[Fact]
+	public void TheTitleShowsTheServersNoticesThenTheTouchToStart()
+	{
+		TestGame.EnsureServer();
+		string served = TestGame.Web.Notice;
+		// the window shows a list of more than two notices, once per notice version
+		TestGame.Web.Notice = "3~First notice.~Second notice.~Third notice.";
+		PlayerPrefs.DeleteKey("notice_ver");
+		try
+		{
+			TestGame.ToLoginScreen();
+			Login login = TestGame.Find<Login>();
+			NoticeWindow window = login.transform.Find("_noticeWindow").GetComponent<NoticeWindow>();
+			TestGame.RunUntil(() => PlayerPrefs.GetString("notice_ver") == "3", 10, "the notice window");
+
+			Assert.True(window.gameObject.activeSelf);
+			List<string> shown = new List<string>();
+			foreach (NoticeListItem row in window.GetComponentsInChildren<NoticeListItem>(true))
+			{
+				if (row.gameObject.activeSelf)
+					shown.Add(row._labelNotice.text);
+			}
+			Assert.Equal(new[] { "First notice.", "Second notice.", "Third notice." }, shown);
+
+			GameObject touch = login.transform.Find("_loginWidget").gameObject;
+			Assert.False(touch.activeSelf);
+			window.ClickClosed();
+			Assert.True(touch.activeSelf);
+		}
+		finally
+		{
+			TestGame.Web.Notice = served;
+		}
+	}
+}
+
+// J4: the connection upkeep in the territory, and the way back to the start when the server goes away.
+public class UpkeepStartTests
+{
+	[Fact]
+	public void PingsAndNetworkChecksAreAnswered()
+	{
+		TestGame.ToTerritory();
+		int pings = TestGame.Server.PingCount;
+		int checks = TestGame.Server.NetworkCheckResponseCount;
+
+		TestGame.Server.CheckAll();
+		// twelve seconds: a ping every five, each answered at once
+		EngineHost.RunUntil(() => false, 12);
+
+		Assert.True(TestGame.Server.PingCount >= pings + 2, "pings sent: " + (TestGame.Server.PingCount - pings));
+		Assert.Equal(checks + 1, TestGame.Server.NetworkCheckResponseCount);
+		// the slow-connection warning stays hidden
+		Assert.False(MonoSingleton<NetworkChecker>.UniqueInstance._objOnOff.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void WhenTheServerGoesAwayThePopupTakesTheGameBackToTheStart()
+	{
+		TestGame.ToTerritory();
+		string lost = GSingleton<StringTable>.UniqueInstance.GetString(1004, false);
+
+		TestGame.Server.DropAll();
+		MessagePopupWindow popup = null;
+		TestGame.RunUntil(() => (popup = PopupSaying(lost)) != null, 10, "the disconnect popup");
+
+		popup.ClickConfirmBtn();
+		TestGame.RunUntil(() => TestGame.Scene == "GameStartScene", 5, "the start scene");
+	}
+
+	static MessagePopupWindow PopupSaying(string text)
+	{
+		foreach (MessagePopupWindow popup in UnityEngine.Object.FindObjectsOfType<MessagePopupWindow>())
+		{
+			if (popup.transform.Find("_textLabel").GetComponent<UILabel>().text == text)
+				return popup;
+		}
+		return null;
 	}
 }

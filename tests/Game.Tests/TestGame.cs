@@ -51,11 +51,37 @@ public static class TestGame
 		}
 		else
 			MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.ChangeStartScene();
-		RunUntil(() => Scene == "1_Login" && MonoSingleton<AssetController>.UniqueInstance.IsAllAssetDownOK(), 60, "the login screen");
+		// the asset flag stays up from the last start; the tables are loaded anew once the title is up
+		RunUntil(() => Scene == "1_Login" && MonoSingleton<AssetController>.UniqueInstance.IsAllAssetDownOK() && MonoSingleton<DlcManager>.UniqueInstance.bAllCompleted, 60, "the login screen");
+	}
+
+	// A returning player (tutorial done) touches to start and waits in the territory until it is built.
+	public static void ToTerritory()
+	{
+		ToLoginScreen();
+		string id = Util.GetUniqueID();
+		if (Server.Players.Find(id) == null)
+			Server.Players.Create(id, "Returning").TutorialGrade = 12;
+		Find<Login>().ClickPressTouch();
+		RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && Find<LoadingSceneMain>() == null, 60, "the territory");
 	}
 
 	public static T Find<T>() where T : UnityEngine.Object
 	{
 		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	// A fresh returning player (the starting state, tutorial done, changed by setup) touches to
+	// start and waits in the territory: the state the heroes tests start from.
+	public static server::GameServer.PlayerState ToFreshTerritory(Action<server::GameServer.PlayerState> setup)
+	{
+		ToLoginScreen();
+		server::GameServer.PlayerState player = Server.Players.Create(Util.GetUniqueID(), "Returning");
+		player.TutorialGrade = 12;
+		if (setup != null)
+			setup(player);
+		Find<Login>().ClickPressTouch();
+		RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && Find<LoadingSceneMain>() == null, 60, "the territory");
+		return player;
 	}
 }
