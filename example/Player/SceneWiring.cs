@@ -1,5 +1,6 @@
 // What a scene asset holds besides its main scripts: the tween callbacks and the references that
 // NGUI's inspector links to the scripts. Each wired scene gets one of these after its main scripts.
+using System.Reflection;
 using UnityEngine;
 
 public abstract class SceneWiring : MonoBehaviour
@@ -53,13 +54,142 @@ public class LoginWiring : SceneWiring
 	}
 }
 
-// The territory's loader starts the BuildControl of the same scene.
+// The territory's loader starts the BuildControl of the same scene, which the scene names
+// "BuildController"; the build menu's panel holds a button per category (1..6).
 public class TerritoryWiring : SceneWiring
 {
+	const int Categories = 6;
+	const int NoticeLines = 3;
+
 	void Awake()
 	{
 		TerritoryLoadScene loader = FindObjectOfType<TerritoryLoadScene>();
 		Destroy(loader._BuildController);
 		loader._BuildController = FindObjectOfType<BuildControl>().gameObject;
+		loader._BuildController.name = "BuildController";
+		// nothing is picked when the scene starts
+		loader._BuildController.GetComponent<BuildControl>().IndicatorObject = null;
+
+		// BasicUI's templates (copied per building) and its building panels, as the scene holds them
+		BasicUI basic = FindObjectOfType<BasicUI>();
+		GameObject templates = new GameObject("Templates");
+		templates.SetActive(false);
+		templates.transform.parent = basic.transform;
+		basic._OperationBar = Template<UISprite>("OperationBar", templates.transform, typeof(OperationBar), typeof(UIProgressBar));
+		basic._HarvestIcon = Template<UISprite>("HarvestIcon", templates.transform, typeof(HarvestIconNGUI), typeof(UIButton));
+		basic._MakingIcon = Template<UISprite>("MakingIcon", templates.transform, typeof(MakingIconNGUI));
+		basic._NoticeIcon = Template<UISprite>("NoticeIcon", templates.transform, typeof(NoticeIcon), typeof(FollowIcon));
+		SetField(basic, "_riseText", Template<RiseText>("RiseText", templates.transform));
+		SetField(basic._ExpBar, "_addExp", FromPrefab<UILabel>("FadeAwayText", basic._ExpBar.transform));
+		NoticeTextBox notices = (NoticeTextBox)typeof(BasicUI).GetField("_noticeTextBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(basic);
+		UILabel[] noticeLabels = new UILabel[NoticeLines];
+		for (int i = 0; i < NoticeLines; i++)
+			noticeLabels[i] = FromPrefab<UILabel>("FadeAwayText", notices.transform);
+		SetField(notices, "NoticeLables", noticeLabels);
+		basic._BuildingInfoPanel = FromPrefab<UIWidget>("BuildingInfoPanelNGUI", basic.transform);
+		basic._BuildingFeaturePanel = FromPrefab<UIWidget>("BuildingFeatureEventsNGUI", basic.transform);
+		BuildingFeatureEventsNGUI features = basic._BuildingFeaturePanel.GetComponent<BuildingFeatureEventsNGUI>();
+		features._buttons = new GameObject[FeatureButtons.Length];
+		for (int i = 0; i < FeatureButtons.Length; i++)
+			features._buttons[i] = FromPrefab<Transform>(FeatureButtons[i], templates.transform).gameObject;
+		TerritoryPrefabs.Fill();
+		TerritoryPrefabs.Models();
+
+		// the tutorial's dialogue box and panel sit on the tutorial's object
+		TerritoryTutorial tutorial = FindObjectOfType<TerritoryTutorial>();
+		if (tutorial != null)
+		{
+			tutorial.gameObject.AddComponent<UIPanel>();
+			TutorialDialog dialog = tutorial.gameObject.AddComponent<TutorialDialog>();
+			SetField(dialog, "_defaultMaid", FromPrefab<UITexture>("_defaultMaid", tutorial.transform));
+			SetField(dialog, "_secondMaid", FromPrefab<UITexture>("_secondMaid", tutorial.transform));
+			SetField(dialog, "_dialogueSprite", FromPrefab<UISprite>("_dialogueSprite", tutorial.transform));
+			SetField(dialog, "_skipButton", FromPrefab<UILabel>("_skipButton", tutorial.transform));
+			SetField(dialog, "_dialogueText", FromPrefab<UILabel>("_dialogueText", tutorial.transform));
+		}
+	}
+
+	// the feature panel's button prefabs, in the order of FeatureButton
+	static readonly string[] FeatureButtons =
+	{
+		"InfoButtonNGUI", "UpgradeButtonNGUI", "HarvestButtonNGUI", "RemoveButtonNGUI", "DeckEditButtonNGUI",
+		"RecruitButtonNGUI", "RecruitSoldierButtonNGUI", "PostionCraftButtonNGUI", "WeaponForgeButtonNGUI",
+		"ArmorForgeButtonNGUI", "GoodsStoreButtonNGUI", "CraftSiegeButtonNGUI", "CraftScrollButtonNGUI",
+		"BoostBuildButtonNGUI", "BoostItemMakeButton", "BuildingCancelButtonNGUI", "OpenResearchWindowButton",
+		"TrainigHeroButton", "ReinforceHeroButton", "CompositeHeroButton", "TranscendHeroButton",
+		"ReinforceEquipButton", "CompositeEquipButton", "TranscendEquipButton", "RuneEquipButton",
+		"BlueprintAssembleButton", "SellBuildingButton", "OpenBoxButton", "ReloadTrapButton",
+		"ReloadAllTrapButton", "ChargeShieldButton",
+	};
+
+	// a template the scene holds: an object with these scripts only, their parts blank children
+	static T Template<T>(string name, Transform parent, params System.Type[] scripts) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		T main = go.AddComponent<T>();
+		foreach (System.Type script in scripts)
+			go.AddComponent(script);
+		foreach (Component c in go.GetComponents<Component>())
+		{
+			if (c is Transform || c.GetType().Assembly != typeof(BasicUI).Assembly)
+				continue;
+			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+			{
+				bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+				if (!serialized || f.GetValue(c) != null)
+					continue;
+				if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+					f.SetValue(c, FromPrefab<Transform>(f.Name, go.transform).GetComponent(f.FieldType));
+				else if (f.FieldType == typeof(GameObject))
+					f.SetValue(c, FromPrefab<Transform>(f.Name, go.transform).gameObject);
+			}
+		}
+		return main;
+	}
+
+	// a copy of a prefab (its script and blank parts) under the parent
+	static T FromPrefab<T>(string prefab, Transform parent) where T : Component
+	{
+		GameObject go = (GameObject)Instantiate(Resources.Load("Prefabs/UI/" + prefab, typeof(GameObject)), parent);
+		return go.GetComponent<T>();
+	}
+
+	// a build menu opened from its prefab gets its category buttons
+	void Update()
+	{
+		BuildingWindow window = FindObjectOfType<BuildingWindow>();
+		if (window == null)
+			return;
+		Transform panel = window.transform.Find("_CategroyPanel");
+		if (panel == null || panel.GetComponentInChildren<BuildingCategoryButtonNGUI>(true) != null)
+			return;
+		for (int i = 1; i <= Categories; i++)
+		{
+			GameObject button = new GameObject("Category" + i);
+			button.SetActive(false);
+			button.transform.parent = panel;
+			BuildingCategoryButtonNGUI category = button.AddComponent<BuildingCategoryButtonNGUI>();
+			category._categoryID = i;
+			SetField(category, "_parentUI", window);
+			SetField(category, "newBuildingCount", new GameObject("newBuildingCount").AddComponent<UILabel>());
+			button.SetActive(true);
+		}
+
+		// the list's build button shows its price with one of four sprites (food, gold, mana stone, gem)
+		GameObject template = (GameObject)Instantiate(Resources.Load("Prefabs/UI/BuildButtonNGUI", typeof(GameObject)), window.transform);
+		UISprite[] priceTypes = new UISprite[4];
+		for (int i = 0; i < priceTypes.Length; i++)
+		{
+			priceTypes[i] = new GameObject("_PriceType" + i).AddComponent<UISprite>();
+			priceTypes[i].transform.parent = template.transform;
+		}
+		template.GetComponent<BuildButtonNGUI>()._PriceType = priceTypes;
+		SetField(window, "_BuildButton", template);
+	}
+
+	static void SetField(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}
 }

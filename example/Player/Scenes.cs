@@ -17,9 +17,10 @@ public static class Scenes
 		{ "LoadingScene",      new[] { "LoadingSceneMain" } },
 		{ "TerritoryManage01", new[] { "UIManager", "BuildControl", "BasicUI", "TerritoryManageUIController", "TerritoryLoadScene", "VillageController", "TerritoryTutorial", "TerritoryWiring", "ChattingWindowController", "SocialWiring", "HeroWiring", "ItemWiring" } },
 		{ "territory01",       new string[0] },
-		{ "BattleScene",       new[] { "UIManager", "BattleMapPreLoader", "BattleSceneWiring" } },
-		{ "BattleTypeChoice",  new[] { "UIManager", "BattleTypeChoiceWindow" } },
+		{ "BattleScene",       new[] { "UIManager", "BattleMapPreLoader", "BattleSceneWiring", "BattleInfoWiring" } },
+		{ "BattleTypeChoice",  new[] { "UIManager", "BattleTypeChoiceWindow", "BattleTypeChoiceWiring" } },
 		{ "BattleQuest",       new[] { "UIManager", "BattleQuestWindow", "BattleQuestWiring" } },
+		{ "battlemap01",       new[] { "UIManager", "BattleMapWiring" } },
 	};
 
 	// Registers every scene with the scripts the build holds; a script not yet built is reported.

@@ -89,8 +89,9 @@ namespace GameServer
 		public DateTime EffectEnd;		// MinValue: no effect running
 		public short X;
 		public short Y;
-		public long TargetSrl;
+		public long TargetSrl;				// under construction: the builder's hut; a builder's hut: what it builds
 		public long Param;
+		public byte ChargeCount;			// a trap's (or the shield's) charges
 
 		// structure table id = TYPE_ID * 100 + level
 		public int ID { get { return TypeID * 100 + Level; } }
@@ -129,6 +130,7 @@ namespace GameServer
 		public int PresentID;
 		public byte GradeRandom;
 		public byte CategoryRandom;
+		public long Amount;				// resource, exp or key gifts: the amount given (Server.Social.cs)
 
 		// MailInfo.Decodefrom
 		public void Encode(OutPacket p)
@@ -177,6 +179,21 @@ namespace GameServer
 		public List<ItemState> Items = new List<ItemState>();
 		public List<StructureState> Structures = new List<StructureState>();
 		public List<MailState> Mails = new List<MailState>();
+		public List<BattleHistoryState> BattleHistories = new List<BattleHistoryState>();	// PvE battles fought (Server.Battle.cs)
+		public List<PVPHistoryState> PVPMatchAttacks = new List<PVPHistoryState>();	// PvP match attacks (Server.Battle.cs)
+		public List<PVPHistoryState> PVPMatchDefenses = new List<PVPHistoryState>();	// PvP matches against this player (Server.Battle.cs)
+		public int TicketBuyingCount;		// battle keys bought today
+		public byte ViewUnityAd;			// ads watched today (Server.Social.cs)
+		public DateTime ShieldEnd = DateTime.MinValue;	// MinValue: no shield (Server.Social.cs)
+		public List<string> UsedCoupons = new List<string>();	// coupon codes taken (Server.Social.cs)
+		public List<AchievementState> Achievements = new List<AchievementState>();	// (Server.Social.cs)
+		public List<MakedState> Maked = new List<MakedState>();		// making queues of the buildings (Server.Items.cs)
+		public int ResearchID;				// the research running (0: none) and its end (Server.Items.cs)
+		public DateTime ResearchEnd;
+		public Dictionary<long, long[]> Runes = new Dictionary<long, long[]>();	// rune srls in each structure's three slots (Server.Items.cs)
+		public List<TrainingState> Trainings = new List<TrainingState>();	// heroes in training (Server.Heroes.cs)
+		public List<int> HeroAlbum = new List<int>();		// hero ids in the pictorial book (Server.Heroes.cs)
+		public List<int> ItemAlbum = new List<int>();		// item ids in the pictorial book (Server.Heroes.cs)
 
 		public int CommuterShopID;			// 0: no commuter pass
 		public byte CommuterTotalDay;
@@ -206,7 +223,7 @@ namespace GameServer
 
 		/// <summary>
 		/// What a new character starts with: a castle, a builder, a farm, a gold mine, a mana tree
-		/// and their storages, two heroes (in deck 0) and two pieces of equipment.
+		/// and their storages, the workshops of the item jobs, two heroes (in deck 0) and two pieces of equipment.
 		/// </summary>
 		public void SetStartingState()
 		{
@@ -217,6 +234,13 @@ namespace GameServer
 			AddStructure(13, 56, 56);	// mana tree
 			AddStructure(15, 60, 50);	// food storage
 			AddStructure(14, 40, 50);	// gold storage
+			AddStructure(17, 36, 36);	// smithy
+			AddStructure(22, 64, 36);	// temple
+			AddStructure(25, 36, 64);	// dwarf village
+			AddStructure(8, 64, 64);	// magic tower
+			AddStructure(27, 50, 34);	// barrack
+			AddStructure(20, 50, 66);	// academy
+			AddStructure(26, 30, 50);	// command center
 
 			// ids of the data tables (hero.csv with its SKILL_ID and SOLDIER_TYPE, soldier.csv, item.csv)
 			HeroState hero1 = AddHero(100001, 1010, 200201);
@@ -259,15 +283,9 @@ namespace GameServer
 			return item;
 		}
 
-		/// <summary>
-		/// IC_DBUser body in the order of UserManager.InitFromDBUser, then the VIP level
-		/// (PacketHandler.OnDBUser).
-		/// </summary>
-		public void EncodeDBUser(OutPacket p)
+		// UserInfo.Decodefrom (the login and a visit)
+		public void EncodeUserInfo(OutPacket p, DateTime now)
 		{
-			DateTime now = DateTime.Now;
-
-			// UserInfo.Decodefrom
 			p.Encode4(CSN);
 			p.EncodeStr(Name);
 			p.Encode2(Level);
@@ -278,9 +296,12 @@ namespace GameServer
 			p.Encode8(ManaStone);
 			p.Encode8(Gem);
 			p.Encode1(CurrentDeck);
-			p.Encode8((long)0);					// shield time (0: no date follows)
+			long shield = ShieldEnd > now ? (long)(ShieldEnd - now).TotalSeconds : 0;
+			p.Encode8(shield);					// shield time (0: no date follows)
+			if (shield != 0)
+				Packets.EncodeDateTime(p, ShieldEnd);
 			p.Encode4(EntryTicketCount);
-			p.Encode1((byte)0);					// ticket buying count
+			p.Encode1((byte)TicketBuyingCount);	// ticket buying count
 			p.Encode1((byte)0);					// update ticket buying count
 			p.Encode8((long)0);					// update ticket timer
 			Packets.EncodeDateTime(p, now);
@@ -293,9 +314,31 @@ namespace GameServer
 			p.Encode1((byte)0);					// receive coupon
 			p.EncodeStr(PhotoUrl);
 			p.Encode8(RankPoint);
-			p.Encode1((byte)0);					// view unity ad
+			p.Encode1(ViewUnityAd);				// view unity ad
 			p.EncodeStr(FacebookID);
 			p.EncodeStr(UserCode);
+		}
+
+		// CStructureManager.Decodefrom: structures, then making lists (the login and a visit)
+		public void EncodeStructures(OutPacket p, DateTime now)
+		{
+			p.Encode4(Structures.Count);
+			foreach (StructureState s in Structures)
+				s.Encode(p, now);
+			p.Encode4(Maked.Count);
+			foreach (MakedState m in Maked)
+				m.Encode(p, now);
+		}
+
+		/// <summary>
+		/// IC_DBUser body in the order of UserManager.InitFromDBUser, then the VIP level
+		/// (PacketHandler.OnDBUser).
+		/// </summary>
+		public void EncodeDBUser(OutPacket p)
+		{
+			DateTime now = DateTime.Now;
+
+			EncodeUserInfo(p, now);
 
 			// CHeroManager.Decodefrom
 			p.Encode4(Heroes.Count);
@@ -315,21 +358,27 @@ namespace GameServer
 			foreach (ItemState item in Items)
 				item.Encode(p);
 
-			// CStructureManager.Decodefrom: structures, then making lists
-			p.Encode4(Structures.Count);
-			foreach (StructureState s in Structures)
-				s.Encode(p, now);
-			p.Encode4(0);
+			EncodeStructures(p, now);
 
 			// CResearchManager.Decodefrom: research list, update flag
 			p.Encode4(0);
 			p.Encode1((byte)0);
 
-			p.Encode4(0);						// battle history (pre data)
-			for (int i = 0; i < 4; i++)
-				p.Encode4(0);					// pvp siege/match attack/defense histories
+			p.Encode4(BattleHistories.Count);	// battle history (pre data)
+			foreach (BattleHistoryState h in BattleHistories)
+				h.EncodePreData(p);
+			p.Encode4(0);						// pvp siege attack history
+			p.Encode4(0);						// pvp siege defense history
+			p.Encode4(PVPMatchAttacks.Count);	// pvp match attack history
+			foreach (PVPHistoryState h in PVPMatchAttacks)
+				h.Encode(p);
+			p.Encode4(PVPMatchDefenses.Count);	// pvp match defense history
+			foreach (PVPHistoryState h in PVPMatchDefenses)
+				h.Encode(p);
 
-			p.Encode1((byte)0);					// training
+			p.Encode1((byte)Trainings.Count);	// training
+			foreach (TrainingState t in Trainings)
+				t.Encode(p, now);
 			p.Encode1((byte)0);					// runes
 			p.Encode1((byte)0);					// achievements
 
@@ -339,8 +388,15 @@ namespace GameServer
 			p.Encode4(0);
 			p.Encode1((byte)0);
 
-			p.Encode4(0);						// hero album
-			p.Encode4(0);						// item album
+			p.Encode4(HeroAlbum.Count);		// hero album: id, max level count
+			foreach (int id in HeroAlbum)
+			{
+				p.Encode4(id);
+				p.Encode4(0);
+			}
+			p.Encode4(ItemAlbum.Count);		// item album: id
+			foreach (int id in ItemAlbum)
+				p.Encode4(id);
 			p.Encode4(0);						// friends
 			p.Encode4(0);						// friend requests sent
 			p.Encode4(0);						// friend requests received
@@ -351,7 +407,21 @@ namespace GameServer
 			p.Encode1((byte)0);					// targetted
 			p.Encode1((byte)0);					// defending battle type
 			p.Encode4(0);						// battle map id
-			p.Encode4(0);						// trap charge counts
+			int charged = 0;					// trap charge counts
+			foreach (StructureState s in Structures)
+			{
+				if (s.ChargeCount > 0)
+					charged++;
+			}
+			p.Encode4(charged);
+			foreach (StructureState s in Structures)
+			{
+				if (s.ChargeCount > 0)
+				{
+					p.Encode8(s.Srl);
+					p.Encode1(s.ChargeCount);
+				}
+			}
 
 			p.Encode4(VIPLevel);
 		}
@@ -406,6 +476,63 @@ namespace GameServer
 					_csnByAccount.Add(accountID, csn);
 				}
 				return csn;
+			}
+		}
+
+		public List<PlayerState> All()
+		{
+			lock (_lock)
+			{
+				return new List<PlayerState>(_players.Values);
+			}
+		}
+
+		/// <summary>
+		/// A deleted account (CI_DropOutRequest): its next login finds no character.
+		/// </summary>
+		public void Remove(string accountID)
+		{
+			lock (_lock)
+			{
+				_players.Remove(accountID);
+			}
+		}
+
+		/// <summary>
+		/// Links a device's account id to an existing player (CI_ConnectDeviceRequest).
+		/// </summary>
+		public void Bind(string accountID, PlayerState player)
+		{
+			lock (_lock)
+			{
+				_players[accountID] = player;
+				_csnByAccount[accountID] = player.CSN;
+			}
+		}
+
+		public PlayerState FindByFacebookID(string facebookID)
+		{
+			lock (_lock)
+			{
+				foreach (PlayerState p in _players.Values)
+				{
+					if (p.FacebookID == facebookID)
+						return p;
+				}
+				return null;
+			}
+		}
+
+		public PlayerState FindByUserCode(string userCode)
+		{
+			lock (_lock)
+			{
+				foreach (PlayerState p in _players.Values)
+				{
+					if (p.UserCode == userCode)
+						return p;
+				}
+				return null;
 			}
 		}
 

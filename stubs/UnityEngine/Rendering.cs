@@ -258,7 +258,12 @@ namespace UnityEngine
 
 		public Material[] sharedMaterials
 		{
-			get { return (Material[])m_SharedMaterials.Clone(); }
+			get
+			{
+				if (m_SharedMaterials.Length == 0)
+					m_SharedMaterials = new Material[] { new Material() };
+				return (Material[])m_SharedMaterials.Clone();
+			}
 			set { m_SharedMaterials = value != null ? (Material[])value.Clone() : new Material[0]; m_Instanced = false; }
 		}
 
@@ -268,7 +273,12 @@ namespace UnityEngine
 			get
 			{
 				if (m_SharedMaterials.Length == 0)
+				{
 					m_SharedMaterials = new Material[] { new Material() };
+					// missing art: a placeholder's material carries a blank texture
+					if (gameObject != null && gameObject.m_IsBlank)
+						m_SharedMaterials[0].mainTexture = new Texture2D();
+				}
 				Instance();
 				return m_SharedMaterials[0];
 			}
@@ -277,7 +287,13 @@ namespace UnityEngine
 
 		public Material[] materials
 		{
-			get { Instance(); return (Material[])m_SharedMaterials.Clone(); }
+			get
+			{
+				if (m_SharedMaterials.Length == 0)
+					m_SharedMaterials = new Material[] { new Material() };
+				Instance();
+				return (Material[])m_SharedMaterials.Clone();
+			}
 			set { sharedMaterials = value; }
 		}
 

@@ -1,0 +1,128 @@
+// What the battle scenes' assets hold besides their main scripts: the lists the inspector fills.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+// The quest panel of "BattleQuest" holds one choice button per quest the server can offer.
+public class BattleQuestWiring : SceneWiring
+{
+	const int QuestButtons = 4;
+
+	void Awake()
+	{
+		BattleQuestWindow main = FindObjectOfType<BattleQuestWindow>();
+		QuestInfoSubWindow quest = Part<QuestInfoSubWindow>(main, "_questInfoSubWindow");
+		List<QuestChoiceBtn> buttons = new List<QuestChoiceBtn>();
+		for (int i = 0; i < QuestButtons; i++)
+		{
+			QuestChoiceBtn prefab = (QuestChoiceBtn)Resources.Load("Prefabs/UI/QuestChoiceBtn", typeof(QuestChoiceBtn));
+			buttons.Add(Instantiate(prefab, quest.transform));
+		}
+		typeof(QuestInfoSubWindow).GetField("_questChoiceBtnList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(quest, buttons);
+	}
+}
+
+// The shield label of "BattleTypeChoice" counts the shield time down with its TimerText.
+public class BattleTypeChoiceWiring : SceneWiring
+{
+	void Awake()
+	{
+		BattleTypeChoiceWindow main = FindObjectOfType<BattleTypeChoiceWindow>();
+		UILabel shield = Part<UILabel>(main, "_shieldLabel");
+		shield.gameObject.AddComponent<TimerText>()._timeLabel = shield;
+	}
+}
+
+// The battle scene's info root also binds the start windows of a quest stage and of a pvp match.
+public class BattleInfoWiring : SceneWiring
+{
+	void Awake()
+	{
+		BattleMapPreLoader loader = FindObjectOfType<BattleMapPreLoader>();
+		BattleInfoUIRoot root = Part<BattleInfoUIRoot>(loader, "_battleInfoUIRoot");
+		Dictionary<UIWindow, BattleInfoWindow> table = (Dictionary<UIWindow, BattleInfoWindow>)typeof(BattleInfoUIRoot).GetField("_battleInfoWindowPrefabTable", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root);
+		BattleInfoAdvMeleeWindow melee = (BattleInfoAdvMeleeWindow)Resources.Load("Prefabs/UI/BattleInfoAdvMeleeWindow", typeof(BattleInfoAdvMeleeWindow));
+		typeof(BattleInfoWindow).GetField("_id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(melee, UIWindow.BATTLE_INFO_ADV_MELEE);
+		table[UIWindow.BATTLE_INFO_ADV_MELEE] = melee;
+		BattleInfoPvPDualWindow dual = (BattleInfoPvPDualWindow)Resources.Load("Prefabs/UI/BattleInfoPvPDualWindow", typeof(BattleInfoPvPDualWindow));
+		typeof(BattleInfoWindow).GetField("_id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dual, UIWindow.BATTLE_INFO_PVP_DUAL);
+		table[UIWindow.BATTLE_INFO_PVP_DUAL] = dual;
+		BattleUIPrefab();
+	}
+
+	// the children BattleUI finds by path in its prefab, with the parts they carry
+	static readonly object[] BattleUIParts =
+	{
+		"SkillPanel", null, "HUDObject", null,
+		"HUDObject/TimeBackgroundSprite/TimeLabel", typeof(UILabel),
+		"HUDObject/TimeBackgroundSprite/Star1OnSprite", typeof(UISprite),
+		"HUDObject/TimeBackgroundSprite/Star2OnSprite", typeof(UISprite),
+		"HUDObject/TimeBackgroundSprite/Star3OnSprite", typeof(UISprite),
+		"HUDObject/RedHealthSprite", typeof(UIProgressBar),
+		"HUDObject/BlueHealthSprite", typeof(UIProgressBar),
+		"HUDObject/RedHealthSprite/NameLabel", typeof(UILabel),
+		"HUDObject/BlueHealthSprite/NameLabel", typeof(UILabel),
+		"HUDObject/MapTitleBackgroundSprite/MapTitleLabel", typeof(UILabel),
+		"GiveUpButton", typeof(UIButton),
+		"ReadyTexture", typeof(UITexture),
+		"StartTexture", typeof(UITexture),
+		"ResultSprite", typeof(BattleResult),
+		"PopupSprite", typeof(BattlePopup),
+		"DisconnectPopupSprite", typeof(BattlePopup),
+		"WhiteEffectSprite", typeof(UISprite),
+		"WhiteEffectSprite", typeof(TweenAlpha),
+		"RightResourcePanel", typeof(RightReourcePanel),
+		"LeftResourcePanel", typeof(LeftResourcePanel),
+		"BlueSkillFrameTexture", typeof(UISprite),
+		"RedSkillFrameTexture", typeof(UISprite),
+		"Label_ClickText", typeof(UILabel),
+	};
+
+	static void BattleUIPrefab()
+	{
+		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/UI", "BattleUI", false);
+		if (prefab.transform.Find("HUDObject") != null)
+			return;
+		for (int i = 0; i < BattleUIParts.Length; i += 2)
+			AddPart(prefab, (string)BattleUIParts[i], (System.Type)BattleUIParts[i + 1]);
+		for (int i = 1; i <= 5; i++)
+		{
+			AddPart(prefab, "SkillPanel/SkillFrame" + i, typeof(SkillPortraitButton));
+			AddPart(prefab, "ChangePortraitPanel/Panel_Portrait/OpenChange/ChangePortrait" + i, typeof(SkillPortraitButton));
+		}
+	}
+
+	// a child at the path (made as needed); the last one comes from the part's prefab, filled as the asset fills it
+	static void AddPart(GameObject root, string path, System.Type part)
+	{
+		string[] names = path.Split('/');
+		Transform at = root.transform;
+		for (int i = 0; i < names.Length; i++)
+		{
+			Transform child = at.Find(names[i]);
+			if (child == null)
+			{
+				if (i == names.Length - 1 && part != null)
+					child = Instantiate(((Component)Resources.Load("Prefabs/UI/" + part.Name, part)).gameObject, at).transform;
+				else
+					child = new GameObject().transform;
+				child.name = names[i];
+				child.parent = at;
+			}
+			at = child;
+		}
+		if (part != null && at.GetComponent(part) == null)
+			at.gameObject.AddComponent(part);
+	}
+}
+
+// A battle map scene (DATA_battle_map SCENE) holds the main camera the battle looks through (and, as every scene, a UIManager).
+public class BattleMapWiring : SceneWiring
+{
+	void Awake()
+	{
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+	}
+}

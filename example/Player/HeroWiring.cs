@@ -1,0 +1,204 @@
+// What the territory's village and the hero windows' prefabs hold for the hero jobs.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+// The village of the territory holds the stands the hero windows put models on: two in the elf
+// village (base, material), ten for the deck and two for the soldier preferment (now, next).
+// The hero windows' prefabs: their white-out tweens call the window back when the screen is
+// covered and when it clears again.
+public class HeroWiring : SceneWiring
+{
+	void Awake()
+	{
+		VillageController village = FindObjectOfType<VillageController>();
+		Stands(village, "_heroPositionList", 2);
+		Stands(village, "_deckHeroPositionList", 10);
+		Stands(village, "_soldierPositionList", 2);
+		Shadows(1, "Prefabs/Character/HeroArmor");
+		Shadows(3, "Prefabs/Character/Horse");
+		TrainingGround();
+
+		WhiteOut("HeroEnchantWindow");
+		WhiteOut("HeroTranscendWindow");
+		WhiteOut("HeroMixWindow");
+		Slots("HeroEnchantWindow", "_heroEnchantPanel");
+		Slots("HeroTranscendWindow", "_heroEnchantPanel");
+		Slots("HeroMixWindow", "_heroMixPanel");
+
+		// the hero inventory's grade filter: All, then E to SS
+		GameObject inventory = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "HeroInventoryWindow");
+		HeroInventoryWindow inventoryMain = inventory.GetComponent<HeroInventoryWindow>();
+		Row<UIToggle>(inventoryMain, "_toggleGrade", 8);
+		Row<UILabel>(inventoryMain, "_labelGrade", 8);
+
+		// the squad info (its own window, and the one inside the hero inventory): five defence
+		// types and four item slots
+		GameObject squad = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "SquadInfoWindow");
+		SquadInfo(squad.GetComponent<SquadInfoWindow>());
+		SquadInfoWindow inner = Get<SquadInfoWindow>(inventoryMain, "_objectHeroInfo");
+		SquadInfo(inner);
+		// the inventory's squad info holds its own item and soldier sub windows, whole
+		object control = Get<object>(inner, "_basicInfoControl");
+		Whole<EquipItemSubWindow>(inner, control, "_equipItemSubWindow");
+		Whole<SoldierInfoSubWindow>(inner, control, "_soldierInfoSubWindow");
+		foreach (SquadInfoWindow s in new[] { inner, squad.GetComponent<SquadInfoWindow>() })
+		{
+			// the item shown in the equip sub window lists up to four stats
+			EquipItemSlot slot = Get<EquipItemSlot>(Get<EquipItemSubWindow>(Get<object>(s, "_basicInfoControl"), "_equipItemSubWindow"), "_currentEquipItemSlot");
+			Parts(slot, slot, "_statLabelList", 4);
+		}
+
+		// the two-line message popup: a label and a fade for each line
+		MessageLinePopupWindow line = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "MessageLinePopupWindow").GetComponent<MessageLinePopupWindow>();
+		Parts(line, line, "_textLabelList", 2);
+		Parts(line, line, "_textTweenList", 2);
+	}
+
+	static void Whole<T>(Component window, object owner, string field) where T : Component
+	{
+		T current = Get<T>(owner, field);
+		if (current != null && current.name == field + " (whole)")
+			return;
+		T part = Resources.Load<T>(Constants.PREFABS_UI_PATH + "/" + window.GetType().Name + window.GetInstanceID() + "/" + field);
+		part.name = field + " (whole)";
+		part.transform.parent = window.transform;
+		owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, part);
+	}
+
+	static void SquadInfo(SquadInfoWindow squad)
+	{
+		Parts(squad, Get<object>(squad, "_heroInfoLeftPanel"), "_defenceTypeList", 5);
+		Parts(squad, Get<object>(squad, "_heroInfoLeftPanel"), "_defenceTypeValueList", 5);
+		Parts(squad, Get<object>(squad, "_heroInfoRightTopPanel"), "_itemSlotBtnList", 4);
+	}
+
+	static T Get<T>(object owner, string field) where T : class
+	{
+		return owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner) as T;
+	}
+
+	// a list of UI parts the inspector filled: count children of the window, each from its prefab
+	static void Parts(Component window, object owner, string field, int count)
+	{
+		FieldInfo f = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+		System.Collections.IList list = (System.Collections.IList)f.GetValue(owner);
+		if (list == null)
+		{
+			list = (System.Collections.IList)System.Activator.CreateInstance(f.FieldType);
+			f.SetValue(owner, list);
+		}
+		System.Type part = f.FieldType.GetGenericArguments()[0];
+		for (int i = list.Count; i < count; i++)
+		{
+			Component c = (Component)Resources.Load(Constants.PREFABS_UI_PATH + "/" + window.GetType().Name + window.GetInstanceID() + "/" + field + i, part);
+			c.transform.parent = window.transform;
+			list.Add(c);
+		}
+	}
+
+	static void Row<T>(MonoBehaviour main, string field, int count) where T : Component
+	{
+		FieldInfo f = main.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+		T[] row = (T[])f.GetValue(main);
+		if (row != null && row.Length >= count)
+			return;
+		row = new T[count];
+		for (int i = 0; i < count; i++)
+		{
+			row[i] = Resources.Load<T>(Constants.PREFABS_UI_PATH + "/" + main.GetType().Name + "/" + field + i);
+			row[i].transform.parent = main.transform;
+		}
+		f.SetValue(main, row);
+	}
+
+	// The input panel shows a hero info and a name tag for each slot (base, material).
+	static void Slots(string window, string panelField)
+	{
+		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window);
+		MonoBehaviour main = (MonoBehaviour)prefab.GetComponent(window);
+		object panel = main.GetType().GetField(panelField, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(main);
+		foreach (FieldInfo f in panel.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+		{
+			if (!f.FieldType.IsGenericType || f.FieldType.GetGenericTypeDefinition() != typeof(List<>))
+				continue;
+			System.Type part = f.FieldType.GetGenericArguments()[0];
+			if (!typeof(Component).IsAssignableFrom(part))
+				continue;
+			System.Collections.IList list = (System.Collections.IList)f.GetValue(panel);
+			if (list == null)
+			{
+				list = (System.Collections.IList)System.Activator.CreateInstance(f.FieldType);
+				f.SetValue(panel, list);
+			}
+			for (int i = list.Count; i < 2; i++)
+			{
+				Component c = (Component)Resources.Load(Constants.PREFABS_UI_PATH + "/" + window + "/" + part.Name + i, part);
+				c.transform.parent = prefab.transform;
+				list.Add(c);
+			}
+		}
+	}
+
+	static void WhiteOut(string window)
+	{
+		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window);
+		MonoBehaviour main = (MonoBehaviour)prefab.GetComponent(window);
+		TweenAlpha fadeIn = Get<TweenAlpha>(main, "_whiteOutFadeInEffect");
+		if (fadeIn.onFinished.Count > 0)
+			return;
+		Then(fadeIn, main, "OnFinishWhiteOutFadeInEffect", false);
+		Then(Get<TweenAlpha>(main, "_whiteOutFadeOutEffect"), main, "OnFinishWhiteOutFadeOutEffect", false);
+	}
+
+	// A hero's body (armour) and horse models carry a "Shadow" child the squad info hides.
+	static void Shadows(int slotType, string path)
+	{
+		CSVData items = ClassSingleton<CSVDataManager>.Instance.GetData("item");
+		foreach (int id in items.GetRowWithGroup("SLOT_TYPE", slotType).Keys)
+		{
+			GameObject model = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(path, items.GetStringValue(id, "ITEM_PREFAB"), false);
+			if (model == null || model.transform.Find("Shadow") != null)
+				continue;
+			Child(model, path + "/" + model.name, "Shadow");
+		}
+	}
+
+	// The training center's model holds the stands of the master and of the hero in training.
+	static void TrainingGround()
+	{
+		CSVData structures = ClassSingleton<CSVDataManager>.Instance.GetData("structure");
+		foreach (int id in structures.GetRowWithGroup("TYPE_ID", (int)Constant.STRUCTURE_TYPE.TRAINING_CENTER).Keys)
+		{
+			string model = structures.GetStringValue(id, "MODELING_PREFAB");
+			foreach (string name in new[] { model, model + "_0" })
+			{
+				GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("ArtAsset/building/territory01/prefab", name, false);
+				if (prefab == null || prefab.transform.Find("position_hero") != null)
+					continue;
+				Child(prefab, "ArtAsset/building/territory01/prefab/" + name, "position_hero");
+				Child(prefab, "ArtAsset/building/territory01/prefab/" + name, "position_solder10");
+			}
+		}
+	}
+
+	// a named child object of a model asset
+	static void Child(GameObject model, string path, string name)
+	{
+		GameObject child = Resources.Load<GameObject>(path + "/" + name);
+		child.name = name;
+		child.transform.parent = model.transform;
+	}
+
+	static void Stands(VillageController village, string field, int count)
+	{
+		List<GameObject> stands = Get<List<GameObject>>(village, field);
+		for (int i = stands.Count; i < count; i++)
+		{
+			GameObject stand = new GameObject(field + i);
+			stand.transform.parent = village.transform;
+			stands.Add(stand);
+		}
+	}
+
+}

@@ -1,0 +1,52 @@
+// What the territory scene and the social windows' prefabs hold besides their scripts: the chat
+// panel's name, the tab buttons and rows of the mailbox window.
+using UnityEngine;
+
+// The territory's chat panel and shield timer; the battle history window's tab buttons and its mail tab's page of
+// MailItem rows (MailController.pList); the rows of the achievement window's in-progress list.
+public class SocialWiring : SceneWiring
+{
+	const int MailRowsPerPage = 5;
+	const int AchievementRows = 4;
+
+	void Awake()
+	{
+		// the chat panel of the territory, found by name when a chat line arrives (UserManager.InsertChatData)
+		FindObjectOfType<ChattingWindowController>().name = "Panel_Chatting";
+		// the shield's time left counts down on its label (BasicUI.SetShiledTime)
+		UILabel shield = Part<UILabel>(FindObjectOfType<BasicUI>(), "_ShieldTime");
+		shield.gameObject.AddComponent<TimerText>()._timeLabel = shield;
+
+		GameObject achievements = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "AchievementWindow");
+		GameObject processing = achievements.transform.Find("_achievementProcessingList").gameObject;
+		if (processing.transform.childCount == 0)
+		{
+			for (int i = 0; i < AchievementRows; i++)
+				Part<AchievementProcessingListItem>(processing, "AchievementProcessingListItem" + i);
+		}
+
+		GameObject window = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "PvPBattleHistoryWindow");
+		MailController mail = window.transform.Find("_mailController").GetComponent<MailController>();
+		if (mail.pList.Count > 0)
+			return;
+		// the four tab buttons (mail, territory, duel, controlled duel): a panel and a highlight each
+		PvPBattleHistoryWindow history = window.GetComponent<PvPBattleHistoryWindow>();
+		history._panelTabButton = new UIPanel[4];
+		history._spriteTabButton = new UISprite[4];
+		for (int i = 0; i < 4; i++)
+		{
+			history._panelTabButton[i] = Part<UIPanel>(window, "_panelTabButton" + i);
+			history._spriteTabButton[i] = Part<UISprite>(history._panelTabButton[i].gameObject, "_spriteTabButton" + i);
+		}
+		for (int i = 0; i < MailRowsPerPage; i++)
+			mail.pList.Add(Part<MailItem>(mail.gameObject, "MailItem" + i));
+	}
+
+	// a part of a prefab: a child object carrying the component, as the prefab asset holds it
+	static T Part<T>(GameObject prefab, string name) where T : Component
+	{
+		T part = Resources.Load<T>(Constants.PREFABS_UI_PATH + "/" + prefab.name + "/" + name);
+		part.transform.parent = prefab.transform;
+		return part;
+	}
+}

@@ -1,0 +1,645 @@
+// Stand-in for the game server's battle part: quests, battle history, rankings and battle keys.
+using System;
+using System.Collections.Generic;
+using NetworkModule;
+using Constant;
+using CI = PacketProtocol.ECLIENTINTER;
+using IC = PacketProtocol.EINTERCLIENT;
+
+namespace GameServer
+{
+	/// <summary>
+	/// One PvE battle the player fought: DecodePreData in the login, DecodeFrom on request.
+	/// </summary>
+	public class BattleHistoryState
+	{
+		public long Srl;
+		public int BattleType = 3;			// BT_ADVENTURE_MELEE
+		public int TitleID = 1;
+		public byte StageIndex;
+		public byte MaxStage = 1;
+		public byte StarCount = 3;
+		public DateTime ClearTime = DateTime.Now;
+		public int RewardType = 2;			// BRT_GOLD
+		public long RewardAmount = 100;
+
+		// CBattleHistory.DecodePreData
+		public void EncodePreData(OutPacket p)
+		{
+			p.Encode8(Srl);
+			p.Encode4(BattleType);
+		}
+
+		// CBattleHistory.DecodeFrom
+		public void Encode(OutPacket p)
+		{
+			p.Encode8(Srl);
+			p.Encode4(TitleID);
+			p.Encode4(0);					// title params
+			p.Encode4(0);
+			p.Encode4(1);					// npc name
+			p.Encode4(1);					// npc rank
+			p.Encode4(1);					// field type
+			p.Encode4(1);					// field name
+			p.Encode4(100001);				// hero
+			p.Encode4(200201);				// soldier
+			p.Encode1(StageIndex);
+			p.Encode1(MaxStage);
+			p.Encode1((byte)1);				// difficulty
+			p.Encode1(StarCount);
+			p.Encode4(BattleType);
+			p.Encode8((long)0);
+			Packets.EncodeDateTime(p, ClearTime);
+			p.Encode4(RewardType);
+			p.Encode8(RewardAmount);
+			p.Encode4(0);
+			p.Encode8((long)0);
+			for (int i = 1; i < Server.ResourceTypeCount; i++)
+				p.Encode8((long)0);			// stolen food, gold, mana stone
+		}
+	}
+
+	/// <summary>
+	/// One PvP match record (CBattlePVPMatchHistoryInfo.DecodeFrom).
+	/// </summary>
+	public class PVPHistoryState
+	{
+		public long Srl;
+		public uint AttackerCSN;
+		public uint DefenderCSN;
+		public string AttackerName = string.Empty;
+		public string DefenderName = string.Empty;
+		public bool AttackerWin;
+		public byte Stars;
+		public DateTime ClearTime = DateTime.Now;
+		public byte Revenge;
+		public bool DefenderChecked = true;	// false: the defender has not seen it yet (the alarm at entry)
+
+		public void Encode(OutPacket p)
+		{
+			p.Encode8(Srl);
+			p.Encode4(AttackerCSN);
+			p.Encode4(DefenderCSN);
+			p.EncodeStr(AttackerName);
+			p.EncodeStr(DefenderName);
+			p.Encode2((short)1);
+			p.Encode2((short)1);
+			p.Encode8((long)0);
+			p.Encode8((long)0);
+			p.Encode2((short)(AttackerWin ? 10 : -10));
+			p.Encode2((short)(AttackerWin ? -10 : 10));
+			p.Encode1((byte)(AttackerWin ? 1 : 0));
+			p.Encode1(Stars);
+			p.Encode8((long)0);
+			Packets.EncodeDateTime(p, ClearTime);
+			p.Encode1((byte)(DefenderChecked ? 1 : 0));
+			p.Encode1(Revenge);
+			p.Encode1((byte)0);				// dead and total unit counts
+			p.Encode1((byte)0);
+			p.Encode1((byte)2);
+			p.Encode1((byte)2);
+			p.Encode4(0);					// remaining time
+		}
+	}
+
+	public partial class Server
+	{
+		// wire sizes from the client's enums (RESOURCE_TYPE.COUNT, BATTLE_DIALOG_PARAM.MAX)
+		public const int ResourceTypeCount = 4;
+		const int DialogParamCount = 2;
+		// shop.csv row of a battle key (BattleTypeChoiceWindow.ClickBuyBattleKeyBtn); key.csv PRICE by purchase number
+		const int BattleKeyShopID = 6;
+		const int MaxBattleKeys = 5;
+		static readonly int[] s_keyPrice = { 0, 10, 20, 30, 40, 50 };
+
+		partial void RegisterBattle()
+		{
+			Handlers[CI.CI_GetBattleInfo] = OnGetBattleInfo;
+			Handlers[CI.CI_GetBattleHistory] = OnGetBattleHistory;
+			Handlers[CI.CI_StartBattle] = OnStartBattle;
+			Handlers[CI.CI_GetBattleReplay] = OnGetBattleReplay;
+			Handlers[CI.CI_GetRandomPVPMatchTarget] = OnGetRandomPVPMatchTarget;
+			Handlers[CI.CI_PVPSiegeTargetRemove] = OnPVPTargetRemove;
+			Handlers[CI.CI_ResourceLoadComplete] = OnResourceLoadComplete;
+			Handlers[CI.CI_GetRanking] = delegate(ClientSession s, InPacket p) { OnGetRanking(s, p, IC.IC_GetRankingResult); };
+			Handlers[CI.CI_GetControlRanking] = delegate(ClientSession s, InPacket p) { OnGetRanking(s, p, IC.IC_GetControlRankingResult); };
+			RequestHandler shop;
+			if (Handlers.TryGetValue(CI.CI_UseShop, out shop))
+				_otherShop = shop;
+			Handlers[CI.CI_UseShop] = OnUseShopBattleKey;
+		}
+
+		RequestHandler _otherShop;
+
+		//------------------------------
+		// quests
+		//------------------------------
+
+		/// <summary>
+		/// → u32 error, u32 count, BattleInfo (header, then its stages). One quest of one melee stage
+		/// against one enemy hero.
+		/// </summary>
+		void OnGetBattleInfo(ClientSession session, InPacket packet)
+		{
+			PlayerState player = session.Player;
+			OutPacket reply = Packets.Reply(IC.IC_GetBattleInfoResult);
+			if (player == null)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(1);
+			EncodeQuest(reply, player);
+			session.Send(reply);
+		}
+
+		public const long QuestSrl = 7001;
+		public const long EnemyHeroSrl = 7101;
+
+		static void EncodeQuest(OutPacket p, PlayerState player)
+		{
+			// BattleInfo.Decodefrom
+			p.Encode8(QuestSrl);
+			p.Encode4(1);					// race
+			p.Encode4(2);					// reward: gold
+			p.Encode8((long)500);
+			p.Encode4(1);					// title (DATA_battle_title)
+			p.Encode4(0);
+			p.Encode4(0);
+			p.Encode4(1);					// npc name, rank, field type, field name
+			p.Encode4(1);
+			p.Encode4(1);
+			p.Encode4(1);
+			p.Encode4(100001);				// hero, soldier
+			p.Encode4(200201);
+			p.Encode4(0);					// current stage index
+			p.Encode4(1);					// stages
+
+			// BattleStageInfo.Decodefrom
+			p.Encode4(0);					// index
+			p.Encode4(3);					// BT_ADVENTURE_MELEE
+			p.Encode4(1);					// BD_VERY_EASY
+			p.Encode4(1);					// battle map (DATA_battle_map)
+			for (int i = 0; i < 3; i++)
+			{
+				// CDialogManager.DecodeFrom
+				p.Encode4(i);
+				p.Encode4(1);				// dialogue (DATA_battle_dialogue)
+				for (int j = 0; j < DialogParamCount; j++)
+					p.Encode4(0);
+				for (int j = 0; j < 6; j++)
+					p.Encode4(1);
+			}
+			p.Encode4(2);					// stage reward: gold
+			p.Encode8((long)100);
+			p.Encode4(1);					// formation
+			p.Encode4(1);					// enemy heroes
+			EnemyHero().Encode(p);
+			p.Encode4(1);					// enemy hero formation slots
+			p.Encode8(EnemyHeroSrl);
+			p.Encode4(0);
+			p.Encode1((byte)1);				// enemy hero positions
+			p.Encode8(EnemyHeroSrl);
+			p.EncodeFloat(10.0f);
+			p.EncodeFloat(20.0f);
+			p.Encode1((byte)0);				// enemy structures
+			p.Encode2((short)0);			// structure slot
+			p.Encode2((short)1);			// castle level
+			for (int i = 1; i < ResourceTypeCount; i++)
+				p.Encode8((long)100);
+		}
+
+		static HeroState EnemyHero()
+		{
+			HeroState h = new HeroState();
+			h.Srl = EnemyHeroSrl;
+			h.ID = 100002;
+			h.SkillID = 1020;
+			h.SoldierID = 200501;
+			return h;
+		}
+
+		//------------------------------
+		// a quest battle
+		//------------------------------
+
+		const long RoomSrl = 8001;
+		long _startedQuest;		// the quest of the battle being fought (0: none)
+
+		/// <summary>
+		/// u64 quest srl, u32 formation, 12 u16 positions, 2 u64 item srls → u32 error, CCombatRoom:
+		/// the heroes of the player's current deck against the quest's enemy hero.
+		/// </summary>
+		void OnStartBattle(ClientSession session, InPacket packet)
+		{
+			long questSrl = (long)packet.Decode8();
+			int formation = (int)packet.Decode4();
+			for (int i = 0; i < 12; i++)
+				packet.Decode2();
+			packet.Decode8();
+			packet.Decode8();
+			PlayerState player = session.Player;
+			OutPacket reply = Packets.Reply(IC.IC_StartBattleResult);
+			if (player == null || questSrl != QuestSrl || player.EntryTicketCount <= 0)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			_startedQuest = questSrl;
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode8(RoomSrl);
+			reply.Encode8(questSrl);
+			reply.Encode4(0);						// stage index
+
+			List<HeroState> deck = new List<HeroState>();
+			foreach (long srl in player.Decks[player.CurrentDeck])
+			{
+				foreach (HeroState h in player.Heroes)
+				{
+					if (srl != 0 && h.Srl == srl)
+						deck.Add(h);
+				}
+			}
+			reply.Encode4(deck.Count);
+			for (int g = 0; g < deck.Count; g++)
+				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 1, deck[g].SkillID, (short)(g * 20), 0);
+			HeroState enemy = EnemyHero();
+			reply.Encode4(1);
+			EncodeCombatUnit(reply, 0, enemy.Srl, 101, enemy.ID, 0, 0, enemy.SkillID, 100, 200);
+			for (int i = 0; i < 4; i++)
+				reply.Encode1((byte)0);			// no usable items
+			for (int i = 1; i < ResourceTypeCount; i++)
+				reply.Encode8((long)0);
+			session.Send(reply);
+		}
+
+		// CCombatUnit.Decodefrom: a hero unit (positions in tenths)
+		static void EncodeCombatUnit(OutPacket p, uint csn, long originSrl, short unitSrl, int dataID, byte group, byte ally, int skillID, short x, short z)
+		{
+			p.Encode4(csn);
+			p.Encode8(originSrl);
+			p.Encode2(unitSrl);
+			p.Encode1((byte)0);					// not a structure
+			p.Encode1((byte)1);					// a hero
+			p.Encode1(ally);
+			p.Encode1((byte)0);					// not a siege unit
+			p.Encode4(dataID);
+			p.Encode1(group);
+			p.Encode2((short)0);				// group index: the hero leads its group
+			p.Encode1((byte)1);					// level
+			p.Encode1((byte)0);					// rank
+			p.Encode4(skillID);
+			p.Encode1((byte)0);					// soldiers
+			p.Encode1((byte)0);
+			p.Encode2(x);
+			p.Encode2(z);
+			p.Encode1((byte)0);					// siege direction
+			int[] stat = { 100, 10, 5, 5, 10 };	// STAT_TYPE: HP, ATK, DEF, DEX, MOVE_SPEED
+			for (int i = 0; i < stat.Length; i++)
+				p.Encode4(stat[i]);
+			for (int i = 0; i < 4; i++)
+				p.Encode4(0);					// equipment (EQUIP_PART.MAX)
+			p.Encode1((byte)0);					// pvp resource
+			p.Encode4(0);
+		}
+
+		/// <summary>
+		/// u32 attacker csn: the client has loaded the battle. IC_DoCombatPlaying (room srl) starts it;
+		/// the enemy falls and IC_BattleEnd reports the win: one stage of the quest done, a battle key
+		/// spent, the stage's gold reward and a battle history record.
+		/// </summary>
+		void OnResourceLoadComplete(ClientSession session, InPacket packet)
+		{
+			PlayerState player = session.Player;
+			if (player == null || _startedQuest == 0)
+				return;
+			_startedQuest = 0;
+			OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
+			playing.Encode8(RoomSrl);
+			session.Send(playing);
+
+			player.EntryTicketCount--;
+			long reward = 100;
+			player.Gold += reward;
+			BattleHistoryState history = new BattleHistoryState();
+			history.Srl = player.NextSrl();
+			history.RewardAmount = reward;
+			player.BattleHistories.Add(history);
+
+			OutPacket end = Packets.Reply(IC.IC_BattleEnd);
+			end.Encode4((int)ErrorCode.SUCCESS);
+			end.Encode1((byte)0);					// CES_WIN
+			end.Encode1((byte)3);					// three stars
+			Packets.EncodeDateTime(end, DateTime.Now);
+			end.Encode1((byte)0);					// nothing opened
+			end.Encode8((long)0);
+			end.Encode8((long)0);					// no item used up
+			end.Encode8((long)0);
+			end.Encode1((byte)0);					// heroes' soldier counts
+			end.Encode1((byte)0);					// heroes updated
+			end.Encode8(QuestSrl);
+			end.Encode4(1);							// the quest's next stage
+			end.Encode1((byte)0);					// no extra reward
+			end.Encode8((long)0);					// gained food, gold, mana stone
+			end.Encode8(reward);
+			end.Encode8((long)0);
+			history.Encode(end);
+			end.Encode8(player.Food);				// totals
+			end.Encode8(player.Gold);
+			end.Encode8(player.ManaStone);
+			session.Send(end);
+		}
+
+		//------------------------------
+		// history
+		//------------------------------
+
+		/// <summary>
+		/// u64 history srl → u32 error, CBattleHistory.
+		/// </summary>
+		void OnGetBattleHistory(ClientSession session, InPacket packet)
+		{
+			long srl = (long)packet.Decode8();
+			PlayerState player = session.Player;
+			BattleHistoryState found = null;
+			if (player != null)
+			{
+				foreach (BattleHistoryState h in player.BattleHistories)
+				{
+					if (h.Srl == srl)
+						found = h;
+				}
+			}
+			OutPacket reply = Packets.Reply(IC.IC_GetBattleHistoryResult);
+			if (found == null)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+			}
+			else
+			{
+				reply.Encode4((int)ErrorCode.SUCCESS);
+				found.Encode(reply);
+			}
+			session.Send(reply);
+		}
+
+		//------------------------------
+		// pvp match
+		//------------------------------
+
+		/// <summary>
+		/// → u32 error, u64 food paid (20 a lord level), the target (UserInfo.DecodeFromForPVP, its
+		/// deck, heroes and items, u16 castle level, u32 battle map), u16 target rank, u16 own rank,
+		/// u16 rank points for a win and a loss. The target is the other player with heroes of the
+		/// most fame.
+		/// </summary>
+		void OnGetRandomPVPMatchTarget(ClientSession session, InPacket packet)
+		{
+			PlayerState player = session.Player;
+			OutPacket reply = Packets.Reply(IC.IC_GetRandomPVPMatchTargetResult);
+			PlayerState target = null;
+			if (player != null)
+			{
+				foreach (PlayerState p in Players.All())
+				{
+					if (p != player && p.Heroes.Count > 0 && (target == null || p.Fame > target.Fame || (p.Fame == target.Fame && p.CSN > target.CSN)))
+						target = p;
+				}
+			}
+			long cost = player == null ? 0 : player.Level * 20;
+			if (target == null || player.Food < cost)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			player.Food -= cost;
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode8(cost);
+			reply.Encode4(target.CSN);
+			reply.EncodeStr(target.Name);
+			reply.Encode2(target.Level);
+			reply.Encode8(target.Fame);
+			reply.Encode8(target.Food);
+			reply.Encode8(target.Gold);
+			reply.Encode8(target.ManaStone);
+			reply.Encode8((long)0);					// no shield
+			reply.Encode1(target.CurrentDeck);
+			for (int i = 0; i < 10; i++)
+				reply.Encode8(target.Decks[target.CurrentDeck][i]);
+			reply.Encode4(target.Heroes.Count);
+			foreach (HeroState h in target.Heroes)
+				h.Encode(reply);
+			reply.Encode4(target.Items.Count);
+			foreach (ItemState item in target.Items)
+				item.Encode(reply);
+			reply.Encode2((short)1);				// castle level
+			reply.Encode4(1);						// battle map (DATA_battle_map)
+			reply.Encode2((short)1);				// ranks
+			reply.Encode2((short)2);
+			reply.Encode2((short)10);				// rank points for a win, a loss
+			reply.Encode2((short)-10);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// The attacker retreats from the target before the fight: → u32 error.
+		/// </summary>
+		void OnPVPTargetRemove(ClientSession session, InPacket packet)
+		{
+			OutPacket reply = Packets.Reply(IC.IC_PVPSiegeTargetRemoveResult);
+			reply.Encode4((int)(session.Player == null ? ErrorCode.SOMETHING_WRONG : ErrorCode.SUCCESS));
+			session.Send(reply);
+		}
+
+		//------------------------------
+		// replays
+		//------------------------------
+
+		/// <summary>
+		/// u64 history srl, u8, u8 → u32 error, the recorded battle as ReplayPacketSaveTransfer.DataLoading
+		/// reads it: u64 time, u8 siege, u8 range, u32 record count, u32 target csn, u32 user csn, both
+		/// names, u32 map, u32 server and packet versions, then records of u16 delay (x100), u16 IC
+		/// type, body: the start of the fight, then the match's end (ReplayPacketPVPMatchEnd).
+		/// </summary>
+		void OnGetBattleReplay(ClientSession session, InPacket packet)
+		{
+			long srl = (long)packet.Decode8();
+			packet.Decode1();
+			packet.Decode1();
+			PlayerState player = session.Player;
+			PVPHistoryState match = null;
+			if (player != null)
+			{
+				foreach (PVPHistoryState h in player.PVPMatchAttacks)
+				{
+					if (h.Srl == srl)
+						match = h;
+				}
+			}
+			OutPacket reply = Packets.Reply(IC.IC_GetBattleReplayResult);
+			if (match == null)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode8(match.ClearTime.Ticks);
+			reply.Encode1((byte)0);					// a match, not a siege
+			reply.Encode1((byte)0);
+			reply.Encode4(2);						// records
+			reply.Encode4(match.DefenderCSN);
+			reply.Encode4(match.AttackerCSN);
+			reply.EncodeStr(match.AttackerName);
+			reply.EncodeStr(match.DefenderName);
+			reply.Encode4(1);						// battle map (DATA_battle_map)
+			reply.Encode4(1);
+			reply.Encode4(1);
+
+			reply.Encode2((short)0);				// the fight starts
+			reply.Encode2((ushort)IC.IC_DoCombatPlaying);
+			reply.Encode8(RoomSrl);
+			reply.Encode2((short)0);				// and ends
+			reply.Encode2((ushort)IC.IC_PVPMatchBattleEnd);
+			reply.Encode4(match.AttackerWin ? match.DefenderCSN : match.AttackerCSN);
+			reply.Encode4(match.AttackerWin ? 0 : 1);
+			reply.Encode8((long)0);					// fame, target fame, rank points
+			reply.Encode8((long)0);
+			reply.Encode8((long)0);
+			reply.Encode8((long)0);
+			reply.Encode2((short)(match.AttackerWin ? 10 : -10));
+			reply.Encode2((short)(match.AttackerWin ? -10 : 10));
+			reply.Encode1((byte)(match.AttackerWin ? 0 : 1));	// COMBAT_END_STATE
+			reply.Encode1(match.Stars);
+			reply.Encode2((short)0);				// fight money
+			reply.Encode1((byte)0);					// dead and total counts
+			reply.Encode1((byte)2);
+			reply.Encode1((byte)2);
+			reply.Encode1((byte)2);
+			reply.Encode2((short)60);				// remaining time
+			for (int i = 1; i < ResourceTypeCount; i++)
+				reply.Encode4(0);					// bonus
+			session.Send(reply);
+		}
+
+		//------------------------------
+		// rankings
+		//------------------------------
+
+		/// <summary>
+		/// u32 battle type, u32 ranking type → u32 error, both back, u32 count, CPVPRanking rows:
+		/// every player, by fame for the grade list, by rank point otherwise.
+		/// </summary>
+		void OnGetRanking(ClientSession session, InPacket packet, IC replyType)
+		{
+			int battleType = (int)packet.Decode4();
+			int rankingType = (int)packet.Decode4();
+			OutPacket reply = Packets.Reply(replyType);
+			if (battleType < 0 || battleType > 2 || rankingType < 0 || rankingType > 2)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			List<PlayerState> players = Players.All();
+			players.Sort(delegate(PlayerState a, PlayerState b)
+			{
+				long va = rankingType == 0 ? a.Fame : a.RankPoint;
+				long vb = rankingType == 0 ? b.Fame : b.RankPoint;
+				if (va != vb)
+					return vb.CompareTo(va);
+				return a.CSN.CompareTo(b.CSN);
+			});
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(battleType);
+			reply.Encode4(rankingType);
+			reply.Encode4(players.Count);
+			for (int i = 0; i < players.Count; i++)
+			{
+				PlayerState p = players[i];
+				reply.Encode2((short)(i + 1));
+				reply.Encode4(p.CSN);
+				reply.EncodeStr(p.Name);
+				reply.Encode2(p.Level);
+				reply.Encode8(p.Fame);
+				reply.Encode8(p.Fame);
+				reply.Encode8(p.RankPoint);
+				reply.Encode4(0);
+				reply.Encode4(0);
+				reply.Encode4(battleType);
+			}
+			session.Send(reply);
+		}
+
+		//------------------------------
+		// battle keys
+		//------------------------------
+
+		/// <summary>
+		/// u32 shop id, str, str. A battle key costs the key.csv PRICE of the day's next purchase
+		/// in gems, at most 5 a day and 5 held: IC_UseShopResult with the new gems, then
+		/// IC_UpdateEntryKeyCount. Other products go to the shop's own handler.
+		/// </summary>
+		void OnUseShopBattleKey(ClientSession session, InPacket packet)
+		{
+			int start = packet.Position;
+			int shopID = (int)packet.Decode4();
+			if (shopID != BattleKeyShopID)
+			{
+				// the shop's handler reads the request from its start
+				packet.Position = start;
+				if (_otherShop != null)
+					_otherShop(session, packet);
+				return;
+			}
+			PlayerState player = session.Player;
+			OutPacket reply = Packets.Reply(IC.IC_UseShopResult);
+			ErrorCode err = ErrorCode.SUCCESS;
+			int price = 0;
+			if (player == null)
+				err = ErrorCode.SOMETHING_WRONG;
+			else if (player.TicketBuyingCount >= MaxBattleKeys || player.EntryTicketCount >= MaxBattleKeys)
+				err = ErrorCode.SOMETHING_WRONG;
+			else
+			{
+				price = s_keyPrice[player.TicketBuyingCount + 1];
+				if (player.Gem < price)
+					err = ErrorCode.NOT_ENOUGH_GEM;
+			}
+			reply.Encode4((int)err);
+			if (err != ErrorCode.SUCCESS)
+			{
+				session.Send(reply);
+				return;
+			}
+			player.Gem -= price;
+			player.TicketBuyingCount++;
+			player.EntryTicketCount++;
+			DateTime now = DateTime.Now;
+			reply.Encode4(shopID);
+			reply.Encode8((long)price);
+			reply.Encode8((long)0);			// shield time: none
+			Packets.EncodeDateTime(reply, now);
+			reply.Encode8(player.Food);
+			reply.Encode8(player.Gold);
+			reply.Encode8(player.ManaStone);
+			reply.Encode8(player.Gem);
+			reply.Encode1((byte)1);			// keys bought
+			reply.Encode1((byte)0);			// items updated
+			reply.Encode1((byte)0);			// items added
+			reply.Encode1((byte)0);			// refill coupon
+			reply.Encode4(player.VIPLevel);
+			session.Send(reply);
+
+			OutPacket keys = Packets.Reply(IC.IC_UpdateEntryKeyCount);
+			keys.Encode4(player.EntryTicketCount);
+			keys.Encode8((long)0);
+			Packets.EncodeDateTime(keys, now);
+			session.Send(keys);
+		}
+	}
+}

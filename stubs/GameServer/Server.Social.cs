@@ -1,0 +1,522 @@
+// Stand-in for the game server, social part: mail gifts, the gem shop, ads, coupons, account links, chat, achievements.
+using System;
+using System.Collections.Generic;
+using NetworkModule;
+using Constant;
+using CI = PacketProtocol.ECLIENTINTER;
+using IC = PacketProtocol.EINTERCLIENT;
+
+namespace GameServer
+{
+	/// <summary>
+	/// One achievement group of a player: its step, the count towards the step's goal, and whether
+	/// the step's reward was taken (CAchievement.DecodeFrom).
+	/// </summary>
+	public class AchievementState
+	{
+		public int Group;
+		public byte Step = 1;
+		public int Count;
+		public byte ReceiveReward;
+
+		public void Encode(OutPacket p)
+		{
+			p.Encode4(Group);
+			p.Encode1(Step);
+			p.Encode4(Count);
+			p.Encode1(ReceiveReward);
+		}
+	}
+
+	public partial class Server
+	{
+		// gem products of shop.csv: shop id → price in gems, shield days (shop_product PARAM1)
+		static readonly Dictionary<int, int[]> s_gemProducts = new Dictionary<int, int[]>
+		{
+			{ 101, new[] { 10, 1 } },
+		};
+
+		// coupon code → gems it gives
+		static readonly Dictionary<string, long> s_coupons = new Dictionary<string, long>
+		{
+			{ "WELCOME2016", 100 },
+		};
+
+		// achievement.csv rows by id (group * 100 + step): goal count, exp, gems
+		static readonly Dictionary<int, int[]> s_achievements = new Dictionary<int, int[]>
+		{
+			{ 101, new[] { 2, 10, 5 } },
+		};
+
+		// Constant.MAIL_PRESENT_TYPE
+		public const byte MailEXP = 1, MailGOLD = 2, MailFOOD = 3, MailMANASTONE = 4, MailGEM = 5, MailKEY = 12, MailFIGHT_MONEY = 13;
+
+		// a daily quest done gives this much exp (daily_quest.csv)
+		public const int DailyQuestExp = 20;
+		// gems for one ad watched to the end, and the ads a day (AdButton.init)
+		const int AdGem = 1;
+		const int MaxAdsPerDay = 10;
+
+		partial void RegisterSocial()
+		{
+			Handlers[CI.CI_MailReceiveGiftRequest] = OnMailReceiveGift;
+			// the battle part answers the battle key and hands the other products on
+			if (Handlers.ContainsKey(CI.CI_UseShop))
+				_otherShop = OnUseShop;
+			else
+				Handlers[CI.CI_UseShop] = OnUseShop;
+			Handlers[CI.CI_BuyResourceWithCustomCountRequest] = OnBuyResourceWithCustomCount;
+			Handlers[CI.CI_StartUseInAppRequest] = OnStartUseInApp;
+			Handlers[CI.CI_ViewUnityAdRequest] = OnViewUnityAd;
+			Handlers[CI.CI_UseCouponRequest] = OnUseCoupon;
+			Handlers[CI.CI_ConnectFacebookRequest] = OnConnectFacebook;
+			Handlers[CI.CI_ConnectDeviceRequest] = OnConnectDevice;
+			Handlers[CI.CI_DropOutRequest] = OnDropOut;
+			Handlers[CI.CI_ChatToChannel] = OnChatToChannel;
+			Handlers[CI.CI_GetAchievementReward] = OnGetAchievementReward;
+		}
+
+		static OutPacket ErrorReply(IC type, ErrorCode err)
+		{
+			OutPacket reply = Packets.Reply(type);
+			reply.Encode4((int)err);
+			return reply;
+		}
+
+		//------------------------------
+		// pushes
+		//------------------------------
+
+		/// <summary>
+		/// Sends a packet to every client playing a character (a push, or a broadcast).
+		/// </summary>
+		public void SendToPlayers(OutPacket packet)
+		{
+			List<ClientSession> sessions;
+			lock (_sessions)
+			{
+				sessions = new List<ClientSession>(_sessions);
+			}
+			foreach (ClientSession s in sessions)
+			{
+				if (s.Player != null && !s.Closed)
+					s.Send(packet);
+			}
+		}
+
+		/// <summary>
+		/// IC_UpdateAchievementCount: u32 error, u32 group, u32 count. The group starts at step 1.
+		/// </summary>
+		public void PushAchievementCount(PlayerState player, int group, int count)
+		{
+			lock (Players.SyncRoot)
+			{
+				AchievementState a = FindAchievement(player, group);
+				if (a == null)
+				{
+					a = new AchievementState();
+					a.Group = group;
+					player.Achievements.Add(a);
+				}
+				a.Count = count;
+			}
+			OutPacket push = Packets.Reply(IC.IC_UpdateAchievementCount);
+			push.Encode4((int)ErrorCode.SUCCESS);
+			push.Encode4(group);
+			push.Encode4(count);
+			SendToPlayers(push);
+		}
+
+		/// <summary>
+		/// IC_CompleteDailyQuest: u32 error, u16 level, i64 exp (the quest's exp given).
+		/// </summary>
+		public void PushDailyQuestComplete(PlayerState player)
+		{
+			OutPacket push = Packets.Reply(IC.IC_CompleteDailyQuest);
+			lock (Players.SyncRoot)
+			{
+				player.Exp += DailyQuestExp;
+				push.Encode4((int)ErrorCode.SUCCESS);
+				push.Encode2(player.Level);
+				push.Encode8(player.Exp);
+			}
+			SendToPlayers(push);
+		}
+
+		/// <summary>
+		/// IC_UpdateTimerEvent: u32 event id (timer_event.csv), u8 1 = starts / 0 = ends, u16 minutes.
+		/// </summary>
+		public void PushTimerEvent(int eventID, bool start, short minutes)
+		{
+			OutPacket push = Packets.Reply(IC.IC_UpdateTimerEvent);
+			push.Encode4(eventID);
+			push.Encode1((byte)(start ? 1 : 0));
+			push.Encode2(minutes);
+			SendToPlayers(push);
+		}
+
+		/// <summary>
+		/// IC_SendAddFriendResponseResultToFriendResult: the other player answered this player's
+		/// friend request. u32 error, u8 accepted, then the friend (CFriend.DecodeFrom).
+		/// </summary>
+		public void PushFriendAnswer(PlayerState friend, bool accepted)
+		{
+			OutPacket push = Packets.Reply(IC.IC_SendAddFriendResponseResultToFriendResult);
+			lock (Players.SyncRoot)
+			{
+				push.Encode4((int)ErrorCode.SUCCESS);
+				push.Encode1((byte)(accepted ? 1 : 0));
+				push.EncodeStr(friend.PhotoUrl);
+				push.EncodeStr(friend.AccountID);
+				push.EncodeStr(friend.Name);
+				push.Encode4((int)friend.CSN);
+				push.Encode1((byte)0);				// gift sent to this friend today
+				push.Encode1((byte)0);				// gift received from this friend
+				push.Encode2(friend.Level);
+				push.Encode8(friend.Fame);
+				push.Encode8(friend.RankPoint);
+				push.Encode1((byte)0);				// removed
+			}
+			SendToPlayers(push);
+		}
+
+		//------------------------------
+		// mail
+		//------------------------------
+
+		/// <summary>
+		/// i64 mail serial, u16, u16 → u32 error, i64 serial, u8 present type, then the gift:
+		/// resources the amount added, exp the new level and exp, keys the new key count.
+		/// The mail is gone after it.
+		/// </summary>
+		void OnMailReceiveGift(ClientSession session, InPacket packet)
+		{
+			long srl = (long)packet.Decode8();
+			packet.Decode2();
+			packet.Decode2();
+			PlayerState player = session.Player;
+			MailState mail = null;
+			if (player != null)
+				mail = player.Mails.Find(delegate(MailState m) { return m.Srl == srl; });
+			if (mail == null)
+			{
+				session.Send(ErrorReply(IC.IC_MailReceiveGiftResult, ErrorCode.MAIL_NOT_FOUND));
+				return;
+			}
+
+			OutPacket reply = Packets.Reply(IC.IC_MailReceiveGiftResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode8(srl);
+			reply.Encode1(mail.PresentType);
+			switch (mail.PresentType)
+			{
+			case MailEXP:
+				player.Exp += mail.Amount;
+				reply.Encode2(player.Level);
+				reply.Encode8(player.Exp);
+				break;
+			case MailFOOD:
+				player.Food += mail.Amount;
+				reply.Encode8(mail.Amount);
+				break;
+			case MailGOLD:
+				player.Gold += mail.Amount;
+				reply.Encode8(mail.Amount);
+				break;
+			case MailMANASTONE:
+				player.ManaStone += mail.Amount;
+				reply.Encode8(mail.Amount);
+				break;
+			case MailGEM:
+				player.Gem += mail.Amount;
+				reply.Encode8(mail.Amount);
+				break;
+			case MailFIGHT_MONEY:
+				player.FightMoney += mail.Amount;
+				reply.Encode8(mail.Amount);
+				break;
+			case MailKEY:
+				player.EntryTicketCount += (int)mail.Amount;
+				reply.Encode1((byte)player.EntryTicketCount);
+				break;
+			default:
+				session.Send(ErrorReply(IC.IC_MailReceiveGiftResult, ErrorCode.MAIL_PRESENTID_IS_ZERO));
+				return;
+			}
+			player.Mails.Remove(mail);
+			session.Send(reply);
+		}
+
+		//------------------------------
+		// shop
+		//------------------------------
+
+		/// <summary>
+		/// i32 shop id, str, str (a gem product; a store receipt never comes here unpaid) →
+		/// IC_UseShopResult: u32 error, i32 shop id, i64 gems used, i64 shield seconds, shield end,
+		/// i64 food, gold, mana, gems (totals after), u8 keys, u8 items updated, u8 items added,
+		/// u8 refill coupon, u32 VIP level.
+		/// </summary>
+		void OnUseShop(ClientSession session, InPacket packet)
+		{
+			int shopID = (int)packet.Decode4();
+			PlayerState player = session.Player;
+			int[] product;
+			if (player == null || !s_gemProducts.TryGetValue(shopID, out product))
+			{
+				session.Send(ErrorReply(IC.IC_UseShopResult, ErrorCode.SOMETHING_WRONG));
+				return;
+			}
+			int price = product[0];
+			if (player.Gem < price)
+			{
+				session.Send(ErrorReply(IC.IC_UseShopResult, ErrorCode.NOT_ENOUGH_GEM));
+				return;
+			}
+			DateTime now = DateTime.Now;
+			player.Gem -= price;
+			long shieldSeconds = 0;
+			if (product[1] > 0)
+			{
+				DateTime from = player.ShieldEnd > now ? player.ShieldEnd : now;
+				player.ShieldEnd = from.AddDays(product[1]);
+				shieldSeconds = (long)(player.ShieldEnd - now).TotalSeconds;
+			}
+
+			OutPacket reply = Packets.Reply(IC.IC_UseShopResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(shopID);
+			reply.Encode8((long)price);
+			reply.Encode8(shieldSeconds);
+			Packets.EncodeDateTime(reply, shieldSeconds > 0 ? player.ShieldEnd : now);
+			reply.Encode8(player.Food);
+			reply.Encode8(player.Gold);
+			reply.Encode8(player.ManaStone);
+			reply.Encode8(player.Gem);
+			reply.Encode1((byte)0);
+			reply.Encode1((byte)0);
+			reply.Encode1((byte)0);
+			reply.Encode1((byte)0);
+			reply.Encode4(player.VIPLevel);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u8 resource type (1 food, 2 gold, 3 mana), i32 amount → u32 error, i64 gems after,
+		/// u8 type, i64 resource total after. Mana costs a gem per started 100, the others a gem
+		/// per started 1000 (BuyResourcePopupWindow).
+		/// </summary>
+		void OnBuyResourceWithCustomCount(ClientSession session, InPacket packet)
+		{
+			byte type = packet.Decode1();
+			int amount = (int)packet.Decode4();
+			PlayerState player = session.Player;
+			if (player == null || amount <= 0 || type < 1 || type > 3)
+			{
+				session.Send(ErrorReply(IC.IC_BuyResourceWithCustomCountResult, ErrorCode.SOMETHING_WRONG));
+				return;
+			}
+			long cost = type == 3 ? (amount + 99) / 100 : (amount + 999) / 1000;
+			if (player.Gem < cost)
+			{
+				session.Send(ErrorReply(IC.IC_BuyResourceWithCustomCountResult, ErrorCode.NOT_ENOUGH_GEM));
+				return;
+			}
+			player.Gem -= cost;
+			long total;
+			if (type == 1)
+				total = player.Food += amount;
+			else if (type == 2)
+				total = player.Gold += amount;
+			else
+				total = player.ManaStone += amount;
+
+			OutPacket reply = Packets.Reply(IC.IC_BuyResourceWithCustomCountResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode8(player.Gem);
+			reply.Encode1(type);
+			reply.Encode8(total);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// The client is about to leave for the store, an ad or a sign-in: → u32 error.
+		/// </summary>
+		void OnStartUseInApp(ClientSession session, InPacket packet)
+		{
+			session.Send(ErrorReply(IC.IC_StartUseInAppResult, session.Player == null ? ErrorCode.SOMETHING_WRONG : ErrorCode.SUCCESS));
+		}
+
+		/// <summary>
+		/// An ad watched to the end → u32 error, u8 ads watched today, i64 gems after.
+		/// </summary>
+		void OnViewUnityAd(ClientSession session, InPacket packet)
+		{
+			PlayerState player = session.Player;
+			if (player == null)
+			{
+				session.Send(ErrorReply(IC.IC_ViewUnityAdResult, ErrorCode.SOMETHING_WRONG));
+				return;
+			}
+			if (player.ViewUnityAd >= MaxAdsPerDay)
+			{
+				session.Send(ErrorReply(IC.IC_ViewUnityAdResult, ErrorCode.UNITY_AD_VIEW_ALL_COUNT));
+				return;
+			}
+			player.ViewUnityAd++;
+			player.Gem += AdGem;
+			OutPacket reply = Packets.Reply(IC.IC_ViewUnityAdResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode1(player.ViewUnityAd);
+			reply.Encode8(player.Gem);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// str code → IC_UserCouponResult: u32 error, i64 gems after.
+		/// </summary>
+		void OnUseCoupon(ClientSession session, InPacket packet)
+		{
+			string code = packet.DecodeStr().Trim();
+			PlayerState player = session.Player;
+			long gems;
+			ErrorCode err = ErrorCode.SUCCESS;
+			if (player == null)
+				err = ErrorCode.SOMETHING_WRONG;
+			else if (!s_coupons.TryGetValue(code, out gems))
+				err = ErrorCode.COUPON_CODE_IS_NOT_EXIST;
+			else if (player.UsedCoupons.Contains(code))
+				err = ErrorCode.COUPON_CODE_ALREADY_RECEIVED;
+			else
+			{
+				player.UsedCoupons.Add(code);
+				player.Gem += gems;
+			}
+			OutPacket reply = ErrorReply(IC.IC_UserCouponResult, err);
+			if (err == ErrorCode.SUCCESS)
+				reply.Encode8(player.Gem);
+			session.Send(reply);
+		}
+
+		//------------------------------
+		// account
+		//------------------------------
+
+		/// <summary>
+		/// str facebook user id, str token → u32 error. A facebook id already on another player
+		/// is refused.
+		/// </summary>
+		void OnConnectFacebook(ClientSession session, InPacket packet)
+		{
+			string facebookID = packet.DecodeStr();
+			packet.DecodeStr();
+			PlayerState player = session.Player;
+			ErrorCode err = ErrorCode.SUCCESS;
+			if (player == null || string.IsNullOrEmpty(facebookID))
+				err = ErrorCode.SOMETHING_WRONG;
+			else if (player.FacebookID == facebookID)
+				err = ErrorCode.CONNECT_FACEBOOK_ID_IS_SAME;
+			else if (Players.FindByFacebookID(facebookID) != null)
+				err = ErrorCode.CONNECT_FACEBOOK_ALREADY_CONNECTED_FACEBOOK_ID;
+			else
+				player.FacebookID = facebookID;
+			session.Send(ErrorReply(IC.IC_ConnectFacebookResult, err));
+		}
+
+		/// <summary>
+		/// str user code of another account → u32 error; this device then plays that account.
+		/// </summary>
+		void OnConnectDevice(ClientSession session, InPacket packet)
+		{
+			string userCode = packet.DecodeStr().Trim();
+			PlayerState player = session.Player;
+			PlayerState target = Players.FindByUserCode(userCode);
+			ErrorCode err = ErrorCode.SUCCESS;
+			if (player == null || target == null)
+				err = ErrorCode.SOMETHING_WRONG;
+			else if (target == player)
+				err = ErrorCode.CONNECT_DEVICE_ID_IS_SAME;
+			else
+				Players.Bind(session.AccountID, target);
+			session.Send(ErrorReply(IC.IC_ConnectDeviceResult, err));
+		}
+
+		/// <summary>
+		/// Deletes the account → u32 error; the next login of this device finds no character.
+		/// </summary>
+		void OnDropOut(ClientSession session, InPacket packet)
+		{
+			if (session.Player == null)
+			{
+				session.Send(ErrorReply(IC.IC_DropOutResult, ErrorCode.SOMETHING_WRONG));
+				return;
+			}
+			Players.Remove(session.AccountID);
+			session.Player = null;
+			session.Send(ErrorReply(IC.IC_DropOutResult, ErrorCode.SUCCESS));
+		}
+
+		//------------------------------
+		// chat
+		//------------------------------
+
+		/// <summary>
+		/// str text → IC_ChatToChannelBroadcast to every player: str name, u16 level, str text.
+		/// </summary>
+		void OnChatToChannel(ClientSession session, InPacket packet)
+		{
+			string text = packet.DecodeStr();
+			PlayerState player = session.Player;
+			if (player == null || string.IsNullOrEmpty(text))
+				return;
+			OutPacket broadcast = Packets.Reply(IC.IC_ChatToChannelBroadcast);
+			broadcast.EncodeStr(player.Name);
+			broadcast.Encode2(player.Level);
+			broadcast.EncodeStr(text);
+			SendToPlayers(broadcast);
+		}
+
+		//------------------------------
+		// achievements
+		//------------------------------
+
+		static AchievementState FindAchievement(PlayerState player, int group)
+		{
+			return player.Achievements.Find(delegate(AchievementState a) { return a.Group == group; });
+		}
+
+		/// <summary>
+		/// u32 group → u32 error, u16 level, i64 exp, i64 gems (after), the group's record. A step
+		/// whose goal is reached gives its exp and gems once, and the group goes to the next step.
+		/// </summary>
+		void OnGetAchievementReward(ClientSession session, InPacket packet)
+		{
+			int group = (int)packet.Decode4();
+			PlayerState player = session.Player;
+			AchievementState a = player == null ? null : FindAchievement(player, group);
+			int[] row = null;
+			ErrorCode err = ErrorCode.SUCCESS;
+			if (a == null || !s_achievements.TryGetValue(group * 100 + a.Step, out row))
+				err = ErrorCode.ACHIEVEMENT_GROUP_IS_WRONG;
+			else if (a.Count < row[0])
+				err = ErrorCode.ACHIEVEMENT_CANT_GET_REWARD;
+			if (err != ErrorCode.SUCCESS)
+			{
+				session.Send(ErrorReply(IC.IC_GetAchievementRewardResult, err));
+				return;
+			}
+			player.Exp += row[1];
+			player.Gem += row[2];
+			a.Step++;
+			a.ReceiveReward = 0;
+
+			OutPacket reply = Packets.Reply(IC.IC_GetAchievementRewardResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode2(player.Level);
+			reply.Encode8(player.Exp);
+			reply.Encode8(player.Gem);
+			a.Encode(reply);
+			session.Send(reply);
+		}
+	}
+}

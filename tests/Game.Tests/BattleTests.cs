@@ -1,0 +1,229 @@
+extern alias server;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using PlayerState = server::GameServer.PlayerState;
+using BattleHistoryState = server::GameServer.BattleHistoryState;
+
+// Battles, as a tap starts them: battle and PvP history, rankings, battle keys, a quest stage's start,
+// a PvP match's target and retreat, a replay, the offline defence alarm.
+public class BattleTests
+{
+	// From the territory's battle button to the battle-type window.
+	static BattleTypeChoiceWindow ToBattleTypeChoice()
+	{
+		TestGame.Find<TerritoryManageUIController>().OnBattleWindowClick();
+		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<LoadingSceneMain>() == null && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle type choice");
+		return TestGame.Find<BattleTypeChoiceWindow>();
+	}
+
+	// The suppression button asks for the quests and opens the quest board.
+	static BattleQuestWindow ToBattleQuest()
+	{
+		ToBattleTypeChoice().ClickSuppressionBtn();
+		TestGame.RunUntil(() => TestGame.Scene == "BattleQuest" && TestGame.Find<BattleQuestWindow>() != null && TestGame.Find<QuestInfoSubWindow>() != null, 60, "the quest board");
+		return TestGame.Find<BattleQuestWindow>();
+	}
+
+	// J43: a history slot of the quest board asks the server for that battle and shows it.
+	[Fact]
+	public void BattleHistorySlotShowsTheRecordFromTheServer()
+	{
+		BattleHistoryState h = new BattleHistoryState();
+		TestGame.ToFreshTerritory(delegate(PlayerState me)
+		{
+			h.Srl = me.NextSrl();
+			h.StageIndex = 1;
+			h.MaxStage = 3;
+			me.BattleHistories.Add(h);
+		});
+		CBattleHistoryManager histories = GSingleton<UserManager>.UniqueInstance.BattleHistoryManager;
+		Assert.False(histories.IsReceived(h.Srl));
+
+		BattleQuestWindow board = ToBattleQuest();
+		board.ClickBattleHistoryBtn(h.Srl);
+		TestGame.RunUntil(() => histories.IsReceived(h.Srl), 20, "the battle history");
+
+		Assert.Equal(3, histories.dictBattleHistory[h.Srl].btMaxStage);
+		Assert.True(TestGame.Find<BattleHistoryInfoSubWindow>().gameObject.activeSelf);
+	}
+
+	// J44: the fame ranking tab asks the server for the list and shows the players by fame.
+	[Fact]
+	public void FameRankingListsThePlayersByFame()
+	{
+		TestGame.EnsureServer();
+		PlayerState rival = TestGame.Server.Players.Find("battle-rival") ?? TestGame.Server.Players.Create("battle-rival", "Rival");
+		rival.Fame = 1000000;
+		TestGame.ToFreshTerritory(null);
+		CPVPRankingManager rankings = GSingleton<UserManager>.UniqueInstance.RankingManager;
+		rankings.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
+
+		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.RANKING);
+		TestGame.Find<RankingWindow>().ClickFameRankingTabBtn();
+		TestGame.RunUntil(() => !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_GRADE), 20, "the ranking");
+
+		Assert.Equal("Rival", rankings.dictRankingGrade[0][1].szName);
+		Assert.Contains(rankings.dictRankingGrade[0].Values, r => r.szName == "Returning");
+	}
+
+	// J45: the battle-type window shows the keys held; a key bought with gems adds one.
+	[Fact]
+	public void BattleKeyIsShownAndBoughtWithGems()
+	{
+		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			p.EntryTicketCount = 2;
+			p.Gem = 500;
+		});
+		BattleTypeChoiceWindow window = ToBattleTypeChoice();
+		UILabel keys = (UILabel)typeof(BattleTypeChoiceWindow).GetField("_battlekeyLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
+		TestGame.RunUntil(() => keys.text != "", 10, "the key count");
+		Assert.Equal("2 / 5", keys.text);
+
+		window.ClickBuyBattleKeyBtn();
+		PaymentVerifyPopupWindow verify = TestGame.Find<PaymentVerifyPopupWindow>();
+		Assert.NotNull(verify);
+		verify.ClickYesBtn();
+		UserInfo info = GSingleton<UserManager>.UniqueInstance.UserInfo;
+		TestGame.RunUntil(() => info.EntryTicketCount == 3, 20, "the bought key");
+
+		Assert.Equal(490, info.Gem);			// key.csv PRICE of the first purchase
+		Assert.Equal(3, me.EntryTicketCount);
+		Assert.Equal(490, me.Gem);
+	}
+
+	// J45, the check: with five keys held the window refuses to sell another.
+	[Fact]
+	public void BattleKeyIsNotSoldAboveFiveHeld()
+	{
+		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p) { p.EntryTicketCount = 5; });
+		ToBattleTypeChoice().ClickBuyBattleKeyBtn();
+
+		Assert.Null(TestGame.Find<PaymentVerifyPopupWindow>());
+		Assert.NotNull(TestGame.Find<MessagePopupWindow>());
+		Assert.Equal(5, me.EntryTicketCount);
+	}
+
+	// J43, PvP: the territory's history button lists the matches the login brought, newest first.
+	[Fact]
+	public void PvPHistoryListsTheMatchesOfTheLogin()
+	{
+		TestGame.ToFreshTerritory(delegate(PlayerState me)
+		{
+			server::GameServer.PVPHistoryState match = new server::GameServer.PVPHistoryState();
+			match.Srl = me.NextSrl();
+			match.AttackerCSN = me.CSN;
+			match.AttackerName = me.Name;
+			match.DefenderName = "Rival";
+			match.AttackerWin = true;
+			match.Stars = 2;
+			me.PVPMatchAttacks.Add(match);
+		});
+		TestGame.Find<TerritoryManageUIController>().OnPVPBattleHistoryWindowClick();
+		PvPBattleHistoryWindow window = TestGame.Find<PvPBattleHistoryWindow>();
+		window.ClickDualTabBtn();
+		window.ClickDualOffenceTabBtn();
+
+		CBattlePVPMatchHistoryInfo shown = GSingleton<UserManager>.UniqueInstance.BattlePVPMatchAttackHistoryManager.dictHistory.Values.Single();
+		Assert.Equal("Rival", shown.szDefenderName);
+		Assert.Equal(2, shown.btStarCount);
+		GameObject empty = (GameObject)typeof(PvPBattleHistoryWindow).GetField("_noAttackRecordText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
+		Assert.False(empty.activeSelf);
+	}
+
+	// J35 (its first half): the quest's start window sends the deck, and the server's room (the
+	// deck's heroes against the quest's enemy) is decoded for the battle.
+	[Fact]
+	public void QuestStageStartSendsTheDeckAndGetsTheRoom()
+	{
+		TestGame.ToFreshTerritory(null);
+		ToBattleQuest();
+		TestGame.Find<QuestInfoSubWindow>().ClickBattleReadyBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoAdvMeleeWindow>() != null, 60, "the stage's start window");
+		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
+		room.nRoomSrl = 0;
+
+		TestGame.Find<BattleInfoAdvMeleeWindow>().ClickBattleStartBtn();
+		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the battle room");
+
+		Assert.Equal(server::GameServer.Server.QuestSrl, room.nBattleInfoSrl);
+		Assert.Equal(2, room.dictUnit[0].Count);
+		Assert.Equal(100002, room.dictUnitByGroup[1, 0][0].nDataID);
+		Assert.Equal(10.0f, room.dictUnitByGroup[1, 0][0].vecPos.x);
+	}
+
+	// J42: the replay button of a match in the history fetches the recorded battle; the client
+	// reads the record and sets the replay up from it.
+	[Fact]
+	public void ReplayOfAMatchIsLoadedFromTheHistory()
+	{
+		server::GameServer.PVPHistoryState match = new server::GameServer.PVPHistoryState();
+		TestGame.ToFreshTerritory(delegate(PlayerState me)
+		{
+			match.Srl = me.NextSrl();
+			match.AttackerCSN = me.CSN;
+			match.AttackerName = me.Name;
+			match.DefenderName = "Rival";
+			match.AttackerWin = true;
+			me.PVPMatchAttacks.Add(match);
+		});
+		// the offence list's row of that match (the list recycles rows of this prefab)
+		DualOffenceHistoryListItem row = Object.Instantiate((DualOffenceHistoryListItem)Resources.Load("Prefabs/UI/DualOffenceHistoryListItem", typeof(DualOffenceHistoryListItem)));
+		row.ImportData(0, GSingleton<UserManager>.UniqueInstance.BattlePVPMatchAttackHistoryManager.dictHistory[match.Srl]);
+		row.ClickReplayBtn();
+		TestGame.RunUntil(() => TestGame.Find<ReplayPacketSaveTransfer>() != null, 20, "the replay");
+
+		BattlePacketSaveManager replay = TestGame.Find<ReplayPacketSaveTransfer>()._BattlePacketSaveManager;
+		Assert.Equal("Rival", replay._enemyName);
+		Assert.True(replay._isVictory);
+		Assert.Equal("battlemap01", replay._artMapName);
+		Assert.Equal(2, replay._battlePackeList.Count);		// the fight's start and its end
+		Assert.Equal("ReplayScene", ClassSingleton<SceneLoader>.Instance.TargetSceneName);
+
+		// leave no replay behind for the next test (the replay's end does this in the game)
+		Object.Destroy(TestGame.Find<ReplayPacketSaveTransfer>().gameObject);
+		MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.m_bWatchingReplay = false;
+	}
+
+	// J37: the match button pays food for a random target and shows it in the match window; the
+	// player retreats to the battle-type window.
+	[Fact]
+	public void PvPMatchFindsATargetAndRetreats()
+	{
+		TestGame.EnsureServer();
+		PlayerState rival = TestGame.Server.Players.Find("battle-rival") ?? TestGame.Server.Players.Create("battle-rival", "Rival");
+		rival.Fame = 1000000;
+		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p) { p.Food = 1000; });
+		ToBattleTypeChoice().ClickDualBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualWindow>() != null, 60, "the match window");
+
+		Assert.Equal("Rival", GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPUserInfo.StrGameName);
+		Assert.Equal(rival.Heroes.Count, GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPHeroManager.dictHero.Count);
+		Assert.Equal(980, me.Food);				// 20 food a lord level
+
+		TestGame.Find<BattleInfoPvPDualWindow>().ClickBackBtn();
+		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle-type window");
+	}
+
+	// J41, the alarm: a match lost while offline, not yet seen, is shown on entering the territory.
+	[Fact]
+	public void OfflineDefenceIsAlarmedAtEntry()
+	{
+		TestGame.ToFreshTerritory(delegate(PlayerState me)
+		{
+			server::GameServer.PVPHistoryState match = new server::GameServer.PVPHistoryState();
+			match.Srl = me.NextSrl();
+			match.AttackerName = "Rival";
+			match.DefenderCSN = me.CSN;
+			match.DefenderName = me.Name;
+			match.AttackerWin = true;
+			match.DefenderChecked = false;
+			me.PVPMatchDefenses.Add(match);
+		});
+		TestGame.RunUntil(() => TestGame.Find<OfflineDefenceAlarmPopupWindow>() != null, 10, "the offline defence alarm");
+
+		CBattlePVPMatchHistoryInfo seen = GSingleton<UserManager>.UniqueInstance.BattlePVPMatchDefenseHistoryManager.dictHistory.Values.Single();
+		Assert.Equal((byte)eBLBattleHistoryCheck.blHISTORY_CHECK, seen.btIsDefenderCheck);
+	}
+}

@@ -1,0 +1,415 @@
+extern alias server;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using PlayerState = server::GameServer.PlayerState;
+using HeroState = server::GameServer.HeroState;
+
+// J18-J25, J34: the hero jobs, from the territory, by the click methods a tap calls.
+public class HeroTests
+{
+	static UIManager UI { get { return LimitedSingleton<UIManager>.Instance; } }
+
+	// a fresh player (the starting state changed by setup) in the territory
+	static PlayerState Start(System.Action<PlayerState> setup)
+	{
+		return TestGame.ToFreshTerritory(setup);
+	}
+
+	static T Tap<T>() where T : MonoBehaviour
+	{
+		return new GameObject(typeof(T).Name).AddComponent<T>();
+	}
+
+	static bool LabelShows(string text)
+	{
+		return Object.FindObjectsOfType<UILabel>().Any(l => l.text == text);
+	}
+
+	// The enchant window's hero picker: the HERO_INVENTORY popup, at the class of the hero.
+	static HeroInventoryWindow OpenInventory(Hero hero)
+	{
+		TestGame.Find<HeroEnchantWindow>().ClickBaseHeroInventory();
+		HeroInventoryWindow inventory = TestGame.Find<HeroInventoryWindow>();
+		inventory.OnClickCategory(hero.FixedData.JobClass);
+		return inventory;
+	}
+
+	// J18: the hero inventory lists the heroes by class; a hero's info shows its squad.
+	[Fact]
+	public void HeroInventoryListsHeroesAndShowsASquadInfo()
+	{
+		PlayerState player = Start(null);
+		Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(player.Heroes[0].Srl);
+
+		Tap<ReinforceHeroButton>().OnClick();
+		HeroInventoryWindow inventory = OpenInventory(hero);
+		Assert.Equal(1, inventory.HeroCountByJob(hero.FixedData.JobClass));
+
+		inventory.ClickHeroInfo(hero.FixedData.Srl);
+		Assert.True(LabelShows(hero.FixedData.Name), "the squad info shows the hero's name");
+	}
+
+	// J24: selling a hero from its squad info, after yes.
+	[Fact]
+	public void SellingAHeroAfterYesRemovesItAndPaysGold()
+	{
+		PlayerState player = Start(null);
+		long srl = player.Heroes[1].Srl;
+		long gold = player.Gold;
+		Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(srl);
+
+		Tap<ReinforceHeroButton>().OnClick();
+		HeroInventoryWindow inventory = OpenInventory(hero);
+		inventory.ClickHeroInfo(srl);
+		TestGame.Find<SquadInfoWindow>().ClickSellHeroBtn();
+		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
+		TestGame.RunUntil(() => ClassSingleton<HeroManager>.Instance.GetHero(srl) == null, 10, "the sold hero gone");
+
+		Assert.DoesNotContain(player.Heroes, h => h.Srl == srl);
+		Assert.True(player.Gold > gold);
+		Assert.Equal(player.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
+		Assert.Equal(0, inventory.HeroCountByJob(hero.FixedData.JobClass));
+	}
+
+	// J24, the mistake: the last hero can't be sold; no yes/no is asked.
+	[Fact]
+	public void TheLastHeroCannotBeSold()
+	{
+		PlayerState player = Start(p => p.Heroes.RemoveAt(1));
+		Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(player.Heroes[0].Srl);
+
+		Tap<ReinforceHeroButton>().OnClick();
+		OpenInventory(hero).ClickHeroInfo(hero.FixedData.Srl);
+		TestGame.Find<SquadInfoWindow>().ClickSellHeroBtn();
+
+		Assert.Null(TestGame.Find<MessageYesNoPopupWindow>());
+		Assert.Single(player.Heroes);
+	}
+
+	// J25: equipping an owned item on a hero from its squad info's item slot.
+	[Fact]
+	public void EquippingAnItemPutsItOnTheHero()
+	{
+		long itemSrl = 0;
+		PlayerState player = Start(p => itemSrl = p.AddItem(10001002).Srl);
+		HeroState heroState = player.Heroes[0];
+		Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(heroState.Srl);
+
+		Tap<ReinforceHeroButton>().OnClick();
+		OpenInventory(hero).ClickHeroInfo(hero.FixedData.Srl);
+		TestGame.Find<SquadInfoWindow>().ClickItemSlotBtn(0);
+		Object.FindObjectsOfType<EquipItemSubWindow>().First(w => w.CurrentItem != null).ClickHaveEquipment(itemSrl);
+		TestGame.RunUntil(() => hero.ItemSlotList[0].Item != null && hero.ItemSlotList[0].Item.FixedData.Srl == itemSrl, 10, "the item on the hero");
+
+		Assert.Equal(itemSrl, heroState.EquipItem[0]);
+	}
+
+	// J19: enchanting a hero (grade C or better) with material heroes: a failure, then a success.
+	[Fact]
+	public void EnchantingAHeroFailsThenSucceeds()
+	{
+		long[] material = new long[2];
+		PlayerState player = Start(p =>
+		{
+			p.Heroes[0].Grade = 4;
+			material[0] = p.AddHero(100003, 1030, 200301).Srl;
+			material[1] = p.AddHero(100004, 1040, 200401).Srl;
+		});
+		HeroState baseState = player.Heroes[0];
+		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
+		CHeroManager serverHeroes = GSingleton<UserManager>.UniqueInstance.HeroManager;
+
+		Tap<ReinforceHeroButton>().OnClick();
+		HeroEnchantWindow window = TestGame.Find<HeroEnchantWindow>();
+		window.SetBaseHero(heroes.GetHero(baseState.Srl));
+		window.SetMaterialHero(heroes.GetHero(material[0]));
+		TestGame.Server.HeroReinforceChance = 0;
+		window.ClickEnchantBtn();
+		TestGame.RunUntil(() => TestGame.Find<FailMessagePopupWindow>() != null, 10, "the enchant failure message");
+		Assert.Null(heroes.GetHero(material[0]));
+		Assert.Equal(0, serverHeroes.dictHero[baseState.Srl].nReinforceCount);
+
+		UI.ClosePopupWindows();
+		window.SetMaterialHero(heroes.GetHero(material[1]));
+		TestGame.Server.HeroReinforceChance = 100;
+		window.ClickEnchantBtn();
+		// the success panel, once the screen is white, writes the result into the hero
+		TestGame.RunUntil(() => heroes.GetHero(baseState.Srl).LiquidData.EnchantCount == 1, 10, "the enchant success panel");
+		Assert.Null(heroes.GetHero(material[1]));
+		Assert.True(LabelShows("+1"));
+		Assert.Equal(1, serverHeroes.dictHero[baseState.Srl].nReinforceCount);
+		Assert.Equal(1, baseState.ReinforceCount);
+		Assert.Single(player.Heroes, h => h.Srl == baseState.Srl);
+		Assert.Equal(2, player.Heroes.Count);
+	}
+
+	// J19, the mistake: without the gold for the enchant, the buy-resource popup opens instead.
+	[Fact]
+	public void EnchantingWithoutGoldOffersToBuyIt()
+	{
+		long material = 0;
+		PlayerState player = Start(p =>
+		{
+			p.Heroes[0].Grade = 4;
+			p.Gold = 0;
+			material = p.AddHero(100003, 1030, 200301).Srl;
+		});
+		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
+
+		Tap<ReinforceHeroButton>().OnClick();
+		HeroEnchantWindow window = TestGame.Find<HeroEnchantWindow>();
+		window.SetBaseHero(heroes.GetHero(player.Heroes[0].Srl));
+		window.SetMaterialHero(heroes.GetHero(material));
+		window.ClickEnchantBtn();
+
+		Assert.NotNull(TestGame.Find<BuyResourcePopupWindow>());
+		Assert.Equal(3, player.Heroes.Count);
+	}
+
+	// J21: a hero not in a deck trains at the training center, then the training is ended.
+	[Fact]
+	public void TrainingAHeroStartsAndEnds()
+	{
+		long srl = 0;
+		PlayerState player = Start(p =>
+		{
+			p.AddStructure(19, 30, 30);
+			srl = p.AddHero(100003, 1030, 200301).Srl;
+		});
+		HeroState heroState = player.Heroes.Find(h => h.Srl == srl);
+		CTrainingManager trainings = GSingleton<UserManager>.UniqueInstance.TrainingManager;
+
+		GameObject building = Object.FindObjectOfType<TrainingCenter>().gameObject;
+		// the building's menu (BuildingFeatureEventsNGUI) holds the training button two levels down
+		BuildingFeatureEventsNGUI features = Object.Instantiate(Resources.Load<BuildingFeatureEventsNGUI>("Prefabs/Territory/NGUI/BuildingFeatureEventsNGUI"));
+		features._targetBuilding = building;
+		GameObject row = new GameObject("row");
+		row.transform.parent = features.transform;
+		TrainigHeroButton button = new GameObject("TrainigHeroButton").AddComponent<TrainigHeroButton>();
+		button.transform.parent = row.transform;
+		button.OpenTrainingHeroWindow();
+
+		TrainingHeroWindow window = TestGame.Find<TrainingHeroWindow>();
+		window.ClickSelectHero();
+		Assert.NotNull(TestGame.Find<HeroInventoryWindow>());
+		window.ClickTrainingHero(ClassSingleton<HeroManager>.Instance.GetHero(srl));
+		window.ClickTrainingHeroBtn();
+		TestGame.RunUntil(() => trainings.dictTrainingByHero.ContainsKey(srl), 10, "the training");
+		Assert.Single(player.Trainings);
+
+		window.ClickTrainingStopHeroBtn();
+		TestGame.RunUntil(() => !trainings.dictTrainingByHero.ContainsKey(srl), 10, "the end of the training");
+		Assert.Empty(trainings.dictTrainingByStructure);
+		Assert.Empty(player.Trainings);
+		Assert.Equal(2, heroState.Level);
+	}
+
+	// J22: hiring a hero at the inn opens the got-hero window with the new hero.
+	[Fact]
+	public void HiringAHeroAtTheInnShowsIt()
+	{
+		PlayerState player = Start(p =>
+		{
+			p.AddStructure(10, 30, 30);
+			p.FightMoney = 5000;
+		});
+
+		TestGame.Find<TerritoryManageUIController>().OnRecruitClick();
+		TestGame.Find<HeroEmployWindow>().ClickEmployDefaultHero();
+		TestGame.RunUntil(() => TestGame.Find<GetHeroWindow>() != null, 10, "the got-hero window");
+
+		Assert.Equal(3, player.Heroes.Count);
+		Assert.NotNull(ClassSingleton<HeroManager>.Instance.GetHero(player.Heroes[2].Srl));
+		Assert.Equal(player.FightMoney, GSingleton<UserManager>.UniqueInstance.UserInfo.FightMoney);
+		Assert.True(player.FightMoney < 5000);
+	}
+
+	// J20: mixing two enchanted heroes of one grade makes a new hero a grade higher.
+	[Fact]
+	public void MixingTwoHeroesMakesANewOne()
+	{
+		PlayerState player = Start(p =>
+		{
+			foreach (HeroState h in p.Heroes)
+			{
+				h.Grade = 4;
+				h.ReinforceCount = 5;
+			}
+			p.AddHero(100003, 1030, 200301);
+		});
+		long[] srls = { player.Heroes[0].Srl, player.Heroes[1].Srl };
+		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
+
+		Tap<CompositeHeroButton>().OnClick();
+		HeroMixWindow window = TestGame.Find<HeroMixWindow>();
+		for (int i = 0; i < srls.Length; i++)
+		{
+			// a row of the mix window's hero list, tapped
+			HeroMixEnchantHeroListItem row = Object.Instantiate(Resources.Load<HeroMixEnchantHeroListItem>("Prefabs/UI/HeroMixEnchantHeroListItem"));
+			HeroMixEnchantHeroListData data = new HeroMixEnchantHeroListData();
+			data.Hero = heroes.GetHero(srls[i]);
+			row.ImportData(i, data);
+			window.ClickHeroMixListItem(row);
+		}
+		window.ClickMixBtn();
+		TestGame.RunUntil(() => heroes.HeroList.Count == 2 && heroes.GetHero(srls[0]) == null, 10, "the mixed hero");
+
+		Assert.Equal(2, player.Heroes.Count);
+		HeroState mixed = player.Heroes[1];
+		Assert.Equal(5, mixed.Grade);
+		Assert.Equal(Constant.COMMON_RANK.CR_A, heroes.GetHero(mixed.Srl).LiquidData.Rank);
+		Assert.Null(heroes.GetHero(srls[1]));
+	}
+
+	// J23: ten pieces of a hero soul make the hero; the got-hero window shows it.
+	[Fact]
+	public void AssemblingAHeroSoulMakesTheHero()
+	{
+		long piece = 0;
+		PlayerState player = Start(p =>
+		{
+			p.AddStructure(10, 30, 30);
+			server::GameServer.ItemState soul = p.AddItem(50000001);
+			soul.Count = 10;
+			piece = soul.Srl;
+		});
+
+		TestGame.Find<TerritoryManageUIController>().OnRecruitClick();
+		TestGame.Find<HeroEmployWindow>().ClickHeroSoulBtn();
+		Assert.NotNull(TestGame.Find<CompleteHeroSoulWindow>());
+		// a row of the hero soul list, tapped
+		HeroSoul row = Object.Instantiate(Resources.Load<HeroSoul>("Prefabs/UI/HeroSoul"));
+		HeroSoulData data = new HeroSoulData();
+		data.ID = 50000001;
+		data.CompleteID = 100001;
+		data.MaxCount = 10;
+		data.InnLevel = 1;
+		data.NeedStructureLevel = 1;
+		data.MaterialItem = ClassSingleton<MaterialItemManager>.Instance.GetItem(piece);
+		row.SetData(data);
+		row.ClickHeroSoulContainer();
+		TestGame.RunUntil(() => TestGame.Find<GetHeroWindow>() != null, 10, "the got-hero window");
+
+		Assert.Equal(3, player.Heroes.Count);
+		Assert.Equal(100001, player.Heroes[2].ID);
+		Assert.DoesNotContain(player.Items, it => it.Srl == piece);
+		Assert.Null(ClassSingleton<MaterialItemManager>.Instance.GetItem(piece));
+	}
+
+	// J22 (the inn shop) and J34: a hero bought at the inn shop goes into the hero pictorial book;
+	// the book leads on to the item book.
+	[Fact]
+	public void AHeroBoughtAtTheInnShopIsInThePictorialBook()
+	{
+		PlayerState player = Start(p =>
+		{
+			p.AddStructure(10, 30, 30);
+			p.FightMoney = 5000;
+		});
+
+		TestGame.Find<TerritoryManageUIController>().OnRecruitClick();
+		TestGame.Find<HeroEmployWindow>().ClickBuyingHeroBtn();
+		Assert.NotNull(TestGame.Find<BuyingHeroWindow>());
+		// a row of the inn shop (inn_shop row 3: hero 100003 for 3000)
+		BuyingHero row = Object.Instantiate(Resources.Load<BuyingHero>("Prefabs/UI/BuyingHero"));
+		BuyingHeroData data = new BuyingHeroData();
+		data.ID = 3;
+		data.HeroID = 100003;
+		data.Cost = 3000;
+		data.InnLevel = 1;
+		data.NeedStructureLevel = 1;
+		row.SetData(data);
+		row.ClickBuyingHeroContainer();
+		TestGame.RunUntil(() => TestGame.Find<GetHeroWindow>() != null, 10, "the got-hero window");
+		Assert.Equal(2000, player.FightMoney);
+		Assert.Equal(100003, player.Heroes[2].ID);
+
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.HeroAlbumManager.dictAlbum.ContainsKey(100003), 10, "the album entry");
+		TestGame.Find<TerritoryManageUIController>().OnHeroBookClick();
+		HeroPictorialBookWindow book = TestGame.Find<HeroPictorialBookWindow>();
+		Assert.Same(book, UI.GetCurrentUIWindow());
+		book.ClickItemPictorialBookBtn();
+		Assert.IsType<ItemPictorialBookWindow>(UI.GetCurrentUIWindow());
+	}
+
+	// J19, transcending: an SS hero past +5 rises further with another SS hero.
+	[Fact]
+	public void TranscendingAnSSHeroRaisesItPastFive()
+	{
+		PlayerState player = Start(p =>
+		{
+			foreach (HeroState h in p.Heroes)
+			{
+				h.Grade = 7;
+				h.ReinforceCount = 5;
+			}
+			p.AddHero(100003, 1030, 200301);
+		});
+		HeroState baseState = player.Heroes[0];
+		long material = player.Heroes[1].Srl;
+		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
+		TestGame.Server.HeroReinforceChance = 100;
+
+		Tap<TranscendHeroButton>().OnClick();
+		HeroTranscendWindow window = TestGame.Find<HeroTranscendWindow>();
+		foreach (long srl in new[] { baseState.Srl, material })
+		{
+			// a row of the transcend window's hero list, tapped
+			HeroMixEnchantHeroListItem row = Object.Instantiate(Resources.Load<HeroMixEnchantHeroListItem>("Prefabs/UI/HeroMixEnchantHeroListItem"));
+			HeroMixEnchantHeroListData data = new HeroMixEnchantHeroListData();
+			data.Hero = heroes.GetHero(srl);
+			row.ImportData(0, data);
+			window.ClickHeroEnchantHeroListItem(row);
+		}
+		window.ClickEnchantBtn();
+		TestGame.RunUntil(() => heroes.GetHero(material) == null && GSingleton<UserManager>.UniqueInstance.HeroManager.dictHero[baseState.Srl].nReinforceCount == 6, 10, "the transcended hero");
+
+		Assert.Equal(6, baseState.ReinforceCount);
+		Assert.Equal(2, player.Heroes.Count);
+	}
+
+	// J23: five blueprint pieces, at the smithy, make the item; two pieces are left.
+	[Fact]
+	public void AssemblingABlueprintMakesTheItem()
+	{
+		long piece = 0;
+		PlayerState player = Start(p =>
+		{
+			if (!p.Structures.Exists(st => st.TypeID == 17))
+				p.AddStructure(17, 36, 36);
+			server::GameServer.ItemState blueprint = p.AddItem(50100001);
+			blueprint.Count = 7;
+			piece = blueprint.Srl;
+		});
+
+		// the smithy's menu holds the assemble button two levels down
+		BuildingFeatureEventsNGUI features = Object.Instantiate(Resources.Load<BuildingFeatureEventsNGUI>("Prefabs/Territory/NGUI/BuildingFeatureEventsNGUI"));
+		features._targetBuilding = Object.FindObjectOfType<BuildingBlacksmith>().gameObject;
+		GameObject menuRow = new GameObject("row");
+		menuRow.transform.parent = features.transform;
+		BlueprintAssembleButton button = new GameObject("BlueprintAssembleButton").AddComponent<BlueprintAssembleButton>();
+		button.transform.parent = menuRow.transform;
+		button.OnClick();
+		Assert.NotNull(TestGame.Find<CompleteItemDrawingWindow>());
+
+		// a row of the blueprint list, tapped
+		ItemDrawing row = Object.Instantiate(Resources.Load<ItemDrawing>("Prefabs/UI/ItemDrawing"));
+		ItemDrawingData data = new ItemDrawingData();
+		data.ID = 50100001;
+		data.CompleteID = 10001002;
+		data.MaxCount = 5;
+		data.StructureLevel = 1;
+		data.NeedStructureLevel = 1;
+		data.MaterialItem = ClassSingleton<MaterialItemManager>.Instance.GetItem(piece);
+		row.SetData(data);
+		row.ClickItemDrawing();
+		TestGame.RunUntil(() => TestGame.Find<ItemGetPopupWindow>() != null, 10, "the item-get popup");
+
+		server::GameServer.ItemState made = player.Items.Find(it => it.ID == 10001002);
+		Assert.NotNull(made);
+		Assert.NotNull(ClassSingleton<ItemManager>.Instance.GetItem(made.Srl));
+		Assert.Equal(2, ClassSingleton<MaterialItemManager>.Instance.GetItem(piece).LiquidData.Count);
+		Assert.Contains(10001002, player.ItemAlbum);
+	}
+}

@@ -1,0 +1,308 @@
+extern alias server;
+using System;
+using Constant;
+using Xunit;
+using PlayerState = server::GameServer.PlayerState;
+using ItemState = server::GameServer.ItemState;
+using StructureState = server::GameServer.StructureState;
+
+// J26-J33: items, making queues, soldiers, research and decks, from the territory, through the
+// click methods the windows' buttons call.
+public class ItemTests
+{
+	static PlayerState Player
+	{
+		get { return TestGame.Server.Players.Find(Util.GetUniqueID()); }
+	}
+
+	static long BuildingSrl(int typeID)
+	{
+		return Player.Structures.Find(delegate(StructureState s) { return s.TypeID == typeID; }).Srl;
+	}
+
+	// what a tap on the building's craft button opens (WeaponForgeButtonNGUI, PostionCraftButtonNGUI...)
+	static T OpenWindow<T>(UIWindow id, int buildingType) where T : UIWindowBase
+	{
+		ProduceBuildingWindowParam param = new ProduceBuildingWindowParam();
+		param.Srl = BuildingSrl(buildingType);
+		LimitedSingleton<UIManager>.Instance.OpenWindow(id, param);
+		return (T)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
+	}
+
+	static UserInfo User
+	{
+		get { return GSingleton<UserManager>.UniqueInstance.UserInfo; }
+	}
+
+	// J27: a sword sold at the smithy, after yes
+	[Fact]
+	public void SellEquipmentAtTheSmithy()
+	{
+		ItemState sword = null;
+		TestGame.ToFreshTerritory(delegate(PlayerState p) { sword = p.AddItem(10001002); });
+		long gold = User.Gold;
+		Assert.NotNull(ClassSingleton<ItemManager>.Instance.GetItem(sword.Srl));
+
+		EquipItemProduceWindow window = OpenWindow<EquipItemProduceWindow>(UIWindow.WEAPON_FORGE, 17);
+		window.ClickSellTabBtn();
+		window.ClickProduceCategoryItem(ITEM_TYPE.IT_SWORD);
+		window.ClickSellEquipItem(sword.Srl);
+		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
+		TestGame.RunUntil(() => ClassSingleton<ItemManager>.Instance.GetItem(sword.Srl) == null, 10, "the sold sword to leave");
+
+		Assert.Equal(gold + 150, User.Gold);			// 30% of its price of 500
+		Assert.Null(Player.Items.Find(delegate(ItemState i) { return i.Srl == sword.Srl; }));
+	}
+
+	// J26: a sword at the smithy, cancelled; a potion at the temple, boosted; one more that finishes
+	[Fact]
+	public void CraftCancelBoostAndReceiveItems()
+	{
+		TestGame.ToFreshTerritory(null);
+		CStructureManager structures = GSingleton<UserManager>.UniqueInstance.StructureManager;
+		long gold = User.Gold;
+
+		EquipItemProduceWindow forge = OpenWindow<EquipItemProduceWindow>(UIWindow.WEAPON_FORGE, 17);
+		forge.ClickProduceCategoryItem(ITEM_TYPE.IT_SWORD);
+		forge.ClickProduceEquipItem(10001002, ErrorCode.SUCCESS, 500);
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the sword in the smithy's queue");
+		Assert.Equal(gold - 500, User.Gold);
+		long swordSlot = new System.Collections.Generic.List<long>(structures.dictStructureMakedList.Keys)[0];
+		forge.ClickProducingItem(swordSlot);
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the cancelled sword to leave the queue");
+		Assert.Equal(gold, User.Gold);
+
+		long gem = User.Gem;
+		ConsumeItemProduceWindow temple = OpenWindow<ConsumeItemProduceWindow>(UIWindow.TEMPLE, 22);
+		temple.ClickProduceConsumeItem(10080001, ErrorCode.SUCCESS, 100);
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the potion in the temple's queue");
+		long potionSlot = new System.Collections.Generic.List<long>(structures.dictStructureMakedList.Keys)[0];
+		temple.ClickMakeBoostBtn(potionSlot);
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the boosted potion");
+		Assert.Equal(gem - 1, User.Gem);				// 30 s: one gem
+		Assert.NotNull(TestGame.Find<ItemGetPopupWindow>());
+
+		// the next one finishes by itself: the server's push brings it
+		temple.ClickProduceConsumeItem(10080001, ErrorCode.SUCCESS, 100);
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "a second potion in the queue");
+		lock (TestGame.Server.Players.SyncRoot)
+			Player.Maked[0].End = DateTime.Now;
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the finished potion");
+		ConsumeItem potion = ClassSingleton<ConsumeItemManager>.Instance.ItemList.Find(delegate(ConsumeItem i) { return i.FixedData.ID == 10080001; });
+		Assert.Equal(Player.Items.Find(delegate(ItemState i) { return i.ID == 10080001; }).Count, potion.LiquidData.Count);
+	}
+
+	// J33: take a hero out of deck 0 in the deck editor, then turn to deck 2
+	[Fact]
+	public void EditADeckAndChangeTheCurrentDeck()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(null);
+		long second = player.Decks[0][1];
+		TestGame.Find<TerritoryManageUIController>().OnDeckEditClick();
+		DeckEditWindow window = Assert.IsType<DeckEditWindow>(LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow());
+
+		ClassSingleton<DeckEditManager>.Instance.RemoveHeroInDeck(0);
+		TestGame.RunUntil(() => player.Decks[0][0] == second, 10, "the deck update at the server");
+		Assert.Equal(0, player.Decks[0][1]);
+		Assert.Equal(second, ClassSingleton<DeckManager>.Instance.CurrentSelectDeck[0]);
+
+		DeckSelectListItem deck2 = Array.Find(window.GetComponentsInChildren<DeckSelectListItem>(true), delegate(DeckSelectListItem d) { return d.DeckIndex == 2; });
+		DeckSelectList decks = deck2.transform.parent.GetComponent<DeckSelectList>();
+		TestGame.RunUntil(() => decks.GetComponent<UICenterOnChild>().onCenter != null, 10, "the deck list to show");
+		decks.GetComponent<UICenterOnChild>().onCenter(deck2.gameObject);		// the list swiped to deck 2
+		TestGame.RunUntil(() => User.CurrentSelectedDeckNum == 2, 10, "deck 2 to be the current deck");
+		Assert.Equal(2, player.CurrentDeck);
+	}
+
+	// J31: five more soldiers at the barrack, a class change, a higher cap; a full squad is refused
+	[Fact]
+	public void ProduceSoldiersChangeTheirClassAndRaiseTheCap()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			p.Heroes[0].SoldierCount = 5;
+			p.Heroes[0].SoldierMaxCount = 8;
+			p.Heroes[0].SoldierID = 200001;
+		});
+		long heroSrl = player.Heroes[0].Srl;
+		CStructureManager structures = GSingleton<UserManager>.UniqueInstance.StructureManager;
+		long food = User.Food;
+
+		TrainingSoldierWindow barrack = OpenWindow<TrainingSoldierWindow>(UIWindow.BARRACK, 27);
+		barrack.ClickProduceSoldier(heroSrl, ErrorCode.SUCCESS, 20);
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the soldiers in the barrack's queue");
+		Assert.Equal(food - 20, User.Food);
+		lock (TestGame.Server.Players.SyncRoot)
+			player.Maked[0].End = DateTime.Now;
+		Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(heroSrl);
+		TestGame.RunUntil(() => hero.Soldier.LiquidData.CurrentCount == 6, 10, "a trained soldier");
+
+		// the other hero's squad is full
+		barrack.ClickProduceSoldier(player.Heroes[1].Srl, ErrorCode.SUCCESS, 20);
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
+		Assert.Equal(0, structures.dictStructureMakedList.Count);
+
+		SoldierPrefermentWindowParm param = new SoldierPrefermentWindowParm();
+		param.HeroSrl = heroSrl;
+		param.SoldierPrefermentID = 200002;
+		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SOLDIER_PREFERMENT, param);
+		((SoldierPrefermentWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickPrefermentBtn();
+		TestGame.RunUntil(() => hero.Soldier.FixedData.ID == 200002, 10, "the new soldier class");
+		Assert.Equal(200002, player.Heroes[0].SoldierID);
+
+		int cap = hero.Soldier.LiquidData.MaxCount;
+		SquadInfoWindowParam squad = new SquadInfoWindowParam();
+		squad.HeroList = new System.Collections.Generic.List<Hero> { hero };
+		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SQUAD_INFO, squad);
+		SoldierInfoSubWindow soldierInfo = TestGame.Find<SoldierInfoSubWindow>();
+		soldierInfo.Open(hero);						// the squad info's soldier button
+		soldierInfo.IncreaseSoldierCountBtn();
+		TestGame.Find<IncreaseSoldierMaxCountPopupWindow>().ClickIncreaseBtn();
+		TestGame.RunUntil(() => hero.Soldier.LiquidData.MaxCount == cap + 1, 10, "the higher cap");
+		Assert.Equal(cap + 1, player.Heroes[0].SoldierMaxCount);
+	}
+
+	// J32: research at the academy: started and cancelled, started and finished by the server,
+	// the next level boosted
+	[Fact]
+	public void StartCancelFinishAndBoostResearch()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			p.Structures.Find(delegate(StructureState s) { return s.TypeID == 20; }).Level = 2;
+		});
+		CResearchManager research = GSingleton<UserManager>.UniqueInstance.ResearchManager;
+		long mana = User.ManaStone;
+		AcademyWindow academy = OpenWindow<AcademyWindow>(UIWindow.ACADEMY, 20);
+		// the develop panel's first soldier tree
+		SoldierDevelopContainer spearmen = Array.Find(academy.GetComponentsInChildren<SoldierDevelopContainer>(true), delegate(SoldierDevelopContainer c) { return c.gameObject != academy.gameObject; });
+		spearmen.SetSoldierDevelopTree((SOLDIER_TYPE)0);
+
+		spearmen.ClickDevelopBtn();
+		TestGame.RunUntil(() => research.pCurrentUpdate != null, 10, "the research to start");
+		Assert.Equal(7001, player.ResearchID);
+		Assert.Equal(mana - 300, User.ManaStone);
+		academy.ClickCancelBtn();
+		TestGame.RunUntil(() => player.ResearchID == 0 && User.ManaStone == mana, 10, "the cancelled research");
+
+		spearmen.ApplyData();
+		spearmen.ClickDevelopBtn();
+		TestGame.RunUntil(() => research.pCurrentUpdate != null, 10, "the research to start again");
+		lock (TestGame.Server.Players.SyncRoot)
+			player.ResearchEnd = DateTime.Now;
+		TestGame.RunUntil(() => research.pCurrentUpdate == null, 10, "the finished research");
+		Assert.Equal(1, ClassSingleton<DevelopManager>.Instance.SoldierDevelopLevelTable[0]);
+
+		long gem = User.Gem;
+		spearmen.ApplyData();
+		spearmen.ClickDevelopBtn();
+		TestGame.RunUntil(() => research.pCurrentUpdate != null, 10, "the next level's research");
+		Assert.Equal(7002, player.ResearchID);
+		academy.ClickMakeBoostBtn();
+		TestGame.RunUntil(() => research.pCurrentUpdate == null, 10, "the boosted research");
+		Assert.Equal(gem - 2, User.Gem);			// 120 s: two gems
+	}
+
+	// J28: at the dwarf village a sword is enchanted with another, and two others are mixed
+	[Fact]
+	public void EnchantAndMixEquipment()
+	{
+		ItemState[] swords = new ItemState[4];
+		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			for (int i = 0; i < swords.Length; i++)
+			{
+				swords[i] = p.AddItem(10001002);
+				swords[i].Grade = 5;			// A: B and lower can't be enchanted
+			}
+		});
+		ItemManager items = ClassSingleton<ItemManager>.Instance;
+
+		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.ITEM_ENCHANT);
+		EquipmentEnchantWindow enchant = (EquipmentEnchantWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
+		enchant.ClickEquipment(items.GetItem(swords[0].Srl));
+		enchant.ClickEquipment(items.GetItem(swords[1].Srl));
+		enchant.ClickEnchantBtn();
+		TestGame.RunUntil(() => items.GetItem(swords[1].Srl) == null, 10, "the material used up");
+		Assert.Equal(1, GSingleton<UserManager>.UniqueInstance.InventoryManager.dictItem[swords[0].Srl].nReinforceCount);
+		Assert.Equal(1, swords[0].ReinforceCount);
+
+		long mana = User.ManaStone;
+		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.ITEM_MIX);
+		EquipmentMixWindow mix = (EquipmentMixWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
+		mix.ClickEquipment(items.GetItem(swords[2].Srl));
+		mix.ClickEquipment(items.GetItem(swords[3].Srl));
+		mix.ClickMixBtn();
+		TestGame.RunUntil(() => items.GetItem(swords[2].Srl) == null && items.GetItem(swords[3].Srl) == null, 10, "the mixed swords used up");
+		Assert.Equal(mana - 1000, User.ManaStone);
+		ItemState made = player.Items[player.Items.Count - 1];
+		Assert.Equal(6, made.Grade);
+		Assert.NotNull(items.GetItem(made.Srl));
+	}
+
+	// J30: a rune into the magic tower's first slot
+	[Fact]
+	public void EquipARuneAtTheMagicTower()
+	{
+		ItemState rune = null;
+		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p) { rune = p.AddItem(60000001); });
+		long tower = BuildingSrl(8);
+		RuneInfoManager runes = GSingleton<UserManager>.UniqueInstance.RuneManager;
+
+		EquipRuneWindowParam param = new EquipRuneWindowParam();		// RuneEquipButton
+		param.StructureSrl = tower;
+		param.StructureTypeID = 8;
+		param.StructureLevel = 1;
+		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.EQUIP_RUNE, param);
+		EquipRuneWindow window = (EquipRuneWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
+		TestGame.RunUntil(() => runes.dictRune.ContainsKey(tower), 10, "the tower's empty rune slots");
+
+		window.ClickRuneSelectableEffect(0);
+		window.ClickRune(ClassSingleton<RuneItemManager>.Instance.GetItem(rune.Srl), ErrorCode.SUCCESS);
+		TestGame.RunUntil(() => runes.dictRune[tower].nrgSlot[0] == rune.Srl, 10, "the rune in the first slot");
+		Assert.Equal(60000001, runes.dictRune[tower].nrgSlotID[0]);
+		Assert.Equal(rune.Srl, player.Runes[tower][0]);
+	}
+
+	// J29: a cubic into a sword's first slot, and out again with a remover; without a remover the
+	// removal is refused
+	[Fact]
+	public void InsertAndRemoveACubic()
+	{
+		ItemState sword = null, cubic = null, remover = null;
+		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			sword = p.AddItem(10001002);
+			cubic = p.AddItem(70001001);
+			remover = p.AddItem(10090001);
+		});
+		CInventoryManager inventory = GSingleton<UserManager>.UniqueInstance.InventoryManager;
+
+		// a cubic of the item's cubic list, as the list shows it
+		CubicInfoButton listed = (CubicInfoButton)UnityEngine.Resources.Load(Constants.PREFABS_UI_POPUPUIWINDOW_PATH + "/CubicListPopupWindow/CubicInfoButton0", typeof(CubicInfoButton));
+		listed.SetData(ClassSingleton<CubicItemManager>.Instance.GetItem(cubic.Srl), sword.Srl, 0);
+		listed.EquipCubic();
+		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
+		TestGame.RunUntil(() => inventory.GetItem(sword.Srl).nrgCubicSrl[0] == cubic.Srl, 10, "the cubic in the sword");
+		Assert.Equal(cubic.Srl, sword.CubicSrl[0]);
+
+		CubicListPopupWindowParam param = new CubicListPopupWindowParam();
+		param.nTargetItemSrl = sword.Srl;
+		param.nCubicSlotIndex = 0;
+		param.nCubicSrl = cubic.Srl;
+		CubicListPopupWindow list = (CubicListPopupWindow)LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.CUBICLIST, param);
+		list.RemoveCubic();
+		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
+		TestGame.RunUntil(() => inventory.GetItem(sword.Srl).nrgCubicSrl[0] == 0, 10, "the cubic out of the sword");
+		Assert.Equal(0, sword.CubicSrl[0]);
+		Assert.Null(ClassSingleton<ConsumeItemManager>.Instance.GetItem(remover.Srl));
+
+		// the remover is used up: the next removal stops at the client
+		listed.EquipCubic();
+		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
+		TestGame.RunUntil(() => sword.CubicSrl[0] == cubic.Srl, 10, "the cubic in again");
+		list.SendRemovePacket();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
+		Assert.Equal(cubic.Srl, sword.CubicSrl[0]);
+	}
+}

@@ -1,0 +1,427 @@
+extern alias server;
+using System;
+using System.Linq;
+using UnityEngine;
+using VoxelBusters.NativePlugins;
+using Xunit;
+using PlayerState = server::GameServer.PlayerState;
+using MailState = server::GameServer.MailState;
+using StandInServer = server::GameServer.Server;
+
+// The social jobs (tracker issue 10): mail, shop, purchases, ads, options, chat, achievements,
+// daily rewards, friends and the Facebook sign-in, from the territory by the methods a tap calls.
+public class SocialTests
+{
+	static UserInfo User { get { return GSingleton<UserManager>.UniqueInstance.UserInfo; } }
+
+	// lets the game run the given number of frames
+	static void Frames(int count)
+	{
+		int frames = 0;
+		TestGame.RunUntil(() => ++frames > count, 10, count + " frames");
+	}
+
+	static UIManager UI { get { return LimitedSingleton<UIManager>.Instance; } }
+
+	// The build button of the territory, then the shop tab of the building window (its product list).
+	static BuildingWindow OpenShop()
+	{
+		TestGame.Find<TerritoryManageUIController>().OpenBuildingWindow();
+		BuildingWindow window = UI.GetCurrentUIWindow() as BuildingWindow;
+		Assert.NotNull(window);
+		window.OpenVIPList();
+		return window;
+	}
+
+	static T ShopButton<T>(int shopID) where T : BuyShopButton
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().First(b => b._ID == shopID && b.GetType() == typeof(T));
+	}
+
+	// J46: a mail with a gift comes with the mail list on entering the territory; the mailbox
+	// (battle history window) shows it and taking it adds the gold and removes the mail.
+	[Fact]
+	public void MailGiftIsListedAndTaken()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(p =>
+		{
+			MailState mail = new MailState();
+			mail.Srl = p.NextSrl();
+			mail.Message = "A gift from the king";
+			mail.PresentType = StandInServer.MailGOLD;
+			mail.Amount = 300;
+			p.Mails.Add(mail);
+		});
+		CMailManager mails = GSingleton<UserManager>.UniqueInstance.MailManager;
+		TestGame.RunUntil(() => mails.GetCount() == 1, 10, "the mail list");
+
+		TestGame.Find<TerritoryManageUIController>().OnPVPBattleHistoryWindowClick();
+		MailController box = TestGame.Find<MailController>();
+		TestGame.RunUntil(() => box.labelGiftCount.text == "1", 10, "the mailbox page");
+		Assert.True(box.pList[0].gameObject.activeSelf);
+		Assert.False(box.pList[1].gameObject.activeSelf);
+
+		long gold = User.Gold;
+		box.pList[0].ClickReceive();
+		TestGame.RunUntil(() => mails.GetCount() == 0 && User.Gold == gold + 300, 10, "the gift");
+		Assert.Empty(player.Mails);
+		Assert.Equal(5300, player.Gold);
+		Assert.NotNull(TestGame.Find<ResourceGetPopupWindow>());
+	}
+
+	// J51: a shield bought with gems from the shop, through the payment confirmation.
+	[Fact]
+	public void ShieldIsBoughtWithGems()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(null);
+		OpenShop();
+		ShopButton<BuyShopButton>(101).Buy();
+		PaymentVerifyPopupWindow verify = TestGame.Find<PaymentVerifyPopupWindow>();
+		Assert.NotNull(verify);
+		verify.ClickYesBtn();
+
+		TestGame.RunUntil(() => User.Gem == 490, 10, "the purchase");
+		Assert.Equal(490, player.Gem);
+		Assert.True(User.dtShieldTime > DateTime.Now.AddHours(23));
+		Frames(2);
+		Assert.NotEqual("", Part<UILabel>(TestGame.Find<BasicUI>(), "_ShieldTime").text);
+	}
+
+	// J51: with fewer gems than the price the shop button refuses, and nothing is asked or sent.
+	[Fact]
+	public void ShopRefusesWithTooFewGems()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(p => p.Gem = 5);
+		OpenShop();
+		ShopButton<BuyShopButton>(101).Buy();
+		Assert.Null(TestGame.Find<PaymentVerifyPopupWindow>());
+		Frames(30);
+		Assert.Equal(5, User.Gem);
+		Assert.Equal(5, player.Gem);
+	}
+
+	// J51: missing gold bought with gems (2,500 gold for 3 gems); the caller's retry runs after.
+	[Fact]
+	public void MissingResourceIsBoughtWithGems()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(null);
+		// BuyResourceRaram is internal to the game: made as its 27 callers make it
+		Type paramType = typeof(UIParam).Assembly.GetType("BuyResourceRaram");
+		UIParam param = (UIParam)Activator.CreateInstance(paramType);
+		bool retried = false;
+		paramType.GetProperty("ResourceType").SetValue(param, 2);
+		paramType.GetProperty("Amount").SetValue(param, 2500L);
+		paramType.GetField("_delOK").SetValue(param, new PacketHandler.OnBuyResourceWithCustomAction(() => retried = true));
+		long gold = User.Gold;
+
+		BuyResourcePopupWindow popup = (BuyResourcePopupWindow)UI.OpenPopupWindow(PopupUIWindow.BUY_RESOURCE, param);
+		popup.ClickYesBtn();
+
+		TestGame.RunUntil(() => retried, 10, "the resource purchase");
+		Assert.Equal(gold + 2500, User.Gold);
+		Assert.Equal(497, User.Gem);
+		Assert.Equal(497, player.Gem);
+		Assert.Equal(7500, player.Gold);
+	}
+
+	// J52: a gem pack for real money: the store stand-in answers unpaid, so the failure message
+	// shows and nothing is granted or sent as a purchase.
+	[Fact]
+	public void InAppPurchaseUnpaidGrantsNothing()
+	{
+		BillingProduct pack = new BillingProduct();
+		pack.ProductIdentifier = "gem_pack_small";
+		pack.Name = "Small gem pack";
+		pack.CurrencyCode = "USD";
+		pack.Price = 1.99f;
+		NPSettings.Billing.Products = new[] { pack };
+		// the store's product list is read once, on entering the territory
+		MonoSingleton<InAppPurchaseManager>.UniqueInstance.Release();
+		PlayerState player = TestGame.ToFreshTerritory(null);
+		TestGame.RunUntil(() => MonoSingleton<InAppPurchaseManager>.UniqueInstance.GetProduct("gem_pack_small") != null, 10, "the store's products");
+
+		OpenShop();
+		ShopButton<BuyCashProductButton>(102).Buy();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the purchase failure message");
+
+		Frames(30);
+		Assert.Equal(500, User.Gem);
+		Assert.Equal(500, player.Gem);
+		Assert.False(PlayerPrefs.HasKey("purchaseID"));
+	}
+
+	// J53: an ad watched to the end gives a gem, up to ten a day; the tenth is the last.
+	[Fact]
+	public void AdIsWatchedForAGemUpToTheDailyCap()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(p => p.ViewUnityAd = 9);
+		OpenShop();
+		ShopButton<AdButton>(103).Buy();
+		TestGame.RunUntil(() => User.Gem == 501, 10, "the ad reward");
+		Assert.Equal(10, User.ViewUnityAd);
+		Assert.Equal(10, player.ViewUnityAd);
+
+		BuildingWindow shop = OpenShop();
+		ShopButton<AdButton>(103).Buy();
+		Assert.Same(shop, UI.GetCurrentUIWindow());
+		Frames(30);
+		Assert.Equal(501, User.Gem);
+		Assert.Equal(501, player.Gem);
+	}
+
+	static T Part<T>(Component owner, string field) where T : Component
+	{
+		return owner.transform.Find(field).GetComponent<T>();
+	}
+
+	static OptionPopupWindow OpenOptions()
+	{
+		TestGame.Find<TerritoryManageUIController>().OnSettingClick();
+		OptionPopupWindow options = TestGame.Find<OptionPopupWindow>();
+		Assert.NotNull(options);
+		return options;
+	}
+
+	// J5: sound, effects, model, UI size and language changed in the options popup are saved in
+	// PlayerPrefs and read back at the next start.
+	[Fact]
+	public void OptionsAreSavedAndReadBack()
+	{
+		TestGame.ToFreshTerritory(null);
+		OptionManager manager = Singleton<OptionManager>.Instance;
+		StringTable.eLanguage language = manager._eLanguage;
+		StringTable.eLanguage other = language == StringTable.eLanguage.KOR ? StringTable.eLanguage.ENG : StringTable.eLanguage.KOR;
+		try
+		{
+			OptionPopupWindow options = OpenOptions();
+			Part<UIToggle>(options, "_bgmToggleBtn").value = false;
+			options.ClickBGMBtn();
+			Part<UIToggle>(options, "_effectSoundToggleBtn").value = false;
+			options.ClickEffectSoundBtn();
+			Part<UIToggle>(options, "_showModelToggleBtn").value = true;
+			options.ClickShowModelBtn();
+			Part<UIToggle>(options, "_uiSmallToggleBtn").value = true;
+			options.ClickUISmallBtn();
+			Part<UIPopupList>(options, "_popupLocale").value = other == StringTable.eLanguage.KOR ? "한국어" : "English";
+			options.ChangeLocale();
+			options.ClickCloseBtn();
+			Assert.Equal(0, PlayerPrefs.GetInt("BGMSound"));
+			Assert.Equal((int)other, PlayerPrefs.GetInt("Locale"));
+
+			TestGame.ToFreshTerritory(null);
+			Assert.False(manager.IsBGMSound);
+			Assert.False(manager.IsEffectSound);
+			Assert.False(manager.IsShowModelObject);
+			Assert.True(manager.IsUISmall);
+			Assert.Equal(other, manager._eLanguage);
+			options = OpenOptions();
+			Assert.False(Part<UIToggle>(options, "_bgmToggleBtn").value);
+			Assert.True(Part<UIToggle>(options, "_uiSmallToggleBtn").value);
+		}
+		finally
+		{
+			manager.SetBGM(true);
+			manager.SetEffect(true);
+			manager.SetShowModelObjectFlag(true);
+			manager.SetUISmallFlag(false);
+			manager.SetSelectedLocalize(language);
+		}
+	}
+
+	// J5: a coupon code typed in the options gives its gems once; the second time it is refused.
+	[Fact]
+	public void CouponGivesGemsOnce()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(null);
+		OptionPopupWindow options = OpenOptions();
+		options.ClickCouponBtn();
+		Part<UILabel>(options, "_couponLabel").text = "WELCOME2016";
+		options.ClickCouponConfirmBtn();
+		TestGame.RunUntil(() => User.Gem == 600, 10, "the coupon's gems");
+		Assert.Equal(600, player.Gem);
+
+		options = OpenOptions();
+		Part<UILabel>(options, "_couponLabel").text = "WELCOME2016";
+		options.ClickCouponConfirmBtn();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
+		Assert.Equal(600, User.Gem);
+		Assert.Equal(600, player.Gem);
+	}
+
+	// J5: deleting the account (confirmed) removes it on the server and goes back to the start.
+	[Fact]
+	public void DeletedAccountGoesBackToTheStart()
+	{
+		TestGame.ToFreshTerritory(null);
+		OptionPopupWindow options = OpenOptions();
+		options.ClickSecede();
+		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
+		TestGame.RunUntil(() => TestGame.Scene == "1_Login", 20, "the start");
+		Assert.Null(TestGame.Server.Players.Find(Util.GetUniqueID()));
+	}
+
+	// J48: a chat line sent from the chat panel comes back from the server to every player and
+	// is shown in the panel's list.
+	[Fact]
+	public void ChatIsSentAndShown()
+	{
+		TestGame.ToFreshTerritory(null);
+		ChattingWindowController chat = TestGame.Find<ChattingWindowController>();
+		int before = GSingleton<UserManager>.UniqueInstance.listChat.Count;
+		chat.inputChat.value = "Hello, kingdom";
+		chat.labelChat.text = "Hello, kingdom";
+		chat.OnClickEnter();
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.listChat.Count == before + 1, 10, "the chat line");
+		ChatData line = GSingleton<UserManager>.UniqueInstance.listChat[before];
+		Assert.Equal("Hello, kingdom", line.strChat);
+		Assert.Equal("Returning", line.strName);
+		Assert.Equal("", chat.inputChat.value);
+	}
+
+	// J50: the daily gift and the commuter pass day are taken on entering the territory (popups),
+	// a pushed daily quest completion opens the daily quest popup, and a pushed timer event shows.
+	[Fact]
+	public void DailyRewardsAndPushesArrive()
+	{
+		// a 7-day commuter pass bought before (its popup shows the shop row's icon)
+		PlayerState player = TestGame.ToFreshTerritory(p =>
+		{
+			p.CommuterShopID = 101;
+			p.CommuterTotalDay = 7;
+			p.CommuterRemainDay = 7;
+		});
+		TestGame.RunUntil(() => TestGame.Find<DailyGiftController>() != null, 10, "the daily gift");
+		Assert.Equal(1, player.DailyGiftDay[0]);
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.commuterManager.btRemainDay == 6, 10, "the commuter pass day");
+		Assert.Equal(6, player.CommuterRemainDay);
+		Assert.NotNull(TestGame.Find<ResourceGetPopupWindow>());
+
+		TestGame.Server.PushDailyQuestComplete(player);
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.DailyQuest.btCompleted == 1, 10, "the daily quest");
+		TestGame.RunUntil(() => TestGame.Find<DailyQuestPopupWindow>() != null, 10, "the daily quest popup");
+		Assert.Equal(player.Exp, User.Exp);
+
+		TestGame.Server.PushTimerEvent(1, true, 60);
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.timerEventManager.m_dictEvent.ContainsKey(1), 10, "the timer event");
+	}
+
+	// J49: pushed progress reaches an achievement's goal; its reward (exp, gems) is claimed from
+	// the achievement window and the group moves to its next step.
+	[Fact]
+	public void AchievementRewardIsClaimed()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(null);
+		CAchievementManager achievements = GSingleton<UserManager>.UniqueInstance.AchievementManager;
+		TestGame.Server.PushAchievementCount(player, 1, 2);
+		TestGame.RunUntil(() => achievements.dictAchievement.ContainsKey(Constant.ACHIEVEMENT_TYPE.ACHIEVEMENT_TYPE_GOLD_REPOSITORY_LEVEL), 10, "the achievement progress");
+
+		Part<ChallengeButton>(TestGame.Find<BasicUI>(), "_achievementBtn").OnChallengeButtonClick();
+		AchievementWindow window = UI.GetCurrentUIWindow() as AchievementWindow;
+		Assert.NotNull(window);
+		Frames(2);
+		AchievementProcessingListItem row = window.transform.Find("_achievementProcessingList").GetChild(0).GetComponent<AchievementProcessingListItem>();
+		row.ClickRewardBtn();
+
+		CAchievement group = achievements.dictAchievement[Constant.ACHIEVEMENT_TYPE.ACHIEVEMENT_TYPE_GOLD_REPOSITORY_LEVEL];
+		TestGame.RunUntil(() => group.btStep == 2, 10, "the reward");
+		Assert.Equal(102, group.nID);
+		Assert.Equal(505, User.Gem);
+		Assert.Equal(505, player.Gem);
+		Assert.Equal(10, User.Exp);
+	}
+
+	// J5: the Facebook button links the signed-in Facebook user to the account; pressed again
+	// (confirmed) it logs out and goes back to the start as a guest.
+	[Fact]
+	public void FacebookIsLinkedAndLoggedOut()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(null);
+		try
+		{
+			OptionPopupWindow options = OpenOptions();
+			options.ClickLoginoutBtn();
+			TestGame.RunUntil(() => User.strFacebookID == Facebook.Unity.FBLocalUser.Id, 10, "the Facebook link");
+			Assert.Equal(Facebook.Unity.FBLocalUser.Id, player.FacebookID);
+			Assert.Equal("facebook", PlayerPrefs.GetString("logintype"));
+
+			options.ClickLoginoutBtn();
+			TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
+			TestGame.RunUntil(() => TestGame.Scene == "1_Login", 20, "the start");
+			Assert.Equal("default", PlayerPrefs.GetString("logintype"));
+			Assert.False(Facebook.Unity.FB.IsLoggedIn);
+		}
+		finally
+		{
+			PlayerPrefs.SetString("logintype", "default");
+			Facebook.Unity.FB.LogOut();
+		}
+	}
+
+	// J5: the user code of another account, typed in the options, moves this device to that
+	// account: after the confirmation the game starts again in its territory.
+	[Fact]
+	public void DeviceCodeMovesToAnotherAccount()
+	{
+		TestGame.EnsureServer();
+		PlayerState other = TestGame.Server.Players.Create("other-device", "Other");
+		other.TutorialGrade = 12;
+		TestGame.ToFreshTerritory(null);
+
+		OptionPopupWindow options = OpenOptions();
+		options.ClickUserCodeOpenBtn();
+		Part<UIInput>(options, "_userCodeInput").value = other.UserCode;
+		options.ConnectUserCode();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the confirmation");
+		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
+		TestGame.RunUntil(() => TestGame.Scene == "GameStartScene" || TestGame.Scene == "Splash", 10, "the restart");
+
+		TestGame.ToTerritory();
+		Assert.Equal("Other", User.StrGameName);
+		Assert.Same(other, TestGame.Server.Players.Find(Util.GetUniqueID()));
+		// the device's own account again for the tests after this one
+		TestGame.Server.Players.Remove(Util.GetUniqueID());
+	}
+
+	// J6: with the Facebook login type saved, the touch signs in through Facebook and reaches the
+	// territory with the Facebook user on the account.
+	[Fact]
+	public void FacebookLoginReachesTheTerritory()
+	{
+		TestGame.ToLoginScreen();
+		PlayerState player = TestGame.Server.Players.Create(Util.GetUniqueID(), "Returning");
+		player.TutorialGrade = 12;
+		PlayerPrefs.SetString("logintype", "facebook");
+		try
+		{
+			TestGame.Find<Login>().ClickPressTouch();
+			TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory");
+			Assert.True(Facebook.Unity.FB.IsLoggedIn);
+			Assert.Equal(Facebook.Unity.FBLocalUser.Id, player.FacebookID);
+			Assert.Equal(Facebook.Unity.FBLocalUser.Id, User.strFacebookID);
+		}
+		finally
+		{
+			PlayerPrefs.SetString("logintype", "default");
+			Facebook.Unity.FB.LogOut();
+		}
+	}
+
+	// J47: the friend window shows the friend list; a friend's answer to a request (pushed by the
+	// server) adds the friend and refreshes the open window.
+	[Fact]
+	public void FriendAnswerRefreshesTheFriendWindow()
+	{
+		TestGame.EnsureServer();
+		PlayerState friend = TestGame.Server.Players.Create("friend-device", "Friendly");
+		TestGame.ToFreshTerritory(null);
+		TestGame.Find<TerritoryManageUIController>().OnFriendClick();
+		FriendWindow window = UI.GetCurrentUIWindow() as FriendWindow;
+		Assert.NotNull(window);
+		Assert.Empty(window.FriendList);
+
+		TestGame.Server.PushFriendAnswer(friend, true);
+		TestGame.RunUntil(() => window.FriendList.Count == 1, 10, "the friend list refresh");
+		Assert.Equal("Friendly", window.FriendList[0].struserName);
+		Assert.Equal(1, GSingleton<UserManager>.UniqueInstance.FriendManager.GetList().Count);
+	}
+}
