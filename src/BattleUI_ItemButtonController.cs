@@ -105,12 +105,12 @@ public class BattleUI_ItemButtonController : MonoBehaviour {
             }
         }
 
-        // Any ID of zero or below hides the button.
-        if (_item1ID <= 0)
+        // An ID of zero (no item) hides the button; -1 (a summoning item, ITEM_TYPE 82) keeps it for ClickItem1.
+        if (_item1ID == 0)
         {
             NGUITools.SetActive(_item1Button.gameObject, false);
         }
-        if (_item2ID <= 0)
+        if (_item2ID == 0)
         {
             NGUITools.SetActive(_item2Button.gameObject, false);
         }

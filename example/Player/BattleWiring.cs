@@ -47,7 +47,44 @@ public class BattleInfoWiring : SceneWiring
 		BattleInfoPvPDualWindow dual = (BattleInfoPvPDualWindow)Resources.Load("Prefabs/UI/BattleInfoPvPDualWindow", typeof(BattleInfoPvPDualWindow));
 		typeof(BattleInfoWindow).GetField("_id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dual, UIWindow.BATTLE_INFO_PVP_DUAL);
 		table[UIWindow.BATTLE_INFO_PVP_DUAL] = dual;
+		BattleHeroInfoDualWindow hero = (BattleHeroInfoDualWindow)Resources.Load("Prefabs/UI/BattleHeroInfoDualWindow", typeof(BattleHeroInfoDualWindow));
+		typeof(BattleInfoWindow).GetField("_id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hero, UIWindow.BATTLE_HERO_INFO_DUAL);
+		table[UIWindow.BATTLE_HERO_INFO_DUAL] = hero;
+		Centered(melee, "_deckSelectList");
+		Centered(hero, "_deckSelectList");
+		Centered(hero, "_formationSelectList");
 		BattleUIPrefab();
+		BattleStagePrefab();
+	}
+
+	// a start window's deck or formation list centres its picked item (UICenterOnChild on the list)
+	static void Centered(BattleInfoWindow window, string list)
+	{
+		Component c = (Component)window.GetType().GetField(list, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+		if (c.GetComponent<UICenterOnChild>() == null)
+			c.gameObject.AddComponent<UICenterOnChild>();
+	}
+
+	// the battle-stage prefab's packet manager drives the unit manager of the same prefab; the units'
+	// health bars are drawn by the health-bar effect's script
+	static void BattleStagePrefab()
+	{
+		MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/Effect/etc", "healthBar").GetComponent<UnitHealthBar>();
+		BattleStageManager stage = ((GameObject)Resources.Load("Prefabs/BattleStageManager", typeof(GameObject))).GetComponent<BattleStageManager>();
+		// the battle UI and the talk UI are made by Init from their own prefabs, not held by this one
+		if (stage._battleUI != null)
+			DestroyImmediate(stage._battleUI.gameObject);
+		if (stage._battleTalkUI != null)
+			DestroyImmediate(stage._battleTalkUI.gameObject);
+		stage._battleUI = null;
+		stage._battleTalkUI = null;
+		BattlePacketManager packets = stage._battlePacketManager;
+		if (packets._unitControllerManager == stage._unitControllerManager)
+			return;
+		if (packets._unitControllerManager != null)
+			DestroyImmediate(packets._unitControllerManager.gameObject);
+		packets._unitControllerManager = stage._unitControllerManager;
+		packets._battleStageManager = stage;
 	}
 
 	// the children BattleUI finds by path in its prefab, with the parts they carry
@@ -78,9 +115,46 @@ public class BattleInfoWiring : SceneWiring
 		"Label_ClickText", typeof(UILabel),
 	};
 
+	// the children BattleResult and BattlePopup find by path in their prefabs (blank parts answer any component)
+	static readonly string[] BattleResultParts =
+	{
+		"RibbonTexture/VictoryTexture", "RibbonTexture/DefeatTexture", "Star1Sprite", "Star2Sprite", "Star3Sprite",
+		"GoldIconSprite", "ManaIconSprite", "FoodIconSprite", "HonorIconSprite", "FightMoneyIconSprite", "LineSprite",
+		"GoldLabel", "FoodLabel", "ManaLabel", "HonorLabel", "FightMoneyLabel", "TotalSoldierCountLabel", "SoldierCountLabel",
+		"Sprite/TimeLabel", "SurvivalLabel", "DisableSprite", "ResultSprite", "Victory",
+		"BonusTexture/FameTexture", "BonusTexture/FoodLabel", "BonusTexture/GoldLabel", "BonusTexture/ManaLabel",
+	};
+
 	static void BattleUIPrefab()
 	{
+		GameObject result = ((Component)Resources.Load("Prefabs/UI/BattleResult", typeof(BattleResult))).gameObject;
+		if (result.transform.Find("Victory") == null)
+		{
+			foreach (string path in BattleResultParts)
+				AddPart(result, path, null);
+		}
+		GameObject popup = ((Component)Resources.Load("Prefabs/UI/BattlePopup", typeof(BattlePopup))).gameObject;
+		if (popup.transform.Find("MentLabel") == null)
+			AddPart(popup, "MentLabel", null);
+		// the hero quest's talk window holds the portraits, the name and the line
+		GameObject talk = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/UI", "BattleTalkUI", false);
+		if (talk.transform.Find("TalkBackground") == null)
+		{
+			foreach (string path in new[] { "TalkBackground/TalkLabel", "PortraitFrameTexture/PortraitTexture", "PortraitFrameTexture/NameRibbonTexture/NameLabel", "PortraitTexture" })
+				AddPart(talk, path, null);
+		}
+		// the corps flags hold the flag that waves
+		foreach (string flag in new[] { "CopsFlagBlue", "CopsLeaderFlag" })
+		{
+			GameObject flagPrefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/UI", flag);
+			if (flagPrefab.transform.Find("CopsFlag") == null)
+				AddPart(flagPrefab, "CopsFlag", null);
+		}
 		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/UI", "BattleUI", false);
+		// the auto toggle and the item buttons report to the battle UI they sit in
+		BattleUI ui = prefab.GetComponent<BattleUI>();
+		ui._autoController._battleUI = ui;
+		ui._itemButtonController._battleUI = ui;
 		if (prefab.transform.Find("HUDObject") != null)
 			return;
 		for (int i = 0; i < BattleUIParts.Length; i += 2)
@@ -105,7 +179,7 @@ public class BattleInfoWiring : SceneWiring
 				if (i == names.Length - 1 && part != null)
 					child = Instantiate(((Component)Resources.Load("Prefabs/UI/" + part.Name, part)).gameObject, at).transform;
 				else
-					child = new GameObject().transform;
+					child = Instantiate((GameObject)Resources.Load("Prefabs/UI/" + names[i], typeof(GameObject)), at).transform;
 				child.name = names[i];
 				child.parent = at;
 			}

@@ -1,6 +1,7 @@
 // The Player: starts the game from GameStartScene and runs its frames in real time, as Unity's
-// player would. The console's Enter is the device's Return key (on the title screen: log in), and
-// "esc" is its back key. Usage: dotnet run --project example/Player [-- seconds]
+// player would. The console's Enter is the device's Return key (on the title screen: log in),
+// "esc" is its back key, and other text is typed into the scene's text field (the character name).
+// Usage: dotnet run --project example/Player [-- seconds]
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -34,10 +35,21 @@ public static class Program
 		return 0;
 	}
 
+	// the last text typed at the console, until a scene's text field takes it
+	public static string Typed;
+
 	static void ReadKeys()
 	{
 		string line;
 		while ((line = Console.ReadLine()) != null)
-			EngineHost.PressKey(line.Trim() == "esc" ? KeyCode.Escape : KeyCode.Return);
+		{
+			line = line.Trim();
+			if (line == "esc")
+				EngineHost.PressKey(KeyCode.Escape);
+			else if (line.Length == 0)
+				EngineHost.PressKey(KeyCode.Return);
+			else
+				Typed = line;
+		}
 	}
 }

@@ -82,3 +82,19 @@ public class NetworkCheckerWiring : SceneWiring
 		alarm.transform.parent = prefab.transform;
 	}
 }
+
+// The character name field: what the player types goes into the field's label, and the create
+// button is tapped with it.
+public class CreateCharacterWiring : SceneWiring
+{
+	void Update()
+	{
+		string typed = Program.Typed;
+		if (typed == null)
+			return;
+		Program.Typed = null;
+		CreateCharacter main = FindObjectOfType<CreateCharacter>();
+		Part<UILabel>(main, "_nameInputLabel").text = typed;
+		main.ClickCreateCharacterBtn();
+	}
+}

@@ -1,4 +1,5 @@
-// Stand-in for the game server's battle part: quests, battle history, rankings and battle keys.
+// Stand-in for the game server's battle part: quests and their fights, hero quests, battle history,
+// rankings and battle keys.
 using System;
 using System.Collections.Generic;
 using NetworkModule;
@@ -121,6 +122,10 @@ namespace GameServer
 			Handlers[CI.CI_GetRandomPVPMatchTarget] = OnGetRandomPVPMatchTarget;
 			Handlers[CI.CI_PVPSiegeTargetRemove] = OnPVPTargetRemove;
 			Handlers[CI.CI_ResourceLoadComplete] = OnResourceLoadComplete;
+			Handlers[CI.CI_BattleAutoRequest] = OnBattleAutoRequest;
+			Handlers[CI.CI_StartSearchBattle] = OnStartSearchBattle;
+			Handlers[CI.CI_BattleUseSkill] = OnBattleUseSkill;
+			Handlers[CI.CI_BattleUseItem] = OnBattleUseItem;
 			Handlers[CI.CI_GetRanking] = delegate(ClientSession s, InPacket p) { OnGetRanking(s, p, IC.IC_GetRankingResult); };
 			Handlers[CI.CI_GetControlRanking] = delegate(ClientSession s, InPacket p) { OnGetRanking(s, p, IC.IC_GetControlRankingResult); };
 			RequestHandler shop;
@@ -226,7 +231,10 @@ namespace GameServer
 		//------------------------------
 
 		const long RoomSrl = 8001;
-		long _startedQuest;		// the quest of the battle being fought (0: none)
+		long _startedQuest;		// the quest of the battle being started (0: none)
+		bool _questFighting;	// a quest stage's fight is on
+		ItemState[] _questItems = new ItemState[2];	// the items taken into it
+		int _startedHeroQuest;	// the hero quest of the battle being started (0: none)
 
 		/// <summary>
 		/// u64 quest srl, u32 formation, 12 u16 positions, 2 u64 item srls → u32 error, CCombatRoom:
@@ -238,9 +246,14 @@ namespace GameServer
 			int formation = (int)packet.Decode4();
 			for (int i = 0; i < 12; i++)
 				packet.Decode2();
-			packet.Decode8();
-			packet.Decode8();
 			PlayerState player = session.Player;
+			for (int i = 0; i < _questItems.Length; i++)
+			{
+				long itemSrl = (long)packet.Decode8();
+				_questItems[i] = null;
+				if (player != null && itemSrl != 0)
+					_questItems[i] = player.Items.Find(delegate(ItemState item) { return item.Srl == itemSrl; });
+			}
 			OutPacket reply = Packets.Reply(IC.IC_StartBattleResult);
 			if (player == null || questSrl != QuestSrl || player.EntryTicketCount <= 0)
 			{
@@ -254,6 +267,29 @@ namespace GameServer
 			reply.Encode8(questSrl);
 			reply.Encode4(0);						// stage index
 
+			List<HeroState> deck = QuestDeck(player);
+			reply.Encode4(deck.Count);
+			for (int g = 0; g < deck.Count; g++)
+				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
+			HeroState enemy = EnemyHero();
+			reply.Encode4(1);
+			EncodeCombatUnit(reply, 0, enemy.Srl, 101, enemy.ID, 0, 1, enemy.SkillID, 100, 200);
+			foreach (ItemState item in _questItems)
+			{
+				reply.Encode1((byte)(item == null ? 0 : 1));	// the items taken along
+				if (item != null)
+					item.Encode(reply);
+			}
+			reply.Encode1((byte)0);				// no remote corps' items
+			reply.Encode1((byte)0);
+			for (int i = 1; i < ResourceTypeCount; i++)
+				reply.Encode8((long)0);
+			session.Send(reply);
+		}
+
+		// the heroes of the player's current deck, in deck order (unit srl = place + 1)
+		static List<HeroState> QuestDeck(PlayerState player)
+		{
 			List<HeroState> deck = new List<HeroState>();
 			foreach (long srl in player.Decks[player.CurrentDeck])
 			{
@@ -263,27 +299,23 @@ namespace GameServer
 						deck.Add(h);
 				}
 			}
-			reply.Encode4(deck.Count);
-			for (int g = 0; g < deck.Count; g++)
-				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 1, deck[g].SkillID, (short)(g * 20), 0);
-			HeroState enemy = EnemyHero();
-			reply.Encode4(1);
-			EncodeCombatUnit(reply, 0, enemy.Srl, 101, enemy.ID, 0, 0, enemy.SkillID, 100, 200);
-			for (int i = 0; i < 4; i++)
-				reply.Encode1((byte)0);			// no usable items
-			for (int i = 1; i < ResourceTypeCount; i++)
-				reply.Encode8((long)0);
-			session.Send(reply);
+			return deck;
 		}
 
 		// CCombatUnit.Decodefrom: a hero unit (positions in tenths)
 		static void EncodeCombatUnit(OutPacket p, uint csn, long originSrl, short unitSrl, int dataID, byte group, byte ally, int skillID, short x, short z)
 		{
+			EncodeCombatUnit(p, csn, originSrl, unitSrl, dataID, group, ally, skillID, x, z, 1);
+		}
+
+		// a hero unit, or (hero 0) the unit an item summons
+		static void EncodeCombatUnit(OutPacket p, uint csn, long originSrl, short unitSrl, int dataID, byte group, byte ally, int skillID, short x, short z, byte hero)
+		{
 			p.Encode4(csn);
 			p.Encode8(originSrl);
 			p.Encode2(unitSrl);
 			p.Encode1((byte)0);					// not a structure
-			p.Encode1((byte)1);					// a hero
+			p.Encode1(hero);					// a hero or not
 			p.Encode1(ally);
 			p.Encode1((byte)0);					// not a siege unit
 			p.Encode4(dataID);
@@ -307,19 +339,181 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// u32 attacker csn: the client has loaded the battle. IC_DoCombatPlaying (room srl) starts it;
-		/// the enemy falls and IC_BattleEnd reports the win: one stage of the quest done, a battle key
-		/// spent, the stage's gold reward and a battle history record.
+		/// The opening of a quest stage's fight, in the packets BattlePacketManager reads: the enemy
+		/// group comes onto the field, the player's first hero runs at it and strikes it (HP 100 → 40).
+		/// </summary>
+		static void SendQuestFightOpening(ClientSession session)
+		{
+			OutPacket spawn = Packets.Reply(IC.IC_BattleSpawnGroup);
+			spawn.Encode1((byte)1);					// the enemy side
+			spawn.Encode1((byte)0);					// its group 0
+			spawn.Encode1((byte)0);					// no extra units
+			session.Send(spawn);
+
+			OutPacket move = Packets.Reply(IC.IC_BattleActorMove);
+			move.Encode1((byte)1);
+			move.Encode1((byte)0);					// the player's side
+			move.Encode2((short)1);					// its first hero
+			move.Encode1((byte)2);					// CAMM_MOVE_ATTACK
+			move.Encode2((short)0);					// from (tenths)
+			move.Encode2((short)0);
+			move.Encode2((short)90);				// to the enemy
+			move.Encode2((short)190);
+			session.Send(move);
+
+			SendStrike(session, 40);
+		}
+
+		// the player's first hero strikes the enemy hero, which is left with hp
+		static void SendStrike(ClientSession session, int hp)
+		{
+			OutPacket attack = Packets.Reply(IC.IC_BattleUnitCombat);
+			attack.Encode1((byte)1);
+			attack.Encode1((byte)0);				// UCM_ATTACK
+			attack.Encode1((byte)0);				// attack type
+			attack.Encode1((byte)0);				// the attacker: the player's first hero
+			attack.Encode2((short)1);
+			attack.Encode2((short)90);
+			attack.Encode2((short)190);
+			attack.Encode1((byte)1);				// the target: the enemy hero
+			attack.Encode2((short)101);
+			attack.Encode2((short)100);
+			attack.Encode2((short)200);
+			session.Send(attack);
+
+			OutPacket damage = Packets.Reply(IC.IC_BattleUnitStateUpdate);
+			damage.Encode1((byte)1);
+			damage.Encode1((byte)0);				// COMBAT_UNIT_STATE_UPDATE_DAMAGE
+			damage.Encode1((byte)1);				// the enemy hero
+			damage.Encode2((short)101);
+			damage.Encode4(0);						// by no skill
+			damage.Encode1((byte)0);				// attack type
+			damage.Encode4(hp);						// hp left
+			damage.Encode1((byte)0);				// no damage motion
+			damage.Encode2((short)100);
+			damage.Encode2((short)200);
+			damage.Encode2((short)1);				// the attacker
+			session.Send(damage);
+		}
+
+		/// <summary>
+		/// u32 attacker csn: the client has loaded the battle. IC_DoCombatPlaying (room srl) starts it
+		/// and the fight opens; it goes on until the player hands it to the auto battle.
 		/// </summary>
 		void OnResourceLoadComplete(ClientSession session, InPacket packet)
 		{
 			PlayerState player = session.Player;
+			if (player != null && _startedHeroQuest != 0)
+			{
+				FightHeroQuest(session, player);
+				return;
+			}
 			if (player == null || _startedQuest == 0)
 				return;
 			_startedQuest = 0;
+			_questFighting = true;
 			OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
 			playing.Encode8(RoomSrl);
 			session.Send(playing);
+			SendQuestFightOpening(session);
+		}
+
+		/// <summary>
+		/// u32 unit srl, float x, z, u8 auto, u32 csn: a hero of the player's deck uses its skill in a
+		/// quest stage's fight. IC_BattleUseSkill (the player's side, the unit, success, the skill's
+		/// cool time in ms, the skill id, the spot, a unit skill) and the skill strikes the enemy
+		/// hero (HP → 10).
+		/// </summary>
+		void OnBattleUseSkill(ClientSession session, InPacket packet)
+		{
+			int unit = (int)packet.Decode4();
+			float x = packet.DecodeFloat();
+			float z = packet.DecodeFloat();
+			PlayerState player = session.Player;
+			List<HeroState> deck = player == null ? new List<HeroState>() : QuestDeck(player);
+			if (!_questFighting || unit < 1 || unit > deck.Count)
+				return;
+			int skill = deck[unit - 1].SkillID;
+			OutPacket use = Packets.Reply(IC.IC_BattleUseSkill);
+			use.Encode1((byte)0);					// the player's side
+			use.Encode2((short)unit);
+			use.Encode4((int)ErrorCode.SUCCESS);
+			use.Encode4(20000);						// cool time (skill.csv COOL_TIME 20 s)
+			use.Encode4(skill);
+			use.Encode2((short)(x * 10));
+			use.Encode2((short)(z * 10));
+			use.Encode1((byte)0);					// a unit's skill
+			use.Encode1((byte)0);
+			session.Send(use);
+
+			OutPacket damage = Packets.Reply(IC.IC_BattleUnitStateUpdate);
+			damage.Encode1((byte)1);
+			damage.Encode1((byte)0);				// COMBAT_UNIT_STATE_UPDATE_DAMAGE
+			damage.Encode1((byte)1);				// the enemy hero
+			damage.Encode2((short)101);
+			damage.Encode4(skill);					// by the skill
+			damage.Encode1((byte)0);				// attack type
+			damage.Encode4(10);						// hp left
+			damage.Encode1((byte)1);				// damage motion
+			damage.Encode2((short)100);
+			damage.Encode2((short)200);
+			damage.Encode2((short)unit);			// the attacker
+			session.Send(damage);
+		}
+
+		/// <summary>
+		/// u8 slot, float x, z, u32 csn: the item taken along in that slot is used in a quest stage's
+		/// fight: one of it is spent and the unit it summons comes onto the field at the spot
+		/// (IC_BattleSpawnUnit, CCombatUnit: the player's side, unit srl 51 + slot).
+		/// </summary>
+		void OnBattleUseItem(ClientSession session, InPacket packet)
+		{
+			int slot = packet.Decode1();
+			float x = packet.DecodeFloat();
+			float z = packet.DecodeFloat();
+			PlayerState player = session.Player;
+			if (player == null || !_questFighting || slot >= _questItems.Length || _questItems[slot] == null)
+				return;
+			ItemState item = _questItems[slot];
+			_questItems[slot] = null;
+			if (--item.Count <= 0)
+				player.Items.Remove(item);
+			OutPacket spawn = Packets.Reply(IC.IC_BattleSpawnUnit);
+			EncodeCombatUnit(spawn, player.CSN, item.Srl, (short)(51 + slot), item.ID, 0, 0, 0, (short)(x * 10), (short)(z * 10), 0);
+			session.Send(spawn);
+		}
+
+		/// <summary>
+		/// u8 on: IC_BattleAutoResult (the player's side, on). Switched on in a quest stage's fight,
+		/// the auto battle finishes it: the enemy hero is struck down and IC_BattleEnd reports the
+		/// win: one stage of the quest done, a battle key spent, the stage's gold reward and a battle
+		/// history record.
+		/// </summary>
+		void OnBattleAutoRequest(ClientSession session, InPacket packet)
+		{
+			byte on = packet.Decode1();
+			PlayerState player = session.Player;
+			if (player == null)
+				return;
+			OutPacket auto = Packets.Reply(IC.IC_BattleAutoResult);
+			auto.Encode1((byte)0);					// the player's side
+			auto.Encode1(on);
+			session.Send(auto);
+			if (on != 1 || !_questFighting)
+				return;
+			_questFighting = false;
+
+			SendStrike(session, 0);
+			OutPacket die = Packets.Reply(IC.IC_BattleUnitCombat);
+			die.Encode1((byte)1);
+			die.Encode1((byte)3);					// UCM_DIE
+			die.Encode1((byte)0);
+			die.Encode1((byte)1);					// the enemy hero
+			die.Encode2((short)101);
+			die.Encode2((short)100);
+			die.Encode2((short)200);
+			die.Encode4(0);							// no skill
+			session.Send(die);
 
 			player.EntryTicketCount--;
 			long reward = 100;
@@ -350,6 +544,95 @@ namespace GameServer
 			end.Encode8(player.Food);				// totals
 			end.Encode8(player.Gold);
 			end.Encode8(player.ManaStone);
+			session.Send(end);
+		}
+
+		//------------------------------
+		// a hero quest battle
+		//------------------------------
+
+		/// <summary>
+		/// u32 hero quest (herostage ID), u32 formation, 12 u16 positions, item srls → u32 error,
+		/// the battle keys (u32 count, u64 timer, date, u32 used), CCombatRoom: the deck's heroes
+		/// against the quest's enemy hero, facing each other (a duel). A quest above the unlocked
+		/// one or no key is refused.
+		/// </summary>
+		void OnStartSearchBattle(ClientSession session, InPacket packet)
+		{
+			int quest = (int)packet.Decode4();
+			PlayerState player = session.Player;
+			OutPacket reply = Packets.Reply(IC.IC_StartSearchBattleResult);
+			if (player == null || quest < 1 || quest > player.UnlockStageNum || player.EntryTicketCount <= 0)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			_startedHeroQuest = quest;
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(player.EntryTicketCount);
+			reply.Encode8((long)0);
+			Packets.EncodeDateTime(reply, DateTime.Now);
+			reply.Encode4(0);
+
+			reply.Encode8(RoomSrl);
+			reply.Encode8((long)quest);
+			reply.Encode4(0);						// stage index
+			List<HeroState> deck = QuestDeck(player);
+			reply.Encode4(deck.Count);
+			for (int g = 0; g < deck.Count; g++)
+				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
+			HeroState enemy = EnemyHero();
+			reply.Encode4(1);
+			EncodeCombatUnit(reply, 0, enemy.Srl, 101, enemy.ID, 0, 1, enemy.SkillID, 100, 200);
+			for (int i = 0; i < 4; i++)
+				reply.Encode1((byte)0);				// no usable items
+			for (int i = 1; i < ResourceTypeCount; i++)
+				reply.Encode8((long)0);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// The hero quest's fight, once the client has loaded it: IC_DoCombatPlaying, the first hero
+		/// strikes the enemy hero down, and IC_SearchBattleEnd reports the win: a battle key spent,
+		/// the next hero quest unlocked.
+		/// </summary>
+		void FightHeroQuest(ClientSession session, PlayerState player)
+		{
+			int quest = _startedHeroQuest;
+			_startedHeroQuest = 0;
+			OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
+			playing.Encode8(RoomSrl);
+			session.Send(playing);
+			SendStrike(session, 0);
+			OutPacket die = Packets.Reply(IC.IC_BattleUnitCombat);
+			die.Encode1((byte)1);
+			die.Encode1((byte)3);					// UCM_DIE
+			die.Encode1((byte)0);
+			die.Encode1((byte)1);					// the enemy hero
+			die.Encode2((short)101);
+			die.Encode2((short)100);
+			die.Encode2((short)200);
+			die.Encode4(0);							// no skill
+			session.Send(die);
+
+			player.EntryTicketCount--;
+			if (quest == player.UnlockStageNum)
+				player.UnlockStageNum++;
+			OutPacket end = Packets.Reply(IC.IC_SearchBattleEnd);
+			end.Encode4((int)ErrorCode.SUCCESS);
+			end.Encode1((byte)0);					// CES_WIN
+			end.Encode1((byte)3);					// three stars
+			end.Encode2(player.Level);
+			end.Encode8(player.Exp);
+			end.Encode4(player.UnlockStageNum);
+			end.Encode4(0);							// no item won
+			end.Encode8((long)0);					// no item used up
+			end.Encode8((long)0);
+			end.Encode1((byte)0);					// heroes updated
+			end.Encode4(player.EntryTicketCount);
+			end.Encode8((long)0);
+			Packets.EncodeDateTime(end, DateTime.Now);
 			session.Send(end);
 		}
 

@@ -59,6 +59,7 @@ namespace GameServer
 			RegisterHeroes();
 			RegisterItems();
 			RegisterBattle();
+			RegisterPvP();
 			RegisterSocial();
 		}
 
@@ -68,6 +69,7 @@ namespace GameServer
 		partial void RegisterHeroes();
 		partial void RegisterItems();
 		partial void RegisterBattle();
+		partial void RegisterPvP();
 		partial void RegisterSocial();
 
 		public void Start()

@@ -4,9 +4,10 @@ using UnityEngine;
 using Xunit;
 using PlayerState = server::GameServer.PlayerState;
 using BattleHistoryState = server::GameServer.BattleHistoryState;
+using ItemState = server::GameServer.ItemState;
 
-// Battles, as a tap starts them: battle and PvP history, rankings, battle keys, a quest stage's start,
-// a PvP match's target and retreat, a replay, the offline defence alarm.
+// Battles, as a tap starts them: battle and PvP history, rankings, battle keys, a quest stage fought
+// to its end, a hero quest, a PvP match's target and retreat, a replay, the offline defence alarm.
 public class BattleTests
 {
 	// From the territory's battle button to the battle-type window.
@@ -132,25 +133,111 @@ public class BattleTests
 		Assert.False(empty.activeSelf);
 	}
 
-	// J35 (its first half): the quest's start window sends the deck, and the server's room (the
-	// deck's heroes against the quest's enemy) is decoded for the battle.
+	// J35: the quest's start window sends the deck and an item, and the server's room (the deck's
+	// heroes against the quest's enemy) is decoded for the battle; the server's packets, a skill, the
+	// item and the auto battle fight it to a win, and the territory shows the reward.
 	[Fact]
-	public void QuestStageStartSendsTheDeckAndGetsTheRoom()
+	public void QuestStageIsFoughtToItsEnd()
 	{
-		TestGame.ToFreshTerritory(null);
+		ItemState golem = new ItemState();
+		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			golem.Srl = p.NextSrl();
+			golem.ID = 10082001;				// consume_item ITEM_TYPE 82: summons a unit
+			p.Items.Add(golem);
+		});
+		int keys = me.EntryTicketCount;
+		PlayerPrefs.DeleteKey("BattleAuto");
 		ToBattleQuest();
 		TestGame.Find<QuestInfoSubWindow>().ClickBattleReadyBtn();
 		TestGame.RunUntil(() => TestGame.Find<BattleInfoAdvMeleeWindow>() != null, 60, "the stage's start window");
 		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
 		room.nRoomSrl = 0;
 
-		TestGame.Find<BattleInfoAdvMeleeWindow>().ClickBattleStartBtn();
+		// the first item slot takes the summoning item along
+		BattleInfoAdvMeleeWindow start = TestGame.Find<BattleInfoAdvMeleeWindow>();
+		start.ClickEmptyItemSlot(Object.Instantiate((ConsumeItemSlot)Resources.Load("Prefabs/UI/ConsumeItemSlot", typeof(ConsumeItemSlot))));
+		start.ClickBattleItemListItem(ClassSingleton<ConsumeItemManager>.Instance.GetItem(golem.Srl));
+		start.ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the battle room");
+		Assert.Equal(10082001, room.UsableItem[0].ID);
 
 		Assert.Equal(server::GameServer.Server.QuestSrl, room.nBattleInfoSrl);
 		Assert.Equal(2, room.dictUnit[0].Count);
 		Assert.Equal(100002, room.dictUnitByGroup[1, 0][0].nDataID);
 		Assert.Equal(10.0f, room.dictUnitByGroup[1, 0][0].vecPos.x);
+
+		// the fight: the enemy group comes on and is struck; the first hero's skill strikes it; the
+		// item summons its unit; the player hands the fight to the auto battle, which strikes the
+		// enemy down; the win leads back to the territory
+		UnitController enemy = null;
+		TestGame.RunUntil(() => (enemy = EnemyUnit(101)) != null && enemy.attribute._hp == 40f, 30, "the enemy on the field, struck");
+		// the first hero's skill button: a first tap sets its group going, a tap once the skill is
+		// ready uses it
+		BattleStageManager stage = TestGame.Find<BattleStageManager>();
+		TestGame.RunUntil(() => stage.battleStageGameStart, 30, "the battle's start");
+		stage._battleUI.ClickSkill1();
+		SkillPortraitButton skill = stage._battleUI._skillButton[0];
+		TestGame.RunUntil(() => skill.IsEnable(), 60, "the skill ready");
+		stage._battleUI.ClickSkill1();
+		TestGame.RunUntil(() => enemy.attribute._hp == 10f, 20, "the skill's strike");
+
+		// the item button summons the item's unit where the player taps
+		stage._battleUI._itemButtonController.ClickItem1();
+		TestGame.RunUntil(() => Object.FindObjectsOfType<UnitController>().Any(u => u.attribute._srl == 51), 20, "the item's unit");
+		Assert.DoesNotContain(me.Items, i => i.Srl == golem.Srl);
+
+		BattleUI_AutoController auto = stage._battleUI._autoController;
+		auto.ClickAuto();
+		TestGame.RunUntil(() => auto._objectEffect.activeSelf, 10, "the auto battle on");
+		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory with the battle reward");
+		PlayerPrefs.DeleteKey("BattleAuto");
+		Assert.Equal(0f, enemy.attribute._hp);
+		Assert.Equal(BaseController.UnitState.Die, enemy._unitState);
+		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
+		Assert.Equal(me.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
+		Assert.Equal(keys - 1, me.EntryTicketCount);
+	}
+
+	// J36: the hero quest button opens the quest map; a second click on the open quest starts its
+	// duel, the start window sends the deck, the opening talk plays, the server's packets strike the
+	// enemy hero down, the closing talk plays and the win unlocks the next quest.
+	[Fact]
+	public void HeroQuestIsFoughtToItsEnd()
+	{
+		PlayerState me = TestGame.ToFreshTerritory(null);
+		int keys = me.EntryTicketCount;
+		ToBattleTypeChoice().ClickHeroQuestBtn();
+		TestGame.RunUntil(() => TestGame.Scene == "BattleHero" && TestGame.Find<LoadingSceneMain>() == null, 60, "the hero quest map");
+
+		// the map's slot of the first quest (the map's list shows its quests in slots of this prefab)
+		HeroQuestHistoryContainer slot = Object.Instantiate((HeroQuestHistoryContainer)Resources.Load("Prefabs/UI/HeroQuestHistoryContainer", typeof(HeroQuestHistoryContainer)));
+		HeroQuestHistoryContainerData quest = new HeroQuestHistoryContainerData();
+		quest.QuestIndex = 1;
+		slot.SetData(quest);
+		slot.ClickHeroQuestHistoryContainer();
+		slot.ClickHeroQuestHistoryContainer();
+		TestGame.RunUntil(() => TestGame.Find<BattleHeroInfoDualWindow>() != null, 60, "the hero quest's start window");
+
+		TestGame.Find<BattleHeroInfoDualWindow>().ClickBattleStartBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleTalkUI>() != null, 30, "the opening talk");
+		UnitController enemy = null;
+		TestGame.RunUntil(() => (enemy = EnemyUnit(101)) != null, 30, "the enemy hero on the field");
+		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the closing talk");
+
+		Assert.Equal(BaseController.UnitState.Die, enemy._unitState);
+		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
+		Assert.Equal(2, ClassSingleton<LordManager>.Instance.CurrentHeroQuestIndex);
+		Assert.Equal(2, me.UnlockStageNum);
+		Assert.Equal(keys - 1, me.EntryTicketCount);
+	}
+
+	static UnitController EnemyUnit(int srl)
+	{
+		UnitControllerManager units = TestGame.Find<UnitControllerManager>();
+		if (units == null || units._controllerData[1] == null)
+			return null;
+		return units._controllerData[1].GetController(srl);
 	}
 
 	// J42: the replay button of a match in the history fetches the recorded battle; the client

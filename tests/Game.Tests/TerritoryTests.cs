@@ -304,6 +304,11 @@ public class TerritoryTests
 
 		TestGame.Find<VisitWindow>().ClickBackBtn();
 		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && TestGame.Find<BasicUI>() != null && TestGame.Find<VisitWindow>() == null, 20, "the own territory");
+
+		// leave no battle UI behind for the next test (kept across scenes, a battle's end removes it)
+		BattleUI battleUI = TestGame.Find<BattleUI>();
+		if (battleUI != null)
+			UnityEngine.Object.Destroy(battleUI.gameObject);
 	}
 
 	// J17: a player in the middle of the tutorial gets the territory tutorial three seconds in;

@@ -33,11 +33,18 @@ public static class TestGame
 		Scenes.RegisterAll();
 	}
 
-	// Runs frames until the condition holds; fails the test with the scene it stopped in.
+	// Runs frames until the condition holds; fails the test with the scene it stopped in. The time
+	// allowed is both game time and wall-clock time, as the server's replies come in real time.
 	public static void RunUntil(Func<bool> done, float seconds, string what)
 	{
-		if (!EngineHost.RunUntil(done, seconds))
-			Assert.Fail("timed out waiting for " + what + " (scene " + Scene + ")");
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		float played = 0f;
+		while (!EngineHost.RunUntil(done, 1f))
+		{
+			played += 1f;
+			if (played >= seconds && clock.Elapsed.TotalSeconds >= seconds)
+				Assert.Fail("timed out waiting for " + what + " (scene " + Scene + ")");
+		}
 	}
 
 	// From the first scene (or back to it, as after a disconnect) to the touch-to-play screen.
@@ -82,6 +89,9 @@ public static class TestGame
 			setup(player);
 		Find<Login>().ClickPressTouch();
 		RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && Find<LoadingSceneMain>() == null, 60, "the territory");
+		// the territory's entry requests (mail, commuter pass, daily gift) are answered before the test goes on
+		RunUntil(() => player.DailyGiftDate == DateTime.Today, 20, "the territory's entry requests");
+		EngineHost.RunUntil(() => false, 0.5f);
 		return player;
 	}
 }

@@ -1,0 +1,66 @@
+// What the PvP scenes' assets hold: the pre-battle windows of the PvP modes bound in the battle
+// scene's info root, and the camera of the territory map a siege is fought on.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+// The battle scene's info root also binds the start windows of a siege, a revenge and a live match.
+public class PvPInfoWiring : SceneWiring
+{
+	void Awake()
+	{
+		BattleMapPreLoader loader = FindObjectOfType<BattleMapPreLoader>();
+		BattleInfoUIRoot root = Part<BattleInfoUIRoot>(loader, "_battleInfoUIRoot");
+		Dictionary<UIWindow, BattleInfoWindow> table = (Dictionary<UIWindow, BattleInfoWindow>)typeof(BattleInfoUIRoot).GetField("_battleInfoWindowPrefabTable", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root);
+		Bind<BattleInfoPvPTerritory>(table, UIWindow.BATTLE_INFO_PVP_TERRITORY);
+		Bind<BattleRevengeDualWindow>(table, UIWindow.BATTLE_REVENGE_DUAL);
+		Bind<BattleInfoPvPDualControlMatchWindow>(table, UIWindow.BATTLE_PVP_DUAL_CONTROL_MATCH);
+	}
+
+	static void Bind<T>(Dictionary<UIWindow, BattleInfoWindow> table, UIWindow id) where T : BattleInfoWindow
+	{
+		T prefab = (T)Resources.Load("Prefabs/UI/" + typeof(T).Name, typeof(T));
+		typeof(BattleInfoWindow).GetField("_id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab, id);
+		Parts(prefab);
+		table[id] = prefab;
+	}
+
+	// what a start window's parts carry in the prefab: the deck and formation lists centre on a
+	// child (UICenterOnChild), the start alert blinks with its TweenAlpha
+	public static void Parts(Component window)
+	{
+		foreach (UIGrid list in window.GetComponentsInChildren<UIGrid>(true))
+		{
+			if ((list is DeckSelectList || list is FormationSelectList) && list.GetComponent<UICenterOnChild>() == null)
+				list.gameObject.AddComponent<UICenterOnChild>();
+		}
+		foreach (TimeAlertLabel alert in window.GetComponentsInChildren<TimeAlertLabel>(true))
+		{
+			if (alert.GetComponent<TweenAlpha>() == null)
+				typeof(TimeAlertLabel).GetField("_tweenAlpha", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(alert, alert.gameObject.AddComponent<TweenAlpha>());
+		}
+	}
+}
+
+// The lobby scene's window holds the same parts.
+public class LobbyWiring : SceneWiring
+{
+	void Awake()
+	{
+		PvPInfoWiring.Parts(FindObjectOfType<BattleInfoPvPDualLobbyWindow>());
+	}
+}
+
+// The territory map holds the main camera a siege looks through (only for a battle: in the
+// territory the map is loaded beside the territory scene).
+public class SiegeMapWiring : SceneWiring
+{
+	void Awake()
+	{
+		if (Camera.main != null || FindObjectOfType<BattleMapPreLoader>() == null)
+			return;
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+	}
+}

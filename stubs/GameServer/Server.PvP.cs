@@ -1,0 +1,480 @@
+// Stand-in for the game server's PvP part: siege targets, revenge, the start of a PvP match or siege, the
+// live-match lobby and invitations, watching one's own defence.
+using System;
+using System.Collections.Generic;
+using NetworkModule;
+using Constant;
+using CI = PacketProtocol.ECLIENTINTER;
+using IC = PacketProtocol.EINTERCLIENT;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		const long PvPRoomSrl = 8101;
+		const int BattleTypeMatch = 1;			// Constant.BATTLE_TYPE.BT_MATCH
+
+		// the player each session is about to fight (from the target search, a revenge, the lobby or a defence)
+		readonly Dictionary<ClientSession, PlayerState> _pvpTargets = new Dictionary<ClientSession, PlayerState>();
+
+		partial void RegisterPvP()
+		{
+			Handlers[CI.CI_GetRandomPVPSiegeTarget] = OnGetRandomPVPSiegeTarget;
+			Handlers[CI.CI_PVPSiegeStartBattle] = delegate(ClientSession s, InPacket p) { OnPvPStartBattle(s, p, IC.IC_PVPSiegeStartBattleResult); };
+			Handlers[CI.CI_PVPMatchStartBattle] = delegate(ClientSession s, InPacket p) { OnPvPStartBattle(s, p, IC.IC_PVPMatchStartBattleResult); };
+			Handlers[CI.CI_RevengePVP] = OnRevengePVP;
+			Handlers[CI.CI_BattleWithFriendPVPMatchRequestResponse] = OnFriendMatchInvitationResponse;
+			Handlers[CI.CI_EntryPVPLobbyRequest] = OnEntryPVPLobby;
+			Handlers[CI.CI_EntryPVPLobbySceneLoadCompleteRequest] = OnEntryPVPLobbySceneLoadComplete;
+			Handlers[CI.CI_EntryPVPLobbyCancelRequest] = OnEntryPVPLobbyCancel;
+			Handlers[CI.CI_RequestOtherUserData] = OnRequestOtherUserData;
+			Handlers[CI.CI_BattleSendPacketToDefending] = OnBattleSendPacketToDefending;
+		}
+
+		//------------------------------
+		// watching one's own defence
+		//------------------------------
+
+		/// <summary>
+		/// IC_DefendingPlayerStartRoomAccept (no body): attacker has started a match against
+		/// defender, who may watch it.
+		/// </summary>
+		public void PushDefendingStart(PlayerState defender, PlayerState attacker)
+		{
+			List<ClientSession> sessions;
+			lock (_sessions)
+				sessions = new List<ClientSession>(_sessions);
+			foreach (ClientSession s in sessions)
+			{
+				if (s.Player == defender && !s.Closed)
+				{
+					lock (_pvpTargets)
+						_pvpTargets[s] = attacker;
+					s.Send(Packets.Reply(IC.IC_DefendingPlayerStartRoomAccept));
+				}
+			}
+		}
+
+		/// <summary>
+		/// The defender watches: → u32 error, u8 battle type (a match), the attacker as
+		/// PVPUserData.DecodeFromForPVPMatch reads it (UserInfo.DecodeFromForPVP, deck, heroes,
+		/// items, u16 castle level, u32 battle map).
+		/// </summary>
+		void OnBattleSendPacketToDefending(ClientSession session, InPacket packet)
+		{
+			PlayerState attacker = null;
+			lock (_pvpTargets)
+			{
+				if (session.Player != null)
+					_pvpTargets.TryGetValue(session, out attacker);
+			}
+			OutPacket reply = Packets.Reply(IC.IC_BattleSendPacketToDefendingResult);
+			if (attacker == null)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode1((byte)BattleTypeMatch);
+			EncodePvPUser(reply, attacker);
+			reply.Encode1(attacker.CurrentDeck);
+			for (int i = 0; i < 10; i++)
+				reply.Encode8(attacker.Decks[attacker.CurrentDeck][i]);
+			reply.Encode4(attacker.Heroes.Count);
+			foreach (HeroState h in attacker.Heroes)
+				h.Encode(reply);
+			reply.Encode4(attacker.Items.Count);
+			foreach (ItemState item in attacker.Items)
+				item.Encode(reply);
+			reply.Encode2(CastleLevel(attacker));
+			reply.Encode4(1);						// battle map (DATA_battle_map)
+			session.Send(reply);
+		}
+
+		//------------------------------
+		// dual control lobby
+		//------------------------------
+
+		/// <summary>
+		/// Players waiting in the live-match lobby for an opponent (a player of this session joins
+		/// it once its lobby scene is loaded).
+		/// </summary>
+		public readonly List<PlayerState> PVPLobby = new List<PlayerState>();
+
+		/// <summary>
+		/// → u32 error, u32 entry error: the player may go to the lobby (it needs the level
+		/// squared in food).
+		/// </summary>
+		void OnEntryPVPLobby(ClientSession session, InPacket packet)
+		{
+			PlayerState player = session.Player;
+			OutPacket reply = Packets.Reply(IC.IC_EntryPVPLobbyResult);
+			reply.Encode4((int)(player == null ? ErrorCode.SOMETHING_WRONG : ErrorCode.SUCCESS));
+			if (player != null)
+				reply.Encode4((int)(player.Food < player.Level * player.Level || DeckHeroes(player).Count == 0 ? ErrorCode.SOMETHING_WRONG : ErrorCode.SUCCESS));
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// The lobby scene is up: → u32 error. A player already waiting is matched with this one:
+		/// IC_StartLoadPVPControlLobby (u32 battle map, u8 friend match, u8 zero rank). Otherwise
+		/// this player waits.
+		/// </summary>
+		void OnEntryPVPLobbySceneLoadComplete(ClientSession session, InPacket packet)
+		{
+			PlayerState player = session.Player;
+			OutPacket reply = Packets.Reply(IC.IC_EntryPVPLobbySceneLoadCompleteResult);
+			reply.Encode4((int)(player == null ? ErrorCode.SOMETHING_WRONG : ErrorCode.SUCCESS));
+			session.Send(reply);
+			if (player == null)
+				return;
+			PlayerState opponent = null;
+			lock (PVPLobby)
+			{
+				foreach (PlayerState p in PVPLobby)
+				{
+					if (p != player && opponent == null)
+						opponent = p;
+				}
+				if (opponent == null)
+				{
+					if (!PVPLobby.Contains(player))
+						PVPLobby.Add(player);
+					return;
+				}
+				PVPLobby.Remove(opponent);
+			}
+			lock (_pvpTargets)
+				_pvpTargets[session] = opponent;
+
+			OutPacket load = Packets.Reply(IC.IC_StartLoadPVPControlLobby);
+			load.Encode4(1);						// battle map (DATA_battle_map)
+			load.Encode1((byte)0);					// not a friend match
+			load.Encode1((byte)0);
+			session.Send(load);
+
+		}
+
+		/// <summary>
+		/// u64 lobby srl → IC_SendOtherUserData: u32 csn, u8 team, the matched opponent
+		/// (PVPUserData.DecodeFromForPVPControl), u32 win rate, u16 own and opponent rank, u16 rank
+		/// points for a win and a loss.
+		/// </summary>
+		void OnRequestOtherUserData(ClientSession session, InPacket packet)
+		{
+			packet.Decode8();
+			PlayerState opponent = null;
+			lock (_pvpTargets)
+			{
+				if (session.Player != null)
+					_pvpTargets.TryGetValue(session, out opponent);
+			}
+			if (opponent == null)
+				return;
+			OutPacket other = Packets.Reply(IC.IC_SendOtherUserData);
+			other.Encode4(opponent.CSN);
+			other.Encode1((byte)1);					// the opponent's team
+			EncodePvPUser(other, opponent);
+			other.Encode4(opponent.Heroes.Count);
+			foreach (HeroState h in opponent.Heroes)
+				h.Encode(other);
+			for (int d = 0; d < opponent.Decks.Length; d++)
+			{
+				other.Encode1((byte)d);
+				for (int i = 0; i < 10; i++)
+					other.Encode8(opponent.Decks[d][i]);
+			}
+			other.Encode4(opponent.Items.Count);
+			foreach (ItemState item in opponent.Items)
+				item.Encode(other);
+			other.Encode4(opponent.Structures.Count);
+			foreach (StructureState st in opponent.Structures)
+			{
+				other.Encode8(st.Srl);
+				other.Encode4(st.ID);
+				other.Encode2(st.Level);
+				other.Encode8((long)0);
+				other.Encode2(st.X);
+				other.Encode2(st.Y);
+			}
+			other.Encode2(CastleLevel(opponent));
+			other.Encode4(1);						// battle map
+			other.Encode4(50);						// expected win rate
+			other.Encode2((short)1);				// ranks
+			other.Encode2((short)1);
+			other.Encode2((short)10);				// rank points for a win, a loss
+			other.Encode2((short)-10);
+			session.Send(other);
+		}
+
+		/// <summary>
+		/// The player leaves the lobby: → u32 error.
+		/// </summary>
+		void OnEntryPVPLobbyCancel(ClientSession session, InPacket packet)
+		{
+			lock (PVPLobby)
+				PVPLobby.Remove(session.Player);
+			OutPacket reply = Packets.Reply(IC.IC_EntryPVPLobbyCancelResult);
+			reply.Encode4((int)(session.Player == null ? ErrorCode.SOMETHING_WRONG : ErrorCode.SUCCESS));
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// Answers to live-match invitations, by the inviting player's csn: true accepted.
+		/// </summary>
+		public readonly Dictionary<uint, bool> FriendMatchAnswers = new Dictionary<uint, bool>();
+
+		/// <summary>
+		/// IC_BattleWithFriendPVPMatchToFriend: the player from invites the players online to a
+		/// live match. u32 the inviter's csn.
+		/// </summary>
+		public void PushFriendMatchInvitation(PlayerState from)
+		{
+			OutPacket push = Packets.Reply(IC.IC_BattleWithFriendPVPMatchToFriend);
+			push.Encode4(from.CSN);
+			SendToPlayers(push);
+		}
+
+		/// <summary>
+		/// u32 inviter csn, u8 accepted: the answer is kept and passed to the inviter if online
+		/// (IC_BattleWithFriendPVPMatchToFriendResponse: u32 the answering player's csn, u8 accepted).
+		/// </summary>
+		void OnFriendMatchInvitationResponse(ClientSession session, InPacket packet)
+		{
+			uint inviter = packet.Decode4();
+			bool accepted = packet.Decode1() == 1;
+			if (session.Player == null)
+				return;
+			lock (FriendMatchAnswers)
+				FriendMatchAnswers[inviter] = accepted;
+			List<ClientSession> sessions;
+			lock (_sessions)
+				sessions = new List<ClientSession>(_sessions);
+			foreach (ClientSession s in sessions)
+			{
+				if (s.Player != null && s.Player.CSN == inviter && !s.Closed)
+				{
+					OutPacket answer = Packets.Reply(IC.IC_BattleWithFriendPVPMatchToFriendResponse);
+					answer.Encode4(session.Player.CSN);
+					answer.Encode1((byte)(accepted ? 1 : 0));
+					s.Send(answer);
+				}
+			}
+		}
+
+		/// <summary>
+		/// → u32 error, u64 gold paid (20 a lord level), the target's territory
+		/// (PVPUserData.DecodeFromForPVPSiege: UserInfo.DecodeFromForPVP, structures, runes, food,
+		/// gold, mana stone, u16 castle level, trap charges). The target is the other player with
+		/// buildings and the most fame.
+		/// </summary>
+		void OnGetRandomPVPSiegeTarget(ClientSession session, InPacket packet)
+		{
+			PlayerState player = session.Player;
+			OutPacket reply = Packets.Reply(IC.IC_GetRandomPVPSiegeTargetResult);
+			PlayerState target = null;
+			if (player != null)
+			{
+				foreach (PlayerState p in Players.All())
+				{
+					if (p != player && p.Structures.Count > 0 && (target == null || p.Fame > target.Fame || (p.Fame == target.Fame && p.CSN > target.CSN)))
+						target = p;
+				}
+			}
+			long cost = player == null ? 0 : player.Level * 20;
+			if (target == null || player.Gold < cost)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			player.Gold -= cost;
+			lock (_pvpTargets)
+				_pvpTargets[session] = target;
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode8(cost);
+			EncodePvPUser(reply, target);
+			EncodePvPTerritory(reply, target);
+			reply.Encode2(CastleLevel(target));
+			List<StructureState> traps = new List<StructureState>();
+			foreach (StructureState s in target.Structures)
+			{
+				if (s.ChargeCount > 0)
+					traps.Add(s);
+			}
+			reply.Encode4(traps.Count);
+			foreach (StructureState s in traps)
+			{
+				reply.Encode8(s.Srl);
+				reply.Encode1(s.ChargeCount);
+			}
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u32 kind (1 a match, 2 a siege), u64 defence history srl → u32 error, u32 revenge error,
+		/// u32 battle type, u64 srl, the attacker (UserInfo.DecodeFromForPVP; for a siege its
+		/// structures, runes and resources; for a match its deck, heroes, items and battle map),
+		/// u16 castle level. A match is revenged once.
+		/// </summary>
+		void OnRevengePVP(ClientSession session, InPacket packet)
+		{
+			int kind = (int)packet.Decode4();
+			long srl = (long)packet.Decode8();
+			PlayerState player = session.Player;
+			OutPacket reply = Packets.Reply(IC.IC_RevengePVPResult);
+			PVPHistoryState found = null;
+			if (player != null && kind == 1)
+			{
+				foreach (PVPHistoryState h in player.PVPMatchDefenses)
+				{
+					if (h.Srl == srl)
+						found = h;
+				}
+			}
+			PlayerState attacker = found == null ? null : Players.FindByCSN(found.AttackerCSN);
+			if (attacker == null)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			if (found.Revenge != 0)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				reply.Encode4(BattleTypeMatch);
+				reply.Encode8(srl);
+				session.Send(reply);
+				return;
+			}
+			found.Revenge = 1;
+			lock (_pvpTargets)
+				_pvpTargets[session] = attacker;
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(BattleTypeMatch);
+			reply.Encode8(srl);
+			EncodePvPUser(reply, attacker);
+			reply.Encode1(attacker.CurrentDeck);
+			for (int i = 0; i < 10; i++)
+				reply.Encode8(attacker.Decks[attacker.CurrentDeck][i]);
+			reply.Encode4(attacker.Heroes.Count);
+			foreach (HeroState h in attacker.Heroes)
+				h.Encode(reply);
+			reply.Encode4(attacker.Items.Count);
+			foreach (ItemState item in attacker.Items)
+				item.Encode(reply);
+			reply.Encode4(1);						// battle map (DATA_battle_map)
+			reply.Encode2(CastleLevel(attacker));
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u32 formation, (for a siege: 12 u16 facings), u64 item srls → u32 error, CCombatRoom:
+		/// the heroes of the player's current deck against those of the target's deck.
+		/// </summary>
+		void OnPvPStartBattle(ClientSession session, InPacket packet, IC replyType)
+		{
+			packet.Decode4();
+			PlayerState player = session.Player;
+			PlayerState target = null;
+			lock (_pvpTargets)
+			{
+				if (player != null)
+					_pvpTargets.TryGetValue(session, out target);
+			}
+			if (target == null && player != null && replyType == IC.IC_PVPMatchStartBattleResult)
+			{
+				// the random match target (OnGetRandomPVPMatchTarget does not keep it): the other player with heroes of the most fame
+				foreach (PlayerState p in Players.All())
+				{
+					if (p != player && p.Heroes.Count > 0 && (target == null || p.Fame > target.Fame || (p.Fame == target.Fame && p.CSN > target.CSN)))
+						target = p;
+				}
+			}
+			OutPacket reply = Packets.Reply(replyType);
+			List<HeroState> deck = player == null ? null : DeckHeroes(player);
+			if (target == null || deck.Count == 0)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			List<HeroState> enemies = DeckHeroes(target);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode8(PvPRoomSrl);
+			reply.Encode8((long)target.CSN);
+			reply.Encode4(0);						// stage index
+			reply.Encode4(deck.Count);
+			for (int g = 0; g < deck.Count; g++)
+				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 1, deck[g].SkillID, (short)(g * 20), 0);
+			reply.Encode4(enemies.Count);
+			for (int g = 0; g < enemies.Count; g++)
+				EncodeCombatUnit(reply, target.CSN, enemies[g].Srl, (short)(101 + g), enemies[g].ID, (byte)g, 0, enemies[g].SkillID, (short)(g * 20), 200);
+			for (int i = 0; i < 4; i++)
+				reply.Encode1((byte)0);			// no usable items
+			for (int i = 1; i < ResourceTypeCount; i++)
+				reply.Encode8((long)0);
+			session.Send(reply);
+		}
+
+		static List<HeroState> DeckHeroes(PlayerState player)
+		{
+			List<HeroState> deck = new List<HeroState>();
+			foreach (long srl in player.Decks[player.CurrentDeck])
+			{
+				foreach (HeroState h in player.Heroes)
+				{
+					if (srl != 0 && h.Srl == srl)
+						deck.Add(h);
+				}
+			}
+			return deck;
+		}
+
+		// UserInfo.DecodeFromForPVP (no shield: no date follows)
+		static void EncodePvPUser(OutPacket p, PlayerState target)
+		{
+			p.Encode4(target.CSN);
+			p.EncodeStr(target.Name);
+			p.Encode2(target.Level);
+			p.Encode8(target.Fame);
+			p.Encode8(target.Food);
+			p.Encode8(target.Gold);
+			p.Encode8(target.ManaStone);
+			p.Encode8((long)0);
+		}
+
+		// CStructureManager.DecodefromForPVP, RuneInfoManager.Decodefrom, then the food, gold and
+		// mana stone to steal
+		static void EncodePvPTerritory(OutPacket p, PlayerState target)
+		{
+			p.Encode4(target.Structures.Count);
+			foreach (StructureState s in target.Structures)
+			{
+				p.Encode8(s.Srl);
+				p.Encode4(s.ID);
+				p.Encode2(s.Level);
+				p.Encode8((long)0);					// no effect running
+				p.Encode2(s.X);
+				p.Encode2(s.Y);
+			}
+			p.Encode1((byte)0);						// no runes
+			p.Encode8(target.Food / 10);
+			p.Encode8(target.Gold / 10);
+			p.Encode8(target.ManaStone / 10);
+		}
+
+		// the level of the castle (structure type 28), 1 without one
+		static short CastleLevel(PlayerState player)
+		{
+			foreach (StructureState s in player.Structures)
+			{
+				if (s.TypeID == 28)
+					return s.Level;
+			}
+			return 1;
+		}
+	}
+}
