@@ -125,7 +125,7 @@ public class BattleInfoWiring : SceneWiring
 		"BonusTexture/FameTexture", "BonusTexture/FoodLabel", "BonusTexture/GoldLabel", "BonusTexture/ManaLabel",
 	};
 
-	static void BattleUIPrefab()
+	internal static void BattleUIPrefab()
 	{
 		GameObject result = ((Component)Resources.Load("Prefabs/UI/BattleResult", typeof(BattleResult))).gameObject;
 		if (result.transform.Find("Victory") == null)

@@ -23,6 +23,7 @@ public static class Scenes
 		{ "BattleHero",        new[] { "UIManager" } },
 		{ "BattleLobby",       new[] { "UIManager", "BattleInfoPvPDualLobbyWindow", "LobbyWiring" } },
 		{ "battlemap01",       new[] { "UIManager", "BattleMapWiring" } },
+		{ "ReplayScene",       new[] { "UIManager", "ReplaySceneManager", "ReplayWiring" } },
 	};
 
 	// Registers every scene with the scripts the build holds; a script not yet built is reported.

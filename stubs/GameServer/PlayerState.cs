@@ -147,9 +147,49 @@ namespace GameServer
 		}
 	}
 
+	public class FriendState
+	{
+		public string PhotoUrl = string.Empty;
+		public string UserID = string.Empty;
+		public string Name = string.Empty;
+		public uint CSN;
+		public byte SendedGift;			// a gift sent to this friend today
+		public byte ReceivedGift;			// a gift from this friend waits to be taken
+		public short Level = 1;
+		public long Fame;
+		public long RankPoint;
+		public byte IsRemoved;
+
+		public FriendState(PlayerState friend)
+		{
+			PhotoUrl = friend.PhotoUrl;
+			UserID = friend.AccountID;
+			Name = friend.Name;
+			CSN = friend.CSN;
+			Level = friend.Level;
+			Fame = friend.Fame;
+			RankPoint = friend.RankPoint;
+		}
+
+		// CFriend.DecodeFrom
+		public void Encode(OutPacket p)
+		{
+			p.EncodeStr(PhotoUrl);
+			p.EncodeStr(UserID);
+			p.EncodeStr(Name);
+			p.Encode4((int)CSN);
+			p.Encode1(SendedGift);
+			p.Encode1(ReceivedGift);
+			p.Encode2(Level);
+			p.Encode8(Fame);
+			p.Encode8(RankPoint);
+			p.Encode1(IsRemoved);
+		}
+	}
+
 	/// <summary>
-	/// One player's state: what IC_DBUser carries and what the replies read. Lists that the login
-	/// jobs don't fill (research, histories, friends, albums...) go out empty.
+	/// One player's state: what IC_DBUser carries and what the replies read. Lists that no job
+	/// fills (friend requests, the running research...) go out empty.
 	/// </summary>
 	public class PlayerState
 	{
@@ -194,6 +234,7 @@ namespace GameServer
 		public List<TrainingState> Trainings = new List<TrainingState>();	// heroes in training (Server.Heroes.cs)
 		public List<int> HeroAlbum = new List<int>();		// hero ids in the pictorial book (Server.Heroes.cs)
 		public List<int> ItemAlbum = new List<int>();		// item ids in the pictorial book (Server.Heroes.cs)
+		public List<FriendState> Friends = new List<FriendState>();	// the friend list (CFriendManager)
 
 		public int CommuterShopID;			// 0: no commuter pass
 		public byte CommuterTotalDay;
@@ -397,7 +438,9 @@ namespace GameServer
 			p.Encode4(ItemAlbum.Count);		// item album: id
 			foreach (int id in ItemAlbum)
 				p.Encode4(id);
-			p.Encode4(0);						// friends
+			p.Encode4(Friends.Count);			// friends
+			foreach (FriendState f in Friends)
+				f.Encode(p);
 			p.Encode4(0);						// friend requests sent
 			p.Encode4(0);						// friend requests received
 			p.Encode4(0);						// pvp control match history

@@ -267,7 +267,7 @@ namespace GameServer
 			reply.Encode8(questSrl);
 			reply.Encode4(0);						// stage index
 
-			List<HeroState> deck = QuestDeck(player);
+			List<HeroState> deck = DeckHeroes(player);
 			reply.Encode4(deck.Count);
 			for (int g = 0; g < deck.Count; g++)
 				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
@@ -285,21 +285,6 @@ namespace GameServer
 			for (int i = 1; i < ResourceTypeCount; i++)
 				reply.Encode8((long)0);
 			session.Send(reply);
-		}
-
-		// the heroes of the player's current deck, in deck order (unit srl = place + 1)
-		static List<HeroState> QuestDeck(PlayerState player)
-		{
-			List<HeroState> deck = new List<HeroState>();
-			foreach (long srl in player.Decks[player.CurrentDeck])
-			{
-				foreach (HeroState h in player.Heroes)
-				{
-					if (srl != 0 && h.Srl == srl)
-						deck.Add(h);
-				}
-			}
-			return deck;
 		}
 
 		// CCombatUnit.Decodefrom: a hero unit (positions in tenths)
@@ -430,7 +415,7 @@ namespace GameServer
 			float x = packet.DecodeFloat();
 			float z = packet.DecodeFloat();
 			PlayerState player = session.Player;
-			List<HeroState> deck = player == null ? new List<HeroState>() : QuestDeck(player);
+			List<HeroState> deck = player == null ? new List<HeroState>() : DeckHeroes(player);
 			if (!_questFighting || unit < 1 || unit > deck.Count)
 				return;
 			int skill = deck[unit - 1].SkillID;
@@ -578,7 +563,7 @@ namespace GameServer
 			reply.Encode8(RoomSrl);
 			reply.Encode8((long)quest);
 			reply.Encode4(0);						// stage index
-			List<HeroState> deck = QuestDeck(player);
+			List<HeroState> deck = DeckHeroes(player);
 			reply.Encode4(deck.Count);
 			for (int g = 0; g < deck.Count; g++)
 				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
@@ -746,7 +731,8 @@ namespace GameServer
 		/// u64 history srl, u8, u8 → u32 error, the recorded battle as ReplayPacketSaveTransfer.DataLoading
 		/// reads it: u64 time, u8 siege, u8 range, u32 record count, u32 target csn, u32 user csn, both
 		/// names, u32 map, u32 server and packet versions, then records of u16 delay (x100), u16 IC
-		/// type, body: the start of the fight, then the match's end (ReplayPacketPVPMatchEnd).
+		/// type, body: the two sides (CCombatRoom), the start of the fight, a move, then the match's end
+		/// (ReplayPacketPVPMatchEnd).
 		/// </summary>
 		void OnGetBattleReplay(ClientSession session, InPacket packet)
 		{
@@ -774,7 +760,7 @@ namespace GameServer
 			reply.Encode8(match.ClearTime.Ticks);
 			reply.Encode1((byte)0);					// a match, not a siege
 			reply.Encode1((byte)0);
-			reply.Encode4(2);						// records
+			reply.Encode4(4);						// records
 			reply.Encode4(match.DefenderCSN);
 			reply.Encode4(match.AttackerCSN);
 			reply.EncodeStr(match.AttackerName);
@@ -783,9 +769,36 @@ namespace GameServer
 			reply.Encode4(1);
 			reply.Encode4(1);
 
+			reply.Encode2((short)0);				// the two sides (the recorded room: the player's deck on both; ally byte 1 is the other side)
+			reply.Encode2((ushort)IC.IC_PVPMatchStartBattleResult);
+			List<HeroState> deck = DeckHeroes(player);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode8(PvPRoomSrl);
+			reply.Encode8((long)match.DefenderCSN);
+			reply.Encode4(0);						// stage index
+			reply.Encode4(deck.Count);
+			for (int g = 0; g < deck.Count; g++)
+				EncodeCombatUnit(reply, match.AttackerCSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
+			reply.Encode4(deck.Count);
+			for (int g = 0; g < deck.Count; g++)
+				EncodeCombatUnit(reply, match.DefenderCSN, deck[g].Srl, (short)(101 + g), deck[g].ID, (byte)g, 1, deck[g].SkillID, (short)(g * 20), 200);
+			for (int i = 0; i < 4; i++)
+				reply.Encode1((byte)0);			// no usable items
+			for (int i = 1; i < ResourceTypeCount; i++)
+				reply.Encode8((long)0);
 			reply.Encode2((short)0);				// the fight starts
 			reply.Encode2((ushort)IC.IC_DoCombatPlaying);
 			reply.Encode8(RoomSrl);
+			reply.Encode2((short)1);				// the first hero runs forward
+			reply.Encode2((ushort)IC.IC_BattleActorMove);
+			reply.Encode1((byte)1);
+			reply.Encode1((byte)0);					// the player's side (ally byte 0, as the replay's GetUserGroup reads it)
+			reply.Encode2((short)1);
+			reply.Encode1((byte)2);					// a move: position, then destination
+			reply.Encode2((short)0);
+			reply.Encode2((short)0);
+			reply.Encode2((short)0);
+			reply.Encode2((short)100);
 			reply.Encode2((short)0);				// and ends
 			reply.Encode2((ushort)IC.IC_PVPMatchBattleEnd);
 			reply.Encode4(match.AttackerWin ? match.DefenderCSN : match.AttackerCSN);

@@ -408,10 +408,10 @@ namespace GameServer
 			reply.Encode4(0);						// stage index
 			reply.Encode4(deck.Count);
 			for (int g = 0; g < deck.Count; g++)
-				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 1, deck[g].SkillID, (short)(g * 20), 0);
+				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
 			reply.Encode4(enemies.Count);
 			for (int g = 0; g < enemies.Count; g++)
-				EncodeCombatUnit(reply, target.CSN, enemies[g].Srl, (short)(101 + g), enemies[g].ID, (byte)g, 0, enemies[g].SkillID, (short)(g * 20), 200);
+				EncodeCombatUnit(reply, target.CSN, enemies[g].Srl, (short)(101 + g), enemies[g].ID, (byte)g, 1, enemies[g].SkillID, (short)(g * 20), 200);
 			for (int i = 0; i < 4; i++)
 				reply.Encode1((byte)0);			// no usable items
 			for (int i = 1; i < ResourceTypeCount; i++)
@@ -419,6 +419,7 @@ namespace GameServer
 			session.Send(reply);
 		}
 
+		// the heroes of the player's current deck, in deck order
 		static List<HeroState> DeckHeroes(PlayerState player)
 		{
 			List<HeroState> deck = new List<HeroState>();

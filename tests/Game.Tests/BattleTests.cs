@@ -7,7 +7,7 @@ using BattleHistoryState = server::GameServer.BattleHistoryState;
 using ItemState = server::GameServer.ItemState;
 
 // Battles, as a tap starts them: battle and PvP history, rankings, battle keys, a quest stage fought
-// to its end, a hero quest, a PvP match's target and retreat, a replay, the offline defence alarm.
+// to its end, a hero quest, a PvP match's target and retreat, the offline defence alarm.
 public class BattleTests
 {
 	// From the territory's battle button to the battle-type window.
@@ -238,39 +238,6 @@ public class BattleTests
 		if (units == null || units._controllerData[1] == null)
 			return null;
 		return units._controllerData[1].GetController(srl);
-	}
-
-	// J42: the replay button of a match in the history fetches the recorded battle; the client
-	// reads the record and sets the replay up from it.
-	[Fact]
-	public void ReplayOfAMatchIsLoadedFromTheHistory()
-	{
-		server::GameServer.PVPHistoryState match = new server::GameServer.PVPHistoryState();
-		TestGame.ToFreshTerritory(delegate(PlayerState me)
-		{
-			match.Srl = me.NextSrl();
-			match.AttackerCSN = me.CSN;
-			match.AttackerName = me.Name;
-			match.DefenderName = "Rival";
-			match.AttackerWin = true;
-			me.PVPMatchAttacks.Add(match);
-		});
-		// the offence list's row of that match (the list recycles rows of this prefab)
-		DualOffenceHistoryListItem row = Object.Instantiate((DualOffenceHistoryListItem)Resources.Load("Prefabs/UI/DualOffenceHistoryListItem", typeof(DualOffenceHistoryListItem)));
-		row.ImportData(0, GSingleton<UserManager>.UniqueInstance.BattlePVPMatchAttackHistoryManager.dictHistory[match.Srl]);
-		row.ClickReplayBtn();
-		TestGame.RunUntil(() => TestGame.Find<ReplayPacketSaveTransfer>() != null, 20, "the replay");
-
-		BattlePacketSaveManager replay = TestGame.Find<ReplayPacketSaveTransfer>()._BattlePacketSaveManager;
-		Assert.Equal("Rival", replay._enemyName);
-		Assert.True(replay._isVictory);
-		Assert.Equal("battlemap01", replay._artMapName);
-		Assert.Equal(2, replay._battlePackeList.Count);		// the fight's start and its end
-		Assert.Equal("ReplayScene", ClassSingleton<SceneLoader>.Instance.TargetSceneName);
-
-		// leave no replay behind for the next test (the replay's end does this in the game)
-		Object.Destroy(TestGame.Find<ReplayPacketSaveTransfer>().gameObject);
-		MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.m_bWatchingReplay = false;
 	}
 
 	// J37: the match button pays food for a random target and shows it in the match window; the

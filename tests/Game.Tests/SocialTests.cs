@@ -6,6 +6,7 @@ using VoxelBusters.NativePlugins;
 using Xunit;
 using PlayerState = server::GameServer.PlayerState;
 using MailState = server::GameServer.MailState;
+using FriendState = server::GameServer.FriendState;
 using StandInServer = server::GameServer.Server;
 
 // The social jobs (tracker issue 10): mail, shop, purchases, ads, options, chat, achievements,
@@ -423,5 +424,31 @@ public class SocialTests
 		TestGame.RunUntil(() => window.FriendList.Count == 1, 10, "the friend list refresh");
 		Assert.Equal("Friendly", window.FriendList[0].struserName);
 		Assert.Equal(1, GSingleton<UserManager>.UniqueInstance.FriendManager.GetList().Count);
+	}
+
+	// J47: the friend list comes with the user data at login; the friend window opened from the
+	// territory shows it, and the friend whose gift waits is on the gift list.
+	[Fact]
+	public void FriendListComesWithTheLogin()
+	{
+		TestGame.EnsureServer();
+		PlayerState bram = TestGame.Server.Players.Create("friend-bram", "Bram");
+		PlayerState aria = TestGame.Server.Players.Create("friend-aria", "Aria");
+		TestGame.ToFreshTerritory(p =>
+		{
+			p.Friends.Add(new FriendState(bram));
+			FriendState gift = new FriendState(aria);
+			gift.ReceivedGift = 1;
+			p.Friends.Add(gift);
+		});
+		CFriend friend;
+		Assert.True(GSingleton<UserManager>.UniqueInstance.FriendManager.GetFriend((int)bram.CSN, out friend));
+		Assert.Equal("Bram", friend.struserName);
+
+		TestGame.Find<TerritoryManageUIController>().OnFriendClick();
+		FriendWindow window = UI.GetCurrentUIWindow() as FriendWindow;
+		Assert.NotNull(window);
+		Assert.Equal(new[] { "Aria", "Bram" }, window.FriendList.Select(f => f.struserName));
+		Assert.Equal("Aria", Assert.Single(window.FriendGiftList).struserName);
 	}
 }
