@@ -979,7 +979,7 @@ public partial class PacketHandler : GSingleton<PacketHandler> {
                 vecAggressOldDirection.z = (short)iPacket.Decode2() / 10.0f;
 
                 // Death and withdrawal carry only a 4-byte skill id. Every other message type
-                // carries the defender's 8 bytes: serial, unit type, key and a direction pair.
+                // carries the defender's 7 bytes: unit type, key and a direction pair.
                 if (eMessageType == Constant.UNIT_COMBAT_MESSAGE.UCM_DIE || eMessageType == Constant.UNIT_COMBAT_MESSAGE.UCM_WITHDRAW)
                 {
                     //Death & Withdrawal
@@ -988,7 +988,6 @@ public partial class PacketHandler : GSingleton<PacketHandler> {
                 else
                 {
                     // Attack
-                    byte nDefenceSrl = iPacket.Decode1();
                     byte ubtDefenceUnitType = iPacket.Decode1();
                     int nDefenceUnitKey = iPacket.Decode2();
                     {

@@ -857,6 +857,7 @@ public partial class PacketHandler : GSingleton<PacketHandler>
 
 		GSingleton<UserManager>.UniqueInstance.bIsDefending = false;
 		GSingleton<UserManager>.UniqueInstance.bIsTargetted = false;
+		GSingleton<UserManager>.UniqueInstance.bIsDefendingView = false;
 
 		BuildControl buildControl = GameObject.FindObjectOfType<BuildControl>();
 		

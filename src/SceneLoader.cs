@@ -38,6 +38,7 @@ public class SceneLoader : ClassSingleton<SceneLoader>
 	public void LoadScene(string sceneName)
 	{
 		IsLoading = true;
+		IsBattle = false;
 		_targetSceneName = sceneName;
 		if (Instance.IsFirstLoading == false)
 			SoundManager.UniqueInstance.PlayBGMForScene(sceneName, true);

@@ -53,6 +53,8 @@ public class BattleInfoWiring : SceneWiring
 		Centered(melee, "_deckSelectList");
 		Centered(hero, "_deckSelectList");
 		Centered(hero, "_formationSelectList");
+		Centered(dual, "_deckSelectList");
+		Centered(dual, "_formationSelectList");
 		BattleUIPrefab();
 		BattleStagePrefab();
 	}
@@ -110,6 +112,13 @@ public class BattleInfoWiring : SceneWiring
 		"WhiteEffectSprite", typeof(TweenAlpha),
 		"RightResourcePanel", typeof(RightReourcePanel),
 		"LeftResourcePanel", typeof(LeftResourcePanel),
+		// the resource panels of a siege or revenge: the bars and labels they find by path
+		"RightResourcePanel/FoodProgressBar/MaxFoodLabel", null, "RightResourcePanel/FoodProgressBar/FoodLabel", null,
+		"RightResourcePanel/GoldProgressBar/MaxGoldLabel", null, "RightResourcePanel/GoldProgressBar/GoldLabel", null,
+		"RightResourcePanel/ManaProgressBar/MaxManaLabel", null, "RightResourcePanel/ManaProgressBar/ManaLabel", null,
+		"RightResourcePanel/GemSprite/ManaLabel", null,
+		"LeftResourcePanel/DefeatLabel", null, "LeftResourcePanel/FoodLabel", null, "LeftResourcePanel/GoldLabel", null,
+		"LeftResourcePanel/ManaLabel", null, "LeftResourcePanel/HonorLabel", null,
 		"BlueSkillFrameTexture", typeof(UISprite),
 		"RedSkillFrameTexture", typeof(UISprite),
 		"Label_ClickText", typeof(UILabel),
@@ -122,7 +131,7 @@ public class BattleInfoWiring : SceneWiring
 		"GoldIconSprite", "ManaIconSprite", "FoodIconSprite", "HonorIconSprite", "FightMoneyIconSprite", "LineSprite",
 		"GoldLabel", "FoodLabel", "ManaLabel", "HonorLabel", "FightMoneyLabel", "TotalSoldierCountLabel", "SoldierCountLabel",
 		"Sprite/TimeLabel", "SurvivalLabel", "DisableSprite", "ResultSprite", "Victory",
-		"BonusTexture/FameTexture", "BonusTexture/FoodLabel", "BonusTexture/GoldLabel", "BonusTexture/ManaLabel",
+		"BonusTexture/FameTexture", "BonusTexture/RankTexture", "BonusTexture/FoodLabel", "BonusTexture/GoldLabel", "BonusTexture/ManaLabel",
 	};
 
 	internal static void BattleUIPrefab()
@@ -166,7 +175,7 @@ public class BattleInfoWiring : SceneWiring
 		}
 	}
 
-	// a child at the path (made as needed); the last one comes from the part's prefab, filled as the asset fills it
+	// a child at the path (made as needed, the ones on the way parts of the prefab, not of the scene); the last one comes from the part's prefab, filled as the asset fills it
 	static void AddPart(GameObject root, string path, System.Type part)
 	{
 		string[] names = path.Split('/');
@@ -179,7 +188,7 @@ public class BattleInfoWiring : SceneWiring
 				if (i == names.Length - 1 && part != null)
 					child = Instantiate(((Component)Resources.Load("Prefabs/UI/" + part.Name, part)).gameObject, at).transform;
 				else
-					child = Instantiate((GameObject)Resources.Load("Prefabs/UI/" + names[i], typeof(GameObject)), at).transform;
+					child = Resources.Load<GameObject>("Prefabs/UI/" + root.name + root.GetInstanceID() + "/" + string.Join("/", names, 0, i + 1)).transform;
 				child.name = names[i];
 				child.parent = at;
 			}

@@ -36,6 +36,8 @@ public class HeroWiring : SceneWiring
 		// types and four item slots
 		GameObject squad = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "SquadInfoWindow");
 		SquadInfo(squad.GetComponent<SquadInfoWindow>());
+		// its item sub window lies deeper than the placeholders reach: whole
+		Whole<EquipItemSubWindow>(squad.GetComponent<SquadInfoWindow>(), Get<object>(squad.GetComponent<SquadInfoWindow>(), "_basicInfoControl"), "_equipItemSubWindow");
 		SquadInfoWindow inner = Get<SquadInfoWindow>(inventoryMain, "_objectHeroInfo");
 		SquadInfo(inner);
 		// the inventory's squad info holds its own item and soldier sub windows, whole

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-// The battle scene's info root also binds the start windows of a siege, a revenge and a live match.
+// The battle scene's info root also binds the start windows of a siege, a revenge, a live match and
+// a friend's live match.
 public class PvPInfoWiring : SceneWiring
 {
 	void Awake()
@@ -14,12 +15,15 @@ public class PvPInfoWiring : SceneWiring
 		Dictionary<UIWindow, BattleInfoWindow> table = (Dictionary<UIWindow, BattleInfoWindow>)typeof(BattleInfoUIRoot).GetField("_battleInfoWindowPrefabTable", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root);
 		Bind<BattleInfoPvPTerritory>(table, UIWindow.BATTLE_INFO_PVP_TERRITORY);
 		Bind<BattleRevengeDualWindow>(table, UIWindow.BATTLE_REVENGE_DUAL);
+		Bind<BattleInfoPvPTerritory>(table, UIWindow.BATTLE_REVENGE_SIEGE, "BattleRevengeSiege");
 		Bind<BattleInfoPvPDualControlMatchWindow>(table, UIWindow.BATTLE_PVP_DUAL_CONTROL_MATCH);
+		Bind<BattleInfoPvPDualControlWindow>(table, UIWindow.BATTLE_PVP_DUAL_CONTROL);
 	}
 
-	static void Bind<T>(Dictionary<UIWindow, BattleInfoWindow> table, UIWindow id) where T : BattleInfoWindow
+	// a window class may stand on a prefab of another name (a revenge siege is the siege window)
+	static void Bind<T>(Dictionary<UIWindow, BattleInfoWindow> table, UIWindow id, string prefabName = null) where T : BattleInfoWindow
 	{
-		T prefab = (T)Resources.Load("Prefabs/UI/" + typeof(T).Name, typeof(T));
+		T prefab = (T)Resources.Load("Prefabs/UI/" + (prefabName ?? typeof(T).Name), typeof(T));
 		typeof(BattleInfoWindow).GetField("_id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab, id);
 		Parts(prefab);
 		table[id] = prefab;
@@ -51,13 +55,13 @@ public class LobbyWiring : SceneWiring
 	}
 }
 
-// The territory map holds the main camera a siege looks through (only for a battle: in the
-// territory the map is loaded beside the territory scene).
+// The territory map holds the main camera a siege and its replay look through (only for a battle
+// or a replay: in the territory the map is loaded beside the territory scene).
 public class SiegeMapWiring : SceneWiring
 {
 	void Awake()
 	{
-		if (Camera.main != null || FindObjectOfType<BattleMapPreLoader>() == null)
+		if (Camera.main != null || (FindObjectOfType<BattleMapPreLoader>() == null && FindObjectOfType<ReplaySceneManager>() == null))
 			return;
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";

@@ -60,6 +60,8 @@ public class TerritoryWiring : SceneWiring
 {
 	const int Categories = 6;
 	const int NoticeLines = 3;
+	// the build menu's tab objects by category (structure_type CATEGORY), named as the tutorial finds them
+	static readonly string[] CategoryTabs = { null, "Category2", "Category4", "Category5", "Category3", "Category6", "Category7" };
 
 	void Awake()
 	{
@@ -166,10 +168,12 @@ public class TerritoryWiring : SceneWiring
 			return;
 		for (int i = 1; i <= Categories; i++)
 		{
-			GameObject button = new GameObject("Category" + i);
+			GameObject button = new GameObject(CategoryTabs[i]);
 			button.SetActive(false);
 			button.transform.parent = panel;
 			BuildingCategoryButtonNGUI category = button.AddComponent<BuildingCategoryButtonNGUI>();
+			button.AddComponent<UISprite>();
+			button.AddComponent<UIButtonOffset>();
 			category._categoryID = i;
 			SetField(category, "_parentUI", window);
 			SetField(category, "newBuildingCount", new GameObject("newBuildingCount").AddComponent<UILabel>());

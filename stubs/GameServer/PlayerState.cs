@@ -222,6 +222,9 @@ namespace GameServer
 		public List<BattleHistoryState> BattleHistories = new List<BattleHistoryState>();	// PvE battles fought (Server.Battle.cs)
 		public List<PVPHistoryState> PVPMatchAttacks = new List<PVPHistoryState>();	// PvP match attacks (Server.Battle.cs)
 		public List<PVPHistoryState> PVPMatchDefenses = new List<PVPHistoryState>();	// PvP matches against this player (Server.Battle.cs)
+		public List<PVPHistoryState> PVPControlMatches = new List<PVPHistoryState>();	// live PvP matches of this player, either side (replays: Server.Battle.cs)
+		public List<PVPSiegeHistoryState> PVPSiegeAttacks = new List<PVPSiegeHistoryState>();	// PvP sieges of this player (Server.PvPFight.cs)
+		public List<PVPSiegeHistoryState> PVPSiegeDefenses = new List<PVPSiegeHistoryState>();	// PvP sieges of this player's territory (Server.PvPFight.cs)
 		public int TicketBuyingCount;		// battle keys bought today
 		public byte ViewUnityAd;			// ads watched today (Server.Social.cs)
 		public DateTime ShieldEnd = DateTime.MinValue;	// MinValue: no shield (Server.Social.cs)
@@ -408,8 +411,12 @@ namespace GameServer
 			p.Encode4(BattleHistories.Count);	// battle history (pre data)
 			foreach (BattleHistoryState h in BattleHistories)
 				h.EncodePreData(p);
-			p.Encode4(0);						// pvp siege attack history
-			p.Encode4(0);						// pvp siege defense history
+			p.Encode4(PVPSiegeAttacks.Count);	// pvp siege attack history
+			foreach (PVPSiegeHistoryState h in PVPSiegeAttacks)
+				h.Encode(p);
+			p.Encode4(PVPSiegeDefenses.Count);	// pvp siege defense history
+			foreach (PVPSiegeHistoryState h in PVPSiegeDefenses)
+				h.Encode(p);
 			p.Encode4(PVPMatchAttacks.Count);	// pvp match attack history
 			foreach (PVPHistoryState h in PVPMatchAttacks)
 				h.Encode(p);
@@ -443,7 +450,9 @@ namespace GameServer
 				f.Encode(p);
 			p.Encode4(0);						// friend requests sent
 			p.Encode4(0);						// friend requests received
-			p.Encode4(0);						// pvp control match history
+			p.Encode4(PVPControlMatches.Count);	// pvp control match history
+			foreach (PVPHistoryState h in PVPControlMatches)
+				h.Encode(p);
 
 			Packets.EncodeDateTime(p, now);		// server time
 			p.Encode1((byte)0);					// defending

@@ -119,6 +119,7 @@ namespace GameServer
 			Handlers[CI.CI_GetBattleHistory] = OnGetBattleHistory;
 			Handlers[CI.CI_StartBattle] = OnStartBattle;
 			Handlers[CI.CI_GetBattleReplay] = OnGetBattleReplay;
+			Handlers[CI.CI_GetControlBattleReplay] = OnGetControlBattleReplay;
 			Handlers[CI.CI_GetRandomPVPMatchTarget] = OnGetRandomPVPMatchTarget;
 			Handlers[CI.CI_PVPSiegeTargetRemove] = OnPVPTargetRemove;
 			Handlers[CI.CI_ResourceLoadComplete] = OnResourceLoadComplete;
@@ -388,6 +389,8 @@ namespace GameServer
 		void OnResourceLoadComplete(ClientSession session, InPacket packet)
 		{
 			PlayerState player = session.Player;
+			if (player != null && FightPvP(session, player))
+				return;
 			if (player != null && _startedHeroQuest != 0)
 			{
 				FightHeroQuest(session, player);
@@ -728,98 +731,275 @@ namespace GameServer
 		//------------------------------
 
 		/// <summary>
-		/// u64 history srl, u8, u8 → u32 error, the recorded battle as ReplayPacketSaveTransfer.DataLoading
-		/// reads it: u64 time, u8 siege, u8 range, u32 record count, u32 target csn, u32 user csn, both
-		/// names, u32 map, u32 server and packet versions, then records of u16 delay (x100), u16 IC
-		/// type, body: the two sides (CCombatRoom), the start of the fight, a move, then the match's end
-		/// (ReplayPacketPVPMatchEnd).
+		/// u64 history srl, u8 kind (1: a siege), u8 side (1: the player's attack) → u32 error, the
+		/// recorded battle as ReplayPacketSaveTransfer.DataLoading reads it: u64 time, u8 siege, u8
+		/// range, u32 record count, u32 target csn, u32 user csn, both names, u32 map, u32 server
+		/// and packet versions, then records of u16 delay (x100), u16 IC type, body: the two sides
+		/// (CCombatRoom), the start of the fight, a move, then the match's end (ReplayPacketPVPMatchEnd);
+		/// a siege's sides are the attacker's heroes and the defender's buildings, its first hero
+		/// strikes the first building before the siege's end (ReplayPacketPVPSiegeEnd).
 		/// </summary>
 		void OnGetBattleReplay(ClientSession session, InPacket packet)
 		{
 			long srl = (long)packet.Decode8();
-			packet.Decode1();
+			bool siege = packet.Decode1() == 1;
 			packet.Decode1();
 			PlayerState player = session.Player;
 			PVPHistoryState match = null;
-			if (player != null)
+			PVPSiegeHistoryState siegeRecord = null;
+			if (player != null && !siege)
+				match = FindReplayRecord(srl, player.PVPMatchAttacks, player.PVPMatchDefenses);
+			if (player != null && siege)
 			{
-				foreach (PVPHistoryState h in player.PVPMatchAttacks)
+				foreach (PVPSiegeHistoryState h in player.PVPSiegeAttacks)
 				{
 					if (h.Srl == srl)
-						match = h;
+						siegeRecord = h;
+				}
+				foreach (PVPSiegeHistoryState h in player.PVPSiegeDefenses)
+				{
+					if (h.Srl == srl)
+						siegeRecord = h;
 				}
 			}
 			OutPacket reply = Packets.Reply(IC.IC_GetBattleReplayResult);
-			if (match == null)
+			if (match == null && siegeRecord == null)
 			{
 				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
 				session.Send(reply);
 				return;
 			}
 			reply.Encode4((int)ErrorCode.SUCCESS);
+			if (siege)
+			{
+				// the defender's territory as it stands (the player's own if the defender is gone)
+				PlayerState defender = Players.FindByCSN(siegeRecord.DefenderCSN) ?? player;
+				reply.Encode8(siegeRecord.ClearTime.Ticks);
+				reply.Encode1((byte)1);					// a siege
+				reply.Encode1((byte)0);
+				reply.Encode4(5);						// records
+				EncodeReplayHead(reply, siegeRecord.DefenderCSN, siegeRecord.AttackerCSN, siegeRecord.AttackerName, siegeRecord.DefenderName, SiegeMap);
+
+				reply.Encode2((short)0);				// the two sides: the attacker's heroes (the player's deck) and the buildings
+				reply.Encode2((ushort)IC.IC_PVPSiegeStartBattleResult);
+				reply.Encode4((int)ErrorCode.SUCCESS);
+				EncodeReplayRoom(reply, player, siegeRecord.AttackerCSN, siegeRecord.DefenderCSN, defender);
+				EncodeReplayOpening(reply, 0, 1);
+				reply.Encode2((short)2);				// the first hero strikes the first building (a siege's
+				reply.Encode2((ushort)IC.IC_BattleUnitCombat);	// combat records mark a unit 1 and a building 0)
+				reply.Encode1((byte)1);
+				reply.Encode1((byte)0);					// UCM_ATTACK
+				reply.Encode1((byte)0);					// attack type
+				reply.Encode1((byte)1);					// the attacker: the first hero
+				reply.Encode2((short)1);
+				reply.Encode2((short)0);
+				reply.Encode2((short)100);
+				reply.Encode1((byte)0);					// the target (7 bytes, as ReplaySceneManager reads it): the first building
+				reply.Encode2((short)0);
+				reply.Encode2((short)0);
+				reply.Encode2((short)200);
+				reply.Encode2((short)0);				// and ends
+				reply.Encode2((ushort)IC.IC_PVPSiegeBattleEnd);
+				reply.Encode4(siegeRecord.AttackerWin ? siegeRecord.DefenderCSN : siegeRecord.AttackerCSN);
+				reply.Encode4(siegeRecord.AttackerWin ? 0 : 1);
+				EncodeReplayFames(reply, siegeRecord.AttackerWin);
+				reply.Encode1((byte)(siegeRecord.AttackerWin ? 0 : 1));	// COMBAT_END_STATE
+				reply.Encode1(siegeRecord.Stars);
+				reply.Encode2((short)0);				// fight money
+				reply.Encode1((byte)0);					// dead and total counts of the attacker
+				reply.Encode1((byte)2);
+				reply.Encode2((short)60);				// remaining time
+				for (int i = 1; i < ResourceTypeCount; i++)
+					reply.Encode4((int)siegeRecord.Stolen[i]);
+				for (int i = 1; i < ResourceTypeCount; i++)
+					reply.Encode4(0);					// bonus
+				session.Send(reply);
+				return;
+			}
 			reply.Encode8(match.ClearTime.Ticks);
 			reply.Encode1((byte)0);					// a match, not a siege
 			reply.Encode1((byte)0);
 			reply.Encode4(4);						// records
-			reply.Encode4(match.DefenderCSN);
-			reply.Encode4(match.AttackerCSN);
-			reply.EncodeStr(match.AttackerName);
-			reply.EncodeStr(match.DefenderName);
-			reply.Encode4(1);						// battle map (DATA_battle_map)
-			reply.Encode4(1);
-			reply.Encode4(1);
+			EncodeReplayHead(reply, match.DefenderCSN, match.AttackerCSN, match.AttackerName, match.DefenderName, 1);
 
 			reply.Encode2((short)0);				// the two sides (the recorded room: the player's deck on both; ally byte 1 is the other side)
 			reply.Encode2((ushort)IC.IC_PVPMatchStartBattleResult);
-			List<HeroState> deck = DeckHeroes(player);
 			reply.Encode4((int)ErrorCode.SUCCESS);
-			reply.Encode8(PvPRoomSrl);
-			reply.Encode8((long)match.DefenderCSN);
-			reply.Encode4(0);						// stage index
-			reply.Encode4(deck.Count);
-			for (int g = 0; g < deck.Count; g++)
-				EncodeCombatUnit(reply, match.AttackerCSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
-			reply.Encode4(deck.Count);
-			for (int g = 0; g < deck.Count; g++)
-				EncodeCombatUnit(reply, match.DefenderCSN, deck[g].Srl, (short)(101 + g), deck[g].ID, (byte)g, 1, deck[g].SkillID, (short)(g * 20), 200);
-			for (int i = 0; i < 4; i++)
-				reply.Encode1((byte)0);			// no usable items
-			for (int i = 1; i < ResourceTypeCount; i++)
-				reply.Encode8((long)0);
-			reply.Encode2((short)0);				// the fight starts
-			reply.Encode2((ushort)IC.IC_DoCombatPlaying);
-			reply.Encode8(RoomSrl);
-			reply.Encode2((short)1);				// the first hero runs forward
-			reply.Encode2((ushort)IC.IC_BattleActorMove);
-			reply.Encode1((byte)1);
-			reply.Encode1((byte)0);					// the player's side (ally byte 0, as the replay's GetUserGroup reads it)
-			reply.Encode2((short)1);
-			reply.Encode1((byte)2);					// a move: position, then destination
-			reply.Encode2((short)0);
-			reply.Encode2((short)0);
-			reply.Encode2((short)0);
-			reply.Encode2((short)100);
+			EncodeReplayRoom(reply, player, match.AttackerCSN, match.DefenderCSN, null);
+			EncodeReplayOpening(reply, 0, 1);		// the player's side (ally byte 0, as the replay's GetUserGroup reads it)
 			reply.Encode2((short)0);				// and ends
 			reply.Encode2((ushort)IC.IC_PVPMatchBattleEnd);
 			reply.Encode4(match.AttackerWin ? match.DefenderCSN : match.AttackerCSN);
 			reply.Encode4(match.AttackerWin ? 0 : 1);
-			reply.Encode8((long)0);					// fame, target fame, rank points
-			reply.Encode8((long)0);
-			reply.Encode8((long)0);
-			reply.Encode8((long)0);
-			reply.Encode2((short)(match.AttackerWin ? 10 : -10));
-			reply.Encode2((short)(match.AttackerWin ? -10 : 10));
-			reply.Encode1((byte)(match.AttackerWin ? 0 : 1));	// COMBAT_END_STATE
-			reply.Encode1(match.Stars);
-			reply.Encode2((short)0);				// fight money
-			reply.Encode1((byte)0);					// dead and total counts
-			reply.Encode1((byte)2);
-			reply.Encode1((byte)2);
-			reply.Encode1((byte)2);
-			reply.Encode2((short)60);				// remaining time
-			for (int i = 1; i < ResourceTypeCount; i++)
-				reply.Encode4(0);					// bonus
+			EncodeReplayMatchEnd(reply, match, match.AttackerWin);
 			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u64 srl of a live match in the history → u32 error, the recorded match as
+		/// ReplayPacketSaveTransfer.DataLoading reads a control replay: u64 time, u32 league point
+		/// (0: none), u32 the attacker's csn (the replay's attacker), u32 the defender's, both names,
+		/// u32 map, u32 server and packet versions, then records: the start (u32 error, u32 the
+		/// attacker's csn, CCombatRoom), the start of the fight, the player's first hero running
+		/// (the side the player fought on), the end (ReplayPacketPVPControlMatchEnd).
+		/// </summary>
+		void OnGetControlBattleReplay(ClientSession session, InPacket packet)
+		{
+			long srl = (long)packet.Decode8();
+			PlayerState player = session.Player;
+			PVPHistoryState match = player == null ? null : FindReplayRecord(srl, player.PVPControlMatches, null);
+			OutPacket reply = Packets.Reply(IC.IC_GetControlBattleReplayResult);
+			if (match == null)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			bool attacked = match.AttackerCSN == player.CSN;
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode8(match.ClearTime.Ticks);
+			reply.Encode4(1);						// league point
+			EncodeReplayHead(reply, match.AttackerCSN, match.DefenderCSN, match.AttackerName, match.DefenderName, 1);
+
+			reply.Encode2((short)0);				// the two sides (the player's deck on both)
+			reply.Encode2((ushort)IC.IC_PVPControlMatchStartBattleResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(match.AttackerCSN);
+			EncodeReplayRoom(reply, player, match.AttackerCSN, match.DefenderCSN, null);
+			EncodeReplayOpening(reply, (byte)(attacked ? 0 : 1), (short)(attacked ? 1 : 101));
+			reply.Encode2((short)0);				// and ends
+			reply.Encode2((ushort)IC.IC_PVPControlMatchEnd);
+			reply.Encode4(match.AttackerWin ? match.DefenderCSN : match.AttackerCSN);
+			reply.Encode4(match.AttackerWin ? match.AttackerCSN : match.DefenderCSN);
+			reply.Encode4(match.AttackerCSN);
+			EncodeReplayMatchEnd(reply, match, match.AttackerWin == attacked);
+			session.Send(reply);
+		}
+
+		// the record of srl in either list (others may be null)
+		static PVPHistoryState FindReplayRecord(long srl, List<PVPHistoryState> list, List<PVPHistoryState> others)
+		{
+			foreach (PVPHistoryState h in list)
+			{
+				if (h.Srl == srl)
+					return h;
+			}
+			return others == null ? null : FindReplayRecord(srl, others, null);
+		}
+
+		// a replay's target and user csns, names, battle map (DATA_battle_map) and versions
+		const int SiegeMap = 2;				// DATA_battle_map's row of the territory map a siege is fought on
+		static void EncodeReplayHead(OutPacket p, uint targetCSN, uint userCSN, string userName, string enemyName, int map)
+		{
+			p.Encode4(targetCSN);
+			p.Encode4(userCSN);
+			p.EncodeStr(userName);
+			p.EncodeStr(enemyName);
+			p.Encode4(map);
+			p.Encode4(1);
+			p.Encode4(1);
+		}
+
+		// the recorded CCombatRoom: the player's deck on the attacker's side (ally byte 0), and on
+		// the defender's (ally byte 1) the same deck, or the buildings of a siege's defender
+		static void EncodeReplayRoom(OutPacket p, PlayerState player, uint attackerCSN, uint defenderCSN, PlayerState siegeDefender)
+		{
+			List<HeroState> deck = DeckHeroes(player);
+			p.Encode8(PvPRoomSrl);
+			p.Encode8((long)defenderCSN);
+			p.Encode4(0);						// stage index
+			p.Encode4(deck.Count);
+			for (int g = 0; g < deck.Count; g++)
+				EncodeCombatUnit(p, attackerCSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
+			if (siegeDefender == null)
+			{
+				p.Encode4(deck.Count);
+				for (int g = 0; g < deck.Count; g++)
+					EncodeCombatUnit(p, defenderCSN, deck[g].Srl, (short)(101 + g), deck[g].ID, (byte)g, 1, deck[g].SkillID, (short)(g * 20), 200);
+			}
+			else
+			{
+				// the buildings: unit srls from 0 (ReplayUnitControllerManager keeps them by srl), one group
+				List<StructureState> buildings = siegeDefender.Structures;
+				p.Encode4(buildings.Count);
+				for (int i = 0; i < buildings.Count; i++)
+				{
+					StructureState s = buildings[i];
+					p.Encode4(defenderCSN);
+					p.Encode8(s.Srl);
+					p.Encode2((short)i);
+					p.Encode1((byte)1);				// a structure
+					p.Encode1((byte)0);
+					p.Encode1((byte)1);
+					p.Encode1((byte)0);
+					p.Encode4(s.ID);
+					p.Encode1((byte)0);				// group, index
+					p.Encode2((short)i);
+					p.Encode1((byte)s.Level);
+					p.Encode1((byte)0);				// rank
+					p.Encode4(0);					// skill
+					p.Encode1((byte)0);				// soldiers
+					p.Encode1((byte)0);
+					p.Encode2((short)((26.5f - s.X) * 10));	// the grid on the map (ConvertGridToVector3 of a 1x1 tile), tenths
+					p.Encode2((short)((26.5f - s.Y) * 10));
+					p.Encode1((byte)0);				// siege direction
+					int[] stat = { 100, 10, 5, 5, 0 };	// STAT_TYPE: HP, ATK, DEF, DEX, MOVE_SPEED
+					for (int k = 0; k < stat.Length; k++)
+						p.Encode4(stat[k]);
+					p.Encode1((byte)0);				// pvp resource (no equipment: a structure)
+					p.Encode4(0);
+				}
+			}
+			for (int i = 0; i < 4; i++)
+				p.Encode1((byte)0);				// no usable items
+			for (int i = 1; i < ResourceTypeCount; i++)
+				p.Encode8((long)0);
+		}
+
+		// the records of the fight's start and of the first hero of a side running forward
+		static void EncodeReplayOpening(OutPacket p, byte ally, short hero)
+		{
+			p.Encode2((short)0);
+			p.Encode2((ushort)IC.IC_DoCombatPlaying);
+			p.Encode8(RoomSrl);
+			p.Encode2((short)1);
+			p.Encode2((ushort)IC.IC_BattleActorMove);
+			p.Encode1((byte)1);
+			p.Encode1(ally);
+			p.Encode2(hero);
+			p.Encode1((byte)2);					// a move: position, then destination
+			p.Encode2((short)(hero > 100 ? (hero - 101) * 20 : (hero - 1) * 20));
+			p.Encode2((short)(hero > 100 ? 200 : 0));
+			p.Encode2((short)0);
+			p.Encode2((short)100);
+		}
+
+		// a replay end's fame and rank points of both sides, and the fame each gained
+		static void EncodeReplayFames(OutPacket p, bool attackerWin)
+		{
+			p.Encode8((long)0);
+			p.Encode8((long)0);
+			p.Encode8((long)0);
+			p.Encode8((long)0);
+			p.Encode2((short)(attackerWin ? 10 : -10));
+			p.Encode2((short)(attackerWin ? -10 : 10));
+		}
+
+		// the rest of a match's or live match's end record: fames, the end state (won: the
+		// replay's side won), stars, counts, time, bonus
+		static void EncodeReplayMatchEnd(OutPacket p, PVPHistoryState match, bool won)
+		{
+			EncodeReplayFames(p, match.AttackerWin);
+			p.Encode1((byte)(won ? 0 : 1));			// COMBAT_END_STATE
+			p.Encode1(match.Stars);
+			p.Encode2((short)0);					// fight money
+			p.Encode1((byte)0);						// dead and total counts
+			p.Encode1((byte)2);
+			p.Encode1((byte)2);
+			p.Encode1((byte)2);
+			p.Encode2((short)60);					// remaining time
+			for (int i = 1; i < ResourceTypeCount; i++)
+				p.Encode4(0);						// bonus
 		}
 
 		//------------------------------

@@ -13,6 +13,7 @@ namespace GameServer
 	{
 		const long PvPRoomSrl = 8101;
 		const int BattleTypeMatch = 1;			// Constant.BATTLE_TYPE.BT_MATCH
+		const int BattleTypeSiege = 2;			// Constant.BATTLE_TYPE.BT_SIEGE
 
 		// the player each session is about to fight (from the target search, a revenge, the lobby or a defence)
 		readonly Dictionary<ClientSession, PlayerState> _pvpTargets = new Dictionary<ClientSession, PlayerState>();
@@ -118,8 +119,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The lobby scene is up: → u32 error. A player already waiting is matched with this one:
-		/// IC_StartLoadPVPControlLobby (u32 battle map, u8 friend match, u8 zero rank). Otherwise
-		/// this player waits.
+		/// IC_StartLoadPVPControlLobby (u32 battle map, u8 friend match, u8 zero rank); the live match
+		/// of the two starts, this player attacking (Server.Live.cs). Otherwise this player waits.
 		/// </summary>
 		void OnEntryPVPLobbySceneLoadComplete(ClientSession session, InPacket packet)
 		{
@@ -147,6 +148,7 @@ namespace GameServer
 			}
 			lock (_pvpTargets)
 				_pvpTargets[session] = opponent;
+			NewLiveMatch(player, opponent);
 
 			OutPacket load = Packets.Reply(IC.IC_StartLoadPVPControlLobby);
 			load.Encode4(1);						// battle map (DATA_battle_map)
@@ -170,6 +172,9 @@ namespace GameServer
 				if (session.Player != null)
 					_pvpTargets.TryGetValue(session, out opponent);
 			}
+			LiveMatchState match = session.Player == null ? null : LiveMatchOf(session.Player);
+			if (match != null)
+				opponent = match.Other(session.Player);		// after a move to the battle server too
 			if (opponent == null)
 				return;
 			OutPacket other = Packets.Reply(IC.IC_SendOtherUserData);
@@ -239,6 +244,7 @@ namespace GameServer
 		/// <summary>
 		/// u32 inviter csn, u8 accepted: the answer is kept and passed to the inviter if online
 		/// (IC_BattleWithFriendPVPMatchToFriendResponse: u32 the answering player's csn, u8 accepted).
+		/// An accepted invitation starts the friend's match (Server.Live.cs).
 		/// </summary>
 		void OnFriendMatchInvitationResponse(ClientSession session, InPacket packet)
 		{
@@ -261,6 +267,9 @@ namespace GameServer
 					s.Send(answer);
 				}
 			}
+			PlayerState from = Players.FindByCSN(inviter);
+			if (accepted && from != null)
+				StartFriendMatch(session, from);
 		}
 
 		/// <summary>
@@ -316,7 +325,7 @@ namespace GameServer
 		/// u32 kind (1 a match, 2 a siege), u64 defence history srl → u32 error, u32 revenge error,
 		/// u32 battle type, u64 srl, the attacker (UserInfo.DecodeFromForPVP; for a siege its
 		/// structures, runes and resources; for a match its deck, heroes, items and battle map),
-		/// u16 castle level. A match is revenged once.
+		/// u16 castle level. A match or siege is revenged once.
 		/// </summary>
 		void OnRevengePVP(ClientSession session, InPacket packet)
 		{
@@ -325,54 +334,62 @@ namespace GameServer
 			PlayerState player = session.Player;
 			OutPacket reply = Packets.Reply(IC.IC_RevengePVPResult);
 			PVPHistoryState found = null;
+			PVPSiegeHistoryState foundSiege = null;
 			if (player != null && kind == 1)
-			{
-				foreach (PVPHistoryState h in player.PVPMatchDefenses)
-				{
-					if (h.Srl == srl)
-						found = h;
-				}
-			}
-			PlayerState attacker = found == null ? null : Players.FindByCSN(found.AttackerCSN);
+				found = player.PVPMatchDefenses.Find(h => h.Srl == srl);
+			if (player != null && kind == 2)
+				foundSiege = player.PVPSiegeDefenses.Find(h => h.Srl == srl);
+			uint attackerCSN = found != null ? found.AttackerCSN : foundSiege != null ? foundSiege.AttackerCSN : 0;
+			PlayerState attacker = attackerCSN == 0 ? null : Players.FindByCSN(attackerCSN);
 			if (attacker == null)
 			{
 				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
 				session.Send(reply);
 				return;
 			}
+			int battleType = kind == 2 ? BattleTypeSiege : BattleTypeMatch;
 			reply.Encode4((int)ErrorCode.SUCCESS);
-			if (found.Revenge != 0)
+			if ((found != null ? found.Revenge : foundSiege.Revenge) != 0)
 			{
 				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				reply.Encode4(BattleTypeMatch);
+				reply.Encode4(battleType);
 				reply.Encode8(srl);
 				session.Send(reply);
 				return;
 			}
-			found.Revenge = 1;
+			if (found != null)
+				found.Revenge = 1;
+			else
+				foundSiege.Revenge = 1;
 			lock (_pvpTargets)
 				_pvpTargets[session] = attacker;
 			reply.Encode4((int)ErrorCode.SUCCESS);
-			reply.Encode4(BattleTypeMatch);
+			reply.Encode4(battleType);
 			reply.Encode8(srl);
 			EncodePvPUser(reply, attacker);
-			reply.Encode1(attacker.CurrentDeck);
-			for (int i = 0; i < 10; i++)
-				reply.Encode8(attacker.Decks[attacker.CurrentDeck][i]);
-			reply.Encode4(attacker.Heroes.Count);
-			foreach (HeroState h in attacker.Heroes)
-				h.Encode(reply);
-			reply.Encode4(attacker.Items.Count);
-			foreach (ItemState item in attacker.Items)
-				item.Encode(reply);
-			reply.Encode4(1);						// battle map (DATA_battle_map)
+			if (kind == 2)
+				EncodePvPTerritory(reply, attacker);
+			else
+			{
+				reply.Encode1(attacker.CurrentDeck);
+				for (int i = 0; i < 10; i++)
+					reply.Encode8(attacker.Decks[attacker.CurrentDeck][i]);
+				reply.Encode4(attacker.Heroes.Count);
+				foreach (HeroState h in attacker.Heroes)
+					h.Encode(reply);
+				reply.Encode4(attacker.Items.Count);
+				foreach (ItemState item in attacker.Items)
+					item.Encode(reply);
+				reply.Encode4(1);					// battle map (DATA_battle_map)
+			}
 			reply.Encode2(CastleLevel(attacker));
 			session.Send(reply);
 		}
 
 		/// <summary>
 		/// u32 formation, (for a siege: 12 u16 facings), u64 item srls → u32 error, CCombatRoom:
-		/// the heroes of the player's current deck against those of the target's deck.
+		/// the heroes of the player's current deck against those of the target's deck (a siege: its
+		/// buildings). The fight is kept for the client's load (Server.PvPFight.cs).
 		/// </summary>
 		void OnPvPStartBattle(ClientSession session, InPacket packet, IC replyType)
 		{
@@ -409,14 +426,20 @@ namespace GameServer
 			reply.Encode4(deck.Count);
 			for (int g = 0; g < deck.Count; g++)
 				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
-			reply.Encode4(enemies.Count);
-			for (int g = 0; g < enemies.Count; g++)
-				EncodeCombatUnit(reply, target.CSN, enemies[g].Srl, (short)(101 + g), enemies[g].ID, (byte)g, 1, enemies[g].SkillID, (short)(g * 20), 200);
+			if (replyType == IC.IC_PVPSiegeStartBattleResult)
+				EncodeSiegedStructures(reply, target);	// a siege's other side: the target's buildings
+			else
+			{
+				reply.Encode4(enemies.Count);
+				for (int g = 0; g < enemies.Count; g++)
+					EncodeCombatUnit(reply, target.CSN, enemies[g].Srl, (short)(101 + g), enemies[g].ID, (byte)g, 1, enemies[g].SkillID, (short)(g * 20), 200);
+			}
 			for (int i = 0; i < 4; i++)
 				reply.Encode1((byte)0);			// no usable items
 			for (int i = 1; i < ResourceTypeCount; i++)
 				reply.Encode8((long)0);
 			session.Send(reply);
+			KeepPvPFight(session, target, replyType == IC.IC_PVPSiegeStartBattleResult);
 		}
 
 		// the heroes of the player's current deck, in deck order

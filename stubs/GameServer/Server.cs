@@ -60,6 +60,8 @@ namespace GameServer
 			RegisterItems();
 			RegisterBattle();
 			RegisterPvP();
+			RegisterPvPFight();
+			RegisterLive();
 			RegisterSocial();
 		}
 
@@ -70,6 +72,8 @@ namespace GameServer
 		partial void RegisterItems();
 		partial void RegisterBattle();
 		partial void RegisterPvP();
+		partial void RegisterPvPFight();
+		partial void RegisterLive();
 		partial void RegisterSocial();
 
 		public void Start()

@@ -7,7 +7,8 @@ using BattleHistoryState = server::GameServer.BattleHistoryState;
 using ItemState = server::GameServer.ItemState;
 
 // Battles, as a tap starts them: battle and PvP history, rankings, battle keys, a quest stage fought
-// to its end, a hero quest, a PvP match's target and retreat, the offline defence alarm.
+// to its end, a hero quest, a PvP match's target and retreat, a PvP match fought to its end, the
+// offline defence alarm.
 public class BattleTests
 {
 	// From the territory's battle button to the battle-type window.
@@ -240,17 +241,25 @@ public class BattleTests
 		return units._controllerData[1].GetController(srl);
 	}
 
+	// The match button of a player with 1000 food, against a rival of the most fame, to the match window.
+	static PlayerState ToMatchWindow(out PlayerState rival)
+	{
+		TestGame.EnsureServer();
+		rival = TestGame.Server.Players.Find("battle-rival") ?? TestGame.Server.Players.Create("battle-rival", "Rival");
+		rival.Fame = 1000000;
+		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p) { p.Food = 1000; });
+		ToBattleTypeChoice().ClickDualBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualWindow>() != null, 60, "the match window");
+		return me;
+	}
+
 	// J37: the match button pays food for a random target and shows it in the match window; the
 	// player retreats to the battle-type window.
 	[Fact]
 	public void PvPMatchFindsATargetAndRetreats()
 	{
-		TestGame.EnsureServer();
-		PlayerState rival = TestGame.Server.Players.Find("battle-rival") ?? TestGame.Server.Players.Create("battle-rival", "Rival");
-		rival.Fame = 1000000;
-		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p) { p.Food = 1000; });
-		ToBattleTypeChoice().ClickDualBtn();
-		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualWindow>() != null, 60, "the match window");
+		PlayerState rival;
+		PlayerState me = ToMatchWindow(out rival);
 
 		Assert.Equal("Rival", GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPUserInfo.StrGameName);
 		Assert.Equal(rival.Heroes.Count, GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPHeroManager.dictHero.Count);
@@ -258,6 +267,33 @@ public class BattleTests
 
 		TestGame.Find<BattleInfoPvPDualWindow>().ClickBackBtn();
 		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle-type window");
+	}
+
+	// J37: the match against the random target is fought to its end: the server's packets strike
+	// the target's heroes down; the win goes into both players' match histories with its fame,
+	// fight money and gold, and the territory shows the reward.
+	[Fact]
+	public void PvPMatchIsFoughtToItsEnd()
+	{
+		PlayerState rival;
+		PlayerState me = ToMatchWindow(out rival);
+		TestGame.Find<BattleInfoPvPDualWindow>().ClickBattleStartBtn();
+		UnitController enemy = null;
+		TestGame.RunUntil(() => (enemy = EnemyUnit(101)) != null, 30, "the target's hero on the field");
+		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory with the battle reward");
+
+		Assert.Equal(BaseController.UnitState.Die, enemy._unitState);
+		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
+		server::GameServer.PVPHistoryState match = me.PVPMatchAttacks.Single();
+		Assert.Contains(match, rival.PVPMatchDefenses);
+		Assert.True(match.AttackerWin);
+		UserManager user = GSingleton<UserManager>.UniqueInstance;
+		Assert.Equal((int)rival.CSN, user.BattlePVPMatchAttackHistoryManager.dictHistory[match.Srl].nDefenderCSN);
+		Assert.Equal(1000000 - 10, rival.Fame);
+		Assert.Equal(10, me.Fame);
+		Assert.Equal(me.Fame, user.UserInfo.Fame);
+		Assert.Equal(me.FightMoney, user.UserInfo.FightMoney);
+		Assert.Equal(me.Gold, user.UserInfo.Gold);
 	}
 
 	// J41, the alarm: a match lost while offline, not yet seen, is shown on entering the territory.

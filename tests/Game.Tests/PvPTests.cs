@@ -6,8 +6,8 @@ using PlayerState = server::GameServer.PlayerState;
 using PVPHistoryState = server::GameServer.PVPHistoryState;
 
 // PvP, as a tap or a server push starts it: a siege of a random target's territory, a revenge on
-// an attacker, a friend's live-match invitation, the live-match lobby, watching one's own defence;
-// up to the decoded start reply of the mode (or the match made).
+// an attacker (of a match or a siege), a friend's live-match invitation, the live-match lobby,
+// watching one's own defence; each fought by the server's packets to its end.
 public class PvPTests
 {
 	// From the territory's battle button to the battle-type window.
@@ -19,9 +19,11 @@ public class PvPTests
 	}
 
 	// J38: the territory button pays gold for a random target, loads its territory and shows the
-	// siege window; the start button gets the battle room of the two decks.
+	// siege window; the start button gets the battle room of the two decks, and the siege is won:
+	// the resources stolen move from the target to the player, the siege goes into both players'
+	// histories, back in the territory.
 	[Fact]
-	public void SiegeLoadsATargetsTerritoryAndStarts()
+	public void SiegeOfATargetsTerritoryIsFoughtToItsEnd()
 	{
 		TestGame.EnsureServer();
 		if (TestGame.Server.Players.Find("pvp-sieged") == null)
@@ -40,10 +42,25 @@ public class PvPTests
 
 		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
 		room.nRoomSrl = 0;
+		long stolenGold = target.Gold / 10;		// the stealable tenth the window showed
+		long targetFood = target.Food;
 		TestGame.Find<BattleInfoPvPTerritory>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the siege's battle room");
 		Assert.Equal((long)target.CSN, room.nBattleInfoSrl);
 		Assert.Equal(2, room.dictUnit[0].Count);
+
+		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory with the battle reward");
+		server::GameServer.PVPSiegeHistoryState siege = me.PVPSiegeAttacks.Single();
+		Assert.Contains(siege, target.PVPSiegeDefenses);
+		Assert.Equal(980 + stolenGold, me.Gold);
+		Assert.Equal(targetFood - targetFood / 10, target.Food);
+		UserManager user = GSingleton<UserManager>.UniqueInstance;
+		Assert.Equal(me.Gold, user.UserInfo.Gold);
+		Assert.Equal(me.Food, user.UserInfo.Food);
+		CBattlePVPSiegeHistoryInfo shown = user.BattlePVPSiegeAttackHistoryManager.dictHistory[siege.Srl];
+		Assert.Equal(stolenGold, shown.nStealResourceAmount[(int)Constant.RESOURCE_TYPE.RT_GOLD]);
+		Assert.Equal(3, shown.btStarCount);
+		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
 	}
 
 	// J38, the check: without the gold for a siege the button offers to buy it and asks the
@@ -62,14 +79,15 @@ public class PvPTests
 	}
 
 	// J37 revenge: the revenge button of a lost defence fetches the attacker's deck into the revenge
-	// window; its start button gets the battle room against the attacker's heroes.
+	// window; its start button gets the battle room against the attacker's heroes, and the fight
+	// is won: the match goes into both players' histories, the fame moves, back in the territory.
 	[Fact]
-	public void RevengeLoadsTheAttackerAndStarts()
+	public void RevengeOnTheAttackerIsFoughtToItsEnd()
 	{
 		TestGame.EnsureServer();
 		PlayerState attacker = TestGame.Server.Players.Find("pvp-avenger") ?? TestGame.Server.Players.Create("pvp-avenger", "Avenger");
 		PVPHistoryState lost = new PVPHistoryState();
-		TestGame.ToFreshTerritory(delegate(PlayerState me)
+		PlayerState avenger = TestGame.ToFreshTerritory(delegate(PlayerState me)
 		{
 			lost.Srl = me.NextSrl();
 			lost.AttackerCSN = attacker.CSN;
@@ -94,16 +112,66 @@ public class PvPTests
 
 		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
 		room.nRoomSrl = 0;
+		long fame = attacker.Fame;
 		TestGame.Find<BattleRevengeDualWindow>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the revenge's battle room");
 		Assert.Equal((long)attacker.CSN, room.nBattleInfoSrl);
 		Assert.Equal(attacker.Heroes.Count, room.dictUnit[1].Count);
+
+		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory with the battle reward");
+		PVPHistoryState revenge = avenger.PVPMatchAttacks.Single();
+		Assert.Contains(revenge, attacker.PVPMatchDefenses);
+		Assert.True(GSingleton<UserManager>.UniqueInstance.BattlePVPMatchAttackHistoryManager.dictHistory[revenge.Srl].btIsAttacketWin == 1);
+		Assert.Equal(System.Math.Max(0, fame - 10), attacker.Fame);
+		Assert.Equal(avenger.Fame, ClassSingleton<LordManager>.Instance.Fame);
+		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
+	}
+
+	// J37 revenge of a siege: the revenge button of a lost siege defence fetches the attacker's
+	// territory into the revenge siege window; its start button gets the room against the
+	// attacker's buildings, and the siege of the attacker is won.
+	[Fact]
+	public void RevengeOfASiegeIsFoughtToItsEnd()
+	{
+		TestGame.EnsureServer();
+		PlayerState attacker = TestGame.Server.Players.Find("pvp-sieger") ?? TestGame.Server.Players.Create("pvp-sieger", "Sieger");
+		server::GameServer.PVPSiegeHistoryState lost = new server::GameServer.PVPSiegeHistoryState();
+		PlayerState avenger = TestGame.ToFreshTerritory(delegate(PlayerState me)
+		{
+			lost.Srl = me.NextSrl();
+			lost.AttackerCSN = attacker.CSN;
+			lost.AttackerName = attacker.Name;
+			lost.DefenderCSN = me.CSN;
+			lost.DefenderName = me.Name;
+			lost.AttackerWin = true;
+			me.PVPSiegeDefenses.Add(lost);
+		});
+		CBattlePVPSiegeHistoryInfo shown = GSingleton<UserManager>.UniqueInstance.BattlePVPSiegeDefenseHistoryManager.dictHistory[lost.Srl];
+		TerritoryDefenceHistoryListItem row = Object.Instantiate((TerritoryDefenceHistoryListItem)Resources.Load("Prefabs/UI/TerritoryDefenceHistoryListItem", typeof(TerritoryDefenceHistoryListItem)));
+		row.ImportData(0, shown);
+		row.ClickRevengeBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPTerritory>() != null, 60, "the revenge siege window");
+
+		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
+		Assert.Equal("Sieger", pvp.PVPUserInfo.StrGameName);
+		Assert.Equal(attacker.Structures.Count, pvp.PVPStructureManager.dictStructure.Count);
+		Assert.Equal(1, shown.btRevenge);
+		Assert.Equal(1, lost.Revenge);
+
+		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
+		room.nRoomSrl = 0;
+		TestGame.Find<BattleInfoPvPTerritory>().ClickBattleStartBtn();
+		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the revenge siege's battle room");
+		Assert.Equal((long)attacker.CSN, room.nBattleInfoSrl);
+		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory after the revenge");
+		Assert.Contains(attacker.PVPSiegeDefenses, h => h.AttackerCSN == avenger.CSN && h.AttackerWin);
 	}
 
 	// J40, the live match: a friend's invitation pushed by the server asks the player; Yes sends
-	// the acceptance back.
+	// the acceptance back, the player moves to the battle server for the friend's match and plays
+	// it to its end.
 	[Fact]
-	public void FriendLiveMatchInvitationIsAccepted()
+	public void FriendLiveMatchIsAcceptedAndFoughtToItsEnd()
 	{
 		TestGame.ToFreshTerritory(null);
 		PlayerState friend = TestGame.Server.Players.Find("pvp-friend") ?? TestGame.Server.Players.Create("pvp-friend", "Pal");
@@ -118,12 +186,31 @@ public class PvPTests
 		TestGame.RunUntil(() => { lock (TestGame.Server.FriendMatchAnswers) return TestGame.Server.FriendMatchAnswers.ContainsKey(friend.CSN); }, 10, "the answer");
 
 		Assert.True(TestGame.Server.FriendMatchAnswers[friend.CSN]);
+
+		// the friend's match: its lobby, the move to the battle server and the friend-match window
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualControlWindow>() != null, 60, "the friend match window");
+		UserManager user = GSingleton<UserManager>.UniqueInstance;
+		server::GameServer.LiveMatchState match = TestGame.Server.LiveMatches.Last();
+		Assert.Equal(friend, match.Attacker);
+		Assert.Equal(match.LobbySrl, user.nLobbySrl);
+		Assert.Equal((int)friend.CSN, user.nPVPControlAttackerCSN);
+		Assert.False(match.Moving);
+		Assert.True(user.pvpUserData.bIsFriendcontrol);
+		Assert.Equal(Constant.BATTLE_TYPE.BT_NONE, user.BattleType);
+
+		// ready: the friend is ready too, the server's packets fight the match (the friend attacks
+		// and wins) and the result leads back to the territory
+		TestGame.Find<BattleInfoPvPDualControlWindow>().ClickBattleStartBtn();
+		TestGame.RunUntil(() => match.Ended && ClassSingleton<SceneLoader>.Instance.TargetSceneName == "TerritoryManage01" && TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the match");
+		Assert.False(user.bIsPVPControl);
+		Assert.Null(TestGame.Find<BattleUI>());
 	}
 
 	// J39: the real-time button enters the lobby; with a player waiting there the match is made,
-	// the battle scene opens the live match window and it gets the opponent's data.
+	// the battle scene opens the live match window and it gets the opponent's data; formation,
+	// ready and the fight to its end.
 	[Fact]
-	public void LiveMatchLobbyMatchesAWaitingPlayer()
+	public void LiveMatchWithAWaitingPlayerIsFoughtToItsEnd()
 	{
 		TestGame.EnsureServer();
 		PlayerState opponent = TestGame.Server.Players.Find("pvp-waiting") ?? TestGame.Server.Players.Create("pvp-waiting", "Waiting");
@@ -132,7 +219,7 @@ public class PvPTests
 			TestGame.Server.PVPLobby.Clear();
 			TestGame.Server.PVPLobby.Add(opponent);
 		}
-		TestGame.ToFreshTerritory(null);
+		PlayerState me = TestGame.ToFreshTerritory(null);
 		ToBattleTypeChoice().ClickRealTimePvpBtn();
 		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualControlMatchWindow>() != null, 60, "the live match window");
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
@@ -141,12 +228,35 @@ public class PvPTests
 		Assert.Equal(opponent.Heroes.Count, pvp.PVPHeroManager.dictHero.Count);
 		Assert.Equal(BattleStartType.DUALCONTROL, ClassSingleton<BattleInfoManager>.Instance.BattleStartType);
 		Assert.Empty(TestGame.Server.PVPLobby);
+
+		// the player takes the second formation and is ready; the other player is ready too, the
+		// room comes, the server's packets fight it to the player's win and the result leads to the
+		// territory's reward
+		server::GameServer.LiveMatchState match = TestGame.Server.LiveMatches.Last();
+		BattleInfoPvPDualControlMatchWindow window = TestGame.Find<BattleInfoPvPDualControlMatchWindow>();
+		FormationSelectList formations = (FormationSelectList)typeof(BattleInfoPvPDualControlMatchWindow).GetField("_formationSelectList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
+		formations.FuncSetFormationIndex(2);
+		window.ClickBattleStartBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory with the match's reward");
+
+		UserManager user = GSingleton<UserManager>.UniqueInstance;
+		Assert.Equal(me, match.Attacker);
+		Assert.Equal(opponent, match.Defender);
+		Assert.Equal(2, match.Formation);
+		Assert.Equal(1, pvp.btReadyOK);
+		Assert.True(match.Ended);
+		Assert.True(user.BattlePVPControlMatchHistoryManager.dictHistory.ContainsKey(match.History.Srl));
+		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
+		Assert.Equal(me.RankPoint, ClassSingleton<LordManager>.Instance.Rank);
+		Assert.Equal(me.FightMoney, user.UserInfo.FightMoney);
+		Assert.False(user.bIsPVPControl);
+		Assert.Equal(0u, (uint)pvp.PVPUserInfo.CSN);
 	}
 
-	// J41: an attack on the player starts; the popup's button asks to watch it, and the attacker's
-	// deck comes for the defender's view of the battle.
+	// J41: an attack on the player starts; the popup's button asks to watch it, the attacker's
+	// deck comes for the defender's view of the battle, and the attack is watched to its end.
 	[Fact]
-	public void OwnDefenceIsWatchedLive()
+	public void OwnDefenceIsWatchedLiveToItsEnd()
 	{
 		TestGame.EnsureServer();
 		PlayerState attacker = TestGame.Server.Players.Find("pvp-raider") ?? TestGame.Server.Players.Create("pvp-raider", "Raider");
@@ -162,8 +272,14 @@ public class PvPTests
 		Assert.Equal(BattleStartType.DUAL, ClassSingleton<BattleInfoManager>.Instance.BattleStartType);
 		Assert.Equal("BattleScene", ClassSingleton<SceneLoader>.Instance.TargetSceneName);
 
-		// the battle's end clears these in the game
-		user.bIsDefending = false;
-		user.bIsDefendingView = false;
+		// the view loads; the attack's room and packets are relayed to it, the attacker wins, the
+		// result leads back to the territory and the server lets the defender go
+		TestGame.RunUntil(() => ClassSingleton<SceneLoader>.Instance.TargetSceneName == "TerritoryManage01" && TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null && !user.bIsDefendingView, 90, "the territory after the watched defence");
+		PVPHistoryState lost = me.PVPMatchDefenses.Single();
+		Assert.Equal(attacker.CSN, lost.AttackerCSN);
+		Assert.Equal(1, user.BattlePVPMatchDefenseHistoryManager.dictHistory[lost.Srl].btIsAttacketWin);
+		Assert.False(user.bIsDefending);
+		UILabel told = (UILabel)typeof(MessagePopupWindow).GetField("_textLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<MessagePopupWindow>());
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(662, false), told.text);
 	}
 }

@@ -328,4 +328,152 @@ public class TerritoryTests
 		Assert.Equal(12, player.TutorialGrade);
 		Assert.Null(TestGame.Find<TerritoryTutorial>());
 	}
+
+	// J17: a new player walks the territory tutorial: each step's lines tapped through, the
+	// highlighted buttons tapped, the constructions finished by the server, which saves each grade
+	// it is sent, up to 12 (done); the battle tutorial saves grade 9 in the hero quest's battle.
+	[Fact]
+	public void ANewPlayerWalksTheTerritoryTutorial()
+	{
+		// a new player (grade 0) skips the opening into the territory: the castle, the builder and
+		// the mana tree only
+		TestGame.ToLoginScreen();
+		PlayerState player = TestGame.Server.Players.Create(Util.GetUniqueID(), "Newcomer");
+		player.FightMoney = 5000;
+		player.Structures.RemoveAll(s => s.TypeID != 28 && s.TypeID != 9 && s.TypeID != 13);
+		// two reviewing stands (two deck places), the second hero (a knight) out of the deck and an
+		// armour for the first hero
+		player.AddStructure(56, 30, 30);
+		player.AddStructure(56, 30, 34);
+		player.Decks[0][1] = 0;
+		long armour = player.AddItem(10007002).Srl;
+		int heroes = player.Heroes.Count;
+		TestGame.Find<Login>().ClickPressTouch();
+		TestGame.RunUntil(() => TestGame.Find<OpeningMain>() != null, 30, "the opening");
+		TestGame.Find<OpeningMain>().ClickSkip();
+		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && player.DailyGiftDate == DateTime.Today, 60, "the territory");
+		TerritoryTutorial tutorial = TestGame.Find<TerritoryTutorial>();
+		TestGame.RunUntil(() => tutorial._ActiveTutorial, 5, "the tutorial");
+
+		BuildInTutorial(tutorial, player, "Category2", 1201, 1, true);
+		BuildInTutorial(tutorial, player, "Category2", 1401, 2, false);
+		BuildInTutorial(tutorial, player, "Category2", 1101, 3, false);
+		BuildInTutorial(tutorial, player, "Category2", 1501, 4, false);
+		BuildInTutorial(tutorial, player, "Category3", Inn, 5, false);
+
+		// the inn: its recruit button, the hire button, the got-hero window's confirm
+		Highlighted(tutorial, "RecruitButton(Clone)").GetComponent<RecruitButtonNGUI>().OnButtonClick();
+		EngineHost.Frame(1f / 30f);
+		GameObject hire = Highlighted(tutorial, "EmployDefaultHeroContainer");
+		TestGame.Find<HeroEmployWindow>().ClickEmployDefaultHero();
+		Tap(hire);
+		// the tutorial brings the got-hero window forward once it listens to its confirm
+		TestGame.RunUntil(() => TestGame.Find<GetHeroWindow>() != null && TestGame.Find<GetHeroWindow>().GetComponent<UIPanel>().depth == 8, 10, "the got-hero window");
+		TestGame.Find<GetHeroWindow>().ClickConfirmBtn();
+		Tap(GameObject.Find("ConfirmBtn"));
+		TestGame.RunUntil(() => player.TutorialGrade == 6 && GSingleton<UserManager>.UniqueInstance.UserInfo.TutorialGrade == 6, 5, "grade 6 saved");
+		Assert.Equal(heroes + 1, player.Heroes.Count);
+
+		BuildInTutorial(tutorial, player, "Category4", 2601, 7, false);
+
+		// the deck: the deck edit button, the empty second slot, the knight class, a knight for it;
+		// the first slot's hero info, its armour slot, the armour the player owns; back twice
+		Tap(Highlighted(tutorial, "DeckEditButton"));
+		Tap(Highlighted(tutorial, "HeroSlot 2"));
+		Tap(Raised<HeroInventoryCategory>(tutorial));
+		HeroDrawing knight = Raised<HeroDrawing>(tutorial).GetComponent<HeroDrawing>();
+		TestGame.RunUntil(() => knight.Data != null, 5, "the knight's card");
+		Tap(knight.gameObject);
+		Tap(Highlighted(tutorial, "HeroSlot 1"));
+		Tap(Highlighted(tutorial, "HeroInfoBtn", false));
+		Tap(Highlighted(tutorial, "ItemSlotBtn 2"));
+		Tap(Highlighted(tutorial, "EquipItemSlot 1", false));
+		Tap(Highlighted(tutorial, "BackBtn"));
+		Tap(Highlighted(tutorial, "BackBtn", false));
+		TestGame.RunUntil(() => player.TutorialGrade == 8, 5, "grade 8 saved");
+		Assert.Equal(armour, player.Heroes[0].EquipItem[1]);
+		Assert.Equal(2, player.Decks[0].Count(srl => srl != 0));
+
+		// the battle button, the battle choice's hero quest button, the first quest's duel: the
+		// battle saves grade 9; back in the territory the reward's close goes on
+		Tap(Highlighted(tutorial, "BattleButton"));
+		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<BattleTutorial>() != null, 60, "the battle choice");
+		Tap(Highlighted(TestGame.Find<BattleTutorial>(), "HeroQuestBtn"));
+		TestGame.RunUntil(() => TestGame.Scene == "BattleHero" && TestGame.Find<LoadingSceneMain>() == null, 60, "the hero quest map");
+		HeroQuestHistoryContainer quest = UnityEngine.Object.Instantiate((HeroQuestHistoryContainer)Resources.Load("Prefabs/UI/HeroQuestHistoryContainer", typeof(HeroQuestHistoryContainer)));
+		quest.SetData(new HeroQuestHistoryContainerData { QuestIndex = 1 });
+		quest.ClickHeroQuestHistoryContainer();
+		quest.ClickHeroQuestHistoryContainer();
+		TestGame.RunUntil(() => TestGame.Find<BattleHeroInfoDualWindow>() != null, 60, "the hero quest's start window");
+		Tap(Highlighted(TestGame.Find<BattleTutorial>(), "BattleStartBtn"));
+		TestGame.RunUntil(() => player.TutorialGrade == 9, 30, "grade 9 saved in the battle");
+		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the battle");
+		TestGame.Find<BattleRewardWindow>().ClickCloseBtn();
+		tutorial = TestGame.Find<TerritoryTutorial>();
+
+		// the barrack and the arrow tower end the tutorial
+		BuildInTutorial(tutorial, player, "Category4", 2701, 11, true);
+		BuildInTutorial(tutorial, player, "Category5", 401, 12, true);
+		TestGame.RunUntil(() => TestGame.Find<TerritoryTutorial>() == null, 5, "the tutorial's end");
+		Assert.Equal(12, GSingleton<UserManager>.UniqueInstance.UserInfo.TutorialGrade);
+		foreach (int type in new[] { 12, 14, 11, 15, 10, 26, 27, 4 })
+			Assert.Equal(1, ClassSingleton<BuildingManger>.Instance.GetTypeCount(type));
+	}
+
+	// a tap: NGUI's click message to the object's listeners and button
+	static void Tap(GameObject go)
+	{
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		EngineHost.Frame(1f / 30f);
+	}
+
+	// the object of that name once the tutorial has raised it to point at it; the lines before are
+	// tapped through
+	static GameObject Highlighted(Component tutorial, string name, bool tapLines = true)
+	{
+		GameObject go = null;
+		TestGame.RunUntil(() =>
+		{
+			go = GameObject.Find(name);
+			if (go != null && go.transform.parent == tutorial.transform)
+				return true;
+			if (tapLines)
+				tutorial.SendMessage("SetNextText");
+			return false;
+		}, 5, name + " highlighted");
+		return go;
+	}
+
+	// the object with that script once the tutorial has raised it to point at it
+	static GameObject Raised<T>(Component tutorial) where T : Component
+	{
+		T raised = null;
+		TestGame.RunUntil(() => (raised = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(t => t.transform.parent == tutorial.transform)) != null, 5, typeof(T).Name + " highlighted");
+		return raised.gameObject;
+	}
+
+	// a building step: the build button, the tab, the building, the confirm button; the server
+	// finishes the construction, the lines after it are tapped through, and the step is saved
+	static void BuildInTutorial(TerritoryTutorial tutorial, PlayerState player, string tab, int id, int grade, bool linesAfter)
+	{
+		Tap(Highlighted(tutorial, "BuildButton"));
+		Highlighted(tutorial, tab, false).GetComponent<BuildingCategoryButtonNGUI>().OpenBuildingList();
+		EngineHost.Frame(1f / 30f);
+		BuildButtonNGUI entry = null;
+		TestGame.RunUntil(() => (entry = UnityEngine.Object.FindObjectsOfType<BuildButtonNGUI>().FirstOrDefault(b => b._ID == id)) != null && entry.transform.parent == tutorial.transform, 5, id + " highlighted");
+		entry.OnClick();
+		EngineHost.Frame(1f / 30f);
+		GameObject confirm = Highlighted(tutorial, "ConfirmButton(Clone)", false);
+		confirm.GetComponent<ConfirmButton>().SetBuild();
+		Tap(confirm);
+		TestGame.RunUntil(() => ClassSingleton<StructureManger>.Instance.GetCertainTypeList(id / 100).Any(s => s.IsUpgrading), 5, id + " under construction");
+		EngineHost.Frame(1f / 30f);
+		TestGame.Server.FinishDueStructures(DateTime.Now.AddHours(1));
+		TestGame.RunUntil(() =>
+		{
+			if (linesAfter && tutorial != null)
+				tutorial.SetNextText();
+			return player.TutorialGrade == grade && GSingleton<UserManager>.UniqueInstance.UserInfo.TutorialGrade == grade;
+		}, 5, "grade " + grade + " saved");
+	}
 }

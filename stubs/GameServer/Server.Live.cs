@@ -1,0 +1,402 @@
+// Stand-in for the game server's live PvP: the room of a live match (the lobby's match or a friend's),
+// its formation, ready and fight, the move of a friend's match to the battle server, and the attack a
+// defender watches live. The other player of a live match is played by this server.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using NetworkModule;
+using Constant;
+using CI = PacketProtocol.ECLIENTINTER;
+using IC = PacketProtocol.EINTERCLIENT;
+using RC = PacketProtocol.ERRORCODE;
+
+namespace GameServer
+{
+	/// <summary>
+	/// One live match: the lobby's match of two players, a friend's match, or an attack its
+	/// defender watches.
+	/// </summary>
+	public class LiveMatchState
+	{
+		public long LobbySrl;
+		public PlayerState Attacker;
+		public PlayerState Defender;
+		public bool Friend;					// a friend's match (BT_NONE)
+		public bool Watched;				// an attack the defender watches (a PvP match)
+		public bool Moving;					// the player is on the way to the battle server
+		public int Formation = 1;			// the player's formation in the lobby
+		public bool Ready;
+		public bool Started;				// the room is sent; the fight starts once it is loaded
+		public bool Ended;
+		public PVPHistoryState History;		// the record of its end
+
+		public PlayerState Other(PlayerState player)
+		{
+			return player == Attacker ? Defender : Attacker;
+		}
+	}
+
+	public partial class Server
+	{
+		const long LiveRoomSrl = 8201;
+		// live match records go into both players' histories: their srls come from one counter
+		static long s_liveRecordSrl = 6000000;
+
+		/// <summary>
+		/// The live matches made, in order.
+		/// </summary>
+		public readonly List<LiveMatchState> LiveMatches = new List<LiveMatchState>();
+
+		RequestHandler _otherLogin;
+		RequestHandler _otherLoadComplete;
+
+		partial void RegisterLive()
+		{
+			Handlers[CI.CI_ControlLobbyFormationNumberUpdate] = OnControlLobbyFormationNumber;
+			Handlers[CI.CI_ControlLobbyReadyToStart] = OnControlLobbyReady;
+			Handlers[CI.CI_BattleDefendingPlayerResourceLoading] = OnDefendingPlayerResourceLoading;
+			// a player moving to the battle server logs in there; other logins and loaded battles go
+			// to their own handlers
+			_otherLogin = Handlers[CI.CI_AccountLogin];
+			Handlers[CI.CI_AccountLogin] = OnBattleServerLogin;
+			Handlers.TryGetValue(CI.CI_ResourceLoadComplete, out _otherLoadComplete);
+			Handlers[CI.CI_ResourceLoadComplete] = OnLiveResourceLoadComplete;
+		}
+
+		// the live match of player not yet ended
+		LiveMatchState LiveMatchOf(PlayerState player)
+		{
+			lock (LiveMatches)
+			{
+				for (int i = LiveMatches.Count - 1; i >= 0; i--)
+				{
+					LiveMatchState m = LiveMatches[i];
+					if (!m.Ended && (m.Attacker == player || m.Defender == player))
+						return m;
+				}
+			}
+			return null;
+		}
+
+		LiveMatchState NewLiveMatch(PlayerState attacker, PlayerState defender)
+		{
+			LiveMatchState match = new LiveMatchState();
+			match.LobbySrl = attacker.NextSrl();
+			match.Attacker = attacker;
+			match.Defender = defender;
+			lock (LiveMatches)
+				LiveMatches.Add(match);
+			return match;
+		}
+
+		//------------------------------
+		// the lobby
+		//------------------------------
+
+		/// <summary>
+		/// u64 lobby srl, u32 formation → IC_LobbyFormationNumberUpdateResult: u32 error, u32 csn,
+		/// u32 formation (the client passes only the other player's on).
+		/// </summary>
+		void OnControlLobbyFormationNumber(ClientSession session, InPacket packet)
+		{
+			packet.Decode8();
+			int formation = (int)packet.Decode4();
+			LiveMatchState match = session.Player == null ? null : LiveMatchOf(session.Player);
+			OutPacket reply = Packets.Reply(IC.IC_LobbyFormationNumberUpdateResult);
+			if (match == null)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			match.Formation = formation;
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(session.Player.CSN);
+			reply.Encode4(formation);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u64 lobby srl, u8 ready → IC_LobbyReadyToStartResult (u32 error, u32 csn, u8 ready). The
+		/// other player is ready at once: its ready, IC_LobbyCountdownToStart (u32 error), then the
+		/// room: IC_PVPControlMatchStartBattleResult (IC_FriendControlMatchStartBattleResult for a
+		/// friend's match): u32 error, u32 attacker csn, CCombatRoom.
+		/// </summary>
+		void OnControlLobbyReady(ClientSession session, InPacket packet)
+		{
+			packet.Decode8();
+			byte ready = packet.Decode1();
+			PlayerState player = session.Player;
+			LiveMatchState match = player == null ? null : LiveMatchOf(player);
+			OutPacket reply = Packets.Reply(IC.IC_LobbyReadyToStartResult);
+			if (match == null || match.Started)
+			{
+				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				session.Send(reply);
+				return;
+			}
+			match.Ready = ready == 1;
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(player.CSN);
+			reply.Encode1(ready);
+			session.Send(reply);
+			if (!match.Ready)
+				return;
+
+			OutPacket other = Packets.Reply(IC.IC_LobbyReadyToStartResult);
+			other.Encode4((int)ErrorCode.SUCCESS);
+			other.Encode4(match.Other(player).CSN);
+			other.Encode1((byte)1);
+			session.Send(other);
+			OutPacket countdown = Packets.Reply(IC.IC_LobbyCountdownToStart);
+			countdown.Encode4((int)ErrorCode.SUCCESS);
+			session.Send(countdown);
+
+			match.Started = true;
+			OutPacket start = Packets.Reply(match.Friend ? IC.IC_FriendControlMatchStartBattleResult : IC.IC_PVPControlMatchStartBattleResult);
+			start.Encode4((int)ErrorCode.SUCCESS);
+			start.Encode4(match.Attacker.CSN);
+			EncodeLiveRoom(start, match);
+			session.Send(start);
+		}
+
+		// CCombatRoom: the attacker's deck on side 0 (units 1..), the defender's on side 1 (101..)
+		static void EncodeLiveRoom(OutPacket p, LiveMatchState match)
+		{
+			List<HeroState> attackers = DeckHeroes(match.Attacker);
+			List<HeroState> defenders = DeckHeroes(match.Defender);
+			p.Encode8(LiveRoomSrl);
+			p.Encode8((long)match.Defender.CSN);
+			p.Encode4(0);							// stage index
+			p.Encode4(attackers.Count);
+			for (int g = 0; g < attackers.Count; g++)
+				EncodeCombatUnit(p, match.Attacker.CSN, attackers[g].Srl, (short)(g + 1), attackers[g].ID, (byte)g, 0, attackers[g].SkillID, (short)(g * 20), 0);
+			p.Encode4(defenders.Count);
+			for (int g = 0; g < defenders.Count; g++)
+				EncodeCombatUnit(p, match.Defender.CSN, defenders[g].Srl, (short)(101 + g), defenders[g].ID, (byte)g, 1, defenders[g].SkillID, (short)(g * 20), 200);
+			for (int i = 0; i < 4; i++)
+				p.Encode1((byte)0);					// no usable items
+			for (int i = 1; i < ResourceTypeCount; i++)
+				p.Encode8((long)0);
+		}
+
+		//------------------------------
+		// a friend's match: the move to the battle server
+		//------------------------------
+
+		/// <summary>
+		/// The friend's match of an accepted invitation: the inviter attacks. The player gets
+		/// IC_BattleWithFriendPVPMatchCreateLobbyResult (u32 error, u64 lobby srl, u64 battle session
+		/// key, u32 ipv4, str ip, u16 port: this server, u32 attacker csn, u8 not PvE), then
+		/// IC_MoveServerForPVP, and logs in anew on the battle server.
+		/// </summary>
+		void StartFriendMatch(ClientSession session, PlayerState inviter)
+		{
+			LiveMatchState match = NewLiveMatch(inviter, session.Player);
+			match.Friend = true;
+			match.Moving = true;
+			OutPacket lobby = Packets.Reply(IC.IC_BattleWithFriendPVPMatchCreateLobbyResult);
+			lobby.Encode4((int)ErrorCode.SUCCESS);
+			lobby.Encode8(match.LobbySrl);
+			lobby.Encode8(match.LobbySrl ^ session.Player.CSN);
+			lobby.Encode4(0x7f000001);
+			lobby.EncodeStr("127.0.0.1");
+			lobby.Encode2((short)_port);
+			lobby.Encode4(inviter.CSN);
+			lobby.Encode1((byte)0);
+			session.Send(lobby);
+			session.Send(Packets.Reply(IC.IC_MoveServerForPVP));
+		}
+
+		/// <summary>
+		/// A login on the battle server of a player on the way to its friend's match: IC_AccountLogin
+		/// (success, id, csn), then IC_StartLoadPVPControlLobby (u32 battle map, u8 friend match, u8
+		/// zero rank). Other logins go to the login's own handler.
+		/// </summary>
+		void OnBattleServerLogin(ClientSession session, InPacket packet)
+		{
+			int start = packet.Position;
+			packet.Decode1();
+			string id = packet.DecodeStr();
+			PlayerState player = Players.Find(id);
+			LiveMatchState match = player == null ? null : LiveMatchOf(player);
+			if (match == null || !match.Moving)
+			{
+				packet.Position = start;
+				_otherLogin(session, packet);
+				return;
+			}
+			match.Moving = false;
+			session.AccountID = id;
+			session.Player = player;
+			OutPacket reply = Packets.Reply(IC.IC_AccountLogin);
+			reply.Encode1((byte)RC.RC_Success);
+			reply.EncodeStr(id);
+			reply.Encode4(player.CSN);
+			session.Send(reply);
+			OutPacket load = Packets.Reply(IC.IC_StartLoadPVPControlLobby);
+			load.Encode4(1);						// battle map (DATA_battle_map)
+			load.Encode1((byte)1);					// a friend's match
+			load.Encode1((byte)0);
+			session.Send(load);
+		}
+
+		//------------------------------
+		// watching one's own defence
+		//------------------------------
+
+		/// <summary>
+		/// The defender's view is loaded: the attack's room is relayed to it
+		/// (IC_PVPMatchStartBattleResult: u32 error, CCombatRoom).
+		/// </summary>
+		void OnDefendingPlayerResourceLoading(ClientSession session, InPacket packet)
+		{
+			PlayerState attacker = null;
+			lock (_pvpTargets)
+			{
+				if (session.Player != null)
+					_pvpTargets.TryGetValue(session, out attacker);
+			}
+			if (attacker == null)
+				return;
+			LiveMatchState match = NewLiveMatch(attacker, session.Player);
+			match.Watched = true;
+			match.Started = true;
+			OutPacket room = Packets.Reply(IC.IC_PVPMatchStartBattleResult);
+			room.Encode4((int)ErrorCode.SUCCESS);
+			EncodeLiveRoom(room, match);
+			session.Send(room);
+		}
+
+		//------------------------------
+		// the fight
+		//------------------------------
+
+		/// <summary>
+		/// u32 attacker csn: a live match's room is loaded. IC_DoCombatPlaying, the attacker's first
+		/// hero strikes the defender's first hero down, and the end: a live match's end packet, or
+		/// for a watched attack the match's end and IC_ReleaseDefendingTarget. Other battles go to
+		/// their own handler.
+		/// </summary>
+		void OnLiveResourceLoadComplete(ClientSession session, InPacket packet)
+		{
+			LiveMatchState match = session.Player == null ? null : LiveMatchOf(session.Player);
+			if (match == null || !match.Started)
+			{
+				if (_otherLoadComplete != null)
+					_otherLoadComplete(session, packet);
+				return;
+			}
+			match.Ended = true;
+			OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
+			playing.Encode8(LiveRoomSrl);
+			session.Send(playing);
+			SendStrike(session, 0);
+
+			PVPHistoryState history = new PVPHistoryState();
+			history.Srl = Interlocked.Increment(ref s_liveRecordSrl);
+			history.AttackerCSN = match.Attacker.CSN;
+			history.AttackerName = match.Attacker.Name;
+			history.DefenderCSN = match.Defender.CSN;
+			history.DefenderName = match.Defender.Name;
+			history.AttackerWin = true;
+			history.Stars = 3;
+			match.History = history;
+			if (match.Friend)
+				SendFriendControlEnd(session, match);
+			else if (match.Watched)
+				SendWatchedMatchEnd(session, match);
+			else
+				SendControlEnd(session, match);
+		}
+
+		/// <summary>
+		/// IC_PVPControlMatchEnd, as BattlePacketManager.OnPVPControlGameEnd reads it: u32 error, u32
+		/// the defender's csn, u32 the attacker's csn (the handler takes the csn read second as the
+		/// side of the record's attacker flag and fame gain), u64 ×2, u64 fames, u16 ×2 points, u8
+		/// state, u8, u16 fight money, 4 u8, u16 honor, 3 u32 resources, u64 ×2 used items, u32
+		/// heroes, the match record (kept in both players' live-match histories). Rank points: 10 to the
+		/// winner, 10 off the loser.
+		/// </summary>
+		void SendControlEnd(ClientSession session, LiveMatchState match)
+		{
+			PlayerState player = session.Player;
+			const short fightMoney = 5;
+			match.Attacker.RankPoint += 10;
+			match.Defender.RankPoint = Math.Max(0, match.Defender.RankPoint - 10);
+			match.Attacker.PVPControlMatches.Add(match.History);
+			match.Defender.PVPControlMatches.Add(match.History);
+			player.FightMoney += fightMoney;
+			OutPacket end = Packets.Reply(IC.IC_PVPControlMatchEnd);
+			end.Encode4((int)ErrorCode.SUCCESS);
+			end.Encode4(match.Defender.CSN);
+			end.Encode4(match.Attacker.CSN);
+			end.Encode8((long)0);
+			end.Encode8((long)0);
+			end.Encode8(match.Defender.Fame);
+			end.Encode8(match.Attacker.Fame);
+			end.Encode2((short)-10);
+			end.Encode2((short)10);
+			end.Encode1((byte)(player == match.Attacker ? 0 : 1));	// COMBAT_END_STATE
+			end.Encode1((byte)0);
+			end.Encode2(fightMoney);
+			for (int i = 0; i < 4; i++)
+				end.Encode1((byte)0);
+			end.Encode2((short)0);					// honor
+			for (int i = 1; i < ResourceTypeCount; i++)
+				end.Encode4(0);						// territory resources
+			end.Encode8((long)0);					// no item used up
+			end.Encode8((long)0);
+			end.Encode4(0);							// heroes updated
+			match.History.Encode(end);
+			session.Send(end);
+		}
+
+		/// <summary>
+		/// IC_FriendControlMatchEnd: u32 error, u8 COMBAT_END_STATE, u8 stars, u16 own and the other
+		/// side's score (heroes standing).
+		/// </summary>
+		void SendFriendControlEnd(ClientSession session, LiveMatchState match)
+		{
+			bool win = session.Player == match.Attacker;
+			OutPacket end = Packets.Reply(IC.IC_FriendControlMatchEnd);
+			end.Encode4((int)ErrorCode.SUCCESS);
+			end.Encode1((byte)(win ? 0 : 1));
+			end.Encode1((byte)(win ? 3 : 0));
+			end.Encode2((short)(win ? 1 : 0));
+			end.Encode2((short)(win ? 0 : 1));
+			session.Send(end);
+		}
+
+		/// <summary>
+		/// IC_PVPMatchBattleEnd to the watching defender, as BattlePacketManager.OnPVPMatchEndGameEnd
+		/// reads it: u32 the attacker's csn, u16 fame, u64 ×2 used items, u32 heroes, 3 u64
+		/// resources, the match record, 4 u64 resources. The record goes to both players (the
+		/// defender loses 10 fame); then IC_ReleaseDefendingTarget (no body) lets the defender go.
+		/// </summary>
+		void SendWatchedMatchEnd(ClientSession session, LiveMatchState match)
+		{
+			match.History.DefenderChecked = false;
+			match.Attacker.PVPMatchAttacks.Add(match.History);
+			match.Defender.PVPMatchDefenses.Add(match.History);
+			match.Attacker.Fame += PvPWinFame;
+			match.Defender.Fame = Math.Max(0, match.Defender.Fame - PvPWinFame);
+			OutPacket end = Packets.Reply(IC.IC_PVPMatchBattleEnd);
+			end.Encode4((int)ErrorCode.SUCCESS);
+			end.Encode4(match.Attacker.CSN);
+			end.Encode2((short)0);
+			end.Encode8((long)0);
+			end.Encode8((long)0);
+			end.Encode4(0);
+			for (int i = 1; i < ResourceTypeCount; i++)
+				end.Encode8((long)0);
+			match.History.Encode(end);
+			for (int i = 1; i <= ResourceTypeCount; i++)
+				end.Encode8((long)0);
+			session.Send(end);
+			session.Send(Packets.Reply(IC.IC_ReleaseDefendingTarget));
+			lock (_pvpTargets)
+				_pvpTargets.Remove(session);
+		}
+	}
+}
