@@ -124,6 +124,7 @@ namespace GameServer
 			Handlers[CI.CI_PVPSiegeTargetRemove] = OnPVPTargetRemove;
 			Handlers[CI.CI_ResourceLoadComplete] = OnResourceLoadComplete;
 			Handlers[CI.CI_BattleAutoRequest] = OnBattleAutoRequest;
+			Handlers[CI.CI_BattleGiveUp] = OnBattleGiveUp;
 			Handlers[CI.CI_StartSearchBattle] = OnStartSearchBattle;
 			Handlers[CI.CI_BattleUseSkill] = OnBattleUseSkill;
 			Handlers[CI.CI_BattleUseItem] = OnBattleUseItem;
@@ -511,17 +512,7 @@ namespace GameServer
 			history.RewardAmount = reward;
 			player.BattleHistories.Add(history);
 
-			OutPacket end = Packets.Reply(IC.IC_BattleEnd);
-			end.Encode4((int)ErrorCode.SUCCESS);
-			end.Encode1((byte)0);					// CES_WIN
-			end.Encode1((byte)3);					// three stars
-			Packets.EncodeDateTime(end, DateTime.Now);
-			end.Encode1((byte)0);					// nothing opened
-			end.Encode8((long)0);
-			end.Encode8((long)0);					// no item used up
-			end.Encode8((long)0);
-			end.Encode1((byte)0);					// heroes' soldier counts
-			end.Encode1((byte)0);					// heroes updated
+			OutPacket end = QuestEnd(0, 3);			// CES_WIN, three stars
 			end.Encode8(QuestSrl);
 			end.Encode4(1);							// the quest's next stage
 			end.Encode1((byte)0);					// no extra reward
@@ -533,6 +524,36 @@ namespace GameServer
 			end.Encode8(player.Gold);
 			end.Encode8(player.ManaStone);
 			session.Send(end);
+		}
+
+		// IC_BattleEnd's head: u32 error, u8 COMBAT_END_STATE, u8 stars, the key timer's date, nothing
+		// opened, no item used up, no heroes' soldier counts or updates (a win's part follows)
+		static OutPacket QuestEnd(byte state, byte stars)
+		{
+			OutPacket end = Packets.Reply(IC.IC_BattleEnd);
+			end.Encode4((int)ErrorCode.SUCCESS);
+			end.Encode1(state);
+			end.Encode1(stars);
+			Packets.EncodeDateTime(end, DateTime.Now);
+			end.Encode1((byte)0);
+			end.Encode8((long)0);
+			end.Encode8((long)0);
+			end.Encode8((long)0);
+			end.Encode1((byte)0);
+			end.Encode1((byte)0);
+			return end;
+		}
+
+		/// <summary>
+		/// The player gives a quest stage's fight up: IC_BattleEnd reports the loss (no stage done,
+		/// no reward, no key spent).
+		/// </summary>
+		void OnBattleGiveUp(ClientSession session, InPacket packet)
+		{
+			if (session.Player == null || !_questFighting)
+				return;
+			_questFighting = false;
+			session.Send(QuestEnd(1, 0));			// CES_LOSE, no stars
 		}
 
 		//------------------------------

@@ -200,6 +200,30 @@ public class BattleTests
 		Assert.Equal(keys - 1, me.EntryTicketCount);
 	}
 
+	// J35, giving up: the give-up button's popup, confirmed, asks the server to end the fight; it is
+	// lost: no reward, no key spent, no history, back in the territory.
+	[Fact]
+	public void QuestStageGivenUpIsLost()
+	{
+		PlayerState me = TestGame.ToFreshTerritory(null);
+		long gold = me.Gold;
+		int keys = me.EntryTicketCount;
+		ToBattleQuest();
+		TestGame.Find<QuestInfoSubWindow>().ClickBattleReadyBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoAdvMeleeWindow>() != null, 60, "the stage's start window");
+		TestGame.Find<BattleInfoAdvMeleeWindow>().ClickBattleStartBtn();
+		BattleStageManager stage = null;
+		TestGame.RunUntil(() => (stage = TestGame.Find<BattleStageManager>()) != null && stage.battleStageGameStart, 60, "the battle's start");
+
+		stage._battleUI.ClickGiveUp();
+		((BattlePopup)typeof(BattleUI).GetField("_battlePopup", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(stage._battleUI)).ConfirmButton();
+		TestGame.RunUntil(() => TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory after the lost battle");
+
+		Assert.Equal(gold, me.Gold);
+		Assert.Equal(keys, me.EntryTicketCount);
+		Assert.Empty(me.BattleHistories);
+	}
+
 	// J36: the hero quest button opens the quest map; a second click on the open quest starts its
 	// duel, the start window sends the deck, the opening talk plays, the server's packets strike the
 	// enemy hero down, the closing talk plays and the win unlocks the next quest.
