@@ -248,11 +248,12 @@ namespace GameServer
 		public byte[] DailyGiftDay = new byte[7];
 		public DateTime DailyGiftDate = DateTime.MinValue;
 
-		long _nextSrl = 1000;
+		// serials are unique on the server, across players, as a database's are
+		static long s_nextSrl = 1000;
 
 		public long NextSrl()
 		{
-			return ++_nextSrl;
+			return System.Threading.Interlocked.Increment(ref s_nextSrl);
 		}
 
 		public PlayerState(string accountID, uint csn, string name)

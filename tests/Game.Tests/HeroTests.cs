@@ -131,6 +131,9 @@ public class HeroTests
 		Assert.Equal(0, serverHeroes.dictHero[baseState.Srl].nReinforceCount);
 
 		UI.ClosePopupWindows();
+		// the white screen fades out before the next try (its end clears the last result)
+		GameObject fadeOut = (GameObject)typeof(HeroEnchantWindow).GetField("_whiteOutFadeOut", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
+		TestGame.RunUntil(() => !fadeOut.activeSelf, 5, "the white screen's fade-out");
 		window.SetMaterialHero(heroes.GetHero(material[1]));
 		TestGame.Server.HeroReinforceChance = 100;
 		window.ClickEnchantBtn();

@@ -57,7 +57,14 @@ public static class TestGame
 			SceneManager.LoadScene("GameStartScene");
 		}
 		else
+		{
+			// a battle's reward left open is closed first, as a player does (it hands the battle's
+			// results over to the territory)
+			BattleRewardWindow reward = Find<BattleRewardWindow>();
+			if (reward != null)
+				reward.ClickCloseBtn();
 			MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.ChangeStartScene();
+		}
 		// the asset flag stays up from the last start; the tables are loaded anew once the title is up
 		RunUntil(() => Scene == "1_Login" && MonoSingleton<AssetController>.UniqueInstance.IsAllAssetDownOK() && MonoSingleton<DlcManager>.UniqueInstance.bAllCompleted, 60, "the login screen");
 	}
