@@ -31,6 +31,14 @@ public class HeroWiring : SceneWiring
 		HeroInventoryWindow inventoryMain = inventory.GetComponent<HeroInventoryWindow>();
 		Row<UIToggle>(inventoryMain, "_toggleGrade", 8);
 		Row<UILabel>(inventoryMain, "_labelGrade", 8);
+		// the window it works for is found when it opens (pDeckWindow, ...): the prefab holds none
+		foreach (string host in new[] { "pDeckWindow", "pHeroEnchantWindow", "pHeroTrainingWindow" })
+		{
+			Component blank = (Component)typeof(HeroInventoryWindow).GetField(host).GetValue(inventoryMain);
+			if (blank != null)
+				DestroyImmediate(blank.gameObject);
+			typeof(HeroInventoryWindow).GetField(host).SetValue(inventoryMain, null);
+		}
 
 		// the squad info (its own window, and the one inside the hero inventory): five defence
 		// types and four item slots

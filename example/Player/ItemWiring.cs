@@ -81,8 +81,22 @@ public class ItemWiring : SceneWiring
 		GameObject academy = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "AcademyWindow");
 		foreach (SoldierDevelopContainer tree in academy.GetComponentsInChildren<SoldierDevelopContainer>(true))
 			Parts(academy, tree, "_soldierDevelopmentList", ResearchLevels);
+		// its list of research types centres on a child
+		foreach (DevelopmentTypeList types in academy.GetComponentsInChildren<DevelopmentTypeList>(true))
+		{
+			if (types.GetComponent<UICenterOnChild>() == null)
+				types.gameObject.AddComponent<UICenterOnChild>();
+		}
 
 		GameObject deckEdit = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "DeckEditWindow");
+		// its hero list: a page of eight heroes, each sliding in with its tween
+		HeroList heroList = (HeroList)Get(deckEdit.GetComponent<DeckEditWindow>(), "_heroList");
+		Parts(deckEdit, heroList, "listHeroObject", 8);
+		foreach (HeroListItem item in heroList.listHeroObject)
+		{
+			if (item.GetComponent<TweenPosition>() == null)
+				item.gameObject.AddComponent<TweenPosition>();
+		}
 		DeckSelectList decks = (DeckSelectList)Get(deckEdit.GetComponent<DeckEditWindow>(), "_deckSelectList");
 		if (decks.GetComponentInChildren<DeckSelectListItem>(true) != null)
 			return;

@@ -142,7 +142,9 @@ public class ItemTests
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
 		Assert.Equal(0, structures.dictStructureMakedList.Count);
 
+		// the squad info's preferment button (its list of heroes goes along, for the way back)
 		SoldierPrefermentWindowParm param = new SoldierPrefermentWindowParm();
+		param.HeroList = new System.Collections.Generic.List<Hero> { hero };
 		param.HeroSrl = heroSrl;
 		param.SoldierPrefermentID = 200002;
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SOLDIER_PREFERMENT, param);
