@@ -113,6 +113,27 @@ public class FriendWindow : UIWindowBase
 	}
 	#endregion
 
+	/// <summary>
+	/// A friend's row asks for a battle with that friend: a match against the friend's deck
+	/// (BT_MATCH) or a siege of the friend's territory (BT_SIEGE). As the revenge buttons do, the
+	/// start and battle types are set before the send; the reply loads the battle scene, which
+	/// opens the friend's pre-battle window for them.
+	/// </summary>
+	public void ClickFriendBattleBtn(CFriend friend, Constant.BATTLE_TYPE type)
+	{
+		ClassSingleton<BattleInfoManager>.Instance.BattleStartType = BattleStartType.FRIEND;
+		GSingleton<UserManager>.UniqueInstance.BattleType = type;
+
+		NetworkModule.OutPacket packet = new NetworkModule.OutPacket(type == Constant.BATTLE_TYPE.BT_SIEGE
+			? PacketProtocol.ECLIENTINTER.CI_BattleWithFriendSiegeRequest
+			: PacketProtocol.ECLIENTINTER.CI_BattleWithFriendMatchRequest);
+		packet.Encode4(friend.nCSN);
+		if (MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.SendPacket(packet))
+		{
+			LimitedSingleton<UIManager>.Instance.OpenLoadingPopup();
+		}
+	}
+
 	private void SetCount(UILabel label, int count)
 	{
 		if (label != null)

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-// The battle scene's info root also binds the start windows of a siege, a revenge, a live match and
-// a friend's live match.
+// The battle scene's info root also binds the start windows of a siege, a revenge, a live match,
+// a friend's live match and a friend battle (a match or a siege).
 public class PvPInfoWiring : SceneWiring
 {
 	void Awake()
@@ -18,6 +18,8 @@ public class PvPInfoWiring : SceneWiring
 		Bind<BattleInfoPvPTerritory>(table, UIWindow.BATTLE_REVENGE_SIEGE, "BattleRevengeSiege");
 		Bind<BattleInfoPvPDualControlMatchWindow>(table, UIWindow.BATTLE_PVP_DUAL_CONTROL_MATCH);
 		Bind<BattleInfoPvPDualControlWindow>(table, UIWindow.BATTLE_PVP_DUAL_CONTROL);
+		Bind<BattleFriendPvPDualWindow>(table, UIWindow.BATTLE_FRIEND_PVP_DUAL);
+		Bind<BattleFriendPvPSiegeWindow>(table, UIWindow.BATTLE_FRIEND_PVP_SIEGE);
 	}
 
 	// a window class may stand on a prefab of another name (a revenge siege is the siege window)

@@ -719,15 +719,7 @@ namespace GameServer
 			reply.Encode8(target.Gold);
 			reply.Encode8(target.ManaStone);
 			reply.Encode8((long)0);					// no shield
-			reply.Encode1(target.CurrentDeck);
-			for (int i = 0; i < 10; i++)
-				reply.Encode8(target.Decks[target.CurrentDeck][i]);
-			reply.Encode4(target.Heroes.Count);
-			foreach (HeroState h in target.Heroes)
-				h.Encode(reply);
-			reply.Encode4(target.Items.Count);
-			foreach (ItemState item in target.Items)
-				item.Encode(reply);
+			EncodePvPDeck(reply, target);
 			reply.Encode2((short)1);				// castle level
 			reply.Encode4(1);						// battle map (DATA_battle_map)
 			reply.Encode2((short)1);				// ranks

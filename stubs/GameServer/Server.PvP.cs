@@ -79,15 +79,7 @@ namespace GameServer
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode1((byte)BattleTypeMatch);
 			EncodePvPUser(reply, attacker);
-			reply.Encode1(attacker.CurrentDeck);
-			for (int i = 0; i < 10; i++)
-				reply.Encode8(attacker.Decks[attacker.CurrentDeck][i]);
-			reply.Encode4(attacker.Heroes.Count);
-			foreach (HeroState h in attacker.Heroes)
-				h.Encode(reply);
-			reply.Encode4(attacker.Items.Count);
-			foreach (ItemState item in attacker.Items)
-				item.Encode(reply);
+			EncodePvPDeck(reply, attacker);
 			reply.Encode2(CastleLevel(attacker));
 			reply.Encode4(1);						// battle map (DATA_battle_map)
 			session.Send(reply);
@@ -371,15 +363,7 @@ namespace GameServer
 				EncodePvPTerritory(reply, attacker);
 			else
 			{
-				reply.Encode1(attacker.CurrentDeck);
-				for (int i = 0; i < 10; i++)
-					reply.Encode8(attacker.Decks[attacker.CurrentDeck][i]);
-				reply.Encode4(attacker.Heroes.Count);
-				foreach (HeroState h in attacker.Heroes)
-					h.Encode(reply);
-				reply.Encode4(attacker.Items.Count);
-				foreach (ItemState item in attacker.Items)
-					item.Encode(reply);
+				EncodePvPDeck(reply, attacker);
 				reply.Encode4(1);					// battle map (DATA_battle_map)
 			}
 			reply.Encode2(CastleLevel(attacker));
@@ -419,6 +403,7 @@ namespace GameServer
 				return;
 			}
 			List<HeroState> enemies = DeckHeroes(target);
+			bool siege = replyType == IC.IC_PVPSiegeStartBattleResult || replyType == IC.IC_FriendSiegeStartBattleResult;
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode8(PvPRoomSrl);
 			reply.Encode8((long)target.CSN);
@@ -426,7 +411,7 @@ namespace GameServer
 			reply.Encode4(deck.Count);
 			for (int g = 0; g < deck.Count; g++)
 				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
-			if (replyType == IC.IC_PVPSiegeStartBattleResult)
+			if (siege)
 				EncodeSiegedStructures(reply, target);	// a siege's other side: the target's buildings
 			else
 			{
@@ -439,7 +424,7 @@ namespace GameServer
 			for (int i = 1; i < ResourceTypeCount; i++)
 				reply.Encode8((long)0);
 			session.Send(reply);
-			KeepPvPFight(session, target, replyType == IC.IC_PVPSiegeStartBattleResult);
+			KeepPvPFight(session, target, siege);
 		}
 
 		// the heroes of the player's current deck, in deck order
@@ -455,6 +440,20 @@ namespace GameServer
 				}
 			}
 			return deck;
+		}
+
+		// the target's current deck, its heroes and its items (CDeck, CHeroManager, CInventoryManager)
+		static void EncodePvPDeck(OutPacket p, PlayerState target)
+		{
+			p.Encode1(target.CurrentDeck);
+			for (int i = 0; i < 10; i++)
+				p.Encode8(target.Decks[target.CurrentDeck][i]);
+			p.Encode4(target.Heroes.Count);
+			foreach (HeroState h in target.Heroes)
+				h.Encode(p);
+			p.Encode4(target.Items.Count);
+			foreach (ItemState item in target.Items)
+				item.Encode(p);
 		}
 
 		// UserInfo.DecodeFromForPVP (no shield: no date follows)
@@ -474,6 +473,15 @@ namespace GameServer
 		// mana stone to steal
 		static void EncodePvPTerritory(OutPacket p, PlayerState target)
 		{
+			EncodePvPStructures(p, target);
+			p.Encode8(target.Food / 10);
+			p.Encode8(target.Gold / 10);
+			p.Encode8(target.ManaStone / 10);
+		}
+
+		// the target's structures (CStructureManager.DecodefromForPVP) and its runes (none)
+		static void EncodePvPStructures(OutPacket p, PlayerState target)
+		{
 			p.Encode4(target.Structures.Count);
 			foreach (StructureState s in target.Structures)
 			{
@@ -485,9 +493,6 @@ namespace GameServer
 				p.Encode2(s.Y);
 			}
 			p.Encode1((byte)0);						// no runes
-			p.Encode8(target.Food / 10);
-			p.Encode8(target.Gold / 10);
-			p.Encode8(target.ManaStone / 10);
 		}
 
 		// the level of the castle (structure type 28), 1 without one

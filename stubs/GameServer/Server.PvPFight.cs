@@ -67,6 +67,7 @@ namespace GameServer
 		{
 			public PlayerState Target;
 			public bool Siege;
+			public bool Friend;		// a friend battle (Server.Friend.cs): it ends in IC_FriendBattleEnd
 		}
 
 		readonly Dictionary<ClientSession, PvPFight> _pvpFights = new Dictionary<ClientSession, PvPFight>();
@@ -121,6 +122,8 @@ namespace GameServer
 			move.Encode2((short)90);				// to the other side
 			move.Encode2((short)190);
 			session.Send(move);
+			if (fight.Friend)
+				return EndFriendBattle(session, target, fight.Siege);
 
 			player.Fame += PvPWinFame;
 			target.Fame = Math.Max(0, target.Fame - PvPWinFame);

@@ -62,6 +62,7 @@ namespace GameServer
 			RegisterPvP();
 			RegisterPvPFight();
 			RegisterLive();
+			RegisterFriend();
 			RegisterSocial();
 		}
 
@@ -74,6 +75,7 @@ namespace GameServer
 		partial void RegisterPvP();
 		partial void RegisterPvPFight();
 		partial void RegisterLive();
+		partial void RegisterFriend();
 		partial void RegisterSocial();
 
 		public void Start()

@@ -253,6 +253,75 @@ public class PvPTests
 		Assert.Equal(0u, (uint)pvp.PVPUserInfo.CSN);
 	}
 
+	// J40, a friend battle: a friend's battle button in the friend window fetches the friend's deck
+	// into the friend match window; its start button gets the room against the friend's heroes,
+	// the fight is won and its end leads back to the territory with nothing won or lost.
+	[Fact]
+	public void FriendMatchIsFoughtToItsEnd()
+	{
+		PlayerState friend;
+		PlayerState me = AskFriendBattle(Constant.BATTLE_TYPE.BT_MATCH, out friend);
+		TestGame.RunUntil(() => TestGame.Find<BattleFriendPvPDualWindow>() != null, 60, "the friend match window");
+
+		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
+		Assert.Equal("Buddy", pvp.PVPUserInfo.StrGameName);
+		Assert.Equal(friend.Heroes.Count, pvp.PVPHeroManager.dictHero.Count);
+
+		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
+		room.nRoomSrl = 0;
+		long fame = friend.Fame;
+		TestGame.Find<BattleFriendPvPDualWindow>().ClickBattleStartBtn();
+		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the friend match's room");
+		Assert.Equal((long)friend.CSN, room.nBattleInfoSrl);
+		Assert.Equal(friend.Heroes.Count, room.dictUnit[1].Count);
+
+		// the territory drops the result at once (no reward for a friend battle): keep it to look at
+		BattleResultReceiver result = BattleResultReceiver.Instance;
+		TestGame.RunUntil(() => ClassSingleton<SceneLoader>.Instance.TargetSceneName == "TerritoryManage01" && TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the friend match");
+		Assert.True(result.IsBattleWin);
+		Assert.Equal(Constant.BATTLE_TYPE.BT_MATCH, result.BattleType);
+		Assert.Null(TestGame.Find<BattleRewardWindow>());
+		Assert.Empty(me.PVPMatchAttacks);
+		Assert.Equal(fame, friend.Fame);
+	}
+
+	// J40, a friend's siege: the same button for a siege fetches the friend's territory into the
+	// friend siege window, whose start gets the room against the friend's buildings, won to its end.
+	[Fact]
+	public void FriendSiegeIsFoughtToItsEnd()
+	{
+		PlayerState friend;
+		PlayerState me = AskFriendBattle(Constant.BATTLE_TYPE.BT_SIEGE, out friend);
+		TestGame.RunUntil(() => TestGame.Find<BattleFriendPvPSiegeWindow>() != null, 60, "the friend siege window");
+		Assert.Equal(friend.Structures.Count, GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPStructureManager.dictStructure.Count);
+
+		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
+		room.nRoomSrl = 0;
+		long gold = friend.Gold;
+		TestGame.Find<BattleFriendPvPSiegeWindow>().ClickBattleStartBtn();
+		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the friend siege's room");
+		Assert.Equal((long)friend.CSN, room.nBattleInfoSrl);
+		BattleResultReceiver result = BattleResultReceiver.Instance;
+		TestGame.RunUntil(() => ClassSingleton<SceneLoader>.Instance.TargetSceneName == "TerritoryManage01" && TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the friend siege");
+		Assert.True(result.IsBattleWin);
+		Assert.Equal(Constant.BATTLE_TYPE.BT_SIEGE, result.BattleType);
+		Assert.Empty(me.PVPSiegeAttacks);
+		Assert.Equal(gold, friend.Gold);
+	}
+
+	// A friend in the login's friend list; the friend window's battle button for that friend.
+	static PlayerState AskFriendBattle(Constant.BATTLE_TYPE type, out PlayerState friend)
+	{
+		TestGame.EnsureServer();
+		PlayerState buddy = TestGame.Server.Players.Find("pvp-buddy") ?? TestGame.Server.Players.Create("pvp-buddy", "Buddy");
+		PlayerState me = TestGame.ToFreshTerritory(p => p.Friends.Add(new server::GameServer.FriendState(buddy)));
+		TestGame.Find<TerritoryManageUIController>().OnFriendClick();
+		FriendWindow friends = (FriendWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
+		friends.ClickFriendBattleBtn(friends.FriendList.Single(), type);
+		friend = buddy;
+		return me;
+	}
+
 	// J41: an attack on the player starts; the popup's button asks to watch it, the attacker's
 	// deck comes for the defender's view of the battle, and the attack is watched to its end.
 	[Fact]
