@@ -152,8 +152,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_GetBattleInfoResult);
 			if (player == null)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_GetBattleInfoResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			reply.Encode4((int)ErrorCode.SUCCESS);
@@ -259,8 +258,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_StartBattleResult);
 			if (player == null || questSrl != QuestSrl || player.EntryTicketCount <= 0)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_StartBattleResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			_startedQuest = questSrl;
@@ -493,16 +491,7 @@ namespace GameServer
 			_questFighting = false;
 
 			SendStrike(session, 0);
-			OutPacket die = Packets.Reply(IC.IC_BattleUnitCombat);
-			die.Encode1((byte)1);
-			die.Encode1((byte)3);					// UCM_DIE
-			die.Encode1((byte)0);
-			die.Encode1((byte)1);					// the enemy hero
-			die.Encode2((short)101);
-			die.Encode2((short)100);
-			die.Encode2((short)200);
-			die.Encode4(0);							// no skill
-			session.Send(die);
+			SendDeaths(session, 1, 101, 100);		// the enemy hero
 
 			player.EntryTicketCount--;
 			long reward = 100;
@@ -573,8 +562,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_StartSearchBattleResult);
 			if (player == null || quest < 1 || quest > player.UnlockStageNum || player.EntryTicketCount <= 0)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_StartSearchBattleResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			_startedHeroQuest = quest;
@@ -614,16 +602,7 @@ namespace GameServer
 			playing.Encode8(RoomSrl);
 			session.Send(playing);
 			SendStrike(session, 0);
-			OutPacket die = Packets.Reply(IC.IC_BattleUnitCombat);
-			die.Encode1((byte)1);
-			die.Encode1((byte)3);					// UCM_DIE
-			die.Encode1((byte)0);
-			die.Encode1((byte)1);					// the enemy hero
-			die.Encode2((short)101);
-			die.Encode2((short)100);
-			die.Encode2((short)200);
-			die.Encode4(0);							// no skill
-			session.Send(die);
+			SendDeaths(session, 1, 101, 100);		// the enemy hero
 
 			player.EntryTicketCount--;
 			if (quest == player.UnlockStageNum)
@@ -686,29 +665,22 @@ namespace GameServer
 		/// → u32 error, u64 food paid (20 a lord level), the target (UserInfo.DecodeFromForPVP, its
 		/// deck, heroes and items, u16 castle level, u32 battle map), u16 target rank, u16 own rank,
 		/// u16 rank points for a win and a loss. The target is the other player with heroes of the
-		/// most fame.
+		/// most fame, kept for the match's start.
 		/// </summary>
 		void OnGetRandomPVPMatchTarget(ClientSession session, InPacket packet)
 		{
 			PlayerState player = session.Player;
 			OutPacket reply = Packets.Reply(IC.IC_GetRandomPVPMatchTargetResult);
-			PlayerState target = null;
-			if (player != null)
-			{
-				foreach (PlayerState p in Players.All())
-				{
-					if (p != player && p.Heroes.Count > 0 && (target == null || p.Fame > target.Fame || (p.Fame == target.Fame && p.CSN > target.CSN)))
-						target = p;
-				}
-			}
+			PlayerState target = player == null ? null : MostFamousOther(player, delegate(PlayerState p) { return p.Heroes.Count > 0; });
 			long cost = player == null ? 0 : player.Level * 20;
 			if (target == null || player.Food < cost)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_GetRandomPVPMatchTargetResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			player.Food -= cost;
+			lock (_pvpTargets)
+				_pvpTargets[session] = target;
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode8(cost);
 			reply.Encode4(target.CSN);
@@ -778,8 +750,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_GetBattleReplayResult);
 			if (match == null && siegeRecord == null)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_GetBattleReplayResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			reply.Encode4((int)ErrorCode.SUCCESS);
@@ -864,8 +835,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_GetControlBattleReplayResult);
 			if (match == null)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_GetControlBattleReplayResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			bool attacked = match.AttackerCSN == player.CSN;

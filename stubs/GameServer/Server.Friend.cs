@@ -38,13 +38,13 @@ namespace GameServer
 		void OnBattleWithFriend(ClientSession session, InPacket packet, bool siege)
 		{
 			PlayerState friend = FriendTarget(session, packet.Decode4());
-			OutPacket reply = Packets.Reply(siege ? IC.IC_BattleWithFriendSiegeResult : IC.IC_BattleWithFriendMatchResult);
+			IC replyType = siege ? IC.IC_BattleWithFriendSiegeResult : IC.IC_BattleWithFriendMatchResult;
 			if (friend == null)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, replyType, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
+			OutPacket reply = Packets.Reply(replyType);
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			EncodePvPUser(reply, friend);
 			if (siege)
@@ -89,7 +89,7 @@ namespace GameServer
 			int fallen = siege ? friend.Structures.Count : DeckHeroes(friend).Count;
 			if (!siege)
 				SendStrike(session, 0);
-			SendDeaths(session, fallen, (short)(siege ? 0 : 101));
+			SendDeaths(session, fallen, (short)(siege ? 0 : 101), 0);
 
 			OutPacket end = Packets.Reply(IC.IC_FriendBattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);

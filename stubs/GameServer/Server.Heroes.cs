@@ -136,8 +136,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_SellHeroResult);
 			if (hero == null || player.Heroes.Count <= 1)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_SellHeroResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			RemoveHero(player, hero);
@@ -166,8 +165,7 @@ namespace GameServer
 			if (hero == null || slot < 0 || slot >= hero.EquipItem.Length)
 			{
 				Log("session " + session.ID + ": can't equip item " + itemSrl + " on hero " + heroSrl);
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_HeroEquipItemResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 
@@ -205,8 +203,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_HeroReinforceResult);
 			if (hero == null || material == null || hero == material)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_HeroReinforceResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 
@@ -238,8 +235,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_HeroCombineResult);
 			if (hero == null || material == null || hero == material)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_HeroCombineResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 
@@ -273,8 +269,7 @@ namespace GameServer
 			if (FindHero(player, heroSrl) == null
 				|| player.Trainings.Exists(t => t.HeroSrl == heroSrl || t.StructureSrl == structureSrl))
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_HeroTrainingResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 
@@ -303,8 +298,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_HeroTrainingEndResult);
 			if (hero == null || training == null)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_HeroTrainingEndResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 
@@ -334,14 +328,12 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_UseInnShopResult);
 			if (player == null || !_innShop.Has(shopID))
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_UseInnShopResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			if (player.FightMoney < price)
 			{
-				reply.Encode4((int)ErrorCode.NOT_ENOUGH_FIGHT_MONEY);
-				session.Send(reply);
+				SendError(session, IC.IC_UseInnShopResult, ErrorCode.NOT_ENOUGH_FIGHT_MONEY);
 				return;
 			}
 
@@ -408,8 +400,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_CombinePieceResult);
 			if (piece == null || need <= 0 || piece.Count < need)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_CombinePieceResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 

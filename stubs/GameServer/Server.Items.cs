@@ -101,8 +101,7 @@ namespace GameServer
 			ItemState item = player == null ? null : FindItem(player, srl);
 			if (item == null)
 			{
-				reply.Encode4((int)ErrorCode.ITEM_NOT_EXIST);
-				session.Send(reply);
+				SendError(session, IC.IC_SellItemResult, ErrorCode.ITEM_NOT_EXIST);
 				return;
 			}
 
@@ -229,8 +228,7 @@ namespace GameServer
 			MakedState entry = player == null ? null : player.Maked.Find(delegate(MakedState m) { return m.Srl == srl; });
 			if (entry == null)
 			{
-				reply.Encode4((int)ErrorCode.STRUCTURE_NOT_EXIST_MAKED_LIST_SRL);
-				session.Send(reply);
+				SendError(session, IC.IC_CancelStructureMakedListResult, ErrorCode.STRUCTURE_NOT_EXIST_MAKED_LIST_SRL);
 				return;
 			}
 
@@ -263,8 +261,7 @@ namespace GameServer
 			MakedState entry = player == null ? null : player.Maked.Find(delegate(MakedState m) { return m.Srl == srl; });
 			if (entry == null)
 			{
-				reply.Encode4((int)ErrorCode.STRUCTURE_NOT_EXIST_MAKED_LIST_SRL);
-				session.Send(reply);
+				SendError(session, IC.IC_BoostStructureMakedListResult, ErrorCode.STRUCTURE_NOT_EXIST_MAKED_LIST_SRL);
 				return;
 			}
 
@@ -279,8 +276,7 @@ namespace GameServer
 			long gems = BoostGems(last, now);
 			if (player.Gem < gems)
 			{
-				reply.Encode4((int)ErrorCode.NOT_ENOUGH_GEM);
-				session.Send(reply);
+				SendError(session, IC.IC_BoostStructureMakedListResult, ErrorCode.NOT_ENOUGH_GEM);
 				return;
 			}
 			player.Gem -= gems;

@@ -105,8 +105,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_LobbyFormationNumberUpdateResult);
 			if (match == null)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_LobbyFormationNumberUpdateResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			match.Formation = formation;
@@ -131,8 +130,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_LobbyReadyToStartResult);
 			if (match == null || match.Started)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_LobbyReadyToStartResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			match.Ready = ready == 1;

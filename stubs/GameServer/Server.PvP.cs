@@ -72,8 +72,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_BattleSendPacketToDefendingResult);
 			if (attacker == null)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_BattleSendPacketToDefendingResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			reply.Encode4((int)ErrorCode.SUCCESS);
@@ -274,20 +273,11 @@ namespace GameServer
 		{
 			PlayerState player = session.Player;
 			OutPacket reply = Packets.Reply(IC.IC_GetRandomPVPSiegeTargetResult);
-			PlayerState target = null;
-			if (player != null)
-			{
-				foreach (PlayerState p in Players.All())
-				{
-					if (p != player && p.Structures.Count > 0 && (target == null || p.Fame > target.Fame || (p.Fame == target.Fame && p.CSN > target.CSN)))
-						target = p;
-				}
-			}
+			PlayerState target = player == null ? null : MostFamousOther(player, delegate(PlayerState p) { return p.Structures.Count > 0; });
 			long cost = player == null ? 0 : player.Level * 20;
 			if (target == null || player.Gold < cost)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_GetRandomPVPSiegeTargetResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			player.Gold -= cost;
@@ -335,8 +325,7 @@ namespace GameServer
 			PlayerState attacker = attackerCSN == 0 ? null : Players.FindByCSN(attackerCSN);
 			if (attacker == null)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, IC.IC_RevengePVPResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			int battleType = kind == 2 ? BattleTypeSiege : BattleTypeMatch;
@@ -385,21 +374,11 @@ namespace GameServer
 				if (player != null)
 					_pvpTargets.TryGetValue(session, out target);
 			}
-			if (target == null && player != null && replyType == IC.IC_PVPMatchStartBattleResult)
-			{
-				// the random match target (OnGetRandomPVPMatchTarget does not keep it): the other player with heroes of the most fame
-				foreach (PlayerState p in Players.All())
-				{
-					if (p != player && p.Heroes.Count > 0 && (target == null || p.Fame > target.Fame || (p.Fame == target.Fame && p.CSN > target.CSN)))
-						target = p;
-				}
-			}
 			OutPacket reply = Packets.Reply(replyType);
 			List<HeroState> deck = player == null ? null : DeckHeroes(player);
 			if (target == null || deck.Count == 0)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				session.Send(reply);
+				SendError(session, replyType, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			List<HeroState> enemies = DeckHeroes(target);
@@ -425,6 +404,18 @@ namespace GameServer
 				reply.Encode8((long)0);
 			session.Send(reply);
 			KeepPvPFight(session, target, siege);
+		}
+
+		// the other player that has what a random target needs, of the most fame (then the highest csn)
+		PlayerState MostFamousOther(PlayerState player, Predicate<PlayerState> has)
+		{
+			PlayerState target = null;
+			foreach (PlayerState p in Players.All())
+			{
+				if (p != player && has(p) && (target == null || p.Fame > target.Fame || (p.Fame == target.Fame && p.CSN > target.CSN)))
+					target = p;
+			}
+			return target;
 		}
 
 		// the heroes of the player's current deck, in deck order

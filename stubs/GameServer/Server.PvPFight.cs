@@ -137,9 +137,9 @@ namespace GameServer
 			return true;
 		}
 
-		// the units of the target's side from unit srl firstSrl on fall: its heroes, or a siege's
-		// buildings
-		static void SendDeaths(ClientSession session, int count, short firstSrl)
+		// the units of the target's side from unit srl firstSrl on fall where they stand (x): its
+		// heroes, or a siege's buildings
+		static void SendDeaths(ClientSession session, int count, short firstSrl, short x)
 		{
 			OutPacket die = Packets.Reply(IC.IC_BattleUnitCombat);
 			die.Encode1((byte)count);
@@ -149,7 +149,7 @@ namespace GameServer
 				die.Encode1((byte)0);
 				die.Encode1((byte)1);				// the target's side
 				die.Encode2((short)(firstSrl + i));
-				die.Encode2((short)0);
+				die.Encode2(x);
 				die.Encode2((short)200);
 				die.Encode4(0);						// no skill
 			}
@@ -172,7 +172,7 @@ namespace GameServer
 			target.PVPMatchDefenses.Add(match);
 			player.Gold += MatchWinGold;
 			SendStrike(session, 0);
-			SendDeaths(session, DeckHeroes(target).Count, 101);
+			SendDeaths(session, DeckHeroes(target).Count, 101, 0);
 
 			OutPacket end = Packets.Reply(IC.IC_PVPMatchBattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
@@ -239,7 +239,7 @@ namespace GameServer
 				steal.Encode2((short)Math.Min(siege.Stolen[i], short.MaxValue));
 				session.Send(steal);
 			}
-			SendDeaths(session, target.Structures.Count, 0);
+			SendDeaths(session, target.Structures.Count, 0, 0);
 			OutPacket star = Packets.Reply(IC.IC_BattleUpdateStar);
 			star.Encode1(siege.Stars);
 			session.Send(star);
