@@ -19,6 +19,86 @@ public class BattleQuestWiring : SceneWiring
 			buttons.Add(Instantiate(prefab, quest.transform));
 		}
 		typeof(QuestInfoSubWindow).GetField("_questChoiceBtnList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(quest, buttons);
+
+		// the board's rows of four battle slots, a slot's tap showing its battle
+		foreach (BattleHistoryListItem row in ListRows.Fill<BattleHistoryListItem>(Part<BattleHistoryList>(main, "_battleHistoryList"), 3, "_evenNumberRoad", 2, "_oddNumberRoad", 2, "_battleHistoryList", 4))
+		{
+			foreach (BattleHistory slot in (List<BattleHistory>)TutorialWiring.Get(row, "_battleHistoryList"))
+				ClickWithArgument.Add(slot.gameObject.AddComponent<UIButton>(), main, "ClickBattleHistoryBtn", slot, "BattleHistorySrl");
+		}
+	}
+}
+
+// The hero quest map holds its quests in pages of four slots, a slot's tap selecting (then starting) its quest.
+public class HeroQuestWiring : SceneWiring
+{
+	void Awake()
+	{
+		BattleHeroWindow main = FindObjectOfType<BattleHeroWindow>();
+		foreach (HeroQuestHistoryListItem page in ListRows.Fill<HeroQuestHistoryListItem>(Part<HeroQuestHistoryList>(main, "_heroQuestHistoryList"), 2, "_evenNumberRoad", 2, "_oddNumberRoad", 2, "_heroQuestHistoryContainerList", 4))
+		{
+			foreach (HeroQuestHistoryContainer slot in page.HeroQuestHistoryContainerList)
+				slot.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(slot, "ClickHeroQuestHistoryContainer"));
+		}
+	}
+}
+
+// The rows of a wrap list as its prefab holds them: each row carries the row's script, and the
+// row's lists of parts (stars, roads, slots) hold as many parts as the script shows.
+public static class ListRows
+{
+	public static List<T> Fill<T>(Component list, int count, params object[] parts) where T : Component
+	{
+		List<T> rows = new List<T>();
+		if (list.transform.Find(typeof(T).Name + "0") != null)
+			return rows;
+		// a list of the scene (not of a prefab asset) holds parts of the scene
+		bool scene = list.gameObject.activeInHierarchy;
+		for (int i = 0; i < count; i++)
+		{
+			T row = Blank(list.gameObject, typeof(T).Name + i, scene).GetComponent<T>();
+			for (int p = 0; p < parts.Length; p += 2)
+			{
+				FieldInfo f = typeof(T).GetField((string)parts[p], BindingFlags.Instance | BindingFlags.NonPublic);
+				System.Collections.IList items = (System.Collections.IList)f.GetValue(row);
+				System.Type type = f.FieldType.GetGenericArguments()[0];
+				for (int n = 0; n < (int)parts[p + 1]; n++)
+				{
+					GameObject part = Blank(row.gameObject, f.Name + n, scene);
+					items.Add(type == typeof(GameObject) ? (object)part : part.GetComponent(type));
+				}
+			}
+			rows.Add(row);
+		}
+		return rows;
+	}
+
+	// a child with nothing drawn: it answers for any component asked of it
+	static GameObject Blank(GameObject parent, string name, bool scene)
+	{
+		if (!scene)
+			return TutorialWiring.PrefabPart(parent, name);
+		GameObject go = (GameObject)Object.Instantiate(Resources.Load("Prefabs/UI/" + name, typeof(GameObject)), parent.transform);
+		go.name = name;
+		return go;
+	}
+}
+
+// The PvP history window's lists (siege and match, attacks and defences, live matches) hold their
+// rows, each with its three stars.
+public class PvPHistoryWiring : SceneWiring
+{
+	const int Rows = 5;
+
+	void Awake()
+	{
+		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "PvPBattleHistoryWindow");
+		PvPBattleHistoryWindow window = prefab.GetComponent<PvPBattleHistoryWindow>();
+		ListRows.Fill<TerritoryDefenceHistoryListItem>((Component)TutorialWiring.Get(window, "_territoryDefenceHistoryList"), Rows);
+		ListRows.Fill<TerritoryOffenceHistoryListItem>((Component)TutorialWiring.Get(window, "_territoryOffenceHistoryList"), Rows, "_starSpriteList", 3);
+		ListRows.Fill<DualDefenceHistoryListItem>((Component)TutorialWiring.Get(window, "_dualDefenceHistoryList"), Rows);
+		ListRows.Fill<DualOffenceHistoryListItem>((Component)TutorialWiring.Get(window, "_dualOffenceHistoryList"), Rows, "_starSpriteList", 3);
+		ListRows.Fill<ControlMatchHistoryListItem>((Component)TutorialWiring.Get(window, "_controlDualHistoryList"), Rows, "_starSpriteList", 3);
 	}
 }
 
@@ -55,8 +135,16 @@ public class BattleInfoWiring : SceneWiring
 		Centered(hero, "_formationSelectList");
 		Centered(dual, "_deckSelectList");
 		Centered(dual, "_formationSelectList");
+		ItemSlots(melee);
 		BattleUIPrefab();
 		BattleStagePrefab();
+		// a consumable's unit model is clicked through its box collider
+		foreach (string model in ClassSingleton<CSVDataManager>.Instance.GetData("consume_item").GetColumnValues("ITEM_PREFAB"))
+		{
+			GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/Consume", model);
+			if (prefab.GetComponent<BoxCollider>() == null)
+				prefab.AddComponent<BoxCollider>();
+		}
 	}
 
 	// a start window's deck or formation list centres its picked item (UICenterOnChild on the list)
@@ -65,6 +153,23 @@ public class BattleInfoWiring : SceneWiring
 		Component c = (Component)window.GetType().GetField(list, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
 		if (c.GetComponent<UICenterOnChild>() == null)
 			c.gameObject.AddComponent<UICenterOnChild>();
+	}
+
+	// a start window's two item slots (an empty slot's tap opens the item list, a filled one's
+	// empties it) and its item list's rows (a row's tap takes the item into the slot)
+	static void ItemSlots(BattleInfoWindow window)
+	{
+		if (window.transform.Find("ConsumeItemSlot1") != null)
+			return;
+		for (int i = 0; i < 2; i++)
+		{
+			ConsumeItemSlot slot = TutorialWiring.PrefabPart(window.gameObject, "ConsumeItemSlot" + (i + 1)).GetComponent<ConsumeItemSlot>();
+			TutorialWiring.Set(slot, "_slotIndex", i);
+			ClickWithArgument.Add(((GameObject)TutorialWiring.Get(slot, "_emptyItem")).AddComponent<UIButton>(), window, "ClickEmptyItemSlot", slot, null);
+			ClickWithArgument.Add(((GameObject)TutorialWiring.Get(slot, "_selectItem")).AddComponent<UIButton>(), window, "ClickSelectItemSlot", slot, null);
+		}
+		foreach (BattleItemListItem row in ListRows.Fill<BattleItemListItem>((Component)TutorialWiring.Get(window, "_battleItemList"), 4))
+			ClickWithArgument.Add(row.gameObject.AddComponent<UIButton>(), window, "ClickBattleItemListItem", row, "Item");
 	}
 
 	// the battle-stage prefab's packet manager drives the unit manager of the same prefab; the units'

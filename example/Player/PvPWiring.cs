@@ -57,13 +57,18 @@ public class LobbyWiring : SceneWiring
 	}
 }
 
-// The territory map holds the main camera a siege and its replay look through (only for a battle
-// or a replay: in the territory the map is loaded beside the territory scene).
+// The territory map holds the main camera a siege and its replay look through and, as every scene,
+// a UIManager (only for a battle or a replay: in the territory the map is loaded beside the
+// territory scene, which holds them).
 public class SiegeMapWiring : SceneWiring
 {
 	void Awake()
 	{
-		if (Camera.main != null || (FindObjectOfType<BattleMapPreLoader>() == null && FindObjectOfType<ReplaySceneManager>() == null))
+		if (FindObjectOfType<BattleMapPreLoader>() == null && FindObjectOfType<ReplaySceneManager>() == null)
+			return;
+		if (FindObjectOfType<UIManager>() == null)
+			gameObject.AddComponent<UIManager>();
+		if (Camera.main != null)
 			return;
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";

@@ -205,10 +205,10 @@ public class TutorialWiring : SceneWiring
 	}
 }
 
-// The battle tutorial of the battle choice, of the hero quest map (whose window object it finds by
-// name) and of the battle scene, and the one the battle UI's prefab holds: each with its own
-// dialogue box, darkening panel (a button), character and arrow. The battle choice's hero quest
-// button and the hero quest start window's start button, found by name, run their window's handler.
+// The battle tutorial of the battle choice, of the hero quest map and of the battle scene, and the
+// one the battle UI's prefab holds: each with its own dialogue box, darkening panel (a button),
+// character and arrow. The battle choice's hero quest button and the hero quest start window's
+// start button, found by name, run their window's handler.
 public class BattleTutorialWiring : SceneWiring
 {
 	static readonly string[] TutorialParts = { "_disablePanel", "_characterTexure", "_arrowSprite" };
@@ -225,8 +225,6 @@ public class BattleTutorialWiring : SceneWiring
 			TutorialWiring.Button("HeroQuestBtn", choice.transform, choice, "ClickHeroQuestBtn");
 		else if (loader != null)
 			StartButton(loader, tutorial);
-		else if (tutorial != null)
-			new GameObject("BattleHeroWindow");		// the hero quest map's window
 
 		GameObject battleUI = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/UI", "BattleUI", false);
 		if (battleUI.transform.Find("BattleTutorial") != null)
@@ -283,7 +281,8 @@ public class BattleTutorialWiring : SceneWiring
 
 // A button's click with an argument the inspector binds to a property of the button's own script
 // (the squad info's ClickItemSlotBtn(ItemSlotBtn.ItemSlotIndex), the item list's
-// ClickHaveEquipment(EquipItemSlot.ItemSrl)), as NGUI's delegate parameters do.
+// ClickHaveEquipment(EquipItemSlot.ItemSrl)) or to the script itself (a start window's
+// ClickEmptyItemSlot(ConsumeItemSlot)), as NGUI's delegate parameters do.
 public class ClickWithArgument : MonoBehaviour
 {
 	public MonoBehaviour target;
@@ -303,7 +302,7 @@ public class ClickWithArgument : MonoBehaviour
 
 	void Run()
 	{
-		object argument = source.GetType().GetProperty(property).GetValue(source, null);
+		object argument = property == null ? source : source.GetType().GetProperty(property).GetValue(source, null);
 		try
 		{
 			target.GetType().GetMethod(method).Invoke(target, new object[] { argument });

@@ -1,4 +1,5 @@
 extern alias server;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -132,6 +133,11 @@ public class BattleTests
 		Assert.Equal(2, shown.btStarCount);
 		GameObject empty = (GameObject)typeof(PvPBattleHistoryWindow).GetField("_noAttackRecordText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
 		Assert.False(empty.activeSelf);
+		// the match's row shows its two stars
+		DualOffenceHistoryListItem row = null;
+		TestGame.RunUntil(() => (row = TestGame.Find<DualOffenceHistoryListItem>()) != null, 5, "the match's row");
+		List<GameObject> stars = (List<GameObject>)typeof(DualOffenceHistoryListItem).GetField("_starSpriteList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(row);
+		Assert.Equal(2, stars.Count(star => star.activeSelf));
 	}
 
 	// J35: the quest's start window sends the deck and an item, and the server's room (the deck's
@@ -157,7 +163,7 @@ public class BattleTests
 
 		// the first item slot takes the summoning item along
 		BattleInfoAdvMeleeWindow start = TestGame.Find<BattleInfoAdvMeleeWindow>();
-		start.ClickEmptyItemSlot(Object.Instantiate((ConsumeItemSlot)Resources.Load("Prefabs/UI/ConsumeItemSlot", typeof(ConsumeItemSlot))));
+		TerritoryTests.Tap(start.transform.Find("ConsumeItemSlot1/_emptyItem").gameObject);
 		start.ClickBattleItemListItem(ClassSingleton<ConsumeItemManager>.Instance.GetItem(golem.Srl));
 		start.ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the battle room");
@@ -235,13 +241,11 @@ public class BattleTests
 		ToBattleTypeChoice().ClickHeroQuestBtn();
 		TestGame.RunUntil(() => TestGame.Scene == "BattleHero" && TestGame.Find<LoadingSceneMain>() == null, 60, "the hero quest map");
 
-		// the map's slot of the first quest (the map's list shows its quests in slots of this prefab)
-		HeroQuestHistoryContainer slot = Object.Instantiate((HeroQuestHistoryContainer)Resources.Load("Prefabs/UI/HeroQuestHistoryContainer", typeof(HeroQuestHistoryContainer)));
-		HeroQuestHistoryContainerData quest = new HeroQuestHistoryContainerData();
-		quest.QuestIndex = 1;
-		slot.SetData(quest);
-		slot.ClickHeroQuestHistoryContainer();
-		slot.ClickHeroQuestHistoryContainer();
+		// the map's slot of the first quest: the first tap selects it, the second starts it
+		HeroQuestHistoryContainer slot = null;
+		TestGame.RunUntil(() => (slot = Object.FindObjectsOfType<HeroQuestHistoryContainer>().FirstOrDefault(s => s.Data != null && s.Data.QuestIndex == 1)) != null, 10, "the first quest's slot");
+		TerritoryTests.Tap(slot.gameObject);
+		TerritoryTests.Tap(slot.gameObject);
 		TestGame.RunUntil(() => TestGame.Find<BattleHeroInfoDualWindow>() != null, 60, "the hero quest's start window");
 
 		TestGame.Find<BattleHeroInfoDualWindow>().ClickBattleStartBtn();

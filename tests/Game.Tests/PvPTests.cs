@@ -78,6 +78,22 @@ public class PvPTests
 		Assert.Equal(0, me.Gold);
 	}
 
+	// J38, the retreat: the siege window's back button, over the target's territory map, gives the
+	// target back and returns to the battle-type window.
+	[Fact]
+	public void SiegeTargetIsGivenUpFromItsMap()
+	{
+		TestGame.EnsureServer();
+		if (TestGame.Server.Players.Find("pvp-sieged") == null)
+			TestGame.Server.Players.Create("pvp-sieged", "Sieged");
+		TestGame.ToFreshTerritory(delegate(PlayerState p) { p.Gold = 1000; });
+		ToBattleTypeChoice().ClickTerritoryBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPTerritory>() != null && TestGame.Scene == "territory01", 60, "the siege window on the target's map");
+
+		TestGame.Find<BattleInfoPvPTerritory>().ClickBackBtn();
+		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle-type window");
+	}
+
 	// J37 revenge: the revenge button of a lost defence fetches the attacker's deck into the revenge
 	// window; its start button gets the battle room against the attacker's heroes, and the fight
 	// is won: the match goes into both players' histories, the fame moves, back in the territory.

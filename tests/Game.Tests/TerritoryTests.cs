@@ -400,10 +400,10 @@ public class TerritoryTests
 		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<BattleTutorial>() != null, 60, "the battle choice");
 		Tap(Highlighted(TestGame.Find<BattleTutorial>(), "HeroQuestBtn"));
 		TestGame.RunUntil(() => TestGame.Scene == "BattleHero" && TestGame.Find<LoadingSceneMain>() == null, 60, "the hero quest map");
-		HeroQuestHistoryContainer quest = UnityEngine.Object.Instantiate((HeroQuestHistoryContainer)Resources.Load("Prefabs/UI/HeroQuestHistoryContainer", typeof(HeroQuestHistoryContainer)));
-		quest.SetData(new HeroQuestHistoryContainerData { QuestIndex = 1 });
-		quest.ClickHeroQuestHistoryContainer();
-		quest.ClickHeroQuestHistoryContainer();
+		HeroQuestHistoryContainer quest = null;
+		TestGame.RunUntil(() => (quest = UnityEngine.Object.FindObjectsOfType<HeroQuestHistoryContainer>().FirstOrDefault(q => q.Data != null && q.Data.QuestIndex == 1)) != null, 10, "the first quest's slot");
+		Tap(quest.gameObject);
+		Tap(quest.gameObject);
 		TestGame.RunUntil(() => TestGame.Find<BattleHeroInfoDualWindow>() != null, 60, "the hero quest's start window");
 		Tap(Highlighted(TestGame.Find<BattleTutorial>(), "BattleStartBtn"));
 		TestGame.RunUntil(() => player.TutorialGrade == 9, 30, "grade 9 saved in the battle");
@@ -421,7 +421,7 @@ public class TerritoryTests
 	}
 
 	// a tap: NGUI's click message to the object's listeners and button
-	static void Tap(GameObject go)
+	internal static void Tap(GameObject go)
 	{
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		EngineHost.Frame(1f / 30f);

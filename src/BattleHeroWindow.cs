@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The hero quest map ("BattleHero", found by name by the battle tutorial): the herostage quests in
+/// pages of four, as HeroQuestHistoryListItem shows them, opened at the page of the current quest.
+/// A quest's slot hands its taps to HeroQuestClickManager.
+/// </summary>
+public class BattleHeroWindow : MonoBehaviour
+{
+	[SerializeField]
+	private HeroQuestHistoryList _heroQuestHistoryList;
+
+	void Start()
+	{
+		ClassSingleton<HeroQuestClickManager>.Instance.Clear();
+
+		CSVData heroStage = ClassSingleton<CSVDataManager>.Instance.GetData("herostage");
+		List<HeroQuestHistoryListData> pages = new List<HeroQuestHistoryListData>();
+		HeroQuestHistoryListData page = null;
+		// a page always holds four quests: the last one is filled up with the quests that follow
+		for (int i = 0; i < heroStage.Count || page != null; ++i)
+		{
+			if (page == null)
+			{
+				page = new HeroQuestHistoryListData();
+				pages.Add(page);
+			}
+
+			HeroQuestHistoryContainerData quest = new HeroQuestHistoryContainerData();
+			quest.QuestIndex = i < heroStage.Count ? heroStage.FindID(i) : i + 1;
+			page.HeroQuestHistoryContainerDataList.Add(quest);
+
+			if (page.HeroQuestHistoryContainerDataList.Count == 4)
+				page = null;
+		}
+
+		_heroQuestHistoryList.SetData(pages, (ClassSingleton<LordManager>.Instance.CurrentHeroQuestIndex - 1) / 4);
+	}
+}
