@@ -28,6 +28,7 @@ public static class Program
 		{
 			double start = clock.Elapsed.TotalSeconds;
 			EngineHost.Frame(frame);
+			PlayerConsole.RunQueued();
 			int wait = (int)((start + frame - clock.Elapsed.TotalSeconds) * 1000);
 			if (wait > 0)
 				Thread.Sleep(wait);
@@ -46,6 +47,8 @@ public static class Program
 			line = line.Trim();
 			if (line == "esc")
 				EngineHost.PressKey(KeyCode.Escape);
+			else if (PlayerConsole.Queue(line))
+				continue;
 			else if (line.Length == 0)
 				EngineHost.PressKey(KeyCode.Return);
 			else

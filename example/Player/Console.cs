@@ -1,0 +1,281 @@
+// The Player's console commands, run on the frame thread between frames:
+//   screen                  what is on screen: each open window, popup and scene panel with its
+//                           labels and the tap methods its scripts offer, the player's resources
+//   tap <Script> [n] [Method]  taps the n-th (from 1) active object carrying the game script:
+//                           NGUI's click message, as UICamera sends it, or the named public method;
+//                           a tap on a territory building selects it as BuildControl does on a touch
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+
+public static class PlayerConsole
+{
+	static readonly Queue<string> s_Commands = new Queue<string>();
+	static readonly Assembly s_Game = typeof(UIWindowBase).Assembly;
+	// the public methods a button's onClick calls, by the game's names for them
+	static readonly Regex s_TapName = new Regex("^Click|Click$|^OnClick|Btn$|^Open.|^Close.|^Buy$|^Skip|^SetBuild$");
+
+	// takes a console line that is a command (from the console thread)
+	public static bool Queue(string line)
+	{
+		if (line != "screen" && !line.StartsWith("tap "))
+			return false;
+		lock (s_Commands)
+			s_Commands.Enqueue(line);
+		return true;
+	}
+
+	// runs the queued commands (on the frame thread)
+	public static void RunQueued()
+	{
+		while (true)
+		{
+			string line;
+			lock (s_Commands)
+			{
+				if (s_Commands.Count == 0)
+					return;
+				line = s_Commands.Dequeue();
+			}
+			try
+			{
+				if (line == "screen")
+					Screen();
+				else
+					Tap(line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("[Player] " + line + ": " + (e.InnerException ?? e));
+			}
+		}
+	}
+
+	// ---- screen ----
+
+	// a window, a popup, or a scene's panel: a root object of a game script other than the game's
+	// managers (UIManager, the singletons kept across scenes)
+	static bool IsWindow(MonoBehaviour script)
+	{
+		if (script is UIWindowBase || script is PopupUIWindowBase)
+			return true;
+		Type root = script.GetType().BaseType;
+		return script.transform.parent == null && !(script is UIManager) && !(root.IsGenericType && (root.GetGenericTypeDefinition() == typeof(Singleton<>) || root.GetGenericTypeDefinition() == typeof(MonoSingleton<>)));
+	}
+
+	static void Screen()
+	{
+		StringBuilder text = new StringBuilder();
+		Dictionary<Type, int> counts = new Dictionary<Type, int>();
+		Dictionary<MonoBehaviour, int> numbers = new Dictionary<MonoBehaviour, int>();
+		List<MonoBehaviour> windows = new List<MonoBehaviour>();
+		List<string> buildings = new List<string>();
+		foreach (MonoBehaviour script in GameScripts())
+		{
+			int n;
+			counts.TryGetValue(script.GetType(), out n);
+			counts[script.GetType()] = numbers[script] = n + 1;
+			if (IsWindow(script) && !windows.Exists(w => w.gameObject == script.gameObject))
+				windows.Add(script);
+			BuildingObject building = script as BuildingObject;
+			if (building != null)
+				buildings.Add(Numbered(script, numbers));
+		}
+
+		text.AppendLine("[Player] screen");
+		UserInfo user = GSingleton<UserManager>.UniqueInstance.UserInfo;
+		if (user != null && !string.IsNullOrEmpty(user.StrGameName))
+			text.AppendLine("  " + user.StrGameName + " Lv" + user.Level + ": gold " + user.Gold + ", food " + user.Food + ", mana " + user.ManaStone + ", gems " + user.Gem);
+		foreach (MonoBehaviour window in windows)
+		{
+			List<string> labels = new List<string>();
+			List<string> taps = new List<string>();
+			Collect(window.transform, true, labels, taps, numbers);
+			if (labels.Count == 0 && taps.Count == 0)
+				continue;
+			text.AppendLine("  " + (window is PopupUIWindowBase ? "popup " : window is UIWindowBase ? "window " : "panel ") + window.GetType().Name);
+			if (labels.Count > 0)
+				text.AppendLine("    text: " + string.Join(" | ", labels));
+			foreach (string tap in taps)
+				text.AppendLine("    tap " + tap);
+		}
+		if (buildings.Count > 0)
+			text.AppendLine("  buildings: " + string.Join(", ", buildings));
+		Console.Write(text.ToString());
+	}
+
+	// the active labels and the tap methods under a window, leaving out the windows inside it; the
+	// labels under a tap script's object go with its tap line
+	static void Collect(Transform t, bool top, List<string> labels, List<string> taps, Dictionary<MonoBehaviour, int> numbers)
+	{
+		if (!t.gameObject.activeInHierarchy)
+			return;
+		List<string> own = labels;
+		int at = taps.Count;
+		List<string> lines = new List<string>();
+		foreach (MonoBehaviour script in t.GetComponents<MonoBehaviour>())
+		{
+			if (!top && (script is UIWindowBase || script is PopupUIWindowBase))
+				return;
+			if (numbers.ContainsKey(script) && !(script is BuildingObject))
+			{
+				List<string> methods = TapMethods(script);
+				if (methods.Count > 0)
+					lines.Add(Numbered(script, numbers) + ": " + string.Join(", ", methods));
+			}
+		}
+		if (lines.Count > 0 && !top)
+			own = new List<string>();
+		foreach (UILabel label in t.GetComponents<UILabel>())
+		{
+			if (label.enabled && !string.IsNullOrEmpty(label.text))
+				own.Add(label.text.Replace("\n", " ").Trim());
+		}
+		for (int i = 0; i < t.childCount; i++)
+			Collect(t.GetChild(i), false, own, taps, numbers);
+		if (own != labels && own.Count > 0)
+			lines[lines.Count - 1] += "  (" + string.Join(" | ", own) + ")";
+		taps.InsertRange(at, lines);
+	}
+
+	static string Numbered(MonoBehaviour script, Dictionary<MonoBehaviour, int> numbers)
+	{
+		return script.GetType().Name + " " + numbers[script];
+	}
+
+	// OnClick when the object takes NGUI's click message, then the script's public tap methods
+	static List<string> TapMethods(MonoBehaviour script)
+	{
+		List<string> names = new List<string>();
+		if (TakesClick(script.gameObject))
+			names.Add("OnClick");
+		for (Type type = script.GetType(); type.Assembly == s_Game; type = type.BaseType)
+		{
+			foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+			{
+				if (method.GetParameters().Length == 0 && method.ReturnType == typeof(void) && !method.IsSpecialName && s_TapName.IsMatch(method.Name) && !names.Contains(method.Name))
+					names.Add(method.Name);
+			}
+		}
+		return names;
+	}
+
+	static bool TakesClick(GameObject go)
+	{
+		foreach (Component c in go.GetComponents<Component>())
+		{
+			UIButton button = c as UIButton;
+			if (button != null && button.onClick.Count > 0)
+				return true;
+			UIEventListener listener = c as UIEventListener;
+			if (listener != null && listener.onClick != null)
+				return true;
+			if (c.GetType().Assembly == s_Game && FindMethod(c.GetType(), "OnClick") != null)
+				return true;
+		}
+		return false;
+	}
+
+	static MethodInfo FindMethod(Type type, string name)
+	{
+		return type.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+	}
+
+	// the active game scripts, in the scene's order
+	static List<MonoBehaviour> GameScripts()
+	{
+		List<MonoBehaviour> scripts = new List<MonoBehaviour>();
+		foreach (MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+		{
+			if (script.GetType().Assembly == s_Game && script.enabled)
+				scripts.Add(script);
+		}
+		return scripts;
+	}
+
+	// ---- tap ----
+
+	static void Tap(string[] words)
+	{
+		int n = 1;
+		int next = 2;
+		if (words.Length > 2 && int.TryParse(words[2], out n))
+			next = 3;
+		else
+			n = 1;
+		string method = words.Length > next ? words[next] : null;
+
+		MonoBehaviour target = null;
+		int seen = 0;
+		foreach (MonoBehaviour script in GameScripts())
+		{
+			if (script.GetType().Name == words[1] && ++seen == n)
+			{
+				target = script;
+				break;
+			}
+		}
+		if (target == null)
+		{
+			Console.WriteLine("[Player] tap: no " + words[1] + " " + n + " on screen");
+			return;
+		}
+
+		if (method != null)
+		{
+			MethodInfo info = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+			if (info == null)
+				Console.WriteLine("[Player] tap: " + words[1] + " has no public method " + method + "()");
+			else
+				info.Invoke(target, null);
+		}
+		else if (target is BuildingObject)
+			SelectBuilding((BuildingObject)target);
+		else if (TakesClick(target.gameObject))
+			target.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+		else
+			Console.WriteLine("[Player] tap: " + words[1] + " " + n + " takes no click; tap it with one of: " + string.Join(", ", TapMethods(target)));
+	}
+
+	// what BuildControl.HighlightObject does when a touch ends on a building
+	static void SelectBuilding(BuildingObject building)
+	{
+		BuildControl control = UnityEngine.Object.FindObjectOfType<BuildControl>();
+		if (Field(control, "openUI").Equals(true) || Field(control, "indicatorOpen").Equals(true))
+		{
+			Console.WriteLine("[Player] tap: the territory takes no touch now");
+			return;
+		}
+		Transform selected = (Transform)Field(control, "objectTm");
+		if (selected == building.transform)
+			return;
+		if (selected != null)
+		{
+			typeof(BuildControl).GetMethod("ChangeIndicatorObject", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { building.gameObject });
+		}
+		else
+		{
+			SetField(control, "objectTm", building.transform);
+			control.IndicatorObject = building.gameObject;
+			GameObject tile = (GameObject)Field(control, "_IndicatorTile");
+			tile.GetComponent<Indicator>().SetTargetObject(building.gameObject);
+			tile.SetActive(true);
+			building.Select();
+		}
+		SetField(control, "buildingPicking", true);
+		SetField(control, "_prePostion", building.transform.position);
+	}
+
+	static object Field(object target, string name)
+	{
+		return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+	}
+
+	static void SetField(object target, string name, object value)
+	{
+		target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+	}
+}
