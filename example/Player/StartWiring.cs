@@ -8,7 +8,13 @@ using UnityEngine;
 public class OpeningWiring : SceneWiring
 {
 	const int SCENE_COUNT = 3;
-	const int TEXT_COUNT = 9;
+	// the captions the opening scene's labels hold, in their order
+	static readonly string[] Captions =
+	{
+		"Long ago the kingdom lived in peace.", "Then bandits came down from the hills.", "Villages burned and the roads fell silent.",
+		"The king called on his last loyal lords.", "To you he gave a ruined keep at the valley's edge.", "Heroes gather where a lord stands firm.",
+		"Build your territory and train your soldiers.", "Drive the bandits out of the valley.", "Your story begins now, my lord.",
+	};
 
 	void Awake()
 	{
@@ -23,9 +29,10 @@ public class OpeningWiring : SceneWiring
 		}
 
 		List<UILabel> texts = Listed<UILabel>(main, "_textList");
-		for (int i = 0; i < TEXT_COUNT; i++)
+		for (int i = 0; i < Captions.Length; i++)
 		{
 			UILabel text = new GameObject("Text" + i).AddComponent<UILabel>();
+			text.text = Captions[i];
 			text.transform.parent = main.transform;
 			texts.Add(text);
 		}

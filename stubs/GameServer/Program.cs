@@ -23,7 +23,7 @@ namespace GameServer
 			int check = Setting("GAME_SERVER_CHECK_SECONDS", 30);
 			string notice = Environment.GetEnvironmentVariable("GAME_SERVER_NOTICE");
 			if (string.IsNullOrEmpty(notice))
-				notice = "1~Welcome to the test server.~Have a good game.";
+				notice = "1~Welcome to the test server.~Have a good game.~No maintenance is planned.";
 			string players = Environment.GetEnvironmentVariable("GAME_SERVER_PLAYERS") ?? string.Empty;
 
 			for (int i = 0; i < args.Length; i++)

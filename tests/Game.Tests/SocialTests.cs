@@ -2,7 +2,6 @@ extern alias server;
 using System;
 using System.Linq;
 using UnityEngine;
-using VoxelBusters.NativePlugins;
 using Xunit;
 using PlayerState = server::GameServer.PlayerState;
 using MailState = server::GameServer.MailState;
@@ -130,14 +129,7 @@ public class SocialTests
 	[Fact]
 	public void InAppPurchaseUnpaidGrantsNothing()
 	{
-		BillingProduct pack = new BillingProduct();
-		pack.ProductIdentifier = "gem_pack_small";
-		pack.Name = "Small gem pack";
-		pack.CurrencyCode = "USD";
-		pack.Price = 1.99f;
-		NPSettings.Billing.Products = new[] { pack };
-		// the store's product list is read once, on entering the territory
-		MonoSingleton<InAppPurchaseManager>.UniqueInstance.Release();
+		// the store lists the products the shop data names (gem_pack_small for shop 102)
 		PlayerState player = TestGame.ToFreshTerritory(null);
 		TestGame.RunUntil(() => MonoSingleton<InAppPurchaseManager>.UniqueInstance.GetProduct("gem_pack_small") != null, 10, "the store's products");
 
