@@ -18,6 +18,13 @@ public abstract class SceneWiring : MonoBehaviour
 		tween.onFinished.Add(new EventDelegate(target, method));
 	}
 
+	// a copy of a prefab (its script and blank parts) under the parent
+	protected static T FromPrefab<T>(string prefab, Transform parent) where T : Component
+	{
+		GameObject go = (GameObject)Instantiate(Resources.Load("Prefabs/UI/" + prefab, typeof(GameObject)), parent);
+		return go.GetComponent<T>();
+	}
+
 	protected static T NewTween<T>(Component parent) where T : UITweener
 	{
 		T tween = new GameObject(typeof(T).Name).AddComponent<T>();
@@ -96,6 +103,7 @@ public class TerritoryWiring : SceneWiring
 			features._buttons[i] = FromPrefab<Transform>(FeatureButtons[i], templates.transform).gameObject;
 		TerritoryPrefabs.Fill();
 		TerritoryPrefabs.Models();
+		BuildMenu();
 
 		// the tutorial's dialogue box and panel sit on the tutorial's object
 		TerritoryTutorial tutorial = FindObjectOfType<TerritoryTutorial>();
@@ -150,13 +158,6 @@ public class TerritoryWiring : SceneWiring
 		return main;
 	}
 
-	// a copy of a prefab (its script and blank parts) under the parent
-	static T FromPrefab<T>(string prefab, Transform parent) where T : Component
-	{
-		GameObject go = (GameObject)Instantiate(Resources.Load("Prefabs/UI/" + prefab, typeof(GameObject)), parent);
-		return go.GetComponent<T>();
-	}
-
 	// a build menu opened from its prefab gets its category buttons
 	void Update()
 	{
@@ -179,17 +180,28 @@ public class TerritoryWiring : SceneWiring
 			SetField(category, "newBuildingCount", new GameObject("newBuildingCount").AddComponent<UILabel>());
 			button.SetActive(true);
 		}
+	}
 
-		// the list's build button shows its price with one of four sprites (food, gold, mana stone, gem)
-		GameObject template = (GameObject)Instantiate(Resources.Load("Prefabs/UI/BuildButtonNGUI", typeof(GameObject)), window.transform);
-		UISprite[] priceTypes = new UISprite[4];
-		for (int i = 0; i < priceTypes.Length; i++)
+	// The build menu's list sits in its list panel (a build button finds the window three levels
+	// up); the build menu and the instant shop copy a build button that shows its price with one of
+	// four sprites (food, gold, mana stone, gem), a prefab of its own outside the window.
+	static void BuildMenu()
+	{
+		AssetController assets = MonoSingleton<AssetController>.UniqueInstance;
+		BuildingWindow menu = assets.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "BuildingWindow").GetComponent<BuildingWindow>();
+		Transform list = Part<UIRect>(menu, "_BuildingListPanel").transform;
+		if (list.Find("_grid") != null)
+			return;
+		Part<UIGrid>(menu, "_grid").transform.parent = list;
+		BuildButtonNGUI template = (BuildButtonNGUI)Resources.Load("Prefabs/UI/BuildButtonNGUI", typeof(BuildButtonNGUI));
+		template._PriceType = new UISprite[4];
+		for (int i = 0; i < template._PriceType.Length; i++)
 		{
-			priceTypes[i] = new GameObject("_PriceType" + i).AddComponent<UISprite>();
-			priceTypes[i].transform.parent = template.transform;
+			template._PriceType[i] = (UISprite)Resources.Load("Prefabs/UI/BuildButtonNGUI/_PriceType" + i, typeof(UISprite));
+			template._PriceType[i].transform.parent = template.transform;
 		}
-		template.GetComponent<BuildButtonNGUI>()._PriceType = priceTypes;
-		SetField(window, "_BuildButton", template);
+		SetField(menu, "_BuildButton", template.gameObject);
+		SetField(assets.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "InstantShopWindow").GetComponent<InstantShopWindow>(), "_BuildButton", template.gameObject);
 	}
 
 	static void SetField(object target, string field, object value)

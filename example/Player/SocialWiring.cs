@@ -1,20 +1,37 @@
 // What the territory scene and the social windows' prefabs hold besides their scripts: the chat
-// panel's name, the tab buttons and rows of the mailbox window.
+// panel's name and rows, the instant shop's buttons, the tab buttons and rows of the mailbox window.
 using UnityEngine;
 
-// The territory's chat panel and shield timer; the battle history window's tab buttons and its mail tab's page of
-// MailItem rows (MailController.pList); the rows of the achievement window's in-progress list.
+// The territory's chat panel with its rows, the instant shop's buttons and the shield timer; the
+// battle history window's tab buttons and its mail tab's page of MailItem rows (MailController.pList);
+// the rows of the achievement window's in-progress list.
 public class SocialWiring : SceneWiring
 {
 	const int MailRowsPerPage = 5;
 	const int AchievementRows = 4;
+	const int ChatRows = 5;
 
 	void Awake()
 	{
-		// the chat panel of the territory, found by name when a chat line arrives (UserManager.InsertChatData)
-		FindObjectOfType<ChattingWindowController>().name = "Panel_Chatting";
+		// the chat panel of the territory, found by name when a chat line arrives (UserManager.InsertChatData);
+		// its list shows the lines in its rows
+		ChattingWindowController chat = FindObjectOfType<ChattingWindowController>();
+		chat.name = "Panel_Chatting";
+		for (int i = 0; i < ChatRows; i++)
+			FromPrefab<ChatListItem>("ChatListItem", chat.listChat.transform);
+		// the shop buttons beside the gem bar, the shield, the builders and the battle keys open the instant shop
+		BasicUI basic = FindObjectOfType<BasicUI>();
+		foreach (ProductType type in new[] { ProductType.GEM, ProductType.SHIELD, ProductType.BUILDER, ProductType.BATTLEKEY })
+		{
+			GameObject go = new GameObject("OpenInstantShopButton" + type);
+			go.transform.parent = basic.transform;
+			OpenInstantShopButton opener = go.AddComponent<OpenInstantShopButton>();
+			opener.type = type;
+			go.AddComponent<UISprite>();
+			go.AddComponent<UIButton>().onClick.Add(new EventDelegate(opener, "OpenShopWindow"));
+		}
 		// the shield's time left counts down on its label (BasicUI.SetShiledTime)
-		UILabel shield = Part<UILabel>(FindObjectOfType<BasicUI>(), "_ShieldTime");
+		UILabel shield = Part<UILabel>(basic, "_ShieldTime");
 		shield.gameObject.AddComponent<TimerText>()._timeLabel = shield;
 
 		GameObject achievements = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "AchievementWindow");

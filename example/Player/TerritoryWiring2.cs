@@ -23,13 +23,25 @@ public static class TerritoryPrefabs
 		}
 		// 18 upgrade-state templates (BaseBuildingUpgradeWindow.BuildingInfo), 14 info templates
 		// (BuildingInfoPopUpWindow.BuildingInfo, BaseBuildingInfoWindow.BuildingInfo)
-		Window(Constants.PREFABS_UI_PATH, "BaseBuildingUpgradeWindow", "infoPrefabs", 18);
-		Window(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "BuildingInfoPopUpWindow", "infoPrefabs", 14);
-		Window(Constants.PREFABS_UI_PATH, "BaseBuildingInfoWindow", "infoPrefabs", 14);
+		Component upgrade = Window(Constants.PREFABS_UI_PATH, "BaseBuildingUpgradeWindow", "infoPrefabs", 18);
+		Component popup = Window(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "BuildingInfoPopUpWindow", "infoPrefabs", 14);
+		Component info = Window(Constants.PREFABS_UI_PATH, "BaseBuildingInfoWindow", "infoPrefabs", 14);
+
+		// the upgrade states that list what the next level brings copy an icon prefab (making shop,
+		// castle, academy, inn, magic tower); the towers' states show their attack element with one
+		// of six marks (none, impact, holy, fire, ice, lightning)
+		Icon(State(upgrade, 2, typeof(ProduceBuildingUpgradeStateInfo)), typeof(ProductIcon));
+		Icon(State(upgrade, 5, typeof(CastleUpgradeStateInfo)), typeof(NewBuildingIcon));
+		Icon(State(upgrade, 7, typeof(AcademyUpgradeStateInfo)), typeof(ProductIcon));
+		Icon(State(upgrade, 10, typeof(InnUpgradeStateInfo)), typeof(ProductIcon));
+		Icon(State(upgrade, 11, typeof(MagicTowerUpgradeStateInfo)), typeof(ProductIcon));
+		Parts(State(upgrade, 6, typeof(DefenceTowerUpgradeStateInfo)), "AttacAttriPrefabs", Elements + 1);
+		Parts(State(popup, 4, typeof(DefenceBuildingStateInfo)), "AttacAttriPrefabs", Elements + 1);
+		Parts(State(info, 4, typeof(DefenceBuildingStateInfo)), "AttacAttriPrefabs", Elements + 1);
 	}
 
 	// the window prefab as UIManager loads it
-	static void Window(string folder, string name, string templates, int count)
+	static Component Window(string folder, string name, string templates, int count)
 	{
 		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(folder, name);
 		Component window = prefab.GetComponent(typeof(BuildingWindow).Assembly.GetType(name));
@@ -39,6 +51,22 @@ public static class TerritoryPrefabs
 		ResistInfo info = (ResistInfo)resist.GetValue(window);
 		Parts(info, "_defenceElementalLabel", Elements);
 		Parts(info, "_defenceElementalValueLabel", Elements);
+		return window;
+	}
+
+	// the state script of a window's template (infoPrefabs, by the window's BuildingInfo order)
+	static Component State(Component window, int index, Type script)
+	{
+		Array templates = (Array)window.GetType().GetField("infoPrefabs", Fields).GetValue(window);
+		return ((Component)templates.GetValue(index)).GetComponent(script);
+	}
+
+	// a state's icon prefab carries the icon's script (its parts blank)
+	static void Icon(Component state, Type icon)
+	{
+		FieldInfo f = state.GetType().GetField("_ProductIconPrefab", Fields);
+		if (((Component)f.GetValue(state)).GetComponent(icon) == null)
+			f.SetValue(state, Resources.Load("Prefabs/UI/" + icon.Name, typeof(UISprite)));
 	}
 
 	// an array field gets that many parts (again if the earlier ones are gone)

@@ -101,28 +101,24 @@ public class SocialTests
 		Assert.Equal(5, player.Gem);
 	}
 
-	// J51: missing gold bought with gems (2,500 gold for 3 gems); the caller's retry runs after.
+	// J51: the build menu's inn, 50 gold short of its price, offers the missing gold for gems;
+	// once bought, the entry's click goes on to place the inn.
 	[Fact]
 	public void MissingResourceIsBoughtWithGems()
 	{
-		PlayerState player = TestGame.ToFreshTerritory(null);
-		// BuyResourceRaram is internal to the game: made as its 27 callers make it
-		Type paramType = typeof(UIParam).Assembly.GetType("BuyResourceRaram");
-		UIParam param = (UIParam)Activator.CreateInstance(paramType);
-		bool retried = false;
-		paramType.GetProperty("ResourceType").SetValue(param, 2);
-		paramType.GetProperty("Amount").SetValue(param, 2500L);
-		paramType.GetField("_delOK").SetValue(param, new PacketHandler.OnBuyResourceWithCustomAction(() => retried = true));
-		long gold = User.Gold;
+		PlayerState player = TestGame.ToFreshTerritory(p => p.Gold = 50);
+		TestGame.Find<TerritoryManageUIController>().OpenBuildingWindow();
+		BuildingWindow window = UI.GetCurrentUIWindow() as BuildingWindow;
+		TestGame.RunUntil(() => window.GetComponentsInChildren<BuildingCategoryButtonNGUI>().Length > 0, 5, "the category buttons");
+		window.GetComponentsInChildren<BuildingCategoryButtonNGUI>().First(b => b._categoryID == 4).OpenBuildingList();
+		window.GetComponentsInChildren<BuildButtonNGUI>().First(b => b._ID == 1001).OnClick();
+		TestGame.Find<BuyResourcePopupWindow>().ClickYesBtn();
 
-		BuyResourcePopupWindow popup = (BuyResourcePopupWindow)UI.OpenPopupWindow(PopupUIWindow.BUY_RESOURCE, param);
-		popup.ClickYesBtn();
-
-		TestGame.RunUntil(() => retried, 10, "the resource purchase");
-		Assert.Equal(gold + 2500, User.Gold);
-		Assert.Equal(497, User.Gem);
-		Assert.Equal(497, player.Gem);
-		Assert.Equal(7500, player.Gold);
+		TestGame.RunUntil(() => TestGame.Find<InstallBuildingWindow>() != null, 10, "the inn's placement");
+		Assert.Equal(100, User.Gold);
+		Assert.Equal(100, player.Gold);
+		Assert.Equal(499, User.Gem);
+		Assert.Equal(499, player.Gem);
 	}
 
 	// J52: a gem pack for real money: the store stand-in answers unpaid, so the failure message
@@ -151,12 +147,14 @@ public class SocialTests
 		Assert.False(PlayerPrefs.HasKey("purchaseID"));
 	}
 
-	// J53: an ad watched to the end gives a gem, up to ten a day; the tenth is the last.
+	// J53: an ad watched to the end gives a gem, up to ten a day; the tenth is the last. The gem
+	// bar's shop button opens the instant shop with the ad the first time, the build menu's shop
+	// the second.
 	[Fact]
 	public void AdIsWatchedForAGemUpToTheDailyCap()
 	{
 		PlayerState player = TestGame.ToFreshTerritory(p => p.ViewUnityAd = 9);
-		OpenShop();
+		UnityEngine.Object.FindObjectsOfType<OpenInstantShopButton>().First(b => b.type == ProductType.GEM).OpenShopWindow();
 		ShopButton<AdButton>(103).Buy();
 		TestGame.RunUntil(() => User.Gem == 501, 10, "the ad reward");
 		Assert.Equal(10, User.ViewUnityAd);
@@ -277,6 +275,8 @@ public class SocialTests
 		Assert.Equal("Hello, kingdom", line.strChat);
 		Assert.Equal("Returning", line.strName);
 		Assert.Equal("", chat.inputChat.value);
+		ChatListItem row = chat.listChat.GetComponentsInChildren<ChatListItem>()[0];
+		Assert.Equal("Hello, kingdom", Part<UILabel>(row, "strChatLabel").text);
 	}
 
 	// J50: the daily gift and the commuter pass day are taken on entering the territory (popups),

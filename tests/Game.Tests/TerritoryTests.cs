@@ -212,24 +212,31 @@ public class TerritoryTests
 		Assert.Equal(1102, Building(farm.Srl)._fixedData.Id);
 	}
 
-	// J15: a building's info button opens the info window; a build-menu entry's info opens the
-	// info popup
+	// J15: the arrow tower's info button opens the info window with its attack element; the
+	// upgrade windows of the castle and the magic tower list what the next level brings; the arrow
+	// tower's build-menu entry opens the info popup
 	[Fact]
 	public void OpenTheBuildingInfoWindowAndTheBuildMenuInfoPopup()
 	{
-		PlayerState player = Enter();
+		PlayerState player = Enter(p => { p.AddStructure(4, 20, 30); p.AddStructure(8, 26, 30); });
 
-		Select(ServerStructure(player, 11).Srl);
+		Select(ServerStructure(player, 4).Srl);
 		TestGame.Find<InfoButtonNGUI>().OnButtonClick();
-		Assert.NotNull(Window<BaseBuildingInfoWindow>());
+		Assert.Single(Window<BaseBuildingInfoWindow>().GetComponentsInChildren<DefenceBuildingStateInfo>());
+		LimitedSingleton<UIManager>.Instance.CloseWindow();
+		Select(ServerStructure(player, 28).Srl).UpgardeButton.OnButtonClick();
+		Assert.NotEmpty(Window<BaseBuildingUpgradeWindow>().GetComponentsInChildren<NewBuildingIcon>());
+		LimitedSingleton<UIManager>.Instance.CloseWindow();
+		Select(ServerStructure(player, 8).Srl).UpgardeButton.OnButtonClick();
+		Assert.NotEmpty(Window<BaseBuildingUpgradeWindow>().GetComponentsInChildren<ProductIcon>());
 		LimitedSingleton<UIManager>.Instance.CloseWindow();
 
 		TestGame.Find<TerritoryManageUIController>().OpenBuildingWindow();
 		BuildingWindow window = Window<BuildingWindow>();
 		TestGame.RunUntil(() => window.GetComponentsInChildren<BuildingCategoryButtonNGUI>().Length > 0, 5, "the category buttons");
-		window.GetComponentsInChildren<BuildingCategoryButtonNGUI>().First(b => b._categoryID == 4).OpenBuildingList();
-		window.GetComponentsInChildren<BuildButtonNGUI>().First(b => b._ID == Inn).OpenBuildingInfo();
-		Assert.NotNull(Window<BuildingInfoPopUpWindow>());
+		window.GetComponentsInChildren<BuildingCategoryButtonNGUI>().First(b => b._categoryID == 3).OpenBuildingList();
+		window.GetComponentsInChildren<BuildButtonNGUI>().First(b => b._ID == 401).OpenBuildingInfo();
+		Assert.NotNull(Window<BuildingInfoPopUpWindow>().GetComponentInChildren<DefenceBuildingStateInfo>());
 	}
 
 	// J12: an obstacle's remove button pays its removal, a decoration's sell button gains its
