@@ -101,8 +101,8 @@ public class SocialTests
 		Assert.Equal(5, player.Gem);
 	}
 
-	// J51: the build menu's inn, 50 gold short of its price, offers the missing gold for gems;
-	// once bought, the entry's click goes on to place the inn.
+	// J51: the build menu's first entry, the inn, 50 gold short of its price, offers the missing
+	// gold for gems; once bought, the entry's click goes on to place the inn.
 	[Fact]
 	public void MissingResourceIsBoughtWithGems()
 	{
@@ -111,7 +111,9 @@ public class SocialTests
 		BuildingWindow window = UI.GetCurrentUIWindow() as BuildingWindow;
 		TestGame.RunUntil(() => window.GetComponentsInChildren<BuildingCategoryButtonNGUI>().Length > 0, 5, "the category buttons");
 		window.GetComponentsInChildren<BuildingCategoryButtonNGUI>().First(b => b._categoryID == 4).OpenBuildingList();
-		window.GetComponentsInChildren<BuildButtonNGUI>().First(b => b._ID == 1001).OnClick();
+		BuildButtonNGUI inn = window.GetComponentsInChildren<BuildButtonNGUI>()[0];
+		Assert.Equal(1001, inn._ID);
+		inn.OnClick();
 		TestGame.Find<BuyResourcePopupWindow>().ClickYesBtn();
 
 		TestGame.RunUntil(() => TestGame.Find<InstallBuildingWindow>() != null, 10, "the inn's placement");

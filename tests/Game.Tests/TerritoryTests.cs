@@ -236,7 +236,7 @@ public class TerritoryTests
 		TestGame.RunUntil(() => window.GetComponentsInChildren<BuildingCategoryButtonNGUI>().Length > 0, 5, "the category buttons");
 		window.GetComponentsInChildren<BuildingCategoryButtonNGUI>().First(b => b._categoryID == 3).OpenBuildingList();
 		window.GetComponentsInChildren<BuildButtonNGUI>().First(b => b._ID == 401).OpenBuildingInfo();
-		Assert.NotNull(Window<BuildingInfoPopUpWindow>().GetComponentInChildren<DefenceBuildingStateInfo>());
+		Assert.Single(Window<BuildingInfoPopUpWindow>().GetComponentsInChildren<DefenceBuildingStateInfo>());
 	}
 
 	// J12: an obstacle's remove button pays its removal, a decoration's sell button gains its
