@@ -1,6 +1,7 @@
 // What the territory's window prefabs hold besides their script: the lists of parts the inspector
-// fills (one template per kind of building, one label per element). The parts live under a root
-// kept across scenes, as a prefab's parts live with the prefab.
+// fills (one template per kind of building, one label or mark per element) and the icon prefabs the
+// templates copy. The parts live under a root kept across scenes, as a prefab's parts live with the
+// prefab.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
