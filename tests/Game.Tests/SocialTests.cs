@@ -40,7 +40,7 @@ public class SocialTests
 	}
 
 	// J46: a mail with a gift comes with the mail list on entering the territory; the mailbox
-	// (battle history window) shows it and taking it adds the gold and removes the mail.
+	// (battle history window) shows it and taking it adds the gems, names them and removes the mail.
 	[Fact]
 	public void MailGiftIsListedAndTaken()
 	{
@@ -49,8 +49,8 @@ public class SocialTests
 			MailState mail = new MailState();
 			mail.Srl = p.NextSrl();
 			mail.Message = "A gift from the king";
-			mail.PresentType = StandInServer.MailGOLD;
-			mail.Amount = 300;
+			mail.PresentType = StandInServer.MailGEM;
+			mail.Amount = 25;
 			p.Mails.Add(mail);
 		});
 		CMailManager mails = GSingleton<UserManager>.UniqueInstance.MailManager;
@@ -62,12 +62,12 @@ public class SocialTests
 		Assert.True(box.pList[0].gameObject.activeSelf);
 		Assert.False(box.pList[1].gameObject.activeSelf);
 
-		long gold = User.Gold;
+		long gem = User.Gem;
 		box.pList[0].ClickReceive();
-		TestGame.RunUntil(() => mails.GetCount() == 0 && User.Gold == gold + 300, 10, "the gift");
+		TestGame.RunUntil(() => mails.GetCount() == 0 && User.Gem == gem + 25, 10, "the gift");
 		Assert.Empty(player.Mails);
-		Assert.Equal(5300, player.Gold);
-		Assert.NotNull(TestGame.Find<ResourceGetPopupWindow>());
+		Assert.Equal(gem + 25, player.Gem);
+		Assert.Equal("Gems +25", TestGame.Find<ResourceGetPopupWindow>().labelName.text);
 	}
 
 	// J51: a shield bought with gems from the shop, through the payment confirmation.
@@ -245,6 +245,7 @@ public class SocialTests
 		Part<UILabel>(options, "_couponLabel").text = "WELCOME2016";
 		options.ClickCouponConfirmBtn();
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
+		Assert.Equal("You already used this coupon.", Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
 		Assert.Equal(600, User.Gem);
 		Assert.Equal(600, player.Gem);
 	}
@@ -256,6 +257,7 @@ public class SocialTests
 		TestGame.ToFreshTerritory(null);
 		OptionPopupWindow options = OpenOptions();
 		options.ClickSecede();
+		Assert.Equal("Delete this account?", Part<UILabel>(TestGame.Find<MessageYesNoPopupWindow>(), "_textLabel").text);
 		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
 		TestGame.RunUntil(() => TestGame.Scene == "1_Login", 20, "the start");
 		Assert.Null(TestGame.Server.Players.Find(Util.GetUniqueID()));
@@ -346,6 +348,7 @@ public class SocialTests
 			Assert.Equal("facebook", PlayerPrefs.GetString("logintype"));
 
 			options.ClickLoginoutBtn();
+			Assert.Equal("Log out of Facebook?", Part<UILabel>(TestGame.Find<MessageYesNoPopupWindow>(), "_textLabel").text);
 			TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
 			TestGame.RunUntil(() => TestGame.Scene == "1_Login", 20, "the start");
 			Assert.Equal("default", PlayerPrefs.GetString("logintype"));
