@@ -248,6 +248,11 @@ namespace GameServer
 		public byte[] DailyGiftDay = new byte[7];
 		public DateTime DailyGiftDate = DateTime.MinValue;
 
+		public int DailyQuestID;			// today's daily_quest row (0: none), its count and whether it is done (Server.Social.cs)
+		public int DailyQuestCount;
+		public byte DailyQuestCompleted;
+		public DateTime DailyDate = DateTime.MinValue;	// the day the daily counts belong to (Server.Social.cs)
+
 		// serials are unique on the server, across players, as a database's are
 		static long s_nextSrl = 1000;
 
@@ -429,13 +434,15 @@ namespace GameServer
 			foreach (TrainingState t in Trainings)
 				t.Encode(p, now);
 			p.Encode1((byte)0);					// runes
-			p.Encode1((byte)0);					// achievements
+			p.Encode1((byte)Achievements.Count);	// achievements
+			foreach (AchievementState a in Achievements)
+				a.Encode(p);
 
 			// CDailyQuest.DecodeFrom
-			p.Encode1((byte)0);
-			p.Encode4(0);
-			p.Encode4(0);
-			p.Encode1((byte)0);
+			p.Encode1((byte)(DailyQuestID != 0 ? 1 : 0));
+			p.Encode4(DailyQuestID);
+			p.Encode4(DailyQuestCount);
+			p.Encode1(DailyQuestCompleted);
 
 			p.Encode4(HeroAlbum.Count);		// hero album: id, max level count
 			foreach (int id in HeroAlbum)
@@ -541,13 +548,30 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A deleted account (CI_DropOutRequest): its next login finds no character.
+		/// An account id no longer bound to its player: its next login finds no character, and a
+		/// character made then is a new one (a CSN of its own).
 		/// </summary>
 		public void Remove(string accountID)
 		{
 			lock (_lock)
 			{
 				_players.Remove(accountID);
+				_csnByAccount.Remove(accountID);
+			}
+		}
+
+		/// <summary>
+		/// A deleted account (CI_DropOutRequest): the player is gone under every account id bound to it.
+		/// </summary>
+		public void Delete(PlayerState player)
+		{
+			lock (_lock)
+			{
+				foreach (KeyValuePair<string, PlayerState> pair in new List<KeyValuePair<string, PlayerState>>(_players))
+				{
+					if (pair.Value == player)
+						Remove(pair.Key);
+				}
 			}
 		}
 

@@ -30,11 +30,13 @@ namespace GameServer
 
 	public partial class Server
 	{
-		// gem products of shop.csv: shop id → price in gems, shield days (shop_product PARAM1)
-		static readonly Dictionary<int, int[]> s_gemProducts = new Dictionary<int, int[]>
-		{
-			{ 101, new[] { 10, 1 } },
-		};
+		// shop.csv (a product's price) with shop_product.csv (what its PACKAGEID gives), achievement.csv
+		// (a step's goal VALUE, EXP and GEM by group * 100 + step), daily_quest.csv, daily_gift.csv
+		DataTable _shop;
+		DataTable _shopProduct;
+		DataTable _achievement;
+		DataTable _dailyQuest;
+		DataTable _dailyGift;
 
 		// coupon code → gems it gives
 		static readonly Dictionary<string, long> s_coupons = new Dictionary<string, long>
@@ -42,23 +44,23 @@ namespace GameServer
 			{ "WELCOME2016", 100 },
 		};
 
-		// achievement.csv rows by id (group * 100 + step): goal count, exp, gems
-		static readonly Dictionary<int, int[]> s_achievements = new Dictionary<int, int[]>
-		{
-			{ 101, new[] { 2, 10, 5 } },
-		};
-
 		// Constant.MAIL_PRESENT_TYPE
 		public const byte MailEXP = 1, MailGOLD = 2, MailFOOD = 3, MailMANASTONE = 4, MailGEM = 5, MailKEY = 12, MailFIGHT_MONEY = 13;
+		// the mail present type of each Constant.RESOURCE_TYPE (food, gold, mana stone, gems)
+		static readonly byte[] s_resourceMail = { 0, MailFOOD, MailGOLD, MailMANASTONE, MailGEM };
 
-		// a daily quest done gives this much exp (daily_quest.csv)
-		public const int DailyQuestExp = 20;
 		// gems for one ad watched to the end, and the ads a day (AdButton.init)
 		const int AdGem = 1;
 		const int MaxAdsPerDay = 10;
 
 		partial void RegisterSocial()
 		{
+			_shop = DataTable.Load("shop");
+			_shopProduct = DataTable.Load("shop_product");
+			_achievement = DataTable.Load("achievement");
+			_dailyQuest = DataTable.Load("daily_quest");
+			_dailyGift = DataTable.Load("daily_gift");
+
 			Handlers[CI.CI_MailReceiveGiftRequest] = OnMailReceiveGift;
 			// the battle part answers the battle key and hands the other products on
 			if (Handlers.ContainsKey(CI.CI_UseShop))
@@ -83,14 +85,59 @@ namespace GameServer
 			return reply;
 		}
 
+		// exp raises the level as a finished construction's does (no structure row: no exp of its own)
+		void AddExp(PlayerState player, long exp)
+		{
+			player.Exp += exp;
+			GainExp(player, 0);
+		}
+
+		// a gift put in the mailbox, and the mail list sent so the mailbox shows it
+		void SendGiftMail(ClientSession session, byte presentType, long amount, string message)
+		{
+			if (amount <= 0)
+				return;
+			MailState mail = new MailState();
+			mail.Srl = session.Player.NextSrl();
+			mail.Message = message;
+			mail.PresentType = presentType;
+			mail.Amount = amount;
+			session.Player.Mails.Add(mail);
+			SendMailList(session);
+		}
+
+		/// <summary>
+		/// The first request or login of a day starts its daily counts again, as the client's
+		/// OnUpdateDailyWork does (battle keys bought, friend gifts sent, ads watched, the daily
+		/// quest), and gives the day's daily quest: the daily_quest rows, numbered from 1, in turn.
+		/// </summary>
+		bool NewDay(PlayerState player)
+		{
+			if (player.DailyDate == DateTime.Today)
+				return false;
+			player.DailyDate = DateTime.Today;
+			player.TicketBuyingCount = 0;
+			player.ViewUnityAd = 0;
+			foreach (FriendState f in player.Friends)
+				f.SendedGift = 0;
+			int quests = 0;
+			while (_dailyQuest.Has(quests + 1))
+				quests++;
+			player.DailyQuestID = quests == 0 ? 0 : DateTime.Today.DayOfYear % quests + 1;
+			player.DailyQuestCount = 0;
+			player.DailyQuestCompleted = 0;
+			return true;
+		}
+
 		//------------------------------
 		// pushes
 		//------------------------------
 
 		/// <summary>
-		/// Sends a packet to every client playing a character (a push, or a broadcast).
+		/// Sends a packet to every client playing a character (a broadcast), or to those playing
+		/// the one given (a push).
 		/// </summary>
-		public void SendToPlayers(OutPacket packet)
+		public void SendToPlayers(OutPacket packet, PlayerState only = null)
 		{
 			List<ClientSession> sessions;
 			lock (_sessions)
@@ -99,7 +146,7 @@ namespace GameServer
 			}
 			foreach (ClientSession s in sessions)
 			{
-				if (s.Player != null && !s.Closed)
+				if (s.Player != null && !s.Closed && (only == null || s.Player == only))
 					s.Send(packet);
 			}
 		}
@@ -124,23 +171,30 @@ namespace GameServer
 			push.Encode4((int)ErrorCode.SUCCESS);
 			push.Encode4(group);
 			push.Encode4(count);
-			SendToPlayers(push);
+			SendToPlayers(push, player);
 		}
 
 		/// <summary>
-		/// IC_CompleteDailyQuest: u32 error, u16 level, i64 exp (the quest's exp given).
+		/// IC_CompleteDailyQuest: u32 error, u16 level, i64 exp (after the quest's exp: the number
+		/// its daily_quest REWARD shows). A quest is done once a day.
 		/// </summary>
 		public void PushDailyQuestComplete(PlayerState player)
 		{
 			OutPacket push = Packets.Reply(IC.IC_CompleteDailyQuest);
 			lock (Players.SyncRoot)
 			{
-				player.Exp += DailyQuestExp;
+				if (player.DailyQuestCompleted != 0)
+					return;
+				player.DailyQuestCompleted = 1;
+				string reward = _dailyQuest.Str(player.DailyQuestID, "REWARD");
+				long exp;
+				long.TryParse(new string(Array.FindAll(reward.ToCharArray(), char.IsDigit)), out exp);
+				AddExp(player, exp);
 				push.Encode4((int)ErrorCode.SUCCESS);
 				push.Encode2(player.Level);
 				push.Encode8(player.Exp);
 			}
-			SendToPlayers(push);
+			SendToPlayers(push, player);
 		}
 
 		/// <summary>
@@ -156,28 +210,36 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// IC_SendAddFriendResponseResultToFriendResult: the other player answered this player's
-		/// friend request. u32 error, u8 accepted, then the friend (CFriend.DecodeFrom).
+		/// IC_SendAddFriendResponseResultToFriendResult: the other player answered the friend
+		/// request of the players online. u32 error, u8 accepted, then the friend (CFriend.DecodeFrom).
+		/// Accepted, each of them and the friend are on the other's friend list.
 		/// </summary>
 		public void PushFriendAnswer(PlayerState friend, bool accepted)
 		{
 			OutPacket push = Packets.Reply(IC.IC_SendAddFriendResponseResultToFriendResult);
+			push.Encode4((int)ErrorCode.SUCCESS);
+			push.Encode1((byte)(accepted ? 1 : 0));
 			lock (Players.SyncRoot)
 			{
-				push.Encode4((int)ErrorCode.SUCCESS);
-				push.Encode1((byte)(accepted ? 1 : 0));
-				push.EncodeStr(friend.PhotoUrl);
-				push.EncodeStr(friend.AccountID);
-				push.EncodeStr(friend.Name);
-				push.Encode4((int)friend.CSN);
-				push.Encode1((byte)0);				// gift sent to this friend today
-				push.Encode1((byte)0);				// gift received from this friend
-				push.Encode2(friend.Level);
-				push.Encode8(friend.Fame);
-				push.Encode8(friend.RankPoint);
-				push.Encode1((byte)0);				// removed
+				new FriendState(friend).Encode(push);
+				foreach (PlayerState player in Players.All())
+				{
+					if (player == friend || !IsOnline(player) || player.Friends.Exists(delegate(FriendState f) { return f.CSN == friend.CSN; }))
+						continue;
+					if (accepted)
+					{
+						player.Friends.Add(new FriendState(friend));
+						friend.Friends.Add(new FriendState(player));
+					}
+					SendToPlayers(push, player);
+				}
 			}
-			SendToPlayers(push);
+		}
+
+		bool IsOnline(PlayerState player)
+		{
+			lock (_sessions)
+				return _sessions.Exists(delegate(ClientSession s) { return s.Player == player && !s.Closed; });
 		}
 
 		//------------------------------
@@ -211,7 +273,7 @@ namespace GameServer
 			switch (mail.PresentType)
 			{
 			case MailEXP:
-				player.Exp += mail.Amount;
+				AddExp(player, mail.Amount);
 				reply.Encode2(player.Level);
 				reply.Encode8(player.Exp);
 				break;
@@ -252,7 +314,8 @@ namespace GameServer
 		//------------------------------
 
 		/// <summary>
-		/// i32 shop id, str, str (a gem product; a store receipt never comes here unpaid) →
+		/// i32 shop id, str, str (a gem product: its shop.csv PRICE_AMOUNT in gems, PRICE_IS_GEM; its
+		/// shop_product row a shield of PARAM1 days; a store receipt never comes here unpaid) →
 		/// IC_UseShopResult: u32 error, i32 shop id, i64 gems used, i64 shield seconds, shield end,
 		/// i64 food, gold, mana, gems (totals after), u8 keys, u8 items updated, u8 items added,
 		/// u8 refill coupon, u32 VIP level.
@@ -261,13 +324,14 @@ namespace GameServer
 		{
 			int shopID = (int)packet.Decode4();
 			PlayerState player = session.Player;
-			int[] product;
-			if (player == null || !s_gemProducts.TryGetValue(shopID, out product))
+			int package = _shop.Int(shopID, "PACKAGEID");
+			if (player == null || _shop.Int(shopID, "PRICE_IS_GEM") != 1 || _shopProduct.Int(package, "PRODUCT_TYPE") != (int)eProductType.SHIELD)
 			{
 				session.Send(ErrorReply(IC.IC_UseShopResult, ErrorCode.SOMETHING_WRONG));
 				return;
 			}
-			int price = product[0];
+			int price = _shop.Int(shopID, "PRICE_AMOUNT");
+			int shieldDays = _shopProduct.Int(package, "PARAM1");
 			if (player.Gem < price)
 			{
 				session.Send(ErrorReply(IC.IC_UseShopResult, ErrorCode.NOT_ENOUGH_GEM));
@@ -276,10 +340,10 @@ namespace GameServer
 			DateTime now = DateTime.Now;
 			player.Gem -= price;
 			long shieldSeconds = 0;
-			if (product[1] > 0)
+			if (shieldDays > 0)
 			{
 				DateTime from = player.ShieldEnd > now ? player.ShieldEnd : now;
-				player.ShieldEnd = from.AddDays(product[1]);
+				player.ShieldEnd = from.AddDays(shieldDays);
 				shieldSeconds = (long)(player.ShieldEnd - now).TotalSeconds;
 			}
 
@@ -348,7 +412,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// An ad watched to the end → u32 error, u8 ads watched today, i64 gems after.
+		/// An ad watched to the end → u32 error, u8 ads watched today (again from 0 each day:
+		/// NewDay), i64 gems after.
 		/// </summary>
 		void OnViewUnityAd(ClientSession session, InPacket packet)
 		{
@@ -442,7 +507,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Deletes the account → u32 error; the next login of this device finds no character.
+		/// Deletes the account → u32 error; the player's record is gone, so the next login of
+		/// this device (or its Facebook user) finds no character.
 		/// </summary>
 		void OnDropOut(ClientSession session, InPacket packet)
 		{
@@ -451,7 +517,7 @@ namespace GameServer
 				session.Send(ErrorReply(IC.IC_DropOutResult, ErrorCode.SOMETHING_WRONG));
 				return;
 			}
-			Players.Remove(session.AccountID);
+			Players.Delete(session.Player);
 			session.Player = null;
 			session.Send(ErrorReply(IC.IC_DropOutResult, ErrorCode.SUCCESS));
 		}
@@ -487,28 +553,31 @@ namespace GameServer
 
 		/// <summary>
 		/// u32 group → u32 error, u16 level, i64 exp, i64 gems (after), the group's record. A step
-		/// whose goal is reached gives its exp and gems once, and the group goes to the next step.
+		/// whose goal (achievement.csv VALUE; -1: never reached) is reached gives its EXP and GEM
+		/// once, and the group goes to the next step; after the last step the group is done.
 		/// </summary>
 		void OnGetAchievementReward(ClientSession session, InPacket packet)
 		{
 			int group = (int)packet.Decode4();
 			PlayerState player = session.Player;
 			AchievementState a = player == null ? null : FindAchievement(player, group);
-			int[] row = null;
+			int row = a == null ? 0 : group * 100 + a.Step;
 			ErrorCode err = ErrorCode.SUCCESS;
-			if (a == null || !s_achievements.TryGetValue(group * 100 + a.Step, out row))
+			if (a == null || !_achievement.Has(row))
 				err = ErrorCode.ACHIEVEMENT_GROUP_IS_WRONG;
-			else if (a.Count < row[0])
+			else if (a.ReceiveReward != 0 || _achievement.Int(row, "VALUE") < 0 || a.Count < _achievement.Int(row, "VALUE"))
 				err = ErrorCode.ACHIEVEMENT_CANT_GET_REWARD;
 			if (err != ErrorCode.SUCCESS)
 			{
 				session.Send(ErrorReply(IC.IC_GetAchievementRewardResult, err));
 				return;
 			}
-			player.Exp += row[1];
-			player.Gem += row[2];
-			a.Step++;
-			a.ReceiveReward = 0;
+			AddExp(player, _achievement.Int(row, "EXP"));
+			player.Gem += _achievement.Int(row, "GEM");
+			if (_achievement.Has(row + 1))
+				a.Step++;
+			else
+				a.ReceiveReward = 1;
 
 			OutPacket reply = Packets.Reply(IC.IC_GetAchievementRewardResult);
 			reply.Encode4((int)ErrorCode.SUCCESS);

@@ -158,6 +158,9 @@ namespace GameServer
 			// One player's state is changed by one request at a time.
 			lock (Players.SyncRoot)
 			{
+				// a day passed while playing: the daily counts start again on both sides
+				if (session.Player != null && NewDay(session.Player))
+					session.Send(Packets.Reply(IC.IC_UpdateDailyWork));
 				handler(session, packet);
 			}
 		}
@@ -183,9 +186,20 @@ namespace GameServer
 			string pictureUrl = packet.DecodeStr();
 			Log("session " + session.ID + ": login type " + accountType + " id '" + id + "' version '" + version + "'");
 
-			session.AccountID = id;
-			uint csn = Players.GetCSN(id);
-			PlayerState player = Players.Find(id);
+			// a Facebook login plays the player linked to that Facebook id; one not linked yet is a
+			// new account of its own
+			PlayerState player;
+			if (accountType == 1 && facebookUserID.Length > 0)
+			{
+				player = Players.FindByFacebookID(facebookUserID);
+				session.AccountID = player != null ? player.AccountID : FacebookAccount + facebookUserID;
+			}
+			else
+			{
+				session.AccountID = id;
+				player = Players.Find(id);
+			}
+			uint csn = player != null ? player.CSN : Players.GetCSN(session.AccountID);
 
 			OutPacket reply = Packets.Reply(IC.IC_AccountLogin);
 			reply.Encode1((byte)(player != null ? RC.RC_Success : RC.RC_UserNotExist));
@@ -196,13 +210,13 @@ namespace GameServer
 			if (player != null)
 			{
 				if (accountType == 1)
-				{
-					player.FacebookID = facebookUserID;
 					player.PhotoUrl = pictureUrl;
-				}
 				SendDBUser(session, player);
 			}
 		}
+
+		// the account id of a Facebook user's own account: this, then the Facebook id
+		const string FacebookAccount = "facebook:";
 
 		/// <summary>
 		/// str name → IC_NewChar u8 result; on success IC_DBUser follows.
@@ -227,6 +241,8 @@ namespace GameServer
 			if (result == RC.RC_Success)
 			{
 				PlayerState player = Players.Create(session.AccountID, name);
+				if (session.AccountID.StartsWith(FacebookAccount))
+					player.FacebookID = session.AccountID.Substring(FacebookAccount.Length);
 				Log("session " + session.ID + ": new character '" + name + "' csn " + player.CSN);
 				SendDBUser(session, player);
 			}
@@ -254,6 +270,7 @@ namespace GameServer
 		void SendDBUser(ClientSession session, PlayerState player)
 		{
 			session.Player = player;
+			NewDay(player);
 			OutPacket reply = Packets.Reply(IC.IC_DBUser);
 			player.EncodeDBUser(reply);
 			session.Send(reply);
@@ -321,6 +338,12 @@ namespace GameServer
 		/// </summary>
 		void OnMailList(ClientSession session, InPacket packet)
 		{
+			SendMailList(session);
+		}
+
+		// also sent unasked when a gift reaches the mailbox
+		void SendMailList(ClientSession session)
+		{
 			OutPacket reply = Packets.Reply(IC.IC_MailListResult);
 			if (session.Player == null)
 			{
@@ -362,6 +385,10 @@ namespace GameServer
 					player.CommuterDay[today] = 1;
 					player.CommuterRemainDay--;
 					err = ErrorCode.SUCCESS;
+					// the pass's day: the gems of its shop_product row (PARAM1) to the mailbox
+					int package = _shop.Int(player.CommuterShopID, "PACKAGEID");
+					if (_shopProduct.Int(package, "PRODUCT_TYPE") == (int)eProductType.COUPON)
+						SendGiftMail(session, MailGEM, _shopProduct.Int(package, "PARAM1"), "Commuter pass, day " + (today + 1) + "/" + player.CommuterTotalDay);
 				}
 				reply.Encode4((int)err);
 				reply.Encode4(player.CommuterShopID);
@@ -401,6 +428,12 @@ namespace GameServer
 				player.DailyGiftDay[player.DailyGiftIndex] = 1;
 				player.DailyGiftDate = DateTime.Today;
 				err = ErrorCode.SUCCESS;
+				// the day's daily_gift row: a resource (TYPE as Constant.RESOURCE_TYPE: 1 food, 2 gold,
+				// 3 mana stone, 4 gems) of AMOUNT, to the mailbox; other types show no amount, none is given
+				int day = player.DailyGiftIndex + 1;
+				int type = _dailyGift.Int(day, "TYPE");
+				if (type >= 1 && type <= 4)
+					SendGiftMail(session, s_resourceMail[type], _dailyGift.Int(day, "AMOUNT"), "Daily gift, day " + day);
 			}
 			reply.Encode4((int)err);
 			reply.Encode1(player.DailyGiftIndex);

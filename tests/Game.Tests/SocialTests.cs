@@ -39,35 +39,44 @@ public class SocialTests
 		return UnityEngine.Object.FindObjectsOfType<T>().First(b => b._ID == shopID && b.GetType() == typeof(T));
 	}
 
-	// J46: a mail with a gift comes with the mail list on entering the territory; the mailbox
-	// (battle history window) shows it and taking it adds the gold and removes the mail.
+	// J46: mails with gifts come with the mail list on entering the territory; the mailbox
+	// (battle history window) shows them; taking one adds the gold and removes the mail, taking
+	// the exp raises the level past level.csv's USER_EXP on both sides.
 	[Fact]
 	public void MailGiftIsListedAndTaken()
 	{
 		PlayerState player = TestGame.ToFreshTerritory(p =>
 		{
-			MailState mail = new MailState();
-			mail.Srl = p.NextSrl();
-			mail.Message = "A gift from the king";
-			mail.PresentType = StandInServer.MailGOLD;
-			mail.Amount = 300;
-			p.Mails.Add(mail);
+			foreach (byte type in new[] { StandInServer.MailEXP, StandInServer.MailGOLD })
+			{
+				MailState mail = new MailState();
+				mail.Srl = p.NextSrl();
+				mail.Message = "A gift from the king";
+				mail.PresentType = type;
+				mail.Amount = 300;
+				p.Mails.Add(mail);
+			}
 		});
 		CMailManager mails = GSingleton<UserManager>.UniqueInstance.MailManager;
-		TestGame.RunUntil(() => mails.GetCount() == 1, 10, "the mail list");
+		TestGame.RunUntil(() => mails.GetCount() == 2, 10, "the mail list");
 
 		TestGame.Find<TerritoryManageUIController>().OnPVPBattleHistoryWindowClick();
 		MailController box = TestGame.Find<MailController>();
-		TestGame.RunUntil(() => box.labelGiftCount.text == "1", 10, "the mailbox page");
-		Assert.True(box.pList[0].gameObject.activeSelf);
-		Assert.False(box.pList[1].gameObject.activeSelf);
+		TestGame.RunUntil(() => box.labelGiftCount.text == "2", 10, "the mailbox page");
+		Assert.True(box.pList[1].gameObject.activeSelf);
+		Assert.False(box.pList[2].gameObject.activeSelf);
 
 		long gold = User.Gold;
 		box.pList[0].ClickReceive();
-		TestGame.RunUntil(() => mails.GetCount() == 0 && User.Gold == gold + 300, 10, "the gift");
-		Assert.Empty(player.Mails);
+		TestGame.RunUntil(() => mails.GetCount() == 1 && User.Gold == gold + 300, 10, "the gift");
+		Assert.Single(player.Mails);
 		Assert.Equal(5300, player.Gold);
 		Assert.NotNull(TestGame.Find<ResourceGetPopupWindow>());
+
+		box.pList[0].ClickReceive();
+		TestGame.RunUntil(() => mails.GetCount() == 0 && User.Exp == 300, 10, "the exp");
+		Assert.Equal(2, player.Level);
+		Assert.Equal(2, User.Level);
 	}
 
 	// J51: a shield bought with gems from the shop, through the payment confirmation.
@@ -155,7 +164,11 @@ public class SocialTests
 	[Fact]
 	public void AdIsWatchedForAGemUpToTheDailyCap()
 	{
-		PlayerState player = TestGame.ToFreshTerritory(p => p.ViewUnityAd = 9);
+		PlayerState player = TestGame.ToFreshTerritory(p =>
+		{
+			p.ViewUnityAd = 9;
+			p.DailyDate = DateTime.Today;
+		});
 		OpenShop();
 		ShopButton<AdButton>(103).Buy();
 		TestGame.RunUntil(() => User.Gem == 501, 10, "the ad reward");
@@ -168,6 +181,27 @@ public class SocialTests
 		Frames(30);
 		Assert.Equal(501, User.Gem);
 		Assert.Equal(501, player.Gem);
+	}
+
+	// J53: the ads watched count again from 0 each day: at the first login of a day, and while
+	// playing when the day turns (the server's daily reset reaches the client).
+	[Fact]
+	public void AdViewsStartAgainEachDay()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(p =>
+		{
+			p.ViewUnityAd = 10;
+			p.DailyDate = DateTime.Today.AddDays(-1);
+		});
+		Assert.Equal(0, User.ViewUnityAd);
+		OpenShop();
+		ShopButton<AdButton>(103).Buy();
+		TestGame.RunUntil(() => User.ViewUnityAd == 1, 10, "the ad reward");
+
+		lock (TestGame.Server.Players.SyncRoot)
+			player.DailyDate = DateTime.Today.AddDays(-1);
+		TestGame.RunUntil(() => User.ViewUnityAd == 0, 20, "the daily reset");
+		Assert.Equal(0, player.ViewUnityAd);
 	}
 
 	static T Part<T>(Component owner, string field) where T : Component
@@ -253,12 +287,15 @@ public class SocialTests
 	[Fact]
 	public void DeletedAccountGoesBackToTheStart()
 	{
-		TestGame.ToFreshTerritory(null);
+		// the player is also bound to another account id (as a device code moves one)
+		PlayerState player = TestGame.ToFreshTerritory(p => TestGame.Server.Players.Bind("second-device", p));
 		OptionPopupWindow options = OpenOptions();
 		options.ClickSecede();
 		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
 		TestGame.RunUntil(() => TestGame.Scene == "1_Login", 20, "the start");
 		Assert.Null(TestGame.Server.Players.Find(Util.GetUniqueID()));
+		Assert.Null(TestGame.Server.Players.Find("second-device"));
+		Assert.Null(TestGame.Server.Players.FindByCSN(player.CSN));
 	}
 
 	// J48: a chat line sent from the chat panel comes back from the server to every player and
@@ -304,17 +341,24 @@ public class SocialTests
 
 		TestGame.Server.PushTimerEvent(1, true, 60);
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.timerEventManager.m_dictEvent.ContainsKey(1), 10, "the timer event");
+
+		// the day's quest stays done at the next login
+		TestGame.ToTerritory();
+		Assert.Equal(1, GSingleton<UserManager>.UniqueInstance.DailyQuest.btCompleted);
+		Assert.Equal(player.DailyQuestID, GSingleton<UserManager>.UniqueInstance.DailyQuest.nID);
 	}
 
-	// J49: pushed progress reaches an achievement's goal; its reward (exp, gems) is claimed from
-	// the achievement window and the group moves to its next step.
+	// J49: pushed progress reaches an achievement's goal (achievement.csv VALUE); its reward (EXP,
+	// GEM) is claimed from the achievement window and the group moves to its next step, or is done
+	// after its last; the server holds it, so the next login brings it back.
 	[Fact]
 	public void AchievementRewardIsClaimed()
 	{
+		CSVData table = ClassSingleton<CSVDataManager>.Instance.GetData("achievement");
+		bool nextStep = table.ContainsID(102);
 		PlayerState player = TestGame.ToFreshTerritory(null);
-		CAchievementManager achievements = GSingleton<UserManager>.UniqueInstance.AchievementManager;
-		TestGame.Server.PushAchievementCount(player, 1, 2);
-		TestGame.RunUntil(() => achievements.dictAchievement.ContainsKey(Constant.ACHIEVEMENT_TYPE.ACHIEVEMENT_TYPE_GOLD_REPOSITORY_LEVEL), 10, "the achievement progress");
+		TestGame.Server.PushAchievementCount(player, 1, table.GetIntValue(101, "VALUE"));
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.AchievementManager.dictAchievement.ContainsKey(Constant.ACHIEVEMENT_TYPE.ACHIEVEMENT_TYPE_GOLD_REPOSITORY_LEVEL), 10, "the achievement progress");
 
 		Part<ChallengeButton>(TestGame.Find<BasicUI>(), "_achievementBtn").OnChallengeButtonClick();
 		AchievementWindow window = UI.GetCurrentUIWindow() as AchievementWindow;
@@ -323,12 +367,21 @@ public class SocialTests
 		AchievementProcessingListItem row = window.transform.Find("_achievementProcessingList").GetChild(0).GetComponent<AchievementProcessingListItem>();
 		row.ClickRewardBtn();
 
-		CAchievement group = achievements.dictAchievement[Constant.ACHIEVEMENT_TYPE.ACHIEVEMENT_TYPE_GOLD_REPOSITORY_LEVEL];
-		TestGame.RunUntil(() => group.btStep == 2, 10, "the reward");
-		Assert.Equal(102, group.nID);
-		Assert.Equal(505, User.Gem);
-		Assert.Equal(505, player.Gem);
-		Assert.Equal(10, User.Exp);
+		long gem = 500 + table.GetIntValue(101, "GEM");
+		TestGame.RunUntil(() => User.Gem == gem, 10, "the reward");
+		Assert.Equal(gem, player.Gem);
+		Assert.Equal(table.GetIntValue(101, "EXP"), User.Exp);
+		Assert.Equal(player.Exp, User.Exp);
+
+		Action claimed = () =>
+		{
+			CAchievement group = GSingleton<UserManager>.UniqueInstance.AchievementManager.dictAchievement[Constant.ACHIEVEMENT_TYPE.ACHIEVEMENT_TYPE_GOLD_REPOSITORY_LEVEL];
+			Assert.Equal(nextStep ? 102 : 101, group.nID);
+			Assert.Equal(nextStep ? 0 : 1, group.btReceiveReward);
+		};
+		claimed();
+		TestGame.ToTerritory();
+		claimed();
 	}
 
 	// J5: the Facebook button links the signed-in Facebook user to the account; pressed again
@@ -384,24 +437,37 @@ public class SocialTests
 	}
 
 	// J6: with the Facebook login type saved, the touch signs in through Facebook and reaches the
-	// territory with the Facebook user on the account.
+	// territory of the player linked to that Facebook user, whatever the device; another Facebook
+	// user on the device has no character yet and goes on to create one.
 	[Fact]
-	public void FacebookLoginReachesTheTerritory()
+	public void FacebookLoginPlaysTheLinkedPlayer()
 	{
 		TestGame.ToLoginScreen();
-		PlayerState player = TestGame.Server.Players.Create(Util.GetUniqueID(), "Returning");
+		TestGame.Server.Players.Remove(Util.GetUniqueID());
+		PlayerState player = TestGame.Server.Players.Create("facebook-linked", "Linked");
 		player.TutorialGrade = 12;
+		string first = Facebook.Unity.FBLocalUser.Id;
+		player.FacebookID = first;
 		PlayerPrefs.SetString("logintype", "facebook");
 		try
 		{
 			TestGame.Find<Login>().ClickPressTouch();
 			TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory");
 			Assert.True(Facebook.Unity.FB.IsLoggedIn);
-			Assert.Equal(Facebook.Unity.FBLocalUser.Id, player.FacebookID);
-			Assert.Equal(Facebook.Unity.FBLocalUser.Id, User.strFacebookID);
+			Assert.Equal("Linked", User.StrGameName);
+			Assert.Equal(first, User.strFacebookID);
+
+			Facebook.Unity.FB.LogOut();
+			Facebook.Unity.FBLocalUser.Id = "100000000000002";
+			TestGame.ToLoginScreen();
+			TestGame.Find<Login>().ClickPressTouch();
+			TestGame.RunUntil(() => TestGame.Scene == "2_CreateCharacter", 60, "the new character");
+			Assert.Equal(first, player.FacebookID);
 		}
 		finally
 		{
+			Facebook.Unity.FBLocalUser.Id = first;
+			TestGame.Server.Players.Delete(player);
 			PlayerPrefs.SetString("logintype", "default");
 			Facebook.Unity.FB.LogOut();
 		}
@@ -424,6 +490,10 @@ public class SocialTests
 		TestGame.RunUntil(() => window.FriendList.Count == 1, 10, "the friend list refresh");
 		Assert.Equal("Friendly", window.FriendList[0].struserName);
 		Assert.Equal(1, GSingleton<UserManager>.UniqueInstance.FriendManager.GetList().Count);
+		// the server holds the friendship on both sides
+		PlayerState player = TestGame.Server.Players.Find(Util.GetUniqueID());
+		Assert.Equal(friend.CSN, Assert.Single(player.Friends).CSN);
+		Assert.Equal(player.CSN, Assert.Single(friend.Friends).CSN);
 	}
 
 	// J47: the friend list comes with the user data at login; the friend window opened from the
