@@ -222,24 +222,19 @@ namespace GameServer
 			lock (Players.SyncRoot)
 			{
 				new FriendState(friend).Encode(push);
-				foreach (PlayerState player in Players.All())
+				foreach (ClientSession s in OpenSessions())
 				{
-					if (player == friend || !IsOnline(player) || player.Friends.Exists(delegate(FriendState f) { return f.CSN == friend.CSN; }))
+					PlayerState player = s.Player;
+					if (player == null || s.Closed || player == friend || player.Friends.Exists(delegate(FriendState f) { return f.CSN == friend.CSN; }))
 						continue;
 					if (accepted)
 					{
 						player.Friends.Add(new FriendState(friend));
 						friend.Friends.Add(new FriendState(player));
 					}
-					SendToPlayers(push, player);
+					s.Send(push);
 				}
 			}
-		}
-
-		bool IsOnline(PlayerState player)
-		{
-			lock (_sessions)
-				return _sessions.Exists(delegate(ClientSession s) { return s.Player == player && !s.Closed; });
 		}
 
 		//------------------------------
