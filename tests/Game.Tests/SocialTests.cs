@@ -47,6 +47,7 @@ public class SocialTests
 	{
 		PlayerState player = TestGame.ToFreshTerritory(p =>
 		{
+			p.DailyGiftDate = DateTime.Today;	// today's gift taken: no mail of its own
 			foreach (byte type in new[] { StandInServer.MailEXP, StandInServer.MailGOLD })
 			{
 				MailState mail = new MailState();
@@ -321,10 +322,19 @@ public class SocialTests
 	[Fact]
 	public void DailyRewardsAndPushesArrive()
 	{
-		// a 7-day commuter pass bought before (its popup shows the shop row's icon)
+		// a 7-day commuter pass bought before (its popup shows the shop row's icon): the shop's
+		// COUPON product, whose day gives its PARAM1 gems, or a shop row that gives nothing; the
+		// mails the day brings: the day's gift if it is a resource (TYPE 1-4), the pass's gems
+		int mailed = 0;
 		PlayerState player = TestGame.ToFreshTerritory(p =>
 		{
-			p.CommuterShopID = 101;
+			CSVData shop = ClassSingleton<CSVDataManager>.Instance.GetData("shop");
+			CSVData products = ClassSingleton<CSVDataManager>.Instance.GetData("shop_product");
+			CSVData gifts = ClassSingleton<CSVDataManager>.Instance.GetData("daily_gift");
+			int package = products.GetColumnInSameValueID("PRODUCT_TYPE", ((int)eProductType.COUPON).ToString()).FirstOrDefault();
+			int giftType = gifts.ContainsID(1) ? gifts.GetIntValue(1, "TYPE") : 0;
+			mailed = (giftType >= 1 && giftType <= 4 ? 1 : 0) + (package != 0 ? 1 : 0);
+			p.CommuterShopID = package == 0 ? 101 : shop.GetColumnInSameValueID("PACKAGEID", package.ToString()).First();
 			p.CommuterTotalDay = 7;
 			p.CommuterRemainDay = 7;
 		});
@@ -333,6 +343,8 @@ public class SocialTests
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.commuterManager.btRemainDay == 6, 10, "the commuter pass day");
 		Assert.Equal(6, player.CommuterRemainDay);
 		Assert.NotNull(TestGame.Find<ResourceGetPopupWindow>());
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.MailManager.GetCount() == mailed, 10, "the gifts in the mailbox");
+		Assert.Equal(mailed, player.Mails.Count);
 
 		TestGame.Server.PushDailyQuestComplete(player);
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.DailyQuest.btCompleted == 1, 10, "the daily quest");
@@ -354,9 +366,9 @@ public class SocialTests
 	[Fact]
 	public void AchievementRewardIsClaimed()
 	{
+		PlayerState player = TestGame.ToFreshTerritory(null);
 		CSVData table = ClassSingleton<CSVDataManager>.Instance.GetData("achievement");
 		bool nextStep = table.ContainsID(102);
-		PlayerState player = TestGame.ToFreshTerritory(null);
 		TestGame.Server.PushAchievementCount(player, 1, table.GetIntValue(101, "VALUE"));
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.AchievementManager.dictAchievement.ContainsKey(Constant.ACHIEVEMENT_TYPE.ACHIEVEMENT_TYPE_GOLD_REPOSITORY_LEVEL), 10, "the achievement progress");
 
