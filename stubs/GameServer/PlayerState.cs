@@ -251,7 +251,7 @@ namespace GameServer
 		public int DailyQuestID;			// today's daily_quest row (0: none), its count and whether it is done (Server.Social.cs)
 		public int DailyQuestCount;
 		public byte DailyQuestCompleted;
-		public DateTime DailyDate = DateTime.MinValue;	// the day the daily counts belong to (Server.Social.cs)
+		public DateTime DailyDate = DateTime.Today;	// the day the daily counts belong to (Server.Social.cs)
 
 		// serials are unique on the server, across players, as a database's are
 		static long s_nextSrl = 1000;

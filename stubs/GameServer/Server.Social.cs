@@ -109,24 +109,31 @@ namespace GameServer
 		/// <summary>
 		/// The first request or login of a day starts its daily counts again, as the client's
 		/// OnUpdateDailyWork does (battle keys bought, friend gifts sent, ads watched, the daily
-		/// quest), and gives the day's daily quest: the daily_quest rows, numbered from 1, in turn.
+		/// quest). A player without a daily quest gets the day's: the daily_quest rows, numbered
+		/// from 1, in turn.
 		/// </summary>
 		bool NewDay(PlayerState player)
 		{
-			if (player.DailyDate == DateTime.Today)
-				return false;
-			player.DailyDate = DateTime.Today;
-			player.TicketBuyingCount = 0;
-			player.ViewUnityAd = 0;
-			foreach (FriendState f in player.Friends)
-				f.SendedGift = 0;
-			int quests = 0;
-			while (_dailyQuest.Has(quests + 1))
-				quests++;
-			player.DailyQuestID = quests == 0 ? 0 : DateTime.Today.DayOfYear % quests + 1;
-			player.DailyQuestCount = 0;
-			player.DailyQuestCompleted = 0;
-			return true;
+			bool newDay = player.DailyDate != DateTime.Today;
+			if (newDay)
+			{
+				player.DailyDate = DateTime.Today;
+				player.TicketBuyingCount = 0;
+				player.ViewUnityAd = 0;
+				foreach (FriendState f in player.Friends)
+					f.SendedGift = 0;
+				player.DailyQuestID = 0;
+				player.DailyQuestCount = 0;
+				player.DailyQuestCompleted = 0;
+			}
+			if (player.DailyQuestID == 0)
+			{
+				int quests = 0;
+				while (_dailyQuest.Has(quests + 1))
+					quests++;
+				player.DailyQuestID = quests == 0 ? 0 : DateTime.Today.DayOfYear % quests + 1;
+			}
+			return newDay;
 		}
 
 		//------------------------------

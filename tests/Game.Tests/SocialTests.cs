@@ -165,11 +165,7 @@ public class SocialTests
 	[Fact]
 	public void AdIsWatchedForAGemUpToTheDailyCap()
 	{
-		PlayerState player = TestGame.ToFreshTerritory(p =>
-		{
-			p.ViewUnityAd = 9;
-			p.DailyDate = DateTime.Today;
-		});
+		PlayerState player = TestGame.ToFreshTerritory(p => p.ViewUnityAd = 9);
 		OpenShop();
 		ShopButton<AdButton>(103).Buy();
 		TestGame.RunUntil(() => User.Gem == 501, 10, "the ad reward");
