@@ -71,7 +71,7 @@ public class SocialTests
 		box.pList[0].ClickReceive();
 		TestGame.RunUntil(() => mails.GetCount() == 1 && User.Gold == gold + 300, 10, "the gift");
 		Assert.Single(player.Mails);
-		Assert.Equal(5300, player.Gold);
+		Assert.Equal(gold + 300, player.Gold);
 		Assert.NotNull(TestGame.Find<ResourceGetPopupWindow>());
 
 		box.pList[0].ClickReceive();
