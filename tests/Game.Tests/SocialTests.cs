@@ -469,13 +469,20 @@ public class SocialTests
 			Facebook.Unity.FBLocalUser.Id = "100000000000002";
 			TestGame.ToLoginScreen();
 			TestGame.Find<Login>().ClickPressTouch();
-			TestGame.RunUntil(() => TestGame.Scene == "2_CreateCharacter", 60, "the new character");
+			TestGame.RunUntil(() => TestGame.Scene == "2_CreateCharacter" && TestGame.Find<CreateCharacter>() != null, 60, "the new character");
+			TestGame.Find<CreateCharacter>().transform.Find("_nameInputLabel").GetComponent<UILabel>().text = "Second";
+			TestGame.Find<CreateCharacter>().ClickCreateCharacterBtn();
+			TestGame.RunUntil(() => TestGame.Scene == "Opening", 30, "the opening");
+			Assert.Equal("Second", TestGame.Server.Players.FindByFacebookID("100000000000002").Name);
 			Assert.Equal(first, player.FacebookID);
 		}
 		finally
 		{
 			Facebook.Unity.FBLocalUser.Id = first;
 			TestGame.Server.Players.Delete(player);
+			PlayerState second = TestGame.Server.Players.FindByFacebookID("100000000000002");
+			if (second != null)
+				TestGame.Server.Players.Delete(second);
 			PlayerPrefs.SetString("logintype", "default");
 			Facebook.Unity.FB.LogOut();
 		}
