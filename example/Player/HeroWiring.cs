@@ -59,10 +59,92 @@ public class HeroWiring : SceneWiring
 			Parts(slot, slot, "_statLabelList", 4);
 		}
 
+		// the mix and transcend windows' hero lists: a page of heroes, a tap picks one
+		Heroes("HeroMixWindow", "_heroMixPanel", "_heroMixHeroList", "ClickHeroMixListItem");
+		Heroes("HeroTranscendWindow", "_heroEnchantPanel", "_heroEnchantHeroList", "ClickHeroEnchantHeroListItem");
+		// the inn's shop and its hero souls, two a row: a tap buys the hero or assembles the soul
+		Shelf<BuyingHeroListItem>("BuyingHeroWindow", "_buyingHeroList", "_buyinghero", "_buyingHeroContainer", "ClickBuyingHeroContainer");
+		Shelf<HeroSoulListItem>("CompleteHeroSoulWindow", "_heroSoulList", "_heroSoul", "_heroSoulContainer", "ClickHeroSoulContainer");
+		// the blueprints: a tap on a category lists its pieces, a tap on a piece assembles it
+		GameObject blueprints = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "CompleteItemDrawingWindow");
+		CompleteItemDrawingWindow blueprintMain = blueprints.GetComponent<CompleteItemDrawingWindow>();
+		ItemWiring.Categories(Get<Component>(blueprintMain, "_produceEquipItemCategoryList"), blueprintMain, "OnClickCategory");
+		Shelf<ItemDrawingListItem>("CompleteItemDrawingWindow", "_itemDrawingList", "_itemDrawing", null, "ClickItemDrawing");
+		PictorialBooks();
+
 		// the two-line message popup: a label and a fade for each line
 		MessageLinePopupWindow line = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "MessageLinePopupWindow").GetComponent<MessageLinePopupWindow>();
 		Parts(line, line, "_textLabelList", 2);
 		Parts(line, line, "_textTweenList", 2);
+	}
+
+	const int HeroRows = 8;
+	const int Elements = 5;			// impact, holy, fire, ice, lightning
+	const int Stats = 4;			// HP, ATK, DEF, DEX
+
+	static void Heroes(string window, string panel, string list, string method)
+	{
+		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window);
+		MonoBehaviour main = (MonoBehaviour)prefab.GetComponent(window);
+		Component heroes = Get<Component>(Get<object>(main, panel), list);
+		if (heroes.transform.childCount > 0)
+			return;
+		foreach (HeroMixEnchantHeroListItem row in ItemWiring.Rows<HeroMixEnchantHeroListItem>(heroes, HeroRows))
+			ItemWiring.Tap(row.gameObject, main, method, row);
+	}
+
+	// a list of two cells a row; a tap on a cell (or on its container) runs the cell's method
+	static void Shelf<T>(string window, string list, string cell, string container, string method) where T : Component
+	{
+		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window);
+		Component listPart = Get<Component>(prefab.GetComponent(window), list);
+		if (listPart.transform.childCount > 0)
+			return;
+		foreach (T row in ItemWiring.Rows<T>(listPart, ItemWiring.ListRows))
+		{
+			for (int i = 1; i <= 2; i++)
+			{
+				MonoBehaviour part = Get<MonoBehaviour>(row, cell + i);
+				GameObject target = container == null ? part.gameObject : Get<GameObject>(part, container);
+				ItemWiring.Tap(target, part, method, null);
+			}
+		}
+	}
+
+	// The pictorial books: the hero book's class tabs (warrior first) and the book's defence
+	// types; the item book's type tabs (sword first) and its info's defence types and stats; an
+	// entry of either grid opens its page when tapped.
+	static void PictorialBooks()
+	{
+		GameObject heroBook = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "HeroPictorialBookWindow");
+		object panel = Get<object>(heroBook.GetComponent<HeroPictorialBookWindow>(), "_pictorialBookPanel");
+		Component classes = Get<Component>(panel, "_heroPictorialBookCategoryList");
+		if (classes.GetComponent<UICenterOnChild>() != null)
+			return;
+		classes.gameObject.AddComponent<UICenterOnChild>();
+		for (int i = 0; i < (int)Constant.JOB_CLASS.JC_MAX; i++)
+			ItemWiring.Set(ItemWiring.Tab<HeroPictorialBookCategoryListItem>(classes, i), "_heroClass", (Constant.JOB_CLASS)i);
+		object left = Get<object>(Get<object>(heroBook.GetComponent<HeroPictorialBookWindow>(), "_heroInfoPanel"), "_heroInfoLeftPanel");
+		ItemWiring.Row(heroBook, left, "_defenceTypeList", Elements);
+		ItemWiring.Row(heroBook, left, "_defenceTypeValueList", Elements);
+		HeroPictorialBookGridItem heroEntry = Resources.Load<HeroPictorialBookGridItem>(Constants.PREFABS_UI_PATH + "/HeroPictorialBookGridItem");
+		ItemWiring.Tap(heroEntry.gameObject, heroEntry, "ClickItem", null);
+		ItemWiring.Set(panel, "_heroPictorialBookGridItemPrefab", heroEntry.gameObject);
+
+		GameObject itemBook = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "ItemPictorialBookWindow");
+		ItemPictorialBookWindow itemMain = itemBook.GetComponent<ItemPictorialBookWindow>();
+		Component types = Get<Component>(itemMain, "_itemPictorialBookCategoryList");
+		types.gameObject.AddComponent<UICenterOnChild>();
+		for (int i = (int)Constant.ITEM_TYPE.IT_SWORD; i < (int)Constant.ITEM_TYPE.IT_MAX; i++)
+			ItemWiring.Set(ItemWiring.Tab<ItemPictorialBookCategoryListItem>(types, i - 1), "_itemType", (Constant.ITEM_TYPE)i);
+		object info = Get<object>(itemMain, "_itemInfoPanel");
+		ItemWiring.Row(itemBook, info, "_defenceElementalLabel", Elements);
+		ItemWiring.Row(itemBook, info, "_defenceElementalValueLabel", Elements);
+		foreach (string stats in new[] { "_statusSpriteList", "_statusLabelList", "_statusValueLabelList" })
+			ItemWiring.Row(itemBook, info, stats, Stats);
+		ItemPictorialBookGridItem itemEntry = Resources.Load<ItemPictorialBookGridItem>(Constants.PREFABS_UI_PATH + "/ItemPictorialBookGridItem");
+		ItemWiring.Tap(itemEntry.gameObject, itemEntry, "ClickItem", null);
+		ItemWiring.Set(itemMain, "_itemPictorialBookGridItemPrefab", itemEntry.gameObject);
 	}
 
 	static void Whole<T>(Component window, object owner, string field) where T : Component
@@ -150,7 +232,7 @@ public class HeroWiring : SceneWiring
 		}
 	}
 
-	static void WhiteOut(string window)
+	internal static void WhiteOut(string window)
 	{
 		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window);
 		MonoBehaviour main = (MonoBehaviour)prefab.GetComponent(window);

@@ -1,5 +1,7 @@
 // What the territory's item, soldier and deck windows' prefabs hold for the item jobs.
 using System.Collections;
+using System.Collections.Generic;
+using Constant;
 using System.Reflection;
 using UnityEngine;
 
@@ -14,6 +16,14 @@ public class ItemWiring : SceneWiring
 	const int MakingSlots = 3;
 	const int Decks = 5;
 	const int ResearchLevels = 5;
+	const int Stats = 4;			// HP, ATK, DEF, DEX
+	const int Elements = 5;			// impact, holy, fire, ice, lightning
+	const int CubicSlots = 4;
+	internal const int ListRows = 4;
+	const int SoldierTypes = 10;
+	const int TabWidth = 100;
+	static readonly ITEM_TYPE[] Consumables = { ITEM_TYPE.IT_POTION, ITEM_TYPE.IT_SCROLL, ITEM_TYPE.IT_SIEGEWEAPON };
+	static int s_Parts;
 	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
 	void Awake()
@@ -21,22 +31,23 @@ public class ItemWiring : SceneWiring
 		MakingLine("EquipItemProduceWindow", "_producingEquipItemPanel", "_producingEquipItemList");
 		MakingLine("ConsumeItemProduceWindow", "_producingConsumeItemPanel", "_producingConsumeItemList");
 		MakingLine("TrainingSoldierWindow", "_producingSoldierPanel", "_producingSoldierList");
+		ProduceWindows();
 
 		GameObject preferment = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "SoldierPrefermentWindow");
 		foreach (string info in new[] { "_currentSoldierInfo", "_nextSoldierInfo" })
 		{
 			object soldierInfo = Get(preferment.GetComponent<SoldierPrefermentWindow>(), info);
-			Labels(preferment, soldierInfo, "_defenceElementalLabel", 5);
-			Labels(preferment, soldierInfo, "_defenceElementalValueLabel", 5);
-			Labels(preferment, soldierInfo, "_statusLabelList", 4);
+			Row(preferment, soldierInfo, "_defenceElementalLabel", Elements);
+			Row(preferment, soldierInfo, "_defenceElementalValueLabel", Elements);
+			Row(preferment, soldierInfo, "_statusLabelList", Stats);
 		}
 		// the same rows in the squad info's soldier info (where the cap is raised)
 		GameObject squad = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "SquadInfoWindow");
 		foreach (SoldierInfoSubWindow soldierInfo in squad.GetComponentsInChildren<SoldierInfoSubWindow>(true))
 		{
-			Labels(squad, soldierInfo, "_defenceElementalLabel", 5);
-			Labels(squad, soldierInfo, "_defenceElementalValueLabel", 5);
-			Labels(squad, soldierInfo, "_statusLabelList", 4);
+			Row(squad, soldierInfo, "_defenceElementalLabel", Elements);
+			Row(squad, soldierInfo, "_defenceElementalValueLabel", Elements);
+			Row(squad, soldierInfo, "_statusLabelList", Stats);
 		}
 		// its cap popup lies deeper than the placeholders reach: its labels
 		foreach (IncreaseSoldierMaxCountPopupWindow increase in squad.GetComponentsInChildren<IncreaseSoldierMaxCountPopupWindow>(true))
@@ -52,12 +63,18 @@ public class ItemWiring : SceneWiring
 			}
 		}
 
-		// the dwarf village's windows: a base and a material slot
+		// the dwarf village's windows: a base and a material slot, each listing the item's four
+		// stats; the white screen calls the window back as the hero windows' does
 		foreach (string[] w in new[] { new[] { "EquipmentEnchantWindow", "_equipmentEnchantPanel" }, new[] { "EquipmentMixWindow", "_equipmentMixPanel" }, new[] { "EquipmentTranscendWindow", "_equipmentTranscendPanel" } })
 		{
 			GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, w[0]);
 			Parts(prefab, Get(prefab.GetComponent(w[0]), w[1]), "_equipmentContainerList", 2);
+			foreach (EquipmentContainer container in (IList)Get(Get(prefab.GetComponent(w[0]), w[1]), "_equipmentContainerList"))
+				Row(prefab, container, "_statusLabelList", Stats);
+			HeroWiring.WhiteOut(w[0]);
 		}
+
+		ItemInfo();
 
 		// the cubic list: one grid in one scroll view
 		GameObject cubics = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "CubicListPopupWindow");
@@ -71,6 +88,13 @@ public class ItemWiring : SceneWiring
 			grid.transform.parent = scroll.transform;
 			typeof(CubicListPopupWindow).GetField("_scrollview", Fields).SetValue(cubicList, new UIPanel[] { scroll });
 			typeof(CubicListPopupWindow).GetField("_gird", Fields).SetValue(cubicList, new UIWrapContent[] { grid });
+			// its row of two cubics, each put into the item when tapped
+			CubicButtonContainer pair = Resources.Load<CubicButtonContainer>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH + "/CubicListPopupWindow/CubicButtonContainer");
+			pair.transform.parent = cubics.transform;
+			Row(cubics, pair, "_button", 2);
+			foreach (CubicInfoButton button in (CubicInfoButton[])Get(pair, "_button"))
+				Tap(button.gameObject, button, "EquipCubic", null);
+			Set(cubicList, "_CubicButtonContainer", pair.gameObject);
 		}
 
 		// the magic tower's three rune slots
@@ -81,11 +105,25 @@ public class ItemWiring : SceneWiring
 		GameObject academy = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "AcademyWindow");
 		foreach (SoldierDevelopContainer tree in academy.GetComponentsInChildren<SoldierDevelopContainer>(true))
 			Parts(academy, tree, "_soldierDevelopmentList", ResearchLevels);
-		// its list of research types centres on a child
+		// its list of research types centres on a child: a tab per soldier type, then the potion,
+		// scroll and siege weapon
 		foreach (DevelopmentTypeList types in academy.GetComponentsInChildren<DevelopmentTypeList>(true))
 		{
-			if (types.GetComponent<UICenterOnChild>() == null)
-				types.gameObject.AddComponent<UICenterOnChild>();
+			if (types.GetComponent<UICenterOnChild>() != null)
+				continue;
+			types.gameObject.AddComponent<UICenterOnChild>();
+			for (int i = 0; i < SoldierTypes + Consumables.Length; i++)
+			{
+				DevelopmentType type = new DevelopmentType();
+				if (i < SoldierTypes)
+					Set(type, "_soldierType", (SOLDIER_TYPE)i);
+				else
+				{
+					Set(type, "_developType", DevelopType.CONSUME_ITEM);
+					Set(type, "_itemType", Consumables[i - SoldierTypes]);
+				}
+				Set(Tab<DevelopmentTypeListItem>(types, i), "_developmentType", type);
+			}
 		}
 
 		GameObject deckEdit = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "DeckEditWindow");
@@ -111,26 +149,161 @@ public class ItemWiring : SceneWiring
 		}
 	}
 
-	static object Get(object owner, string field)
+	// the temple's, wizard tower's and carpenter's window; the weapon forge's, armour forge's and
+	// goods store's window: each building's window lists what it makes, its making rows and its
+	// own items, a tap on a row makes it (or, in the forge, picks the category or sells the item)
+	void ProduceWindows()
+	{
+		GameObject consume = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "ConsumeItemProduceWindow");
+		ConsumeItemProduceWindow consumeMain = consume.GetComponent<ConsumeItemProduceWindow>();
+		object panel = Get(consumeMain, "_produceConsumeItemPanel");
+		if (((Component)Get(panel, "_produceConsumeItemList")).transform.childCount > 0)
+			return;
+		consume.AddComponent<ProduceWindowKind>();
+		Set(panel, "_producibleItemType", ITEM_TYPE.IT_POTION);
+		foreach (ProduceConsumeItemListItem row in Rows<ProduceConsumeItemListItem>((Component)Get(panel, "_produceConsumeItemList"), ListRows))
+			Tap(row.gameObject, consumeMain, "ClickProduceConsumeItem", row, "ItemID", "ErrorCode", "RequireCost");
+		Rows<ConsumeItemListItem>((Component)Get(panel, "_consumeItemList"), ListRows);
+
+		GameObject equip = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "EquipItemProduceWindow");
+		equip.AddComponent<ProduceWindowKind>();
+		EquipItemProduceWindow equipMain = equip.GetComponent<EquipItemProduceWindow>();
+		panel = Get(equipMain, "_produceEquipItemPanel");
+		Categories((Component)Get(panel, "_produceEquipItemCategoryList"), equipMain, "ClickProduceCategoryItem");
+		foreach (ProduceEquipItemListItem row in Rows<ProduceEquipItemListItem>((Component)Get(panel, "_produceEquipItemList"), ListRows))
+		{
+			foreach (string cell in new[] { "_produceEquipItem1", "_produceEquipItem2" })
+			{
+				ProduceEquipItem item = (ProduceEquipItem)Get(row, cell);
+				Row(equip, item, "_statusLabelList", Stats);
+				Tap(item.gameObject, equipMain, "ClickProduceEquipItem", item, "ItemID", "ErrorCode", "RequireCost");
+			}
+		}
+		foreach (SellEquipItemListItem row in Rows<SellEquipItemListItem>((Component)Get(panel, "_sellEquipItemList"), ListRows))
+		{
+			foreach (string cell in new[] { "_sellEquipItem1", "_sellEquipItem2" })
+			{
+				SellEquipItem item = (SellEquipItem)Get(row, cell);
+				Row(equip, item, "_statusLabelList", Stats);
+				Tap(item.gameObject, equipMain, "ClickSellEquipItem", item, "ItemSrl");
+			}
+		}
+	}
+
+	// a list of item categories, two a row; a tap on one opens it in the window
+	internal static void Categories(Component list, MonoBehaviour window, string method)
+	{
+		if (list.transform.childCount > 0)
+			return;
+		foreach (ProduceEquipItemCategoryListItem row in Rows<ProduceEquipItemCategoryListItem>(list, ListRows))
+		{
+			foreach (string cell in new[] { "_produceEquipItemCategory1", "_produceEquipItemCategory2" })
+			{
+				ProduceEquipItemCategory category = (ProduceEquipItemCategory)Get(row, cell);
+				Tap(category.gameObject, window, method, category, "ItemType");
+			}
+		}
+	}
+
+	// the item info popup: the five defence types of the main info, the stats of each kind's
+	// panel, and the equipment's four cubic slots, each opening the cubic list
+	static void ItemInfo()
+	{
+		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "ItemInfoPopupWindow");
+		ItemInfoPopupWindow main = prefab.GetComponent<ItemInfoPopupWindow>();
+		object info = Get(main, "_mainInfo");
+		Row(prefab, info, "_defenceElementalLabel", Elements);
+		Row(prefab, info, "_defenceElementalValueLabel", Elements);
+		foreach (string sub in new[] { "_equipItemInfoSubContainer", "_siegeWeaponInfoSubContainer", "_scrollInfoSubContainer", "_potionInfoSubContainer" })
+		{
+			object container = Get(main, sub);
+			foreach (string stats in new[] { "_statusSpriteList", "_statusLabelList", "_statusValueLabelList" })
+			{
+				if (container.GetType().GetField(stats, Fields) != null)
+					Row(prefab, container, stats, Stats);
+			}
+		}
+		object equip = Get(main, "_equipItemInfoSubContainer");
+		if (((IList)Get(equip, "_cubicButtonList")).Count > 0)
+			return;
+		Row(prefab, equip, "_cubicButtonList", CubicSlots);
+		// (a slot's opener and its icon: blank parts of the slot)
+		foreach (UIButton slot in (IList)Get(equip, "_cubicButtonList"))
+			slot.onClick.Add(new EventDelegate(slot.GetComponent<OpenCubicListButton>(), "OpenCubicList"));
+	}
+
+	internal static object Get(object owner, string field)
 	{
 		return owner.GetType().GetField(field, Fields).GetValue(owner);
 	}
 
-	// a row of labels the inspector filled (an array or a list), children of the prefab
-	static void Labels(GameObject prefab, object owner, string field, int count)
+	internal static void Set(object owner, string field, object value)
+	{
+		owner.GetType().GetField(field, Fields).SetValue(owner, value);
+	}
+
+	// a list's rows (children of the list), each from its prefab with its cells blank parts
+	internal static List<T> Rows<T>(Component list, int count) where T : Component
+	{
+		List<T> rows = new List<T>(list.GetComponentsInChildren<T>(true));
+		for (int i = rows.Count; i < count; i++)
+		{
+			T row = Resources.Load<T>(Constants.PREFABS_UI_PATH + "/" + list.name + list.GetInstanceID() + "/Row" + i);
+			row.transform.parent = list.transform;
+			rows.Add(row);
+		}
+		return rows;
+	}
+
+	// a tab of a list that centres on a child, side by side with the ones before it
+	internal static T Tab<T>(Component list, int index) where T : Component
+	{
+		T tab = Resources.Load<T>(Constants.PREFABS_UI_PATH + "/" + list.name + list.GetInstanceID() + "/Tab" + index);
+		tab.transform.parent = list.transform;
+		tab.transform.localPosition = new Vector3(index * TabWidth, 0, 0);
+		return tab;
+	}
+
+	// a tap on the object calls the window's method, with what the source shows (see TapWith)
+	internal static void Tap(GameObject go, MonoBehaviour target, string method, Component source, params string[] properties)
+	{
+		if (go.GetComponent<UISprite>() == null)
+			go.AddComponent<UISprite>();
+		UIButton button = go.GetComponent<UIButton>();
+		if (button == null)
+			button = go.AddComponent<UIButton>();
+		if (source == null)
+		{
+			button.onClick.Add(new EventDelegate(target, method));
+			return;
+		}
+		TapWith tap = go.AddComponent<TapWith>();
+		tap.target = target;
+		tap.method = method;
+		tap.source = source;
+		tap.properties = properties;
+		button.onClick.Add(new EventDelegate(tap, "Run"));
+	}
+
+	// a row of parts the inspector filled (an array or a list of a widget or script), children of
+	// the prefab
+	internal static void Row(GameObject prefab, object owner, string field, int count)
 	{
 		FieldInfo f = owner.GetType().GetField(field, Fields);
 		IList row = (IList)f.GetValue(owner);
 		if (row != null && row.Count >= count)
 			return;
-		if (f.FieldType.IsArray)
-			row = new UILabel[count];
-		else
-			row = new System.Collections.Generic.List<UILabel>(new UILabel[count]);
+		System.Type part = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+		row = f.FieldType.IsArray ? (IList)System.Array.CreateInstance(part, count) : (IList)System.Activator.CreateInstance(f.FieldType);
 		for (int i = 0; i < count; i++)
 		{
-			row[i] = new GameObject(field + i).AddComponent<UILabel>();
-			((UILabel)row[i]).transform.parent = prefab.transform;
+			Component c = (Component)Resources.Load(Constants.PREFABS_UI_PATH + "/" + prefab.name + "/Part" + s_Parts++, part);
+			c.name = field + i;
+			c.transform.parent = prefab.transform;
+			if (f.FieldType.IsArray)
+				row[i] = c;
+			else
+				row.Add(c);
 		}
 		f.SetValue(owner, row);
 	}
@@ -157,6 +330,69 @@ public class ItemWiring : SceneWiring
 			Component c = (Component)Resources.Load(Constants.PREFABS_UI_PATH + "/" + prefab.name + "/" + part.Name + i, part);
 			c.transform.parent = prefab.transform;
 			list.Add(c);
+		}
+	}
+}
+
+// The produce windows' prefab serves several buildings (UIManager loads one prefab per window
+// class): once the window is given its building's id, it lists what that building makes.
+public class ProduceWindowKind : MonoBehaviour
+{
+	static readonly Dictionary<UIWindow, ITEM_TYPE> Consumables = new Dictionary<UIWindow, ITEM_TYPE>
+	{
+		{ UIWindow.TEMPLE, ITEM_TYPE.IT_POTION }, { UIWindow.WIZARD_TOWER, ITEM_TYPE.IT_SCROLL }, { UIWindow.CARPENTER, ITEM_TYPE.IT_SIEGEWEAPON },
+	};
+	static readonly Dictionary<UIWindow, ITEM_TYPE[]> Equipment = new Dictionary<UIWindow, ITEM_TYPE[]>
+	{
+		{ UIWindow.WEAPON_FORGE, new[] { ITEM_TYPE.IT_SWORD, ITEM_TYPE.IT_LANCE, ITEM_TYPE.IT_AXE, ITEM_TYPE.IT_BOW, ITEM_TYPE.IT_STAFF, ITEM_TYPE.IT_SCEPTRE } },
+		{ UIWindow.ARMOR_FORGE, new[] { ITEM_TYPE.IT_FENCERARMOR, ITEM_TYPE.IT_KNIGHTARMOR, ITEM_TYPE.IT_DWARFARMOR, ITEM_TYPE.IT_ROBE, ITEM_TYPE.IT_SOUTANE, ITEM_TYPE.IT_BOWERARMOR, ITEM_TYPE.IT_SHIELD, ITEM_TYPE.IT_HORSE } },
+		{ UIWindow.GOODS_STORE, new[] { ITEM_TYPE.IT_BRACELET, ITEM_TYPE.IT_ARROWHEAD, ITEM_TYPE.IT_MAGIC_BOOK, ITEM_TYPE.IT_GLOVES, ITEM_TYPE.IT_RING } },
+	};
+
+	void Start()
+	{
+		UIWindowBase window = GetComponent<UIWindowBase>();
+		ConsumeItemProduceWindow consume = window as ConsumeItemProduceWindow;
+		if (consume != null)
+		{
+			object panel = ItemWiring.Get(consume, "_produceConsumeItemPanel");
+			ItemWiring.Set(panel, "_producibleItemType", Consumables[window.ID]);
+			panel.GetType().GetMethod("Init").Invoke(panel, null);
+			return;
+		}
+		EquipItemProduceWindow equip = (EquipItemProduceWindow)window;
+		ItemWiring.Set(ItemWiring.Get(equip, "_produceEquipItemPanel"), "_producibleItemTypeList", new List<ITEM_TYPE>(Equipment[window.ID]));
+		if (equip.GetTabType() == TabType.Sell)
+			equip.ClickSellTabBtn();
+		else
+			equip.ClickProduceTabBtn();
+	}
+}
+
+// A button's click that calls the window's method with the values the tapped row shows, as the
+// inspector's click parameters give them: the named properties of the source, or the source
+// itself when none is named.
+public class TapWith : MonoBehaviour
+{
+	public MonoBehaviour target;
+	public string method;
+	public Component source;
+	public string[] properties;
+
+	void Run()
+	{
+		object[] arguments = { source };
+		if (properties.Length > 0)
+			arguments = new object[properties.Length];
+		for (int i = 0; i < properties.Length; i++)
+			arguments[i] = source.GetType().GetProperty(properties[i]).GetValue(source, null);
+		try
+		{
+			target.GetType().GetMethod(method).Invoke(target, arguments);
+		}
+		catch (TargetInvocationException e)
+		{
+			System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
 		}
 	}
 }
