@@ -88,10 +88,9 @@ public class ItemWiring : SceneWiring
 			grid.transform.parent = scroll.transform;
 			typeof(CubicListPopupWindow).GetField("_scrollview", Fields).SetValue(cubicList, new UIPanel[] { scroll });
 			typeof(CubicListPopupWindow).GetField("_gird", Fields).SetValue(cubicList, new UIWrapContent[] { grid });
-			// its row of two cubics, each put into the item when tapped
-			CubicButtonContainer pair = Resources.Load<CubicButtonContainer>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH + "/CubicListPopupWindow/CubicButtonContainer");
-			pair.transform.parent = cubics.transform;
-			Row(cubics, pair, "_button", 2);
+			// its row of two cubics (a prefab of its own), each put into the item when tapped
+			CubicButtonContainer pair = Resources.Load<CubicButtonContainer>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH + "/CubicButtonContainer");
+			Row(pair.gameObject, pair, "_button", 2);
 			foreach (CubicInfoButton button in (CubicInfoButton[])Get(pair, "_button"))
 				Tap(button.gameObject, button, "EquipCubic", null);
 			Set(cubicList, "_CubicButtonContainer", pair.gameObject);

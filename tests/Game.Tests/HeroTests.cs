@@ -21,6 +21,12 @@ public class HeroTests
 		return new GameObject(typeof(T).Name).AddComponent<T>();
 	}
 
+	// a tap on a row (or a cell) the window lists: the engine's click message
+	static void TapRow(Component row)
+	{
+		row.SendMessage("OnClick");
+	}
+
 	static bool LabelShows(string text)
 	{
 		return Object.FindObjectsOfType<UILabel>().Any(l => l.text == text);
@@ -228,6 +234,18 @@ public class HeroTests
 		Assert.True(player.FightMoney < 5000);
 	}
 
+	// the row of the window's hero list that shows the hero
+	static HeroMixEnchantHeroListItem HeroRow(Component window, long srl)
+	{
+		return window.GetComponentsInChildren<HeroMixEnchantHeroListItem>().FirstOrDefault(r => r.Data != null && r.Data.Hero.FixedData.Srl == srl);
+	}
+
+	// a part of a list's cell (the container a tap lands on)
+	static Component Cell(Component cell, string part)
+	{
+		return ((GameObject)cell.GetType().GetField(part, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(cell)).transform;
+	}
+
 	// J20: mixing two enchanted heroes of one grade makes a new hero a grade higher.
 	[Fact]
 	public void MixingTwoHeroesMakesANewOne()
@@ -246,15 +264,9 @@ public class HeroTests
 
 		Tap<CompositeHeroButton>().OnClick();
 		HeroMixWindow window = TestGame.Find<HeroMixWindow>();
-		for (int i = 0; i < srls.Length; i++)
-		{
-			// a row of the mix window's hero list, tapped
-			HeroMixEnchantHeroListItem row = Object.Instantiate(Resources.Load<HeroMixEnchantHeroListItem>("Prefabs/UI/HeroMixEnchantHeroListItem"));
-			HeroMixEnchantHeroListData data = new HeroMixEnchantHeroListData();
-			data.Hero = heroes.GetHero(srls[i]);
-			row.ImportData(i, data);
-			window.ClickHeroMixListItem(row);
-		}
+		TestGame.RunUntil(() => HeroRow(window, srls[1]) != null, 5, "the mix window's hero list");
+		foreach (long srl in srls)
+			TapRow(HeroRow(window, srl));
 		window.ClickMixBtn();
 		TestGame.RunUntil(() => heroes.HeroList.Count == 2 && heroes.GetHero(srls[0]) == null, 10, "the mixed hero");
 
@@ -280,18 +292,10 @@ public class HeroTests
 
 		TestGame.Find<TerritoryManageUIController>().OnRecruitClick();
 		TestGame.Find<HeroEmployWindow>().ClickHeroSoulBtn();
-		Assert.NotNull(TestGame.Find<CompleteHeroSoulWindow>());
-		// a row of the hero soul list, tapped
-		HeroSoul row = Object.Instantiate(Resources.Load<HeroSoul>("Prefabs/UI/HeroSoul"));
-		HeroSoulData data = new HeroSoulData();
-		data.ID = 50000001;
-		data.CompleteID = 100001;
-		data.MaxCount = 10;
-		data.InnLevel = 1;
-		data.NeedStructureLevel = 1;
-		data.MaterialItem = ClassSingleton<MaterialItemManager>.Instance.GetItem(piece);
-		row.SetData(data);
-		row.ClickHeroSoulContainer();
+		CompleteHeroSoulWindow window = TestGame.Find<CompleteHeroSoulWindow>();
+		// the soul listed first, tapped
+		TestGame.RunUntil(() => window.GetComponentsInChildren<HeroSoul>().Length > 0, 5, "the hero soul list");
+		TapRow(Cell(window.GetComponentsInChildren<HeroSoul>()[0], "_heroSoulContainer"));
 		TestGame.RunUntil(() => TestGame.Find<GetHeroWindow>() != null, 10, "the got-hero window");
 
 		Assert.Equal(3, player.Heroes.Count);
@@ -313,17 +317,10 @@ public class HeroTests
 
 		TestGame.Find<TerritoryManageUIController>().OnRecruitClick();
 		TestGame.Find<HeroEmployWindow>().ClickBuyingHeroBtn();
-		Assert.NotNull(TestGame.Find<BuyingHeroWindow>());
-		// a row of the inn shop (inn_shop row 3: hero 100003 for 3000)
-		BuyingHero row = Object.Instantiate(Resources.Load<BuyingHero>("Prefabs/UI/BuyingHero"));
-		BuyingHeroData data = new BuyingHeroData();
-		data.ID = 3;
-		data.HeroID = 100003;
-		data.Cost = 3000;
-		data.InnLevel = 1;
-		data.NeedStructureLevel = 1;
-		row.SetData(data);
-		row.ClickBuyingHeroContainer();
+		BuyingHeroWindow shop = TestGame.Find<BuyingHeroWindow>();
+		// the shop's third hero (inn_shop row 3: hero 100003 for 3000), tapped
+		TestGame.RunUntil(() => shop.GetComponentsInChildren<BuyingHero>().Length > 2, 5, "the inn shop's list");
+		TapRow(Cell(shop.GetComponentsInChildren<BuyingHero>()[2], "_buyingHeroContainer"));
 		TestGame.RunUntil(() => TestGame.Find<GetHeroWindow>() != null, 10, "the got-hero window");
 		Assert.Equal(2000, player.FightMoney);
 		Assert.Equal(100003, player.Heroes[2].ID);
@@ -356,15 +353,9 @@ public class HeroTests
 
 		Tap<TranscendHeroButton>().OnClick();
 		HeroTranscendWindow window = TestGame.Find<HeroTranscendWindow>();
-		foreach (long srl in new[] { baseState.Srl, material })
-		{
-			// a row of the transcend window's hero list, tapped
-			HeroMixEnchantHeroListItem row = Object.Instantiate(Resources.Load<HeroMixEnchantHeroListItem>("Prefabs/UI/HeroMixEnchantHeroListItem"));
-			HeroMixEnchantHeroListData data = new HeroMixEnchantHeroListData();
-			data.Hero = heroes.GetHero(srl);
-			row.ImportData(0, data);
-			window.ClickHeroEnchantHeroListItem(row);
-		}
+		TestGame.RunUntil(() => HeroRow(window, material) != null, 5, "the transcend window's hero list");
+		TapRow(HeroRow(window, baseState.Srl));
+		TapRow(HeroRow(window, material));
 		window.ClickEnchantBtn();
 		TestGame.RunUntil(() => heroes.GetHero(material) == null && GSingleton<UserManager>.UniqueInstance.HeroManager.dictHero[baseState.Srl].nReinforceCount == 6, 10, "the transcended hero");
 
@@ -394,19 +385,13 @@ public class HeroTests
 		BlueprintAssembleButton button = new GameObject("BlueprintAssembleButton").AddComponent<BlueprintAssembleButton>();
 		button.transform.parent = menuRow.transform;
 		button.OnClick();
-		Assert.NotNull(TestGame.Find<CompleteItemDrawingWindow>());
+		CompleteItemDrawingWindow window = TestGame.Find<CompleteItemDrawingWindow>();
 
-		// a row of the blueprint list, tapped
-		ItemDrawing row = Object.Instantiate(Resources.Load<ItemDrawing>("Prefabs/UI/ItemDrawing"));
-		ItemDrawingData data = new ItemDrawingData();
-		data.ID = 50100001;
-		data.CompleteID = 10001002;
-		data.MaxCount = 5;
-		data.StructureLevel = 1;
-		data.NeedStructureLevel = 1;
-		data.MaterialItem = ClassSingleton<MaterialItemManager>.Instance.GetItem(piece);
-		row.SetData(data);
-		row.ClickItemDrawing();
+		// the sword category, then its blueprint, tapped
+		TestGame.RunUntil(() => window.GetComponentsInChildren<ProduceEquipItemCategory>().Length > 0, 5, "the blueprint categories");
+		TapRow(window.GetComponentsInChildren<ProduceEquipItemCategory>()[0]);
+		TestGame.RunUntil(() => window.GetComponentsInChildren<ItemDrawing>().Length > 0, 5, "the blueprint list");
+		TapRow(window.GetComponentsInChildren<ItemDrawing>()[0]);
 		TestGame.RunUntil(() => TestGame.Find<ItemGetPopupWindow>() != null, 10, "the item-get popup");
 
 		server::GameServer.ItemState made = player.Items.Find(it => it.ID == 10001002);

@@ -266,6 +266,16 @@ public class ItemTests
 		Assert.Equal(rune.Srl, player.Runes[tower][0]);
 	}
 
+	// the item's info, its first cubic slot tapped, and the cubic its list shows tapped
+	static void TapListedCubic(long itemSrl)
+	{
+		ItemInfoPopupWindowParam info = new ItemInfoPopupWindowParam();
+		info.Item = ClassSingleton<ItemManager>.Instance.GetItem(itemSrl);
+		PopupUIWindowBase popup = LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.ITEM_INFO, info);
+		popup.GetComponentsInChildren<OpenCubicListButton>()[0].SendMessage("OnClick");
+		TestGame.Find<CubicListPopupWindow>().GetComponentsInChildren<CubicButtonContainer>()[0].GetComponentsInChildren<CubicInfoButton>()[0].SendMessage("OnClick");
+	}
+
 	// J29: a cubic into a sword's first slot, and out again with a remover; without a remover the
 	// removal is refused
 	[Fact]
@@ -275,15 +285,13 @@ public class ItemTests
 		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
 		{
 			sword = p.AddItem(10001002);
+			sword.CubicCount = 1;
 			cubic = p.AddItem(70001001);
 			remover = p.AddItem(10090001);
 		});
 		CInventoryManager inventory = GSingleton<UserManager>.UniqueInstance.InventoryManager;
 
-		// a cubic of the item's cubic list, as the list shows it
-		CubicInfoButton listed = (CubicInfoButton)UnityEngine.Resources.Load(Constants.PREFABS_UI_POPUPUIWINDOW_PATH + "/CubicListPopupWindow/CubicInfoButton0", typeof(CubicInfoButton));
-		listed.SetData(ClassSingleton<CubicItemManager>.Instance.GetItem(cubic.Srl), sword.Srl, 0);
-		listed.EquipCubic();
+		TapListedCubic(sword.Srl);
 		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
 		TestGame.RunUntil(() => inventory.GetItem(sword.Srl).nrgCubicSrl[0] == cubic.Srl, 10, "the cubic in the sword");
 		Assert.Equal(cubic.Srl, sword.CubicSrl[0]);
@@ -300,7 +308,8 @@ public class ItemTests
 		Assert.Null(ClassSingleton<ConsumeItemManager>.Instance.GetItem(remover.Srl));
 
 		// the remover is used up: the next removal stops at the client
-		listed.EquipCubic();
+		LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
+		TapListedCubic(sword.Srl);
 		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
 		TestGame.RunUntil(() => sword.CubicSrl[0] == cubic.Srl, 10, "the cubic in again");
 		list.SendRemovePacket();
