@@ -6,7 +6,8 @@ using UnityEngine;
 // The village of the territory holds the stands the hero windows put models on: two in the elf
 // village (base, material), ten for the deck and two for the soldier preferment (now, next).
 // The hero windows' prefabs: their white-out tweens call the window back when the screen is
-// covered and when it clears again.
+// covered and when it clears again; their lists (heroes, the inn's shop and souls, blueprints,
+// the pictorial books' tabs and entries) hold rows a tap on which calls the window.
 public class HeroWiring : SceneWiring
 {
 	void Awake()

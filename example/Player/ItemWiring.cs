@@ -1,16 +1,19 @@
 // What the territory's item, soldier and deck windows' prefabs hold for the item jobs.
 using System.Collections;
 using System.Collections.Generic;
-using Constant;
 using System.Reflection;
+using Constant;
 using UnityEngine;
 
 // What the inspector gave these prefabs: the workshops' windows a slot per place in the building's
-// making line (three); the soldier preferment's two soldier infos and the squad info's one five
-// defence types and four stats; the dwarf village's windows a base and a material slot; the cubic
-// list its grid in a scroll view; the magic tower's rune window three rune slots; the academy's
-// soldier research trees a step per level; the deck editor's deck list one item per deck (0 to 4),
-// each with its deck index.
+// making line (three) and a page of rows for what it makes, sells and holds; the soldier
+// preferment's two soldier infos and the squad info's one five defence types and four stats; the
+// dwarf village's windows a base and a material slot and an item picker; the item info its
+// defence types, stats and four cubic slots; the cubic list its grid in a scroll view and a row
+// of two cubics; the magic tower's rune window three rune slots; the academy's soldier research
+// trees a step per level and its type list a tab per research type; the deck editor's deck list
+// one item per deck (0 to 4), each with its deck index. A row's tap calls its window with what
+// the row shows.
 public class ItemWiring : SceneWiring
 {
 	const int MakingSlots = 3;
@@ -20,6 +23,7 @@ public class ItemWiring : SceneWiring
 	const int Elements = 5;			// impact, holy, fire, ice, lightning
 	const int CubicSlots = 4;
 	internal const int ListRows = 4;
+	const int EquipmentTypeRows = 10;
 	const int SoldierTypes = 10;
 	const int TabWidth = 100;
 	static readonly ITEM_TYPE[] Consumables = { ITEM_TYPE.IT_POTION, ITEM_TYPE.IT_SCROLL, ITEM_TYPE.IT_SIEGEWEAPON };
@@ -72,6 +76,7 @@ public class ItemWiring : SceneWiring
 			foreach (EquipmentContainer container in (IList)Get(Get(prefab.GetComponent(w[0]), w[1]), "_equipmentContainerList"))
 				Row(prefab, container, "_statusLabelList", Stats);
 			HeroWiring.WhiteOut(w[0]);
+			EquipmentPicker(prefab, (MonoBehaviour)prefab.GetComponent(w[0]), (EquipmentListSubWindow)Get(Get(prefab.GetComponent(w[0]), w[1]), "_equipmentListSubWindow"));
 		}
 
 		ItemInfo();
@@ -200,6 +205,32 @@ public class ItemWiring : SceneWiring
 			{
 				ProduceEquipItemCategory category = (ProduceEquipItemCategory)Get(row, cell);
 				Tap(category.gameObject, window, method, category, "ItemType");
+			}
+		}
+	}
+
+	// the dwarf windows' item picker: the equipment types two a row (1 to 19), a tap lists the
+	// type's items, a tap on an item puts it into the window's free slot
+	static void EquipmentPicker(GameObject prefab, MonoBehaviour window, EquipmentListSubWindow picker)
+	{
+		Component categories = (Component)Get(picker, "_equipmentCategoryList");
+		if (categories.transform.childCount > 0)
+			return;
+		foreach (EquipmentCategoryListItem row in Rows<EquipmentCategoryListItem>(categories, EquipmentTypeRows))
+		{
+			foreach (string cell in new[] { "_category1", "_category2" })
+			{
+				EquipmentCategory category = (EquipmentCategory)Get(row, cell);
+				Tap(category.gameObject, picker, "ClickEquipmentCategory", category, "ItemType");
+			}
+		}
+		foreach (EquipmentListItem row in Rows<EquipmentListItem>((Component)Get(picker, "_equipmentList"), ListRows))
+		{
+			foreach (string cell in new[] { "_equipmentItem1", "_equipmentItem2" })
+			{
+				EquipmentItem item = (EquipmentItem)Get(row, cell);
+				Row(prefab, item, "_statusLabelList", Stats);
+				Tap(item.gameObject, window, "ClickEquipment", item, "Item");
 			}
 		}
 	}
