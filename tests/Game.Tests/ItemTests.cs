@@ -74,7 +74,10 @@ public class ItemTests
 
 		long gem = User.Gem;
 		ConsumeItemProduceWindow temple = OpenWindow<ConsumeItemProduceWindow>(UIWindow.TEMPLE, 22);
-		temple.ClickProduceConsumeItem(10080001, ErrorCode.SUCCESS, 100);
+		// the temple lists its one potion; a tap on its row makes one
+		TestGame.RunUntil(() => temple.GetComponentsInChildren<ProduceConsumeItemListItem>().Length == 1, 5, "the temple's potion row");
+		ProduceConsumeItemListItem potionRow = temple.GetComponentsInChildren<ProduceConsumeItemListItem>()[0];
+		potionRow.SendMessage("OnClick");
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the potion in the temple's queue");
 		long potionSlot = new System.Collections.Generic.List<long>(structures.dictStructureMakedList.Keys)[0];
 		temple.ClickMakeBoostBtn(potionSlot);
@@ -83,7 +86,7 @@ public class ItemTests
 		Assert.NotNull(TestGame.Find<ItemGetPopupWindow>());
 
 		// the next one finishes by itself: the server's push brings it
-		temple.ClickProduceConsumeItem(10080001, ErrorCode.SUCCESS, 100);
+		potionRow.SendMessage("OnClick");
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "a second potion in the queue");
 		lock (TestGame.Server.Players.SyncRoot)
 			Player.Maked[0].End = DateTime.Now;
