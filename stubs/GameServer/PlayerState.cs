@@ -238,6 +238,9 @@ namespace GameServer
 		public List<int> HeroAlbum = new List<int>();		// hero ids in the pictorial book (Server.Heroes.cs)
 		public List<int> ItemAlbum = new List<int>();		// item ids in the pictorial book (Server.Heroes.cs)
 		public List<FriendState> Friends = new List<FriendState>();	// the friend list (CFriendManager)
+		public QuestFightState QuestFight = new QuestFightState();	// the quest fight being started or fought (Server.Battle.cs)
+		public int SavedFormation = 1;		// the match window's formation and item picks (Server.Battle.cs)
+		public long[] SavedItemSlots = new long[2];
 
 		public int CommuterShopID;			// 0: no commuter pass
 		public byte CommuterTotalDay;
@@ -424,6 +427,11 @@ namespace GameServer
 			p.Encode4(PVPMatchDefenses.Count);	// pvp match defense history
 			foreach (PVPHistoryState h in PVPMatchDefenses)
 				h.Encode(p);
+			// the territory's entry shows the defences not yet seen and marks them seen (OfflineDefenceCtrl)
+			foreach (PVPSiegeHistoryState h in PVPSiegeDefenses)
+				h.DefenderChecked = true;
+			foreach (PVPHistoryState h in PVPMatchDefenses)
+				h.DefenderChecked = true;
 
 			p.Encode1((byte)Trainings.Count);	// training
 			foreach (TrainingState t in Trainings)

@@ -61,6 +61,20 @@ namespace GameServer
 	}
 
 	/// <summary>
+	/// A player's quest or hero quest fight: started (the start reply sent), then fought once the
+	/// client has loaded it, until the enemy hero is down, the clock runs out or the player gives up.
+	/// </summary>
+	public class QuestFightState
+	{
+		public long StartedQuest;			// the quest of the battle being started (0: none)
+		public int StartedHeroQuest;		// the hero quest of the battle being started (0: none)
+		public bool Fighting;				// a quest stage's fight is on
+		public ItemState[] Items = new ItemState[2];	// the items taken into it
+		public int EnemyHP;
+		public System.Threading.Timer Clock;
+	}
+
+	/// <summary>
 	/// One PvP match record (CBattlePVPMatchHistoryInfo.DecodeFrom).
 	/// </summary>
 	public class PVPHistoryState
@@ -128,6 +142,9 @@ namespace GameServer
 			Handlers[CI.CI_StartSearchBattle] = OnStartSearchBattle;
 			Handlers[CI.CI_BattleUseSkill] = OnBattleUseSkill;
 			Handlers[CI.CI_BattleUseItem] = OnBattleUseItem;
+			Handlers[CI.CI_BattleRenewal] = OnBattleRenewal;
+			Handlers[CI.CI_BattleSavedFormationIDRequest] = OnBattleSavedFormationID;
+			Handlers[CI.CI_BattleSavedItemSlotRequest] = OnBattleSavedItemSlot;
 			Handlers[CI.CI_GetRanking] = delegate(ClientSession s, InPacket p) { OnGetRanking(s, p, IC.IC_GetRankingResult); };
 			Handlers[CI.CI_GetControlRanking] = delegate(ClientSession s, InPacket p) { OnGetRanking(s, p, IC.IC_GetControlRankingResult); };
 			RequestHandler shop;
@@ -158,6 +175,74 @@ namespace GameServer
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode4(1);
 			EncodeQuest(reply, player);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u64 quest srl: the player gives the quest up for a new one at 500 gold a lord level
+		/// (QuestInfoSubWindow) → u32 error, u64 the gold left, BattleInfo: the quest from its first stage.
+		/// </summary>
+		void OnBattleRenewal(ClientSession session, InPacket packet)
+		{
+			long questSrl = (long)packet.Decode8();
+			PlayerState player = session.Player;
+			if (player == null || questSrl != QuestSrl)
+			{
+				SendError(session, IC.IC_BattleRenewalResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			long cost = player.Level * 500;
+			if (player.Gold < cost)
+			{
+				SendError(session, IC.IC_BattleRenewalResult, ErrorCode.NOT_ENOUGH_GOLD);
+				return;
+			}
+			player.Gold -= cost;
+			OutPacket reply = Packets.Reply(IC.IC_BattleRenewalResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode8(player.Gold);
+			EncodeQuest(reply, player);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u32 formation: the match window's formation is kept → u32 error, u32 formation.
+		/// </summary>
+		void OnBattleSavedFormationID(ClientSession session, InPacket packet)
+		{
+			int formation = (int)packet.Decode4();
+			PlayerState player = session.Player;
+			if (player == null)
+			{
+				SendError(session, IC.IC_BattleSavedFormationIDResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			player.SavedFormation = formation;
+			OutPacket reply = Packets.Reply(IC.IC_BattleSavedFormationIDResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(formation);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u8 slot, u64 item srl (0: empty): the match window's item pick is kept → u32 error, u8
+		/// slot, u64 srl. An item the player does not hold is refused.
+		/// </summary>
+		void OnBattleSavedItemSlot(ClientSession session, InPacket packet)
+		{
+			byte slot = packet.Decode1();
+			long srl = (long)packet.Decode8();
+			PlayerState player = session.Player;
+			if (player == null || slot >= player.SavedItemSlots.Length || (srl != 0 && !player.Items.Exists(delegate(ItemState i) { return i.Srl == srl; })))
+			{
+				SendError(session, IC.IC_BattleSavedItemSlotResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			player.SavedItemSlots[slot] = srl;
+			OutPacket reply = Packets.Reply(IC.IC_BattleSavedItemSlotResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode1(slot);
+			reply.Encode8(srl);
 			session.Send(reply);
 		}
 
@@ -232,10 +317,9 @@ namespace GameServer
 		//------------------------------
 
 		const long RoomSrl = 8001;
-		long _startedQuest;		// the quest of the battle being started (0: none)
-		bool _questFighting;	// a quest stage's fight is on
-		ItemState[] _questItems = new ItemState[2];	// the items taken into it
-		int _startedHeroQuest;	// the hero quest of the battle being started (0: none)
+		// a quest stage's clock (BattleUI: 150 s for all but a siege) and what a skill takes off the enemy hero
+		const int QuestFightSeconds = 150;
+		const int SkillDamage = 30;
 
 		/// <summary>
 		/// u64 quest srl, u32 formation, 12 u16 positions, 2 u64 item srls → u32 error, CCombatRoom:
@@ -248,20 +332,19 @@ namespace GameServer
 			for (int i = 0; i < 12; i++)
 				packet.Decode2();
 			PlayerState player = session.Player;
-			for (int i = 0; i < _questItems.Length; i++)
-			{
-				long itemSrl = (long)packet.Decode8();
-				_questItems[i] = null;
-				if (player != null && itemSrl != 0)
-					_questItems[i] = player.Items.Find(delegate(ItemState item) { return item.Srl == itemSrl; });
-			}
 			OutPacket reply = Packets.Reply(IC.IC_StartBattleResult);
 			if (player == null || questSrl != QuestSrl || player.EntryTicketCount <= 0)
 			{
 				SendError(session, IC.IC_StartBattleResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
-			_startedQuest = questSrl;
+			ItemState[] items = player.QuestFight.Items;
+			for (int i = 0; i < items.Length; i++)
+			{
+				long itemSrl = (long)packet.Decode8();
+				items[i] = itemSrl == 0 ? null : player.Items.Find(delegate(ItemState item) { return item.Srl == itemSrl; });
+			}
+			player.QuestFight.StartedQuest = questSrl;
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode8(RoomSrl);
 			reply.Encode8(questSrl);
@@ -274,7 +357,7 @@ namespace GameServer
 			HeroState enemy = EnemyHero();
 			reply.Encode4(1);
 			EncodeCombatUnit(reply, 0, enemy.Srl, 101, enemy.ID, 0, 1, enemy.SkillID, 100, 200);
-			foreach (ItemState item in _questItems)
+			foreach (ItemState item in items)
 			{
 				reply.Encode1((byte)(item == null ? 0 : 1));	// the items taken along
 				if (item != null)
@@ -383,33 +466,63 @@ namespace GameServer
 
 		/// <summary>
 		/// u32 attacker csn: the client has loaded the battle. IC_DoCombatPlaying (room srl) starts it
-		/// and the fight opens; it goes on until the player hands it to the auto battle.
+		/// and the fight opens; it goes on until the enemy hero is down (by skills or the auto
+		/// battle), the clock runs out or the player gives up.
 		/// </summary>
 		void OnResourceLoadComplete(ClientSession session, InPacket packet)
 		{
 			PlayerState player = session.Player;
 			if (player != null && FightPvP(session, player))
 				return;
-			if (player != null && _startedHeroQuest != 0)
+			if (player != null && player.QuestFight.StartedHeroQuest != 0)
 			{
 				FightHeroQuest(session, player);
 				return;
 			}
-			if (player == null || _startedQuest == 0)
+			if (player == null)
 				return;
-			_startedQuest = 0;
-			_questFighting = true;
-			OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
-			playing.Encode8(RoomSrl);
-			session.Send(playing);
-			SendQuestFightOpening(session);
+			QuestFightState fight = player.QuestFight;
+			lock (fight)
+			{
+				if (fight.StartedQuest == 0)
+					return;
+				fight.StartedQuest = 0;
+				fight.Fighting = true;
+				fight.EnemyHP = 40;
+				OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
+				playing.Encode8(RoomSrl);
+				session.Send(playing);
+				SendQuestFightOpening(session);
+				// the clock out: the enemy still stands, the fight is lost
+				fight.Clock = new System.Threading.Timer(delegate(object o)
+				{
+					if (EndQuestFight(player))
+						session.Send(QuestEnd(1, 0));	// CES_LOSE, no stars
+				}, null, QuestFightSeconds * 1000, System.Threading.Timeout.Infinite);
+			}
+		}
+
+		// the quest stage's fight is over (false: it was not on)
+		static bool EndQuestFight(PlayerState player)
+		{
+			QuestFightState fight = player.QuestFight;
+			lock (fight)
+			{
+				if (!fight.Fighting)
+					return false;
+				fight.Fighting = false;
+				if (fight.Clock != null)
+					fight.Clock.Dispose();
+				fight.Clock = null;
+				return true;
+			}
 		}
 
 		/// <summary>
 		/// u32 unit srl, float x, z, u8 auto, u32 csn: a hero of the player's deck uses its skill in a
 		/// quest stage's fight. IC_BattleUseSkill (the player's side, the unit, success, the skill's
 		/// cool time in ms, the skill id, the spot, a unit skill) and the skill strikes the enemy
-		/// hero (HP → 10).
+		/// hero (30 of its HP); struck down, the fight is won.
 		/// </summary>
 		void OnBattleUseSkill(ClientSession session, InPacket packet)
 		{
@@ -418,9 +531,12 @@ namespace GameServer
 			float z = packet.DecodeFloat();
 			PlayerState player = session.Player;
 			List<HeroState> deck = player == null ? new List<HeroState>() : DeckHeroes(player);
-			if (!_questFighting || unit < 1 || unit > deck.Count)
+			if (player == null || !player.QuestFight.Fighting || unit < 1 || unit > deck.Count)
 				return;
 			int skill = deck[unit - 1].SkillID;
+			int hp;
+			lock (player.QuestFight)
+				hp = player.QuestFight.EnemyHP = Math.Max(0, player.QuestFight.EnemyHP - SkillDamage);
 			OutPacket use = Packets.Reply(IC.IC_BattleUseSkill);
 			use.Encode1((byte)0);					// the player's side
 			use.Encode2((short)unit);
@@ -440,18 +556,24 @@ namespace GameServer
 			damage.Encode2((short)101);
 			damage.Encode4(skill);					// by the skill
 			damage.Encode1((byte)0);				// attack type
-			damage.Encode4(10);						// hp left
+			damage.Encode4(hp);						// hp left
 			damage.Encode1((byte)1);				// damage motion
 			damage.Encode2((short)100);
 			damage.Encode2((short)200);
 			damage.Encode2((short)unit);			// the attacker
 			session.Send(damage);
+			if (hp == 0 && EndQuestFight(player))
+			{
+				SendDeaths(session, 1, 101, 100);	// the enemy hero
+				SendQuestWin(session, player);
+			}
 		}
 
 		/// <summary>
 		/// u8 slot, float x, z, u32 csn: the item taken along in that slot is used in a quest stage's
-		/// fight: one of it is spent and the unit it summons comes onto the field at the spot
-		/// (IC_BattleSpawnUnit, CCombatUnit: the player's side, unit srl 51 + slot).
+		/// fight: one of it is spent; a summoning item (consume_item ITEM_TYPE 82) brings its unit
+		/// onto the field at the spot (IC_BattleSpawnUnit, CCombatUnit: the player's side, unit srl
+		/// 51 + slot), any other casts its skill there (IC_BattleUseSkill: an item's skill, the slot).
 		/// </summary>
 		void OnBattleUseItem(ClientSession session, InPacket packet)
 		{
@@ -459,22 +581,36 @@ namespace GameServer
 			float x = packet.DecodeFloat();
 			float z = packet.DecodeFloat();
 			PlayerState player = session.Player;
-			if (player == null || !_questFighting || slot >= _questItems.Length || _questItems[slot] == null)
+			ItemState[] items = player == null ? null : player.QuestFight.Items;
+			if (items == null || !player.QuestFight.Fighting || slot >= items.Length || items[slot] == null)
 				return;
-			ItemState item = _questItems[slot];
-			_questItems[slot] = null;
+			ItemState item = items[slot];
+			items[slot] = null;
 			if (--item.Count <= 0)
 				player.Items.Remove(item);
-			OutPacket spawn = Packets.Reply(IC.IC_BattleSpawnUnit);
-			EncodeCombatUnit(spawn, player.CSN, item.Srl, (short)(51 + slot), item.ID, 0, 0, 0, (short)(x * 10), (short)(z * 10), 0);
-			session.Send(spawn);
+			if (_consumeItem.Int(item.ID, "ITEM_TYPE") == 82)
+			{
+				OutPacket spawn = Packets.Reply(IC.IC_BattleSpawnUnit);
+				EncodeCombatUnit(spawn, player.CSN, item.Srl, (short)(51 + slot), item.ID, 0, 0, 0, (short)(x * 10), (short)(z * 10), 0);
+				session.Send(spawn);
+				return;
+			}
+			OutPacket use = Packets.Reply(IC.IC_BattleUseSkill);
+			use.Encode1((byte)0);					// the player's side
+			use.Encode2((short)0);
+			use.Encode4((int)ErrorCode.SUCCESS);
+			use.Encode4(0);							// no cool time
+			use.Encode4(_consumeItem.Int(item.ID, "SKILL"));
+			use.Encode2((short)(x * 10));
+			use.Encode2((short)(z * 10));
+			use.Encode1((byte)1);					// an item's skill
+			use.Encode1((byte)slot);
+			session.Send(use);
 		}
 
 		/// <summary>
 		/// u8 on: IC_BattleAutoResult (the player's side, on). Switched on in a quest stage's fight,
-		/// the auto battle finishes it: the enemy hero is struck down and IC_BattleEnd reports the
-		/// win: one stage of the quest done, a battle key spent, the stage's gold reward and a battle
-		/// history record.
+		/// the auto battle finishes it: the enemy hero is struck down and the fight is won.
 		/// </summary>
 		void OnBattleAutoRequest(ClientSession session, InPacket packet)
 		{
@@ -486,13 +622,20 @@ namespace GameServer
 			auto.Encode1((byte)0);					// the player's side
 			auto.Encode1(on);
 			session.Send(auto);
-			if (on != 1 || !_questFighting)
+			if (on != 1 || !EndQuestFight(player))
 				return;
-			_questFighting = false;
-
 			SendStrike(session, 0);
 			SendDeaths(session, 1, 101, 100);		// the enemy hero
+			SendQuestWin(session, player);
+		}
 
+		/// <summary>
+		/// The quest stage's fight is won: IC_BattleEnd reports the win: one stage of the quest done,
+		/// the stage's gold reward and a battle history record; the battle key it spent follows
+		/// (IC_UpdateEntryKeyCount).
+		/// </summary>
+		static void SendQuestWin(ClientSession session, PlayerState player)
+		{
 			player.EntryTicketCount--;
 			long reward = 100;
 			player.Gold += reward;
@@ -513,6 +656,17 @@ namespace GameServer
 			end.Encode8(player.Gold);
 			end.Encode8(player.ManaStone);
 			session.Send(end);
+			SendKeyCount(session, player);
+		}
+
+		// IC_UpdateEntryKeyCount: u32 keys held, u64 timer, date
+		static void SendKeyCount(ClientSession session, PlayerState player)
+		{
+			OutPacket keys = Packets.Reply(IC.IC_UpdateEntryKeyCount);
+			keys.Encode4(player.EntryTicketCount);
+			keys.Encode8((long)0);
+			Packets.EncodeDateTime(keys, DateTime.Now);
+			session.Send(keys);
 		}
 
 		// IC_BattleEnd's head: u32 error, u8 COMBAT_END_STATE, u8 stars, the key timer's date, nothing
@@ -539,9 +693,8 @@ namespace GameServer
 		/// </summary>
 		void OnBattleGiveUp(ClientSession session, InPacket packet)
 		{
-			if (session.Player == null || !_questFighting)
+			if (session.Player == null || !EndQuestFight(session.Player))
 				return;
-			_questFighting = false;
 			session.Send(QuestEnd(1, 0));			// CES_LOSE, no stars
 		}
 
@@ -565,7 +718,7 @@ namespace GameServer
 				SendError(session, IC.IC_StartSearchBattleResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
-			_startedHeroQuest = quest;
+			player.QuestFight.StartedHeroQuest = quest;
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode4(player.EntryTicketCount);
 			reply.Encode8((long)0);
@@ -596,8 +749,8 @@ namespace GameServer
 		/// </summary>
 		void FightHeroQuest(ClientSession session, PlayerState player)
 		{
-			int quest = _startedHeroQuest;
-			_startedHeroQuest = 0;
+			int quest = player.QuestFight.StartedHeroQuest;
+			player.QuestFight.StartedHeroQuest = 0;
 			OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
 			playing.Encode8(RoomSrl);
 			session.Send(playing);
@@ -664,14 +817,14 @@ namespace GameServer
 		/// <summary>
 		/// → u32 error, u64 food paid (20 a lord level), the target (UserInfo.DecodeFromForPVP, its
 		/// deck, heroes and items, u16 castle level, u32 battle map), u16 target rank, u16 own rank,
-		/// u16 rank points for a win and a loss. The target is the other player with heroes of the
-		/// most fame, kept for the match's start.
+		/// u16 rank points for a win and a loss. The target is another player with heroes, picked at
+		/// random (another than the one shown before, where there is another), kept for the match's start.
 		/// </summary>
 		void OnGetRandomPVPMatchTarget(ClientSession session, InPacket packet)
 		{
 			PlayerState player = session.Player;
 			OutPacket reply = Packets.Reply(IC.IC_GetRandomPVPMatchTargetResult);
-			PlayerState target = player == null ? null : MostFamousOther(player, delegate(PlayerState p) { return p.Heroes.Count > 0; });
+			PlayerState target = player == null ? null : RandomOther(session, player, delegate(PlayerState p) { return p.Heroes.Count > 0; });
 			long cost = player == null ? 0 : player.Level * 20;
 			if (target == null || player.Food < cost)
 			{
@@ -990,25 +1143,65 @@ namespace GameServer
 		//------------------------------
 
 		/// <summary>
-		/// u32 battle type, u32 ranking type → u32 error, both back, u32 count, CPVPRanking rows:
-		/// every player, by fame for the grade list, by rank point otherwise.
+		/// u32 battle type (0 all, 1 match, 2 siege), u32 ranking type (0 fame, 1 this week, 2 all
+		/// time) → u32 error, both back, u32 count, CPVPRanking rows. Each list is its own: the
+		/// normal lists count the player's matches and sieges of the battle type, the live lists
+		/// (replyType IC_GetControlRankingResult) its live matches. The fame list holds every player
+		/// by fame (live: rank points); the others the players with battles in them, by the points
+		/// those battles moved. Each row counts the battles of the list won and lost.
 		/// </summary>
 		void OnGetRanking(ClientSession session, InPacket packet, IC replyType)
 		{
 			int battleType = (int)packet.Decode4();
 			int rankingType = (int)packet.Decode4();
 			OutPacket reply = Packets.Reply(replyType);
-			if (battleType < 0 || battleType > 2 || rankingType < 0 || rankingType > 2)
+			bool control = replyType == IC.IC_GetControlRankingResult;
+			if (battleType < 0 || battleType > 2 || rankingType < 0 || rankingType > 2 || (control && battleType != 0))
 			{
 				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
 				session.Send(reply);
 				return;
 			}
-			List<PlayerState> players = Players.All();
+			DateTime since = rankingType == 1 ? DateTime.Now.AddDays(-7) : DateTime.MinValue;
+			List<PlayerState> players = new List<PlayerState>();
+			Dictionary<PlayerState, int[]> rows = new Dictionary<PlayerState, int[]>();
+			foreach (PlayerState p in Players.All())
+			{
+				int[] tally = new int[3];		// wins, losses, score
+				List<PVPHistoryState> matches = new List<PVPHistoryState>();
+				List<PVPSiegeHistoryState> sieges = new List<PVPSiegeHistoryState>();
+				if (control)
+					matches.AddRange(p.PVPControlMatches);
+				if (!control && battleType != BattleTypeSiege)
+				{
+					matches.AddRange(p.PVPMatchAttacks);
+					matches.AddRange(p.PVPMatchDefenses);
+				}
+				if (!control && battleType != BattleTypeMatch)
+				{
+					sieges.AddRange(p.PVPSiegeAttacks);
+					sieges.AddRange(p.PVPSiegeDefenses);
+				}
+				foreach (PVPHistoryState h in matches)
+				{
+					if (h.ClearTime >= since)
+						tally[(h.AttackerCSN == p.CSN) == h.AttackerWin ? 0 : 1]++;
+				}
+				foreach (PVPSiegeHistoryState h in sieges)
+				{
+					if (h.ClearTime >= since)
+						tally[(h.AttackerCSN == p.CSN) == h.AttackerWin ? 0 : 1]++;
+				}
+				tally[2] = (tally[0] - tally[1]) * PvPWinFame;
+				if (rankingType != 0 && tally[0] + tally[1] == 0)
+					continue;
+				players.Add(p);
+				rows[p] = tally;
+			}
 			players.Sort(delegate(PlayerState a, PlayerState b)
 			{
-				long va = rankingType == 0 ? a.Fame : a.RankPoint;
-				long vb = rankingType == 0 ? b.Fame : b.RankPoint;
+				long va = rankingType != 0 ? rows[a][2] : control ? a.RankPoint : a.Fame;
+				long vb = rankingType != 0 ? rows[b][2] : control ? b.RankPoint : b.Fame;
 				if (va != vb)
 					return vb.CompareTo(va);
 				return a.CSN.CompareTo(b.CSN);
@@ -1020,15 +1213,16 @@ namespace GameServer
 			for (int i = 0; i < players.Count; i++)
 			{
 				PlayerState p = players[i];
+				int[] tally = rows[p];
 				reply.Encode2((short)(i + 1));
 				reply.Encode4(p.CSN);
 				reply.EncodeStr(p.Name);
 				reply.Encode2(p.Level);
-				reply.Encode8(p.Fame);
+				reply.Encode8(rankingType != 0 ? tally[2] : control ? p.RankPoint : p.Fame);
 				reply.Encode8(p.Fame);
 				reply.Encode8(p.RankPoint);
-				reply.Encode4(0);
-				reply.Encode4(0);
+				reply.Encode4(tally[0]);
+				reply.Encode4(tally[1]);
 				reply.Encode4(battleType);
 			}
 			session.Send(reply);
@@ -1093,12 +1287,7 @@ namespace GameServer
 			reply.Encode1((byte)0);			// refill coupon
 			reply.Encode4(player.VIPLevel);
 			session.Send(reply);
-
-			OutPacket keys = Packets.Reply(IC.IC_UpdateEntryKeyCount);
-			keys.Encode4(player.EntryTicketCount);
-			keys.Encode8((long)0);
-			Packets.EncodeDateTime(keys, now);
-			session.Send(keys);
+			SendKeyCount(session, player);
 		}
 	}
 }

@@ -25,6 +25,8 @@ namespace GameServer
 		public bool Watched;				// an attack the defender watches (a PvP match)
 		public bool Moving;					// the player is on the way to the battle server
 		public int Formation = 1;			// the player's formation in the lobby
+		public long[] AttackerDeck;			// the decks picked in the lobby (null: the current deck)
+		public long[] DefenderDeck;
 		public bool Ready;
 		public bool Started;				// the room is sent; the fight starts once it is loaded
 		public bool Ended;
@@ -54,6 +56,9 @@ namespace GameServer
 		{
 			Handlers[CI.CI_ControlLobbyFormationNumberUpdate] = OnControlLobbyFormationNumber;
 			Handlers[CI.CI_ControlLobbyReadyToStart] = OnControlLobbyReady;
+			Handlers[CI.CI_ControlLobbyDeckUpdate] = OnControlLobbyDeckUpdate;
+			Handlers[CI.CI_ControlLobbyGiveUp] = OnControlLobbyGiveUp;
+			Handlers[CI.CI_ControlLobbyRescreening] = OnControlLobbyRescreening;
 			Handlers[CI.CI_BattleDefendingPlayerResourceLoading] = OnDefendingPlayerResourceLoading;
 			// a player moving to the battle server logs in there; other logins and loaded battles go
 			// to their own handlers
@@ -73,6 +78,20 @@ namespace GameServer
 					LiveMatchState m = LiveMatches[i];
 					if (!m.Ended && (m.Attacker == player || m.Defender == player))
 						return m;
+				}
+			}
+			return null;
+		}
+
+		// the opponent of player's last live match (null: none)
+		PlayerState LastOpponent(PlayerState player)
+		{
+			lock (LiveMatches)
+			{
+				for (int i = LiveMatches.Count - 1; i >= 0; i--)
+				{
+					if (LiveMatches[i].Attacker == player || LiveMatches[i].Defender == player)
+						return LiveMatches[i].Other(player);
 				}
 			}
 			return null;
@@ -112,6 +131,91 @@ namespace GameServer
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode4(session.Player.CSN);
 			reply.Encode4(formation);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u64 lobby srl, u8 deck, 10 u64 hero srls: the deck the player fights the match with →
+		/// IC_LobbyDeckUpdateResult: u32 error, u32 csn, u8 deck, the 10 srls (heroes the player does
+		/// not hold are dropped).
+		/// </summary>
+		void OnControlLobbyDeckUpdate(ClientSession session, InPacket packet)
+		{
+			packet.Decode8();
+			byte index = packet.Decode1();
+			PlayerState player = session.Player;
+			long[] deck = new long[10];
+			int n = 0;
+			for (int i = 0; i < deck.Length; i++)
+			{
+				long srl = (long)packet.Decode8();
+				if (srl != 0 && player != null && player.Heroes.Exists(delegate(HeroState h) { return h.Srl == srl; }))
+					deck[n++] = srl;
+			}
+			LiveMatchState match = player == null ? null : LiveMatchOf(player);
+			if (match == null || match.Started || n == 0)
+			{
+				SendError(session, IC.IC_LobbyDeckUpdateResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			if (player == match.Attacker)
+				match.AttackerDeck = deck;
+			else
+				match.DefenderDeck = deck;
+			OutPacket reply = Packets.Reply(IC.IC_LobbyDeckUpdateResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(player.CSN);
+			reply.Encode1(index);
+			for (int i = 0; i < deck.Length; i++)
+				reply.Encode8(deck[i]);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u64 lobby srl: the player leaves the live match before its fight → IC_LobbyGiveUpResult:
+		/// u32 the csn of who gave up. The match ends with nothing won or lost.
+		/// </summary>
+		void OnControlLobbyGiveUp(ClientSession session, InPacket packet)
+		{
+			packet.Decode8();
+			PlayerState player = session.Player;
+			if (player == null)
+				return;
+			LiveMatchState match = LiveMatchOf(player);
+			if (match != null && !match.Started)
+				match.Ended = true;
+			lock (PVPLobby)
+				PVPLobby.Remove(player);
+			lock (_pvpTargets)
+				_pvpTargets.Remove(session);
+			OutPacket reply = Packets.Reply(IC.IC_LobbyGiveUpResult);
+			reply.Encode4(player.CSN);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u64 lobby srl: the player searches again → IC_LobbyRescreeningResult: u64 food, u32 csn.
+		/// The client adds back what it holds above that food, so the food it holds goes out: the
+		/// search costs nothing more. The match ends; the opponent waits in the lobby again and the
+		/// player's next lobby picks among the others there (Server.PvP.cs).
+		/// </summary>
+		void OnControlLobbyRescreening(ClientSession session, InPacket packet)
+		{
+			packet.Decode8();
+			PlayerState player = session.Player;
+			LiveMatchState match = player == null ? null : LiveMatchOf(player);
+			if (match == null || match.Started)
+				return;
+			match.Ended = true;
+			PlayerState opponent = match.Other(player);
+			lock (PVPLobby)
+			{
+				if (!PVPLobby.Contains(opponent))
+					PVPLobby.Add(opponent);
+			}
+			OutPacket reply = Packets.Reply(IC.IC_LobbyRescreeningResult);
+			reply.Encode8(player.Food);
+			reply.Encode4(player.CSN);
 			session.Send(reply);
 		}
 
@@ -158,11 +262,12 @@ namespace GameServer
 			session.Send(start);
 		}
 
-		// CCombatRoom: the attacker's deck on side 0 (units 1..), the defender's on side 1 (101..)
+		// CCombatRoom: the attacker's deck on side 0 (units 1..), the defender's on side 1 (101..):
+		// the decks picked in the lobby, else the current ones
 		static void EncodeLiveRoom(OutPacket p, LiveMatchState match)
 		{
-			List<HeroState> attackers = DeckHeroes(match.Attacker);
-			List<HeroState> defenders = DeckHeroes(match.Defender);
+			List<HeroState> attackers = DeckHeroes(match.Attacker, match.AttackerDeck);
+			List<HeroState> defenders = DeckHeroes(match.Defender, match.DefenderDeck);
 			p.Encode8(LiveRoomSrl);
 			p.Encode8((long)match.Defender.CSN);
 			p.Encode4(0);							// stage index
@@ -374,7 +479,7 @@ namespace GameServer
 		/// </summary>
 		void SendWatchedMatchEnd(ClientSession session, LiveMatchState match)
 		{
-			match.History.DefenderChecked = false;
+			match.History.DefenderChecked = true;		// the defender watched it
 			match.Attacker.PVPMatchAttacks.Add(match.History);
 			match.Defender.PVPMatchDefenses.Add(match.History);
 			match.Attacker.Fame += PvPWinFame;

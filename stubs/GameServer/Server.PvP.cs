@@ -109,7 +109,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The lobby scene is up: → u32 error. A player already waiting is matched with this one:
+		/// The lobby scene is up: → u32 error. A player waiting is matched with this one (one at
+		/// random, another than the last opponent where there is another):
 		/// IC_StartLoadPVPControlLobby (u32 battle map, u8 friend match, u8 zero rank); the live match
 		/// of the two starts, this player attacking (Server.Live.cs). Otherwise this player waits.
 		/// </summary>
@@ -121,14 +122,10 @@ namespace GameServer
 			session.Send(reply);
 			if (player == null)
 				return;
-			PlayerState opponent = null;
+			PlayerState opponent;
 			lock (PVPLobby)
 			{
-				foreach (PlayerState p in PVPLobby)
-				{
-					if (p != player && opponent == null)
-						opponent = p;
-				}
+				opponent = PickOther(player, PVPLobby, LastOpponent(player));
 				if (opponent == null)
 				{
 					if (!PVPLobby.Contains(player))
@@ -222,20 +219,27 @@ namespace GameServer
 		public readonly Dictionary<uint, bool> FriendMatchAnswers = new Dictionary<uint, bool>();
 
 		/// <summary>
-		/// IC_BattleWithFriendPVPMatchToFriend: the player from invites the players online to a
+		/// IC_BattleWithFriendPVPMatchToFriend: the player from invites its friends online to a
 		/// live match. u32 the inviter's csn.
 		/// </summary>
 		public void PushFriendMatchInvitation(PlayerState from)
 		{
 			OutPacket push = Packets.Reply(IC.IC_BattleWithFriendPVPMatchToFriend);
 			push.Encode4(from.CSN);
-			SendToPlayers(push);
+			List<ClientSession> sessions;
+			lock (_sessions)
+				sessions = new List<ClientSession>(_sessions);
+			foreach (ClientSession s in sessions)
+			{
+				if (s.Player != null && !s.Closed && from.Friends.Exists(f => f.CSN == s.Player.CSN))
+					s.Send(push);
+			}
 		}
 
 		/// <summary>
 		/// u32 inviter csn, u8 accepted: the answer is kept and passed to the inviter if online
 		/// (IC_BattleWithFriendPVPMatchToFriendResponse: u32 the answering player's csn, u8 accepted).
-		/// An accepted invitation starts the friend's match (Server.Live.cs).
+		/// An accepted invitation of a friend starts the friend's match (Server.Live.cs).
 		/// </summary>
 		void OnFriendMatchInvitationResponse(ClientSession session, InPacket packet)
 		{
@@ -259,21 +263,21 @@ namespace GameServer
 				}
 			}
 			PlayerState from = Players.FindByCSN(inviter);
-			if (accepted && from != null)
+			if (accepted && from != null && from.Friends.Exists(f => f.CSN == session.Player.CSN))
 				StartFriendMatch(session, from);
 		}
 
 		/// <summary>
 		/// → u32 error, u64 gold paid (20 a lord level), the target's territory
 		/// (PVPUserData.DecodeFromForPVPSiege: UserInfo.DecodeFromForPVP, structures, runes, food,
-		/// gold, mana stone, u16 castle level, trap charges). The target is the other player with
-		/// buildings and the most fame.
+		/// gold, mana stone, u16 castle level, trap charges). The target is another player with
+		/// buildings, picked at random (another than the one shown before, where there is another).
 		/// </summary>
 		void OnGetRandomPVPSiegeTarget(ClientSession session, InPacket packet)
 		{
 			PlayerState player = session.Player;
 			OutPacket reply = Packets.Reply(IC.IC_GetRandomPVPSiegeTargetResult);
-			PlayerState target = player == null ? null : MostFamousOther(player, delegate(PlayerState p) { return p.Structures.Count > 0; });
+			PlayerState target = player == null ? null : RandomOther(session, player, delegate(PlayerState p) { return p.Structures.Count > 0; });
 			long cost = player == null ? 0 : player.Level * 20;
 			if (target == null || player.Gold < cost)
 			{
@@ -406,23 +410,41 @@ namespace GameServer
 			KeepPvPFight(session, target, siege);
 		}
 
-		// the other player that has what a random target needs, of the most fame (then the highest csn)
-		PlayerState MostFamousOther(PlayerState player, Predicate<PlayerState> has)
+		readonly Random _pvpRandom = new Random();
+
+		// a random other player that has what a random target needs: another than the one the
+		// session was shown last, where there is another
+		PlayerState RandomOther(ClientSession session, PlayerState player, Predicate<PlayerState> has)
 		{
-			PlayerState target = null;
-			foreach (PlayerState p in Players.All())
-			{
-				if (p != player && has(p) && (target == null || p.Fame > target.Fame || (p.Fame == target.Fame && p.CSN > target.CSN)))
-					target = p;
-			}
-			return target;
+			PlayerState shown;
+			lock (_pvpTargets)
+				_pvpTargets.TryGetValue(session, out shown);
+			return PickOther(player, Players.All().FindAll(has), shown);
+		}
+
+		// one of candidates but player, at random, not shown where there is another
+		PlayerState PickOther(PlayerState player, List<PlayerState> candidates, PlayerState shown)
+		{
+			List<PlayerState> others = candidates.FindAll(p => p != player);
+			if (others.Count > 1)
+				others.Remove(shown);
+			if (others.Count == 0)
+				return null;
+			lock (_pvpRandom)
+				return others[_pvpRandom.Next(others.Count)];
 		}
 
 		// the heroes of the player's current deck, in deck order
 		static List<HeroState> DeckHeroes(PlayerState player)
 		{
+			return DeckHeroes(player, null);
+		}
+
+		// the heroes of the deck of srls (null: the player's current deck), in deck order
+		static List<HeroState> DeckHeroes(PlayerState player, long[] srls)
+		{
 			List<HeroState> deck = new List<HeroState>();
-			foreach (long srl in player.Decks[player.CurrentDeck])
+			foreach (long srl in srls ?? player.Decks[player.CurrentDeck])
 			{
 				foreach (HeroState h in player.Heroes)
 				{

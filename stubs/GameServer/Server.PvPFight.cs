@@ -56,8 +56,9 @@ namespace GameServer
 
 	public partial class Server
 	{
-		// what a PvP win changes: the fame (and rank points) won and lost, the fight money and a
-		// match's gold won (PVPHistoryState shows the same fame)
+		// what a PvP win changes: the fame won and lost, the fight money and a match's gold won
+		// (PVPHistoryState shows the same fame; rank points move only in a live match, whose end
+		// the client reads them from)
 		public const int PvPWinFame = 10;
 		public const int PvPWinFightMoney = 10;
 		public const long MatchWinGold = 100;
@@ -93,8 +94,8 @@ namespace GameServer
 		/// <summary>
 		/// The client has loaded the PvP fight the session started (false: none): IC_DoCombatPlaying,
 		/// the player's first hero runs at the other side, and the mode's end packet reports the
-		/// attacker's win. The match or siege goes into both players' histories; fame, rank points,
-		/// fight money and resources move with it.
+		/// attacker's win. The match or siege goes into both players' histories; fame, fight money
+		/// and resources move with it.
 		/// </summary>
 		bool FightPvP(ClientSession session, PlayerState player)
 		{
@@ -127,8 +128,6 @@ namespace GameServer
 
 			player.Fame += PvPWinFame;
 			target.Fame = Math.Max(0, target.Fame - PvPWinFame);
-			player.RankPoint += PvPWinFame;
-			target.RankPoint -= PvPWinFame;
 			player.FightMoney += PvPWinFightMoney;
 			if (fight.Siege)
 				EndSiege(session, player, target);

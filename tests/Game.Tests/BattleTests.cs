@@ -50,23 +50,44 @@ public class BattleTests
 		Assert.True(TestGame.Find<BattleHistoryInfoSubWindow>().gameObject.activeSelf);
 	}
 
-	// J44: the fame ranking tab asks the server for the list and shows the players by fame.
+	// J44: the fame ranking tab asks the server for the list and shows the players by fame; the
+	// dual and territory lists are their own, with the battles of each won and lost.
 	[Fact]
 	public void FameRankingListsThePlayersByFame()
 	{
 		TestGame.EnsureServer();
 		PlayerState rival = TestGame.Server.Players.Find("battle-rival") ?? TestGame.Server.Players.Create("battle-rival", "Rival");
 		rival.Fame = 1000000;
-		TestGame.ToFreshTerritory(null);
+		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			server::GameServer.PVPHistoryState won = new server::GameServer.PVPHistoryState();
+			won.Srl = p.NextSrl();
+			won.AttackerCSN = p.CSN;
+			won.DefenderCSN = rival.CSN;
+			won.AttackerWin = true;
+			p.PVPMatchAttacks.Add(won);
+		});
 		CPVPRankingManager rankings = GSingleton<UserManager>.UniqueInstance.RankingManager;
 		rankings.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
+		rankings.RemoveType(Constant.BATTLE_TYPE.BT_MATCH);
+		rankings.RemoveType(Constant.BATTLE_TYPE.BT_SIEGE);
 
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.RANKING);
-		TestGame.Find<RankingWindow>().ClickFameRankingTabBtn();
+		RankingWindow window = TestGame.Find<RankingWindow>();
+		window.ClickFameRankingTabBtn();
 		TestGame.RunUntil(() => !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_GRADE), 20, "the ranking");
 
 		Assert.Equal("Rival", rankings.dictRankingGrade[0][1].szName);
 		Assert.Contains(rankings.dictRankingGrade[0].Values, r => r.szName == "Returning");
+
+		window.ClickTotalRankingDualTabBtn();
+		window.ClickTotalRankingTerritoryTabBtn();
+		TestGame.RunUntil(() => !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_MATCH, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL) && !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_SIEGE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL), 20, "the dual and territory rankings");
+		CPVPRanking mine = rankings.dictRankingTotal[1].Values.Single(r => r.nCSN == (int)me.CSN);
+		Assert.Equal(1, mine.nWinCount);
+		Assert.Equal(0, mine.nLoseCount);
+		Assert.Equal(10, mine.nFame);
+		Assert.DoesNotContain(rankings.dictRankingTotal[2].Values, r => r.nCSN == (int)me.CSN);
 	}
 
 	// J45: the battle-type window shows the keys held; a key bought with gems adds one.
@@ -265,29 +286,41 @@ public class BattleTests
 		return units._controllerData[1].GetController(srl);
 	}
 
-	// The match button of a player with 1000 food, against a rival of the most fame, to the match window.
-	static PlayerState ToMatchWindow(out PlayerState rival)
+	// The match button of a player with 1000 food, with a rival among the others, to the match
+	// window; the target the server picked.
+	static PlayerState ToMatchWindow(out PlayerState target)
 	{
 		TestGame.EnsureServer();
-		rival = TestGame.Server.Players.Find("battle-rival") ?? TestGame.Server.Players.Create("battle-rival", "Rival");
-		rival.Fame = 1000000;
+		if (TestGame.Server.Players.Find("battle-rival") == null)
+			TestGame.Server.Players.Create("battle-rival", "Rival");
 		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p) { p.Food = 1000; });
 		ToBattleTypeChoice().ClickDualBtn();
 		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualWindow>() != null, 60, "the match window");
+		target = TestGame.Server.Players.FindByCSN(GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPUserInfo.CSN);
 		return me;
 	}
 
 	// J37: the match button pays food for a random target and shows it in the match window; the
-	// player retreats to the battle-type window.
+	// search again pays again and shows another of the other players; the player retreats to the
+	// battle-type window.
 	[Fact]
 	public void PvPMatchFindsATargetAndRetreats()
 	{
-		PlayerState rival;
-		PlayerState me = ToMatchWindow(out rival);
+		PlayerState first;
+		PlayerState me = ToMatchWindow(out first);
+		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
 
-		Assert.Equal("Rival", GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPUserInfo.StrGameName);
-		Assert.Equal(rival.Heroes.Count, GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPHeroManager.dictHero.Count);
+		Assert.NotEqual(me, first);
+		Assert.Equal(first.Name, pvp.PVPUserInfo.StrGameName);
+		Assert.Equal(first.Heroes.Count, pvp.PVPHeroManager.dictHero.Count);
 		Assert.Equal(980, me.Food);				// 20 food a lord level
+
+		TestGame.Find<BattleInfoPvPDualWindow>().ClickResearchBtn();
+		TestGame.RunUntil(() => pvp.PVPUserInfo.CSN != first.CSN && TestGame.Find<BattleInfoPvPDualWindow>() != null, 30, "another target");
+		PlayerState second = TestGame.Server.Players.FindByCSN(pvp.PVPUserInfo.CSN);
+		Assert.NotEqual(me, second);
+		Assert.Equal(second.Name, pvp.PVPUserInfo.StrGameName);
+		Assert.Equal(960, me.Food);
 
 		TestGame.Find<BattleInfoPvPDualWindow>().ClickBackBtn();
 		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle-type window");
@@ -295,12 +328,13 @@ public class BattleTests
 
 	// J37: the match against the random target is fought to its end: the server's packets strike
 	// the target's heroes down; the win goes into both players' match histories with its fame,
-	// fight money and gold, and the territory shows the reward.
+	// fight money and gold (no rank points: the end carries none), and the territory shows the reward.
 	[Fact]
 	public void PvPMatchIsFoughtToItsEnd()
 	{
 		PlayerState rival;
 		PlayerState me = ToMatchWindow(out rival);
+		long fame = rival.Fame;
 		TestGame.Find<BattleInfoPvPDualWindow>().ClickBattleStartBtn();
 		UnitController enemy = null;
 		TestGame.RunUntil(() => (enemy = EnemyUnit(101)) != null, 30, "the target's hero on the field");
@@ -313,9 +347,10 @@ public class BattleTests
 		Assert.True(match.AttackerWin);
 		UserManager user = GSingleton<UserManager>.UniqueInstance;
 		Assert.Equal((int)rival.CSN, user.BattlePVPMatchAttackHistoryManager.dictHistory[match.Srl].nDefenderCSN);
-		Assert.Equal(1000000 - 10, rival.Fame);
+		Assert.Equal(System.Math.Max(0, fame - 10), rival.Fame);
 		Assert.Equal(10, me.Fame);
 		Assert.Equal(me.Fame, user.UserInfo.Fame);
+		Assert.Equal(me.RankPoint, user.UserInfo.RankPoint);
 		Assert.Equal(me.FightMoney, user.UserInfo.FightMoney);
 		Assert.Equal(me.Gold, user.UserInfo.Gold);
 	}

@@ -167,19 +167,25 @@ public class PvPTests
 		Assert.Contains(attacker.PVPSiegeDefenses, h => h.AttackerCSN == avenger.CSN && h.AttackerWin);
 	}
 
-	// J40, the live match: a friend's invitation pushed by the server asks the player; Yes sends
-	// the acceptance back, the player moves to the battle server for the friend's match and plays
-	// it to its end.
+	// J40, the live match: a friend's invitation pushed by the server asks the player (and no one
+	// else); Yes sends the acceptance back, the player moves to the battle server for the friend's
+	// match and plays it to its end.
 	[Fact]
 	public void FriendLiveMatchIsAcceptedAndFoughtToItsEnd()
 	{
-		TestGame.ToFreshTerritory(null);
+		TestGame.EnsureServer();
 		PlayerState friend = TestGame.Server.Players.Find("pvp-friend") ?? TestGame.Server.Players.Create("pvp-friend", "Pal");
+		PlayerState me = TestGame.ToFreshTerritory(p => p.Friends.Add(new server::GameServer.FriendState(friend)));
 		lock (TestGame.Server.FriendMatchAnswers)
 			TestGame.Server.FriendMatchAnswers.Remove(friend.CSN);
-		TestGame.Server.PushFriendAnswer(friend, true);
-		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.FriendManager.GetList().Any(f => f.nCSN == (int)friend.CSN), 10, "the friend");
 
+		// the invitation of a player not among the friends does not come
+		TestGame.Server.PushFriendMatchInvitation(friend);
+		EngineHost.RunUntil(() => false, 2);	// time for the push, were it sent
+		Assert.Null(TestGame.Find<MessageYesNoPopupWindow>());
+
+		friend.Friends.RemoveAll(f => f.CSN == me.CSN);
+		friend.Friends.Add(new server::GameServer.FriendState(me));
 		TestGame.Server.PushFriendMatchInvitation(friend);
 		TestGame.RunUntil(() => TestGame.Find<MessageYesNoPopupWindow>() != null, 10, "the invitation");
 		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
