@@ -89,6 +89,7 @@ namespace GameServer
 		public DateTime ClearTime = DateTime.Now;
 		public byte Revenge;
 		public bool DefenderChecked = true;	// false: the defender has not seen it yet (the alarm at entry)
+		public List<OutPacket> Record = new List<OutPacket>();		// the start and the fight as sent (its replay)
 
 		public void Encode(OutPacket p)
 		{
@@ -432,8 +433,9 @@ namespace GameServer
 			SendStrike(session, 40);
 		}
 
-		// the player's first hero strikes the enemy hero, which is left with hp
-		static void SendStrike(ClientSession session, int hp)
+		// the player's first hero strikes the enemy hero, which is left with hp (the strike kept in
+		// record, if any)
+		static void SendStrike(ClientSession session, int hp, List<OutPacket> record = null)
 		{
 			OutPacket attack = Packets.Reply(IC.IC_BattleUnitCombat);
 			attack.Encode1((byte)1);
@@ -447,7 +449,7 @@ namespace GameServer
 			attack.Encode2((short)101);
 			attack.Encode2((short)100);
 			attack.Encode2((short)200);
-			session.Send(attack);
+			SendRecorded(session, attack, record);
 
 			OutPacket damage = Packets.Reply(IC.IC_BattleUnitStateUpdate);
 			damage.Encode1((byte)1);
@@ -461,7 +463,8 @@ namespace GameServer
 			damage.Encode2((short)100);
 			damage.Encode2((short)200);
 			damage.Encode2((short)1);				// the attacker
-			session.Send(damage);
+			session.Send(damage);					// not kept: a replay's blob reads a damage update in
+													// another layout (PacketHandler.OnBattleUnitStateUpdate)
 		}
 
 		/// <summary>
@@ -872,10 +875,9 @@ namespace GameServer
 		/// u64 history srl, u8 kind (1: a siege), u8 side (1: the player's attack) → u32 error, the
 		/// recorded battle as ReplayPacketSaveTransfer.DataLoading reads it: u64 time, u8 siege, u8
 		/// range, u32 record count, u32 target csn, u32 user csn, both names, u32 map, u32 server
-		/// and packet versions, then records of u16 delay (x100), u16 IC type, body: the two sides
-		/// (CCombatRoom), the start of the fight, a move, then the match's end (ReplayPacketPVPMatchEnd);
-		/// a siege's sides are the attacker's heroes and the defender's buildings, its first hero
-		/// strikes the first building before the siege's end (ReplayPacketPVPSiegeEnd).
+		/// and packet versions, then records of u16 delay (x100 ms), u16 IC type, body: the packets
+		/// the fight sent, in order (its start with the two sides, then the fight), and the end in
+		/// the replay's form (ReplayPacketPVPMatchEnd, ReplayPacketPVPSiegeEnd).
 		/// </summary>
 		void OnGetBattleReplay(ClientSession session, InPacket packet)
 		{
@@ -888,18 +890,7 @@ namespace GameServer
 			if (player != null && !siege)
 				match = FindReplayRecord(srl, player.PVPMatchAttacks, player.PVPMatchDefenses);
 			if (player != null && siege)
-			{
-				foreach (PVPSiegeHistoryState h in player.PVPSiegeAttacks)
-				{
-					if (h.Srl == srl)
-						siegeRecord = h;
-				}
-				foreach (PVPSiegeHistoryState h in player.PVPSiegeDefenses)
-				{
-					if (h.Srl == srl)
-						siegeRecord = h;
-				}
-			}
+				siegeRecord = player.PVPSiegeAttacks.Find(h => h.Srl == srl) ?? player.PVPSiegeDefenses.Find(h => h.Srl == srl);
 			OutPacket reply = Packets.Reply(IC.IC_GetBattleReplayResult);
 			if (match == null && siegeRecord == null)
 			{
@@ -909,33 +900,13 @@ namespace GameServer
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			if (siege)
 			{
-				// the defender's territory as it stands (the player's own if the defender is gone)
-				PlayerState defender = Players.FindByCSN(siegeRecord.DefenderCSN) ?? player;
 				reply.Encode8(siegeRecord.ClearTime.Ticks);
 				reply.Encode1((byte)1);					// a siege
 				reply.Encode1((byte)0);
-				reply.Encode4(5);						// records
+				reply.Encode4(siegeRecord.Record.Count + 1);
 				EncodeReplayHead(reply, siegeRecord.DefenderCSN, siegeRecord.AttackerCSN, siegeRecord.AttackerName, siegeRecord.DefenderName, SiegeMap);
-
-				reply.Encode2((short)0);				// the two sides: the attacker's heroes (the player's deck) and the buildings
-				reply.Encode2((ushort)IC.IC_PVPSiegeStartBattleResult);
-				reply.Encode4((int)ErrorCode.SUCCESS);
-				EncodeReplayRoom(reply, player, siegeRecord.AttackerCSN, siegeRecord.DefenderCSN, defender);
-				EncodeReplayOpening(reply, 0, 1);
-				reply.Encode2((short)2);				// the first hero strikes the first building (a siege's
-				reply.Encode2((ushort)IC.IC_BattleUnitCombat);	// combat records mark a unit 1 and a building 0)
-				reply.Encode1((byte)1);
-				reply.Encode1((byte)0);					// UCM_ATTACK
-				reply.Encode1((byte)0);					// attack type
-				reply.Encode1((byte)1);					// the attacker: the first hero
-				reply.Encode2((short)1);
-				reply.Encode2((short)0);
-				reply.Encode2((short)100);
-				reply.Encode1((byte)0);					// the target (7 bytes, as ReplaySceneManager reads it): the first building
-				reply.Encode2((short)0);
-				reply.Encode2((short)0);
-				reply.Encode2((short)200);
-				reply.Encode2((short)0);				// and ends
+				reply = EncodeReplayRecords(reply, siegeRecord.Record);
+				reply.Encode2((short)0);				// and the end
 				reply.Encode2((ushort)IC.IC_PVPSiegeBattleEnd);
 				reply.Encode4(siegeRecord.AttackerWin ? siegeRecord.DefenderCSN : siegeRecord.AttackerCSN);
 				reply.Encode4(siegeRecord.AttackerWin ? 0 : 1);
@@ -956,15 +927,10 @@ namespace GameServer
 			reply.Encode8(match.ClearTime.Ticks);
 			reply.Encode1((byte)0);					// a match, not a siege
 			reply.Encode1((byte)0);
-			reply.Encode4(4);						// records
+			reply.Encode4(match.Record.Count + 1);
 			EncodeReplayHead(reply, match.DefenderCSN, match.AttackerCSN, match.AttackerName, match.DefenderName, 1);
-
-			reply.Encode2((short)0);				// the two sides (the recorded room: the player's deck on both; ally byte 1 is the other side)
-			reply.Encode2((ushort)IC.IC_PVPMatchStartBattleResult);
-			reply.Encode4((int)ErrorCode.SUCCESS);
-			EncodeReplayRoom(reply, player, match.AttackerCSN, match.DefenderCSN, null);
-			EncodeReplayOpening(reply, 0, 1);		// the player's side (ally byte 0, as the replay's GetUserGroup reads it)
-			reply.Encode2((short)0);				// and ends
+			reply = EncodeReplayRecords(reply, match.Record);
+			reply.Encode2((short)0);				// and the end
 			reply.Encode2((ushort)IC.IC_PVPMatchBattleEnd);
 			reply.Encode4(match.AttackerWin ? match.DefenderCSN : match.AttackerCSN);
 			reply.Encode4(match.AttackerWin ? 0 : 1);
@@ -976,9 +942,9 @@ namespace GameServer
 		/// u64 srl of a live match in the history → u32 error, the recorded match as
 		/// ReplayPacketSaveTransfer.DataLoading reads a control replay: u64 time, u32 league point
 		/// (0: none), u32 the attacker's csn (the replay's attacker), u32 the defender's, both names,
-		/// u32 map, u32 server and packet versions, then records: the start (u32 error, u32 the
-		/// attacker's csn, CCombatRoom), the start of the fight, the player's first hero running
-		/// (the side the player fought on), the end (ReplayPacketPVPControlMatchEnd).
+		/// u32 map, u32 server and packet versions, then records: the packets the match sent (its
+		/// start: u32 error, u32 the attacker's csn, CCombatRoom; then the fight) and the end
+		/// (ReplayPacketPVPControlMatchEnd).
 		/// </summary>
 		void OnGetControlBattleReplay(ClientSession session, InPacket packet)
 		{
@@ -996,14 +962,8 @@ namespace GameServer
 			reply.Encode8(match.ClearTime.Ticks);
 			reply.Encode4(1);						// league point
 			EncodeReplayHead(reply, match.AttackerCSN, match.DefenderCSN, match.AttackerName, match.DefenderName, 1);
-
-			reply.Encode2((short)0);				// the two sides (the player's deck on both)
-			reply.Encode2((ushort)IC.IC_PVPControlMatchStartBattleResult);
-			reply.Encode4((int)ErrorCode.SUCCESS);
-			reply.Encode4(match.AttackerCSN);
-			EncodeReplayRoom(reply, player, match.AttackerCSN, match.DefenderCSN, null);
-			EncodeReplayOpening(reply, (byte)(attacked ? 0 : 1), (short)(attacked ? 1 : 101));
-			reply.Encode2((short)0);				// and ends
+			reply = EncodeReplayRecords(reply, match.Record);
+			reply.Encode2((short)0);				// and the end
 			reply.Encode2((ushort)IC.IC_PVPControlMatchEnd);
 			reply.Encode4(match.AttackerWin ? match.DefenderCSN : match.AttackerCSN);
 			reply.Encode4(match.AttackerWin ? match.AttackerCSN : match.DefenderCSN);
@@ -1036,78 +996,16 @@ namespace GameServer
 			p.Encode4(1);
 		}
 
-		// the recorded CCombatRoom: the player's deck on the attacker's side (ally byte 0), and on
-		// the defender's (ally byte 1) the same deck, or the buildings of a siege's defender
-		static void EncodeReplayRoom(OutPacket p, PlayerState player, uint attackerCSN, uint defenderCSN, PlayerState siegeDefender)
+		// the packets a fight sent, as replay records: each a tenth of a second after the one before
+		// (the client takes one a frame), its type and body
+		static OutPacket EncodeReplayRecords(OutPacket p, List<OutPacket> sent)
 		{
-			List<HeroState> deck = DeckHeroes(player);
-			p.Encode8(PvPRoomSrl);
-			p.Encode8((long)defenderCSN);
-			p.Encode4(0);						// stage index
-			p.Encode4(deck.Count);
-			for (int g = 0; g < deck.Count; g++)
-				EncodeCombatUnit(p, attackerCSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
-			if (siegeDefender == null)
+			for (int i = 0; i < sent.Count; i++)
 			{
-				p.Encode4(deck.Count);
-				for (int g = 0; g < deck.Count; g++)
-					EncodeCombatUnit(p, defenderCSN, deck[g].Srl, (short)(101 + g), deck[g].ID, (byte)g, 1, deck[g].SkillID, (short)(g * 20), 200);
+				p.Encode2((short)i);
+				p = p + sent[i];
 			}
-			else
-			{
-				// the buildings: unit srls from 0 (ReplayUnitControllerManager keeps them by srl), one group
-				List<StructureState> buildings = siegeDefender.Structures;
-				p.Encode4(buildings.Count);
-				for (int i = 0; i < buildings.Count; i++)
-				{
-					StructureState s = buildings[i];
-					p.Encode4(defenderCSN);
-					p.Encode8(s.Srl);
-					p.Encode2((short)i);
-					p.Encode1((byte)1);				// a structure
-					p.Encode1((byte)0);
-					p.Encode1((byte)1);
-					p.Encode1((byte)0);
-					p.Encode4(s.ID);
-					p.Encode1((byte)0);				// group, index
-					p.Encode2((short)i);
-					p.Encode1((byte)s.Level);
-					p.Encode1((byte)0);				// rank
-					p.Encode4(0);					// skill
-					p.Encode1((byte)0);				// soldiers
-					p.Encode1((byte)0);
-					p.Encode2((short)((26.5f - s.X) * 10));	// the grid on the map (ConvertGridToVector3 of a 1x1 tile), tenths
-					p.Encode2((short)((26.5f - s.Y) * 10));
-					p.Encode1((byte)0);				// siege direction
-					int[] stat = { 100, 10, 5, 5, 0 };	// STAT_TYPE: HP, ATK, DEF, DEX, MOVE_SPEED
-					for (int k = 0; k < stat.Length; k++)
-						p.Encode4(stat[k]);
-					p.Encode1((byte)0);				// pvp resource (no equipment: a structure)
-					p.Encode4(0);
-				}
-			}
-			for (int i = 0; i < 4; i++)
-				p.Encode1((byte)0);				// no usable items
-			for (int i = 1; i < ResourceTypeCount; i++)
-				p.Encode8((long)0);
-		}
-
-		// the records of the fight's start and of the first hero of a side running forward
-		static void EncodeReplayOpening(OutPacket p, byte ally, short hero)
-		{
-			p.Encode2((short)0);
-			p.Encode2((ushort)IC.IC_DoCombatPlaying);
-			p.Encode8(RoomSrl);
-			p.Encode2((short)1);
-			p.Encode2((ushort)IC.IC_BattleActorMove);
-			p.Encode1((byte)1);
-			p.Encode1(ally);
-			p.Encode2(hero);
-			p.Encode1((byte)2);					// a move: position, then destination
-			p.Encode2((short)(hero > 100 ? (hero - 101) * 20 : (hero - 1) * 20));
-			p.Encode2((short)(hero > 100 ? 200 : 0));
-			p.Encode2((short)0);
-			p.Encode2((short)100);
+			return p;
 		}
 
 		// a replay end's fame and rank points of both sides, and the fame each gained

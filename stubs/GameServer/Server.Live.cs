@@ -31,6 +31,7 @@ namespace GameServer
 		public bool Started;				// the room is sent; the fight starts once it is loaded
 		public bool Ended;
 		public PVPHistoryState History;		// the record of its end
+		public List<OutPacket> Sent = new List<OutPacket>();	// the start and the fight as sent (its replay)
 
 		public PlayerState Other(PlayerState player)
 		{
@@ -259,7 +260,7 @@ namespace GameServer
 			start.Encode4((int)ErrorCode.SUCCESS);
 			start.Encode4(match.Attacker.CSN);
 			EncodeLiveRoom(start, match);
-			session.Send(start);
+			SendRecorded(session, start, match.Sent);
 		}
 
 		// CCombatRoom: the attacker's deck on side 0 (units 1..), the defender's on side 1 (101..):
@@ -368,7 +369,7 @@ namespace GameServer
 			OutPacket room = Packets.Reply(IC.IC_PVPMatchStartBattleResult);
 			room.Encode4((int)ErrorCode.SUCCESS);
 			EncodeLiveRoom(room, match);
-			session.Send(room);
+			SendRecorded(session, room, match.Sent);
 		}
 
 		//------------------------------
@@ -377,7 +378,7 @@ namespace GameServer
 
 		/// <summary>
 		/// u32 attacker csn: a live match's room is loaded. IC_DoCombatPlaying, the attacker's first
-		/// hero strikes the defender's first hero down, and the end: a live match's end packet, or
+		/// hero strikes the defender's first hero down (it falls), and the end: a live match's end packet, or
 		/// for a watched attack the match's end and IC_ReleaseDefendingTarget. Other battles go to
 		/// their own handler.
 		/// </summary>
@@ -393,8 +394,9 @@ namespace GameServer
 			match.Ended = true;
 			OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
 			playing.Encode8(LiveRoomSrl);
-			session.Send(playing);
-			SendStrike(session, 0);
+			SendRecorded(session, playing, match.Sent);
+			SendStrike(session, 0, match.Sent);
+			SendDeaths(session, 1, 101, 0, match.Sent);
 
 			PVPHistoryState history = new PVPHistoryState();
 			history.Srl = Interlocked.Increment(ref s_liveRecordSrl);
@@ -404,6 +406,7 @@ namespace GameServer
 			history.DefenderName = match.Defender.Name;
 			history.AttackerWin = true;
 			history.Stars = 3;
+			history.Record = match.Sent;
 			match.History = history;
 			if (match.Friend)
 				SendFriendControlEnd(session, match);

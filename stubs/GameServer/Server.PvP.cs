@@ -407,7 +407,7 @@ namespace GameServer
 			for (int i = 1; i < ResourceTypeCount; i++)
 				reply.Encode8((long)0);
 			session.Send(reply);
-			KeepPvPFight(session, target, siege);
+			KeepPvPFight(session, target, siege, reply);
 		}
 
 		readonly Random _pvpRandom = new Random();

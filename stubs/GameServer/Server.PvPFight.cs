@@ -26,6 +26,7 @@ namespace GameServer
 		public bool DefenderChecked = true;	// false: the defender has not seen it yet
 		public long[] Stolen = new long[Server.ResourceTypeCount];		// food, gold, mana stone (slot 0 unused)
 		public long[] Stealable = new long[Server.ResourceTypeCount];
+		public List<OutPacket> Record = new List<OutPacket>();		// the start and the fight as sent (its replay)
 
 		public void Encode(OutPacket p)
 		{
@@ -69,6 +70,7 @@ namespace GameServer
 			public PlayerState Target;
 			public bool Siege;
 			public bool Friend;		// a friend battle (Server.Friend.cs): it ends in IC_FriendBattleEnd
+			public List<OutPacket> Sent = new List<OutPacket>();	// the start and the fight as sent
 		}
 
 		readonly Dictionary<ClientSession, PvPFight> _pvpFights = new Dictionary<ClientSession, PvPFight>();
@@ -82,11 +84,12 @@ namespace GameServer
 		}
 
 		// the start reply of a match or siege against target has gone out
-		void KeepPvPFight(ClientSession session, PlayerState target, bool siege)
+		void KeepPvPFight(ClientSession session, PlayerState target, bool siege, OutPacket start)
 		{
 			PvPFight fight = new PvPFight();
 			fight.Target = target;
 			fight.Siege = siege;
+			fight.Sent.Add(start);
 			lock (_pvpFights)
 				_pvpFights[session] = fight;
 		}
@@ -111,7 +114,7 @@ namespace GameServer
 			PlayerState target = fight.Target;
 			OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
 			playing.Encode8(PvPRoomSrl);
-			session.Send(playing);
+			SendRecorded(session, playing, fight.Sent);
 
 			OutPacket move = Packets.Reply(IC.IC_BattleActorMove);
 			move.Encode1((byte)1);
@@ -122,7 +125,7 @@ namespace GameServer
 			move.Encode2((short)0);
 			move.Encode2((short)90);				// to the other side
 			move.Encode2((short)190);
-			session.Send(move);
+			SendRecorded(session, move, fight.Sent);
 			if (fight.Friend)
 				return EndFriendBattle(session, target, fight.Siege);
 
@@ -130,15 +133,23 @@ namespace GameServer
 			target.Fame = Math.Max(0, target.Fame - PvPWinFame);
 			player.FightMoney += PvPWinFightMoney;
 			if (fight.Siege)
-				EndSiege(session, player, target);
+				EndSiege(session, player, target, fight.Sent);
 			else
-				EndMatch(session, player, target);
+				EndMatch(session, player, target, fight.Sent);
 			return true;
 		}
 
+		// a packet of a fight, kept in its record (null: none kept) as sent
+		static void SendRecorded(ClientSession session, OutPacket p, List<OutPacket> record)
+		{
+			session.Send(p);
+			if (record != null)
+				record.Add(p);
+		}
+
 		// the units of the target's side from unit srl firstSrl on fall where they stand (x): its
-		// heroes, or a siege's buildings
-		static void SendDeaths(ClientSession session, int count, short firstSrl, short x)
+		// heroes, or a siege's buildings (kept in record, if any)
+		static void SendDeaths(ClientSession session, int count, short firstSrl, short x, List<OutPacket> record = null)
 		{
 			OutPacket die = Packets.Reply(IC.IC_BattleUnitCombat);
 			die.Encode1((byte)count);
@@ -152,11 +163,11 @@ namespace GameServer
 				die.Encode2((short)200);
 				die.Encode4(0);						// no skill
 			}
-			session.Send(die);
+			SendRecorded(session, die, record);
 		}
 
 		// IC_PVPMatchBattleEnd as BattlePacketManager.OnPVPMatchEndGameEnd reads it
-		void EndMatch(ClientSession session, PlayerState player, PlayerState target)
+		void EndMatch(ClientSession session, PlayerState player, PlayerState target, List<OutPacket> sent)
 		{
 			PVPHistoryState match = new PVPHistoryState();
 			match.Srl = Interlocked.Increment(ref s_pvpRecordSrl);
@@ -167,11 +178,12 @@ namespace GameServer
 			match.AttackerWin = true;
 			match.Stars = 3;
 			match.DefenderChecked = false;
+			match.Record = sent;
 			player.PVPMatchAttacks.Add(match);
 			target.PVPMatchDefenses.Add(match);
 			player.Gold += MatchWinGold;
-			SendStrike(session, 0);
-			SendDeaths(session, DeckHeroes(target).Count, 101, 0);
+			SendStrike(session, 0, sent);
+			SendDeaths(session, DeckHeroes(target).Count, 101, 0, sent);
 
 			OutPacket end = Packets.Reply(IC.IC_PVPMatchBattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
@@ -190,7 +202,7 @@ namespace GameServer
 
 		// IC_BattleStealResource and IC_BattleUpdateStar, then IC_PVPSiegeBattleEnd as
 		// BattlePacketManager.OnPVPSiegeEndGameEnd reads it
-		void EndSiege(ClientSession session, PlayerState player, PlayerState target)
+		void EndSiege(ClientSession session, PlayerState player, PlayerState target, List<OutPacket> sent)
 		{
 			PVPSiegeHistoryState siege = new PVPSiegeHistoryState();
 			siege.Srl = Interlocked.Increment(ref s_pvpRecordSrl);
@@ -201,6 +213,7 @@ namespace GameServer
 			siege.AttackerWin = true;
 			siege.Stars = 3;
 			siege.DefenderChecked = false;
+			siege.Record = sent;
 			// the stealable tenth EncodePvPTerritory showed
 			siege.Stealable[1] = siege.Stolen[1] = target.Food / 10;
 			siege.Stealable[2] = siege.Stolen[2] = target.Gold / 10;
@@ -228,7 +241,7 @@ namespace GameServer
 			attack.Encode2((short)0);
 			attack.Encode2((short)100);
 			attack.Encode2((short)200);
-			session.Send(attack);
+			SendRecorded(session, attack, sent);
 			for (int i = 1; i < ResourceTypeCount; i++)
 			{
 				OutPacket steal = Packets.Reply(IC.IC_BattleStealResource);
@@ -236,12 +249,12 @@ namespace GameServer
 				steal.Encode2((short)0);
 				steal.Encode1((byte)i);				// RESOURCE_TYPE
 				steal.Encode2((short)Math.Min(siege.Stolen[i], short.MaxValue));
-				session.Send(steal);
+				SendRecorded(session, steal, sent);
 			}
-			SendDeaths(session, target.Structures.Count, 0, 0);
+			SendDeaths(session, target.Structures.Count, 0, 0, sent);
 			OutPacket star = Packets.Reply(IC.IC_BattleUpdateStar);
 			star.Encode1(siege.Stars);
-			session.Send(star);
+			SendRecorded(session, star, sent);
 
 			OutPacket end = Packets.Reply(IC.IC_PVPSiegeBattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
@@ -290,8 +303,8 @@ namespace GameServer
 				p.Encode4(0);						// no skill
 				p.Encode1((byte)0);					// soldiers
 				p.Encode1((byte)0);
-				p.Encode2((short)(s.X * 10));
-				p.Encode2((short)(s.Y * 10));
+				p.Encode2((short)((26.5f - s.X) * 10));	// on the map (ConvertGridToVector3 of a 1x1 tile), tenths
+				p.Encode2((short)((26.5f - s.Y) * 10));
 				p.Encode1((byte)0);					// siege direction
 				int[] stat = { 100, 10, 5, 5, 0 };	// STAT_TYPE: HP, ATK, DEF, DEX, MOVE_SPEED
 				for (int j = 0; j < stat.Length; j++)

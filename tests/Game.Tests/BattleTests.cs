@@ -12,7 +12,7 @@ using ItemState = server::GameServer.ItemState;
 public class BattleTests
 {
 	// From the territory's battle button to the battle-type window.
-	static BattleTypeChoiceWindow ToBattleTypeChoice()
+	internal static BattleTypeChoiceWindow ToBattleTypeChoice()
 	{
 		TestGame.Find<TerritoryManageUIController>().OnBattleWindowClick();
 		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<LoadingSceneMain>() == null && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle type choice");
@@ -288,7 +288,7 @@ public class BattleTests
 
 	// The match button of a player with 1000 food, with a rival among the others, to the match
 	// window; the target the server picked.
-	static PlayerState ToMatchWindow(out PlayerState target)
+	internal static PlayerState ToMatchWindow(out PlayerState target)
 	{
 		TestGame.EnsureServer();
 		if (TestGame.Server.Players.Find("battle-rival") == null)
@@ -306,6 +306,9 @@ public class BattleTests
 	[Fact]
 	public void PvPMatchFindsATargetAndRetreats()
 	{
+		TestGame.EnsureServer();
+		if (TestGame.Server.Players.Find("battle-other") == null)
+			TestGame.Server.Players.Create("battle-other", "Other");
 		PlayerState first;
 		PlayerState me = ToMatchWindow(out first);
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;

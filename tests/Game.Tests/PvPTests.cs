@@ -32,7 +32,7 @@ public class PvPTests
 		ToBattleTypeChoice().ClickTerritoryBtn();
 		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPTerritory>() != null, 60, "the siege window");
 
-		// the server's pick (the other player of the most fame) is shown with its buildings
+		// the server's pick (another player at random) is shown with its buildings
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
 		PlayerState target = TestGame.Server.Players.FindByCSN(pvp.PVPUserInfo.CSN);
 		Assert.NotEqual(me, target);

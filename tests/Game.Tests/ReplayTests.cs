@@ -1,42 +1,63 @@
 extern alias server;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using PlayerState = server::GameServer.PlayerState;
 
-// A recorded match, watched from the history to its end and back to the territory.
+// A battle fought, then watched again from the history to its end and back to the territory.
 public class ReplayTests
 {
-	// J42: the replay button of a match in the history fetches the recorded battle; the replay
-	// scene plays its records (the sides, the start, a move, the end), shows the result and
-	// returns to the territory, leaving no replay behind.
+	// A history list's row (the list recycles rows of this prefab) with the three star sprites it
+	// holds (the stand-in's prefab placeholder leaves the list empty).
+	static T Row<T>() where T : Component
+	{
+		T row = Object.Instantiate((T)Resources.Load("Prefabs/UI/" + typeof(T).Name, typeof(T)));
+		System.Collections.Generic.List<GameObject> stars = (System.Collections.Generic.List<GameObject>)typeof(T).GetField("_starSpriteList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(row);
+		for (int i = 0; i < 3; i++)
+			stars.Add(new GameObject("Star" + i));
+		return row;
+	}
+
+	// the battle's reward closed, as a player does before going on (it hands the results over to the territory)
+	static void CloseReward()
+	{
+		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory with the battle's reward");
+		TestGame.Find<BattleRewardWindow>().ClickCloseBtn();
+	}
+
+	// J42: a match is fought; the replay button of its row in the history fetches the recorded
+	// battle; the replay scene plays the packets the fight sent (the two sides, the start, the
+	// move, the strike and the deaths) and the end, shows the result and returns to the
+	// territory, leaving no replay behind.
 	[Fact]
 	public void ReplayOfAMatchIsWatchedToItsEnd()
 	{
-		server::GameServer.PVPHistoryState match = new server::GameServer.PVPHistoryState();
-		TestGame.ToFreshTerritory(delegate(PlayerState me)
-		{
-			match.Srl = me.NextSrl();
-			match.AttackerCSN = me.CSN;
-			match.AttackerName = me.Name;
-			match.DefenderName = "Rival";
-			match.AttackerWin = true;
-			me.PVPMatchAttacks.Add(match);
-		});
-		// the offence list's row of that match (the list recycles rows of this prefab)
-		DualOffenceHistoryListItem row = Object.Instantiate((DualOffenceHistoryListItem)Resources.Load("Prefabs/UI/DualOffenceHistoryListItem", typeof(DualOffenceHistoryListItem)));
+		PlayerState target;
+		PlayerState me = BattleTests.ToMatchWindow(out target);
+		TestGame.Find<BattleInfoPvPDualWindow>().ClickBattleStartBtn();
+		CloseReward();
+		server::GameServer.PVPHistoryState match = me.PVPMatchAttacks.Single();
+
+		// the offence list's row of that match
+		DualOffenceHistoryListItem row = Row<DualOffenceHistoryListItem>();
 		row.ImportData(0, GSingleton<UserManager>.UniqueInstance.BattlePVPMatchAttackHistoryManager.dictHistory[match.Srl]);
 		row.ClickReplayBtn();
 		TestGame.RunUntil(() => TestGame.Find<ReplaySceneManager>() != null && TestGame.Find<ReplaySceneManager>().replayStart, 60, "the replay");
 
 		ReplaySceneManager replay = TestGame.Find<ReplaySceneManager>();
 		BattlePacketSaveManager record = replay._saveManager;
-		Assert.Equal("Rival", record._enemyName);
+		Assert.Equal(target.Name, record._enemyName);
 		Assert.True(record._isVictory);
-		Assert.Equal(4, record._battlePackeList.Count);
+		Assert.Equal(match.Record.Count + 1, record._battlePackeList.Count);
 		Assert.Equal("battlemap01", TestGame.Scene);
-		// the recorded move runs the player's first hero (unit 1, from its start towards z 10) until the end stops it
-		UnitController hero = replay.GetComponent<ReplayUnitControllerManager>()._controllerData[(int)Constant.COMBAT_UNIT_GROUP.CUG_ALLY].GetController(1);
+		// the target's side as it was fought: its deck's heroes
+		ReplayUnitControllerManager units = replay.GetComponent<ReplayUnitControllerManager>();
+		UnitController enemy = units._controllerData[(int)Constant.COMBAT_UNIT_GROUP.CUG_ENEMY].GetController(101);
+		Assert.NotNull(enemy);
+		// the recorded move runs the player's first hero (unit 1, from its start towards z 19); the target's falls
+		UnitController hero = units._controllerData[(int)Constant.COMBAT_UNIT_GROUP.CUG_ALLY].GetController(1);
 		TestGame.RunUntil(() => hero.transform.position.z > 0.1f, 5, "the recorded move");
+		TestGame.RunUntil(() => enemy._unitState == BaseController.UnitState.Die, 10, "the recorded deaths");
 		TestGame.RunUntil(() => TestGame.Find<BattleResult>() != null && TestGame.Find<BattleResult>().gameObject.activeInHierarchy, 30, "the replay's result");
 
 		TestGame.RunUntil(() => TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory after the replay");
@@ -46,37 +67,32 @@ public class ReplayTests
 		Assert.False(MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.m_bWatchingReplay);
 	}
 
-	// J42: the replay button of a siege in the territory history fetches the recorded siege; it
-	// plays on the territory map: the attacker's heroes against the defender's buildings (here the
-	// player's own), a strike on a building (its 7-byte target block read alike by the blob's
-	// loader and the replay), the siege's end with what was stolen, then back to the territory.
+	// J42: a siege is fought; the replay button of its row in the territory history fetches it;
+	// it plays on the territory map: the player's heroes against the target's buildings as they
+	// stood, the strike on a building (its 7-byte target block read alike by the blob's loader
+	// and the replay), the robbing, the siege's end with what was stolen, then back to the territory.
 	[Fact]
 	public void ReplayOfASiegeIsWatchedOnTheTerritoryMap()
 	{
-		server::GameServer.PVPSiegeHistoryState siege = new server::GameServer.PVPSiegeHistoryState();
-		int buildings = 0;
-		TestGame.ToFreshTerritory(delegate(PlayerState me)
-		{
-			siege.Srl = me.NextSrl();
-			siege.AttackerCSN = me.CSN + 1000;
-			siege.AttackerName = "Raider";
-			siege.DefenderCSN = me.CSN;
-			siege.DefenderName = me.Name;
-			siege.AttackerWin = true;
-			siege.Stolen[1] = siege.Stealable[1] = 300;
-			me.PVPSiegeDefenses.Add(siege);
-			buildings = me.Structures.Count;
-		});
-		TerritoryDefenceHistoryListItem row = Object.Instantiate((TerritoryDefenceHistoryListItem)Resources.Load("Prefabs/UI/TerritoryDefenceHistoryListItem", typeof(TerritoryDefenceHistoryListItem)));
-		row.ImportData(0, GSingleton<UserManager>.UniqueInstance.BattlePVPSiegeDefenseHistoryManager.dictHistory[siege.Srl]);
+		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p) { p.Gold = 1000; });
+		BattleTests.ToBattleTypeChoice().ClickTerritoryBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPTerritory>() != null, 60, "the siege window");
+		PlayerState target = TestGame.Server.Players.FindByCSN(GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPUserInfo.CSN);
+		int buildings = target.Structures.Count;
+		TestGame.Find<BattleInfoPvPTerritory>().ClickBattleStartBtn();
+		CloseReward();
+		server::GameServer.PVPSiegeHistoryState siege = me.PVPSiegeAttacks.Single();
+
+		TerritoryOffenceHistoryListItem row = Row<TerritoryOffenceHistoryListItem>();
+		row.ImportData(0, GSingleton<UserManager>.UniqueInstance.BattlePVPSiegeAttackHistoryManager.dictHistory[siege.Srl]);
 		row.ClickReplayBtn();
 		TestGame.RunUntil(() => TestGame.Find<ReplaySceneManager>() != null && TestGame.Find<ReplaySceneManager>().replayStart, 60, "the replay");
 
 		ReplaySceneManager replay = TestGame.Find<ReplaySceneManager>();
 		BattlePacketSaveManager record = replay._saveManager;
 		Assert.Equal(Constant.BATTLE_TYPE.BT_SIEGE, record._battleType);
-		Assert.Equal(5, record._battlePackeList.Count);
-		Assert.Equal(300, record._food);
+		Assert.Equal(siege.Record.Count + 1, record._battlePackeList.Count);
+		Assert.Equal(siege.Stolen[1], record._food);
 		Assert.True(record._isVictory);
 		Assert.Equal("territory01", TestGame.Scene);
 		Assert.Equal(buildings, replay.GetComponent<ReplayUnitControllerManager>()._buildingController.Length);
@@ -87,36 +103,39 @@ public class ReplayTests
 		Assert.Null(TestGame.Find<ReplayPacketSaveTransfer>());
 	}
 
-	// J42: the replay button of a live match in the control history fetches it with its own
-	// request; the player defended, so the replay shows the player's side (the defender's, ally
-	// byte 1) as its own: the player's hero runs, the player's win is shown, and the live-match
-	// flags are cleared on the way back to the territory.
+	// J42: a live match is fought in the lobby; the replay button of its row in the control
+	// history fetches it with its own request; the replay shows the player's side as the
+	// attacker's, the recorded strike fells the opponent's first hero, the player's win is shown,
+	// and the live-match flags are cleared on the way back to the territory.
 	[Fact]
 	public void ReplayOfALiveMatchShowsThePlayersSide()
 	{
-		server::GameServer.PVPHistoryState match = new server::GameServer.PVPHistoryState();
-		TestGame.ToFreshTerritory(delegate(PlayerState me)
+		TestGame.EnsureServer();
+		PlayerState opponent = TestGame.Server.Players.Find("pvp-waiting") ?? TestGame.Server.Players.Create("pvp-waiting", "Waiting");
+		lock (TestGame.Server.PVPLobby)
 		{
-			match.Srl = me.NextSrl();
-			match.AttackerCSN = me.CSN + 1000;
-			match.AttackerName = "Rival";
-			match.DefenderCSN = me.CSN;
-			match.DefenderName = me.Name;
-			match.AttackerWin = false;
-			me.PVPControlMatches.Add(match);
-		});
-		ControlMatchHistoryListItem row = Object.Instantiate((ControlMatchHistoryListItem)Resources.Load("Prefabs/UI/ControlMatchHistoryListItem", typeof(ControlMatchHistoryListItem)));
+			TestGame.Server.PVPLobby.Clear();
+			TestGame.Server.PVPLobby.Add(opponent);
+		}
+		PlayerState me = TestGame.ToFreshTerritory(null);
+		BattleTests.ToBattleTypeChoice().ClickRealTimePvpBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualControlMatchWindow>() != null && GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPUserInfo.StrGameName == "Waiting", 60, "the live match window");
+		TestGame.Find<BattleInfoPvPDualControlMatchWindow>().ClickBattleStartBtn();
+		CloseReward();
+		server::GameServer.PVPHistoryState match = me.PVPControlMatches.Single();
+
+		ControlMatchHistoryListItem row = Row<ControlMatchHistoryListItem>();
 		row.ImportData(0, GSingleton<UserManager>.UniqueInstance.BattlePVPControlMatchHistoryManager.dictHistory[match.Srl]);
 		row.ClickReplayBtn();
 		TestGame.RunUntil(() => TestGame.Find<ReplaySceneManager>() != null && TestGame.Find<ReplaySceneManager>().replayStart, 60, "the replay");
 
 		ReplaySceneManager replay = TestGame.Find<ReplaySceneManager>();
 		Assert.True(GSingleton<UserManager>.UniqueInstance.bIsPVPControl);
-		Assert.False(GSingleton<UserManager>.UniqueInstance.IsAttacker());
+		Assert.True(GSingleton<UserManager>.UniqueInstance.IsAttacker());
 		Assert.True(replay._saveManager._isVictory);
-		// the recorded move runs the defender's first hero (unit 101, from z 20 towards z 10): the player's own
-		UnitController hero = replay.GetComponent<ReplayUnitControllerManager>()._controllerData[(int)Constant.COMBAT_UNIT_GROUP.CUG_ALLY].GetController(101);
-		TestGame.RunUntil(() => hero.transform.position.z < 19.9f, 5, "the recorded move");
+		Assert.Equal(match.Record.Count + 1, replay._saveManager._battlePackeList.Count);
+		UnitController enemy = replay.GetComponent<ReplayUnitControllerManager>()._controllerData[(int)Constant.COMBAT_UNIT_GROUP.CUG_ENEMY].GetController(101);
+		TestGame.RunUntil(() => enemy._unitState == BaseController.UnitState.Die, 10, "the recorded strike");
 		TestGame.RunUntil(() => TestGame.Find<BattleResult>() != null && TestGame.Find<BattleResult>().gameObject.activeInHierarchy, 30, "the replay's result");
 
 		TestGame.RunUntil(() => TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory after the replay");
