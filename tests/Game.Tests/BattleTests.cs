@@ -155,9 +155,26 @@ public class BattleTests
 		Assert.False(empty.activeSelf);
 	}
 
+	// The quest board's ready button, the stage's start window with the item of srl taken along in
+	// its first slot, its start button, to the battle room.
+	static CCombatRoom ToQuestFight(long itemSrl)
+	{
+		ToBattleQuest();
+		TestGame.Find<QuestInfoSubWindow>().ClickBattleReadyBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoAdvMeleeWindow>() != null, 60, "the stage's start window");
+		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
+		room.nRoomSrl = 0;
+		BattleInfoAdvMeleeWindow start = TestGame.Find<BattleInfoAdvMeleeWindow>();
+		start.ClickEmptyItemSlot(Object.Instantiate((ConsumeItemSlot)Resources.Load("Prefabs/UI/ConsumeItemSlot", typeof(ConsumeItemSlot))));
+		start.ClickBattleItemListItem(ClassSingleton<ConsumeItemManager>.Instance.GetItem(itemSrl));
+		start.ClickBattleStartBtn();
+		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the battle room");
+		return room;
+	}
+
 	// J35: the quest's start window sends the deck and an item, and the server's room (the deck's
 	// heroes against the quest's enemy) is decoded for the battle; the server's packets, a skill, the
-	// item and the auto battle fight it to a win, and the territory shows the reward.
+	// item and the auto battle fight it to a win, and the territory shows the reward and the key spent.
 	[Fact]
 	public void QuestStageIsFoughtToItsEnd()
 	{
@@ -170,20 +187,8 @@ public class BattleTests
 		});
 		int keys = me.EntryTicketCount;
 		PlayerPrefs.DeleteKey("BattleAuto");
-		ToBattleQuest();
-		TestGame.Find<QuestInfoSubWindow>().ClickBattleReadyBtn();
-		TestGame.RunUntil(() => TestGame.Find<BattleInfoAdvMeleeWindow>() != null, 60, "the stage's start window");
-		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
-		room.nRoomSrl = 0;
-
-		// the first item slot takes the summoning item along
-		BattleInfoAdvMeleeWindow start = TestGame.Find<BattleInfoAdvMeleeWindow>();
-		start.ClickEmptyItemSlot(Object.Instantiate((ConsumeItemSlot)Resources.Load("Prefabs/UI/ConsumeItemSlot", typeof(ConsumeItemSlot))));
-		start.ClickBattleItemListItem(ClassSingleton<ConsumeItemManager>.Instance.GetItem(golem.Srl));
-		start.ClickBattleStartBtn();
-		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the battle room");
+		CCombatRoom room = ToQuestFight(golem.Srl);
 		Assert.Equal(10082001, room.UsableItem[0].ID);
-
 		Assert.Equal(server::GameServer.Server.QuestSrl, room.nBattleInfoSrl);
 		Assert.Equal(2, room.dictUnit[0].Count);
 		Assert.Equal(100002, room.dictUnitByGroup[1, 0][0].nDataID);
@@ -219,6 +224,50 @@ public class BattleTests
 		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
 		Assert.Equal(me.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
 		Assert.Equal(keys - 1, me.EntryTicketCount);
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.UserInfo.EntryTicketCount == keys - 1, 10, "the key count");
+	}
+
+	// J35, the fight's end: without the auto battle, an item that summons nothing casts its skill
+	// where the player taps (no unit comes); the first hero's skill, used twice, strikes the enemy
+	// hero down and the fight ends in the win.
+	[Fact]
+	public void QuestStageEndsWhenTheEnemyIsDown()
+	{
+		ItemState potion = new ItemState();
+		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			potion.Srl = p.NextSrl();
+			potion.ID = 10080001;				// consume_item ITEM_TYPE 80
+			p.Items.Add(potion);
+		});
+		int keys = me.EntryTicketCount;
+		PlayerPrefs.DeleteKey("BattleAuto");
+		ToQuestFight(potion.Srl);
+		UnitController enemy = null;
+		TestGame.RunUntil(() => (enemy = EnemyUnit(101)) != null && enemy.attribute._hp == 40f, 30, "the enemy on the field, struck");
+		BattleStageManager stage = TestGame.Find<BattleStageManager>();
+		TestGame.RunUntil(() => stage.battleStageGameStart, 30, "the battle's start");
+
+		// the item button waits for a tap on the field, which sends the spot
+		stage._battleUI._itemButtonController.ClickItem1();
+		stage._battleUI.SendUseItem(0, 5f, 10f);
+		TestGame.RunUntil(() => !me.Items.Contains(potion), 20, "the item used");
+		EngineHost.RunUntil(() => false, 1);
+		Assert.DoesNotContain(Object.FindObjectsOfType<UnitController>(), u => u.attribute._srl == 51);
+
+		SkillPortraitButton skill = stage._battleUI._skillButton[0];
+		stage._battleUI.ClickSkill1();
+		TestGame.RunUntil(() => skill.IsEnable(), 60, "the skill ready");
+		stage._battleUI.ClickSkill1();
+		TestGame.RunUntil(() => enemy.attribute._hp == 10f, 20, "the skill's strike");
+		TestGame.RunUntil(() => skill.IsEnable(), 60, "the skill ready again");
+		stage._battleUI.ClickSkill1();
+		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory with the battle reward");
+
+		Assert.Equal(BaseController.UnitState.Die, enemy._unitState);
+		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
+		Assert.Equal(keys - 1, me.EntryTicketCount);
+		Assert.Single(me.BattleHistories);
 	}
 
 	// J35, giving up: the give-up button's popup, confirmed, asks the server to end the fight; it is
@@ -243,6 +292,25 @@ public class BattleTests
 		Assert.Equal(gold, me.Gold);
 		Assert.Equal(keys, me.EntryTicketCount);
 		Assert.Empty(me.BattleHistories);
+	}
+
+	// J35, a new quest: the quest board's give-up button, confirmed, pays 500 gold a lord level for
+	// the quest anew; the gold agrees on both sides and the loading popup closes.
+	[Fact]
+	public void QuestIsRenewedForGold()
+	{
+		PlayerState me = TestGame.ToFreshTerritory(null);
+		long gold = me.Gold;
+		ToBattleQuest();
+		QuestInfoSubWindow quest = TestGame.Find<QuestInfoSubWindow>();
+		quest.ClickQuestGiveUpBtn();
+		quest.ClickQuestGiveUpPopupPanelYesBtn();
+		GameObject loading = (GameObject)typeof(UIManager).GetField("_loadingPopup", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(LimitedSingleton<UIManager>.Instance);
+		TestGame.RunUntil(() => !loading.activeSelf, 20, "the renewal's answer");
+
+		Assert.Equal(gold - 500, me.Gold);
+		Assert.Equal(me.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
+		Assert.Equal(0, GSingleton<UserManager>.UniqueInstance.BattleInfoManager.m_mapBattleInfo[server::GameServer.Server.QuestSrl].m_nCurrentIndex);
 	}
 
 	// J36: the hero quest button opens the quest map; a second click on the open quest starts its
@@ -358,13 +426,14 @@ public class BattleTests
 		Assert.Equal(me.Gold, user.UserInfo.Gold);
 	}
 
-	// J41, the alarm: a match lost while offline, not yet seen, is shown on entering the territory.
+	// J41, the alarm: a match lost while offline, not yet seen, is shown on entering the territory
+	// and is seen from then on, on both sides.
 	[Fact]
 	public void OfflineDefenceIsAlarmedAtEntry()
 	{
+		server::GameServer.PVPHistoryState match = new server::GameServer.PVPHistoryState();
 		TestGame.ToFreshTerritory(delegate(PlayerState me)
 		{
-			server::GameServer.PVPHistoryState match = new server::GameServer.PVPHistoryState();
 			match.Srl = me.NextSrl();
 			match.AttackerName = "Rival";
 			match.DefenderCSN = me.CSN;
@@ -377,5 +446,6 @@ public class BattleTests
 
 		CBattlePVPMatchHistoryInfo seen = GSingleton<UserManager>.UniqueInstance.BattlePVPMatchDefenseHistoryManager.dictHistory.Values.Single();
 		Assert.Equal((byte)eBLBattleHistoryCheck.blHISTORY_CHECK, seen.btIsDefenderCheck);
+		Assert.True(match.DefenderChecked);
 	}
 }

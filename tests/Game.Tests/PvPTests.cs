@@ -212,37 +212,58 @@ public class PvPTests
 		Assert.Null(TestGame.Find<BattleUI>());
 	}
 
-	// J39: the real-time button enters the lobby; with a player waiting there the match is made,
-	// the battle scene opens the live match window and it gets the opponent's data; formation,
-	// ready and the fight to its end.
-	[Fact]
-	public void LiveMatchWithAWaitingPlayerIsFoughtToItsEnd()
+	// The real-time button of a fresh player (setup as ToFreshTerritory's) with these players waiting
+	// in the lobby, to the live match window with the opponent's data.
+	internal static PlayerState ToLiveMatchWindow(System.Action<PlayerState> setup, params PlayerState[] waiting)
 	{
-		TestGame.EnsureServer();
-		PlayerState opponent = TestGame.Server.Players.Find("pvp-waiting") ?? TestGame.Server.Players.Create("pvp-waiting", "Waiting");
 		lock (TestGame.Server.PVPLobby)
 		{
 			TestGame.Server.PVPLobby.Clear();
-			TestGame.Server.PVPLobby.Add(opponent);
+			TestGame.Server.PVPLobby.AddRange(waiting);
 		}
-		PlayerState me = TestGame.ToFreshTerritory(null);
+		PlayerState me = TestGame.ToFreshTerritory(setup);
 		ToBattleTypeChoice().ClickRealTimePvpBtn();
-		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualControlMatchWindow>() != null, 60, "the live match window");
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
-		TestGame.RunUntil(() => pvp.PVPUserInfo.StrGameName == "Waiting", 20, "the opponent's data");
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualControlMatchWindow>() != null && pvp.PVPUserInfo.CSN != 0, 60, "the live match window with the opponent's data");
+		return me;
+	}
 
+	static PlayerState Waiting(string id, string name)
+	{
+		TestGame.EnsureServer();
+		return TestGame.Server.Players.Find(id) ?? TestGame.Server.Players.Create(id, name);
+	}
+
+	// J39: the real-time button enters the lobby; with a player waiting there the match is made,
+	// the battle scene opens the live match window and it gets the opponent's data; the deck and
+	// formation picked, ready and the fight of that deck to its end.
+	[Fact]
+	public void LiveMatchWithAWaitingPlayerIsFoughtToItsEnd()
+	{
+		PlayerState opponent = Waiting("pvp-waiting", "Waiting");
+		PlayerState me = ToLiveMatchWindow(p => p.Decks[1][0] = p.Heroes[1].Srl, opponent);
+		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
+
+		Assert.Equal("Waiting", pvp.PVPUserInfo.StrGameName);
 		Assert.Equal(opponent.Heroes.Count, pvp.PVPHeroManager.dictHero.Count);
 		Assert.Equal(BattleStartType.DUALCONTROL, ClassSingleton<BattleInfoManager>.Instance.BattleStartType);
 		Assert.Empty(TestGame.Server.PVPLobby);
 
-		// the player takes the second formation and is ready; the other player is ready too, the
-		// room comes, the server's packets fight it to the player's win and the result leads to the
-		// territory's reward
+		// the player takes its second deck (one hero) and the second formation and is ready; the
+		// other player is ready too, the room of that deck comes, the server's packets fight it to
+		// the player's win and the result leads to the territory's reward
 		server::GameServer.LiveMatchState match = TestGame.Server.LiveMatches.Last();
 		BattleInfoPvPDualControlMatchWindow window = TestGame.Find<BattleInfoPvPDualControlMatchWindow>();
+		DeckSelectList decks = (DeckSelectList)typeof(BattleInfoPvPDualControlMatchWindow).GetField("_deckSelectList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
+		decks.FuncSetDeckIndex(1);
+		TestGame.RunUntil(() => match.AttackerDeck != null, 10, "the deck picked");
 		FormationSelectList formations = (FormationSelectList)typeof(BattleInfoPvPDualControlMatchWindow).GetField("_formationSelectList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
 		formations.FuncSetFormationIndex(2);
+		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
+		room.nRoomSrl = 0;
 		window.ClickBattleStartBtn();
+		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the match's room");
+		Assert.Equal(me.Heroes[1].ID, room.dictUnit[0].Values.Single().nDataID);
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory with the match's reward");
 
 		UserManager user = GSingleton<UserManager>.UniqueInstance;
@@ -257,6 +278,38 @@ public class PvPTests
 		Assert.Equal(me.FightMoney, user.UserInfo.FightMoney);
 		Assert.False(user.bIsPVPControl);
 		Assert.Equal(0u, (uint)pvp.PVPUserInfo.CSN);
+	}
+
+	// J39, search again and give up: the live match window's search again ends the match and the
+	// lobby matches the player with the other waiting player (the food held as it was on both
+	// sides); its back button gives the match up and leads back to the battle-type window.
+	[Fact]
+	public void LiveMatchIsSearchedAgainAndGivenUp()
+	{
+		PlayerState one = Waiting("pvp-waiting", "Waiting");
+		PlayerState two = Waiting("pvp-waiting2", "Waiting2");
+		PlayerState me = ToLiveMatchWindow(null, one, two);
+		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
+		server::GameServer.LiveMatchState first = TestGame.Server.LiveMatches.Last();
+		Assert.Equal((uint)pvp.PVPUserInfo.CSN, first.Defender.CSN);
+
+		TestGame.Find<BattleInfoPvPDualControlMatchWindow>().ClickResearchBtn();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 20, "the search again's popup");
+		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualControlMatchWindow>() != null && pvp.PVPUserInfo.CSN != 0 && (uint)pvp.PVPUserInfo.CSN != first.Defender.CSN, 60, "the other waiting player");
+		server::GameServer.LiveMatchState second = TestGame.Server.LiveMatches.Last();
+		Assert.True(first.Ended);
+		Assert.Equal((uint)pvp.PVPUserInfo.CSN, second.Defender.CSN);
+		Assert.Contains(first.Defender, TestGame.Server.PVPLobby);
+		Assert.Equal(me.Food, GSingleton<UserManager>.UniqueInstance.UserInfo.Food);
+
+		TestGame.Find<BattleInfoPvPDualControlMatchWindow>().ClickBackBtn();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 20, "the give-up's popup");
+		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
+		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle-type window");
+		Assert.True(second.Ended);
+		Assert.Empty(me.PVPControlMatches);
+		Assert.False(GSingleton<UserManager>.UniqueInstance.bIsPVPControl);
 	}
 
 	// J40, a friend battle: a friend's battle button in the friend window fetches the friend's deck
@@ -353,6 +406,8 @@ public class PvPTests
 		PVPHistoryState lost = me.PVPMatchDefenses.Single();
 		Assert.Equal(attacker.CSN, lost.AttackerCSN);
 		Assert.Equal(1, user.BattlePVPMatchDefenseHistoryManager.dictHistory[lost.Srl].btIsAttacketWin);
+		Assert.True(lost.DefenderChecked);		// watched: seen, no alarm at the next entry
+		Assert.Equal((byte)eBLBattleHistoryCheck.blHISTORY_CHECK, user.BattlePVPMatchDefenseHistoryManager.dictHistory[lost.Srl].btIsDefenderCheck);
 		Assert.False(user.bIsDefending);
 		UILabel told = (UILabel)typeof(MessagePopupWindow).GetField("_textLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<MessagePopupWindow>());
 		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(662, false), told.text);

@@ -112,14 +112,7 @@ public class ReplayTests
 	{
 		TestGame.EnsureServer();
 		PlayerState opponent = TestGame.Server.Players.Find("pvp-waiting") ?? TestGame.Server.Players.Create("pvp-waiting", "Waiting");
-		lock (TestGame.Server.PVPLobby)
-		{
-			TestGame.Server.PVPLobby.Clear();
-			TestGame.Server.PVPLobby.Add(opponent);
-		}
-		PlayerState me = TestGame.ToFreshTerritory(null);
-		BattleTests.ToBattleTypeChoice().ClickRealTimePvpBtn();
-		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualControlMatchWindow>() != null && GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPUserInfo.StrGameName == "Waiting", 60, "the live match window");
+		PlayerState me = PvPTests.ToLiveMatchWindow(null, opponent);
 		TestGame.Find<BattleInfoPvPDualControlMatchWindow>().ClickBattleStartBtn();
 		CloseReward();
 		server::GameServer.PVPHistoryState match = me.PVPControlMatches.Single();
