@@ -489,6 +489,7 @@ namespace GameServer
 			{
 				if (fight.StartedQuest == 0)
 					return;
+				EndQuestFight(player);				// a fight left unfinished (and its clock) is over
 				fight.StartedQuest = 0;
 				fight.Fighting = true;
 				fight.EnemyHP = 40;

@@ -204,15 +204,18 @@ namespace GameServer
 		{
 			packet.Decode8();
 			PlayerState player = session.Player;
-			LiveMatchState match = player == null ? null : LiveMatchOf(player);
-			if (match == null || match.Started)
+			if (player == null)
 				return;
-			match.Ended = true;
-			PlayerState opponent = match.Other(player);
-			lock (PVPLobby)
+			LiveMatchState match = LiveMatchOf(player);
+			if (match != null && !match.Started)
 			{
-				if (!PVPLobby.Contains(opponent))
-					PVPLobby.Add(opponent);
+				match.Ended = true;
+				PlayerState opponent = match.Other(player);
+				lock (PVPLobby)
+				{
+					if (!PVPLobby.Contains(opponent))
+						PVPLobby.Add(opponent);
+				}
 			}
 			OutPacket reply = Packets.Reply(IC.IC_LobbyRescreeningResult);
 			reply.Encode8(player.Food);

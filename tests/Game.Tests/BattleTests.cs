@@ -51,7 +51,7 @@ public class BattleTests
 	}
 
 	// J44: the fame ranking tab asks the server for the list and shows the players by fame; the
-	// dual and territory lists are their own, with the battles of each won and lost.
+	// dual, territory and live lists are each their own, with the battles of each won and lost.
 	[Fact]
 	public void FameRankingListsThePlayersByFame()
 	{
@@ -66,6 +66,12 @@ public class BattleTests
 			won.DefenderCSN = rival.CSN;
 			won.AttackerWin = true;
 			p.PVPMatchAttacks.Add(won);
+			server::GameServer.PVPHistoryState lost = new server::GameServer.PVPHistoryState();
+			lost.Srl = p.NextSrl();
+			lost.AttackerCSN = rival.CSN;
+			lost.DefenderCSN = p.CSN;
+			lost.AttackerWin = true;
+			p.PVPControlMatches.Add(lost);			// a live match: only in the live lists
 		});
 		CPVPRankingManager rankings = GSingleton<UserManager>.UniqueInstance.RankingManager;
 		rankings.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
@@ -88,6 +94,15 @@ public class BattleTests
 		Assert.Equal(0, mine.nLoseCount);
 		Assert.Equal(10, mine.nFame);
 		Assert.DoesNotContain(rankings.dictRankingTotal[2].Values, r => r.nCSN == (int)me.CSN);
+
+		CPVPRankingManager live = GSingleton<UserManager>.UniqueInstance.ControlRankingManager;
+		live.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
+		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.RANKING_DUAL);
+		TestGame.Find<RankingDualWindow>().ClickTotalControlRankingAllTabBtn();
+		TestGame.RunUntil(() => !live.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL), 20, "the live ranking");
+		CPVPRanking mineLive = live.dictRankingTotal[0].Values.Single(r => r.nCSN == (int)me.CSN);
+		Assert.Equal(0, mineLive.nWinCount);
+		Assert.Equal(1, mineLive.nLoseCount);
 	}
 
 	// J45: the battle-type window shows the keys held; a key bought with gems adds one.
