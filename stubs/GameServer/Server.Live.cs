@@ -25,10 +25,13 @@ namespace GameServer
 		public bool Watched;				// an attack the defender watches (a PvP match)
 		public bool Moving;					// the player is on the way to the battle server
 		public int Formation = 1;			// the player's formation in the lobby
+		public long[] AttackerDeck;			// the decks picked in the lobby (null: the current deck)
+		public long[] DefenderDeck;
 		public bool Ready;
 		public bool Started;				// the room is sent; the fight starts once it is loaded
 		public bool Ended;
 		public PVPHistoryState History;		// the record of its end
+		public List<OutPacket> Sent = new List<OutPacket>();	// the start and the fight as sent (its replay)
 
 		public PlayerState Other(PlayerState player)
 		{
@@ -54,6 +57,9 @@ namespace GameServer
 		{
 			Handlers[CI.CI_ControlLobbyFormationNumberUpdate] = OnControlLobbyFormationNumber;
 			Handlers[CI.CI_ControlLobbyReadyToStart] = OnControlLobbyReady;
+			Handlers[CI.CI_ControlLobbyDeckUpdate] = OnControlLobbyDeckUpdate;
+			Handlers[CI.CI_ControlLobbyGiveUp] = OnControlLobbyGiveUp;
+			Handlers[CI.CI_ControlLobbyRescreening] = OnControlLobbyRescreening;
 			Handlers[CI.CI_BattleDefendingPlayerResourceLoading] = OnDefendingPlayerResourceLoading;
 			// a player moving to the battle server logs in there; other logins and loaded battles go
 			// to their own handlers
@@ -73,6 +79,20 @@ namespace GameServer
 					LiveMatchState m = LiveMatches[i];
 					if (!m.Ended && (m.Attacker == player || m.Defender == player))
 						return m;
+				}
+			}
+			return null;
+		}
+
+		// the opponent of player's last live match (null: none)
+		PlayerState LastOpponent(PlayerState player)
+		{
+			lock (LiveMatches)
+			{
+				for (int i = LiveMatches.Count - 1; i >= 0; i--)
+				{
+					if (LiveMatches[i].Attacker == player || LiveMatches[i].Defender == player)
+						return LiveMatches[i].Other(player);
 				}
 			}
 			return null;
@@ -116,6 +136,94 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// u64 lobby srl, u8 deck, 10 u64 hero srls: the deck the player fights the match with →
+		/// IC_LobbyDeckUpdateResult: u32 error, u32 csn, u8 deck, the 10 srls (heroes the player does
+		/// not hold are dropped).
+		/// </summary>
+		void OnControlLobbyDeckUpdate(ClientSession session, InPacket packet)
+		{
+			packet.Decode8();
+			byte index = packet.Decode1();
+			PlayerState player = session.Player;
+			long[] deck = new long[10];
+			int n = 0;
+			for (int i = 0; i < deck.Length; i++)
+			{
+				long srl = (long)packet.Decode8();
+				if (srl != 0 && player != null && player.Heroes.Exists(delegate(HeroState h) { return h.Srl == srl; }))
+					deck[n++] = srl;
+			}
+			LiveMatchState match = player == null ? null : LiveMatchOf(player);
+			if (match == null || match.Started || n == 0)
+			{
+				SendError(session, IC.IC_LobbyDeckUpdateResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			if (player == match.Attacker)
+				match.AttackerDeck = deck;
+			else
+				match.DefenderDeck = deck;
+			OutPacket reply = Packets.Reply(IC.IC_LobbyDeckUpdateResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(player.CSN);
+			reply.Encode1(index);
+			for (int i = 0; i < deck.Length; i++)
+				reply.Encode8(deck[i]);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u64 lobby srl: the player leaves the live match before its fight → IC_LobbyGiveUpResult:
+		/// u32 the csn of who gave up. The match ends with nothing won or lost.
+		/// </summary>
+		void OnControlLobbyGiveUp(ClientSession session, InPacket packet)
+		{
+			packet.Decode8();
+			PlayerState player = session.Player;
+			if (player == null)
+				return;
+			LiveMatchState match = LiveMatchOf(player);
+			if (match != null && !match.Started)
+				match.Ended = true;
+			lock (PVPLobby)
+				PVPLobby.Remove(player);
+			lock (_pvpTargets)
+				_pvpTargets.Remove(session);
+			OutPacket reply = Packets.Reply(IC.IC_LobbyGiveUpResult);
+			reply.Encode4(player.CSN);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u64 lobby srl: the player searches again → IC_LobbyRescreeningResult: u64 food, u32 csn.
+		/// The client adds back what it holds above that food, so the food it holds goes out: the
+		/// search costs nothing more. The match ends; the opponent waits in the lobby again and the
+		/// player's next lobby picks among the others there (Server.PvP.cs).
+		/// </summary>
+		void OnControlLobbyRescreening(ClientSession session, InPacket packet)
+		{
+			packet.Decode8();
+			PlayerState player = session.Player;
+			if (player == null)
+				return;
+			LiveMatchState match = LiveMatchOf(player);
+			if (match != null && !match.Started)
+			{
+				match.Ended = true;
+				PlayerState opponent = match.Other(player);
+				lock (PVPLobby)
+				{
+					if (!PVPLobby.Contains(opponent))
+						PVPLobby.Add(opponent);
+				}
+			}
+			OutPacket reply = Packets.Reply(IC.IC_LobbyRescreeningResult);
+			reply.Encode8(player.Food);
+			reply.Encode4(player.CSN);
+			session.Send(reply);
+		}
+
+		/// <summary>
 		/// u64 lobby srl, u8 ready → IC_LobbyReadyToStartResult (u32 error, u32 csn, u8 ready). The
 		/// other player is ready at once: its ready, IC_LobbyCountdownToStart (u32 error), then the
 		/// room: IC_PVPControlMatchStartBattleResult (IC_FriendControlMatchStartBattleResult for a
@@ -155,14 +263,15 @@ namespace GameServer
 			start.Encode4((int)ErrorCode.SUCCESS);
 			start.Encode4(match.Attacker.CSN);
 			EncodeLiveRoom(start, match);
-			session.Send(start);
+			SendRecorded(session, start, match.Sent);
 		}
 
-		// CCombatRoom: the attacker's deck on side 0 (units 1..), the defender's on side 1 (101..)
+		// CCombatRoom: the attacker's deck on side 0 (units 1..), the defender's on side 1 (101..):
+		// the decks picked in the lobby, else the current ones
 		static void EncodeLiveRoom(OutPacket p, LiveMatchState match)
 		{
-			List<HeroState> attackers = DeckHeroes(match.Attacker);
-			List<HeroState> defenders = DeckHeroes(match.Defender);
+			List<HeroState> attackers = DeckHeroes(match.Attacker, match.AttackerDeck);
+			List<HeroState> defenders = DeckHeroes(match.Defender, match.DefenderDeck);
 			p.Encode8(LiveRoomSrl);
 			p.Encode8((long)match.Defender.CSN);
 			p.Encode4(0);							// stage index
@@ -263,7 +372,7 @@ namespace GameServer
 			OutPacket room = Packets.Reply(IC.IC_PVPMatchStartBattleResult);
 			room.Encode4((int)ErrorCode.SUCCESS);
 			EncodeLiveRoom(room, match);
-			session.Send(room);
+			SendRecorded(session, room, match.Sent);
 		}
 
 		//------------------------------
@@ -272,7 +381,7 @@ namespace GameServer
 
 		/// <summary>
 		/// u32 attacker csn: a live match's room is loaded. IC_DoCombatPlaying, the attacker's first
-		/// hero strikes the defender's first hero down, and the end: a live match's end packet, or
+		/// hero strikes the defender's first hero down (it falls), and the end: a live match's end packet, or
 		/// for a watched attack the match's end and IC_ReleaseDefendingTarget. Other battles go to
 		/// their own handler.
 		/// </summary>
@@ -288,8 +397,9 @@ namespace GameServer
 			match.Ended = true;
 			OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
 			playing.Encode8(LiveRoomSrl);
-			session.Send(playing);
-			SendStrike(session, 0);
+			SendRecorded(session, playing, match.Sent);
+			SendStrike(session, 0, match.Sent);
+			SendDeaths(session, 1, 101, 0, match.Sent);
 
 			PVPHistoryState history = new PVPHistoryState();
 			history.Srl = Interlocked.Increment(ref s_liveRecordSrl);
@@ -299,6 +409,7 @@ namespace GameServer
 			history.DefenderName = match.Defender.Name;
 			history.AttackerWin = true;
 			history.Stars = 3;
+			history.Record = match.Sent;
 			match.History = history;
 			if (match.Friend)
 				SendFriendControlEnd(session, match);
@@ -374,7 +485,7 @@ namespace GameServer
 		/// </summary>
 		void SendWatchedMatchEnd(ClientSession session, LiveMatchState match)
 		{
-			match.History.DefenderChecked = false;
+			match.History.DefenderChecked = true;		// the defender watched it
 			match.Attacker.PVPMatchAttacks.Add(match.History);
 			match.Defender.PVPMatchDefenses.Add(match.History);
 			match.Attacker.Fame += PvPWinFame;

@@ -13,7 +13,7 @@ using ItemState = server::GameServer.ItemState;
 public class BattleTests
 {
 	// From the territory's battle button to the battle-type window.
-	static BattleTypeChoiceWindow ToBattleTypeChoice()
+	internal static BattleTypeChoiceWindow ToBattleTypeChoice()
 	{
 		TestGame.Find<TerritoryManageUIController>().OnBattleWindowClick();
 		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<LoadingSceneMain>() == null && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle type choice");
@@ -51,23 +51,59 @@ public class BattleTests
 		Assert.True(TestGame.Find<BattleHistoryInfoSubWindow>().gameObject.activeSelf);
 	}
 
-	// J44: the fame ranking tab asks the server for the list and shows the players by fame.
+	// J44: the fame ranking tab asks the server for the list and shows the players by fame; the
+	// dual, territory and live lists are each their own, with the battles of each won and lost.
 	[Fact]
 	public void FameRankingListsThePlayersByFame()
 	{
 		TestGame.EnsureServer();
 		PlayerState rival = TestGame.Server.Players.Find("battle-rival") ?? TestGame.Server.Players.Create("battle-rival", "Rival");
 		rival.Fame = 1000000;
-		TestGame.ToFreshTerritory(null);
+		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			server::GameServer.PVPHistoryState won = new server::GameServer.PVPHistoryState();
+			won.Srl = p.NextSrl();
+			won.AttackerCSN = p.CSN;
+			won.DefenderCSN = rival.CSN;
+			won.AttackerWin = true;
+			p.PVPMatchAttacks.Add(won);
+			server::GameServer.PVPHistoryState lost = new server::GameServer.PVPHistoryState();
+			lost.Srl = p.NextSrl();
+			lost.AttackerCSN = rival.CSN;
+			lost.DefenderCSN = p.CSN;
+			lost.AttackerWin = true;
+			p.PVPControlMatches.Add(lost);			// a live match: only in the live lists
+		});
 		CPVPRankingManager rankings = GSingleton<UserManager>.UniqueInstance.RankingManager;
 		rankings.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
+		rankings.RemoveType(Constant.BATTLE_TYPE.BT_MATCH);
+		rankings.RemoveType(Constant.BATTLE_TYPE.BT_SIEGE);
 
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.RANKING);
-		TestGame.Find<RankingWindow>().ClickFameRankingTabBtn();
+		RankingWindow window = TestGame.Find<RankingWindow>();
+		window.ClickFameRankingTabBtn();
 		TestGame.RunUntil(() => !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_GRADE), 20, "the ranking");
 
 		Assert.Equal("Rival", rankings.dictRankingGrade[0][1].szName);
 		Assert.Contains(rankings.dictRankingGrade[0].Values, r => r.szName == "Returning");
+
+		window.ClickTotalRankingDualTabBtn();
+		window.ClickTotalRankingTerritoryTabBtn();
+		TestGame.RunUntil(() => !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_MATCH, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL) && !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_SIEGE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL), 20, "the dual and territory rankings");
+		CPVPRanking mine = rankings.dictRankingTotal[1].Values.Single(r => r.nCSN == (int)me.CSN);
+		Assert.Equal(1, mine.nWinCount);
+		Assert.Equal(0, mine.nLoseCount);
+		Assert.Equal(10, mine.nFame);
+		Assert.DoesNotContain(rankings.dictRankingTotal[2].Values, r => r.nCSN == (int)me.CSN);
+
+		CPVPRankingManager live = GSingleton<UserManager>.UniqueInstance.ControlRankingManager;
+		live.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
+		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.RANKING_DUAL);
+		TestGame.Find<RankingDualWindow>().ClickTotalControlRankingAllTabBtn();
+		TestGame.RunUntil(() => !live.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL), 20, "the live ranking");
+		CPVPRanking mineLive = live.dictRankingTotal[0].Values.Single(r => r.nCSN == (int)me.CSN);
+		Assert.Equal(0, mineLive.nWinCount);
+		Assert.Equal(1, mineLive.nLoseCount);
 	}
 
 	// J45: the battle-type window shows the keys held; a key bought with gems adds one.
@@ -140,9 +176,26 @@ public class BattleTests
 		Assert.Equal(2, stars.Count(star => star.activeSelf));
 	}
 
+	// The quest board's ready button, the stage's start window with the item of srl taken along in
+	// its first slot, its start button, to the battle room.
+	static CCombatRoom ToQuestFight(long itemSrl)
+	{
+		ToBattleQuest();
+		TestGame.Find<QuestInfoSubWindow>().ClickBattleReadyBtn();
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoAdvMeleeWindow>() != null, 60, "the stage's start window");
+		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
+		room.nRoomSrl = 0;
+		BattleInfoAdvMeleeWindow start = TestGame.Find<BattleInfoAdvMeleeWindow>();
+		TerritoryTests.Tap(start.transform.Find("ConsumeItemSlot1/_emptyItem").gameObject);
+		start.ClickBattleItemListItem(ClassSingleton<ConsumeItemManager>.Instance.GetItem(itemSrl));
+		start.ClickBattleStartBtn();
+		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the battle room");
+		return room;
+	}
+
 	// J35: the quest's start window sends the deck and an item, and the server's room (the deck's
 	// heroes against the quest's enemy) is decoded for the battle; the server's packets, a skill, the
-	// item and the auto battle fight it to a win, and the territory shows the reward.
+	// item and the auto battle fight it to a win, and the territory shows the reward and the key spent.
 	[Fact]
 	public void QuestStageIsFoughtToItsEnd()
 	{
@@ -155,20 +208,8 @@ public class BattleTests
 		});
 		int keys = me.EntryTicketCount;
 		PlayerPrefs.DeleteKey("BattleAuto");
-		ToBattleQuest();
-		TestGame.Find<QuestInfoSubWindow>().ClickBattleReadyBtn();
-		TestGame.RunUntil(() => TestGame.Find<BattleInfoAdvMeleeWindow>() != null, 60, "the stage's start window");
-		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
-		room.nRoomSrl = 0;
-
-		// the first item slot takes the summoning item along
-		BattleInfoAdvMeleeWindow start = TestGame.Find<BattleInfoAdvMeleeWindow>();
-		TerritoryTests.Tap(start.transform.Find("ConsumeItemSlot1/_emptyItem").gameObject);
-		start.ClickBattleItemListItem(ClassSingleton<ConsumeItemManager>.Instance.GetItem(golem.Srl));
-		start.ClickBattleStartBtn();
-		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the battle room");
+		CCombatRoom room = ToQuestFight(golem.Srl);
 		Assert.Equal(10082001, room.UsableItem[0].ID);
-
 		Assert.Equal(server::GameServer.Server.QuestSrl, room.nBattleInfoSrl);
 		Assert.Equal(2, room.dictUnit[0].Count);
 		Assert.Equal(100002, room.dictUnitByGroup[1, 0][0].nDataID);
@@ -204,6 +245,50 @@ public class BattleTests
 		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
 		Assert.Equal(me.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
 		Assert.Equal(keys - 1, me.EntryTicketCount);
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.UserInfo.EntryTicketCount == keys - 1, 10, "the key count");
+	}
+
+	// J35, the fight's end: without the auto battle, an item that summons nothing casts its skill
+	// where the player taps (no unit comes); the first hero's skill, used twice, strikes the enemy
+	// hero down and the fight ends in the win.
+	[Fact]
+	public void QuestStageEndsWhenTheEnemyIsDown()
+	{
+		ItemState potion = new ItemState();
+		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			potion.Srl = p.NextSrl();
+			potion.ID = 10080001;				// consume_item ITEM_TYPE 80
+			p.Items.Add(potion);
+		});
+		int keys = me.EntryTicketCount;
+		PlayerPrefs.DeleteKey("BattleAuto");
+		ToQuestFight(potion.Srl);
+		UnitController enemy = null;
+		TestGame.RunUntil(() => (enemy = EnemyUnit(101)) != null && enemy.attribute._hp == 40f, 30, "the enemy on the field, struck");
+		BattleStageManager stage = TestGame.Find<BattleStageManager>();
+		TestGame.RunUntil(() => stage.battleStageGameStart, 30, "the battle's start");
+
+		// the item button waits for a tap on the field, which sends the spot
+		stage._battleUI._itemButtonController.ClickItem1();
+		stage._battleUI.SendUseItem(0, 5f, 10f);
+		TestGame.RunUntil(() => !me.Items.Contains(potion), 20, "the item used");
+		EngineHost.RunUntil(() => false, 1);
+		Assert.DoesNotContain(Object.FindObjectsOfType<UnitController>(), u => u.attribute._srl == 51);
+
+		SkillPortraitButton skill = stage._battleUI._skillButton[0];
+		stage._battleUI.ClickSkill1();
+		TestGame.RunUntil(() => skill.IsEnable(), 60, "the skill ready");
+		stage._battleUI.ClickSkill1();
+		TestGame.RunUntil(() => enemy.attribute._hp == 10f, 20, "the skill's strike");
+		TestGame.RunUntil(() => skill.IsEnable(), 60, "the skill ready again");
+		stage._battleUI.ClickSkill1();
+		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory with the battle reward");
+
+		Assert.Equal(BaseController.UnitState.Die, enemy._unitState);
+		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
+		Assert.Equal(keys - 1, me.EntryTicketCount);
+		Assert.Single(me.BattleHistories);
 	}
 
 	// J35, giving up: the give-up button's popup, confirmed, asks the server to end the fight; it is
@@ -228,6 +313,25 @@ public class BattleTests
 		Assert.Equal(gold, me.Gold);
 		Assert.Equal(keys, me.EntryTicketCount);
 		Assert.Empty(me.BattleHistories);
+	}
+
+	// J35, a new quest: the quest board's give-up button, confirmed, pays 500 gold a lord level for
+	// the quest anew; the gold agrees on both sides and the loading popup closes.
+	[Fact]
+	public void QuestIsRenewedForGold()
+	{
+		PlayerState me = TestGame.ToFreshTerritory(null);
+		long gold = me.Gold;
+		ToBattleQuest();
+		QuestInfoSubWindow quest = TestGame.Find<QuestInfoSubWindow>();
+		quest.ClickQuestGiveUpBtn();
+		quest.ClickQuestGiveUpPopupPanelYesBtn();
+		GameObject loading = (GameObject)typeof(UIManager).GetField("_loadingPopup", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(LimitedSingleton<UIManager>.Instance);
+		TestGame.RunUntil(() => !loading.activeSelf, 20, "the renewal's answer");
+
+		Assert.Equal(gold - 500, me.Gold);
+		Assert.Equal(me.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
+		Assert.Equal(0, GSingleton<UserManager>.UniqueInstance.BattleInfoManager.m_mapBattleInfo[server::GameServer.Server.QuestSrl].m_nCurrentIndex);
 	}
 
 	// J36: the hero quest button opens the quest map; a second click on the open quest starts its
@@ -269,29 +373,44 @@ public class BattleTests
 		return units._controllerData[1].GetController(srl);
 	}
 
-	// The match button of a player with 1000 food, against a rival of the most fame, to the match window.
-	static PlayerState ToMatchWindow(out PlayerState rival)
+	// The match button of a player with 1000 food, with a rival among the others, to the match
+	// window; the target the server picked.
+	internal static PlayerState ToMatchWindow(out PlayerState target)
 	{
 		TestGame.EnsureServer();
-		rival = TestGame.Server.Players.Find("battle-rival") ?? TestGame.Server.Players.Create("battle-rival", "Rival");
-		rival.Fame = 1000000;
+		if (TestGame.Server.Players.Find("battle-rival") == null)
+			TestGame.Server.Players.Create("battle-rival", "Rival");
 		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p) { p.Food = 1000; });
 		ToBattleTypeChoice().ClickDualBtn();
 		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualWindow>() != null, 60, "the match window");
+		target = TestGame.Server.Players.FindByCSN(GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPUserInfo.CSN);
 		return me;
 	}
 
 	// J37: the match button pays food for a random target and shows it in the match window; the
-	// player retreats to the battle-type window.
+	// search again pays again and shows another of the other players; the player retreats to the
+	// battle-type window.
 	[Fact]
 	public void PvPMatchFindsATargetAndRetreats()
 	{
-		PlayerState rival;
-		PlayerState me = ToMatchWindow(out rival);
+		TestGame.EnsureServer();
+		if (TestGame.Server.Players.Find("battle-other") == null)
+			TestGame.Server.Players.Create("battle-other", "Other");
+		PlayerState first;
+		PlayerState me = ToMatchWindow(out first);
+		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
 
-		Assert.Equal("Rival", GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPUserInfo.StrGameName);
-		Assert.Equal(rival.Heroes.Count, GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPHeroManager.dictHero.Count);
+		Assert.NotEqual(me, first);
+		Assert.Equal(first.Name, pvp.PVPUserInfo.StrGameName);
+		Assert.Equal(first.Heroes.Count, pvp.PVPHeroManager.dictHero.Count);
 		Assert.Equal(980, me.Food);				// 20 food a lord level
+
+		TestGame.Find<BattleInfoPvPDualWindow>().ClickResearchBtn();
+		TestGame.RunUntil(() => pvp.PVPUserInfo.CSN != first.CSN && TestGame.Find<BattleInfoPvPDualWindow>() != null, 30, "another target");
+		PlayerState second = TestGame.Server.Players.FindByCSN(pvp.PVPUserInfo.CSN);
+		Assert.NotEqual(me, second);
+		Assert.Equal(second.Name, pvp.PVPUserInfo.StrGameName);
+		Assert.Equal(960, me.Food);
 
 		TestGame.Find<BattleInfoPvPDualWindow>().ClickBackBtn();
 		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle-type window");
@@ -299,12 +418,13 @@ public class BattleTests
 
 	// J37: the match against the random target is fought to its end: the server's packets strike
 	// the target's heroes down; the win goes into both players' match histories with its fame,
-	// fight money and gold, and the territory shows the reward.
+	// fight money and gold (no rank points: the end carries none), and the territory shows the reward.
 	[Fact]
 	public void PvPMatchIsFoughtToItsEnd()
 	{
 		PlayerState rival;
 		PlayerState me = ToMatchWindow(out rival);
+		long fame = rival.Fame;
 		TestGame.Find<BattleInfoPvPDualWindow>().ClickBattleStartBtn();
 		UnitController enemy = null;
 		TestGame.RunUntil(() => (enemy = EnemyUnit(101)) != null, 30, "the target's hero on the field");
@@ -317,20 +437,22 @@ public class BattleTests
 		Assert.True(match.AttackerWin);
 		UserManager user = GSingleton<UserManager>.UniqueInstance;
 		Assert.Equal((int)rival.CSN, user.BattlePVPMatchAttackHistoryManager.dictHistory[match.Srl].nDefenderCSN);
-		Assert.Equal(1000000 - 10, rival.Fame);
+		Assert.Equal(System.Math.Max(0, fame - 10), rival.Fame);
 		Assert.Equal(10, me.Fame);
 		Assert.Equal(me.Fame, user.UserInfo.Fame);
+		Assert.Equal(me.RankPoint, user.UserInfo.RankPoint);
 		Assert.Equal(me.FightMoney, user.UserInfo.FightMoney);
 		Assert.Equal(me.Gold, user.UserInfo.Gold);
 	}
 
-	// J41, the alarm: a match lost while offline, not yet seen, is shown on entering the territory.
+	// J41, the alarm: a match lost while offline, not yet seen, is shown on entering the territory
+	// and is seen from then on, on both sides.
 	[Fact]
 	public void OfflineDefenceIsAlarmedAtEntry()
 	{
+		server::GameServer.PVPHistoryState match = new server::GameServer.PVPHistoryState();
 		TestGame.ToFreshTerritory(delegate(PlayerState me)
 		{
-			server::GameServer.PVPHistoryState match = new server::GameServer.PVPHistoryState();
 			match.Srl = me.NextSrl();
 			match.AttackerName = "Rival";
 			match.DefenderCSN = me.CSN;
@@ -343,5 +465,6 @@ public class BattleTests
 
 		CBattlePVPMatchHistoryInfo seen = GSingleton<UserManager>.UniqueInstance.BattlePVPMatchDefenseHistoryManager.dictHistory.Values.Single();
 		Assert.Equal((byte)eBLBattleHistoryCheck.blHISTORY_CHECK, seen.btIsDefenderCheck);
+		Assert.True(match.DefenderChecked);
 	}
 }
