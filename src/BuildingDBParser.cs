@@ -544,14 +544,20 @@ public class TPGatherResource : TerritoryPacket
 	long _srl;
 	long _resourceAmount;
 	Constant.RESOURCE_TYPE _resourceType;
+	bool _bCredited;
 
 	#endregion
 
-	public TPGatherResource(long srl, long nAmount, Constant.RESOURCE_TYPE type)
+	/// <summary>
+	/// bCredited: the amount is already in the balance (a harvest sets the server's balance as its
+	/// reply comes); only the text and the building are updated.
+	/// </summary>
+	public TPGatherResource(long srl, long nAmount, Constant.RESOURCE_TYPE type, bool bCredited = false)
 	{
 		_srl = srl;
 		_resourceAmount = nAmount;
 		_resourceType = type;
+		_bCredited = bCredited;
 	}
 
 	#region TerritoryPacket 멤버
@@ -559,7 +565,8 @@ public class TPGatherResource : TerritoryPacket
 	public void WorkPacket()
 	{
 		// 자원 갱신
-		GSingleton<UserManager>.UniqueInstance.UserInfo.SetBenefit(_resourceType, _resourceAmount);
+		if (!_bCredited)
+			GSingleton<UserManager>.UniqueInstance.UserInfo.SetBenefit(_resourceType, _resourceAmount);
 
 		// 상점이나 이런데에 처리가 필요한 정보가 될 경우 사용한다.
 

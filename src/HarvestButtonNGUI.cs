@@ -1,5 +1,4 @@
 using UnityEngine;
-using NetworkModule;
 
 /// <summary>
 /// Harvest button for a producing building. The icon shows the resource the building produces.
@@ -56,17 +55,11 @@ public class HarvestButtonNGUI : MonoBehaviour
             _targetObject.gameObject.GetComponent<BuildingObject>().Harvest();
         }
 
-        // When no BuildingObject is found for the Srl, the local harvest is skipped but the gather
-        // request is still sent.
+        // Harvest() sends the gather request.
         GameObject buildController = GameObject.Find("BuildController");
         buildController.GetComponent<BuildControl>().HideFeaturPanel();
 
-        OutPacket packet = new OutPacket(PacketProtocol.ECLIENTINTER.CI_GatherResourceFromStructure);
-
-        packet.Encode8(_targetData.Srl);
-
-        MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.SendPacket(packet);
-        // The button is disabled after sending so a second press does not repeat the request.
+        // The button is disabled so a second press does not repeat the request.
         GetComponent<UIButton>().SetState(UIButtonColor.State.Disabled, true);
     }
 }

@@ -692,6 +692,9 @@ public partial class PacketHandler : GSingleton<PacketHandler>
 			long Res = CharInfo.GetResource(eResType);
 
 			long gap = resourceamount - Res;
+			// The balance is set here, in the order the replies come, so a second reply before the
+			// queued packet is worked does not credit the same gap again.
+			CharInfo.SetResource(eResType, resourceamount);
 
 			CStructureManager StructurManager = GSingleton<UserManager>.UniqueInstance.StructureManager;
 
@@ -706,7 +709,7 @@ public partial class PacketHandler : GSingleton<PacketHandler>
 			CurerntStructure.EffectRemainTime = LimitSec;
 			// 구조물 관련 값 동기화
 			ClassSingleton<StructureManger>.Instance.GetStruct(buildingSrl)._EffectRemainTime = EffectRemainTime;
-			TPGatherResource Packet = new TPGatherResource(buildingSrl, gap, eResType);
+			TPGatherResource Packet = new TPGatherResource(buildingSrl, gap, eResType, true);
 			ClassSingleton<TerritoryPacketManager>.Instance.AddPacket(Packet);
 		}
 		else

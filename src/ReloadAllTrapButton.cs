@@ -58,7 +58,8 @@ public class ReloadAllTrapButton : MonoBehaviour {
 		CSVData _csvData = ClassSingleton<CSVDataManager>.Instance.GetData("structure_type");
 		CSVData trapData = ClassSingleton<CSVDataManager>.Instance.GetData("trap");
 
-		_priceTypeSprite.spriteName =  Constants.EnumToString<Constant.RESOURCE_TYPE>(Constant.RESOURCE_TYPE.RT_GOLD);
+		resourecType = Constant.RESOURCE_TYPE.RT_GOLD;
+		_priceTypeSprite.spriteName =  Constants.EnumToString<Constant.RESOURCE_TYPE>(resourecType);
 
 		//読み込むトラップ総コストを計算する
 		int priceCount = 0;
@@ -162,7 +163,7 @@ public class ReloadAllTrapButton : MonoBehaviour {
 			param.ResourceType = (int)resourecType;
 			// The shortfall goes to the purchase popup, and this method is handed over as the OK
 			// callback so the click can run again from there.
-			param.Amount = _price - ClassSingleton<LordManager>.Instance.Food;
+			param.Amount = _price - ClassSingleton<LordManager>.Instance.Gold;
 			param._delOK = this.OnButtonClick;
 			LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.BUY_RESOURCE, param);
 

@@ -157,6 +157,42 @@ public class TerritoryTests
 		Assert.Equal(400, player.ManaStone);
 	}
 
+	// J13, the harvest button of a selected farm whose icon comes: one gather; a second farm tapped
+	// at once, both replies handled in one frame: the client's food is the server's
+	[Fact]
+	public void TheHarvestButtonGathersOnceAndTwoRepliesInOneFrameCreditTheServersFood()
+	{
+		StructureState late = null;
+		PlayerState player = Enter(p =>
+		{
+			p.Food = 100;
+			p.Structures.First(s => s.TypeID == 11).EffectEnd = DateTime.Now.AddHours(-1);
+			late = p.AddStructure(11, 20, 40);
+			late.EffectEnd = DateTime.Now.AddSeconds(-45);
+		});
+		int gathers = 0;
+		server::PacketProtocol.ECLIENTINTER gather = server::PacketProtocol.ECLIENTINTER.CI_GatherResourceFromStructure;
+		server::GameServer.RequestHandler handler = TestGame.Server.Handlers[gather];
+		TestGame.Server.Handlers[gather] = (session, packet) => { gathers++; handler(session, packet); };
+		try
+		{
+			BuildingObject farm = Select(late.Srl);
+			TestGame.RunUntil(() => farm._isShowen, 20, "the second farm's harvest icon");
+			Window<HarvestButtonNGUI>().OnClick();
+			Building(ServerStructure(player, 11).Srl).Select();
+			System.Threading.Thread.Sleep(300);
+			EngineHost.Frame(0.1f);
+			EngineHost.RunUntil(() => false, 1);
+		}
+		finally
+		{
+			TestGame.Server.Handlers[gather] = handler;
+		}
+		Assert.Equal(2, gathers);
+		Assert.True(player.Food > 400);
+		Assert.Equal(player.Food, GSingleton<UserManager>.UniqueInstance.UserInfo.Food);
+	}
+
 	// J8: a picked building dragged ten tiles over is settled by the next tap: the server moves it
 	[Fact]
 	public void MoveABuilding()
@@ -287,6 +323,31 @@ public class TerritoryTests
 		TestGame.RunUntil(() => structures.GetStructure(shield.Srl).ChargeCount == 1, 5, "the shield charged");
 		Assert.Equal(mana - 100, player.ManaStone);
 		Assert.Equal(mana - 100, GSingleton<UserManager>.UniqueInstance.UserInfo.ManaStone);
+	}
+
+	// J14, the castle's reload-all button: short of gold for both traps, it offers the gold
+	// missing; bought with a gem, both traps are reloaded
+	[Fact]
+	public void ReloadAllTrapsOffersTheMissingGoldThenReloadsBoth()
+	{
+		PlayerState player = Enter(p =>
+		{
+			p.AddStructure(29, 20, 30);
+			p.AddStructure(29, 22, 30);
+			p.Gold = 60;
+			p.Gem = 10;
+		});
+
+		Select(ServerStructure(player, 28).Srl);
+		Window<ReloadAllTrapButton>().OnButtonClick();
+		BuyResourcePopupWindow popup = Window<BuyResourcePopupWindow>();
+		Assert.NotNull(popup);
+		Assert.Equal(string.Format(ServiceText.GetSerivceText(ServiceText.eTextID.CONFIRM_BUY_MESSAGE), ServiceText.GetSerivceText(ServiceText.eTextID.GOLD_STRING), 40),
+			popup.transform.Find("_explainLabel").GetComponent<UILabel>().text);
+
+		popup.ClickYesBtn();
+		TestGame.RunUntil(() => player.Structures.Where(s => s.TypeID == 29).All(s => s.ChargeCount == 1), 10, "both traps reloaded");
+		Assert.Equal(0, player.Gold);
 	}
 
 	// J16: a ranking row's visit button loads another player's territory for a visit; back returns
