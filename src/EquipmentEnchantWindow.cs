@@ -49,6 +49,7 @@ public class EquipmentEnchantWindow : UIWindowBase {
 		_equipmentEnchantPanel.Close();
 		_equipmentEnchantSuccessPanel.Close();
 		LimitedSingleton<BasicUI>.Instance.VisibleBaseUI(true);
+		LimitedSingleton<BasicUI>.Instance.TargetRefreshUI = null;
 		LimitedSingleton<BasicUI>.Instance.UpdateResource();
 		LimitedSingleton<VillageController>.Instance.CloseDwarfVillage();
 	}

@@ -51,6 +51,7 @@ public class EquipmentTranscendWindow : UIWindowBase {
 		_equipmentTranscendPanel.Close();
 		_equipmentTranscendSuccessPanel.Close();
 		LimitedSingleton<BasicUI>.Instance.VisibleBaseUI(true);
+		LimitedSingleton<BasicUI>.Instance.TargetRefreshUI = null;
 		LimitedSingleton<BasicUI>.Instance.UpdateResource();
 		LimitedSingleton<VillageController>.Instance.CloseDwarfVillage();
 	}

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// One hero cell of the HERO_INVENTORY list. A click shows the hero's info in normal mode; in the
-/// deck, elf village and training modes it hands the hero to that window and closes the popup.
+/// deck, elf village and training modes it hands the hero to that window and closes the popup. Its
+/// info button shows the hero's info in every mode.
 /// </summary>
 public class HeroDrawing : MonoBehaviour
 {
@@ -116,6 +117,15 @@ public class HeroDrawing : MonoBehaviour
         HeroInventoryWindow window = FindObjectOfType<HeroInventoryWindow>();
         if (window != null)
             window.ClickCloseBtn();
+    }
+
+    /// <summary>
+    /// The card's info button: the hero's squad info, in every mode.
+    /// </summary>
+    public void ClickInfoBtn()
+    {
+        if (_data != null && _data.HeroData != null && _data._delClickInfo != null)
+            _data._delClickInfo(_data.HeroData.FixedData.Srl);
     }
     #endregion
 }

@@ -286,6 +286,7 @@ public partial class PacketHandler : GSingleton<PacketHandler> {
                     // An equipped item being sold is replaced on its hero by the base item for
                     // that job class, gender and slot, so the slot is not left empty.
                     if (item.LiquidData.IsEquip) {
+                        GSingleton<UserManager>.UniqueInstance.HeroManager.GetHeroBySrl(item.LiquidData.EquipHeroSrl).EquipItem[(int)item.FixedData.SlotType] = 0;
                         Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(item.LiquidData.EquipHeroSrl);
 
                         Item equipItem = ClassSingleton<BaseItemManager>.Instance.ExportItem(hero.FixedData.JobClass, hero.FixedData.Gender, item.FixedData.SlotType);
@@ -709,14 +710,9 @@ public partial class PacketHandler : GSingleton<PacketHandler> {
 
             ClassSingleton<DeckManager>.Instance.RemoveHeroInDeck(hero.FixedData.Srl);
 
-            bool bIsCraftWeapon = false;
-            // A reinforce count above 5 on the result hero routes the result to the transcend
-            // window. For example, 5 goes to the enchant window and 6 goes to transcend.
-            if (cHero.nReinforceCount > 5) {
-                bIsCraftWeapon = true;
-            }
-
+            // The result goes to the window that sent the request: transcend or enchant.
             UIWindowBase currWindow = LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
+            bool bIsCraftWeapon = currWindow is HeroTranscendWindow;
             // The hero is updated only on success. On failure the window gets null. The material
             // hero is removed either way.
             if (bIsSuccess == 1) {

@@ -399,7 +399,7 @@ public partial class PacketHandler : GSingleton<PacketHandler> {
 
                 ItemGetPopupWindowParam param = new ItemGetPopupWindowParam();
                 param.nID = cInvenItem.ID;
-                param.nSrl = lngItemSrl;
+                param.nSrl = cInvenItem.Srl;
                 LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.ITEM_GET, param);
 
                 CompleteItemDrawingWindow cCompleteItemDrawingWindow = Object.FindObjectOfType<CompleteItemDrawingWindow>();

@@ -46,7 +46,10 @@ public class HeroTests
 		HeroInventoryWindow inventory = OpenInventory(hero);
 		Assert.Equal(1, inventory.HeroCountByJob(hero.FixedData.JobClass));
 
-		inventory.ClickHeroInfo(hero.FixedData.Srl);
+		// the card's info button, not its pick
+		HeroDrawing card = null;
+		TestGame.RunUntil(() => (card = Object.FindObjectsOfType<HeroDrawing>().FirstOrDefault(d => d.Data != null && d.Data.HeroData == hero)) != null, 5, "the hero's card");
+		card.ClickInfoBtn();
 		Assert.True(LabelShows(hero.FixedData.Name), "the squad info shows the hero's name");
 	}
 
@@ -336,28 +339,38 @@ public class HeroTests
 		Assert.IsType<ItemPictorialBookWindow>(UI.GetCurrentUIWindow());
 	}
 
-	// J19, transcending: an SS hero past +5 rises further with another SS hero.
+	// J19, transcending: an SS hero at +5 fails once (the transcend window tells it), then rises
+	// past +5 with another SS hero.
 	[Fact]
-	public void TranscendingAnSSHeroRaisesItPastFive()
+	public void TranscendingAnSSHeroFailsThenRaisesItPastFive()
 	{
 		PlayerState player = Start(p =>
 		{
+			p.AddHero(100003, 1030, 200301);
 			foreach (HeroState h in p.Heroes)
 			{
 				h.Grade = 7;
 				h.ReinforceCount = 5;
 			}
-			p.AddHero(100003, 1030, 200301);
 		});
 		HeroState baseState = player.Heroes[0];
-		long material = player.Heroes[1].Srl;
+		long[] material = { player.Heroes[1].Srl, player.Heroes[2].Srl };
 		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
-		TestGame.Server.HeroReinforceChance = 100;
 
 		Tap<TranscendHeroButton>().OnClick();
 		HeroTranscendWindow window = TestGame.Find<HeroTranscendWindow>();
-		foreach (long srl in new[] { baseState.Srl, material })
+		GameObject fadeOut = (GameObject)typeof(HeroTranscendWindow).GetField("_whiteOutFadeOut", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
+		foreach (long srl in new[] { baseState.Srl, material[0], 0, material[1] })
 		{
+			if (srl == 0)
+			{
+				TestGame.Server.HeroReinforceChance = 0;
+				window.ClickEnchantBtn();
+				TestGame.RunUntil(() => TestGame.Find<FailMessagePopupWindow>() != null, 10, "the transcend failure message");
+				UI.ClosePopupWindows();
+				TestGame.RunUntil(() => !fadeOut.activeSelf, 5, "the white screen's fade-out");
+				continue;
+			}
 			// a row of the transcend window's hero list, tapped
 			HeroMixEnchantHeroListItem row = Object.Instantiate(Resources.Load<HeroMixEnchantHeroListItem>("Prefabs/UI/HeroMixEnchantHeroListItem"));
 			HeroMixEnchantHeroListData data = new HeroMixEnchantHeroListData();
@@ -365,11 +378,12 @@ public class HeroTests
 			row.ImportData(0, data);
 			window.ClickHeroEnchantHeroListItem(row);
 		}
+		TestGame.Server.HeroReinforceChance = 100;
 		window.ClickEnchantBtn();
-		TestGame.RunUntil(() => heroes.GetHero(material) == null && GSingleton<UserManager>.UniqueInstance.HeroManager.dictHero[baseState.Srl].nReinforceCount == 6, 10, "the transcended hero");
+		TestGame.RunUntil(() => heroes.GetHero(material[1]) == null && GSingleton<UserManager>.UniqueInstance.HeroManager.dictHero[baseState.Srl].nReinforceCount == 6, 10, "the transcended hero");
 
 		Assert.Equal(6, baseState.ReinforceCount);
-		Assert.Equal(2, player.Heroes.Count);
+		Assert.Single(player.Heroes);
 	}
 
 	// J23: five blueprint pieces, at the smithy, make the item; two pieces are left.
@@ -411,7 +425,10 @@ public class HeroTests
 
 		server::GameServer.ItemState made = player.Items.Find(it => it.ID == 10001002);
 		Assert.NotNull(made);
-		Assert.NotNull(ClassSingleton<ItemManager>.Instance.GetItem(made.Srl));
+		Item item = ClassSingleton<ItemManager>.Instance.GetItem(made.Srl);
+		Assert.NotNull(item);
+		// the popup shows the grade of the item made
+		Assert.Equal(Constants.EnumToString(item.LiquidData.Rank), TestGame.Find<ItemGetPopupWindow>().transform.Find("_spriteGrade").GetComponent<UISprite>().spriteName);
 		Assert.Equal(2, ClassSingleton<MaterialItemManager>.Instance.GetItem(piece).LiquidData.Count);
 		Assert.Contains(10001002, player.ItemAlbum);
 	}

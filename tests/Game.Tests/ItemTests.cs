@@ -34,12 +34,16 @@ public class ItemTests
 		get { return GSingleton<UserManager>.UniqueInstance.UserInfo; }
 	}
 
-	// J27: a sword sold at the smithy, after yes
+	// J27: a sword sold at the smithy, after yes; worn, it leaves its hero's slot
 	[Fact]
 	public void SellEquipmentAtTheSmithy()
 	{
 		ItemState sword = null;
-		TestGame.ToFreshTerritory(delegate(PlayerState p) { sword = p.AddItem(10001002); });
+		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			sword = p.AddItem(10001002);
+			p.Heroes[0].EquipItem[0] = sword.Srl;
+		});
 		long gold = User.Gold;
 		Assert.NotNull(ClassSingleton<ItemManager>.Instance.GetItem(sword.Srl));
 
@@ -52,6 +56,7 @@ public class ItemTests
 
 		Assert.Equal(gold + 150, User.Gold);			// 30% of its price of 500
 		Assert.Null(Player.Items.Find(delegate(ItemState i) { return i.Srl == sword.Srl; }));
+		Assert.Equal(0, GSingleton<UserManager>.UniqueInstance.HeroManager.GetHeroBySrl(player.Heroes[0].Srl).EquipItem[0]);
 	}
 
 	// J26: a sword at the smithy, cancelled; a potion at the temple, boosted; one more that finishes
@@ -240,6 +245,44 @@ public class ItemTests
 		ItemState made = player.Items[player.Items.Count - 1];
 		Assert.Equal(6, made.Grade);
 		Assert.NotNull(items.GetItem(made.Srl));
+	}
+
+	// J28, the mistake: without gold or gems, the enchant and transcend windows offer to buy the
+	// gold; after "yes" has found too few gems, each window still closes
+	[Fact]
+	public void EnchantAndTranscendWindowsCloseAfterTheBuyResourcePopup()
+	{
+		ItemState[] swords = new ItemState[4];
+		TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			p.Gold = p.Gem = 0;
+			for (int i = 0; i < swords.Length; i++)
+			{
+				swords[i] = p.AddItem(10001002);
+				swords[i].Grade = (byte)(i < 2 ? 5 : 7);			// A to enchant, SS +5 to transcend
+				swords[i].ReinforceCount = (short)(i < 2 ? 0 : 5);
+			}
+		});
+		UIManager ui = LimitedSingleton<UIManager>.Instance;
+		ItemManager items = ClassSingleton<ItemManager>.Instance;
+		// two swords tapped, the enchant button, "yes" to the gold, the message closed, back
+		Action<int, Action<Item>, Action, Action> tryAndClose = (first, pick, enchantBtn, back) =>
+		{
+			pick(items.GetItem(swords[first].Srl));
+			pick(items.GetItem(swords[first + 1].Srl));
+			enchantBtn();
+			TestGame.Find<BuyResourcePopupWindow>().ClickYesBtn();
+			ui.ClosePopupWindows();
+			back();
+			Assert.Null(ui.GetCurrentUIWindow());
+		};
+
+		ui.OpenWindow(UIWindow.ITEM_ENCHANT);
+		EquipmentEnchantWindow enchant = (EquipmentEnchantWindow)ui.GetCurrentUIWindow();
+		tryAndClose(0, enchant.ClickEquipment, enchant.ClickEnchantBtn, enchant.ClickBackBtn);
+		ui.OpenWindow(UIWindow.ITEM_TRANSCEND);
+		EquipmentTranscendWindow transcend = (EquipmentTranscendWindow)ui.GetCurrentUIWindow();
+		tryAndClose(2, transcend.ClickEquipment, transcend.ClickEnchantBtn, transcend.ClickBackBtn);
 	}
 
 	// J30: a rune into the magic tower's first slot
