@@ -48,7 +48,7 @@ public class AssetController : MonoSingleton<AssetController>
 
 	/// <summary>
 	/// Goes through the login bundles one a frame, moving the panel's index and bar. When all are
-	/// done IsAllAssetDownOK turns true and the panel's Completed runs its callback.
+	/// done the panel's Completed runs its callback, and IsAllAssetDownOK turns true with the tables.
 	/// </summary>
 	public IEnumerator StartAssetLoad()
 	{
@@ -67,8 +67,8 @@ public class AssetController : MonoSingleton<AssetController>
 			yield return null;
 		}
 
-		// The flag is set before Completed, so anything the callback starts already sees the
-		// assets as loaded.
+		// The flag is set before Completed, whose callback loads the data tables; IsAllAssetDownOK
+		// turns true once they are loaded.
 		_bAllAssetDownOK = true;
 
 		if (_loadingController != null)
@@ -77,9 +77,12 @@ public class AssetController : MonoSingleton<AssetController>
 		}
 	}
 
+	/// <summary>
+	/// Also false while the data tables are not loaded (again, after a return to the start).
+	/// </summary>
 	public bool IsAllAssetDownOK()
 	{
-		return _bAllAssetDownOK;
+		return _bAllAssetDownOK && MonoSingleton<DlcManager>.UniqueInstance.bAllCompleted;
 	}
 
 	/// <summary>

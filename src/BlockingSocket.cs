@@ -176,8 +176,8 @@ public class BlockingSocket
     {
         try
         {
-            // Only addresses of the socket's own family are used. The first match is tried, and if
-            // it fails the exception ends the method without trying the others.
+            // Only addresses of the socket's own family are used. The first match is tried; the
+            // connect completes in ConnectCallback, which flags a failed one.
             if (conn.AddressFamily == AddressFamily.InterNetworkV6)
             {
                 IPHostEntry ihost = Dns.GetHostEntry(ip);
@@ -186,7 +186,7 @@ public class BlockingSocket
                     if (ipaddress.AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6)
                     {
                         IPEndPoint ep = new IPEndPoint(ipaddress, port);
-                        conn.Connect(ep);
+                        conn.BeginConnect(ep, ConnectCallback, conn);
                         break;
                     }
                 }
@@ -199,7 +199,7 @@ public class BlockingSocket
                     if (address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
                     {
                         IPEndPoint ep = new IPEndPoint(address, port);
-                        conn.Connect(ep);
+                        conn.BeginConnect(ep, ConnectCallback, conn);
                         
                         break;
                     }

@@ -34,9 +34,9 @@ public class CreateCharacter : MonoBehaviour
         CSVData prohibitedWordData = CSVDataManager.Instance.GetData("prohibited_words");
         bool isBanWord = false;
         string checkName = _nameInputLabel.text;
-        // Scans rows 1 through Count - 1. A name containing any listed word as a case-sensitive
+        // Scans rows 1 through Count. A name containing any listed word as a case-sensitive
         // substring is rejected.
-        for (int i = 1; i < prohibitedWordData.Count; ++i)
+        for (int i = 1; i <= prohibitedWordData.Count; ++i)
         {
             if (checkName.Contains(prohibitedWordData.GetStringValue(i, "NAME")) == true)
             {

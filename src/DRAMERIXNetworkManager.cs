@@ -167,6 +167,8 @@ public class DRAMERIXNetworkManager : MonoSingleton<DRAMERIXNetworkManager>
         ClearConnect();
 
         _bAlreadyOpendDisconnectUI = false;
+        // the back-key handlers of the scenes left behind go with them
+        Singleton<OptionManager>.Instance.ClearFuncProcessingBackBtn();
 
         MonoSingleton<DlcManager>.UniqueInstance.Clear();
 

@@ -6,6 +6,8 @@ using Xunit;
 // J1: the start, from GameStartScene through the splash and the login to the territory.
 public class StartTests
 {
+	// back at the start, Return is pressed as soon as the title is up (during its intro): the login
+	// waits until the tables are loaded again
 	[Fact]
 	public void ReturningPlayerTouchesToStartAndReachesTheTerritory()
 	{
@@ -14,6 +16,8 @@ public class StartTests
 		if (TestGame.Server.Players.Find(id) == null)
 			TestGame.Server.Players.Create(id, "Returning").TutorialGrade = 12;
 
+		MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.ChangeStartScene();
+		TestGame.RunUntil(() => TestGame.Find<Login>() != null, 30, "the title");
 		TestGame.Find<Login>().ClickPressTouch();
 		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory");
 
@@ -78,8 +82,9 @@ public class NewPlayerStartTests
 		}
 	}
 
+	// a name with a space, then one holding the table's last prohibited word
 	[Fact]
-	public void ANameWithASpaceIsRefused()
+	public void ANameWithASpaceOrAProhibitedWordIsRefused()
 	{
 		TestGame.ToLoginScreen();
 		string oldID = Util.GetUniqueID();
@@ -94,6 +99,12 @@ public class NewPlayerStartTests
 			MessagePopupWindow popup = TestGame.Find<MessagePopupWindow>();
 			Assert.Equal(ServiceText.GetSerivceText(ServiceText.eTextID.DO_NOT_EMPTY_STRING), popup.transform.Find("_textLabel").GetComponent<UILabel>().text);
 			Assert.Equal(string.Empty, NameInput().text);
+			popup.ClickConfirmBtn();
+			EngineHost.Frame(1f / 30f);
+			NameInput().text = "sparetime";
+			TestGame.Find<CreateCharacter>().ClickCreateCharacterBtn();
+			TestGame.RunUntil(() => (popup = TestGame.Find<MessagePopupWindow>()) != null, 5, "the second message popup");
+			Assert.Equal(ServiceText.GetSerivceText(ServiceText.eTextID.DO_ONT_BAN_WORD_STRING), popup.transform.Find("_textLabel").GetComponent<UILabel>().text);
 			EngineHost.RunUntil(() => false, 1);
 			Assert.Null(TestGame.Server.Players.Find(id));
 			Assert.Equal("2_CreateCharacter", TestGame.Scene);
@@ -176,6 +187,39 @@ public class UpkeepStartTests
 
 		popup.ClickConfirmBtn();
 		TestGame.RunUntil(() => TestGame.Scene == "GameStartScene", 5, "the start scene");
+	}
+
+	// a connect nothing answers (the server away): the game's connect-fail popup, the loading popup closed
+	[Fact]
+	public void AFailedConnectShowsTheGamesPopupAndClosesTheLoadingPopup()
+	{
+		TestGame.ToLoginScreen();
+		UIManager ui = LimitedSingleton<UIManager>.Instance;
+		ui.OpenLoadingPopup();
+		GameObject loading = GameObject.Find("LoadingPopup(Clone)");
+		DRAMERIXNetworkManager network = MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance;
+		network.Connect("login.gameserver.example", 6250);
+
+		MessagePopupWindow popup = null;
+		TestGame.RunUntil(() => (popup = PopupSaying(GSingleton<StringTable>.UniqueInstance.GetString(1005, false))) != null, 10, "the connect-fail popup");
+		Assert.True(network.IsReConnectable());
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<MessagePopupWindow>());
+		Assert.False(loading.activeSelf);
+		popup.ClickConfirmBtn();
+	}
+
+	// the back key after returns to the start: a window left open in the territory takes no press
+	// of the next territory, whose first press asks to quit
+	[Fact]
+	public void AfterAReturnToTheStartTheBackKeyAsksToQuit()
+	{
+		TestGame.ToTerritory();
+		TestGame.Find<TerritoryManageUIController>().OnFriendClick();
+		TestGame.ToTerritory();
+
+		EngineHost.PressKey(KeyCode.Escape);
+		TestGame.RunUntil(() => TestGame.Find<MessageYesNoPopupWindow>() != null, 5, "the quit question");
+		TestGame.Find<MessageYesNoPopupWindow>().ClickNoBtn();
 	}
 
 	static MessagePopupWindow PopupSaying(string text)

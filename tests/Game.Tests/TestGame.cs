@@ -65,8 +65,7 @@ public static class TestGame
 				reward.ClickCloseBtn();
 			MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.ChangeStartScene();
 		}
-		// the asset flag stays up from the last start; the tables are loaded anew once the title is up
-		RunUntil(() => Scene == "1_Login" && MonoSingleton<AssetController>.UniqueInstance.IsAllAssetDownOK() && MonoSingleton<DlcManager>.UniqueInstance.bAllCompleted, 60, "the login screen");
+		RunUntil(() => Scene == "1_Login" && MonoSingleton<AssetController>.UniqueInstance.IsAllAssetDownOK(), 60, "the login screen");
 	}
 
 	// A returning player (tutorial done) touches to start and waits in the territory until it is built.
