@@ -149,6 +149,16 @@ public class TerritoryManageUIController : MonoBehaviour {
         LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.PVP_BATTLE_HISTORY);
     }
 
+    public void OnRankingClick()
+    {
+        LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.RANKING);
+    }
+
+    public void OnDualRankingClick()
+    {
+        LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.RANKING_DUAL);
+    }
+
     public void OnSettingClick()
     {
         LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.OPTION);

@@ -50,7 +50,8 @@ public class BattleTests
 		Assert.True(TestGame.Find<BattleHistoryInfoSubWindow>().gameObject.activeSelf);
 	}
 
-	// J44: the fame ranking tab asks the server for the list and shows the players by fame.
+	// J44: the territory's ranking button; the fame ranking tab asks the server for the list and
+	// shows the players by fame. The dual ranking's button and tab likewise.
 	[Fact]
 	public void FameRankingListsThePlayersByFame()
 	{
@@ -59,14 +60,22 @@ public class BattleTests
 		rival.Fame = 1000000;
 		TestGame.ToFreshTerritory(null);
 		CPVPRankingManager rankings = GSingleton<UserManager>.UniqueInstance.RankingManager;
+		CPVPRankingManager dual = GSingleton<UserManager>.UniqueInstance.ControlRankingManager;
 		rankings.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
+		dual.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
+		TerritoryManageUIController territory = TestGame.Find<TerritoryManageUIController>();
 
-		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.RANKING);
+		territory.OnRankingClick();
 		TestGame.Find<RankingWindow>().ClickFameRankingTabBtn();
 		TestGame.RunUntil(() => !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_GRADE), 20, "the ranking");
 
 		Assert.Equal("Rival", rankings.dictRankingGrade[0][1].szName);
 		Assert.Contains(rankings.dictRankingGrade[0].Values, r => r.szName == "Returning");
+
+		TestGame.Find<RankingWindow>().ClickCloseBtn();
+		territory.OnDualRankingClick();
+		TestGame.Find<RankingDualWindow>().ClickControlRankingTabBtn();
+		TestGame.RunUntil(() => !dual.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_GRADE), 20, "the dual ranking");
 	}
 
 	// J45: the battle-type window shows the keys held; a key bought with gems adds one.
