@@ -160,8 +160,8 @@ public class DRAMERIXNetworkManager : MonoSingleton<DRAMERIXNetworkManager>
 
     public void ChangeStartScene()
     {
-        // _bAlreadyOpendDisconnectUI is cleared only here, so only one disconnect popup opens
-        // until the game returns to the start screen.
+        // _bAlreadyOpendDisconnectUI is cleared here (and by the connect-fail popup's OK), so only
+        // one disconnect popup opens until the game returns to the start screen.
         _bConnecteOnce = false;
 		MonoSingleton<SoundManager>.UniqueInstance.StopBGM();
         ClearConnect();
@@ -333,7 +333,8 @@ public class DRAMERIXNetworkManager : MonoSingleton<DRAMERIXNetworkManager>
 
             MessagePopupWindowParam param = new MessagePopupWindowParam();
             param.Text = GSingleton<StringTable>.UniqueInstance.GetString(1005, false);
-            param.delAction = Reset;
+            // after its OK the next connect may fail again and show this popup again
+            param.delAction = () => { _bAlreadyOpendDisconnectUI = false; Reset(); };
 
             LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.MESSAGE, param);
 

@@ -189,23 +189,28 @@ public class UpkeepStartTests
 		TestGame.RunUntil(() => TestGame.Scene == "GameStartScene", 5, "the start scene");
 	}
 
-	// a connect nothing answers (the server away): the game's connect-fail popup, the loading popup closed
+	// a connect nothing answers (the server away), twice: each time the game's connect-fail popup,
+	// the loading popup closed
 	[Fact]
 	public void AFailedConnectShowsTheGamesPopupAndClosesTheLoadingPopup()
 	{
 		TestGame.ToLoginScreen();
 		UIManager ui = LimitedSingleton<UIManager>.Instance;
-		ui.OpenLoadingPopup();
-		GameObject loading = GameObject.Find("LoadingPopup(Clone)");
 		DRAMERIXNetworkManager network = MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance;
-		network.Connect("login.gameserver.example", 6250);
+		for (int i = 0; i < 2; i++)
+		{
+			ui.OpenLoadingPopup();
+			GameObject loading = GameObject.Find("LoadingPopup(Clone)");
+			network.Connect("login.gameserver.example", 6250);
 
-		MessagePopupWindow popup = null;
-		TestGame.RunUntil(() => (popup = PopupSaying(GSingleton<StringTable>.UniqueInstance.GetString(1005, false))) != null, 10, "the connect-fail popup");
-		Assert.True(network.IsReConnectable());
-		Assert.Single(UnityEngine.Object.FindObjectsOfType<MessagePopupWindow>());
-		Assert.False(loading.activeSelf);
-		popup.ClickConfirmBtn();
+			MessagePopupWindow popup = null;
+			TestGame.RunUntil(() => (popup = PopupSaying(GSingleton<StringTable>.UniqueInstance.GetString(1005, false))) != null, 10, "the connect-fail popup");
+			Assert.True(network.IsReConnectable());
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<MessagePopupWindow>());
+			Assert.False(loading.activeSelf);
+			popup.ClickConfirmBtn();
+			EngineHost.Frame(1f / 30f);
+		}
 	}
 
 	// the back key after returns to the start: a window left open in the territory takes no press
