@@ -51,8 +51,9 @@ public class BattleTests
 		Assert.True(TestGame.Find<BattleHistoryInfoSubWindow>().gameObject.activeSelf);
 	}
 
-	// J44: the fame ranking tab asks the server for the list and shows the players by fame; the
-	// dual, territory and live lists are each their own, with the battles of each won and lost.
+	// J44: the territory's ranking buttons; the fame ranking tab asks the server for the list and
+	// shows the players by fame; the dual, territory and live lists are each their own, with the
+	// battles of each won and lost.
 	[Fact]
 	public void FameRankingListsThePlayersByFame()
 	{
@@ -78,8 +79,9 @@ public class BattleTests
 		rankings.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
 		rankings.RemoveType(Constant.BATTLE_TYPE.BT_MATCH);
 		rankings.RemoveType(Constant.BATTLE_TYPE.BT_SIEGE);
+		TerritoryManageUIController territory = TestGame.Find<TerritoryManageUIController>();
 
-		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.RANKING);
+		territory.OnRankingClick();
 		RankingWindow window = TestGame.Find<RankingWindow>();
 		window.ClickFameRankingTabBtn();
 		TestGame.RunUntil(() => !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_GRADE), 20, "the ranking");
@@ -98,7 +100,8 @@ public class BattleTests
 
 		CPVPRankingManager live = GSingleton<UserManager>.UniqueInstance.ControlRankingManager;
 		live.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
-		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.RANKING_DUAL);
+		window.ClickCloseBtn();
+		territory.OnDualRankingClick();
 		TestGame.Find<RankingDualWindow>().ClickTotalControlRankingAllTabBtn();
 		TestGame.RunUntil(() => !live.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL), 20, "the live ranking");
 		CPVPRanking mineLive = live.dictRankingTotal[0].Values.Single(r => r.nCSN == (int)me.CSN);
