@@ -22,6 +22,9 @@ public class HeroWiring : SceneWiring
 		WhiteOut("HeroEnchantWindow");
 		WhiteOut("HeroTranscendWindow");
 		WhiteOut("HeroMixWindow");
+		WhiteOut("EquipmentEnchantWindow");
+		WhiteOut("EquipmentTranscendWindow");
+		WhiteOut("EquipmentMixWindow");
 		Slots("HeroEnchantWindow", "_heroEnchantPanel");
 		Slots("HeroTranscendWindow", "_heroEnchantPanel");
 		Slots("HeroMixWindow", "_heroMixPanel");

@@ -233,6 +233,10 @@ namespace GameServer
 		public List<MakedState> Maked = new List<MakedState>();		// making queues of the buildings (Server.Items.cs)
 		public int ResearchID;				// the research running (0: none) and its end (Server.Items.cs)
 		public DateTime ResearchEnd;
+		public List<int> Researches = new List<int>();	// researches done, and the one running (Server.Items.cs)
+		public long ReinforceFailSrl;		// the base of the last failed enchant and the failures in a row on it (Server.Items.cs)
+		public int ReinforceFailCount;
+		public short CreatePlusCount;		// gem summons so far (Server.Heroes.cs)
 		public Dictionary<long, long[]> Runes = new Dictionary<long, long[]>();	// rune srls in each structure's three slots (Server.Items.cs)
 		public List<TrainingState> Trainings = new List<TrainingState>();	// heroes in training (Server.Heroes.cs)
 		public List<int> HeroAlbum = new List<int>();		// hero ids in the pictorial book (Server.Heroes.cs)
@@ -279,6 +283,7 @@ namespace GameServer
 			AddStructure(13, 56, 56);	// mana tree
 			AddStructure(15, 60, 50);	// food storage
 			AddStructure(14, 40, 50);	// gold storage
+			AddStructure(16, 60, 60);	// mana well
 			AddStructure(17, 36, 36);	// smithy
 			AddStructure(22, 64, 36);	// temple
 			AddStructure(25, 36, 64);	// dwarf village
@@ -292,9 +297,16 @@ namespace GameServer
 			HeroState hero2 = AddHero(100002, 1020, 200501);
 			Decks[0][0] = hero1.Srl;
 			Decks[0][1] = hero2.Srl;
+			HeroAlbum.Add(hero1.ID);
+			HeroAlbum.Add(hero2.ID);
 
 			AddItem(10001001);
 			AddItem(10007001);
+
+			// no more than the storages hold (BasicUI.SetMaxValues)
+			Food = Math.Min(Food, Server.StorageMax(this, 1));
+			Gold = Math.Min(Gold, Server.StorageMax(this, 2));
+			ManaStone = Math.Min(ManaStone, Server.StorageMax(this, 3));
 		}
 
 		public StructureState AddStructure(int typeID, short x, short y)
@@ -304,6 +316,8 @@ namespace GameServer
 			s.TypeID = typeID;
 			s.X = x;
 			s.Y = y;
+			if (typeID >= 11 && typeID <= 13)
+				s.EffectEnd = DateTime.Now;	// a farm, gold mine or mana tree makes its goods from now on
 			Structures.Add(s);
 			return s;
 		}
@@ -315,6 +329,16 @@ namespace GameServer
 			h.ID = id;
 			h.SkillID = skillID;
 			h.SoldierID = soldierID;
+			// the stats and rank of the hero table row (hero.csv HP..DEX, RANK), the soldier's of soldier.csv
+			DataTable hero = DataTable.Shared("hero");
+			DataTable soldier = DataTable.Shared("soldier");
+			string[] stats = { "HP", "ATK", "DEF", "DEX" };
+			for (int i = 0; i < stats.Length; i++)
+			{
+				h.Stat[i] = (short)hero.Int(id, stats[i]);
+				h.SoldierStat[i] = (short)soldier.Int(soldierID, stats[i]);
+			}
+			h.Grade = (byte)Math.Max(1, hero.Int(id, "RANK"));
 			Heroes.Add(h);
 			return h;
 		}
@@ -324,6 +348,8 @@ namespace GameServer
 			ItemState item = new ItemState();
 			item.Srl = NextSrl();
 			item.ID = id;
+			if (id < Server.ConsumeItemFirstID)
+				item.Grade = Server.ItemGrade(id);	// equipment: the rank the produce window shows
 			Items.Add(item);
 			return item;
 		}
@@ -405,9 +431,18 @@ namespace GameServer
 
 			EncodeStructures(p, now);
 
-			// CResearchManager.Decodefrom: research list, update flag
-			p.Encode4(0);
-			p.Encode1((byte)0);
+			// CResearchManager.Decodefrom: research list (id, seconds left, end), update flag and the one running
+			p.Encode4(Researches.Count);
+			foreach (int id in Researches)
+			{
+				bool running = id == ResearchID && ResearchEnd > now;
+				p.Encode4(id);
+				p.Encode8(running ? (long)(ResearchEnd - now).TotalSeconds : 0);
+				Packets.EncodeDateTime(p, running ? ResearchEnd : now);
+			}
+			p.Encode1((byte)(ResearchID != 0 ? 1 : 0));
+			if (ResearchID != 0)
+				p.Encode4(ResearchID);
 
 			p.Encode4(BattleHistories.Count);	// battle history (pre data)
 			foreach (BattleHistoryState h in BattleHistories)
@@ -428,7 +463,17 @@ namespace GameServer
 			p.Encode1((byte)Trainings.Count);	// training
 			foreach (TrainingState t in Trainings)
 				t.Encode(p, now);
-			p.Encode1((byte)0);					// runes
+			p.Encode1((byte)Runes.Count);		// runes (RuneInfo: structure srl, per slot the rune's srl and id)
+			foreach (KeyValuePair<long, long[]> r in Runes)
+			{
+				p.Encode8(r.Key);
+				foreach (long srl in r.Value)
+				{
+					ItemState rune = Items.Find(delegate(ItemState i) { return i.Srl == srl; });
+					p.Encode8(srl);
+					p.Encode4(srl == 0 || rune == null ? 0 : rune.ID);
+				}
+			}
 			p.Encode1((byte)0);					// achievements
 
 			// CDailyQuest.DecodeFrom

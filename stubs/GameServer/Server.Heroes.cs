@@ -35,13 +35,10 @@ namespace GameServer
 		const int IT_ITEM_PIECE = 86;
 		const int IT_HERO_PIECE = 85;
 
-		/// <summary>
-		/// Percent chance that an enchant (CI_HeroReinforce) succeeds; the stand-in keeps no table of it.
-		/// </summary>
-		public int HeroReinforceChance = 50;
-
 		readonly Random _heroRandom = new Random();
 		DataTable _hero;
+		DataTable _heroReinforcePrice;
+		DataTable _heroReinforceSuccess;
 		DataTable _innShop;
 		DataTable _piece;
 
@@ -50,6 +47,8 @@ namespace GameServer
 			_hero = DataTable.Load("hero");
 			_innShop = DataTable.Load("inn_shop");
 			_piece = DataTable.Load("piece");
+			_heroReinforcePrice = DataTable.Load("hero_reinforce_price_percent");
+			_heroReinforceSuccess = DataTable.Load("hero_reinforce_success_percent");
 
 			Handlers[CI.CI_SellHero] = OnSellHero;
 			Handlers[CI.CI_HeroEquipItem] = OnHeroEquipItem;
@@ -112,12 +111,10 @@ namespace GameServer
 		/// <summary>
 		/// A new hero of the hero table row id, with its skill and the first soldier of its type.
 		/// </summary>
-		HeroState NewHero(PlayerState player, int id, byte grade)
+		HeroState NewHero(PlayerState player, int id)
 		{
 			int soldierType = _hero.Int(id, "SOLDIER_TYPE");
-			HeroState hero = player.AddHero(id, _hero.Int(id, "SKILL_ID"), 200001 + soldierType * 100);
-			hero.Grade = grade;
-			return hero;
+			return player.AddHero(id, _hero.Int(id, "SKILL_ID"), 200001 + soldierType * 100);
 		}
 
 		//------------------------------
@@ -190,8 +187,9 @@ namespace GameServer
 
 		/// <summary>
 		/// u64 base, u64 material → u32 error, u8 success, the base hero, u64 material, u32 resource
-		/// type, u64 gold. The material is used up either way; success raises the base's enchant
-		/// count (HeroReinforceChance).
+		/// type, u64 gold. The price the enchant and transcend windows show (the base's rank value
+		/// times hero_reinforce_price_percent of the next step) is paid and the material used up
+		/// either way; success, with the chance they show, raises the base's enchant count.
 		/// </summary>
 		void OnHeroReinforce(ClientSession session, InPacket packet)
 		{
@@ -206,8 +204,18 @@ namespace GameServer
 				SendError(session, IC.IC_HeroReinforceResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
+			int price = (int)(RankValue(_hero, hero.ID, hero.Stat) * (_heroReinforcePrice.Float(hero.ReinforceCount + 1, "PRICE_PERCENT") * 0.01f));
+			if (player.Gold < price)
+			{
+				SendError(session, IC.IC_HeroReinforceResult, ErrorCode.NOT_ENOUGH_GOLD);
+				return;
+			}
 
-			bool success = _heroRandom.Next(100) < HeroReinforceChance;
+			int chance = ReinforceChance(_heroReinforceSuccess, hero.ReinforceCount, hero.Grade, material.Grade, hero.ID == material.ID, Fails(player, baseSrl));
+			// a failure at the fifth enchant goes to the enchant window (OnHeroReinforceResult), not
+			// to the transcend window that sent it: that one shows no bonus for it
+			bool success = RollReinforce(player, baseSrl, chance, _heroRandom, hero.ReinforceCount != 5);
+			player.Gold -= price;
 			if (success)
 				hero.ReinforceCount++;
 			RemoveHero(player, material);
@@ -223,7 +231,8 @@ namespace GameServer
 
 		/// <summary>
 		/// u64 base, u64 material → u32 error, u64 base, u64 material, the new hero, u32 resource
-		/// type, u64 gold. Both heroes are used up; the new hero is of the base's kind, one grade up.
+		/// type, u64 mana stone held after paying the 1000 HeroMixWindow shows. Both heroes are used
+		/// up; the new hero is of the base's kind, one grade up, and goes into the album.
 		/// </summary>
 		void OnHeroCombine(ClientSession session, InPacket packet)
 		{
@@ -238,19 +247,29 @@ namespace GameServer
 				SendError(session, IC.IC_HeroCombineResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
+			const int mana = 3;
+			const int price = 1000;
+			if (player.ManaStone < price)
+			{
+				SendError(session, IC.IC_HeroCombineResult, ErrorCode.NOT_ENOUGH_MANA);
+				return;
+			}
 
+			player.ManaStone -= price;
 			RemoveHero(player, hero);
 			RemoveHero(player, material);
 			HeroState mixed = player.AddHero(hero.ID, hero.SkillID, hero.SoldierID);
 			mixed.Grade = (byte)Math.Min(7, hero.Grade + 1);
+			Array.Copy(hero.Stat, mixed.Stat, mixed.Stat.Length);
 
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode8(baseSrl);
 			reply.Encode8(materialSrl);
 			mixed.Encode(reply);
-			reply.Encode4(RT_GOLD);
-			reply.Encode8(player.Gold);
+			reply.Encode4(mana);
+			reply.Encode8(player.ManaStone);
 			session.Send(reply);
+			AlbumHero(session, player, mixed.ID);
 		}
 
 		//------------------------------
@@ -286,7 +305,9 @@ namespace GameServer
 
 		/// <summary>
 		/// u64 hero, u64 building → u32 error, the hero, u64 building (the client drops the
-		/// training of that hero and that building). The hero gains one level.
+		/// training of that hero and that building). The hero gains what TrainingHeroPanel
+		/// foresees: the building's PRODUCTION_RATE of exp per whole minute, and the levels of
+		/// level.csv HERO_EXP it passes (up to 80).
 		/// </summary>
 		void OnHeroTrainingEnd(ClientSession session, InPacket packet)
 		{
@@ -303,7 +324,18 @@ namespace GameServer
 			}
 
 			player.Trainings.Remove(training);
-			hero.Level++;
+			StructureState building = FindStructure(player, structureSrl);
+			int seconds = (int)(DateTime.Now - training.Start).TotalSeconds;
+			hero.Exp += seconds / 60 * (building == null ? 0 : _structure.Int(building.ID, "PRODUCTION_RATE"));
+			if (_level.Int(hero.Level, "HERO_EXP") < hero.Exp)
+			{
+				while (hero.Level < 80)
+				{
+					hero.Level++;
+					if (hero.Exp < _level.Int(hero.Level, "HERO_EXP"))
+						break;
+				}
+			}
 
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			hero.Encode(reply);
@@ -338,7 +370,7 @@ namespace GameServer
 			}
 
 			player.FightMoney -= price;
-			HeroState hero = NewHero(player, heroID, 1);
+			HeroState hero = NewHero(player, heroID);
 
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			hero.Encode(reply);
@@ -371,14 +403,16 @@ namespace GameServer
 			else
 				player.FightMoney -= cost;
 			int heroID = _innShop.Int(1 + _heroRandom.Next(6), "HERO_ID");
-			HeroState hero = NewHero(player, heroID, (byte)(gem ? 3 : 1));
+			HeroState hero = NewHero(player, heroID);
+			if (gem)
+				player.CreatePlusCount++;
 
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			hero.Encode(reply);
 			reply.Encode4(gem ? RT_GEM : RT_FIGHT_MONEY);
 			reply.Encode8(gem ? player.Gem : player.FightMoney);
 			reply.Encode1(employType);
-			reply.Encode2((short)0);
+			reply.Encode2(player.CreatePlusCount);
 			session.Send(reply);
 			AlbumHero(session, player, heroID);
 		}
@@ -417,7 +451,7 @@ namespace GameServer
 			if (type == IT_ITEM_PIECE)
 				player.AddItem(completeID).Encode(reply);
 			else if (type == IT_HERO_PIECE)
-				NewHero(player, completeID, 1).Encode(reply);
+				NewHero(player, completeID).Encode(reply);
 			session.Send(reply);
 			if (type == IT_ITEM_PIECE)
 				AlbumItem(session, player, completeID);

@@ -47,6 +47,13 @@ namespace GameServer
 		DataTable _soldier;
 		DataTable _soldierIncrease;
 		DataTable _research;
+		DataTable _researchAmount;
+		DataTable _commander;
+		DataTable _rune;
+		DataTable _cubic;
+		DataTable _itemReinforcePrice;
+		DataTable _itemReinforceSuccess;
+		readonly Random _itemRandom = new Random();
 		Timer _makeTimer;
 
 		partial void RegisterItems()
@@ -56,6 +63,12 @@ namespace GameServer
 			_soldier = DataTable.Load("soldier");
 			_soldierIncrease = DataTable.Load("soldier_increaseMax_price_percent");
 			_research = DataTable.Load("research");
+			_researchAmount = DataTable.Load("research_amount_percent");
+			_commander = DataTable.Load("commander");
+			_rune = DataTable.Load("rune");
+			_cubic = DataTable.Load("cubic_item");
+			_itemReinforcePrice = DataTable.Load("item_reinforce_price_percent");
+			_itemReinforceSuccess = DataTable.Load("item_reinforce_success_percent");
 			Handlers[CI.CI_SellItem] = OnSellItem;
 			Handlers[CI.CI_CreateItem] = OnCreateItem;
 			Handlers[CI.CI_CancelStructureMakedList] = OnCancelStructureMakedList;
@@ -74,6 +87,210 @@ namespace GameServer
 			Handlers[CI.CI_ResearchBoost] = OnResearchBoost;
 			// finished units of the making queues go out as IC_UpdateStructureMakedListResult
 			_makeTimer = new Timer(CheckMakedLists, null, 1000, 1000);
+		}
+
+		//------------------------------
+		// the client's formulas (RankManager, Constants, the produce and enchant windows)
+		//------------------------------
+
+		static readonly string[] ResColumns = { "RES_IMPACT", "RES_HOLY", "RES_FIRE", "RES_ICE", "RES_LIGHTNING" };
+		static readonly float[] RankShares = { 0, 0.05f, 0.1f, 0.2f, 0.25f, 0.16f, 0.13f, 0.11f };	// CR_E..CR_SS
+
+		/// <summary>
+		/// RankManager.CalculateRankValue over the given stats and the row's move speed, range and
+		/// resistances, each resistance less 'middle' as the caller takes it off (Util.GetResMiddleValue
+		/// 500 for a unit held, 100 for a table row's rank).
+		/// </summary>
+		public static int RankValue(DataTable table, int id, int hp, int atk, int def, int dex, int middle)
+		{
+			int res = 0;
+			foreach (string column in ResColumns)
+				res += table.Int(id, column) - middle;
+			return hp * 2 + 80 * (atk + def + dex) + 5 * (table.Int(id, "MOVE_SPEED") + table.Int(id, "AT_RANGE")) + res + 100 * 5;
+		}
+
+		// the rank value of an item or hero as Item/Hero.ImportServerData compute it from the stats sent
+		public static int RankValue(DataTable table, int id, short[] stat)
+		{
+			return RankValue(table, id, stat[0], stat[1], stat[2], stat[3], 500);
+		}
+
+		/// <summary>
+		/// Util.GetItemDataRank: the table row's rank value placed in the min..max band of its item
+		/// type (RankManager.GetItemRank), CR_E 1 .. CR_SS 7.
+		/// </summary>
+		public static byte ItemGrade(int id)
+		{
+			DataTable item = DataTable.Shared("item");
+			int type = item.Int(id, "ITEM_TYPE");
+			int value = TableRankValue(item, id);
+			int min = 0, max = 0;
+			foreach (int key in item.Keys)
+			{
+				if (item.Int(key, "ITEM_TYPE") != type)
+					continue;
+				int v = TableRankValue(item, key);
+				if (min == 0)
+					min = max = v;
+				else if (max < v)
+					max = v;
+				else if (v < min)
+					min = v;
+			}
+			if (max <= value)
+				return 7;
+			if (value <= min)
+				return 1;
+			int unit = max - min;
+			for (int rank = 7; rank >= 1; rank--)
+			{
+				int low = max - (int)(unit * RankShares[rank]);
+				if (low < value && value <= max)
+					return (byte)rank;
+				max = low;
+			}
+			return 1;
+		}
+
+		static int TableRankValue(DataTable table, int id)
+		{
+			return RankValue(table, id, table.Int(id, "HP"), table.Int(id, "ATK"), table.Int(id, "DEF"), table.Int(id, "DEX"), 100);
+		}
+
+		// Constants.CalculateItemPrice
+		public static int ItemPrice(int value, int priceType)
+		{
+			int price = (int)Math.Floor(Math.Pow(value * 0.005, 2.6) * 3500);
+			if (100 < price)
+				price = (int)(Math.Floor(price * 0.01) * 100);
+			if (priceType == 3 || priceType == RT_FIGHT_MONEY)
+				price = price / 300;
+			return price;
+		}
+
+		// Constants.CalculateItemEnchantCost
+		int ItemEnchantCost(int value, int enchantCount)
+		{
+			int price = ItemPrice(value, ResGold);
+			price = (int)Math.Floor(price * (_itemReinforcePrice.Float(enchantCount + 1, "PRICE_PERCENT") * 0.01));
+			if (100 < price)
+				price = (int)(Math.Floor(price * 0.01) * 100);
+			return price;
+		}
+
+		/// <summary>
+		/// The chance the enchant and transcend windows show: the row of the next try whose
+		/// BASE_RANK is the base's grade, the column of the material's grade; +10 for the same kind,
+		/// +5 per failure on this base (FAIL_BONUS). 0 when no row matches.
+		/// </summary>
+		static int ReinforceChance(DataTable table, int enchantCount, byte baseGrade, byte materialGrade, bool same, int fails)
+		{
+			foreach (int row in table.Keys)
+			{
+				if (table.Int(row, "TRY_TIMES") == enchantCount + 1 && table.Int(row, "BASE_RANK") == baseGrade)
+					return table.Int(row, materialGrade.ToString()) + (same ? 10 : 0) + fails * 5;
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// The roll, and the failures in a row on this base that the window counts for its bonus
+		/// (shown: false where the client hands the failure to a window that isn't open).
+		/// </summary>
+		static bool RollReinforce(PlayerState player, long baseSrl, int chance, Random random, bool shown)
+		{
+			int fails = Fails(player, baseSrl);
+			bool success = random.Next(100) < chance;
+			player.ReinforceFailSrl = success ? 0 : baseSrl;
+			player.ReinforceFailCount = success ? 0 : fails + (shown ? 1 : 0);
+			return success;
+		}
+
+		static int Fails(PlayerState player, long baseSrl)
+		{
+			return player.ReinforceFailSrl == baseSrl ? player.ReinforceFailCount : 0;
+		}
+
+		/// <summary>
+		/// DevelopManager's level of a soldier type (research ITEM_TYPE 0..9) or a consumable (its
+		/// id): the highest LEVEL among the researches done; 0 when a kind needs none
+		/// (baseNeedsNone), else -1.
+		/// </summary>
+		int DevelopLevel(PlayerState player, int itemType, bool baseNeedsNone)
+		{
+			int level = baseNeedsNone ? 0 : -1;
+			foreach (int id in player.Researches)
+			{
+				if (id != player.ResearchID && _research.Int(id, "ITEM_TYPE") == itemType)
+					level = Math.Max(level, _research.Int(id, "LEVEL"));
+			}
+			return level;
+		}
+
+		int SoldierDevelopLevel(PlayerState player, int soldierID)
+		{
+			int type = _soldier.Int(soldierID, "TYPE");
+			bool baseKind = false;
+			foreach (int id in _soldier.Keys)
+			{
+				if (_soldier.Int(id, "TYPE") == type && _soldier.Int(id, "RESEARCH_REQUIRED_ID") == 0)
+					baseKind = true;
+			}
+			return DevelopLevel(player, type, baseKind);
+		}
+
+		/// <summary>
+		/// Soldier.GetRankValueByOrigin with the research bonus of the soldier's type
+		/// (research_amount_percent SOLDIER_AMOUNT_PERCENT): the base of a soldier's price.
+		/// </summary>
+		int SoldierRankValue(PlayerState player, HeroState hero)
+		{
+			int level = SoldierDevelopLevel(player, hero.SoldierID);
+			float percent = 1f;
+			if (level > 0)
+				percent = _researchAmount.Float(level, "SOLDIER_AMOUNT_PERCENT") * 0.01f + 1f;
+			short[] s = hero.SoldierStat;
+			return RankValue(_soldier, hero.SoldierID, (int)(s[0] * percent), (int)(s[1] * percent), (int)(s[2] * percent), (int)(s[3] * percent), 500);
+		}
+
+		// ProduceSoldierListItem: 10% of the rank value in food, 5% in mana stone, else all of it
+		int SoldierPrice(PlayerState player, HeroState hero, int priceType)
+		{
+			int value = SoldierRankValue(player, hero);
+			if (priceType == 1)
+				return (int)Math.Floor(value * 0.1f);
+			if (priceType == 3)
+				return (int)Math.Floor(value * 0.05f);
+			return 0;
+		}
+
+		// ProduceSoldierListItem: MAKE_TIME less the command center's TRAINING_TIME_FASTER_PERCENT (commander.csv by its level)
+		int SoldierMakeTime(PlayerState player, int soldierID)
+		{
+			int seconds = _soldier.Int(soldierID, "MAKE_TIME");
+			StructureState center = player.Structures.Find(delegate(StructureState s) { return s.TypeID == 26; });
+			if (center != null)
+				seconds = (int)(seconds * (1.0f - _commander.Float(center.Level, "TRAINING_TIME_FASTER_PERCENT") * 0.01f));
+			return seconds;
+		}
+
+		/// <summary>
+		/// The price the produce windows show: equipment by the rank value of its row
+		/// (ProduceEquipItem), a consumable by its PRICE times CONSUMEITEM_COST_RISE_PERCENT of its
+		/// research level (ProduceConsumeItemListItem).
+		/// </summary>
+		int MakePrice(PlayerState player, int itemID, int priceType)
+		{
+			if (itemID < ConsumeItemFirstID)
+			{
+				int value = RankValue(_item, itemID, _item.Int(itemID, "HP"), _item.Int(itemID, "ATK"), _item.Int(itemID, "DEF"), _item.Int(itemID, "DEX"), 500);
+				return ItemPrice(value, priceType);
+			}
+			int price = _consumeItem.Int(itemID, "PRICE");
+			int level = DevelopLevel(player, itemID, _consumeItem.Int(itemID, "RESEARCH_LEVEL_REQUIRED") == 0);
+			if (0 < level)
+				price = (int)decimal.Multiply(price, (decimal)(_researchAmount.Float(level, "CONSUMEITEM_COST_RISE_PERCENT") * 0.01f));
+			return price;
 		}
 
 		// one gem per started minute left (DevelopingPanel shows the same)
@@ -106,7 +323,7 @@ namespace GameServer
 			}
 
 			int type = _item.Int(item.ID, "PRICE_TYPE");
-			AddResource(player, type, _item.Int(item.ID, "PRICE") * 3 / 10);
+			AddResource(player, type, (int)Math.Floor(ItemPrice(RankValue(_item, item.ID, item.Stat), type) * 0.3f));
 			if (item.Count <= 1)
 			{
 				player.Items.Remove(item);
@@ -146,7 +363,7 @@ namespace GameServer
 			PlayerState player = session.Player;
 			DataTable table = itemID >= ConsumeItemFirstID ? _consumeItem : _item;
 			int type = table.Int(itemID, "PRICE_TYPE");
-			int price = table.Int(itemID, "PRICE");
+			int price = player == null ? 0 : MakePrice(player, itemID, type);
 			int seconds = table.Int(itemID, "MAKE_TIME");
 
 			OutPacket reply = Packets.Reply(IC.IC_CreateItemResult);
@@ -452,7 +669,7 @@ namespace GameServer
 			else
 			{
 				type = _soldier.Int(hero.SoldierID, "PRICE_TYPE");
-				price = _soldier.Int(hero.SoldierID, "PRICE");
+				price = SoldierPrice(player, hero, type);
 				int queued = 0;
 				foreach (MakedState m in player.Maked)
 				{
@@ -479,7 +696,7 @@ namespace GameServer
 				slotSrl = entry.Srl;
 			}
 			else
-				entry = Enqueue(player, buildingSrl, heroSrl, 0, _soldier.Int(hero.SoldierID, "MAKE_TIME"), type, price);
+				entry = Enqueue(player, buildingSrl, heroSrl, 0, SoldierMakeTime(player, hero.SoldierID), type, price);
 
 			OutPacket reply = Packets.Reply(IC.IC_CreateSoldierResult);
 			reply.Encode4((int)ErrorCode.SUCCESS);
@@ -548,7 +765,8 @@ namespace GameServer
 			}
 			const int food = 1;
 			int row = _soldier.Int(hero.SoldierID, "MAX_SOLDIER");
-			long price = (long)_soldier.Int(hero.SoldierID, "PRICE") * _soldierIncrease.Int(row, "PRICE_PERCENT_" + hero.SoldierMaxCount) / 100;
+			float percent = _soldierIncrease.Float(row, "PRICE_PERCENT_" + hero.SoldierMaxCount) * 0.01f;
+			long price = (int)(SoldierRankValue(player, hero) * percent);
 			if (GetResource(player, food) < price)
 			{
 				SendError(session, IC.IC_SoldierIncreaseMaxCountResult, ErrorCode.NOT_ENOUGH_FOOD);
@@ -622,11 +840,21 @@ namespace GameServer
 			PlayerState player = session.Player;
 			int type = _research.Int(id, "PRICE_TYPE");
 			int price = _research.Int(id, "PRICE");
+			int level = _research.Int(id, "LEVEL");
+			StructureState academy = player == null ? null : player.Structures.Find(delegate(StructureState s) { return s.TypeID == 20; });
 			ErrorCode err = ErrorCode.SUCCESS;
 			if (player == null || !_research.Has(id))
 				err = ErrorCode.ITEM_RESEARCH_DATA_IS_NULL;
 			else if (player.ResearchID != 0)
 				err = ErrorCode.ITEM_RESEARCH_NOT_COMPLETED;
+			else if (player.Researches.Contains(id))
+				err = ErrorCode.RESEARCH_ALREADY_COMPLETED;
+			else if (level > 1 && DevelopLevel(player, _research.Int(id, "ITEM_TYPE"), false) < level - 1)
+				err = ErrorCode.RESEARCH_BEFORE_RESEARCH_NOT_COMPLETED;
+			else if (academy == null)
+				err = ErrorCode.RESEARCH_NOT_EXIST_ACADEMY;
+			else if (academy.Level < _research.Int(id, "LAB_LEVEL_REQUIRED"))
+				err = ErrorCode.RESEARCH_ACADEMY_LEVEL_TOO_LOW;
 			else if (GetResource(player, type) < price)
 				err = NotEnough(type);
 			if (err != ErrorCode.SUCCESS)
@@ -638,6 +866,7 @@ namespace GameServer
 			AddResource(player, type, -price);
 			int seconds = _research.Int(id, "MAKE_TIME");
 			player.ResearchID = id;
+			player.Researches.Add(id);
 			player.ResearchEnd = DateTime.Now.AddSeconds(seconds);
 			OutPacket reply = Packets.Reply(IC.IC_ResearchStartResult);
 			reply.Encode4((int)ErrorCode.SUCCESS);
@@ -665,6 +894,7 @@ namespace GameServer
 			int type = _research.Int(id, "PRICE_TYPE");
 			AddResource(player, type, _research.Int(id, "PRICE"));
 			player.ResearchID = 0;
+			player.Researches.Remove(id);
 			OutPacket reply = Packets.Reply(IC.IC_CancelResearchResult);
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode4(id);
@@ -731,8 +961,8 @@ namespace GameServer
 		/// <summary>
 		/// i64 base srl, i64 material srl → u32 error, u8 success, the base item (CInventoryItem),
 		/// i64 material srl, i64 hero that wore the material (0: none), u32 its slot, u32 RT_GOLD,
-		/// i64 gold held. The material is used up; the base gains one enchant (transcend past five).
-		/// The price is the client's to show; the stand-in charges none.
+		/// i64 gold held. The enchant and transcend windows' price (CalculateItemEnchantCost) is
+		/// paid and the material used up; the base gains one enchant with the chance they show.
 		/// </summary>
 		void OnItemReinforce(ClientSession session, InPacket packet)
 		{
@@ -751,14 +981,24 @@ namespace GameServer
 				SendError(session, IC.IC_ItemReinforceResult, ErrorCode.ITEM_INGREDIENT_ITEM_NOT_EXIST);
 				return;
 			}
+			int price = ItemEnchantCost(RankValue(_item, item.ID, item.Stat), item.ReinforceCount);
+			if (player.Gold < price)
+			{
+				SendError(session, IC.IC_ItemReinforceResult, ErrorCode.NOT_ENOUGH_GOLD);
+				return;
+			}
 
+			int chance = ReinforceChance(_itemReinforceSuccess, item.ReinforceCount, item.Grade, material.Grade, item.ID == material.ID, Fails(player, baseSrl));
+			bool success = RollReinforce(player, baseSrl, chance, _itemRandom, true);
+			player.Gold -= price;
 			long heroSrl;
 			int slot;
 			TakeItem(player, material, out heroSrl, out slot);
-			item.ReinforceCount++;
+			if (success)
+				item.ReinforceCount++;
 			OutPacket reply = Packets.Reply(IC.IC_ItemReinforceResult);
 			reply.Encode4((int)ErrorCode.SUCCESS);
-			reply.Encode1((byte)1);
+			reply.Encode1((byte)(success ? 1 : 0));
 			item.Encode(reply);
 			reply.Encode8(materialSrl);
 			reply.Encode8(heroSrl);
@@ -808,13 +1048,35 @@ namespace GameServer
 				reply.Encode8(heroSrl);
 				reply.Encode4(Math.Max(0, slot));
 			}
-			ItemState made = player.AddItem(item.ID);
-			made.Grade = (byte)(item.Grade + 1);
-			Array.Copy(item.Stat, made.Stat, made.Stat.Length);
+			ItemState made = MixItem(player, item, material);
 			made.Encode(reply);
 			reply.Encode4(mana);
 			reply.Encode8(GetResource(player, mana));
 			session.Send(reply);
+		}
+
+		/// <summary>
+		/// What EquipmentMixPanel expects: one grade above the base, of the base's type (of either
+		/// one's when the types differ, the question mark). A kind of that type and grade from the
+		/// item table if there is one, else the chosen one's own kind a grade up.
+		/// </summary>
+		ItemState MixItem(PlayerState player, ItemState item, ItemState material)
+		{
+			ItemState kind = _itemRandom.Next(2) == 0 || _item.Int(item.ID, "ITEM_TYPE") == _item.Int(material.ID, "ITEM_TYPE") ? item : material;
+			int type = _item.Int(kind.ID, "ITEM_TYPE");
+			byte grade = (byte)(item.Grade + 1);
+			List<int> rows = new List<int>();
+			foreach (int id in _item.Keys)
+			{
+				if (_item.Int(id, "ITEM_TYPE") == type && _item.Str(id, "BASE_ITEM") != "T" && ItemGrade(id) == grade)
+					rows.Add(id);
+			}
+			if (rows.Count > 0)
+				return player.AddItem(rows[_itemRandom.Next(rows.Count)]);
+			ItemState made = player.AddItem(kind.ID);
+			made.Grade = grade;
+			Array.Copy(kind.Stat, made.Stat, made.Stat.Length);
+			return made;
 		}
 
 		//------------------------------
@@ -832,15 +1094,27 @@ namespace GameServer
 			for (int i = 0; i < runes.Length; i++)
 				runes[i] = (long)packet.Decode8();
 			PlayerState player = session.Player;
+			StructureState structure = player == null ? null : FindStructure(player, structureSrl);
 			ErrorCode err = ErrorCode.SUCCESS;
-			if (player == null || FindStructure(player, structureSrl) == null)
+			if (structure == null)
 				err = ErrorCode.ITEM_NOT_EXIST_STRUCTURE;
 			else
 			{
+				// as the rune list shows it (Rune.cs): a rune with no copy left unused, or one the
+				// building's level is short of, can't go in
 				foreach (long srl in runes)
 				{
-					if (srl != 0 && FindItem(player, srl) == null)
-						err = ErrorCode.ITEM_NOT_EXIST;
+					ItemState rune = srl == 0 ? null : FindItem(player, srl);
+					if (srl == 0)
+						continue;
+					if (rune == null)
+						err = ErrorCode.RUNE_ITEM_NOT_EXIST;
+					else if (!_rune.Has(rune.ID))
+						err = ErrorCode.RUNE_CANT_EQUIP_BECAUSE_ITEM_IS_NOT_RUNE;
+					else if (structure.Level < _rune.Int(rune.ID, "STRUCTURE_LEVEL_REQUIRED"))
+						err = ErrorCode.RUNE_CANT_EQUIP_BECAUSE_TOWER_LEVEL_TOO_LOW;
+					else if (RuneUses(player, structureSrl, runes, srl) > rune.Count)
+						err = ErrorCode.RUNE_ITEM_NOT_EXIST;
 				}
 			}
 			if (err != ErrorCode.SUCCESS)
@@ -861,9 +1135,52 @@ namespace GameServer
 			session.Send(reply);
 		}
 
+		// the slots holding this rune, in every building, with the given slots for this one
+		static int RuneUses(PlayerState player, long structureSrl, long[] slots, long srl)
+		{
+			int uses = 0;
+			foreach (KeyValuePair<long, long[]> held in player.Runes)
+			{
+				if (held.Key == structureSrl)
+					continue;
+				uses += Array.FindAll(held.Value, delegate(long r) { return r == srl; }).Length;
+			}
+			return uses + Array.FindAll(slots, delegate(long r) { return r == srl; }).Length;
+		}
+
 		//------------------------------
 		// cubics
 		//------------------------------
+
+		// CubicListPopupWindow.GetCategoryID, for the equipment types
+		static int CubicCategory(int itemType)
+		{
+			if (itemType >= 1 && itemType <= 6)
+				return 0;
+			if (itemType >= 7 && itemType <= 12)
+				return 1;
+			switch (itemType)
+			{
+				case 13: return 2;
+				case 14: return 3;
+				case 15: case 17: case 18: return 4;
+				case 16: return 5;
+				case 19: return 6;
+			}
+			return 34;
+		}
+
+		// CubicListPopupWindow.ContainType: one of the cubic's USEABLE_CATEGORY entries is the item's category
+		bool CubicFits(int cubicID, int itemType)
+		{
+			foreach (string entry in _cubic.Str(cubicID, "USEABLE_CATEGORY").Split(';'))
+			{
+				int category;
+				if (int.TryParse(entry, out category) && category == CubicCategory(itemType) && category != itemType)
+					return true;
+			}
+			return false;
+		}
 
 		/// <summary>
 		/// i64 item srl, i64 cubic srl, u8 slot → u32 error, i64 item srl, i64 cubic srl, u8 slot.
@@ -884,6 +1201,18 @@ namespace GameServer
 			if (item.CubicSrl[slot] != 0)
 			{
 				SendError(session, IC.IC_InsertCubicResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			ErrorCode err = ErrorCode.SUCCESS;
+			if (!_cubic.Has(cubic.ID))
+				err = ErrorCode.CUBIC_NOT_EXIST_CUBIC_ITEM_DATA;
+			else if (player.Items.Exists(delegate(ItemState i) { return Array.IndexOf(i.CubicSrl, cubicSrl) >= 0; }))
+				err = ErrorCode.CUBIC_ALREADY_USE_THIS_CUBIC;
+			else if (!CubicFits(cubic.ID, _item.Int(item.ID, "ITEM_TYPE")))
+				err = ErrorCode.CUBIC_CANT_INSERT_BECAUSE_CANT_INSERT_CATEGORY;
+			if (err != ErrorCode.SUCCESS)
+			{
+				SendError(session, IC.IC_InsertCubicResult, err);
 				return;
 			}
 

@@ -18,6 +18,24 @@ namespace GameServer
 	public class DataTable
 	{
 		readonly Dictionary<int, Dictionary<string, string>> _rows = new Dictionary<int, Dictionary<string, string>>();
+		static readonly Dictionary<string, DataTable> s_shared = new Dictionary<string, DataTable>();
+
+		// one loaded copy per table, for the player records (PlayerState) that read the tables too
+		public static DataTable Shared(string name)
+		{
+			lock (s_shared)
+			{
+				DataTable table;
+				if (!s_shared.TryGetValue(name, out table))
+				{
+					table = Load(name);
+					s_shared.Add(name, table);
+				}
+				return table;
+			}
+		}
+
+		public IEnumerable<int> Keys { get { return _rows.Keys; } }
 
 		public static DataTable Load(string name)
 		{
@@ -69,6 +87,18 @@ namespace GameServer
 			string v;
 			int n;
 			if (_rows.TryGetValue(key, out row) && row.TryGetValue(column, out v) && int.TryParse(v, out n))
+				return n;
+			return 0;
+		}
+
+		// CSVData.GetFloatValue; 0 for a missing or empty cell
+		public float Float(int key, string column)
+		{
+			Dictionary<string, string> row;
+			string v;
+			float n;
+			if (_rows.TryGetValue(key, out row) && row.TryGetValue(column, out v)
+				&& float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out n))
 				return n;
 			return 0;
 		}
@@ -185,6 +215,23 @@ namespace GameServer
 				case 3: player.ManaStone += amount; break;
 				case 4: player.Gem += amount; break;
 			}
+		}
+
+		/// <summary>
+		/// What the storages of a resource hold (BasicUI.SetMaxValues): the CAPACITY of each food
+		/// storage, gold storage or mana well (resource 1, 2, 3), bar one still being built.
+		/// </summary>
+		public static long StorageMax(PlayerState player, int resourceType)
+		{
+			int storage = resourceType == 1 ? 15 : resourceType == 2 ? 14 : resourceType == 3 ? 16 : 0;
+			DataTable structure = DataTable.Shared("structure");
+			long max = 0;
+			foreach (StructureState s in player.Structures)
+			{
+				if (s.TypeID == storage && !(s.TargetSrl != 0 && s.Level == 1))
+					max += structure.Int(s.ID, "CAPACITY");
+			}
+			return max;
 		}
 
 		static ErrorCode NotEnough(int type)
@@ -614,7 +661,8 @@ namespace GameServer
 		/// <summary>
 		/// i64 srl → u32 error, i64 srl, date of the harvest, i64 seconds, u32 resource type, i64 new
 		/// balance. A farm, gold mine or mana tree (PRODUCT_TYPE 1..3) makes PRODUCTION_RATE a minute
-		/// since its last harvest (the structure's effect date), up to CAPACITY.
+		/// since its last harvest (the structure's effect date), up to CAPACITY and up to what the
+		/// storages still hold (HarvestButtonNGUI refuses a full one).
 		/// </summary>
 		void OnGatherResource(ClientSession session, InPacket packet)
 		{
@@ -632,9 +680,16 @@ namespace GameServer
 				SendError(session, IC.IC_GatherResourceFromStructureResult, ErrorCode.STRUCTURE_NOT_HARVESTER);
 				return;
 			}
+			long room = StorageMax(player, type) - GetResource(player, type);
+			if (room <= 0)
+			{
+				SendError(session, IC.IC_GatherResourceFromStructureResult, ErrorCode.STRUCTURE_CANT_HARVEST_BECAUSE_STORAGE_IS_FULL);
+				return;
+			}
 			DateTime now = DateTime.Now;
 			double minutes = s.EffectEnd == DateTime.MinValue ? 0 : Math.Max(0, (now - s.EffectEnd).TotalMinutes);
 			long amount = Math.Min((long)(minutes * _structure.Int(s.ID, "PRODUCTION_RATE")), _structure.Int(s.ID, "CAPACITY"));
+			amount = Math.Min(amount, room);
 			AddResource(player, type, amount);
 			s.EffectEnd = now;
 			Log("session " + session.ID + ": harvest " + srl + " gives " + amount);

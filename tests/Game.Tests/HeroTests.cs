@@ -105,46 +105,51 @@ public class HeroTests
 		Assert.Equal(itemSrl, heroState.EquipItem[0]);
 	}
 
-	// J19: enchanting a hero (grade C or better) with material heroes: a failure, then a success.
+	// J19: enchanting a hero (grade C or better) with material heroes until one succeeds: each try
+	// rolls the chance the window shows (+5 a failure) and costs the gold it shows.
 	[Fact]
-	public void EnchantingAHeroFailsThenSucceeds()
+	public void EnchantingAHeroRollsTheShownChanceUntilItSucceeds()
 	{
-		long[] material = new long[2];
+		long[] material = new long[10];
 		PlayerState player = Start(p =>
 		{
 			p.Heroes[0].Grade = 4;
-			material[0] = p.AddHero(100003, 1030, 200301).Srl;
-			material[1] = p.AddHero(100004, 1040, 200401).Srl;
+			p.Gold = 100000;
+			for (int i = 0; i < material.Length; i++)
+				material[i] = p.AddHero(100003, 1030, 200301).Srl;
 		});
 		HeroState baseState = player.Heroes[0];
 		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
 		CHeroManager serverHeroes = GSingleton<UserManager>.UniqueInstance.HeroManager;
+		UserInfo user = GSingleton<UserManager>.UniqueInstance.UserInfo;
 
 		Tap<ReinforceHeroButton>().OnClick();
 		HeroEnchantWindow window = TestGame.Find<HeroEnchantWindow>();
 		window.SetBaseHero(heroes.GetHero(baseState.Srl));
-		window.SetMaterialHero(heroes.GetHero(material[0]));
-		TestGame.Server.HeroReinforceChance = 0;
-		window.ClickEnchantBtn();
-		TestGame.RunUntil(() => TestGame.Find<FailMessagePopupWindow>() != null, 10, "the enchant failure message");
-		Assert.Null(heroes.GetHero(material[0]));
-		Assert.Equal(0, serverHeroes.dictHero[baseState.Srl].nReinforceCount);
-
-		UI.ClosePopupWindows();
-		// the white screen fades out before the next try (its end clears the last result)
 		GameObject fadeOut = (GameObject)typeof(HeroEnchantWindow).GetField("_whiteOutFadeOut", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
-		TestGame.RunUntil(() => !fadeOut.activeSelf, 5, "the white screen's fade-out");
-		window.SetMaterialHero(heroes.GetHero(material[1]));
-		TestGame.Server.HeroReinforceChance = 100;
-		window.ClickEnchantBtn();
+		int tries = 0;
+		for (; tries < material.Length && baseState.ReinforceCount == 0; tries++)
+		{
+			long gold = player.Gold;
+			window.SetMaterialHero(heroes.GetHero(material[tries]));
+			Assert.True(LabelShows((50 + 5 * tries) + "%"), "the chance of base B, material C, after " + tries + " failures");
+			window.ClickEnchantBtn();
+			TestGame.RunUntil(() => TestGame.Find<FailMessagePopupWindow>() != null || heroes.GetHero(baseState.Srl).LiquidData.EnchantCount == 1, 10, "the enchant's result");
+			Assert.Null(heroes.GetHero(material[tries]));
+			Assert.True(player.Gold < gold);
+			Assert.Equal(player.Gold, user.Gold);
+			Assert.Equal(baseState.ReinforceCount, serverHeroes.dictHero[baseState.Srl].nReinforceCount);
+			if (baseState.ReinforceCount == 0)
+			{
+				UI.ClosePopupWindows();
+				// the white screen fades out before the next try (its end clears the last result)
+				TestGame.RunUntil(() => !fadeOut.activeSelf, 5, "the white screen's fade-out");
+			}
+		}
 		// the success panel, once the screen is white, writes the result into the hero
-		TestGame.RunUntil(() => heroes.GetHero(baseState.Srl).LiquidData.EnchantCount == 1, 10, "the enchant success panel");
-		Assert.Null(heroes.GetHero(material[1]));
-		Assert.True(LabelShows("+1"));
-		Assert.Equal(1, serverHeroes.dictHero[baseState.Srl].nReinforceCount);
 		Assert.Equal(1, baseState.ReinforceCount);
-		Assert.Single(player.Heroes, h => h.Srl == baseState.Srl);
-		Assert.Equal(2, player.Heroes.Count);
+		Assert.True(LabelShows("+1"));
+		Assert.Equal(2 + material.Length - tries, player.Heroes.Count);
 	}
 
 	// J19, the mistake: without the gold for the enchant, the buy-resource popup opens instead.
@@ -201,11 +206,20 @@ public class HeroTests
 		TestGame.RunUntil(() => trainings.dictTrainingByHero.ContainsKey(srl), 10, "the training");
 		Assert.Single(player.Trainings);
 
+		// two hours later (on both sides): 120 minutes of the training ground's exp
+		System.DateTime start = System.DateTime.Now.AddMinutes(-120.5);
+		lock (TestGame.Server.Players.SyncRoot)
+			player.Trainings[0].Start = start;
+		trainings.dictTrainingByHero[srl].dtStartTime = start;
 		window.ClickTrainingStopHeroBtn();
 		TestGame.RunUntil(() => !trainings.dictTrainingByHero.ContainsKey(srl), 10, "the end of the training");
 		Assert.Empty(trainings.dictTrainingByStructure);
 		Assert.Empty(player.Trainings);
-		Assert.Equal(2, heroState.Level);
+		Assert.Equal(120 * 60, heroState.Exp);			// training ground Lv. 1: 60 a minute
+		Assert.Equal(13, heroState.Level);				// 7200 reaches Lv. 12's HERO_EXP, short of Lv. 13's
+		Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(srl);
+		Assert.Equal(heroState.Level, hero.LiquidData.Level);
+		Assert.Equal(heroState.Exp, hero.LiquidData.Exp);
 	}
 
 	// J22: hiring a hero at the inn opens the got-hero window with the new hero.
@@ -342,34 +356,44 @@ public class HeroTests
 	{
 		PlayerState player = Start(p =>
 		{
+			p.Gold = 1000000;
+			p.Heroes.RemoveAt(1);
+			for (int i = 0; i < 16; i++)
+				p.AddHero(100001, 1010, 200201);		// the base's kind: +10
 			foreach (HeroState h in p.Heroes)
 			{
 				h.Grade = 7;
 				h.ReinforceCount = 5;
 			}
-			p.AddHero(100003, 1030, 200301);
 		});
 		HeroState baseState = player.Heroes[0];
-		long material = player.Heroes[1].Srl;
 		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
-		TestGame.Server.HeroReinforceChance = 100;
 
-		Tap<TranscendHeroButton>().OnClick();
-		HeroTranscendWindow window = TestGame.Find<HeroTranscendWindow>();
-		foreach (long srl in new[] { baseState.Srl, material })
+		// SS on SS at the sixth step: the table's 30%, +10 for the same kind; a failure there
+		// reaches no open window, so each try starts in the window anew
+		while (player.Heroes.Count > 1 && baseState.ReinforceCount == 5)
 		{
-			// a row of the transcend window's hero list, tapped
-			HeroMixEnchantHeroListItem row = Object.Instantiate(Resources.Load<HeroMixEnchantHeroListItem>("Prefabs/UI/HeroMixEnchantHeroListItem"));
-			HeroMixEnchantHeroListData data = new HeroMixEnchantHeroListData();
-			data.Hero = heroes.GetHero(srl);
-			row.ImportData(0, data);
-			window.ClickHeroEnchantHeroListItem(row);
+			long material = player.Heroes[1].Srl;
+			Tap<TranscendHeroButton>().OnClick();
+			HeroTranscendWindow window = (HeroTranscendWindow)UI.GetCurrentUIWindow();
+			foreach (long srl in new[] { baseState.Srl, material })
+			{
+				// a row of the transcend window's hero list, tapped
+				HeroMixEnchantHeroListItem row = Object.Instantiate(Resources.Load<HeroMixEnchantHeroListItem>("Prefabs/UI/HeroMixEnchantHeroListItem"));
+				HeroMixEnchantHeroListData data = new HeroMixEnchantHeroListData();
+				data.Hero = heroes.GetHero(srl);
+				row.ImportData(0, data);
+				window.ClickHeroEnchantHeroListItem(row);
+			}
+			Assert.True(LabelShows("40%"));
+			window.ClickEnchantBtn();
+			TestGame.RunUntil(() => heroes.GetHero(material) == null, 10, "the material used up");
+			UI.CloseWindow();
 		}
-		window.ClickEnchantBtn();
-		TestGame.RunUntil(() => heroes.GetHero(material) == null && GSingleton<UserManager>.UniqueInstance.HeroManager.dictHero[baseState.Srl].nReinforceCount == 6, 10, "the transcended hero");
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.HeroManager.dictHero[baseState.Srl].nReinforceCount == 6, 10, "the transcended hero");
 
 		Assert.Equal(6, baseState.ReinforceCount);
-		Assert.Equal(2, player.Heroes.Count);
+		Assert.Equal(player.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
 	}
 
 	// J23: five blueprint pieces, at the smithy, make the item; two pieces are left.

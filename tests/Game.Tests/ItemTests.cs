@@ -34,6 +34,28 @@ public class ItemTests
 		get { return GSingleton<UserManager>.UniqueInstance.UserInfo; }
 	}
 
+	// a row of a window's list, as the list makes it from its prefab
+	static T Row<T>() where T : UnityEngine.Component
+	{
+		T row = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<T>("Prefabs/UI/" + typeof(T).Name));
+		// the prefab's four stat labels (a blank placeholder's lists are empty)
+		System.Reflection.FieldInfo stats = typeof(T).GetField("_statusLabelList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		if (stats != null)
+			stats.SetValue(row, new System.Collections.Generic.List<UILabel> { new UnityEngine.GameObject().AddComponent<UILabel>(), new UnityEngine.GameObject().AddComponent<UILabel>(), new UnityEngine.GameObject().AddComponent<UILabel>(), new UnityEngine.GameObject().AddComponent<UILabel>() });
+		return row;
+	}
+
+	// the price a row (or popup) shows in its cost label
+	static long Shown(object row, string label = "_costLabel")
+	{
+		return long.Parse(((UILabel)Field(row, label)).text.Replace(",", ""));
+	}
+
+	static object Field(object holder, string name)
+	{
+		return holder.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(holder);
+	}
+
 	// J27: a sword sold at the smithy, after yes
 	[Fact]
 	public void SellEquipmentAtTheSmithy()
@@ -46,11 +68,16 @@ public class ItemTests
 		EquipItemProduceWindow window = OpenWindow<EquipItemProduceWindow>(UIWindow.WEAPON_FORGE, 17);
 		window.ClickSellTabBtn();
 		window.ClickProduceCategoryItem(ITEM_TYPE.IT_SWORD);
+		SellEquipItem row = Row<SellEquipItem>();
+		row.SetData(ClassSingleton<ItemManager>.Instance.GetItem(sword.Srl));
+		long price = Shown(row);
 		window.ClickSellEquipItem(sword.Srl);
 		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
 		TestGame.RunUntil(() => ClassSingleton<ItemManager>.Instance.GetItem(sword.Srl) == null, 10, "the sold sword to leave");
 
-		Assert.Equal(gold + 150, User.Gold);			// 30% of its price of 500
+		Assert.True(price > 0);
+		Assert.Equal(gold + price, User.Gold);			// 30% of the price its rank value makes
+		Assert.Equal(Player.Gold, User.Gold);
 		Assert.Null(Player.Items.Find(delegate(ItemState i) { return i.Srl == sword.Srl; }));
 	}
 
@@ -58,15 +85,19 @@ public class ItemTests
 	[Fact]
 	public void CraftCancelBoostAndReceiveItems()
 	{
-		TestGame.ToFreshTerritory(null);
+		TestGame.ToFreshTerritory(delegate(PlayerState p) { p.Gold = 10000000; });
 		CStructureManager structures = GSingleton<UserManager>.UniqueInstance.StructureManager;
 		long gold = User.Gold;
 
 		EquipItemProduceWindow forge = OpenWindow<EquipItemProduceWindow>(UIWindow.WEAPON_FORGE, 17);
 		forge.ClickProduceCategoryItem(ITEM_TYPE.IT_SWORD);
-		forge.ClickProduceEquipItem(10001002, ErrorCode.SUCCESS, 500);
+		ProduceEquipItem swordRow = Row<ProduceEquipItem>();
+		swordRow.SetData(10001002);
+		long price = Shown(swordRow);
+		forge.ClickProduceEquipItem(10001002, ErrorCode.SUCCESS, (int)price);
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the sword in the smithy's queue");
-		Assert.Equal(gold - 500, User.Gold);
+		Assert.Equal(gold - price, User.Gold);
+		Assert.Equal(Player.Gold, User.Gold);
 		long swordSlot = new System.Collections.Generic.List<long>(structures.dictStructureMakedList.Keys)[0];
 		forge.ClickProducingItem(swordSlot);
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the cancelled sword to leave the queue");
@@ -74,8 +105,14 @@ public class ItemTests
 
 		long gem = User.Gem;
 		ConsumeItemProduceWindow temple = OpenWindow<ConsumeItemProduceWindow>(UIWindow.TEMPLE, 22);
-		temple.ClickProduceConsumeItem(10080001, ErrorCode.SUCCESS, 100);
+		ProduceConsumeItemListItem potionRow = Row<ProduceConsumeItemListItem>();
+		ProduceConsumeItemListData potionData = new ProduceConsumeItemListData();
+		potionData.ItemID = 10080001;
+		potionRow.ImportData(0, potionData);
+		price = Shown(potionRow);
+		temple.ClickProduceConsumeItem(10080001, ErrorCode.SUCCESS, (int)price);
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the potion in the temple's queue");
+		Assert.Equal(gold - price, User.Gold);
 		long potionSlot = new System.Collections.Generic.List<long>(structures.dictStructureMakedList.Keys)[0];
 		temple.ClickMakeBoostBtn(potionSlot);
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the boosted potion");
@@ -123,15 +160,23 @@ public class ItemTests
 			p.Heroes[0].SoldierCount = 5;
 			p.Heroes[0].SoldierMaxCount = 8;
 			p.Heroes[0].SoldierID = 200001;
+			p.Food = 100000;
 		});
 		long heroSrl = player.Heroes[0].Srl;
 		CStructureManager structures = GSingleton<UserManager>.UniqueInstance.StructureManager;
 		long food = User.Food;
 
 		TrainingSoldierWindow barrack = OpenWindow<TrainingSoldierWindow>(UIWindow.BARRACK, 27);
-		barrack.ClickProduceSoldier(heroSrl, ErrorCode.SUCCESS, 20);
+		ProduceSoldierListItem soldierRow = Row<ProduceSoldierListItem>();
+		ProduceSoldierListData soldierData = new ProduceSoldierListData();
+		soldierData.HeroSrl = heroSrl;
+		soldierRow.ImportData(0, soldierData);
+		long price = Shown(soldierRow);
+		barrack.ClickProduceSoldier(heroSrl, ErrorCode.SUCCESS, (int)price);
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the soldiers in the barrack's queue");
-		Assert.Equal(food - 20, User.Food);
+		Assert.True(price > 0);
+		Assert.Equal(food - price, User.Food);
+		Assert.Equal(player.Food, User.Food);
 		lock (TestGame.Server.Players.SyncRoot)
 			player.Maked[0].End = DateTime.Now;
 		Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(heroSrl);
@@ -159,9 +204,13 @@ public class ItemTests
 		SoldierInfoSubWindow soldierInfo = TestGame.Find<SoldierInfoSubWindow>();
 		soldierInfo.Open(hero);						// the squad info's soldier button
 		soldierInfo.IncreaseSoldierCountBtn();
+		food = User.Food;
+		price = Shown(TestGame.Find<IncreaseSoldierMaxCountPopupWindow>());
 		TestGame.Find<IncreaseSoldierMaxCountPopupWindow>().ClickIncreaseBtn();
 		TestGame.RunUntil(() => hero.Soldier.LiquidData.MaxCount == cap + 1, 10, "the higher cap");
 		Assert.Equal(cap + 1, player.Heroes[0].SoldierMaxCount);
+		Assert.Equal(food - price, User.Food);
+		Assert.Equal(player.Food, User.Food);
 	}
 
 	// J32: research at the academy: started and cancelled, started and finished by the server,
@@ -203,15 +252,23 @@ public class ItemTests
 		academy.ClickMakeBoostBtn();
 		TestGame.RunUntil(() => research.pCurrentUpdate == null, 10, "the boosted research");
 		Assert.Equal(gem - 2, User.Gem);			// 120 s: two gems
+
+		// a new login brings both levels back
+		TestGame.ToTerritory();
+		research = GSingleton<UserManager>.UniqueInstance.ResearchManager;
+		Assert.True(research.dictResearch.ContainsKey(7001) && research.dictResearch.ContainsKey(7002));
+		Assert.Null(research.pCurrentUpdate);
 	}
 
-	// J28: at the dwarf village a sword is enchanted with another, and two others are mixed
+	// J28: at the dwarf village a sword is enchanted with others until it succeeds (each try costs
+	// the gold the window shows and rolls its chance), and two others are mixed
 	[Fact]
 	public void EnchantAndMixEquipment()
 	{
-		ItemState[] swords = new ItemState[4];
+		ItemState[] swords = new ItemState[10];
 		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
 		{
+			p.Gold = 10000000;
 			for (int i = 0; i < swords.Length; i++)
 			{
 				swords[i] = p.AddItem(10001002);
@@ -222,24 +279,36 @@ public class ItemTests
 
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.ITEM_ENCHANT);
 		EquipmentEnchantWindow enchant = (EquipmentEnchantWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
+		UnityEngine.GameObject fadeOut = (UnityEngine.GameObject)Field(enchant, "_whiteOutFadeOut");
 		enchant.ClickEquipment(items.GetItem(swords[0].Srl));
-		enchant.ClickEquipment(items.GetItem(swords[1].Srl));
-		enchant.ClickEnchantBtn();
-		TestGame.RunUntil(() => items.GetItem(swords[1].Srl) == null, 10, "the material used up");
-		Assert.Equal(1, GSingleton<UserManager>.UniqueInstance.InventoryManager.dictItem[swords[0].Srl].nReinforceCount);
+		int material = 1;
+		for (; material < 8 && swords[0].ReinforceCount == 0; material++)
+		{
+			long gold = User.Gold;
+			enchant.ClickEquipment(items.GetItem(swords[material].Srl));
+			long price = Shown(Field(enchant, "_equipmentEnchantPanel"), "_costGoldLabel");
+			enchant.ClickEnchantBtn();
+			ItemState used = swords[material];
+			TestGame.RunUntil(() => items.GetItem(used.Srl) == null, 10, "the material used up");
+			Assert.Equal(gold - price, User.Gold);
+			Assert.Equal(player.Gold, User.Gold);
+			Assert.Equal(swords[0].ReinforceCount, GSingleton<UserManager>.UniqueInstance.InventoryManager.dictItem[swords[0].Srl].nReinforceCount);
+			TestGame.RunUntil(() => !fadeOut.activeSelf, 5, "the white screen's fade-out");
+			LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
+		}
 		Assert.Equal(1, swords[0].ReinforceCount);
 
 		long mana = User.ManaStone;
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.ITEM_MIX);
 		EquipmentMixWindow mix = (EquipmentMixWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
-		mix.ClickEquipment(items.GetItem(swords[2].Srl));
-		mix.ClickEquipment(items.GetItem(swords[3].Srl));
+		mix.ClickEquipment(items.GetItem(swords[8].Srl));
+		mix.ClickEquipment(items.GetItem(swords[9].Srl));
 		mix.ClickMixBtn();
-		TestGame.RunUntil(() => items.GetItem(swords[2].Srl) == null && items.GetItem(swords[3].Srl) == null, 10, "the mixed swords used up");
+		TestGame.RunUntil(() => items.GetItem(swords[8].Srl) == null && items.GetItem(swords[9].Srl) == null, 10, "the mixed swords used up");
 		Assert.Equal(mana - 1000, User.ManaStone);
 		ItemState made = player.Items[player.Items.Count - 1];
 		Assert.Equal(6, made.Grade);
-		Assert.NotNull(items.GetItem(made.Srl));
+		Assert.Equal(ITEM_TYPE.IT_SWORD, items.GetItem(made.Srl).FixedData.ItemType);
 	}
 
 	// J30: a rune into the magic tower's first slot
@@ -264,6 +333,10 @@ public class ItemTests
 		TestGame.RunUntil(() => runes.dictRune[tower].nrgSlot[0] == rune.Srl, 10, "the rune in the first slot");
 		Assert.Equal(60000001, runes.dictRune[tower].nrgSlotID[0]);
 		Assert.Equal(rune.Srl, player.Runes[tower][0]);
+
+		// a new login brings the rune back in its slot
+		TestGame.ToTerritory();
+		Assert.Equal(rune.Srl, GSingleton<UserManager>.UniqueInstance.RuneManager.dictRune[tower].nrgSlot[0]);
 	}
 
 	// J29: a cubic into a sword's first slot, and out again with a remover; without a remover the

@@ -66,7 +66,7 @@ public class SocialTests
 		box.pList[0].ClickReceive();
 		TestGame.RunUntil(() => mails.GetCount() == 0 && User.Gold == gold + 300, 10, "the gift");
 		Assert.Empty(player.Mails);
-		Assert.Equal(5300, player.Gold);
+		Assert.Equal(gold + 300, player.Gold);
 		Assert.NotNull(TestGame.Find<ResourceGetPopupWindow>());
 	}
 
@@ -122,7 +122,7 @@ public class SocialTests
 		Assert.Equal(gold + 2500, User.Gold);
 		Assert.Equal(497, User.Gem);
 		Assert.Equal(497, player.Gem);
-		Assert.Equal(7500, player.Gold);
+		Assert.Equal(gold + 2500, player.Gold);
 	}
 
 	// J52: a gem pack for real money: the store stand-in answers unpaid, so the failure message

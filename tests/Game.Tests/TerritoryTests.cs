@@ -132,14 +132,15 @@ public class TerritoryTests
 	}
 
 	// J13: a farm, a gold mine and a mana tree an hour after their last harvest show the harvest
-	// icon; a tap on each gathers its capacity
+	// icon; a tap on each gathers its capacity, or what the storage has room for
 	[Fact]
 	public void HarvestAFarmAGoldMineAndAManaTree()
 	{
 		PlayerState player = Enter(p =>
 		{
 			p.AddStructure(16, 60, 60);
-			p.Food = p.Gold = p.ManaStone = 100;
+			p.Food = p.ManaStone = 100;
+			p.Gold = 900;			// the gold storage holds 1000
 			foreach (StructureState s in p.Structures.Where(s => s.TypeID >= 11 && s.TypeID <= 13))
 				s.EffectEnd = DateTime.Now.AddHours(-1);
 		});
@@ -151,9 +152,9 @@ public class TerritoryTests
 			TestGame.RunUntil(() => building._isShowen, 5, "the harvest icon of type " + type);
 			Select(building._fixedData.Srl);
 		}
-		TestGame.RunUntil(() => info.Food == 400 && info.Gold == 400 && info.ManaStone == 400, 5, "the harvests");
+		TestGame.RunUntil(() => info.Food == 400 && info.Gold == 1000 && info.ManaStone == 400, 5, "the harvests");
 		Assert.Equal(400, player.Food);
-		Assert.Equal(400, player.Gold);
+		Assert.Equal(1000, player.Gold);
 		Assert.Equal(400, player.ManaStone);
 	}
 
