@@ -232,7 +232,7 @@ namespace GameServer
 		/// <summary>
 		/// u64 base, u64 material → u32 error, u64 base, u64 material, the new hero, u32 resource
 		/// type, u64 mana stone held after paying the 1000 HeroMixWindow shows. Both heroes are used
-		/// up; the new hero is of the base's kind, one grade up, and goes into the album.
+		/// up; the new hero, one grade up, goes into the album.
 		/// </summary>
 		void OnHeroCombine(ClientSession session, InPacket packet)
 		{
@@ -258,9 +258,26 @@ namespace GameServer
 			player.ManaStone -= price;
 			RemoveHero(player, hero);
 			RemoveHero(player, material);
-			HeroState mixed = player.AddHero(hero.ID, hero.SkillID, hero.SoldierID);
-			mixed.Grade = (byte)Math.Min(7, hero.Grade + 1);
-			Array.Copy(hero.Stat, mixed.Stat, mixed.Stat.Length);
+			// what HeroMixWindow expects: one grade up, of the base's class (of either one's when
+			// the classes differ, the question mark); a hero of that class and RANK from the table
+			// if there is one, else the chosen one's own kind a grade up
+			HeroState kind = _heroRandom.Next(2) == 0 || _hero.Int(hero.ID, "CLASS") == _hero.Int(material.ID, "CLASS") ? hero : material;
+			byte grade = (byte)Math.Min(7, hero.Grade + 1);
+			List<int> rows = new List<int>();
+			foreach (int id in _hero.Keys)
+			{
+				if (_hero.Int(id, "CLASS") == _hero.Int(kind.ID, "CLASS") && _hero.Int(id, "RANK") == grade)
+					rows.Add(id);
+			}
+			HeroState mixed;
+			if (rows.Count > 0)
+				mixed = NewHero(player, rows[_heroRandom.Next(rows.Count)]);
+			else
+			{
+				mixed = player.AddHero(kind.ID, kind.SkillID, kind.SoldierID);
+				mixed.Grade = grade;
+				Array.Copy(kind.Stat, mixed.Stat, mixed.Stat.Length);
+			}
 
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode8(baseSrl);

@@ -257,6 +257,7 @@ public class HeroTests
 		});
 		long[] srls = { player.Heroes[0].Srl, player.Heroes[1].Srl };
 		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
+		long mana = player.ManaStone;
 
 		Tap<CompositeHeroButton>().OnClick();
 		HeroMixWindow window = TestGame.Find<HeroMixWindow>();
@@ -277,6 +278,11 @@ public class HeroTests
 		Assert.Equal(5, mixed.Grade);
 		Assert.Equal(Constant.COMMON_RANK.CR_A, heroes.GetHero(mixed.Srl).LiquidData.Rank);
 		Assert.Null(heroes.GetHero(srls[1]));
+		Assert.Equal(mana - 1000, player.ManaStone);		// the 1000 mana stones the window shows
+		Assert.Equal(player.ManaStone, GSingleton<UserManager>.UniqueInstance.UserInfo.ManaStone);
+		// the starting heroes and the mixed one are in the pictorial book
+		Assert.True(GSingleton<UserManager>.UniqueInstance.HeroAlbumManager.dictAlbum.ContainsKey(mixed.ID));
+		Assert.True(GSingleton<UserManager>.UniqueInstance.HeroAlbumManager.dictAlbum.ContainsKey(100002));
 	}
 
 	// J23: ten pieces of a hero soul make the hero; the got-hero window shows it.

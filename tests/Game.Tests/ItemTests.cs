@@ -279,6 +279,7 @@ public class ItemTests
 
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.ITEM_ENCHANT);
 		EquipmentEnchantWindow enchant = (EquipmentEnchantWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
+		UnityEngine.GameObject fadeIn = (UnityEngine.GameObject)Field(enchant, "_whiteOutFadeIn");
 		UnityEngine.GameObject fadeOut = (UnityEngine.GameObject)Field(enchant, "_whiteOutFadeOut");
 		enchant.ClickEquipment(items.GetItem(swords[0].Srl));
 		int material = 1;
@@ -293,7 +294,8 @@ public class ItemTests
 			Assert.Equal(gold - price, User.Gold);
 			Assert.Equal(player.Gold, User.Gold);
 			Assert.Equal(swords[0].ReinforceCount, GSingleton<UserManager>.UniqueInstance.InventoryManager.dictItem[swords[0].Srl].nReinforceCount);
-			TestGame.RunUntil(() => !fadeOut.activeSelf, 5, "the white screen's fade-out");
+			// the white screen's fade-in shows the result (a failure clears the material slot), its fade-out ends it
+			TestGame.RunUntil(() => !fadeIn.activeSelf && !fadeOut.activeSelf, 5, "the white screen's fade-out");
 			LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
 		}
 		Assert.Equal(1, swords[0].ReinforceCount);
