@@ -342,21 +342,28 @@ public class ItemTests
 	}
 
 	// J29: a cubic into a sword's first slot, and out again with a remover; without a remover the
-	// removal is refused
+	// removal is refused; a cubic not of a horse's category is refused as the list leaves it out
 	[Fact]
 	public void InsertAndRemoveACubic()
 	{
-		ItemState sword = null, cubic = null, remover = null;
+		ItemState sword = null, cubic = null, remover = null, horse = null;
 		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
 		{
 			sword = p.AddItem(10001002);
 			cubic = p.AddItem(70001001);
 			remover = p.AddItem(10090001);
+			horse = p.AddItem(10014001);
 		});
 		CInventoryManager inventory = GSingleton<UserManager>.UniqueInstance.InventoryManager;
 
 		// a cubic of the item's cubic list, as the list shows it
 		CubicInfoButton listed = (CubicInfoButton)UnityEngine.Resources.Load(Constants.PREFABS_UI_POPUPUIWINDOW_PATH + "/CubicListPopupWindow/CubicInfoButton0", typeof(CubicInfoButton));
+		listed.SetData(ClassSingleton<CubicItemManager>.Instance.GetItem(cubic.Srl), horse.Srl, 0);
+		listed.SendPacket();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the horse's refusal");
+		Assert.Equal(0, horse.CubicSrl[0]);
+		LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
+
 		listed.SetData(ClassSingleton<CubicItemManager>.Instance.GetItem(cubic.Srl), sword.Srl, 0);
 		listed.EquipCubic();
 		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
