@@ -466,7 +466,7 @@ namespace GameServer
 			reply.Encode4(piece.Count);
 			reply.Encode4(type);
 			if (type == IT_ITEM_PIECE)
-				player.AddItem(completeID).Encode(reply);
+				FinishItem(player, completeID).Encode(reply);	// with the stats and rank the blueprint's info shows
 			else if (type == IT_HERO_PIECE)
 				NewHero(player, completeID).Encode(reply);
 			session.Send(reply);

@@ -715,6 +715,9 @@ namespace GameServer
 		/// <summary>
 		/// i64 hero srl, i32 soldier id → u32 error, i64 hero srl, the new soldier (CSoldier), u32
 		/// resource type, i64 resource held after paying (soldier.csv UPGRADE_PRICE of the new kind).
+		/// The new kind's stats are those SoldierPrefermentWindow previews: its HP..DEX, and for each
+		/// level past the first the truncated log10 of a roll between a tenth of RISE_&lt;stat&gt; and
+		/// all of it (HP's times the level + 1).
 		/// </summary>
 		void OnSoldierChangeClass(ClientSession session, InPacket packet)
 		{
@@ -739,6 +742,14 @@ namespace GameServer
 
 			AddResource(player, type, -price);
 			hero.SoldierID = soldierID;
+			string[] stats = { "HP", "ATK", "DEF", "DEX" };
+			for (int j = 0; j < stats.Length; j++)
+			{
+				hero.SoldierStat[j] = (short)_soldier.Float(soldierID, stats[j]);
+				float rise = _soldier.Float(soldierID, "RISE_" + stats[j]);
+				for (int i = 1; i < hero.SoldierLevel && rise > 0; i++)
+					hero.SoldierStat[j] += (short)(Math.Log10(rise * 0.1f + _itemRandom.NextDouble() * rise * 0.9f) * (j == 0 ? i + 1 : 1));
+			}
 			OutPacket reply = Packets.Reply(IC.IC_SoldierChangeClassResult);
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode8(heroSrl);
