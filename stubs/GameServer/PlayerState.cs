@@ -189,7 +189,7 @@ namespace GameServer
 
 	/// <summary>
 	/// One player's state: what IC_DBUser carries and what the replies read. Lists that no job
-	/// fills (friend requests, the running research...) go out empty.
+	/// fills (friend requests...) go out empty.
 	/// </summary>
 	public class PlayerState
 	{
@@ -272,7 +272,8 @@ namespace GameServer
 
 		/// <summary>
 		/// What a new character starts with: a castle, a builder, a farm, a gold mine, a mana tree
-		/// and their storages, the workshops of the item jobs, two heroes (in deck 0) and two pieces of equipment.
+		/// and their storages, the workshops of the item jobs, two heroes (in deck 0, in the album) and two
+		/// pieces of equipment; of each resource no more than its storages hold.
 		/// </summary>
 		public void SetStartingState()
 		{
