@@ -114,46 +114,51 @@ public class HeroTests
 		Assert.Equal(itemSrl, heroState.EquipItem[0]);
 	}
 
-	// J19: enchanting a hero (grade C or better) with material heroes: a failure, then a success.
+	// J19: enchanting a hero (grade C or better) with material heroes until one succeeds: each try
+	// rolls the chance the window shows (+5 a failure) and costs the gold it shows.
 	[Fact]
-	public void EnchantingAHeroFailsThenSucceeds()
+	public void EnchantingAHeroRollsTheShownChanceUntilItSucceeds()
 	{
-		long[] material = new long[2];
+		long[] material = new long[10];
 		PlayerState player = Start(p =>
 		{
 			p.Heroes[0].Grade = 4;
-			material[0] = p.AddHero(100003, 1030, 200301).Srl;
-			material[1] = p.AddHero(100004, 1040, 200401).Srl;
+			p.Gold = 100000;
+			for (int i = 0; i < material.Length; i++)
+				material[i] = p.AddHero(100003, 1030, 200301).Srl;
 		});
 		HeroState baseState = player.Heroes[0];
 		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
 		CHeroManager serverHeroes = GSingleton<UserManager>.UniqueInstance.HeroManager;
+		UserInfo user = GSingleton<UserManager>.UniqueInstance.UserInfo;
 
 		Tap<ReinforceHeroButton>().OnClick();
 		HeroEnchantWindow window = TestGame.Find<HeroEnchantWindow>();
 		window.SetBaseHero(heroes.GetHero(baseState.Srl));
-		window.SetMaterialHero(heroes.GetHero(material[0]));
-		TestGame.Server.HeroReinforceChance = 0;
-		window.ClickEnchantBtn();
-		TestGame.RunUntil(() => TestGame.Find<FailMessagePopupWindow>() != null, 10, "the enchant failure message");
-		Assert.Null(heroes.GetHero(material[0]));
-		Assert.Equal(0, serverHeroes.dictHero[baseState.Srl].nReinforceCount);
-
-		UI.ClosePopupWindows();
-		// the white screen fades out before the next try (its end clears the last result)
 		GameObject fadeOut = (GameObject)typeof(HeroEnchantWindow).GetField("_whiteOutFadeOut", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
-		TestGame.RunUntil(() => !fadeOut.activeSelf, 5, "the white screen's fade-out");
-		window.SetMaterialHero(heroes.GetHero(material[1]));
-		TestGame.Server.HeroReinforceChance = 100;
-		window.ClickEnchantBtn();
+		int tries = 0;
+		for (; tries < material.Length && baseState.ReinforceCount == 0; tries++)
+		{
+			long gold = player.Gold;
+			window.SetMaterialHero(heroes.GetHero(material[tries]));
+			Assert.True(LabelShows((50 + 5 * tries) + "%"), "the chance of base B, material C, after " + tries + " failures");
+			window.ClickEnchantBtn();
+			TestGame.RunUntil(() => TestGame.Find<FailMessagePopupWindow>() != null || heroes.GetHero(baseState.Srl).LiquidData.EnchantCount == 1, 10, "the enchant's result");
+			Assert.Null(heroes.GetHero(material[tries]));
+			Assert.True(player.Gold < gold);
+			Assert.Equal(player.Gold, user.Gold);
+			Assert.Equal(baseState.ReinforceCount, serverHeroes.dictHero[baseState.Srl].nReinforceCount);
+			if (baseState.ReinforceCount == 0)
+			{
+				UI.ClosePopupWindows();
+				// the white screen fades out before the next try (its end clears the last result)
+				TestGame.RunUntil(() => !fadeOut.activeSelf, 5, "the white screen's fade-out");
+			}
+		}
 		// the success panel, once the screen is white, writes the result into the hero
-		TestGame.RunUntil(() => heroes.GetHero(baseState.Srl).LiquidData.EnchantCount == 1, 10, "the enchant success panel");
-		Assert.Null(heroes.GetHero(material[1]));
-		Assert.True(LabelShows("+1"));
-		Assert.Equal(1, serverHeroes.dictHero[baseState.Srl].nReinforceCount);
 		Assert.Equal(1, baseState.ReinforceCount);
-		Assert.Single(player.Heroes, h => h.Srl == baseState.Srl);
-		Assert.Equal(2, player.Heroes.Count);
+		Assert.True(LabelShows("+1"));
+		Assert.Equal(2 + material.Length - tries, player.Heroes.Count);
 	}
 
 	// J19, the mistake: without the gold for the enchant, the buy-resource popup opens instead.
@@ -210,11 +215,20 @@ public class HeroTests
 		TestGame.RunUntil(() => trainings.dictTrainingByHero.ContainsKey(srl), 10, "the training");
 		Assert.Single(player.Trainings);
 
+		// two hours later (on both sides): 120 minutes of the training ground's exp
+		System.DateTime start = System.DateTime.Now.AddMinutes(-120.5);
+		lock (TestGame.Server.Players.SyncRoot)
+			player.Trainings[0].Start = start;
+		trainings.dictTrainingByHero[srl].dtStartTime = start;
 		window.ClickTrainingStopHeroBtn();
 		TestGame.RunUntil(() => !trainings.dictTrainingByHero.ContainsKey(srl), 10, "the end of the training");
 		Assert.Empty(trainings.dictTrainingByStructure);
 		Assert.Empty(player.Trainings);
-		Assert.Equal(2, heroState.Level);
+		Assert.Equal(120 * 60, heroState.Exp);			// training ground Lv. 1: 60 a minute
+		Assert.Equal(13, heroState.Level);				// 7200 reaches Lv. 12's HERO_EXP, short of Lv. 13's
+		Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(srl);
+		Assert.Equal(heroState.Level, hero.LiquidData.Level);
+		Assert.Equal(heroState.Exp, hero.LiquidData.Exp);
 	}
 
 	// J22: hiring a hero at the inn opens the got-hero window with the new hero.
@@ -264,6 +278,7 @@ public class HeroTests
 		});
 		long[] srls = { player.Heroes[0].Srl, player.Heroes[1].Srl };
 		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
+		long mana = player.ManaStone;
 
 		Tap<CompositeHeroButton>().OnClick();
 		HeroMixWindow window = TestGame.Find<HeroMixWindow>();
@@ -278,6 +293,11 @@ public class HeroTests
 		Assert.Equal(5, mixed.Grade);
 		Assert.Equal(Constant.COMMON_RANK.CR_A, heroes.GetHero(mixed.Srl).LiquidData.Rank);
 		Assert.Null(heroes.GetHero(srls[1]));
+		Assert.Equal(mana - 1000, player.ManaStone);		// the 1000 mana stones the window shows
+		Assert.Equal(player.ManaStone, GSingleton<UserManager>.UniqueInstance.UserInfo.ManaStone);
+		// the starting heroes and the mixed one are in the pictorial book
+		Assert.True(GSingleton<UserManager>.UniqueInstance.HeroAlbumManager.dictAlbum.ContainsKey(mixed.ID));
+		Assert.True(GSingleton<UserManager>.UniqueInstance.HeroAlbumManager.dictAlbum.ContainsKey(100002));
 	}
 
 	// J23: ten pieces of a hero soul make the hero; the got-hero window shows it.
@@ -336,14 +356,17 @@ public class HeroTests
 		Assert.IsType<ItemPictorialBookWindow>(UI.GetCurrentUIWindow());
 	}
 
-	// J19, transcending: an SS hero at +5 fails once (the transcend window tells it), then rises
-	// past +5 with another SS hero.
+	// J19, transcending: an SS hero at +5 is tried with SS heroes of its kind until it rises past
+	// +5; each failure is told in the transcend window, where the next try goes on.
 	[Fact]
-	public void TranscendingAnSSHeroFailsThenRaisesItPastFive()
+	public void TranscendingAnSSHeroRaisesItPastFive()
 	{
 		PlayerState player = Start(p =>
 		{
-			p.AddHero(100003, 1030, 200301);
+			p.Gold = 1000000;
+			p.Heroes.RemoveAt(1);
+			for (int i = 0; i < 16; i++)
+				p.AddHero(100001, 1010, 200201);		// the base's kind: +10
 			foreach (HeroState h in p.Heroes)
 			{
 				h.Grade = 7;
@@ -351,34 +374,37 @@ public class HeroTests
 			}
 		});
 		HeroState baseState = player.Heroes[0];
-		long[] material = { player.Heroes[1].Srl, player.Heroes[2].Srl };
 		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
 
+		// SS on SS at the sixth step: the table's 30%, +10 for the same kind, +5 a failure
 		Tap<TranscendHeroButton>().OnClick();
 		HeroTranscendWindow window = TestGame.Find<HeroTranscendWindow>();
 		GameObject fadeOut = (GameObject)typeof(HeroTranscendWindow).GetField("_whiteOutFadeOut", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
-		foreach (long srl in new[] { baseState.Srl, material[0], 0, material[1] })
+		for (int tries = 0; player.Heroes.Count > 1 && baseState.ReinforceCount == 5; tries++)
 		{
-			if (srl == 0)
+			// the base's row of the transcend window's hero list (it stays after a failure), then a
+			// material's row, tapped
+			HeroMixEnchantHeroListItem row = null;
+			TestGame.RunUntil(() => (row = HeroRow(window, baseState.Srl)) != null, 5, "the transcend window's hero list");
+			if (tries == 0)
+				TapRow(row);
+			row = window.GetComponentsInChildren<HeroMixEnchantHeroListItem>().First(r => r.Data != null && r.Data.Hero.FixedData.Srl != baseState.Srl);
+			long material = row.Data.Hero.FixedData.Srl;
+			TapRow(row);
+			Assert.True(LabelShows((40 + 5 * tries) + "%"));
+			window.ClickEnchantBtn();
+			TestGame.RunUntil(() => heroes.GetHero(material) == null, 10, "the material used up");
+			if (baseState.ReinforceCount == 5)
 			{
-				TestGame.Server.HeroReinforceChance = 0;
-				window.ClickEnchantBtn();
 				TestGame.RunUntil(() => TestGame.Find<FailMessagePopupWindow>() != null, 10, "the transcend failure message");
 				UI.ClosePopupWindows();
 				TestGame.RunUntil(() => !fadeOut.activeSelf, 5, "the white screen's fade-out");
-				continue;
 			}
-			// a row of the transcend window's hero list, tapped
-			HeroMixEnchantHeroListItem row = null;
-			TestGame.RunUntil(() => (row = HeroRow(window, srl)) != null, 5, "the transcend window's hero list");
-			TapRow(row);
 		}
-		TestGame.Server.HeroReinforceChance = 100;
-		window.ClickEnchantBtn();
-		TestGame.RunUntil(() => heroes.GetHero(material[1]) == null && GSingleton<UserManager>.UniqueInstance.HeroManager.dictHero[baseState.Srl].nReinforceCount == 6, 10, "the transcended hero");
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.HeroManager.dictHero[baseState.Srl].nReinforceCount == 6, 10, "the transcended hero");
 
 		Assert.Equal(6, baseState.ReinforceCount);
-		Assert.Single(player.Heroes);
+		Assert.Equal(player.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
 	}
 
 	// J23: five blueprint pieces, at the smithy, make the item; two pieces are left.
