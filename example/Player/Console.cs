@@ -16,7 +16,7 @@ public static class PlayerConsole
 	static readonly Queue<string> s_Commands = new Queue<string>();
 	static readonly Assembly s_Game = typeof(UIWindowBase).Assembly;
 	// the public methods a button's onClick calls, by the game's names for them
-	static readonly Regex s_TapName = new Regex("^Click|Click$|^OnClick|Btn$|^Open.|^Close.|^Buy$|^Skip|^SetBuild$");
+	static readonly Regex s_TapName = new Regex("^Click|Click$|^OnClick|Btn$|^Open.|^Close.|^Back|^Skip|Cubic$|^(Buy|SetBuild|SetNextText|ConfirmButton|ApplyData|ChangeLocale|ConnectUserCode)$");
 
 	// takes a console line that is a command (from the console thread)
 	public static bool Queue(string line)
