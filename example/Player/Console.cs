@@ -1,9 +1,10 @@
 // The Player's console commands, run on the frame thread between frames:
 //   screen                  what is on screen: each open window, popup and scene panel with its
 //                           labels and the tap methods its scripts offer, the player's resources
-//   tap <Script> [n] [Method]  taps the n-th (from 1) active object carrying the game script:
-//                           NGUI's click message, as UICamera sends it, or the named public method;
-//                           a tap on a territory building selects it as BuildControl does on a touch
+//   tap <Script> [n] [Method]  taps the n-th (from 1) active object carrying the game script (or
+//                           UIButton/UIEventListener for a button with none): NGUI's click message,
+//                           as UICamera sends it, or the named public method; a tap on a territory
+//                           building selects it as BuildControl does on a touch
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -78,7 +79,7 @@ public static class PlayerConsole
 			int n;
 			counts.TryGetValue(script.GetType(), out n);
 			counts[script.GetType()] = numbers[script] = n + 1;
-			if (IsWindow(script) && !windows.Exists(w => w.gameObject == script.gameObject))
+			if (script.GetType().Assembly == s_Game && IsWindow(script) && !windows.Exists(w => w.gameObject == script.gameObject))
 				windows.Add(script);
 			BuildingObject building = script as BuildingObject;
 			if (building != null)
@@ -120,12 +121,18 @@ public static class PlayerConsole
 		{
 			if (!top && (script is UIWindowBase || script is PopupUIWindowBase))
 				return;
-			if (numbers.ContainsKey(script) && !(script is BuildingObject))
+			if (numbers.ContainsKey(script) && !(script is BuildingObject) && script.GetType().Assembly == s_Game)
 			{
 				List<string> methods = TapMethods(script);
 				if (methods.Count > 0)
 					lines.Add(Numbered(script, numbers) + ": " + string.Join(", ", methods));
 			}
+		}
+		// a button the scene wires with no game script of its own: tapped by its NGUI script
+		foreach (MonoBehaviour script in t.GetComponents<MonoBehaviour>())
+		{
+			if (lines.Count == 0 && numbers.ContainsKey(script) && script.GetType().Assembly != s_Game && TakesClick(t.gameObject))
+				lines.Add(Numbered(script, numbers) + ": OnClick [" + t.name + "]");
 		}
 		if (lines.Count > 0 && !top)
 			own = new List<string>();
@@ -184,13 +191,13 @@ public static class PlayerConsole
 		return type.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 	}
 
-	// the active game scripts, in the scene's order
+	// the active game scripts and NGUI click scripts, in the scene's order
 	static List<MonoBehaviour> GameScripts()
 	{
 		List<MonoBehaviour> scripts = new List<MonoBehaviour>();
 		foreach (MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
 		{
-			if (script.GetType().Assembly == s_Game && script.enabled)
+			if ((script.GetType().Assembly == s_Game || script is UIButton || script is UIEventListener) && script.enabled)
 				scripts.Add(script);
 		}
 		return scripts;
@@ -232,7 +239,7 @@ public static class PlayerConsole
 			else
 				info.Invoke(target, null);
 		}
-		else if (target is BuildingObject)
+		else if (target is BuildingObject && UnityEngine.Object.FindObjectOfType<BuildControl>() != null)
 			SelectBuilding((BuildingObject)target);
 		else if (TakesClick(target.gameObject))
 			target.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
