@@ -1,6 +1,7 @@
 // The Player: starts the game from GameStartScene and runs its frames in real time, as Unity's
 // player would. The console's Enter is the device's Return key (on the title screen: log in),
-// "esc" is its back key, and other text is typed into the scene's text field (the character name).
+// "esc" is its back key, and other text is typed into the scene's text field (the character name,
+// the chat line, the coupon).
 // Usage: dotnet run --project example/Player [-- seconds]
 using System;
 using System.Diagnostics;
@@ -29,6 +30,7 @@ public static class Program
 			double start = clock.Elapsed.TotalSeconds;
 			EngineHost.Frame(frame);
 			PlayerConsole.RunQueued();
+			TypeIntoField();
 			int wait = (int)((start + frame - clock.Elapsed.TotalSeconds) * 1000);
 			if (wait > 0)
 				Thread.Sleep(wait);
@@ -38,6 +40,25 @@ public static class Program
 
 	// the last text typed at the console, until a scene's text field takes it
 	public static string Typed;
+
+	// typed text the scene does not take itself goes into its input field, an open popup's first
+	// (the coupon, the device code), else the scene's (the chat)
+	static void TypeIntoField()
+	{
+		string typed = Typed;
+		UIInput field = null;
+		if (typed == null)
+			return;
+		foreach (UIInput input in UnityEngine.Object.FindObjectsOfType<UIInput>())
+		{
+			if (field == null || input.GetComponentInParent<PopupUIWindowBase>() != null)
+				field = input;
+		}
+		if (field == null)
+			return;
+		field.value = typed;
+		Typed = null;
+	}
 
 	static void ReadKeys()
 	{

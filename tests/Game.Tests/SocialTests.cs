@@ -218,14 +218,8 @@ public class SocialTests
 		try
 		{
 			OptionPopupWindow options = OpenOptions();
-			Part<UIToggle>(options, "_bgmToggleBtn").value = false;
-			options.ClickBGMBtn();
-			Part<UIToggle>(options, "_effectSoundToggleBtn").value = false;
-			options.ClickEffectSoundBtn();
-			Part<UIToggle>(options, "_showModelToggleBtn").value = true;
-			options.ClickShowModelBtn();
-			Part<UIToggle>(options, "_uiSmallToggleBtn").value = true;
-			options.ClickUISmallBtn();
+			foreach (string toggle in new[] { "_bgmToggleBtn", "_effectSoundToggleBtn", "_showModelToggleBtn", "_uiSmallToggleBtn" })
+				Part<UIToggle>(options, toggle).SendMessage("OnClick");
 			Part<UIPopupList>(options, "_popupLocale").value = other == StringTable.eLanguage.KOR ? "한국어" : "English";
 			options.ChangeLocale();
 			options.ClickCloseBtn();
