@@ -1,5 +1,5 @@
-// What the option popup's prefab holds: each toggle tells its window when it flips, and the
-// coupon panel's input field shows what is typed in its label.
+// What the option popup's prefab holds: each toggle tells its window when it flips; the coupon and
+// device code panels wait closed, and the coupon panel's input field shows what is typed in its label.
 using System.Reflection;
 using UnityEngine;
 
@@ -18,7 +18,13 @@ public class OptionWiring : SceneWiring
 		OptionPopupWindow window = prefab.GetComponent<OptionPopupWindow>();
 		if (((UIToggle)Field(window, Toggles[0])).onChange.Count > 0)
 			return;
-		((GameObject)Field(window, "_couponPanel")).GetComponent<UIInput>().label = (UILabel)Field(window, "_couponLabel");
+		// the coupon and the device code panels wait closed, the device code's field in its panel
+		GameObject coupon = (GameObject)Field(window, "_couponPanel");
+		GameObject code = (GameObject)Field(window, "_userCodeInputPanel");
+		coupon.GetComponent<UIInput>().label = (UILabel)Field(window, "_couponLabel");
+		((UIInput)Field(window, "_userCodeInput")).transform.parent = code.transform;
+		coupon.SetActive(false);
+		code.SetActive(false);
 		for (int i = 0; i < Toggles.Length; i += 2)
 			((UIToggle)Field(window, Toggles[i])).onChange.Add(new EventDelegate(window, Toggles[i + 1]));
 	}

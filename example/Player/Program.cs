@@ -49,11 +49,12 @@ public static class Program
 		UIInput field = null;
 		if (typed == null)
 			return;
-		foreach (UIInput input in UnityEngine.Object.FindObjectsOfType<UIInput>())
+		foreach (PopupUIWindowBase popup in UnityEngine.Object.FindObjectsOfType<PopupUIWindowBase>())
 		{
-			if (field == null || input.GetComponentInParent<PopupUIWindowBase>() != null)
-				field = input;
+			foreach (UIInput input in popup.GetComponentsInChildren<UIInput>())
+				field = field ?? input;
 		}
+		field = field ?? UnityEngine.Object.FindObjectOfType<UIInput>();
 		if (field == null)
 			return;
 		field.value = typed;

@@ -19,6 +19,8 @@ public class SocialWiring : SceneWiring
 		chat.name = "Panel_Chatting";
 		for (int i = 0; i < ChatRows; i++)
 			FromPrefab<ChatListItem>("ChatListItem", chat.listChat.transform);
+		// the chat line's input shows what is typed in the panel's label
+		chat.inputChat.label = chat.labelChat;
 		// the shop buttons beside the gem bar, the shield, the builders and the battle keys open the instant shop
 		BasicUI basic = FindObjectOfType<BasicUI>();
 		foreach (ProductType type in new[] { ProductType.GEM, ProductType.SHIELD, ProductType.BUILDER, ProductType.BATTLEKEY })

@@ -422,7 +422,7 @@ public class SocialTests
 
 		OptionPopupWindow options = OpenOptions();
 		options.ClickUserCodeOpenBtn();
-		Part<UIInput>(options, "_userCodeInput").value = other.UserCode;
+		Part<UIInput>(options, "_userCodeInputPanel/_userCodeInput").value = other.UserCode;
 		options.ConnectUserCode();
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the confirmation");
 		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
