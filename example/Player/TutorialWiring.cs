@@ -1,10 +1,11 @@
 // What the territory scene holds for its tutorial: the tutorial's own parts (the darkening panel,
 // the character, the arrow with its bobbing tween, and the dialogue box it shares with its
-// TutorialDialog), and the base UI's buttons the tutorial finds by name and points at (build, deck
-// edit, battle), each a sprite with a button whose click runs the territory's handler; the placing
-// window's confirm button prefab; the inn's recruit button and the hire and got-hero windows' buttons;
-// the parts of the deck, hero inventory and squad info windows the deck step taps, and the
-// reviewing stands' hero and soldier places (a stand opens a deck place).
+// TutorialDialog, a tap on which brings the next line), and the base UI's buttons the tutorial
+// finds by name and points at (build, deck edit, battle), each a sprite with a button whose click
+// runs the territory's handler; the placing window's confirm button prefab, whose button places the
+// building; the inn's recruit button and the hire and got-hero windows' buttons; the parts of the
+// deck, hero inventory and squad info windows the deck step taps, and the reviewing stands' hero
+// and soldier places (a stand opens a deck place).
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -22,11 +23,17 @@ public class TutorialWiring : SceneWiring
 			Set(tutorial, "_arrowSprite", Blank<UISprite>("_arrowSprite", tutorial.transform));
 			Set(tutorial, "_dialogueSprite", Get(dialog, "_dialogueSprite"));
 			Set(tutorial, "_dialogueText", Get(dialog, "_dialogueText"));
+			// a tap on the dialogue box brings its next line
+			tutorial.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(tutorial, "SetNextText"));
 		}
 
 		// the placing window's confirm button is the ConfirmButton prefab, found by its copy's name
 		InstallBuildingWindow install = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "InstallBuildingWindow").GetComponent<InstallBuildingWindow>();
 		install._Confirm = (GameObject)Resources.Load("Prefabs/UI/ConfirmButton", typeof(GameObject));
+		// its button places the building
+		UIButton confirm = install._Confirm.GetComponent<UIButton>();
+		if (confirm.onClick.Count == 0)
+			confirm.onClick.Add(new EventDelegate(install._Confirm.GetComponent<ConfirmButton>(), "SetBuild"));
 
 		BasicUI basic = FindObjectOfType<BasicUI>();
 		// the inn's recruit button prefab, found by its copy's name; the inn window's hire button and

@@ -471,7 +471,6 @@ public class TerritoryTests
 		entry.OnClick();
 		EngineHost.Frame(1f / 30f);
 		GameObject confirm = Highlighted(tutorial, "ConfirmButton(Clone)", false);
-		confirm.GetComponent<ConfirmButton>().SetBuild();
 		Tap(confirm);
 		TestGame.RunUntil(() => ClassSingleton<StructureManger>.Instance.GetCertainTypeList(id / 100).Any(s => s.IsUpgrading), 5, id + " under construction");
 		EngineHost.Frame(1f / 30f);
