@@ -20,12 +20,36 @@ public class BattleQuestWiring : SceneWiring
 		}
 		typeof(QuestInfoSubWindow).GetField("_questChoiceBtnList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(quest, buttons);
 
-		// the board's rows of four battle slots, a slot's tap showing its battle
+		// the board's rows of four battle slots, a slot's tap landing on the part it shows
 		foreach (BattleHistoryListItem row in ListRows.Fill<BattleHistoryListItem>(Part<BattleHistoryList>(main, "_battleHistoryList"), 3, "_evenNumberRoad", 2, "_oddNumberRoad", 2, "_battleHistoryList", 4))
 		{
 			foreach (BattleHistory slot in (List<BattleHistory>)TutorialWiring.Get(row, "_battleHistoryList"))
-				ClickWithArgument.Add(slot.gameObject.AddComponent<UIButton>(), main, "ClickBattleHistoryBtn", slot, "BattleHistorySrl");
+			{
+				BoardSlotTap tap = slot.gameObject.AddComponent<BoardSlotTap>();
+				tap.board = main;
+				tap.slot = slot;
+				slot.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(tap, "Run"));
+			}
 		}
+	}
+}
+
+// A board slot shows one of three parts, each its own button: a fought battle's shows that battle
+// (ClickBattleHistoryBtn with the slot's BattleHistorySrl), the current battle's opens its quest,
+// a locked one stays locked.
+public class BoardSlotTap : MonoBehaviour
+{
+	public BattleQuestWindow board;
+	public BattleHistory slot;
+
+	void Run()
+	{
+		if (((GameObject)TutorialWiring.Get(slot, "_battleHistory")).activeSelf)
+			board.ClickBattleHistoryBtn(slot.BattleHistorySrl);
+		else if (((GameObject)TutorialWiring.Get(slot, "_currentBattle")).activeSelf)
+			board.ClickCurrentBattleBtn();
+		else
+			board.ClickLockBattleBtn();
 	}
 }
 
@@ -85,7 +109,7 @@ public static class ListRows
 }
 
 // The PvP history window's lists (siege and match, attacks and defences, live matches) hold their
-// rows, each with its three stars.
+// rows, each with its three stars, and sit in their tab's part.
 public class PvPHistoryWiring : SceneWiring
 {
 	const int Rows = 5;
@@ -99,6 +123,25 @@ public class PvPHistoryWiring : SceneWiring
 		ListRows.Fill<DualDefenceHistoryListItem>((Component)TutorialWiring.Get(window, "_dualDefenceHistoryList"), Rows);
 		ListRows.Fill<DualOffenceHistoryListItem>((Component)TutorialWiring.Get(window, "_dualOffenceHistoryList"), Rows, "_starSpriteList", 3);
 		ListRows.Fill<ControlMatchHistoryListItem>((Component)TutorialWiring.Get(window, "_controlDualHistoryList"), Rows, "_starSpriteList", 3);
+		// each list sits in its background, the backgrounds in their tab's part, the mailbox in the
+		// mail tab's part, so a tab shows its own list only
+		for (int i = 0; i < Nesting.Length; i += 2)
+			Transform(window, Nesting[i]).parent = Transform(window, Nesting[i + 1]);
+	}
+
+	static readonly string[] Nesting =
+	{
+		"_territoryDefenceHistoryList", "_territoryDefenceHistoryListBg", "_territoryOffenceHistoryList", "_territoryOffenceHistoryListBg",
+		"_territoryDefenceHistoryListBg", "_territoryHistory", "_territoryOffenceHistoryListBg", "_territoryHistory",
+		"_dualDefenceHistoryList", "_dualDefenceHistoryListBg", "_dualOffenceHistoryList", "_dualOffenceHistoryListBg",
+		"_dualDefenceHistoryListBg", "_dualHistory", "_dualOffenceHistoryListBg", "_dualHistory",
+		"_controlDualHistoryList", "_controlDualHistory", "_mailController", "_mailObject",
+	};
+
+	static Transform Transform(PvPBattleHistoryWindow window, string field)
+	{
+		object part = TutorialWiring.Get(window, field);
+		return part is GameObject ? ((GameObject)part).transform : ((Component)part).transform;
 	}
 }
 

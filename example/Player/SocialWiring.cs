@@ -1,5 +1,6 @@
 // What the territory scene and the social windows' prefabs hold besides their scripts: the chat
-// panel's name and rows, the instant shop's buttons, the tab buttons and rows of the mailbox window.
+// panel's name and rows, the instant shop's buttons, the tab buttons and rows of the mailbox window;
+// the text fields that take what the player types.
 using UnityEngine;
 
 // The territory's chat panel with its rows, the instant shop's buttons and the shield timer; the
@@ -43,11 +44,11 @@ public class SocialWiring : SceneWiring
 		}
 
 		GameObject window = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "PvPBattleHistoryWindow");
-		MailController mail = window.transform.Find("_mailController").GetComponent<MailController>();
+		PvPBattleHistoryWindow history = window.GetComponent<PvPBattleHistoryWindow>();
+		MailController mail = (MailController)TutorialWiring.Get(history, "_mailController");
 		if (mail.pList.Count > 0)
 			return;
 		// the four tab buttons (mail, territory, duel, controlled duel): a panel and a highlight each
-		PvPBattleHistoryWindow history = window.GetComponent<PvPBattleHistoryWindow>();
 		history._panelTabButton = new UIPanel[4];
 		history._spriteTabButton = new UISprite[4];
 		for (int i = 0; i < 4; i++)
@@ -57,6 +58,25 @@ public class SocialWiring : SceneWiring
 		}
 		for (int i = 0; i < MailRowsPerPage; i++)
 			mail.pList.Add(Part<MailItem>(mail.gameObject, "MailItem" + i));
+	}
+
+	// What the player types goes into the text field on screen, as NGUI's input fills its label:
+	// the options' coupon field while its panel is open, else the chat panel's line.
+	void Update()
+	{
+		string typed = Program.Typed;
+		if (typed == null)
+			return;
+		Program.Typed = null;
+		OptionPopupWindow options = FindObjectOfType<OptionPopupWindow>();
+		if (options != null && ((GameObject)TutorialWiring.Get(options, "_couponPanel")).activeInHierarchy)
+		{
+			((UILabel)TutorialWiring.Get(options, "_couponLabel")).text = typed;
+			return;
+		}
+		ChattingWindowController chat = FindObjectOfType<ChattingWindowController>();
+		chat.inputChat.value = typed;
+		chat.labelChat.text = typed;
 	}
 
 	// a part of a prefab: a child object carrying the component, as the prefab asset holds it
