@@ -109,7 +109,7 @@ public static class ListRows
 }
 
 // The PvP history window's lists (siege and match, attacks and defences, live matches) hold their
-// rows, each with its three stars, and sit in their tab's part.
+// rows, each with its three stars, and sit in their tab's part; so do the ranking window's.
 public class PvPHistoryWiring : SceneWiring
 {
 	const int Rows = 5;
@@ -127,6 +127,18 @@ public class PvPHistoryWiring : SceneWiring
 		// mail tab's part, so a tab shows its own list only
 		for (int i = 0; i < Nesting.Length; i += 2)
 			Transform(window, Nesting[i]).parent = Transform(window, Nesting[i + 1]);
+
+		// the ranking window's lists (fame, weekly, total; all, match, siege) likewise, in their backgrounds
+		RankingWindow ranking = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "RankingWindow").GetComponent<RankingWindow>();
+		foreach (string period in new[] { "_fame", "_weekly", "_total" })
+		{
+			foreach (string type in new[] { "All", "Dual", "Territory" })
+			{
+				string list = period + "Ranking" + type + "HistoryList";
+				ListRows.Fill<RankingHistoryListItem>((Component)TutorialWiring.Get(ranking, list), Rows);
+				Transform(ranking, list).parent = Transform(ranking, list + "Bg");
+			}
+		}
 	}
 
 	static readonly string[] Nesting =
@@ -138,7 +150,7 @@ public class PvPHistoryWiring : SceneWiring
 		"_controlDualHistoryList", "_controlDualHistory", "_mailController", "_mailObject",
 	};
 
-	static Transform Transform(PvPBattleHistoryWindow window, string field)
+	static Transform Transform(Component window, string field)
 	{
 		object part = TutorialWiring.Get(window, field);
 		return part is GameObject ? ((GameObject)part).transform : ((Component)part).transform;

@@ -1,8 +1,9 @@
 // The Player's console commands, run on the frame thread between frames:
 //   screen                  what is on screen: each open window, popup and scene panel with its
 //                           labels and the tap methods its scripts offer, the player's resources
-//   tap <Script> [n] [Method]  taps the n-th (from 1) active object carrying the game script:
-//                           NGUI's click message, as UICamera sends it, or the named public method;
+//   tap <Script> [n] [Method [arg]]  taps the n-th (from 1) active object carrying the game script:
+//                           NGUI's click message, as UICamera sends it, or the named public method
+//                           (with the one argument a button's inspector binds, e.g. a window id);
 //                           a tap on a territory building selects it as BuildControl does on a touch
 using System;
 using System.Collections.Generic;
@@ -207,6 +208,7 @@ public static class PlayerConsole
 		else
 			n = 1;
 		string method = words.Length > next ? words[next] : null;
+		string argument = words.Length > next + 1 ? words[next + 1] : null;
 
 		MonoBehaviour target = null;
 		int seen = 0;
@@ -226,11 +228,18 @@ public static class PlayerConsole
 
 		if (method != null)
 		{
-			MethodInfo info = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+			int given = argument == null ? 0 : 1;
+			MethodInfo info = Array.Find(target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public), m => m.Name == method && m.GetParameters().Length >= given && Array.TrueForAll(m.GetParameters(), p => p.Position < given || p.IsOptional));
 			if (info == null)
-				Console.WriteLine("[Player] tap: " + words[1] + " has no public method " + method + "()");
+				Console.WriteLine("[Player] tap: " + words[1] + " has no public method " + method + "(" + argument + ")");
 			else
-				info.Invoke(target, null);
+			{
+				ParameterInfo[] parameters = info.GetParameters();
+				object[] values = new object[parameters.Length];
+				for (int i = 0; i < values.Length; i++)
+					values[i] = i >= given ? Type.Missing : parameters[i].ParameterType.IsEnum ? Enum.Parse(parameters[i].ParameterType, argument) : Convert.ChangeType(argument, parameters[i].ParameterType);
+				info.Invoke(target, values);
+			}
 		}
 		else if (target is BuildingObject)
 			SelectBuilding((BuildingObject)target);

@@ -25,6 +25,14 @@ public abstract class SceneWiring : MonoBehaviour
 		return go.GetComponent<T>();
 	}
 
+	// the text typed at the console, taken once by the scene's text field
+	protected static string TakeTyped()
+	{
+		string typed = Program.Typed;
+		Program.Typed = null;
+		return typed;
+	}
+
 	protected static T NewTween<T>(Component parent) where T : UITweener
 	{
 		T tween = new GameObject(typeof(T).Name).AddComponent<T>();

@@ -64,10 +64,9 @@ public class SocialWiring : SceneWiring
 	// the options' coupon field while its panel is open, else the chat panel's line.
 	void Update()
 	{
-		string typed = Program.Typed;
+		string typed = TakeTyped();
 		if (typed == null)
 			return;
-		Program.Typed = null;
 		OptionPopupWindow options = FindObjectOfType<OptionPopupWindow>();
 		if (options != null && ((GameObject)TutorialWiring.Get(options, "_couponPanel")).activeInHierarchy)
 		{

@@ -96,10 +96,9 @@ public class CreateCharacterWiring : SceneWiring
 {
 	void Update()
 	{
-		string typed = Program.Typed;
+		string typed = TakeTyped();
 		if (typed == null)
 			return;
-		Program.Typed = null;
 		CreateCharacter main = FindObjectOfType<CreateCharacter>();
 		Part<UILabel>(main, "_nameInputLabel").text = typed;
 		main.ClickCreateCharacterBtn();

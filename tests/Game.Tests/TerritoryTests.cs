@@ -296,14 +296,19 @@ public class TerritoryTests
 		Assert.Equal(mana - 100, GSingleton<UserManager>.UniqueInstance.UserInfo.ManaStone);
 	}
 
-	// J16: a ranking row's visit button loads another player's territory for a visit; back returns
+	// J16: the fame ranking's row of another player: its visit button loads that territory for a
+	// visit; back returns
 	[Fact]
 	public void VisitAnotherPlayersTerritoryAndComeBack()
 	{
 		Enter();
 		PlayerState neighbour = TestGame.Server.Players.Create("neighbour-" + Guid.NewGuid().ToString("N"), "Neighbour");
-		RankingHistoryListItem row = UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/UI/RankingHistoryListItem", typeof(GameObject))).GetComponent<RankingHistoryListItem>();
-		row.ImportData(0, new CPVPRanking { nCSN = (int)neighbour.CSN, szName = neighbour.Name, nLevel = 1 });
+		neighbour.Fame = 999999;
+		GSingleton<UserManager>.UniqueInstance.RankingManager.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
+		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.RANKING);
+		TestGame.Find<RankingWindow>().ClickFameRankingTabBtn();
+		RankingHistoryListItem row = null;
+		TestGame.RunUntil(() => (row = UnityEngine.Object.FindObjectsOfType<RankingHistoryListItem>().FirstOrDefault(r => r.GetComponentsInChildren<UILabel>().Any(l => l.text.StartsWith("Neighbour\n")))) != null, 20, "the neighbour's ranking row");
 
 		row.ClickVisitBtn();
 		TestGame.RunUntil(() => TestGame.Find<VisitWindow>() != null, 20, "the visit window");
