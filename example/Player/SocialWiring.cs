@@ -45,11 +45,11 @@ public class SocialWiring : SceneWiring
 		}
 
 		GameObject window = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "PvPBattleHistoryWindow");
-		MailController mail = window.transform.Find("_mailController").GetComponent<MailController>();
+		PvPBattleHistoryWindow history = window.GetComponent<PvPBattleHistoryWindow>();
+		MailController mail = (MailController)TutorialWiring.Get(history, "_mailController");
 		if (mail.pList.Count > 0)
 			return;
 		// the four tab buttons (mail, territory, duel, controlled duel): a panel and a highlight each
-		PvPBattleHistoryWindow history = window.GetComponent<PvPBattleHistoryWindow>();
 		history._panelTabButton = new UIPanel[4];
 		history._spriteTabButton = new UISprite[4];
 		for (int i = 0; i < 4; i++)
