@@ -205,7 +205,7 @@ namespace GameServer
 		public long Gem = 500;
 		public byte CurrentDeck;
 		public int EntryTicketCount = 5;
-		public long FightMoney;
+		public long FightMoney = 1000;		// the tutorial hires the inn's first hero (inn_shop.csv PRICE)
 		public int UnlockStageNum = 1;
 		public byte TutorialGrade;			// 0: Opening and the tutorial follow; 12: done
 		public long RankPoint;

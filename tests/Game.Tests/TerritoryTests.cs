@@ -413,7 +413,6 @@ public class TerritoryTests
 		// the mana tree only
 		TestGame.ToLoginScreen();
 		PlayerState player = TestGame.Server.Players.Create(Util.GetUniqueID(), "Newcomer");
-		player.FightMoney = 5000;
 		player.Structures.RemoveAll(s => s.TypeID != 28 && s.TypeID != 9 && s.TypeID != 13);
 		// two reviewing stands (two deck places), the second hero (a knight) out of the deck and an
 		// armour for the first hero
