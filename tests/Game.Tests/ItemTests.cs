@@ -1,5 +1,6 @@
 extern alias server;
 using System;
+using System.Linq;
 using Constant;
 using Xunit;
 using PlayerState = server::GameServer.PlayerState;
@@ -37,12 +38,7 @@ public class ItemTests
 	// a row of a window's list, as the list makes it from its prefab
 	static T Row<T>() where T : UnityEngine.Component
 	{
-		T row = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<T>("Prefabs/UI/" + typeof(T).Name));
-		// the prefab's four stat labels (a blank placeholder's lists are empty)
-		System.Reflection.FieldInfo stats = typeof(T).GetField("_statusLabelList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-		if (stats != null)
-			stats.SetValue(row, new System.Collections.Generic.List<UILabel> { new UnityEngine.GameObject().AddComponent<UILabel>(), new UnityEngine.GameObject().AddComponent<UILabel>(), new UnityEngine.GameObject().AddComponent<UILabel>(), new UnityEngine.GameObject().AddComponent<UILabel>() });
-		return row;
+		return UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<T>("Prefabs/UI/" + typeof(T).Name));
 	}
 
 	// the price a row (or popup) shows in its cost label
@@ -72,10 +68,10 @@ public class ItemTests
 		EquipItemProduceWindow window = OpenWindow<EquipItemProduceWindow>(UIWindow.WEAPON_FORGE, 17);
 		window.ClickSellTabBtn();
 		window.ClickProduceCategoryItem(ITEM_TYPE.IT_SWORD);
-		SellEquipItem row = Row<SellEquipItem>();
-		row.SetData(ClassSingleton<ItemManager>.Instance.GetItem(sword.Srl));
+		SellEquipItem row = null;
+		TestGame.RunUntil(() => (row = window.GetComponentsInChildren<SellEquipItem>().FirstOrDefault(r => r.ItemSrl == sword.Srl)) != null, 5, "the sword's row");
 		long price = Shown(row);
-		window.ClickSellEquipItem(sword.Srl);
+		row.SendMessage("OnClick");
 		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
 		TestGame.RunUntil(() => ClassSingleton<ItemManager>.Instance.GetItem(sword.Srl) == null, 10, "the sold sword to leave");
 
@@ -96,10 +92,10 @@ public class ItemTests
 
 		EquipItemProduceWindow forge = OpenWindow<EquipItemProduceWindow>(UIWindow.WEAPON_FORGE, 17);
 		forge.ClickProduceCategoryItem(ITEM_TYPE.IT_SWORD);
-		ProduceEquipItem swordRow = Row<ProduceEquipItem>();
-		swordRow.SetData(10001002);
+		ProduceEquipItem swordRow = null;
+		TestGame.RunUntil(() => (swordRow = forge.GetComponentsInChildren<ProduceEquipItem>().FirstOrDefault(r => r.ItemID == 10001002)) != null, 5, "the sword's row");
 		long price = Shown(swordRow);
-		forge.ClickProduceEquipItem(10001002, ErrorCode.SUCCESS, (int)price);
+		swordRow.SendMessage("OnClick");
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the sword in the smithy's queue");
 		Assert.Equal(gold - price, User.Gold);
 		Assert.Equal(Player.Gold, User.Gold);
