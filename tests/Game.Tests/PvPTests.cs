@@ -113,11 +113,9 @@ public class PvPTests
 			lost.AttackerWin = true;
 			me.PVPMatchDefenses.Add(lost);
 		});
-		// the defence list's row of that match (the list recycles rows of this prefab)
+		// the defence list's row of that match
 		CBattlePVPMatchHistoryInfo shown = GSingleton<UserManager>.UniqueInstance.BattlePVPMatchDefenseHistoryManager.dictHistory[lost.Srl];
-		DualDefenceHistoryListItem row = Object.Instantiate((DualDefenceHistoryListItem)Resources.Load("Prefabs/UI/DualDefenceHistoryListItem", typeof(DualDefenceHistoryListItem)));
-		row.ImportData(0, shown);
-		row.ClickRevengeBtn();
+		TestGame.HistoryRow<DualDefenceHistoryListItem>(w => w.ClickDualTabBtn(), w => w.ClickDualDefenceTabBtn()).ClickRevengeBtn();
 		TestGame.RunUntil(() => TestGame.Find<BattleRevengeDualWindow>() != null, 60, "the revenge window");
 
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
@@ -163,9 +161,7 @@ public class PvPTests
 			me.PVPSiegeDefenses.Add(lost);
 		});
 		CBattlePVPSiegeHistoryInfo shown = GSingleton<UserManager>.UniqueInstance.BattlePVPSiegeDefenseHistoryManager.dictHistory[lost.Srl];
-		TerritoryDefenceHistoryListItem row = Object.Instantiate((TerritoryDefenceHistoryListItem)Resources.Load("Prefabs/UI/TerritoryDefenceHistoryListItem", typeof(TerritoryDefenceHistoryListItem)));
-		row.ImportData(0, shown);
-		row.ClickRevengeBtn();
+		TestGame.HistoryRow<TerritoryDefenceHistoryListItem>(w => w.ClickTerritoryTabBtn(), w => w.ClickTerritoryDefenceTabBtn()).ClickRevengeBtn();
 		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPTerritory>() != null, 60, "the revenge siege window");
 
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;

@@ -7,17 +7,6 @@ using PlayerState = server::GameServer.PlayerState;
 // A battle fought, then watched again from the history to its end and back to the territory.
 public class ReplayTests
 {
-	// The newest battle's row in the PvP history window's list that the tabs show.
-	static T Row<T>(params System.Action<PvPBattleHistoryWindow>[] tabs) where T : Component
-	{
-		TestGame.Find<TerritoryManageUIController>().OnPVPBattleHistoryWindowClick();
-		foreach (System.Action<PvPBattleHistoryWindow> tab in tabs)
-			tab(TestGame.Find<PvPBattleHistoryWindow>());
-		T row = null;
-		TestGame.RunUntil(() => (row = TestGame.Find<T>()) != null, 5, "the battle's row");
-		return row;
-	}
-
 	// the battle's reward closed, as a player does before going on (it hands the results over to the territory)
 	static void CloseReward()
 	{
@@ -39,7 +28,7 @@ public class ReplayTests
 		server::GameServer.PVPHistoryState match = me.PVPMatchAttacks.Single();
 
 		// the offence list's row of that match
-		DualOffenceHistoryListItem row = Row<DualOffenceHistoryListItem>(w => w.ClickDualTabBtn(), w => w.ClickDualOffenceTabBtn());
+		DualOffenceHistoryListItem row = TestGame.HistoryRow<DualOffenceHistoryListItem>(w => w.ClickDualTabBtn(), w => w.ClickDualOffenceTabBtn());
 		row.ClickReplayBtn();
 		TestGame.RunUntil(() => TestGame.Find<ReplaySceneManager>() != null && TestGame.Find<ReplaySceneManager>().replayStart, 60, "the replay");
 
@@ -82,7 +71,7 @@ public class ReplayTests
 		CloseReward();
 		server::GameServer.PVPSiegeHistoryState siege = me.PVPSiegeAttacks.Single();
 
-		TerritoryOffenceHistoryListItem row = Row<TerritoryOffenceHistoryListItem>(w => w.ClickTerritoryTabBtn(), w => w.ClickTerritoryOffenceTabBtn());
+		TerritoryOffenceHistoryListItem row = TestGame.HistoryRow<TerritoryOffenceHistoryListItem>(w => w.ClickTerritoryTabBtn(), w => w.ClickTerritoryOffenceTabBtn());
 		row.ClickReplayBtn();
 		TestGame.RunUntil(() => TestGame.Find<ReplaySceneManager>() != null && TestGame.Find<ReplaySceneManager>().replayStart, 60, "the replay");
 
@@ -115,7 +104,7 @@ public class ReplayTests
 		CloseReward();
 		server::GameServer.PVPHistoryState match = me.PVPControlMatches.Single();
 
-		ControlMatchHistoryListItem row = Row<ControlMatchHistoryListItem>(w => w.ClickRtsDualTabBtn());
+		ControlMatchHistoryListItem row = TestGame.HistoryRow<ControlMatchHistoryListItem>(w => w.ClickRtsDualTabBtn());
 		row.ClickReplayBtn();
 		TestGame.RunUntil(() => TestGame.Find<ReplaySceneManager>() != null && TestGame.Find<ReplaySceneManager>().replayStart, 60, "the replay");
 

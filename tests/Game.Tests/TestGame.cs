@@ -100,4 +100,15 @@ public static class TestGame
 		EngineHost.RunUntil(() => false, 0.5f);
 		return player;
 	}
+
+	// The newest battle's row in the PvP history window's list that the tabs show.
+	public static T HistoryRow<T>(params System.Action<PvPBattleHistoryWindow>[] tabs) where T : Component
+	{
+		Find<TerritoryManageUIController>().OnPVPBattleHistoryWindowClick();
+		foreach (System.Action<PvPBattleHistoryWindow> tab in tabs)
+			tab(Find<PvPBattleHistoryWindow>());
+		T row = null;
+		RunUntil(() => (row = Find<T>()) != null, 5, "the battle's row");
+		return row;
+	}
 }
