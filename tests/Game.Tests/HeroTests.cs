@@ -197,15 +197,9 @@ public class HeroTests
 		HeroState heroState = player.Heroes.Find(h => h.Srl == srl);
 		CTrainingManager trainings = GSingleton<UserManager>.UniqueInstance.TrainingManager;
 
-		GameObject building = Object.FindObjectOfType<TrainingCenter>().gameObject;
-		// the building's menu (BuildingFeatureEventsNGUI) holds the training button two levels down
-		BuildingFeatureEventsNGUI features = Object.Instantiate(Resources.Load<BuildingFeatureEventsNGUI>("Prefabs/Territory/NGUI/BuildingFeatureEventsNGUI"));
-		features._targetBuilding = building;
-		GameObject row = new GameObject("row");
-		row.transform.parent = features.transform;
-		TrainigHeroButton button = new GameObject("TrainigHeroButton").AddComponent<TrainigHeroButton>();
-		button.transform.parent = row.transform;
-		button.OpenTrainingHeroWindow();
+		// the training center, selected, shows its training button
+		TerritoryTests.Select(player.Structures.Find(s => s.TypeID == 19).Srl);
+		TestGame.Find<TrainigHeroButton>().OpenTrainingHeroWindow();
 
 		TrainingHeroWindow window = TestGame.Find<TrainingHeroWindow>();
 		window.ClickSelectHero();
@@ -421,14 +415,9 @@ public class HeroTests
 			piece = blueprint.Srl;
 		});
 
-		// the smithy's menu holds the assemble button two levels down
-		BuildingFeatureEventsNGUI features = Object.Instantiate(Resources.Load<BuildingFeatureEventsNGUI>("Prefabs/Territory/NGUI/BuildingFeatureEventsNGUI"));
-		features._targetBuilding = Object.FindObjectOfType<BuildingBlacksmith>().gameObject;
-		GameObject menuRow = new GameObject("row");
-		menuRow.transform.parent = features.transform;
-		BlueprintAssembleButton button = new GameObject("BlueprintAssembleButton").AddComponent<BlueprintAssembleButton>();
-		button.transform.parent = menuRow.transform;
-		button.OnClick();
+		// the smithy, selected, shows its assemble button
+		TerritoryTests.Select(player.Structures.Find(s => s.TypeID == 17).Srl);
+		TestGame.Find<BlueprintAssembleButton>().OnClick();
 		CompleteItemDrawingWindow window = TestGame.Find<CompleteItemDrawingWindow>();
 
 		// the sword category, then its blueprint, tapped

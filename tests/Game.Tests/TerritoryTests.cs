@@ -100,7 +100,7 @@ public class TerritoryTests
 	}
 
 	// a tap on the building selects it and shows its feature buttons
-	static BuildingObject Select(long srl)
+	internal static BuildingObject Select(long srl)
 	{
 		BuildingObject building = Building(srl);
 		building.Select();
