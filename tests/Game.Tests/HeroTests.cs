@@ -10,15 +10,22 @@ public class HeroTests
 {
 	static UIManager UI { get { return LimitedSingleton<UIManager>.Instance; } }
 
-	// a fresh player (the starting state changed by setup) in the territory
+	// a fresh player (the starting state with an elf village, changed by setup) in the territory
 	static PlayerState Start(System.Action<PlayerState> setup)
 	{
-		return TestGame.ToFreshTerritory(setup);
+		return TestGame.ToFreshTerritory(p =>
+		{
+			p.AddStructure(24, 70, 40);
+			if (setup != null)
+				setup(p);
+		});
 	}
 
+	// a button of the elf village's menu: the village, selected, shows it
 	static T Tap<T>() where T : MonoBehaviour
 	{
-		return new GameObject(typeof(T).Name).AddComponent<T>();
+		TerritoryTests.Select(TestGame.Server.Players.Find(Util.GetUniqueID()).Structures.Find(s => s.TypeID == 24).Srl);
+		return TestGame.Find<T>();
 	}
 
 	// a tap on a row (or a cell) the window lists: the engine's click message
