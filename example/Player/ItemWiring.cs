@@ -169,6 +169,12 @@ public class ItemWiring : SceneWiring
 			Tap(row.gameObject, consumeMain, "ClickProduceConsumeItem", row, "ItemID", "ErrorCode", "RequireCost");
 		Rows<ConsumeItemListItem>((Component)Get(panel, "_consumeItemList"), ListRows);
 
+		// the barrack lists the heroes whose soldiers it trains, a row's tap training them
+		GameObject barrack = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "TrainingSoldierWindow");
+		TrainingSoldierWindow barrackMain = barrack.GetComponent<TrainingSoldierWindow>();
+		foreach (ProduceSoldierListItem row in Rows<ProduceSoldierListItem>((Component)Get(Get(barrackMain, "_produceSoldierPanel"), "_produceSoldierList"), ListRows))
+			Tap(row.gameObject, barrackMain, "ClickProduceSoldier", row, "HeroSrl", "ErrorCode", "RequireCost");
+
 		GameObject equip = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "EquipItemProduceWindow");
 		equip.AddComponent<ProduceWindowKind>();
 		EquipItemProduceWindow equipMain = equip.GetComponent<EquipItemProduceWindow>();

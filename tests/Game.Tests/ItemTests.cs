@@ -35,12 +35,6 @@ public class ItemTests
 		get { return GSingleton<UserManager>.UniqueInstance.UserInfo; }
 	}
 
-	// a row of a window's list, as the list makes it from its prefab
-	static T Row<T>() where T : UnityEngine.Component
-	{
-		return UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<T>("Prefabs/UI/" + typeof(T).Name));
-	}
-
 	// the price a row (or popup) shows in its cost label
 	static long Shown(object row, string label = "_costLabel")
 	{
@@ -167,12 +161,10 @@ public class ItemTests
 		long food = User.Food;
 
 		TrainingSoldierWindow barrack = OpenWindow<TrainingSoldierWindow>(UIWindow.BARRACK, 27);
-		ProduceSoldierListItem soldierRow = Row<ProduceSoldierListItem>();
-		ProduceSoldierListData soldierData = new ProduceSoldierListData();
-		soldierData.HeroSrl = heroSrl;
-		soldierRow.ImportData(0, soldierData);
+		ProduceSoldierListItem soldierRow = null;
+		TestGame.RunUntil(() => (soldierRow = barrack.GetComponentsInChildren<ProduceSoldierListItem>().FirstOrDefault(r => r.HeroSrl == heroSrl)) != null, 5, "the hero's row");
 		long price = Shown(soldierRow);
-		barrack.ClickProduceSoldier(heroSrl, ErrorCode.SUCCESS, (int)price);
+		soldierRow.SendMessage("OnClick");
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the soldiers in the barrack's queue");
 		Assert.True(price > 0);
 		Assert.Equal(food - price, User.Food);
