@@ -162,19 +162,14 @@ public class BattleTests
 			match.Stars = 2;
 			me.PVPMatchAttacks.Add(match);
 		});
-		TestGame.Find<TerritoryManageUIController>().OnPVPBattleHistoryWindowClick();
-		PvPBattleHistoryWindow window = TestGame.Find<PvPBattleHistoryWindow>();
-		window.ClickDualTabBtn();
-		window.ClickDualOffenceTabBtn();
+		DualOffenceHistoryListItem row = TestGame.HistoryRow<DualOffenceHistoryListItem>(w => w.ClickDualTabBtn(), w => w.ClickDualOffenceTabBtn());
 
 		CBattlePVPMatchHistoryInfo shown = GSingleton<UserManager>.UniqueInstance.BattlePVPMatchAttackHistoryManager.dictHistory.Values.Single();
 		Assert.Equal("Rival", shown.szDefenderName);
 		Assert.Equal(2, shown.btStarCount);
-		GameObject empty = (GameObject)typeof(PvPBattleHistoryWindow).GetField("_noAttackRecordText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
+		GameObject empty = (GameObject)typeof(PvPBattleHistoryWindow).GetField("_noAttackRecordText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<PvPBattleHistoryWindow>());
 		Assert.False(empty.activeSelf);
 		// the match's row shows its two stars
-		DualOffenceHistoryListItem row = null;
-		TestGame.RunUntil(() => (row = TestGame.Find<DualOffenceHistoryListItem>()) != null, 5, "the match's row");
 		List<GameObject> stars = (List<GameObject>)typeof(DualOffenceHistoryListItem).GetField("_starSpriteList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(row);
 		Assert.Equal(2, stars.Count(star => star.activeSelf));
 	}
