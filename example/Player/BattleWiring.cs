@@ -369,3 +369,33 @@ public class BattleMapWiring : SceneWiring
 		camera.AddComponent<Camera>();
 	}
 }
+
+// The battle reward window's tabs, level-up and item reward: toggles of one group, the level-up tab
+// on when the window opens; a tab's toggle calls the window's ClickTabBtn with its value and its tab.
+public class RewardWiring : SceneWiring
+{
+	void Awake()
+	{
+		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "BattleRewardWindow");
+		if (prefab.transform.Find("Tab" + RewardTabBtnState.LEVEL_UP) != null)
+			return;
+		foreach (RewardTabBtnState state in new[] { RewardTabBtnState.LEVEL_UP, RewardTabBtnState.ITEM_REWARD })
+		{
+			RewardTabBtn tab = Resources.Load<RewardTabBtn>("Prefabs/UI/" + prefab.name + prefab.GetInstanceID() + "/Tab" + state);
+			tab.transform.parent = prefab.transform;
+			TutorialWiring.Set(tab, "_state", state);
+			UIToggle toggle = tab.gameObject.AddComponent<UIToggle>();
+			toggle.group = 1;
+			toggle.startsActive = state == RewardTabBtnState.LEVEL_UP;
+			toggle.onChange.Add(new EventDelegate(tab.gameObject.AddComponent<RewardTabChange>(), "Run"));
+		}
+	}
+}
+
+public class RewardTabChange : MonoBehaviour
+{
+	void Run()
+	{
+		transform.parent.GetComponent<BattleRewardWindow>().ClickTabBtn(GetComponent<UIToggle>().value, GetComponent<RewardTabBtn>());
+	}
+}

@@ -5,6 +5,8 @@
 //                           UIButton/UIEventListener for a button with none): NGUI's click message,
 //                           as UICamera sends it, or the named public method; a tap on a territory
 //                           building selects it as BuildControl does on a touch
+//   drag <Building> [n] <dx> <dz>  holds the building, moves it dx, dz tiles and taps beside it, which
+//                           settles it there (BuildControl.MoveBuilding, BuilidLocate)
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -15,6 +17,8 @@ using UnityEngine;
 public static class PlayerConsole
 {
 	static readonly Queue<string> s_Commands = new Queue<string>();
+	// the rest of a drag, on the next frame, as the held building's menu starts in between
+	static Action s_NextFrame;
 	static readonly Assembly s_Game = typeof(UIWindowBase).Assembly;
 	// the public methods a button's onClick calls, by the game's names for them
 	static readonly Regex s_TapName = new Regex("^Click|Click$|^OnClick|Btn$|^Open.|^Close.|^Back|^Skip|Cubic$|^(Buy|SetBuild|SetNextText|ConfirmButton|ApplyData|ChangeLocale|ConnectUserCode)$");
@@ -22,7 +26,7 @@ public static class PlayerConsole
 	// takes a console line that is a command (from the console thread)
 	public static bool Queue(string line)
 	{
-		if (line != "screen" && !line.StartsWith("tap "))
+		if (line != "screen" && !line.StartsWith("tap ") && !line.StartsWith("drag "))
 			return false;
 		lock (s_Commands)
 			s_Commands.Enqueue(line);
@@ -32,19 +36,28 @@ public static class PlayerConsole
 	// runs the queued commands (on the frame thread)
 	public static void RunQueued()
 	{
+		Action next = s_NextFrame;
+		s_NextFrame = null;
 		while (true)
 		{
-			string line;
-			lock (s_Commands)
+			string line = "drag";
+			if (next == null)
 			{
-				if (s_Commands.Count == 0)
-					return;
-				line = s_Commands.Dequeue();
+				lock (s_Commands)
+				{
+					if (s_Commands.Count == 0)
+						return;
+					line = s_Commands.Dequeue();
+				}
 			}
 			try
 			{
-				if (line == "screen")
+				if (next != null)
+					next();
+				else if (line == "screen")
 					Screen();
+				else if (line.StartsWith("drag "))
+					Drag(line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 				else
 					Tap(line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 			}
@@ -52,6 +65,7 @@ public static class PlayerConsole
 			{
 				Console.WriteLine("[Player] " + line + ": " + (e.InnerException ?? e));
 			}
+			next = null;
 		}
 	}
 
@@ -82,8 +96,9 @@ public static class PlayerConsole
 			if (script.GetType().Assembly == s_Game && IsWindow(script) && !windows.Exists(w => w.gameObject == script.gameObject))
 				windows.Add(script);
 			BuildingObject building = script as BuildingObject;
+			Structure record = building == null || building._fixedData == null ? null : ClassSingleton<StructureManger>.Instance.GetStruct(building._fixedData.Srl);
 			if (building != null)
-				buildings.Add(Numbered(script, numbers));
+				buildings.Add(Numbered(script, numbers) + (record == null ? "" : " (" + record._gridPos.x + "," + record._gridPos.y + ")"));
 		}
 
 		text.AppendLine("[Player] screen");
@@ -178,7 +193,7 @@ public static class PlayerConsole
 			if (button != null && button.onClick.Count > 0)
 				return true;
 			UIEventListener listener = c as UIEventListener;
-			if (listener != null && listener.onClick != null)
+			if (listener != null && listener.onClick != null || c is UIToggle)
 				return true;
 			if (c.GetType().Assembly == s_Game && FindMethod(c.GetType(), "OnClick") != null)
 				return true;
@@ -215,21 +230,9 @@ public static class PlayerConsole
 			n = 1;
 		string method = words.Length > next ? words[next] : null;
 
-		MonoBehaviour target = null;
-		int seen = 0;
-		foreach (MonoBehaviour script in GameScripts())
-		{
-			if (script.GetType().Name == words[1] && ++seen == n)
-			{
-				target = script;
-				break;
-			}
-		}
+		MonoBehaviour target = OnScreen("tap", words[1], n);
 		if (target == null)
-		{
-			Console.WriteLine("[Player] tap: no " + words[1] + " " + n + " on screen");
 			return;
-		}
 
 		if (method != null)
 		{
@@ -247,18 +250,50 @@ public static class PlayerConsole
 			Console.WriteLine("[Player] tap: " + words[1] + " " + n + " takes no click; tap it with one of: " + string.Join(", ", TapMethods(target)));
 	}
 
+	// the n-th object on screen carrying the script, or null (said)
+	static MonoBehaviour OnScreen(string command, string name, int n)
+	{
+		int seen = 0;
+		foreach (MonoBehaviour script in GameScripts())
+		{
+			if (script.GetType().Name == name && ++seen == n)
+				return script;
+		}
+		Console.WriteLine("[Player] " + command + ": no " + name + " " + n + " on screen");
+		return null;
+	}
+
+	static void Drag(string[] words)
+	{
+		int dx, dz, n = 1;
+		if (words.Length < 4 || !int.TryParse(words[words.Length - 2], out dx) || !int.TryParse(words[words.Length - 1], out dz) || (words.Length > 4 && !int.TryParse(words[2], out n)))
+		{
+			Console.WriteLine("[Player] drag <Building> [n] <dx> <dz>");
+			return;
+		}
+		BuildingObject building = OnScreen("drag", words[1], n) as BuildingObject;
+		if (building == null || UnityEngine.Object.FindObjectOfType<BuildControl>() == null || !SelectBuilding(building))
+			return;
+		s_NextFrame = delegate
+		{
+			building.transform.position += new Vector3(dx, 0, dz);
+			if (!UnityEngine.Object.FindObjectOfType<BuildControl>().BuilidLocate())
+				Console.WriteLine("[Player] drag: " + words[1] + " can't stand there; drag it again");
+		};
+	}
+
 	// what BuildControl.HighlightObject does when a touch ends on a building
-	static void SelectBuilding(BuildingObject building)
+	static bool SelectBuilding(BuildingObject building)
 	{
 		BuildControl control = UnityEngine.Object.FindObjectOfType<BuildControl>();
 		if (Field(control, "openUI").Equals(true) || Field(control, "indicatorOpen").Equals(true))
 		{
 			Console.WriteLine("[Player] tap: the territory takes no touch now");
-			return;
+			return false;
 		}
 		Transform selected = (Transform)Field(control, "objectTm");
 		if (selected == building.transform)
-			return;
+			return true;
 		if (selected != null)
 		{
 			typeof(BuildControl).GetMethod("ChangeIndicatorObject", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { building.gameObject });
@@ -274,6 +309,7 @@ public static class PlayerConsole
 		}
 		SetField(control, "buildingPicking", true);
 		SetField(control, "_prePostion", building.transform.position);
+		return true;
 	}
 
 	static object Field(object target, string name)

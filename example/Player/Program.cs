@@ -2,7 +2,8 @@
 // player would. The console's Enter is the device's Return key (on the title screen: log in),
 // "esc" is its back key, and other text is typed into the scene's text field (the character name,
 // the chat line, the coupon).
-// Usage: dotnet run --project example/Player [-- seconds]
+// Usage: dotnet run --project example/Player [-- seconds]; env PLAYER_DATA: the device's data folder
+// (a second device beside the first)
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -14,6 +15,8 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		double limit = args.Length > 0 ? double.Parse(args[0]) : double.MaxValue;
+		if (Environment.GetEnvironmentVariable("PLAYER_DATA") != null)
+			EngineHost.DataRoot = Environment.GetEnvironmentVariable("PLAYER_DATA");
 		Scenes.RegisterAll();
 		EngineHost.SceneBuilt += name => Console.WriteLine("[Player] scene " + name);
 		SceneManager.LoadScene("GameStartScene");
@@ -42,7 +45,8 @@ public static class Program
 	public static string Typed;
 
 	// typed text the scene does not take itself goes into its input field, an open popup's first
-	// (the coupon, the device code), else the scene's (the chat)
+	// (the coupon, the device code), then an open window's (the friend search), else the scene's
+	// (the chat)
 	static void TypeIntoField()
 	{
 		string typed = Typed;
@@ -52,6 +56,11 @@ public static class Program
 		foreach (PopupUIWindowBase popup in UnityEngine.Object.FindObjectsOfType<PopupUIWindowBase>())
 		{
 			foreach (UIInput input in popup.GetComponentsInChildren<UIInput>())
+				field = field ?? input;
+		}
+		foreach (UIWindowBase window in UnityEngine.Object.FindObjectsOfType<UIWindowBase>())
+		{
+			foreach (UIInput input in window.GetComponentsInChildren<UIInput>())
 				field = field ?? input;
 		}
 		field = field ?? UnityEngine.Object.FindObjectOfType<UIInput>();

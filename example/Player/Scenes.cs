@@ -15,7 +15,7 @@ public static class Scenes
 		{ "2_CreateCharacter", new[] { "UIManager", "CreateCharacter", "CreateCharacterWiring" } },
 		{ "Opening",           new[] { "OpeningMain", "OpeningWiring" } },
 		{ "LoadingScene",      new[] { "LoadingSceneMain" } },
-		{ "TerritoryManage01", new[] { "UIManager", "BuildControl", "BasicUI", "TerritoryManageUIController", "TerritoryLoadScene", "VillageController", "TerritoryTutorial", "TerritoryWiring", "ChattingWindowController", "SocialWiring", "HeroWiring", "ItemWiring", "TutorialWiring", "PvPHistoryWiring", "OptionWiring" } },
+		{ "TerritoryManage01", new[] { "UIManager", "BuildControl", "BasicUI", "TerritoryManageUIController", "TerritoryLoadScene", "VillageController", "TerritoryTutorial", "TerritoryWiring", "ChattingWindowController", "SocialWiring", "HeroWiring", "ItemWiring", "TutorialWiring", "PvPHistoryWiring", "OptionWiring", "RewardWiring" } },
 		{ "territory01",       new[] { "SiegeMapWiring" } },
 		{ "BattleScene",       new[] { "UIManager", "BattleMapPreLoader", "BattleSceneWiring", "BattleInfoWiring", "PvPInfoWiring", "BattleTutorial", "BattleTutorialWiring" } },
 		{ "BattleTypeChoice",  new[] { "UIManager", "BattleTypeChoiceWindow", "BattleTypeChoiceWiring", "BattleTutorial", "BattleTutorialWiring" } },

@@ -1,5 +1,6 @@
 // Stand-in for NGUI: UIInput, UIToggle, UIPopupList (they keep the value the player or the game set;
-// a toggle flips on a click and tells its onChange delegates).
+// a toggle flips on a click and tells its onChange delegates; one turned on turns off the others of
+// its group; one that starts active is turned on when it starts).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,8 +26,16 @@ public class UIInput : MonoBehaviour
 public class UIToggle : MonoBehaviour
 {
 	public List<EventDelegate> onChange = new List<EventDelegate>();
+	public int group = 0;
+	public bool startsActive = false;
 
 	bool mValue = false;
+
+	void Start()
+	{
+		if (startsActive)
+			value = true;
+	}
 
 	public bool value
 	{
@@ -40,6 +49,14 @@ public class UIToggle : MonoBehaviour
 		if (mValue == state)
 			return;
 		mValue = state;
+		if (state && group != 0)
+		{
+			foreach (UIToggle other in Object.FindObjectsOfType<UIToggle>())
+			{
+				if (other != this && other.group == group)
+					other.Set(false);
+			}
+		}
 		EventDelegate.Execute(onChange);
 	}
 

@@ -238,6 +238,8 @@ public class BattleTests
 		TestGame.RunUntil(() => auto._objectEffect.activeSelf, 10, "the auto battle on");
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory with the battle reward");
 		PlayerPrefs.DeleteKey("BattleAuto");
+		System.Reflection.FieldInfo tab = typeof(BattleRewardWindow).GetField("_rewardTabBtnState", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		TestGame.RunUntil(() => RewardTabBtnState.LEVEL_UP.Equals(tab.GetValue(TestGame.Find<BattleRewardWindow>())), 5, "the reward window on its level-up tab");
 		Assert.Equal(0f, enemy.attribute._hp);
 		Assert.Equal(BaseController.UnitState.Die, enemy._unitState);
 		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
