@@ -17,6 +17,11 @@ public class FriendWindow : UIWindowBase
 	[SerializeField] private GameObject _searchEmpty;
 	[SerializeField] private UILabel _searchNameLabel;
 	[SerializeField] private UILabel _searchLevelLabel;
+	[SerializeField] private UIInput _searchInput;
+
+	[SerializeField] private FriendList _friendListView;
+	[SerializeField] private FriendGiftList _friendGiftListView;
+	[SerializeField] private FriendReceivedList _receivedListView;
 
 	private List<CFriend> _friendList = new List<CFriend>();
 	private List<CFriend> _friendGiftList = new List<CFriend>();
@@ -67,21 +72,29 @@ public class FriendWindow : UIWindowBase
 	{
 		_friendList = GSingleton<UserManager>.UniqueInstance.FriendManager.GetList();
 		SetCount(_friendCountLabel, _friendList.Count);
+		_friendListView.SetData(_friendList);
 
-		// A friend removed or added changes who can send a gift too.
+		// A friend removed or added changes who can send a gift too, and an answered request leaves
+		// the sent list.
 		ReflashFriendGiftList();
+		ReceivedSendAdd();
 	}
 
 	public void ReflashFriendGiftList()
 	{
 		_friendGiftList = GSingleton<UserManager>.UniqueInstance.FriendManager.GetSendGiftList();
 		SetCount(_giftCountLabel, _friendGiftList.Count);
+		_friendGiftListView.SetData(_friendGiftList);
 	}
 
 	public void ReflashFriendReceivedList()
 	{
 		_receivedList = GSingleton<UserManager>.UniqueInstance.FriendReceiveRequestManager.GetList();
 		SetCount(_receivedCountLabel, _receivedList.Count);
+		_receivedListView.SetData(_receivedList);
+
+		// An accepted request adds a friend.
+		ReflashFriendList();
 	}
 
 	/// <summary>
@@ -109,6 +122,37 @@ public class FriendWindow : UIWindowBase
 				_searchNameLabel.text = _searchData.struserName;
 			if (_searchLevelLabel != null)
 				_searchLevelLabel.text = string.Format("Lv. {0}", _searchData.nLevel);
+		}
+	}
+	#endregion
+
+	#region search
+	/// <summary>
+	/// Looks for the user of the name typed in the search field; the reply shows it (ImportSearchData).
+	/// </summary>
+	public void ClickSearchBtn()
+	{
+		NetworkModule.OutPacket packet = new NetworkModule.OutPacket(PacketProtocol.ECLIENTINTER.CI_SearchFriendRequest);
+		packet.EncodeStr(_searchInput.value);
+		if (MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.SendPacket(packet))
+		{
+			LimitedSingleton<UIManager>.Instance.OpenLoadingPopup();
+		}
+	}
+
+	/// <summary>
+	/// The found user's add button: a friend request to that user, which joins the sent list.
+	/// </summary>
+	public void ClickAddFriendBtn()
+	{
+		if (_searchData == null)
+			return;
+
+		NetworkModule.OutPacket packet = new NetworkModule.OutPacket(PacketProtocol.ECLIENTINTER.CI_SendAddFriendRequest);
+		packet.Encode4(_searchData.nCSN);
+		if (MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.SendPacket(packet))
+		{
+			LimitedSingleton<UIManager>.Instance.OpenLoadingPopup();
 		}
 	}
 	#endregion

@@ -1,12 +1,15 @@
 // What the territory scene and the social windows' prefabs hold besides their scripts: the chat
-// panel's name and rows, the instant shop's buttons, the tab buttons and rows of the mailbox window.
+// panel's name and rows, the instant shop's buttons, the tab buttons and rows of the mailbox window,
+// the friend window's rows.
 using UnityEngine;
 
 // The territory's chat panel with its rows, the instant shop's buttons and the shield timer; the
 // battle history window's tab buttons and its mail tab's page of MailItem rows (MailController.pList);
-// the rows of the achievement window's in-progress list.
+// the rows of the achievement window's in-progress list; the rows of the friend window's lists
+// (friends, gifts waiting, requests received).
 public class SocialWiring : SceneWiring
 {
+	const int FriendRows = 5;
 	const int MailRowsPerPage = 5;
 	const int AchievementRows = 4;
 	const int ChatRows = 5;
@@ -43,6 +46,11 @@ public class SocialWiring : SceneWiring
 			for (int i = 0; i < AchievementRows; i++)
 				Part<AchievementProcessingListItem>(processing, "AchievementProcessingListItem" + i);
 		}
+
+		FriendWindow friends = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "FriendWindow").GetComponent<FriendWindow>();
+		ListRows.Fill<FriendListItem>((Component)TutorialWiring.Get(friends, "_friendListView"), FriendRows);
+		ListRows.Fill<FriendGiftListItem>((Component)TutorialWiring.Get(friends, "_friendGiftListView"), FriendRows);
+		ListRows.Fill<FriendReceivedListItem>((Component)TutorialWiring.Get(friends, "_receivedListView"), FriendRows);
 
 		GameObject window = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "PvPBattleHistoryWindow");
 		PvPBattleHistoryWindow history = window.GetComponent<PvPBattleHistoryWindow>();

@@ -185,11 +185,23 @@ namespace GameServer
 			p.Encode8(RankPoint);
 			p.Encode1(IsRemoved);
 		}
+
+		// CAddFriendRequest.DecodeFrom: a friend request, of the player it names
+		public void EncodeRequest(OutPacket p)
+		{
+			p.EncodeStr(PhotoUrl);
+			p.EncodeStr(UserID);
+			p.EncodeStr(Name);
+			p.Encode4((int)CSN);
+			p.Encode2(Level);
+			p.Encode8(Fame);
+			p.Encode8(RankPoint);
+		}
 	}
 
 	/// <summary>
 	/// One player's state: what IC_DBUser carries and what the replies read. Lists that no job
-	/// fills (friend requests...) go out empty.
+	/// fills go out empty.
 	/// </summary>
 	public class PlayerState
 	{
@@ -242,6 +254,8 @@ namespace GameServer
 		public List<int> HeroAlbum = new List<int>();		// hero ids in the pictorial book (Server.Heroes.cs)
 		public List<int> ItemAlbum = new List<int>();		// item ids in the pictorial book (Server.Heroes.cs)
 		public List<FriendState> Friends = new List<FriendState>();	// the friend list (CFriendManager)
+		public List<FriendState> FriendRequestsSent = new List<FriendState>();		// friend requests waiting for an answer, to and from these players (Server.Friend.cs)
+		public List<FriendState> FriendRequestsReceived = new List<FriendState>();
 		public QuestFightState QuestFight = new QuestFightState();	// the quest fight being started or fought (Server.Battle.cs)
 		public int SavedFormation = 1;		// the match window's formation and item picks (Server.Battle.cs)
 		public long[] SavedItemSlots = new long[2];
@@ -510,8 +524,12 @@ namespace GameServer
 			p.Encode4(Friends.Count);			// friends
 			foreach (FriendState f in Friends)
 				f.Encode(p);
-			p.Encode4(0);						// friend requests sent
-			p.Encode4(0);						// friend requests received
+			p.Encode4(FriendRequestsSent.Count);	// friend requests sent, received
+			foreach (FriendState f in FriendRequestsSent)
+				f.EncodeRequest(p);
+			p.Encode4(FriendRequestsReceived.Count);
+			foreach (FriendState f in FriendRequestsReceived)
+				f.EncodeRequest(p);
 			p.Encode4(PVPControlMatches.Count);	// pvp control match history
 			foreach (PVPHistoryState h in PVPControlMatches)
 				h.Encode(p);

@@ -1,6 +1,10 @@
-// Stand-in for the game server's friend battles: a match against a friend's deck or a siege of a
-// friend's territory, asked from the friend list, started like a PvP fight and fought to
-// IC_FriendBattleEnd. A friend battle moves no fame, resources or history.
+// Stand-in for the game server's friends: the search, friend requests and their answers (kept for
+// a player offline until the next login), removal, the daily gifts, the live-match invitation; and
+// the friend battles: a match against a friend's deck or a siege of a friend's territory, asked
+// from the friend list, started like a PvP fight and fought to IC_FriendBattleEnd. A friend battle
+// moves no fame, resources or history.
+using System;
+using System.Collections.Generic;
 using NetworkModule;
 using Constant;
 using CI = PacketProtocol.ECLIENTINTER;
@@ -16,6 +20,199 @@ namespace GameServer
 			Handlers[CI.CI_BattleWithFriendSiegeRequest] = delegate(ClientSession s, InPacket p) { OnBattleWithFriend(s, p, true); };
 			Handlers[CI.CI_FriendMatchStartBattle] = delegate(ClientSession s, InPacket p) { OnFriendStartBattle(s, p, IC.IC_FriendMatchStartBattleResult); };
 			Handlers[CI.CI_FriendSiegeStartBattle] = delegate(ClientSession s, InPacket p) { OnFriendStartBattle(s, p, IC.IC_FriendSiegeStartBattleResult); };
+			Handlers[CI.CI_SearchFriendRequest] = OnSearchFriend;
+			Handlers[CI.CI_SendAddFriendRequest] = OnSendAddFriend;
+			Handlers[CI.CI_SendAddFriendResponseRequest] = OnAddFriendAnswer;
+			Handlers[CI.CI_DeleteFriendRequest] = OnDeleteFriend;
+			Handlers[CI.CI_SendGiftToFriendRequest] = OnSendGiftToFriend;
+			Handlers[CI.CI_ReceiveGiftFromFriendRequest] = OnReceiveGiftFromFriend;
+			Handlers[CI.CI_BattleWithFriendPVPMatchRequest] = OnFriendMatchInvitation;
+		}
+
+		// the fight money a friend's gift gives (no table names it)
+		const long FriendGiftFightMoney = 10;
+
+		// the entry of csn in a player's list (friends, requests), null: none
+		static FriendState Entry(List<FriendState> list, uint csn)
+		{
+			return list.Find(f => f.CSN == csn);
+		}
+
+		/// <summary>
+		/// str name → u32 error, u8 found, the other player of that name (CSearchFriend.DecodeFrom:
+		/// photo url, name, u32 csn, u16 level, u64 fame, u64 rank point).
+		/// </summary>
+		void OnSearchFriend(ClientSession session, InPacket packet)
+		{
+			string name = packet.DecodeStr();
+			PlayerState player = session.Player;
+			if (player == null)
+			{
+				SendError(session, IC.IC_SearchFriendResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			PlayerState found = Players.All().Find(p => p != player && string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
+			OutPacket reply = Packets.Reply(IC.IC_SearchFriendResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode1((byte)(found != null ? 1 : 0));
+			if (found != null)
+			{
+				reply.EncodeStr(found.PhotoUrl);
+				reply.EncodeStr(found.Name);
+				reply.Encode4((int)found.CSN);
+				reply.Encode2(found.Level);
+				reply.Encode8(found.Fame);
+				reply.Encode8(found.RankPoint);
+			}
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u32 csn → u32 error, the request sent (CAddFriendRequest.DecodeFrom, of the other player).
+		/// The other player has it as a request received: at once if online (IC_SendAddFriendResponse:
+		/// u32 error, the asker), else with the next login. None to oneself, a friend, or a player a
+		/// request already stands with.
+		/// </summary>
+		void OnSendAddFriend(ClientSession session, InPacket packet)
+		{
+			uint csn = packet.Decode4();
+			PlayerState player = session.Player;
+			PlayerState target = player == null ? null : Players.FindByCSN(csn);
+			if (target == null || target == player || Entry(player.Friends, csn) != null || Entry(player.FriendRequestsSent, csn) != null || Entry(player.FriendRequestsReceived, csn) != null)
+			{
+				SendError(session, IC.IC_SendAddFriendResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			player.FriendRequestsSent.Add(new FriendState(target));
+			target.FriendRequestsReceived.Add(new FriendState(player));
+
+			OutPacket reply = Packets.Reply(IC.IC_SendAddFriendResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			new FriendState(target).EncodeRequest(reply);
+			session.Send(reply);
+
+			OutPacket push = Packets.Reply(IC.IC_SendAddFriendResponse);
+			push.Encode4((int)ErrorCode.SUCCESS);
+			new FriendState(player).EncodeRequest(push);
+			SendToPlayers(push, target);
+		}
+
+		/// <summary>
+		/// u32 the asker's csn, u8 accepted → u32 error, u8 accepted, the asker (CFriend.DecodeFrom);
+		/// the asker hears of it (PushFriendAnswer).
+		/// </summary>
+		void OnAddFriendAnswer(ClientSession session, InPacket packet)
+		{
+			uint csn = packet.Decode4();
+			bool accepted = packet.Decode1() == 1;
+			PlayerState player = session.Player;
+			PlayerState asker = player == null || Entry(player.FriendRequestsReceived, csn) == null ? null : Players.FindByCSN(csn);
+			if (asker == null)
+			{
+				SendError(session, IC.IC_SendAddFriendResponseResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			OutPacket reply = Packets.Reply(IC.IC_SendAddFriendResponseResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode1((byte)(accepted ? 1 : 0));
+			new FriendState(asker).Encode(reply);
+			session.Send(reply);
+			PushFriendAnswer(player, asker, accepted);
+		}
+
+		/// <summary>
+		/// u32 csn → u32 error, u32 csn. Each is off the other's friend list.
+		/// </summary>
+		void OnDeleteFriend(ClientSession session, InPacket packet)
+		{
+			uint csn = packet.Decode4();
+			PlayerState player = session.Player;
+			if (player == null || player.Friends.RemoveAll(f => f.CSN == csn) == 0)
+			{
+				SendError(session, IC.IC_DeleteFriendResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			PlayerState friend = Players.FindByCSN(csn);
+			if (friend != null)
+				friend.Friends.RemoveAll(f => f.CSN == player.CSN);
+			OutPacket reply = Packets.Reply(IC.IC_DeleteFriendResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4((int)csn);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u32 csn → u32 error, u32 csn: one gift a friend a day (NewDay starts them again). The
+		/// friend's gift waits to be taken; a friend online hears of it (IC_SendGiftToFriendOnline:
+		/// u32 the sender's csn).
+		/// </summary>
+		void OnSendGiftToFriend(ClientSession session, InPacket packet)
+		{
+			uint csn = packet.Decode4();
+			PlayerState player = session.Player;
+			FriendState to = player == null ? null : Entry(player.Friends, csn);
+			if (to == null || to.SendedGift == 1)
+			{
+				SendError(session, IC.IC_SendGiftToFriendResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			to.SendedGift = 1;
+			PlayerState friend = Players.FindByCSN(csn);
+			FriendState from = friend == null ? null : Entry(friend.Friends, player.CSN);
+			if (from != null)
+				from.ReceivedGift = 1;
+			OutPacket reply = Packets.Reply(IC.IC_SendGiftToFriendResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4((int)csn);
+			session.Send(reply);
+
+			OutPacket push = Packets.Reply(IC.IC_SendGiftToFriendOnline);
+			push.Encode4((int)player.CSN);
+			if (friend != null)
+				SendToPlayers(push, friend);
+		}
+
+		/// <summary>
+		/// u32 csn → u32 error, u32 csn, u64 the fight money now, the friend's gift added.
+		/// </summary>
+		void OnReceiveGiftFromFriend(ClientSession session, InPacket packet)
+		{
+			uint csn = packet.Decode4();
+			PlayerState player = session.Player;
+			FriendState from = player == null ? null : Entry(player.Friends, csn);
+			if (from == null || from.ReceivedGift != 1)
+			{
+				SendError(session, IC.IC_ReceiveGiftFromFriendResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			from.ReceivedGift = 0;
+			player.FightMoney += FriendGiftFightMoney;
+			OutPacket reply = Packets.Reply(IC.IC_ReceiveGiftFromFriendResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4((int)csn);
+			reply.Encode8(player.FightMoney);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u32 csn of a friend online → u32 error, u32 csn; the friend gets the invitation
+		/// (PushFriendMatchInvitation), whose answer starts the match (Server.PvP.cs).
+		/// </summary>
+		void OnFriendMatchInvitation(ClientSession session, InPacket packet)
+		{
+			uint csn = packet.Decode4();
+			PlayerState player = session.Player;
+			PlayerState friend = player == null || Entry(player.Friends, csn) == null ? null : Players.FindByCSN(csn);
+			if (friend == null || !OpenSessions().Exists(s => s.Player == friend && !s.Closed))
+			{
+				SendError(session, IC.IC_BattleWithFriendPVPMatchResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			OutPacket reply = Packets.Reply(IC.IC_BattleWithFriendPVPMatchResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4((int)csn);
+			session.Send(reply);
+			PushFriendMatchInvitation(player, friend);
 		}
 
 		// the other player of csn, kept as the session's target (null: none)

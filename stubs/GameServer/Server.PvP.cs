@@ -219,10 +219,10 @@ namespace GameServer
 		public readonly Dictionary<uint, bool> FriendMatchAnswers = new Dictionary<uint, bool>();
 
 		/// <summary>
-		/// IC_BattleWithFriendPVPMatchToFriend: the player from invites its friends online to a
-		/// live match. u32 the inviter's csn.
+		/// IC_BattleWithFriendPVPMatchToFriend: the player from invites its friends online (or the
+		/// one friend to) to a live match. u32 the inviter's csn.
 		/// </summary>
-		public void PushFriendMatchInvitation(PlayerState from)
+		public void PushFriendMatchInvitation(PlayerState from, PlayerState to = null)
 		{
 			OutPacket push = Packets.Reply(IC.IC_BattleWithFriendPVPMatchToFriend);
 			push.Encode4(from.CSN);
@@ -231,7 +231,7 @@ namespace GameServer
 				sessions = new List<ClientSession>(_sessions);
 			foreach (ClientSession s in sessions)
 			{
-				if (s.Player != null && !s.Closed && from.Friends.Exists(f => f.CSN == s.Player.CSN))
+				if (s.Player != null && !s.Closed && (to == null || s.Player == to) && from.Friends.Exists(f => f.CSN == s.Player.CSN))
 					s.Send(push);
 			}
 		}

@@ -217,30 +217,26 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// IC_SendAddFriendResponseResultToFriendResult: the other player answered the friend
-		/// request of the players online. u32 error, u8 accepted, then the friend (CFriend.DecodeFrom).
-		/// Accepted, each of them and the friend are on the other's friend list.
+		/// IC_SendAddFriendResponseResultToFriendResult: the player answerer answered the friend
+		/// request of asker, told to the asker if online. u32 error, u8 accepted, then the answerer
+		/// (CFriend.DecodeFrom). The request is gone; accepted, each is on the other's friend list.
 		/// </summary>
-		public void PushFriendAnswer(PlayerState friend, bool accepted)
+		public void PushFriendAnswer(PlayerState answerer, PlayerState asker, bool accepted)
 		{
 			OutPacket push = Packets.Reply(IC.IC_SendAddFriendResponseResultToFriendResult);
 			push.Encode4((int)ErrorCode.SUCCESS);
 			push.Encode1((byte)(accepted ? 1 : 0));
 			lock (Players.SyncRoot)
 			{
-				new FriendState(friend).Encode(push);
-				foreach (ClientSession s in OpenSessions())
+				new FriendState(answerer).Encode(push);
+				asker.FriendRequestsSent.RemoveAll(delegate(FriendState f) { return f.CSN == answerer.CSN; });
+				answerer.FriendRequestsReceived.RemoveAll(delegate(FriendState f) { return f.CSN == asker.CSN; });
+				if (accepted)
 				{
-					PlayerState player = s.Player;
-					if (player == null || s.Closed || player == friend || player.Friends.Exists(delegate(FriendState f) { return f.CSN == friend.CSN; }))
-						continue;
-					if (accepted)
-					{
-						player.Friends.Add(new FriendState(friend));
-						friend.Friends.Add(new FriendState(player));
-					}
-					s.Send(push);
+					asker.Friends.Add(new FriendState(answerer));
+					answerer.Friends.Add(new FriendState(asker));
 				}
+				SendToPlayers(push, asker);
 			}
 		}
 

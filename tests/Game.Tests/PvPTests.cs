@@ -380,15 +380,20 @@ public class PvPTests
 		Assert.Equal(gold, friend.Gold);
 	}
 
-	// A friend in the login's friend list; the friend window's battle button for that friend.
+	// A friend in the login's friend list; the battle button (match or siege) of that friend's row
+	// in the friend window.
 	static PlayerState AskFriendBattle(Constant.BATTLE_TYPE type, out PlayerState friend)
 	{
 		TestGame.EnsureServer();
 		PlayerState buddy = TestGame.Server.Players.Find("pvp-buddy") ?? TestGame.Server.Players.Create("pvp-buddy", "Buddy");
 		PlayerState me = TestGame.ToFreshTerritory(p => p.Friends.Add(new server::GameServer.FriendState(buddy)));
 		TestGame.Find<TerritoryManageUIController>().OnFriendClick();
-		FriendWindow friends = (FriendWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
-		friends.ClickFriendBattleBtn(friends.FriendList.Single(), type);
+		FriendListItem row = null;
+		TestGame.RunUntil(() => (row = TestGame.Find<FriendListItem>()) != null, 5, "the friend's row");
+		if (type == Constant.BATTLE_TYPE.BT_SIEGE)
+			row.ClickSiegeBtn();
+		else
+			row.ClickMatchBtn();
 		friend = buddy;
 		return me;
 	}

@@ -479,44 +479,56 @@ public class SocialTests
 		}
 	}
 
-	// J47: the friend window shows the friend list; a friend's answer to a request (pushed by the
-	// server) adds the friend and refreshes the open window.
+	// J47: the friend window's search finds the player of the name typed, whose add button sends a
+	// friend request (on the sent list, waiting at the other player); the other player's answer adds
+	// the friend to the open window, on both sides.
 	[Fact]
-	public void FriendAnswerRefreshesTheFriendWindow()
+	public void FriendIsSearchedAskedAndAnswered()
 	{
 		TestGame.EnsureServer();
 		PlayerState friend = TestGame.Server.Players.Create("friend-device", "Friendly");
-		TestGame.ToFreshTerritory(null);
+		PlayerState me = TestGame.ToFreshTerritory(null);
 		TestGame.Find<TerritoryManageUIController>().OnFriendClick();
 		FriendWindow window = UI.GetCurrentUIWindow() as FriendWindow;
 		Assert.NotNull(window);
 		Assert.Empty(window.FriendList);
 
-		TestGame.Server.PushFriendAnswer(friend, true);
+		Part<UIInput>(window, "_searchInput").value = "friendly";
+		window.ClickSearchBtn();
+		TestGame.RunUntil(() => window.SearchData != null, 10, "the search result");
+		Assert.Equal((int)friend.CSN, window.SearchData.nCSN);
+		window.ClickAddFriendBtn();
+		TestGame.RunUntil(() => window.SendList.Count == 1, 10, "the request sent");
+		Assert.Equal(me.CSN, Assert.Single(friend.FriendRequestsReceived).CSN);
+
+		TestGame.Server.PushFriendAnswer(friend, me, true);
 		TestGame.RunUntil(() => window.FriendList.Count == 1, 10, "the friend list refresh");
 		Assert.Equal("Friendly", window.FriendList[0].struserName);
-		Assert.Equal(1, GSingleton<UserManager>.UniqueInstance.FriendManager.GetList().Count);
-		// the server holds the friendship on both sides
-		PlayerState player = TestGame.Server.Players.Find(Util.GetUniqueID());
-		Assert.Equal(friend.CSN, Assert.Single(player.Friends).CSN);
-		Assert.Equal(player.CSN, Assert.Single(friend.Friends).CSN);
+		Assert.Empty(window.SendList);
+		Assert.Equal(friend.CSN, Assert.Single(me.Friends).CSN);
+		Assert.Equal(me.CSN, Assert.Single(friend.Friends).CSN);
+		Assert.Empty(friend.FriendRequestsReceived);
 	}
 
-	// J47: the friend list comes with the user data at login; the friend window opened from the
-	// territory shows it, and the friend whose gift waits is on the gift list.
+	// J47: the friends and the requests received come with the user data at login; the friend
+	// window's rows take a friend's gift, send one, remove a friend and accept a request.
 	[Fact]
-	public void FriendListComesWithTheLogin()
+	public void FriendListComesWithTheLoginAndItsRowsAnswer()
 	{
 		TestGame.EnsureServer();
 		PlayerState bram = TestGame.Server.Players.Create("friend-bram", "Bram");
 		PlayerState aria = TestGame.Server.Players.Create("friend-aria", "Aria");
-		TestGame.ToFreshTerritory(p =>
+		PlayerState cara = TestGame.Server.Players.Create("friend-cara", "Cara");
+		PlayerState me = TestGame.ToFreshTerritory(p =>
 		{
 			p.Friends.Add(new FriendState(bram));
 			FriendState gift = new FriendState(aria);
 			gift.ReceivedGift = 1;
 			p.Friends.Add(gift);
+			p.FriendRequestsReceived.Add(new FriendState(cara));
 		});
+		aria.Friends.Add(new FriendState(me));
+		cara.FriendRequestsSent.Add(new FriendState(me));
 		CFriend friend;
 		Assert.True(GSingleton<UserManager>.UniqueInstance.FriendManager.GetFriend((int)bram.CSN, out friend));
 		Assert.Equal("Bram", friend.struserName);
@@ -526,5 +538,31 @@ public class SocialTests
 		Assert.NotNull(window);
 		Assert.Equal(new[] { "Aria", "Bram" }, window.FriendList.Select(f => f.struserName));
 		Assert.Equal("Aria", Assert.Single(window.FriendGiftList).struserName);
+		Assert.Equal("Cara", Assert.Single(window.ReceivedList).struserName);
+
+		// the gift waiting: its fight money
+		long money = User.FightMoney;
+		FriendGiftListItem giftRow = null;
+		TestGame.RunUntil(() => (giftRow = TestGame.Find<FriendGiftListItem>()) != null, 5, "the gift's row");
+		giftRow.ClickReceiveGiftBtn();
+		TestGame.RunUntil(() => window.FriendGiftList.Count == 0, 10, "the gift taken");
+		Assert.Equal(money + 10, User.FightMoney);
+		Assert.Equal(me.FightMoney, User.FightMoney);
+
+		// a gift to Aria (the first row), once a day; Bram (the second) removed
+		FriendListItem[] rows = UnityEngine.Object.FindObjectsOfType<FriendListItem>();
+		rows[0].ClickSendGiftBtn();
+		TestGame.RunUntil(() => window.FriendList[0].btSendedGift == 1, 10, "the gift sent");
+		Assert.Equal(1, Assert.Single(aria.Friends).ReceivedGift);
+		rows[1].ClickDeleteBtn();
+		TestGame.RunUntil(() => window.FriendList.Count == 1, 10, "the friend removed");
+		Assert.DoesNotContain(me.Friends, f => f.CSN == bram.CSN);
+
+		// Cara's request accepted: a friend on both sides
+		TestGame.Find<FriendReceivedListItem>().ClickAcceptBtn();
+		TestGame.RunUntil(() => window.ReceivedList.Count == 0, 10, "the request answered");
+		Assert.Equal(new[] { "Aria", "Cara" }, window.FriendList.Select(f => f.struserName));
+		Assert.Contains(cara.Friends, f => f.CSN == me.CSN);
+		Assert.Empty(cara.FriendRequestsSent);
 	}
 }
