@@ -13,6 +13,9 @@ namespace GameServer
 	///   --notice TEXT       notice file body, "ver~notice1~notice2" (GAME_SERVER_NOTICE)
 	///   --player ID:NAME    a returning player (tutorial done) for that account id; may repeat
 	///                       (GAME_SERVER_PLAYERS, comma separated)
+	///   --event ID:MINUTES  a timer event (timer_event.csv) running for that many minutes from the
+	///                       start, shown to each player who logs in meanwhile; may repeat
+	///                       (GAME_SERVER_EVENTS, comma separated)
 	/// </summary>
 	public static class Program
 	{
@@ -25,6 +28,7 @@ namespace GameServer
 			if (string.IsNullOrEmpty(notice))
 				notice = "1~Welcome to the test server.~Have a good game.~No maintenance is planned.";
 			string players = Environment.GetEnvironmentVariable("GAME_SERVER_PLAYERS") ?? string.Empty;
+			string events = Environment.GetEnvironmentVariable("GAME_SERVER_EVENTS") ?? string.Empty;
 
 			for (int i = 0; i < args.Length; i++)
 			{
@@ -36,9 +40,10 @@ namespace GameServer
 					case "--check": check = int.Parse(value); i++; break;
 					case "--notice": notice = value; i++; break;
 					case "--player": players += "," + value; i++; break;
+					case "--event": events += "," + value; i++; break;
 					default:
 						Console.Error.WriteLine("unknown option " + args[i]);
-						Console.Error.WriteLine("usage: GameServer [--port 6251] [--http 80] [--check 30] [--notice TEXT] [--player ID:NAME]...");
+						Console.Error.WriteLine("usage: GameServer [--port 6251] [--http 80] [--check 30] [--notice TEXT] [--player ID:NAME]... [--event ID:MINUTES]...");
 						return 2;
 				}
 			}
@@ -50,6 +55,12 @@ namespace GameServer
 				PlayerState player = server.Players.Create(idName[0], idName.Length > 1 ? idName[1] : idName[0]);
 				player.TutorialGrade = 12;
 				Server.Log("player '" + player.Name + "' for account '" + player.AccountID + "' csn " + player.CSN);
+			}
+			foreach (string entry in events.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] idMinutes = entry.Split(':');
+				server.StartTimerEvent(int.Parse(idMinutes[0]), short.Parse(idMinutes[1]));
+				Server.Log("timer event " + idMinutes[0] + " for " + idMinutes[1] + " minutes");
 			}
 			server.Start();
 			if (httpPort > 0)

@@ -636,9 +636,9 @@ namespace GameServer
 		/// <summary>
 		/// The quest stage's fight is won: IC_BattleEnd reports the win: one stage of the quest done,
 		/// the stage's gold reward and a battle history record; the battle key it spent follows
-		/// (IC_UpdateEntryKeyCount).
+		/// (IC_UpdateEntryKeyCount). It counts for the daily quest.
 		/// </summary>
-		static void SendQuestWin(ClientSession session, PlayerState player)
+		void SendQuestWin(ClientSession session, PlayerState player)
 		{
 			player.EntryTicketCount--;
 			long reward = 100;
@@ -661,6 +661,7 @@ namespace GameServer
 			end.Encode8(player.ManaStone);
 			session.Send(end);
 			SendKeyCount(session, player);
+			CountDailyQuest(player, 2);
 		}
 
 		// IC_UpdateEntryKeyCount: u32 keys held, u64 timer, date
@@ -779,6 +780,7 @@ namespace GameServer
 			end.Encode8((long)0);
 			Packets.EncodeDateTime(end, DateTime.Now);
 			session.Send(end);
+			CountDailyQuest(player, 2);
 		}
 
 		//------------------------------

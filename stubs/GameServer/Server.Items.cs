@@ -710,6 +710,7 @@ namespace GameServer
 			reply.Encode8(GetResource(player, type));
 			reply.Encode8(entry.Srl);
 			session.Send(reply);
+			CountDailyQuest(player, 3);
 		}
 
 		/// <summary>

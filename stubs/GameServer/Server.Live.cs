@@ -382,13 +382,13 @@ namespace GameServer
 		/// <summary>
 		/// u32 attacker csn: a live match's room is loaded. IC_DoCombatPlaying, the attacker's first
 		/// hero strikes the defender's first hero down (it falls), and the end: a live match's end packet, or
-		/// for a watched attack the match's end and IC_ReleaseDefendingTarget. Other battles go to
-		/// their own handler.
+		/// for a watched attack the match's end and IC_ReleaseDefendingTarget. Other battles (the
+		/// attacker's own of a watched attack too) go to their own handler.
 		/// </summary>
 		void OnLiveResourceLoadComplete(ClientSession session, InPacket packet)
 		{
 			LiveMatchState match = session.Player == null ? null : LiveMatchOf(session.Player);
-			if (match == null || !match.Started)
+			if (match == null || !match.Started || match.Watched && session.Player != match.Defender)
 			{
 				if (_otherLoadComplete != null)
 					_otherLoadComplete(session, packet);
@@ -459,6 +459,8 @@ namespace GameServer
 			end.Encode4(0);							// heroes updated
 			match.History.Encode(end);
 			session.Send(end);
+			if (player == match.Attacker)
+				CountDailyQuest(player, 2);
 		}
 
 		/// <summary>
@@ -480,16 +482,23 @@ namespace GameServer
 		/// <summary>
 		/// IC_PVPMatchBattleEnd to the watching defender, as BattlePacketManager.OnPVPMatchEndGameEnd
 		/// reads it: u32 the attacker's csn, u16 fame, u64 ×2 used items, u32 heroes, 3 u64
-		/// resources, the match record, 4 u64 resources. The record goes to both players (the
-		/// defender loses 10 fame); then IC_ReleaseDefendingTarget (no body) lets the defender go.
+		/// resources, the match record, 4 u64 resources. Where the attacker's own fight has ended
+		/// (Server.PvPFight.cs), the record is that fight's; else it goes to both players (the
+		/// defender loses 10 fame). Then IC_ReleaseDefendingTarget (no body) lets the defender go.
 		/// </summary>
 		void SendWatchedMatchEnd(ClientSession session, LiveMatchState match)
 		{
+			PVPHistoryState fought = match.Defender.PVPMatchDefenses.FindLast(h => h.AttackerCSN == match.Attacker.CSN && !h.DefenderChecked);
+			if (fought != null)
+				match.History = fought;
+			else
+			{
+				match.Attacker.PVPMatchAttacks.Add(match.History);
+				match.Defender.PVPMatchDefenses.Add(match.History);
+				match.Attacker.Fame += PvPWinFame;
+				match.Defender.Fame = Math.Max(0, match.Defender.Fame - PvPWinFame);
+			}
 			match.History.DefenderChecked = true;		// the defender watched it
-			match.Attacker.PVPMatchAttacks.Add(match.History);
-			match.Defender.PVPMatchDefenses.Add(match.History);
-			match.Attacker.Fame += PvPWinFame;
-			match.Defender.Fame = Math.Max(0, match.Defender.Fame - PvPWinFame);
 			OutPacket end = Packets.Reply(IC.IC_PVPMatchBattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
 			end.Encode4(match.Attacker.CSN);

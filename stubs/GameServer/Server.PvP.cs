@@ -366,7 +366,8 @@ namespace GameServer
 		/// <summary>
 		/// u32 formation, (for a siege: 12 u16 facings), u64 item srls → u32 error, CCombatRoom:
 		/// the heroes of the player's current deck against those of the target's deck (a siege: its
-		/// buildings). The fight is kept for the client's load (Server.PvPFight.cs).
+		/// buildings). The fight is kept for the client's load (Server.PvPFight.cs); a match's
+		/// defender, if online, is told it may watch (PushDefendingStart).
 		/// </summary>
 		void OnPvPStartBattle(ClientSession session, InPacket packet, IC replyType)
 		{
@@ -408,6 +409,8 @@ namespace GameServer
 				reply.Encode8((long)0);
 			session.Send(reply);
 			KeepPvPFight(session, target, siege, reply);
+			if (replyType == IC.IC_PVPMatchStartBattleResult)
+				PushDefendingStart(target, player);
 		}
 
 		readonly Random _pvpRandom = new Random();

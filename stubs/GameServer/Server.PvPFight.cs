@@ -98,7 +98,7 @@ namespace GameServer
 		/// The client has loaded the PvP fight the session started (false: none): IC_DoCombatPlaying,
 		/// the player's first hero runs at the other side, and the mode's end packet reports the
 		/// attacker's win. The match or siege goes into both players' histories; fame, fight money
-		/// and resources move with it.
+		/// and resources move with it; the win counts for the daily quest.
 		/// </summary>
 		bool FightPvP(ClientSession session, PlayerState player)
 		{
@@ -136,6 +136,7 @@ namespace GameServer
 				EndSiege(session, player, target, fight.Sent);
 			else
 				EndMatch(session, player, target, fight.Sent);
+			CountDailyQuest(player, 2);
 			return true;
 		}
 

@@ -136,6 +136,23 @@ namespace GameServer
 			return newDay;
 		}
 
+		// the goal of each daily_quest row (its string: 1 collect resources 5 times, 2 win a battle,
+		// 3 train soldiers once)
+		static readonly int[] s_dailyQuestGoals = { 0, 5, 1, 1 };
+
+		/// <summary>
+		/// One more of what the daily quest row counts (a harvest, a battle won, a soldier training):
+		/// if it is the day's quest, its count goes up and its goal completes it.
+		/// </summary>
+		void CountDailyQuest(PlayerState player, int quest)
+		{
+			if (player.DailyQuestID != quest || quest >= s_dailyQuestGoals.Length)
+				return;
+			player.DailyQuestCount++;
+			if (player.DailyQuestCount >= s_dailyQuestGoals[quest])
+				PushDailyQuestComplete(player);
+		}
+
 		//------------------------------
 		// pushes
 		//------------------------------
@@ -205,15 +222,55 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// IC_UpdateTimerEvent: u32 event id (timer_event.csv), u8 1 = starts / 0 = ends, u16 minutes.
+		/// IC_UpdateTimerEvent: u32 event id (timer_event.csv), u8 1 = starts / 0 = ends, u16 minutes;
+		/// to every player, or to the one session given.
 		/// </summary>
-		public void PushTimerEvent(int eventID, bool start, short minutes)
+		public void PushTimerEvent(int eventID, bool start, short minutes, ClientSession only = null)
 		{
 			OutPacket push = Packets.Reply(IC.IC_UpdateTimerEvent);
 			push.Encode4(eventID);
 			push.Encode1((byte)(start ? 1 : 0));
 			push.Encode2(minutes);
-			SendToPlayers(push);
+			if (only != null)
+				only.Send(push);
+			else
+				SendToPlayers(push);
+		}
+
+		// the timer events the server's operator started (Program's --event): their ends, and the
+		// timers that end them
+		readonly Dictionary<int, DateTime> _timerEvents = new Dictionary<int, DateTime>();
+		readonly List<System.Threading.Timer> _timerEventEnds = new List<System.Threading.Timer>();
+
+		/// <summary>
+		/// Starts a timer event for the minutes given: the players online get it now, each login
+		/// while it runs gets it with the minutes left (SendTimerEvents), and all get its end when the
+		/// minutes are over.
+		/// </summary>
+		public void StartTimerEvent(int eventID, short minutes)
+		{
+			lock (_timerEvents)
+			{
+				_timerEvents[eventID] = DateTime.Now.AddMinutes(minutes);
+				_timerEventEnds.Add(new System.Threading.Timer(delegate
+				{
+					lock (_timerEvents)
+						_timerEvents.Remove(eventID);
+					PushTimerEvent(eventID, false, 0);
+				}, null, minutes * 60000, System.Threading.Timeout.Infinite));
+			}
+			PushTimerEvent(eventID, true, minutes);
+		}
+
+		// a login: the timer events running, with the minutes left
+		void SendTimerEvents(ClientSession session)
+		{
+			DateTime now = DateTime.Now;
+			lock (_timerEvents)
+			{
+				foreach (KeyValuePair<int, DateTime> e in _timerEvents)
+					PushTimerEvent(e.Key, true, (short)Math.Ceiling((e.Value - now).TotalMinutes), session);
+			}
 		}
 
 		/// <summary>

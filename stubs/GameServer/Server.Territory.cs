@@ -262,6 +262,28 @@ namespace GameServer
 				player.Level++;
 		}
 
+		// the achievement groups (Constant.ACHIEVEMENT_TYPE) that count the highest level of a
+		// structure type ("Raise a treasury to level {0}."): treasury 14, granary 15, mana well 16, castle 28
+		static readonly Dictionary<int, int> s_levelAchievements = new Dictionary<int, int> { { 14, 1 }, { 15, 2 }, { 16, 3 }, { 28, 11 } };
+
+		// a construction of that type has finished: its level achievement counts the highest finished
+		// level of the type, pushed if it grew
+		void CountLevelAchievement(PlayerState player, int typeID)
+		{
+			int group;
+			if (!s_levelAchievements.TryGetValue(typeID, out group))
+				return;
+			int level = 0;
+			foreach (StructureState s in player.Structures)
+			{
+				if (s.TypeID == typeID)
+					level = Math.Max(level, s.TargetSrl != 0 ? s.Level - 1 : s.Level);
+			}
+			AchievementState a = FindAchievement(player, group);
+			if (a == null || a.Count < level)
+				PushAchievementCount(player, group, level);
+		}
+
 		static void SendError(ClientSession session, IC type, ErrorCode err)
 		{
 			OutPacket reply = Packets.Reply(type);
@@ -333,6 +355,8 @@ namespace GameServer
 			reply.Encode8(player.Exp);
 			reply.Encode1((byte)0);
 			session.Send(reply);
+			if (atOnce)
+				CountLevelAchievement(player, s.TypeID);
 		}
 
 		/// <summary>
@@ -403,12 +427,15 @@ namespace GameServer
 			reply.Encode8(player.Exp);
 			reply.Encode1((byte)0);
 			session.Send(reply);
+			if (atOnce)
+				CountLevelAchievement(player, s.TypeID);
 		}
 
 		/// <summary>
 		/// Finishes every construction of the player whose time has passed by 'now' and pushes
 		/// IC_UpdateStructureTimeResult: i16 level, i64 exp, u32 count, (i64 srl, i64 remaining
-		/// seconds, date, i64 the builder's srl) each. A test may call it with a later time.
+		/// seconds, date, i64 the builder's srl) each, then the level achievements that grew. A test
+		/// may call it with a later time.
 		/// </summary>
 		public void FinishDueStructures(DateTime now)
 		{
@@ -455,6 +482,8 @@ namespace GameServer
 					}
 					Log("session " + session.ID + ": " + done.Count + " construction(s) finished");
 					session.Send(push);
+					foreach (StructureState s in done)
+						CountLevelAchievement(player, s.TypeID);
 				}
 			}
 		}
@@ -502,6 +531,7 @@ namespace GameServer
 			reply.Encode2(player.Level);
 			reply.Encode8(player.Exp);
 			session.Send(reply);
+			CountLevelAchievement(player, s.TypeID);
 		}
 
 		/// <summary>
@@ -702,6 +732,7 @@ namespace GameServer
 			reply.Encode4(type);
 			reply.Encode8(GetResource(player, type));
 			session.Send(reply);
+			CountDailyQuest(player, 1);
 		}
 
 		/// <summary>

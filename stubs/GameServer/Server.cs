@@ -274,6 +274,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_DBUser);
 			player.EncodeDBUser(reply);
 			session.Send(reply);
+			SendTimerEvents(session);
 		}
 
 		//------------------------------

@@ -6,6 +6,7 @@ using Xunit;
 using PlayerState = server::GameServer.PlayerState;
 using MailState = server::GameServer.MailState;
 using FriendState = server::GameServer.FriendState;
+using StructureState = server::GameServer.StructureState;
 using StandInServer = server::GameServer.Server;
 
 // The social jobs (tracker issue 10): mail, shop, purchases, ads, options, chat, achievements,
@@ -304,7 +305,8 @@ public class SocialTests
 	}
 
 	// J50: the daily gift and the commuter pass day are taken on entering the territory (popups),
-	// a pushed daily quest completion opens the daily quest popup, and a pushed timer event shows.
+	// the day's quest (collect resources 5 times) is completed by its fifth harvest and opens the
+	// daily quest popup, and a pushed timer event shows.
 	[Fact]
 	public void DailyRewardsAndPushesArrive()
 	{
@@ -323,6 +325,10 @@ public class SocialTests
 			p.CommuterShopID = package == 0 ? 101 : shop.GetColumnInSameValueID("PACKAGEID", package.ToString()).First();
 			p.CommuterTotalDay = 7;
 			p.CommuterRemainDay = 7;
+			p.DailyQuestID = 1;
+			p.DailyQuestCount = 4;
+			p.Food = 100;
+			p.Structures.First(s => s.TypeID == 11).EffectEnd = DateTime.Now.AddHours(-1);
 		});
 		TestGame.RunUntil(() => TestGame.Find<DailyGiftController>() != null, 10, "the daily gift");
 		Assert.Equal(1, player.DailyGiftDay[0]);
@@ -332,7 +338,9 @@ public class SocialTests
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.MailManager.GetCount() == mailed, 10, "the gifts in the mailbox");
 		Assert.Equal(mailed, player.Mails.Count);
 
-		TestGame.Server.PushDailyQuestComplete(player);
+		StructureState farm = player.Structures.First(s => s.TypeID == 11);
+		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance.FindBuildingObject(farm.Srl)._isShowen, 10, "the farm's harvest icon");
+		TerritoryTests.Select(farm.Srl);
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.DailyQuest.btCompleted == 1, 10, "the daily quest");
 		TestGame.RunUntil(() => TestGame.Find<DailyQuestPopupWindow>() != null, 10, "the daily quest popup");
 		Assert.Equal(player.Exp, User.Exp);
@@ -346,16 +354,24 @@ public class SocialTests
 		Assert.Equal(player.DailyQuestID, GSingleton<UserManager>.UniqueInstance.DailyQuest.nID);
 	}
 
-	// J49: pushed progress reaches an achievement's goal (achievement.csv VALUE); its reward (EXP,
-	// GEM) is claimed from the achievement window and the group moves to its next step, or is done
-	// after its last; the server holds it, so the next login brings it back.
+	// J49: the treasury's upgrade to level 2 finishing reaches the treasury achievement's goal
+	// (achievement.csv 101 VALUE); its reward (EXP, GEM) is claimed from the achievement window and
+	// the group moves to its next step, or is done after its last; the server holds it, so the next
+	// login brings it back.
 	[Fact]
 	public void AchievementRewardIsClaimed()
 	{
-		PlayerState player = TestGame.ToFreshTerritory(null);
+		PlayerState player = TestGame.ToFreshTerritory(p =>
+		{
+			StructureState treasury = p.Structures.First(s => s.TypeID == 14);
+			StructureState builder = p.Structures.First(s => s.TypeID == 9);
+			treasury.Level = 2;
+			treasury.TargetSrl = builder.Srl;
+			builder.TargetSrl = treasury.Srl;
+			treasury.UpgradeEnd = DateTime.Now.AddSeconds(1);
+		});
 		CSVData table = ClassSingleton<CSVDataManager>.Instance.GetData("achievement");
 		bool nextStep = table.ContainsID(102);
-		TestGame.Server.PushAchievementCount(player, 1, table.GetIntValue(101, "VALUE"));
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.AchievementManager.dictAchievement.ContainsKey(Constant.ACHIEVEMENT_TYPE.ACHIEVEMENT_TYPE_GOLD_REPOSITORY_LEVEL), 10, "the achievement progress");
 
 		Part<ChallengeButton>(TestGame.Find<BasicUI>(), "_achievementBtn").OnChallengeButtonClick();
@@ -368,7 +384,6 @@ public class SocialTests
 		long gem = 500 + table.GetIntValue(101, "GEM");
 		TestGame.RunUntil(() => User.Gem == gem, 10, "the reward");
 		Assert.Equal(gem, player.Gem);
-		Assert.Equal(table.GetIntValue(101, "EXP"), User.Exp);
 		Assert.Equal(player.Exp, User.Exp);
 
 		Action claimed = () =>
