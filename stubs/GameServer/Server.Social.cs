@@ -262,7 +262,8 @@ namespace GameServer
 			PushTimerEvent(eventID, true, minutes);
 		}
 
-		// a login: the timer events running, with the minutes left
+		// a login (not a return from a server move: that client still holds them): the timer events
+		// running, with the minutes left
 		void SendTimerEvents(ClientSession session)
 		{
 			DateTime now = DateTime.Now;

@@ -212,6 +212,7 @@ namespace GameServer
 				if (accountType == 1)
 					player.PhotoUrl = pictureUrl;
 				SendDBUser(session, player);
+				SendTimerEvents(session);
 			}
 		}
 
@@ -245,6 +246,7 @@ namespace GameServer
 					player.FacebookID = session.AccountID.Substring(FacebookAccount.Length);
 				Log("session " + session.ID + ": new character '" + name + "' csn " + player.CSN);
 				SendDBUser(session, player);
+				SendTimerEvents(session);
 			}
 		}
 
@@ -274,7 +276,6 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_DBUser);
 			player.EncodeDBUser(reply);
 			session.Send(reply);
-			SendTimerEvents(session);
 		}
 
 		//------------------------------
