@@ -328,6 +328,8 @@ public class BattleInfoWiring : SceneWiring
 			return;
 		for (int i = 0; i < BattleUIParts.Length; i += 2)
 			AddPart(prefab, (string)BattleUIParts[i], (System.Type)BattleUIParts[i + 1]);
+		// the hero portraits, each sliding in and out with its tween
+		((Component)Resources.Load("Prefabs/UI/SkillPortraitButton", typeof(SkillPortraitButton))).gameObject.AddComponent<TweenPosition>().enabled = false;
 		for (int i = 1; i <= 5; i++)
 		{
 			AddPart(prefab, "SkillPanel/SkillFrame" + i, typeof(SkillPortraitButton));
