@@ -294,8 +294,9 @@ namespace GameServer
 
 		/// <summary>
 		/// What a new character starts with: a castle, a builder, a farm, a gold mine, a mana tree
-		/// and their storages, the workshops of the item jobs, two heroes (in deck 0, in the album) and two
-		/// pieces of equipment; of each resource no more than its storages hold.
+		/// and their storages, the workshops of the item jobs, obstacles and a treasure box, two
+		/// heroes (in deck 0, in the album) and two pieces of equipment; of each resource no more
+		/// than its storages hold.
 		/// </summary>
 		public void SetStartingState()
 		{
@@ -314,6 +315,10 @@ namespace GameServer
 			AddStructure(27, 50, 34);	// barrack
 			AddStructure(20, 50, 66);	// academy
 			AddStructure(26, 30, 50);	// command center
+			AddStructure(32, 72, 28);	// a rock, a tree and a bush on the land, and a treasure box
+			AddStructure(33, 28, 72);
+			AddStructure(34, 74, 74);
+			AddStructure(35, 26, 26);
 
 			// ids of the data tables (hero.csv with its SKILL_ID and SOLDIER_TYPE, soldier.csv, item.csv)
 			HeroState hero1 = AddHero(100001, 1010, 200201);

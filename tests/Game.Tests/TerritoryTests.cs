@@ -11,13 +11,14 @@ public class TerritoryTests
 {
 	const int Inn = 1001;
 
-	// the territory of a fresh returning player, with the castle, the builder, the producers and
-	// their storages only (the other areas' buildings left out), changed by setup
+	// the territory of a fresh returning player, with the castle, the builder, the producers,
+	// their storages and the land's obstacles and treasure box only (the other areas' buildings
+	// left out), changed by setup
 	static PlayerState Enter(Action<PlayerState> setup = null)
 	{
 		return TestGame.ToFreshTerritory(p =>
 		{
-			int[] basic = { 28, 9, 11, 12, 13, 14, 15 };
+			int[] basic = { 28, 9, 11, 12, 13, 14, 15, 32, 33, 34, 35 };
 			p.Structures.RemoveAll(s => !basic.Contains(s.TypeID));
 			if (setup != null)
 				setup(p);
@@ -276,17 +277,13 @@ public class TerritoryTests
 		Assert.Single(Window<BuildingInfoPopUpWindow>().GetComponentsInChildren<DefenceBuildingStateInfo>());
 	}
 
-	// J12: an obstacle's remove button pays its removal, a decoration's sell button gains its
-	// price, a treasure box's open button opens it; each goes from the territory
+	// J12: the land's rock: its remove button pays its removal; a decoration's sell button gains
+	// its price; the land's treasure box: its open button opens it and its popup credits its food
+	// once; each goes from the territory
 	[Fact]
 	public void RemoveAnObstacleSellADecorationAndOpenATreasureBox()
 	{
-		PlayerState player = Enter(p =>
-		{
-			p.AddStructure(32, 20, 20);
-			p.AddStructure(36, 24, 24);
-			p.AddStructure(35, 28, 28);
-		});
+		PlayerState player = Enter(p => p.AddStructure(36, 24, 24));
 		long gold = player.Gold;
 		long rock = ServerStructure(player, 32).Srl, flowers = ServerStructure(player, 36).Srl, box = ServerStructure(player, 35).Srl;
 
@@ -304,6 +301,10 @@ public class TerritoryTests
 		Select(box);
 		TestGame.Find<OpenBoxButton>().OnClick();
 		TestGame.RunUntil(() => Building(box) == null, 5, "the box opened");
+		// the reward popup shows the box's food, credited once
+		TestGame.RunUntil(() => Window<TreasureReceivePopupWindow>() != null, 5, "the treasure popup");
+		EngineHost.RunUntil(() => false, 2);
+		Assert.Equal(player.Food, GSingleton<UserManager>.UniqueInstance.UserInfo.Food);
 		Assert.DoesNotContain(player.Structures, s => s.TypeID == 32 || s.TypeID == 35 || s.TypeID == 36);
 	}
 
