@@ -3,10 +3,10 @@
 // the friend window's rows.
 using UnityEngine;
 
-// The territory's chat panel with its rows, the instant shop's buttons and the shield timer; the
-// battle history window's tab buttons and its mail tab's page of MailItem rows (MailController.pList);
-// the rows of the achievement window's in-progress list; the rows of the friend window's lists
-// (friends, gifts waiting, requests received).
+// The territory's chat panel with its rows, the instant shop's buttons, the shield timer and the
+// timer event's text; the battle history window's tab buttons and its mail tab's page of MailItem
+// rows (MailController.pList); the rows of the achievement window's in-progress list; the rows of
+// the friend window's lists (friends, gifts waiting, requests received).
 public class SocialWiring : SceneWiring
 {
 	const int FriendRows = 5;
@@ -38,6 +38,14 @@ public class SocialWiring : SceneWiring
 		// the shield's time left counts down on its label (BasicUI.SetShiledTime)
 		UILabel shield = Part<UILabel>(basic, "_ShieldTime");
 		shield.gameObject.AddComponent<TimerText>()._timeLabel = shield;
+		// the timer event's icon asks its controller for the event's text, which waits closed
+		// and closes when its fade (three seconds) ends
+		UserEventController events = basic.userEventController;
+		events._pItem._controller = events;
+		events._labelExplane.transform.parent = events._objectExplane.transform;
+		events._objectExplane.SetActive(false);
+		events._alphaExplane.duration = 3f;
+		Then(events._alphaExplane, events, "FinishExplaneAnimation", false);
 
 		GameObject achievements = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "AchievementWindow");
 		GameObject processing = achievements.transform.Find("_achievementProcessingList").gameObject;

@@ -306,7 +306,7 @@ public class SocialTests
 
 	// J50: the daily gift and the commuter pass day are taken on entering the territory (popups),
 	// the day's quest (collect resources 5 times) is completed by its fifth harvest and opens the
-	// daily quest popup, and a pushed timer event shows.
+	// daily quest popup, and a pushed timer event shows, its text on a tap of its icon.
 	[Fact]
 	public void DailyRewardsAndPushesArrive()
 	{
@@ -347,6 +347,11 @@ public class SocialTests
 
 		TestGame.Server.PushTimerEvent(1, true, 60);
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.timerEventManager.m_dictEvent.ContainsKey(1), 10, "the timer event");
+		// a tap on its icon shows its text
+		UserEventController events = TestGame.Find<BasicUI>().userEventController;
+		events._pItem.ClickExplane();
+		Assert.True(events._labelExplane.gameObject.activeInHierarchy);
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(ClassSingleton<CSVDataManager>.Instance.GetData("timer_event").GetIntValue(1, "TEXT_ID")), events._labelExplane.text);
 
 		// the day's quest stays done at the next login
 		TestGame.ToTerritory();
