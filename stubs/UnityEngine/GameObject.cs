@@ -151,6 +151,11 @@ namespace UnityEngine
 				Component blank = AddComponentSilently(type);
 				Placeholders.Fill(blank);
 				World.ComponentAdded(blank);
+				// on a live object its new parts are live too (on screen when active)
+				if (!m_IsAsset)
+					foreach (Transform part in m_Transform.m_Children.ToArray())
+						if (part.m_GameObject.m_IsAsset)
+							Cloner.ActivateNew(part.m_GameObject);
 				return blank;
 			}
 			return null;

@@ -250,9 +250,9 @@ public class TerritoryTests
 		Assert.Equal(1102, Building(farm.Srl)._fixedData.Id);
 	}
 
-	// J15: the arrow tower's info button opens the info window with its attack element; the
-	// upgrade windows of the castle and the magic tower list what the next level brings; the arrow
-	// tower's build-menu entry opens the info popup
+	// J15: the arrow tower's info button opens the info window with its attack element, the farm's
+	// with its production state on screen (its HP); the upgrade windows of the castle and the magic
+	// tower list what the next level brings; the arrow tower's build-menu entry opens the info popup
 	[Fact]
 	public void OpenTheBuildingInfoWindowAndTheBuildMenuInfoPopup()
 	{
@@ -261,6 +261,10 @@ public class TerritoryTests
 		Select(ServerStructure(player, 4).Srl);
 		TestGame.Find<InfoButtonNGUI>().OnButtonClick();
 		Assert.Single(Window<BaseBuildingInfoWindow>().GetComponentsInChildren<DefenceBuildingStateInfo>());
+		LimitedSingleton<UIManager>.Instance.CloseWindow();
+		Select(ServerStructure(player, 11).Srl);
+		TestGame.Find<InfoButtonNGUI>().OnButtonClick();
+		Assert.Contains(Window<BaseBuildingInfoWindow>().GetComponentsInChildren<UILabel>(), l => l.text == "600 / 600" && l.gameObject.activeInHierarchy);
 		LimitedSingleton<UIManager>.Instance.CloseWindow();
 		Select(ServerStructure(player, 28).Srl).UpgardeButton.OnButtonClick();
 		Assert.NotEmpty(Window<BaseBuildingUpgradeWindow>().GetComponentsInChildren<NewBuildingIcon>());
