@@ -67,6 +67,7 @@ public class TerritoryWiring : SceneWiring
 {
 	const int Categories = 6;
 	const int NoticeLines = 3;
+	const int GridTiles = 54;
 	// the build menu's tab objects by category (structure_type CATEGORY), named as the tutorial finds them
 	static readonly string[] CategoryTabs = { null, "Category2", "Category4", "Category5", "Category3", "Category6", "Category7" };
 
@@ -76,8 +77,12 @@ public class TerritoryWiring : SceneWiring
 		Destroy(loader._BuildController);
 		loader._BuildController = FindObjectOfType<BuildControl>().gameObject;
 		loader._BuildController.name = "BuildController";
-		// nothing is picked when the scene starts
-		loader._BuildController.GetComponent<BuildControl>().IndicatorObject = null;
+		// nothing is picked when the scene starts; the land is a grid of 54 x 54 tiles from
+		// (-26.5, -26.5), as BuildingManger.ConstructBuilding places a building on it
+		BuildControl control = loader._BuildController.GetComponent<BuildControl>();
+		control.IndicatorObject = null;
+		control._gridsizeX = control._gridsizeZ = GridTiles;
+		control.startPoint = new Vector3(-26.5f, 0f, -26.5f);
 
 		// BasicUI's templates (copied per building) and its building panels, as the scene holds them
 		BasicUI basic = FindObjectOfType<BasicUI>();

@@ -300,25 +300,25 @@ namespace GameServer
 		/// </summary>
 		public void SetStartingState()
 		{
-			AddStructure(28, 50, 50);	// castle
-			AddStructure(9, 44, 52);	// builder
-			AddStructure(11, 56, 44);	// farm
-			AddStructure(12, 44, 44);	// gold mine
-			AddStructure(13, 56, 56);	// mana tree
-			AddStructure(15, 60, 50);	// food storage
-			AddStructure(14, 40, 50);	// gold storage
-			AddStructure(16, 60, 60);	// mana well
-			AddStructure(17, 36, 36);	// smithy
-			AddStructure(22, 64, 36);	// temple
-			AddStructure(25, 36, 64);	// dwarf village
-			AddStructure(8, 64, 64);	// magic tower
-			AddStructure(27, 50, 34);	// barrack
-			AddStructure(20, 50, 66);	// academy
-			AddStructure(26, 30, 50);	// command center
-			AddStructure(32, 72, 28);	// a rock, a tree and a bush on the land, and a treasure box
-			AddStructure(33, 28, 72);
-			AddStructure(34, 74, 74);
-			AddStructure(35, 26, 26);
+			AddStructure(28, 26, 26);	// castle, in the middle of the land's 54 x 54 tiles
+			AddStructure(9, 20, 28);	// builder
+			AddStructure(11, 32, 20);	// farm
+			AddStructure(12, 20, 20);	// gold mine
+			AddStructure(13, 32, 32);	// mana tree
+			AddStructure(15, 36, 26);	// food storage
+			AddStructure(14, 16, 26);	// gold storage
+			AddStructure(16, 36, 36);	// mana well
+			AddStructure(17, 12, 12);	// smithy
+			AddStructure(22, 40, 12);	// temple
+			AddStructure(25, 12, 40);	// dwarf village
+			AddStructure(8, 40, 40);	// magic tower
+			AddStructure(27, 26, 10);	// barrack
+			AddStructure(20, 26, 42);	// academy
+			AddStructure(26, 6, 26);	// command center
+			AddStructure(32, 48, 4);	// a rock, a tree and a bush on the land, and a treasure box
+			AddStructure(33, 4, 48);
+			AddStructure(34, 50, 50);
+			AddStructure(35, 2, 2);
 
 			// ids of the data tables (hero.csv with its SKILL_ID and SOLDIER_TYPE, soldier.csv, item.csv)
 			HeroState hero1 = AddHero(100001, 1010, 200201);

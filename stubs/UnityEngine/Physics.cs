@@ -50,7 +50,17 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get; set; }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		// a box collider's box in the world (its centre and size, scaled); another collider a point
+		public Bounds bounds
+		{
+			get
+			{
+				BoxCollider box = this as BoxCollider;
+				if (box == null)
+					return new Bounds(transform.position, Vector3.zero);
+				return new Bounds(transform.TransformPoint(box.center), Vector3.Scale(box.size, transform.lossyScale));
+			}
+		}
 
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
 	}

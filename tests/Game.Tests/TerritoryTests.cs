@@ -58,7 +58,8 @@ public class TerritoryTests
 		Window<ConfirmButton>().SetBuild();
 	}
 
-	// J7: the build menu places an inn; the server builds it with the free builder and takes its price
+	// J7: the build menu places an inn; the server builds it with the free builder and takes its
+	// price; the next building goes to tiles of its own
 	[Fact]
 	public void PlaceABuildingFromTheBuildMenu()
 	{
@@ -73,6 +74,15 @@ public class TerritoryTests
 		Assert.Equal(ServerStructure(player, 9).Srl, inn.TargetSrl);
 		Assert.Equal(gold - 100, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
 		Assert.True(ClassSingleton<StructureManger>.Instance.GetStruct(inn.Srl).IsUpgrading);
+
+		// built, the next building placed (3 x 3 tiles, as the inn) looks for free tiles beside the
+		// castle: none of the inn's
+		TestGame.Server.FinishDueStructures(DateTime.Now.AddHours(1));
+		TestGame.RunUntil(() => !ClassSingleton<StructureManger>.Instance.GetStruct(inn.Srl).IsUpgrading, 5, "the inn built");
+		PlaceFromBuildMenu(4, 1801);
+		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance.GetTypeCount(18) == 1, 5, "the general store placed");
+		StructureState store = ServerStructure(player, 18);
+		Assert.True(Math.Abs(store.X - inn.X) >= 3 || Math.Abs(store.Y - inn.Y) >= 3, "the store at " + store.X + "," + store.Y + ", the inn at " + inn.X + "," + inn.Y);
 	}
 
 	// J7, the mistake: with the only builder busy, confirming opens the build-boost popup and sends nothing
@@ -207,8 +217,8 @@ public class TerritoryTests
 		control.IndicatorObject = building.gameObject;
 		building.transform.position = building.transform.position - new Vector3(10, 0, 10);
 		Assert.True(control.BuilidLocate());
-		TestGame.RunUntil(() => farm.X == 66 && farm.Y == 54, 5, "the farm moved on the server");
-		TestGame.RunUntil(() => ClassSingleton<StructureManger>.Instance.GetStruct(farm.Srl)._gridPos == new Vector2(66, 54), 5, "the farm moved in the game");
+		TestGame.RunUntil(() => farm.X == 42 && farm.Y == 30, 5, "the farm moved on the server");
+		TestGame.RunUntil(() => ClassSingleton<StructureManger>.Instance.GetStruct(farm.Srl)._gridPos == new Vector2(42, 30), 5, "the farm moved in the game");
 	}
 
 	// J11: the cancel button of an upgrading farm asks yes/no; yes makes the server take the
