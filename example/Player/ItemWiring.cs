@@ -32,9 +32,9 @@ public class ItemWiring : SceneWiring
 
 	void Awake()
 	{
-		MakingLine("EquipItemProduceWindow", "_producingEquipItemPanel", "_producingEquipItemList");
-		MakingLine("ConsumeItemProduceWindow", "_producingConsumeItemPanel", "_producingConsumeItemList");
-		MakingLine("TrainingSoldierWindow", "_producingSoldierPanel", "_producingSoldierList");
+		MakingLine("EquipItemProduceWindow", "_producingEquipItemPanel", "_producingEquipItemList", "ClickProducingItem");
+		MakingLine("ConsumeItemProduceWindow", "_producingConsumeItemPanel", "_producingConsumeItemList", "ClickProducingItem");
+		MakingLine("TrainingSoldierWindow", "_producingSoldierPanel", "_producingSoldierList", "ClickProducingSoldier");
 		ProduceWindows();
 
 		GameObject preferment = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "SoldierPrefermentWindow");
@@ -150,6 +150,7 @@ public class ItemWiring : SceneWiring
 			deck.transform.parent = decks.transform;
 			DeckSelectListItem item = deck.AddComponent<DeckSelectListItem>();
 			typeof(DeckSelectListItem).GetField("_deckIndex", Fields).SetValue(item, i);
+			CentreOnTap.Add(deck);
 		}
 	}
 
@@ -297,6 +298,7 @@ public class ItemWiring : SceneWiring
 		T tab = Resources.Load<T>(Constants.PREFABS_UI_PATH + "/" + list.name + list.GetInstanceID() + "/Tab" + index);
 		tab.transform.parent = list.transform;
 		tab.transform.localPosition = new Vector3(index * TabWidth, 0, 0);
+		CentreOnTap.Add(tab.gameObject);
 		return tab;
 	}
 
@@ -344,10 +346,22 @@ public class ItemWiring : SceneWiring
 		f.SetValue(owner, row);
 	}
 
-	static void MakingLine(string window, string panelField, string listField)
+	// a making slot: a tap cancels what it makes, its boost button finishes it for gems (the
+	// window's methods, given the slot's srl)
+	static void MakingLine(string window, string panelField, string listField, string cancel)
 	{
 		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window);
-		Parts(prefab, Get(prefab.GetComponent(window), panelField), listField, MakingSlots);
+		MonoBehaviour main = (MonoBehaviour)prefab.GetComponent(window);
+		object panel = Get(main, panelField);
+		int had = Get(panel, listField) == null ? 0 : ((IList)Get(panel, listField)).Count;
+		Parts(prefab, panel, listField, MakingSlots);
+		IList slots = (IList)Get(panel, listField);
+		for (int i = had; i < slots.Count; i++)
+		{
+			Component slot = (Component)slots[i];
+			Tap(slot.gameObject, main, cancel, slot, "ItemSrl");
+			Tap(((UIButton)Get(slot, "_makeBoostBtn")).gameObject, main, "ClickMakeBoostBtn", slot, "ItemSrl");
+		}
 	}
 
 	// a list of parts the inspector filled, each a child of the prefab from its own prefab
@@ -402,6 +416,22 @@ public class ProduceWindowKind : MonoBehaviour
 			equip.ClickSellTabBtn();
 		else
 			equip.ClickProduceTabBtn();
+	}
+}
+
+// A tab (or item) of a list that centres on a child: a tap centres the list on it, as the
+// prefab's UICenterOnClick does (a swipe onto it does the same).
+public class CentreOnTap : MonoBehaviour
+{
+	internal static void Add(GameObject go)
+	{
+		UIButton button = go.AddComponent<UIButton>();
+		button.onClick.Add(new EventDelegate(go.AddComponent<CentreOnTap>(), "Run"));
+	}
+
+	void Run()
+	{
+		transform.parent.GetComponent<UICenterOnChild>().CenterOn(transform);
 	}
 }
 

@@ -69,7 +69,17 @@ public class UICenterOnChild : MonoBehaviour
 				closest = child;
 			}
 		}
-		if (closest != null && onCenter != null)
-			onCenter(closest.gameObject);
+		if (closest != null)
+			CenterOn(closest);
+	}
+
+	/// <summary>
+	/// Centres the list on the child and tells onCenter (UICenterOnClick calls it on a tap).
+	/// </summary>
+	public void CenterOn(Transform target)
+	{
+		mCentered = true;
+		if (onCenter != null)
+			onCenter(target.gameObject);
 	}
 }

@@ -94,7 +94,7 @@ public class ItemTests
 		Assert.Equal(gold - price, User.Gold);
 		Assert.Equal(Player.Gold, User.Gold);
 		long swordSlot = new System.Collections.Generic.List<long>(structures.dictStructureMakedList.Keys)[0];
-		forge.ClickProducingItem(swordSlot);
+		forge.GetComponentsInChildren<ProducingEquipItem>().Single(p => p.ItemSrl == swordSlot).SendMessage("OnClick");	// a tap on its making slot
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the cancelled sword to leave the queue");
 		Assert.Equal(gold, User.Gold);
 
@@ -108,7 +108,7 @@ public class ItemTests
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the potion in the temple's queue");
 		Assert.Equal(gold - price, User.Gold);
 		long potionSlot = new System.Collections.Generic.List<long>(structures.dictStructureMakedList.Keys)[0];
-		temple.ClickMakeBoostBtn(potionSlot);
+		((UIButton)Field(temple.GetComponentsInChildren<ProducingConsumeItem>().Single(p => p.ItemSrl == potionSlot), "_makeBoostBtn")).SendMessage("OnClick");
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the boosted potion");
 		Assert.Equal(gem - 1, User.Gem);				// 30 s: one gem
 		Assert.NotNull(TestGame.Find<ItemGetPopupWindow>());
@@ -140,7 +140,7 @@ public class ItemTests
 		DeckSelectListItem deck2 = Array.Find(window.GetComponentsInChildren<DeckSelectListItem>(true), delegate(DeckSelectListItem d) { return d.DeckIndex == 2; });
 		DeckSelectList decks = deck2.transform.parent.GetComponent<DeckSelectList>();
 		TestGame.RunUntil(() => decks.GetComponent<UICenterOnChild>().onCenter != null, 10, "the deck list to show");
-		decks.GetComponent<UICenterOnChild>().onCenter(deck2.gameObject);		// the list swiped to deck 2
+		deck2.SendMessage("OnClick");		// a tap centres the list on deck 2
 		TestGame.RunUntil(() => User.CurrentSelectedDeckNum == 2, 10, "deck 2 to be the current deck");
 		Assert.Equal(2, player.CurrentDeck);
 	}
