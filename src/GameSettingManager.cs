@@ -79,6 +79,10 @@ public class GameSettingManager : ClassSingleton<GameSettingManager>
 		// Destory material item manager
 		ClassSingleton<MaterialItemManager>.Instance.Destroy();
 		
+		// Destroy rune and cubic item managers (ImportItemData fills them with the others)
+		ClassSingleton<RuneItemManager>.Instance.Destroy();
+		ClassSingleton<CubicItemManager>.Instance.Destroy();
+		
 		// Destory hero manager
 		ClassSingleton<HeroManager>.Instance.Destroy();
 		

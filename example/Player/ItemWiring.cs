@@ -10,7 +10,7 @@ using UnityEngine;
 // preferment's two soldier infos and the squad info's one five defence types and four stats; the
 // dwarf village's windows a base and a material slot and an item picker; the item info its
 // defence types, stats and four cubic slots; the cubic list its grid in a scroll view and a row
-// of two cubics; the magic tower's rune window three rune slots; the academy's soldier research
+// of two cubics; the magic tower's rune window three rune slots and a page of runes; the academy's soldier research
 // trees a step per level and its type list a tab per research type; the deck editor's deck list
 // one item per deck (0 to 4), each with its deck index. A row's tap calls its window with what
 // the row shows.
@@ -101,9 +101,30 @@ public class ItemWiring : SceneWiring
 			Set(cubicList, "_CubicButtonContainer", pair.gameObject);
 		}
 
-		// the magic tower's three rune slots
+		// the magic tower's three rune slots, each with its index: a tap on the empty slot's
+		// selectable mark picks a rune for it, on its rune takes the rune out; the rune picker's
+		// rows of two runes, a tap on one puts it in
 		GameObject runes = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "EquipRuneWindow");
-		Parts(runes, Get(runes.GetComponent<EquipRuneWindow>(), "_equipRunePanel"), "_runeInfoContainerList", 3);
+		EquipRuneWindow runeMain = runes.GetComponent<EquipRuneWindow>();
+		object runePanel = Get(runeMain, "_equipRunePanel");
+		int runeSlots = ((IList)Get(runePanel, "_runeInfoContainerList")).Count;
+		Parts(runes, runePanel, "_runeInfoContainerList", 3);
+		for (int i = runeSlots; i < 3; i++)
+		{
+			RuneInfoContainer slot = (RuneInfoContainer)((IList)Get(runePanel, "_runeInfoContainerList"))[i];
+			Set(slot, "_index", i);
+			Tap((GameObject)Get(slot, "_selectableEffect"), runeMain, "ClickRuneSelectableEffect", slot, "Index");
+			Tap((GameObject)Get(slot, "_runeSlot"), runeMain, "ClickExceptRune", slot, "Index");
+		}
+		Component runeList = (Component)Get(Get(runeMain, "_selectRunePanel"), "_runeList");
+		if (runeList.transform.childCount == 0)
+		{
+			foreach (RuneListItem row in Rows<RuneListItem>(runeList, ListRows))
+			{
+				foreach (string cell in new[] { "_rune1", "_rune2" })
+					Tap(((Rune)Get(row, cell)).gameObject, runeMain, "ClickRune", (Rune)Get(row, cell), "Data", "ErrorCode");
+			}
+		}
 
 		// the academy's soldier research trees: a step per research level
 		GameObject academy = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "AcademyWindow");

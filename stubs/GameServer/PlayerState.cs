@@ -294,8 +294,9 @@ namespace GameServer
 
 		/// <summary>
 		/// What a new character starts with: a castle, a builder, a farm, a gold mine, a mana tree
-		/// and their storages, the workshops of the item jobs, two heroes (in deck 0, in the album) and two
-		/// pieces of equipment; of each resource no more than its storages hold.
+		/// and their storages, the workshops of the item jobs, two heroes (in deck 0, in the album), two
+		/// pieces of equipment and the pieces, rune and cubic the item jobs take; of each resource no
+		/// more than its storages hold.
 		/// </summary>
 		public void SetStartingState()
 		{
@@ -323,8 +324,16 @@ namespace GameServer
 			HeroAlbum.Add(hero1.ID);
 			HeroAlbum.Add(hero2.ID);
 
-			AddItem(10001001);
+			AddItem(10001001).CubicCount = 1;	// with a slot for a cubic
 			AddItem(10007001);
+			// what the item jobs work on, as battles and gifts would bring it: the pieces of a hero
+			// soul and of a blueprint (piece.csv REQUIRE_NUMBER), a rune, a cubic and the potion
+			// that takes a cubic out
+			AddItem(50000001).Count = 10;
+			AddItem(50100001).Count = 5;
+			AddItem(60000001);
+			AddItem(70001001);
+			AddItem(10090001);
 
 			// no more than the storages hold (BasicUI.SetMaxValues)
 			Food = Math.Min(Food, Server.StorageMax(this, 1));

@@ -301,18 +301,12 @@ public class HeroTests
 		Assert.True(GSingleton<UserManager>.UniqueInstance.HeroAlbumManager.dictAlbum.ContainsKey(100002));
 	}
 
-	// J23: ten pieces of a hero soul make the hero; the got-hero window shows it.
+	// J23: the ten pieces of a hero soul a new player holds make the hero; the got-hero window shows it.
 	[Fact]
 	public void AssemblingAHeroSoulMakesTheHero()
 	{
-		long piece = 0;
-		PlayerState player = Start(p =>
-		{
-			p.AddStructure(10, 30, 30);
-			server::GameServer.ItemState soul = p.AddItem(50000001);
-			soul.Count = 10;
-			piece = soul.Srl;
-		});
+		PlayerState player = Start(p => p.AddStructure(10, 30, 30));
+		long piece = player.Items.Find(it => it.ID == 50000001).Srl;
 
 		TestGame.Find<TerritoryManageUIController>().OnRecruitClick();
 		TestGame.Find<HeroEmployWindow>().ClickHeroSoulBtn();
@@ -408,19 +402,12 @@ public class HeroTests
 		Assert.Equal(player.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
 	}
 
-	// J23: five blueprint pieces, at the smithy, make the item; two pieces are left.
+	// J23: the five blueprint pieces a new player holds, at the smithy, make the item.
 	[Fact]
 	public void AssemblingABlueprintMakesTheItem()
 	{
-		long piece = 0;
-		PlayerState player = Start(p =>
-		{
-			if (!p.Structures.Exists(st => st.TypeID == 17))
-				p.AddStructure(17, 36, 36);
-			server::GameServer.ItemState blueprint = p.AddItem(50100001);
-			blueprint.Count = 7;
-			piece = blueprint.Srl;
-		});
+		PlayerState player = Start(null);
+		long piece = player.Items.Find(it => it.ID == 50100001).Srl;
 
 		// the smithy, selected, shows its assemble button
 		TerritoryTests.Select(player.Structures.Find(s => s.TypeID == 17).Srl);
@@ -440,7 +427,7 @@ public class HeroTests
 		Assert.NotNull(item);
 		// the popup shows the grade of the item made
 		Assert.Equal(Constants.EnumToString(item.LiquidData.Rank), TestGame.Find<ItemGetPopupWindow>().transform.Find("_spriteGrade").GetComponent<UISprite>().spriteName);
-		Assert.Equal(2, ClassSingleton<MaterialItemManager>.Instance.GetItem(piece).LiquidData.Count);
+		Assert.Null(ClassSingleton<MaterialItemManager>.Instance.GetItem(piece));
 		Assert.Contains(10001002, player.ItemAlbum);
 	}
 }

@@ -347,8 +347,8 @@ public class ItemTests
 	[Fact]
 	public void EquipARuneAtTheMagicTower()
 	{
-		ItemState rune = null;
-		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p) { rune = p.AddItem(60000001); });
+		PlayerState player = TestGame.ToFreshTerritory(null);
+		ItemState rune = player.Items.Find(delegate(ItemState i) { return i.ID == 60000001; });	// a new player's rune
 		long tower = BuildingSrl(8);
 		RuneInfoManager runes = GSingleton<UserManager>.UniqueInstance.RuneManager;
 
@@ -360,8 +360,9 @@ public class ItemTests
 		EquipRuneWindow window = (EquipRuneWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
 		TestGame.RunUntil(() => runes.dictRune.ContainsKey(tower), 10, "the tower's empty rune slots");
 
-		window.ClickRuneSelectableEffect(0);
-		window.ClickRune(ClassSingleton<RuneItemManager>.Instance.GetItem(rune.Srl), ErrorCode.SUCCESS);
+		// the first slot's selectable mark, then the rune the picker lists
+		((UnityEngine.GameObject)Field(window.GetComponentsInChildren<RuneInfoContainer>()[0], "_selectableEffect")).SendMessage("OnClick");
+		window.GetComponentsInChildren<Rune>().Single(r => r.Data != null && r.Data.FixedData.ID == rune.ID).SendMessage("OnClick");
 		TestGame.RunUntil(() => runes.dictRune[tower].nrgSlot[0] == rune.Srl, 10, "the rune in the first slot");
 		Assert.Equal(60000001, runes.dictRune[tower].nrgSlotID[0]);
 		Assert.Equal(rune.Srl, player.Runes[tower][0]);
@@ -386,14 +387,11 @@ public class ItemTests
 	[Fact]
 	public void InsertAndRemoveACubic()
 	{
-		ItemState sword = null, cubic = null, remover = null;
-		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
-		{
-			sword = p.AddItem(10001002);
-			sword.CubicCount = 1;
-			cubic = p.AddItem(70001001);
-			remover = p.AddItem(10090001);
-		});
+		// a new player's training sword with its cubic slot, cubic and remover
+		PlayerState player = TestGame.ToFreshTerritory(null);
+		ItemState sword = player.Items.Find(delegate(ItemState i) { return i.ID == 10001001; });
+		ItemState cubic = player.Items.Find(delegate(ItemState i) { return i.ID == 70001001; });
+		ItemState remover = player.Items.Find(delegate(ItemState i) { return i.ID == 10090001; });
 		CInventoryManager inventory = GSingleton<UserManager>.UniqueInstance.InventoryManager;
 
 		TapListedCubic(sword.Srl);
