@@ -10,7 +10,7 @@ using UnityEngine;
 // preferment's two soldier infos and the squad info's one five defence types and four stats; the
 // dwarf village's windows a base and a material slot and an item picker; the item info its
 // defence types, stats and four cubic slots; the cubic list its grid in a scroll view and a row
-// of two cubics; the magic tower's rune window three rune slots; the academy's soldier research
+// of two cubics; the magic tower's rune window three rune slots and a page of runes; the academy's soldier research
 // trees a step per level and its type list a tab per research type; the deck editor's deck list
 // one item per deck (0 to 4), each with its deck index. A row's tap calls its window with what
 // the row shows.
@@ -32,9 +32,9 @@ public class ItemWiring : SceneWiring
 
 	void Awake()
 	{
-		MakingLine("EquipItemProduceWindow", "_producingEquipItemPanel", "_producingEquipItemList");
-		MakingLine("ConsumeItemProduceWindow", "_producingConsumeItemPanel", "_producingConsumeItemList");
-		MakingLine("TrainingSoldierWindow", "_producingSoldierPanel", "_producingSoldierList");
+		MakingLine("EquipItemProduceWindow", "_producingEquipItemPanel", "_producingEquipItemList", "ClickProducingItem");
+		MakingLine("ConsumeItemProduceWindow", "_producingConsumeItemPanel", "_producingConsumeItemList", "ClickProducingItem");
+		MakingLine("TrainingSoldierWindow", "_producingSoldierPanel", "_producingSoldierList", "ClickProducingSoldier");
 		ProduceWindows();
 
 		GameObject preferment = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "SoldierPrefermentWindow");
@@ -101,9 +101,30 @@ public class ItemWiring : SceneWiring
 			Set(cubicList, "_CubicButtonContainer", pair.gameObject);
 		}
 
-		// the magic tower's three rune slots
+		// the magic tower's three rune slots, each with its index: a tap on the empty slot's
+		// selectable mark picks a rune for it, on its rune takes the rune out; the rune picker's
+		// rows of two runes, a tap on one puts it in
 		GameObject runes = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "EquipRuneWindow");
-		Parts(runes, Get(runes.GetComponent<EquipRuneWindow>(), "_equipRunePanel"), "_runeInfoContainerList", 3);
+		EquipRuneWindow runeMain = runes.GetComponent<EquipRuneWindow>();
+		object runePanel = Get(runeMain, "_equipRunePanel");
+		int runeSlots = ((IList)Get(runePanel, "_runeInfoContainerList")).Count;
+		Parts(runes, runePanel, "_runeInfoContainerList", 3);
+		for (int i = runeSlots; i < 3; i++)
+		{
+			RuneInfoContainer slot = (RuneInfoContainer)((IList)Get(runePanel, "_runeInfoContainerList"))[i];
+			Set(slot, "_index", i);
+			Tap((GameObject)Get(slot, "_selectableEffect"), runeMain, "ClickRuneSelectableEffect", slot, "Index");
+			Tap((GameObject)Get(slot, "_runeSlot"), runeMain, "ClickExceptRune", slot, "Index");
+		}
+		Component runeList = (Component)Get(Get(runeMain, "_selectRunePanel"), "_runeList");
+		if (runeList.transform.childCount == 0)
+		{
+			foreach (RuneListItem row in Rows<RuneListItem>(runeList, ListRows))
+			{
+				foreach (string cell in new[] { "_rune1", "_rune2" })
+					Tap(((Rune)Get(row, cell)).gameObject, runeMain, "ClickRune", (Rune)Get(row, cell), "Data", "ErrorCode");
+			}
+		}
 
 		// the academy's soldier research trees: a step per research level
 		GameObject academy = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "AcademyWindow");
@@ -150,6 +171,7 @@ public class ItemWiring : SceneWiring
 			deck.transform.parent = decks.transform;
 			DeckSelectListItem item = deck.AddComponent<DeckSelectListItem>();
 			typeof(DeckSelectListItem).GetField("_deckIndex", Fields).SetValue(item, i);
+			CentreOnTap.Add(deck);
 		}
 	}
 
@@ -297,6 +319,7 @@ public class ItemWiring : SceneWiring
 		T tab = Resources.Load<T>(Constants.PREFABS_UI_PATH + "/" + list.name + list.GetInstanceID() + "/Tab" + index);
 		tab.transform.parent = list.transform;
 		tab.transform.localPosition = new Vector3(index * TabWidth, 0, 0);
+		CentreOnTap.Add(tab.gameObject);
 		return tab;
 	}
 
@@ -344,10 +367,22 @@ public class ItemWiring : SceneWiring
 		f.SetValue(owner, row);
 	}
 
-	static void MakingLine(string window, string panelField, string listField)
+	// a making slot: a tap cancels what it makes, its boost button finishes it for gems (the
+	// window's methods, given the slot's srl)
+	static void MakingLine(string window, string panelField, string listField, string cancel)
 	{
 		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window);
-		Parts(prefab, Get(prefab.GetComponent(window), panelField), listField, MakingSlots);
+		MonoBehaviour main = (MonoBehaviour)prefab.GetComponent(window);
+		object panel = Get(main, panelField);
+		int had = Get(panel, listField) == null ? 0 : ((IList)Get(panel, listField)).Count;
+		Parts(prefab, panel, listField, MakingSlots);
+		IList slots = (IList)Get(panel, listField);
+		for (int i = had; i < slots.Count; i++)
+		{
+			Component slot = (Component)slots[i];
+			Tap(slot.gameObject, main, cancel, slot, "ItemSrl");
+			Tap(((UIButton)Get(slot, "_makeBoostBtn")).gameObject, main, "ClickMakeBoostBtn", slot, "ItemSrl");
+		}
 	}
 
 	// a list of parts the inspector filled, each a child of the prefab from its own prefab
@@ -402,6 +437,22 @@ public class ProduceWindowKind : MonoBehaviour
 			equip.ClickSellTabBtn();
 		else
 			equip.ClickProduceTabBtn();
+	}
+}
+
+// A tab (or item) of a list that centres on a child: a tap centres the list on it, as the
+// prefab's UICenterOnClick does (a swipe onto it does the same).
+public class CentreOnTap : MonoBehaviour
+{
+	internal static void Add(GameObject go)
+	{
+		UIButton button = go.AddComponent<UIButton>();
+		button.onClick.Add(new EventDelegate(go.AddComponent<CentreOnTap>(), "Run"));
+	}
+
+	void Run()
+	{
+		transform.parent.GetComponent<UICenterOnChild>().CenterOn(transform);
 	}
 }
 
