@@ -33,39 +33,42 @@ public static class PlayerConsole
 		return true;
 	}
 
-	// runs the queued commands (on the frame thread)
+	// runs the rest of a drag, then the queued commands (on the frame thread)
 	public static void RunQueued()
 	{
 		Action next = s_NextFrame;
 		s_NextFrame = null;
+		if (next != null)
+			Run("drag", next);
 		while (true)
 		{
-			string line = "drag";
-			if (next == null)
+			string line;
+			lock (s_Commands)
 			{
-				lock (s_Commands)
-				{
-					if (s_Commands.Count == 0)
-						return;
-					line = s_Commands.Dequeue();
-				}
+				if (s_Commands.Count == 0)
+					return;
+				line = s_Commands.Dequeue();
 			}
-			try
-			{
-				if (next != null)
-					next();
-				else if (line == "screen")
-					Screen();
-				else if (line.StartsWith("drag "))
-					Drag(line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
-				else
-					Tap(line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
-			}
-			catch (Exception e)
-			{
-				Console.WriteLine("[Player] " + line + ": " + (e.InnerException ?? e));
-			}
-			next = null;
+			string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (line == "screen")
+				Run(line, Screen);
+			else if (line.StartsWith("drag "))
+				Run(line, delegate { Drag(words); });
+			else
+				Run(line, delegate { Tap(words); });
+		}
+	}
+
+	// a command's failure is printed, and the Player plays on
+	static void Run(string line, Action command)
+	{
+		try
+		{
+			command();
+		}
+		catch (Exception e)
+		{
+			Console.WriteLine("[Player] " + line + ": " + (e.InnerException ?? e));
 		}
 	}
 
