@@ -27,6 +27,7 @@ namespace GameServer
 			Handlers[CI.CI_SendGiftToFriendRequest] = OnSendGiftToFriend;
 			Handlers[CI.CI_ReceiveGiftFromFriendRequest] = OnReceiveGiftFromFriend;
 			Handlers[CI.CI_BattleWithFriendPVPMatchRequest] = OnFriendMatchInvitation;
+			Handlers[CI.CI_UpdateFriendListRequest] = OnUpdateFriendList;
 		}
 
 		// the fight money a friend's gift gives (no table names it)
@@ -63,6 +64,39 @@ namespace GameServer
 				reply.Encode2(found.Level);
 				reply.Encode8(found.Fame);
 				reply.Encode8(found.RankPoint);
+			}
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u32 count, str each Facebook id (the Facebook friends of the game not yet friends, sent
+		/// after a Facebook login) → u32 error, the players of those ids, now friends on both sides
+		/// (CFriendManager.DecodeFrom: u32 count, CFriend each).
+		/// </summary>
+		void OnUpdateFriendList(ClientSession session, InPacket packet)
+		{
+			PlayerState player = session.Player;
+			if (player == null)
+			{
+				SendError(session, IC.IC_UpdateFriendListResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			List<PlayerState> found = new List<PlayerState>();
+			for (int n = (int)packet.Decode4(); n > 0; n--)
+			{
+				PlayerState other = Players.FindByFacebookID(packet.DecodeStr());
+				if (other != null && other != player && Entry(player.Friends, other.CSN) == null && !found.Contains(other))
+					found.Add(other);
+			}
+			OutPacket reply = Packets.Reply(IC.IC_UpdateFriendListResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(found.Count);
+			foreach (PlayerState other in found)
+			{
+				player.Friends.Add(new FriendState(other));
+				if (Entry(other.Friends, player.CSN) == null)
+					other.Friends.Add(new FriendState(player));
+				new FriendState(other).Encode(reply);
 			}
 			session.Send(reply);
 		}

@@ -102,6 +102,7 @@ namespace GameServer
 			mail.Message = message;
 			mail.PresentType = presentType;
 			mail.Amount = amount;
+			mail.PresentID = (int)amount;	// the client shows a resource gift's nPresentID as its amount
 			session.Player.Mails.Add(mail);
 			SendMailList(session);
 		}

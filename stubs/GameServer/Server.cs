@@ -186,13 +186,20 @@ namespace GameServer
 			string pictureUrl = packet.DecodeStr();
 			Log("session " + session.ID + ": login type " + accountType + " id '" + id + "' version '" + version + "'");
 
-			// a Facebook login plays the player linked to that Facebook id; one not linked yet is a
-			// new account of its own
+			// a Facebook login plays the account its device took by a device code (bound to its
+			// Facebook account id), else the player linked to that Facebook id; one not linked yet is
+			// a new account of its own
 			PlayerState player;
 			if (accountType == 1 && facebookUserID.Length > 0)
 			{
-				player = Players.FindByFacebookID(facebookUserID);
-				session.AccountID = player != null ? player.AccountID : FacebookAccount + facebookUserID;
+				session.AccountID = FacebookAccount + facebookUserID;
+				player = Players.Find(session.AccountID);
+				if (player == null)
+				{
+					player = Players.FindByFacebookID(facebookUserID);
+					if (player != null)
+						session.AccountID = player.AccountID;
+				}
 			}
 			else
 			{

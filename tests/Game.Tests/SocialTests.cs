@@ -337,6 +337,8 @@ public class SocialTests
 		Assert.NotNull(TestGame.Find<ResourceGetPopupWindow>());
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.MailManager.GetCount() == mailed, 10, "the gifts in the mailbox");
 		Assert.Equal(mailed, player.Mails.Count);
+		// a gift's amount is what its mail shows (nPresentID), as the mail's check popup reads it
+		Assert.Equal(player.Mails.Sum(m => m.Amount), GSingleton<UserManager>.UniqueInstance.MailManager.GetList().Sum(m => (long)m.nPresentID));
 
 		StructureState farm = player.Structures.First(s => s.TypeID == 11);
 		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance.FindBuildingObject(farm.Srl)._isShowen, 10, "the farm's harvest icon");
@@ -457,7 +459,9 @@ public class SocialTests
 
 	// J6: with the Facebook login type saved, the touch signs in through Facebook and reaches the
 	// territory of the player linked to that Facebook user, whatever the device; another Facebook
-	// user on the device has no character yet and goes on to create one.
+	// user on the device has no character yet and goes on to create one, and the first, a Facebook
+	// friend in the game, becomes a friend; once the device has taken the first's account by its
+	// device code, that Facebook user plays it.
 	[Fact]
 	public void FacebookLoginPlaysTheLinkedPlayer()
 	{
@@ -479,6 +483,7 @@ public class SocialTests
 			Facebook.Unity.FB.LogOut();
 			Facebook.Unity.FBLocalUser.Id = "100000000000002";
 			TestGame.ToLoginScreen();
+			MonoSingleton<FacebookController>.UniqueInstance.dictPhotoUrlPool[first] = "";
 			TestGame.Find<Login>().ClickPressTouch();
 			TestGame.RunUntil(() => TestGame.Scene == "2_CreateCharacter" && TestGame.Find<CreateCharacter>() != null, 60, "the new character");
 			TestGame.Find<CreateCharacter>().transform.Find("_nameInputLabel").GetComponent<UILabel>().text = "Second";
@@ -486,9 +491,18 @@ public class SocialTests
 			TestGame.RunUntil(() => TestGame.Scene == "Opening", 30, "the opening");
 			Assert.Equal("Second", TestGame.Server.Players.FindByFacebookID("100000000000002").Name);
 			Assert.Equal(first, player.FacebookID);
+			CFriend friend;
+			TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.FriendManager.GetFriend((int)player.CSN, out friend), 10, "the Facebook friend");
+
+			TestGame.Server.Players.Bind("facebook:100000000000002", player);	// as CI_ConnectDeviceRequest binds it
+			TestGame.ToLoginScreen();
+			TestGame.Find<Login>().ClickPressTouch();
+			TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && TestGame.Find<LoadingSceneMain>() == null, 60, "the account taken");
+			Assert.Equal("Linked", User.StrGameName);
 		}
 		finally
 		{
+			MonoSingleton<FacebookController>.UniqueInstance.dictPhotoUrlPool.Remove(first);
 			Facebook.Unity.FBLocalUser.Id = first;
 			TestGame.Server.Players.Delete(player);
 			PlayerState second = TestGame.Server.Players.FindByFacebookID("100000000000002");
