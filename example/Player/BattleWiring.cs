@@ -109,7 +109,7 @@ public static class ListRows
 }
 
 // The PvP history window's lists (siege and match, attacks and defences, live matches) hold their
-// rows, each with its three stars, and sit in their tab's part; so do the ranking window's.
+// rows, each with its three stars, and sit in their tab's part; so do the ranking windows'.
 public class PvPHistoryWiring : SceneWiring
 {
 	const int Rows = 5;
@@ -139,7 +139,32 @@ public class PvPHistoryWiring : SceneWiring
 				Transform(ranking, list).parent = Transform(ranking, list + "Bg");
 			}
 		}
+		// the live ranking's lists (fame, weekly, total) likewise
+		RankingDualWindow dual = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "RankingDualWindow").GetComponent<RankingDualWindow>();
+		foreach (string period in new[] { "_fame", "_weekly", "_total" })
+		{
+			ListRows.Fill<RankingHistoryListItem>((Component)TutorialWiring.Get(dual, period + "RankingAllHistoryList"), Rows);
+			Transform(dual, period + "RankingAllHistoryList").parent = Transform(dual, period + "RankingAllHistoryListBg");
+		}
+		// the tabs of both (the fame emblem with its bonuses, the fame, weekly and total rankings)
+		// show their own part only
+		WindowTab.Add(ranking, RankingTabs, true, "_fameTabLabel", "ClickFameTabBtn", Emblem);
+		WindowTab.Add(dual, RankingTabs, true, "_fameTabLabel", "ClickRankTabBtn", Emblem);
+		foreach (string period in new[] { "_fame", "_weekly", "_total" })
+		{
+			string tab = period + "RankingTabLabel";
+			string name = char.ToUpper(period[1]) + period.Substring(2);
+			WindowTab.Add(ranking, RankingTabs, false, tab, "Click" + name + "RankingTabBtn", period + "RankingAllHistoryListBg", period + "RankingDualHistoryListBg", period + "RankingTerritoryHistoryListBg");
+			WindowTab.Add(dual, RankingTabs, false, tab, "Click" + (period == "_fame" ? "" : name) + "ControlRankingTabBtn", period + "RankingAllHistoryListBg");
+		}
 	}
+
+	const int RankingTabs = 2;	// the toggle group of a ranking window's tabs
+	static readonly string[] Emblem =
+	{
+		"_fameTexture", "_fameNameLabel", "_territoryFoodBonusLabel", "_territoryGoldBonusLabel", "_territoryManaStoneBonusLabel",
+		"_dualFoodBonusLabel", "_dualGoldBonusLabel", "_dualManaStoneBonusLabel",
+	};
 
 	static readonly string[] Nesting =
 	{

@@ -5,14 +5,15 @@ using UnityEngine;
 
 // The territory's chat panel with its rows, the instant shop's buttons, the shield timer and the
 // timer event's text; the battle history window's tab buttons and its mail tab's page of MailItem
-// rows (MailController.pList); the rows of the achievement window's in-progress list; the rows of
-// the friend window's lists (friends, gifts waiting, requests received).
+// rows (MailController.pList); the rows of the achievement window's lists and its tabs; the rows of
+// the friend window's lists (friends, gifts waiting, requests received) and its search's result.
 public class SocialWiring : SceneWiring
 {
 	const int FriendRows = 5;
 	const int MailRowsPerPage = 5;
 	const int AchievementRows = 4;
 	const int ChatRows = 5;
+	const int AchievementTabs = 3;	// the toggle group of the achievement window's tabs
 
 	void Awake()
 	{
@@ -54,11 +55,22 @@ public class SocialWiring : SceneWiring
 			for (int i = 0; i < AchievementRows; i++)
 				Part<AchievementProcessingListItem>(processing, "AchievementProcessingListItem" + i);
 		}
+		AchievementWindow achievementWindow = achievements.GetComponent<AchievementWindow>();
+		ListRows.Fill<AchievementDoneListItem>((Component)TutorialWiring.Get(achievementWindow, "_achievementDoneList"), AchievementRows);
+		// the in-progress list scrolls in its panel; the tabs (in progress, done) show their own list
+		processing.transform.parent = ((UIPanel)TutorialWiring.Get(achievementWindow, "_panelProcessingList")).transform;
+		WindowTab.Add(achievementWindow, AchievementTabs, true, "_processingToggleBtn", "ClickProcessingTabBtn", "_panelProcessingList");
+		WindowTab.Add(achievementWindow, AchievementTabs, false, "_doneTabLabel", "ClickDoneTabBtn", "_achievementDoneList");
 
 		FriendWindow friends = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "FriendWindow").GetComponent<FriendWindow>();
 		ListRows.Fill<FriendListItem>((Component)TutorialWiring.Get(friends, "_friendListView"), FriendRows);
 		ListRows.Fill<FriendGiftListItem>((Component)TutorialWiring.Get(friends, "_friendGiftListView"), FriendRows);
 		ListRows.Fill<FriendReceivedListItem>((Component)TutorialWiring.Get(friends, "_receivedListView"), FriendRows);
+		// the search's result shows the user found (name, level), the empty result its text
+		GameObject result = (GameObject)TutorialWiring.Get(friends, "_searchResult");
+		((UILabel)TutorialWiring.Get(friends, "_searchNameLabel")).transform.parent = result.transform;
+		((UILabel)TutorialWiring.Get(friends, "_searchLevelLabel")).transform.parent = result.transform;
+		((GameObject)TutorialWiring.Get(friends, "_searchEmpty")).GetComponent<UILabel>().text = "No player of that name.";
 
 		GameObject window = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "PvPBattleHistoryWindow");
 		PvPBattleHistoryWindow history = window.GetComponent<PvPBattleHistoryWindow>();
@@ -83,5 +95,48 @@ public class SocialWiring : SceneWiring
 		T part = Resources.Load<T>(Constants.PREFABS_UI_PATH + "/" + prefab.name + "/" + name);
 		part.transform.parent = prefab.transform;
 		return part;
+	}
+}
+
+// A tab of a window's prefab: a toggle of the window's tab group whose tap calls the window's tab
+// method and shows the tab's own part while it is on (NGUI's UIToggledObjects); one tab of the
+// group stays on, as NGUI's toggles of a group keep one.
+public class WindowTab : MonoBehaviour
+{
+	public GameObject part;
+
+	// the tab on the object of its label (or toggle); its part the object of one field, or a part of
+	// the prefab holding those of several
+	public static void Add(MonoBehaviour window, int group, bool on, string tab, string method, params string[] fields)
+	{
+		GameObject go = Field(window, tab).gameObject;
+		if (go.GetComponent("WindowTab") != null)
+			return;
+		GameObject part = fields.Length == 1 ? Field(window, fields[0]).gameObject : TutorialWiring.PrefabPart(window.gameObject, tab + "Part");
+		for (int i = 0; i < fields.Length && fields.Length > 1; i++)
+			Field(window, fields[i]).parent = part.transform;
+		part.SetActive(on);
+		UIToggle toggle = go.GetComponent<UIToggle>() ?? go.AddComponent<UIToggle>();
+		toggle.group = group;
+		toggle.value = on;
+		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(window, method));
+		WindowTab shows = go.AddComponent<WindowTab>();
+		shows.part = part;
+		toggle.onChange.Add(new EventDelegate(shows, "Show"));
+	}
+
+	void Show()
+	{
+		UIToggle toggle = GetComponent<UIToggle>();
+		if (!toggle.value && System.Array.TrueForAll(FindObjectsOfType<UIToggle>(), t => t.group != toggle.group || !t.value))
+			toggle.value = true;
+		else
+			part.SetActive(toggle.value);
+	}
+
+	static Transform Field(Component window, string field)
+	{
+		object part = TutorialWiring.Get(window, field);
+		return part is GameObject ? ((GameObject)part).transform : ((Component)part).transform;
 	}
 }

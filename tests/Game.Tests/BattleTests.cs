@@ -53,7 +53,7 @@ public class BattleTests
 
 	// J44: the territory's ranking buttons; the fame ranking tab asks the server for the list and
 	// shows the players by fame; the dual, territory and live lists are each their own, with the
-	// battles of each won and lost.
+	// battles of each won and lost; a tab shows its own lists only, the live ranking its rows.
 	[Fact]
 	public void FameRankingListsThePlayersByFame()
 	{
@@ -83,8 +83,12 @@ public class BattleTests
 
 		territory.OnRankingClick();
 		RankingWindow window = TestGame.Find<RankingWindow>();
-		window.ClickFameRankingTabBtn();
+		window.transform.Find("_fameRankingTabLabel").SendMessage("OnClick");
 		TestGame.RunUntil(() => !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_GRADE), 20, "the ranking");
+		System.Func<Component, string, bool> shown = (w, part) => w.GetComponentsInChildren<Transform>(true).First(t => t.name == part).gameObject.activeInHierarchy;
+		Assert.True(shown(window, "_fameRankingAllHistoryListBg"));
+		window.transform.Find("_totalRankingTabLabel").SendMessage("OnClick");
+		Assert.False(shown(window, "_fameRankingAllHistoryListBg"));
 
 		Assert.Equal("Rival", rankings.dictRankingGrade[0][1].szName);
 		Assert.Contains(rankings.dictRankingGrade[0].Values, r => r.szName == "Returning");
@@ -102,8 +106,9 @@ public class BattleTests
 		live.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
 		window.ClickCloseBtn();
 		territory.OnDualRankingClick();
-		TestGame.Find<RankingDualWindow>().ClickTotalControlRankingAllTabBtn();
-		TestGame.RunUntil(() => !live.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL), 20, "the live ranking");
+		RankingDualWindow dual = TestGame.Find<RankingDualWindow>();
+		dual.transform.Find("_totalRankingTabLabel").SendMessage("OnClick");
+		TestGame.RunUntil(() => dual.GetComponentsInChildren<RankingHistoryListItem>().Any(r => r.GetComponentsInChildren<UILabel>().Any(l => l.text.StartsWith("Returning\n"))), 20, "the live ranking's row");
 		CPVPRanking mineLive = live.dictRankingTotal[0].Values.Single(r => r.nCSN == (int)me.CSN);
 		Assert.Equal(0, mineLive.nWinCount);
 		Assert.Equal(1, mineLive.nLoseCount);

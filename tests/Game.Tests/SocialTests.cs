@@ -385,7 +385,7 @@ public class SocialTests
 		AchievementWindow window = UI.GetCurrentUIWindow() as AchievementWindow;
 		Assert.NotNull(window);
 		Frames(2);
-		AchievementProcessingListItem row = window.transform.Find("_achievementProcessingList").GetChild(0).GetComponent<AchievementProcessingListItem>();
+		AchievementProcessingListItem row = window.transform.Find("_panelProcessingList/_achievementProcessingList").GetChild(0).GetComponent<AchievementProcessingListItem>();
 		row.ClickRewardBtn();
 
 		long gem = 500 + table.GetIntValue(101, "GEM");
@@ -400,6 +400,11 @@ public class SocialTests
 			Assert.Equal(nextStep ? 0 : 1, group.btReceiveReward);
 		};
 		claimed();
+		// the done tab shows the step claimed in its list, in place of the list in progress
+		Part<UIButton>(window, "_doneTabLabel").SendMessage("OnClick");
+		Frames(2);
+		Assert.True(window.transform.Find("_achievementDoneList/AchievementDoneListItem0").gameObject.activeInHierarchy);
+		Assert.False(row.gameObject.activeInHierarchy);
 		TestGame.ToTerritory();
 		claimed();
 	}
@@ -542,6 +547,16 @@ public class SocialTests
 		Assert.Equal(friend.CSN, Assert.Single(me.Friends).CSN);
 		Assert.Equal(me.CSN, Assert.Single(friend.Friends).CSN);
 		Assert.Empty(friend.FriendRequestsReceived);
+
+		// a search that finds nobody hides the user found before and says so
+		UILabel found = Part<UILabel>(window, "_searchResult/_searchNameLabel");
+		Assert.Equal("Friendly", found.text);
+		Part<UIInput>(window, "_searchInput").value = "nobody";
+		window.ClickSearchBtn();
+		TestGame.RunUntil(() => window.SearchData == null, 10, "the empty search result");
+		Assert.False(found.gameObject.activeInHierarchy);
+		UILabel empty = Part<UILabel>(window, "_searchEmpty");
+		Assert.True(empty.gameObject.activeInHierarchy && empty.text.Length > 0);
 	}
 
 	// J47: the friends and the requests received come with the user data at login; the friend

@@ -383,7 +383,7 @@ public class TerritoryTests
 		neighbour.Fame = 999999;
 		GSingleton<UserManager>.UniqueInstance.RankingManager.RemoveType(Constant.BATTLE_TYPE.BT_NONE);
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.RANKING);
-		TestGame.Find<RankingWindow>().ClickFameRankingTabBtn();
+		TestGame.Find<RankingWindow>().transform.Find("_fameRankingTabLabel").SendMessage("OnClick");
 		RankingHistoryListItem row = null;
 		TestGame.RunUntil(() => (row = UnityEngine.Object.FindObjectsOfType<RankingHistoryListItem>().FirstOrDefault(r => r.GetComponentsInChildren<UILabel>().Any(l => l.text.StartsWith("Neighbour\n")))) != null, 20, "the neighbour's ranking row");
 
