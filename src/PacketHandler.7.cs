@@ -647,7 +647,8 @@ public partial class PacketHandler : GSingleton<PacketHandler>
 		}		
 	}
 	/// <summary>
-	/// Level and exp are overwritten with the server totals before the quest is marked complete.
+	/// Level and exp are overwritten with the server totals, the lord's too (its exp bar, a level-up
+	/// queuing its notice), before the quest is marked complete.
 	/// </summary>
 	public void OnCompleteDailyQuest( NetworkModule.InPacket iPacket, NetworkModule.InPacket iPacketForReplay = null, bool bIsBattle = false )
 	{
@@ -658,8 +659,15 @@ public partial class PacketHandler : GSingleton<PacketHandler>
             long exp = (long)iPacket.Decode8();
 
             UserInfo kUserInfo = GSingleton<UserManager>.UniqueInstance.UserInfo;
+		    if( nLevel != kUserInfo.Level )
+		    {
+		        ClassSingleton<LordManager>.Instance.Level = nLevel;
+		        ClassSingleton<TerritoryPacketManager>.Instance.AddPacket( new TPLevelUp( nLevel ) );
+		    }
 		    kUserInfo.Level = nLevel;
 		    kUserInfo.Exp = exp;
+		    ClassSingleton<LordManager>.Instance.Exp = exp;
+		    ClassSingleton<LordManager>.Instance.ReflashResourceUI();
 
 			CDailyQuest kDailyQuest = UserManager.UniqueInstance.DailyQuest;
 			kDailyQuest.btCompleted = 1;

@@ -306,7 +306,8 @@ public class SocialTests
 
 	// J50: the daily gift and the commuter pass day are taken on entering the territory (popups),
 	// the day's quest (collect resources 5 times) is completed by its fifth harvest and opens the
-	// daily quest popup, and a pushed timer event shows, its text on a tap of its icon.
+	// daily quest popup, its exp the lord's (the exp bar's), and a pushed timer event shows, its
+	// text on a tap of its icon.
 	[Fact]
 	public void DailyRewardsAndPushesArrive()
 	{
@@ -344,6 +345,7 @@ public class SocialTests
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.DailyQuest.btCompleted == 1, 10, "the daily quest");
 		TestGame.RunUntil(() => TestGame.Find<DailyQuestPopupWindow>() != null, 10, "the daily quest popup");
 		Assert.Equal(player.Exp, User.Exp);
+		Assert.Equal(player.Exp, ClassSingleton<LordManager>.Instance.Exp);
 
 		TestGame.Server.PushTimerEvent(1, true, 60);
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.timerEventManager.m_dictEvent.ContainsKey(1), 10, "the timer event");
