@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The hero quest map ("BattleHero", found by name by the battle tutorial): the herostage quests in
 /// pages of four, as HeroQuestHistoryListItem shows them, opened at the page of the current quest.
-/// A quest's slot hands its taps to HeroQuestClickManager.
+/// A quest's slot hands its taps to HeroQuestClickManager; the back button leads to the battle type choice.
 /// </summary>
 public class BattleHeroWindow : MonoBehaviour
 {
@@ -36,5 +36,18 @@ public class BattleHeroWindow : MonoBehaviour
 		}
 
 		_heroQuestHistoryList.SetData(pages, (ClassSingleton<LordManager>.Instance.CurrentHeroQuestIndex - 1) / 4);
+
+		// The back key, as on the battle type choice, only from tutorial grade 12 up; ClickBackBtn
+		// removes it under the same test.
+		if (GSingleton<UserManager>.UniqueInstance.UserInfo.TutorialGrade >= 12)
+			Singleton<OptionManager>.Instance.ImportFuncProcessingBackBtn(ClickBackBtn, gameObject.name);
+	}
+
+	public void ClickBackBtn()
+	{
+		if (GSingleton<UserManager>.UniqueInstance.UserInfo.TutorialGrade >= 12)
+			Singleton<OptionManager>.Instance.RemoveFuncProcessingBackBtn(ClickBackBtn);
+
+		ClassSingleton<SceneLoader>.Instance.LoadScene("BattleTypeChoice");
 	}
 }

@@ -334,9 +334,10 @@ public class BattleTests
 		Assert.Equal(0, GSingleton<UserManager>.UniqueInstance.BattleInfoManager.m_mapBattleInfo[server::GameServer.Server.QuestSrl].m_nCurrentIndex);
 	}
 
-	// J36: the hero quest button opens the quest map; a second click on the open quest starts its
-	// duel, the start window sends the deck, the opening talk plays, the server's packets strike the
-	// enemy hero down, the closing talk plays and the win unlocks the next quest.
+	// J36: the hero quest button opens the quest map (the back key leads back); a second click on
+	// the open quest starts its duel, the start window sends the deck, the opening talk plays, the
+	// server's packets strike the enemy hero down, the closing talk plays and the win unlocks the
+	// next quest.
 	[Fact]
 	public void HeroQuestIsFoughtToItsEnd()
 	{
@@ -344,6 +345,11 @@ public class BattleTests
 		int keys = me.EntryTicketCount;
 		ToBattleTypeChoice().ClickHeroQuestBtn();
 		TestGame.RunUntil(() => TestGame.Scene == "BattleHero" && TestGame.Find<LoadingSceneMain>() == null, 60, "the hero quest map");
+		// the back key leads back to the battle type choice, its button to the map again
+		EngineHost.PressKey(KeyCode.Escape);
+		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<LoadingSceneMain>() == null && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle type choice");
+		TestGame.Find<BattleTypeChoiceWindow>().ClickHeroQuestBtn();
+		TestGame.RunUntil(() => TestGame.Scene == "BattleHero" && TestGame.Find<LoadingSceneMain>() == null, 60, "the hero quest map again");
 
 		// the map's slot of the first quest: the first tap selects it, the second starts it
 		HeroQuestHistoryContainer slot = null;
