@@ -58,6 +58,10 @@ public class HeroWiring : SceneWiring
 			// the item shown in the equip sub window lists up to four stats
 			EquipItemSlot slot = Get<EquipItemSlot>(Get<EquipItemSubWindow>(Get<object>(s, "_basicInfoControl"), "_equipItemSubWindow"), "_currentEquipItemSlot");
 			Parts(slot, slot, "_statLabelList", 4);
+			// its soldier sub window and the cap popup in it wait hidden until they are opened
+			SoldierInfoSubWindow soldiers = Get<SoldierInfoSubWindow>(Get<object>(s, "_basicInfoControl"), "_soldierInfoSubWindow");
+			soldiers.gameObject.SetActive(false);
+			Get<Component>(soldiers, "_increaseSoldierMaxCountPopupWindow").gameObject.SetActive(false);
 		}
 
 		// the mix and transcend windows' hero lists: a page of heroes, a tap picks one

@@ -193,9 +193,9 @@ public class ItemTests
 		SquadInfoWindowParam squad = new SquadInfoWindowParam();
 		squad.HeroList = new System.Collections.Generic.List<Hero> { hero };
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SQUAD_INFO, squad);
-		SoldierInfoSubWindow soldierInfo = TestGame.Find<SoldierInfoSubWindow>();
-		soldierInfo.Open(hero);						// the squad info's soldier button
-		soldierInfo.IncreaseSoldierCountBtn();
+		Assert.Null(TestGame.Find<SoldierInfoSubWindow>());		// hidden until its button opens it
+		((SquadInfoWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickSoldierBtn();
+		TestGame.Find<SoldierInfoSubWindow>().IncreaseSoldierCountBtn();
 		food = User.Food;
 		price = Shown(TestGame.Find<IncreaseSoldierMaxCountPopupWindow>());
 		TestGame.Find<IncreaseSoldierMaxCountPopupWindow>().ClickIncreaseBtn();
