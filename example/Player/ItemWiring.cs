@@ -11,7 +11,8 @@ using UnityEngine;
 // dwarf village's windows a base and a material slot and an item picker; the item info its
 // defence types, stats and four cubic slots; the cubic list its grid in a scroll view and a row
 // of two cubics; the magic tower's rune window three rune slots and a page of runes; the academy's soldier research
-// trees a step per level and its type list a tab per research type; the deck editor's deck list
+// trees a step per level, its consumable research list a page of rows and its type list a tab
+// per research type; the deck editor's deck list
 // one item per deck (0 to 4), each with its deck index. A row's tap calls its window with what
 // the row shows.
 public class ItemWiring : SceneWiring
@@ -130,6 +131,10 @@ public class ItemWiring : SceneWiring
 		GameObject academy = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "AcademyWindow");
 		foreach (SoldierDevelopContainer tree in academy.GetComponentsInChildren<SoldierDevelopContainer>(true))
 			Parts(academy, tree, "_soldierDevelopmentList", ResearchLevels);
+		// its consumable research list: a page of rows, each knowing its container
+		ConsumeItemDevelopContainer consumables = (ConsumeItemDevelopContainer)Get(Get(academy.GetComponent<AcademyWindow>(), "_developPanel"), "_consumeItemDevelopContainer");
+		foreach (ConsumeItemDevelopmentListItem row in Rows<ConsumeItemDevelopmentListItem>((Component)Get(consumables, "_consumeItemDevelopmentList"), ListRows))
+			Set(row, "_ParentContainer", consumables);
 		// its list of research types centres on a child: a tab per soldier type, then the potion,
 		// scroll and siege weapon
 		foreach (DevelopmentTypeList types in academy.GetComponentsInChildren<DevelopmentTypeList>(true))

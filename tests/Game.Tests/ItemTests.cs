@@ -206,13 +206,14 @@ public class ItemTests
 	}
 
 	// J32: research at the academy: started and cancelled, started and finished by the server,
-	// the next level boosted
+	// the next level boosted; the potion's research from the potion tab's row
 	[Fact]
 	public void StartCancelFinishAndBoostResearch()
 	{
 		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
 		{
 			p.Structures.Find(delegate(StructureState s) { return s.TypeID == 20; }).Level = 2;
+			p.ManaStone = 2000;
 		});
 		CResearchManager research = GSingleton<UserManager>.UniqueInstance.ResearchManager;
 		long mana = User.ManaStone;
@@ -245,10 +246,22 @@ public class ItemTests
 		TestGame.RunUntil(() => research.pCurrentUpdate == null, 10, "the boosted research");
 		Assert.Equal(gem - 2, User.Gem);			// 120 s: two gems
 
-		// a new login brings both levels back
+		// the potion tab lists the potion's research: started from its row, finished by the server
+		Array.Find(academy.GetComponentsInChildren<DevelopmentTypeListItem>(), delegate(DevelopmentTypeListItem t) { return t.DevelopmentType.ItemType == ITEM_TYPE.IT_POTION; }).SendMessage("OnClick");
+		ConsumeItemDevelopmentListItem potion = null;
+		TestGame.RunUntil(() => (potion = TestGame.Find<ConsumeItemDevelopmentListItem>()) != null, 5, "the potion's row");
+		potion.ClickDevleopBtn();
+		TestGame.RunUntil(() => research.pCurrentUpdate != null, 10, "the potion's research to start");
+		Assert.Equal(7101, player.ResearchID);
+		lock (TestGame.Server.Players.SyncRoot)
+			player.ResearchEnd = DateTime.Now;
+		TestGame.RunUntil(() => research.pCurrentUpdate == null, 10, "the finished potion research");
+		Assert.Equal(1, ClassSingleton<DevelopManager>.Instance.ConsumeItemDevelopLevelTable[10080001]);
+
+		// a new login brings the levels back
 		TestGame.ToTerritory();
 		research = GSingleton<UserManager>.UniqueInstance.ResearchManager;
-		Assert.True(research.dictResearch.ContainsKey(7001) && research.dictResearch.ContainsKey(7002));
+		Assert.True(research.dictResearch.ContainsKey(7001) && research.dictResearch.ContainsKey(7002) && research.dictResearch.ContainsKey(7101));
 		Assert.Null(research.pCurrentUpdate);
 	}
 
