@@ -157,6 +157,9 @@ public class HeroWiring : SceneWiring
 		T current = Get<T>(owner, field);
 		if (current != null && current.name == field + " (whole)")
 			return;
+		// the blank part it stands for goes (left, it stood open beside the whole one)
+		if (current != null)
+			DestroyImmediate(current.gameObject);
 		T part = Resources.Load<T>(Constants.PREFABS_UI_PATH + "/" + window.GetType().Name + window.GetInstanceID() + "/" + field);
 		part.name = field + " (whole)";
 		part.transform.parent = window.transform;

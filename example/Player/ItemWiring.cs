@@ -46,13 +46,17 @@ public class ItemWiring : SceneWiring
 			Row(preferment, soldierInfo, "_defenceElementalValueLabel", Elements);
 			Row(preferment, soldierInfo, "_statusLabelList", Stats);
 		}
-		// the same rows in the squad info's soldier info (where the cap is raised)
+		// the same rows in the squad info's soldier info (where the cap is raised), and in the hero
+		// inventory's squad info's
 		GameObject squad = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "SquadInfoWindow");
-		foreach (SoldierInfoSubWindow soldierInfo in squad.GetComponentsInChildren<SoldierInfoSubWindow>(true))
+		foreach (GameObject holder in new[] { squad, MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "HeroInventoryWindow") })
 		{
-			Row(squad, soldierInfo, "_defenceElementalLabel", Elements);
-			Row(squad, soldierInfo, "_defenceElementalValueLabel", Elements);
-			Row(squad, soldierInfo, "_statusLabelList", Stats);
+			foreach (SoldierInfoSubWindow soldierInfo in holder.GetComponentsInChildren<SoldierInfoSubWindow>(true))
+			{
+				Row(holder, soldierInfo, "_defenceElementalLabel", Elements);
+				Row(holder, soldierInfo, "_defenceElementalValueLabel", Elements);
+				Row(holder, soldierInfo, "_statusLabelList", Stats);
+			}
 		}
 		// its cap popup lies deeper than the placeholders reach: its labels
 		foreach (IncreaseSoldierMaxCountPopupWindow increase in squad.GetComponentsInChildren<IncreaseSoldierMaxCountPopupWindow>(true))

@@ -48,7 +48,8 @@ public class HeroTests
 		return inventory;
 	}
 
-	// J18: the hero inventory lists the heroes by class; a hero's info shows its squad.
+	// J18: the hero inventory lists the heroes by class; a hero's info shows its squad, its soldier
+	// button the troop (J31)
 	[Fact]
 	public void HeroInventoryListsHeroesAndShowsASquadInfo()
 	{
@@ -64,6 +65,11 @@ public class HeroTests
 		TestGame.RunUntil(() => (card = Object.FindObjectsOfType<HeroDrawing>().FirstOrDefault(d => d.Data != null && d.Data.HeroData == hero)) != null, 5, "the hero's card");
 		card.ClickInfoBtn();
 		Assert.True(LabelShows(hero.FixedData.Name), "the squad info shows the hero's name");
+		// its soldier button shows the troop (hidden till then), whose cap button offers a higher cap
+		Assert.Null(TestGame.Find<SoldierInfoSubWindow>());
+		TestGame.Find<SquadInfoWindow>().ClickSoldierBtn();
+		TestGame.Find<SoldierInfoSubWindow>().IncreaseSoldierCountBtn();
+		Assert.NotNull(TestGame.Find<IncreaseSoldierMaxCountPopupWindow>());
 	}
 
 	// J24: selling a hero from its squad info, after yes.
