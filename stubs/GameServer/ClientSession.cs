@@ -54,6 +54,8 @@ namespace GameServer
 		public PlayerState Player;			// set once the character exists
 		public bool Closed;
 		public DateTime LastReceived = DateTime.Now;
+		public long ReinforceFailSrl;		// the base of the last failed enchant and the failures in a row on it, which
+		public int ReinforceFailCount;		// the enchant windows count while open, as no window outlives its connection (Server.Items.cs)
 		int _closeOnce;
 
 		public ClientSession(Socket socket, Server server)

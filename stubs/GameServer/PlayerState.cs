@@ -246,8 +246,6 @@ namespace GameServer
 		public int ResearchID;				// the research running (0: none) and its end (Server.Items.cs)
 		public DateTime ResearchEnd;
 		public List<int> Researches = new List<int>();	// researches done, and the one running (Server.Items.cs)
-		public long ReinforceFailSrl;		// the base of the last failed enchant and the failures in a row on it (Server.Items.cs)
-		public int ReinforceFailCount;
 		public short CreatePlusCount;		// gem summons so far (Server.Heroes.cs)
 		public Dictionary<long, long[]> Runes = new Dictionary<long, long[]>();	// rune srls in each structure's three slots (Server.Items.cs)
 		public List<TrainingState> Trainings = new List<TrainingState>();	// heroes in training (Server.Heroes.cs)
@@ -345,6 +343,33 @@ namespace GameServer
 			ManaStone = Math.Min(ManaStone, Server.StorageMax(this, 3));
 		}
 
+		/// <summary>
+		/// What long play brings a returning player (--player), as battles, mixing and gifts would:
+		/// two grade B warriors at +5 to mix, a grade SS one at +5 to transcend with three more of its
+		/// kind, a grade C archer to use up in an enchant; two grade A swords at +5 to mix, a grade A
+		/// sword to enchant with two steel lances, a grade SS sword at +5 to transcend with three more.
+		/// </summary>
+		public void AddReturningHoldings()
+		{
+			for (int i = 0; i < 3; i++)
+			{
+				AddHero(100008, 1010, 200201);
+				AddItem(10001004);
+			}
+			for (int i = 0; i < 2; i++)
+			{
+				AddHero(100001, 1010, 200201).ReinforceCount = 5;
+				AddItem(10001003).ReinforceCount = 5;
+				AddItem(10002002);
+			}
+			AddHero(100008, 1010, 200201).ReinforceCount = 5;
+			AddHero(100003, 1030, 200301);
+			AddItem(10001003);
+			AddItem(10001004).ReinforceCount = 5;
+			HeroAlbum.AddRange(new int[] { 100003, 100008 });
+			ItemAlbum.AddRange(new int[] { 10001003, 10001004, 10002002 });
+		}
+
 		public StructureState AddStructure(int typeID, short x, short y)
 		{
 			StructureState s = new StructureState();
@@ -385,7 +410,12 @@ namespace GameServer
 			item.Srl = NextSrl();
 			item.ID = id;
 			if (id < Server.ConsumeItemFirstID)
+			{
 				item.Grade = Server.ItemGrade(id);	// equipment: the rank the produce window shows
+				string[] stats = { "HP", "ATK", "DEF", "DEX" };	// and the stats of its item.csv row
+				for (int i = 0; i < stats.Length; i++)
+					item.Stat[i] = (short)DataTable.Shared("item").Int(id, stats[i]);
+			}
 			Items.Add(item);
 			return item;
 		}

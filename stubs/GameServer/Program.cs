@@ -54,6 +54,7 @@ namespace GameServer
 				string[] idName = entry.Split(new[] { ':' }, 2);
 				PlayerState player = server.Players.Create(idName[0], idName.Length > 1 ? idName[1] : idName[0]);
 				player.TutorialGrade = 12;
+				player.AddReturningHoldings();
 				Server.Log("player '" + player.Name + "' for account '" + player.AccountID + "' csn " + player.CSN);
 			}
 			foreach (string entry in events.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))

@@ -58,6 +58,7 @@ namespace GameServer
 			Handlers[CI.CI_HeroTrainingEnd] = OnHeroTrainingEnd;
 			Handlers[CI.CI_UseInnShop] = OnUseInnShop;
 			Handlers[CI.CI_CreateHero] = OnCreateHero;
+			Handlers[CI.CI_CreateHeroPlusRequest] = OnCreateHeroPlus;
 			Handlers[CI.CI_CombinePiece] = OnCombinePiece;
 		}
 
@@ -211,10 +212,10 @@ namespace GameServer
 				return;
 			}
 
-			int chance = ReinforceChance(_heroReinforceSuccess, hero.ReinforceCount, hero.Grade, material.Grade, hero.ID == material.ID, Fails(player, baseSrl));
+			int chance = ReinforceChance(_heroReinforceSuccess, hero.ReinforceCount, hero.Grade, material.Grade, hero.ID == material.ID, Fails(session, baseSrl));
 			// a failure at the fifth enchant goes to the enchant window (OnHeroReinforceResult), not
 			// to the transcend window that sent it: that one shows no bonus for it
-			bool success = RollReinforce(player, baseSrl, chance, _heroRandom, hero.ReinforceCount != 5);
+			bool success = RollReinforce(session, baseSrl, chance, _heroRandom, hero.ReinforceCount != 5);
 			player.Gold -= price;
 			if (success)
 				hero.ReinforceCount++;
@@ -403,11 +404,24 @@ namespace GameServer
 		/// </summary>
 		void OnCreateHero(ClientSession session, InPacket packet)
 		{
-			byte employType = packet.Decode1();
+			CreateHero(session, packet.Decode1(), IC.IC_CreateHeroResult);
+		}
+
+		/// <summary>
+		/// The inn's gem summon plus (no body) → as a gem summon's IC_CreateHeroResult, then u8 0:
+		/// no mail of a grade's item follows (OnCreateHeroPlusResult).
+		/// </summary>
+		void OnCreateHeroPlus(ClientSession session, InPacket packet)
+		{
+			CreateHero(session, 2, IC.IC_CreateHeroPlusResult);
+		}
+
+		void CreateHero(ClientSession session, byte employType, IC replyType)
+		{
 			PlayerState player = session.Player;
 			bool gem = employType == 2;
 			int cost = gem ? 100 : 1000;
-			OutPacket reply = Packets.Reply(IC.IC_CreateHeroResult);
+			OutPacket reply = Packets.Reply(replyType);
 			if (player == null || (gem ? player.Gem : player.FightMoney) < cost)
 			{
 				reply.Encode4((int)(gem ? ErrorCode.NOT_ENOUGH_GEM : ErrorCode.NOT_ENOUGH_FIGHT_MONEY));
@@ -430,6 +444,8 @@ namespace GameServer
 			reply.Encode8(gem ? player.Gem : player.FightMoney);
 			reply.Encode1(employType);
 			reply.Encode2(player.CreatePlusCount);
+			if (replyType == IC.IC_CreateHeroPlusResult)
+				reply.Encode1((byte)0);
 			session.Send(reply);
 			AlbumHero(session, player, heroID);
 		}

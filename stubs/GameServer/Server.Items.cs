@@ -197,18 +197,18 @@ namespace GameServer
 		/// The roll, and the failures in a row on this base that the window counts for its bonus
 		/// (shown: false where the client hands the failure to a window that isn't open).
 		/// </summary>
-		static bool RollReinforce(PlayerState player, long baseSrl, int chance, Random random, bool shown)
+		static bool RollReinforce(ClientSession session, long baseSrl, int chance, Random random, bool shown)
 		{
-			int fails = Fails(player, baseSrl);
+			int fails = Fails(session, baseSrl);
 			bool success = random.Next(100) < chance;
-			player.ReinforceFailSrl = success ? 0 : baseSrl;
-			player.ReinforceFailCount = success ? 0 : fails + (shown ? 1 : 0);
+			session.ReinforceFailSrl = success ? 0 : baseSrl;
+			session.ReinforceFailCount = success ? 0 : fails + (shown ? 1 : 0);
 			return success;
 		}
 
-		static int Fails(PlayerState player, long baseSrl)
+		static int Fails(ClientSession session, long baseSrl)
 		{
-			return player.ReinforceFailSrl == baseSrl ? player.ReinforceFailCount : 0;
+			return session.ReinforceFailSrl == baseSrl ? session.ReinforceFailCount : 0;
 		}
 
 		/// <summary>
@@ -571,15 +571,7 @@ namespace GameServer
 					return stack;
 				}
 			}
-			ItemState item = player.AddItem(id);
-			if (id < ConsumeItemFirstID)
-			{
-				item.Stat[0] = (short)_item.Int(id, "HP");
-				item.Stat[1] = (short)_item.Int(id, "ATK");
-				item.Stat[2] = (short)_item.Int(id, "DEF");
-				item.Stat[3] = (short)_item.Int(id, "DEX");
-			}
-			return item;
+			return player.AddItem(id);
 		}
 
 		static void FinishSoldier(PlayerState player, MakedState m)
@@ -1000,8 +992,8 @@ namespace GameServer
 				return;
 			}
 
-			int chance = ReinforceChance(_itemReinforceSuccess, item.ReinforceCount, item.Grade, material.Grade, item.ID == material.ID, Fails(player, baseSrl));
-			bool success = RollReinforce(player, baseSrl, chance, _itemRandom, true);
+			int chance = ReinforceChance(_itemReinforceSuccess, item.ReinforceCount, item.Grade, material.Grade, item.ID == material.ID, Fails(session, baseSrl));
+			bool success = RollReinforce(session, baseSrl, chance, _itemRandom, true);
 			player.Gold -= price;
 			long heroSrl;
 			int slot;
