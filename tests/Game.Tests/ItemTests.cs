@@ -46,18 +46,22 @@ public class ItemTests
 		return holder.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(holder);
 	}
 
-	// J27: a sword sold at the smithy, after yes; worn, it leaves its hero's slot
+	// J27: a new player's training sword sold at the smithy, after yes, for 30% of the price its
+	// info shows; worn, it leaves its hero's slot
 	[Fact]
 	public void SellEquipmentAtTheSmithy()
 	{
 		ItemState sword = null;
 		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
 		{
-			sword = p.AddItem(10001002);
+			sword = p.Items.Find(delegate(ItemState i) { return i.ID == 10001001; });
 			p.Heroes[0].EquipItem[0] = sword.Srl;
 		});
 		long gold = User.Gold;
-		Assert.NotNull(ClassSingleton<ItemManager>.Instance.GetItem(sword.Srl));
+		ItemInfoPopupWindowParam info = new ItemInfoPopupWindowParam();
+		info.Item = ClassSingleton<ItemManager>.Instance.GetItem(sword.Srl);
+		long value = Shown(Field(LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.ITEM_INFO, info), "_equipItemInfoSubContainer"));
+		LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
 
 		EquipItemProduceWindow window = OpenWindow<EquipItemProduceWindow>(UIWindow.WEAPON_FORGE, 17);
 		window.ClickSellTabBtn();
@@ -69,20 +73,22 @@ public class ItemTests
 		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
 		TestGame.RunUntil(() => ClassSingleton<ItemManager>.Instance.GetItem(sword.Srl) == null, 10, "the sold sword to leave");
 
-		Assert.True(price > 0);
-		Assert.Equal(gold + price, User.Gold);			// 30% of the price its rank value makes
+		Assert.Equal((long)Math.Floor(value * 0.3f), price);
+		Assert.Equal(gold + price, User.Gold);
 		Assert.Equal(Player.Gold, User.Gold);
 		Assert.Null(Player.Items.Find(delegate(ItemState i) { return i.Srl == sword.Srl; }));
 		Assert.Equal(0, GSingleton<UserManager>.UniqueInstance.HeroManager.GetHeroBySrl(player.Heroes[0].Srl).EquipItem[0]);
 	}
 
-	// J26: a sword at the smithy, cancelled; a potion at the temple, boosted; one more that finishes
+	// J26: a new player's sword at the smithy, the gold it lacks bought with gems, cancelled; a
+	// potion at the temple, boosted; one more that finishes
 	[Fact]
 	public void CraftCancelBoostAndReceiveItems()
 	{
-		TestGame.ToFreshTerritory(delegate(PlayerState p) { p.Gold = 10000000; });
+		TestGame.ToFreshTerritory(null);
 		CStructureManager structures = GSingleton<UserManager>.UniqueInstance.StructureManager;
 		long gold = User.Gold;
+		long gem = User.Gem;
 
 		EquipItemProduceWindow forge = OpenWindow<EquipItemProduceWindow>(UIWindow.WEAPON_FORGE, 17);
 		forge.ClickProduceCategoryItem(ITEM_TYPE.IT_SWORD);
@@ -90,15 +96,19 @@ public class ItemTests
 		TestGame.RunUntil(() => (swordRow = forge.GetComponentsInChildren<ProduceEquipItem>().FirstOrDefault(r => r.ItemID == 10001002)) != null, 5, "the sword's row");
 		long price = Shown(swordRow);
 		swordRow.SendMessage("OnClick");
+		TestGame.Find<BuyResourcePopupWindow>().ClickYesBtn();
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the sword in the smithy's queue");
-		Assert.Equal(gold - price, User.Gold);
+		Assert.Equal(0, User.Gold);
+		Assert.Equal(gem - (price - gold + 999) / 1000, User.Gem);		// a gem a started 1,000 gold
 		Assert.Equal(Player.Gold, User.Gold);
+		Assert.Equal(Player.Gem, User.Gem);
 		long swordSlot = new System.Collections.Generic.List<long>(structures.dictStructureMakedList.Keys)[0];
 		forge.GetComponentsInChildren<ProducingEquipItem>().Single(p => p.ItemSrl == swordSlot).SendMessage("OnClick");	// a tap on its making slot
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the cancelled sword to leave the queue");
-		Assert.Equal(gold, User.Gold);
+		Assert.Equal(price, User.Gold);
 
-		long gem = User.Gem;
+		gold = User.Gold;
+		gem = User.Gem;
 		ConsumeItemProduceWindow temple = OpenWindow<ConsumeItemProduceWindow>(UIWindow.TEMPLE, 22);
 		// the temple lists its one potion; a tap on its row makes one at the price it shows
 		TestGame.RunUntil(() => temple.GetComponentsInChildren<ProduceConsumeItemListItem>().Length == 1, 5, "the temple's potion row");
@@ -252,53 +262,63 @@ public class ItemTests
 		Assert.Null(research.pCurrentUpdate);
 	}
 
-	// J28: at the dwarf village a sword is enchanted with others until it succeeds (each try costs
-	// the gold the window shows and rolls its chance), and two others are mixed
+	// J28: at the dwarf village a returning player's grade A sword is enchanted with steel lances
+	// and its grade SS sword at +5 transcended with SS swords, each until it succeeds (each try
+	// costs the gold the window shows and rolls its chance); its two grade A swords at +5 are mixed
 	[Fact]
-	public void EnchantAndMixEquipment()
+	public void EnchantTranscendAndMixEquipment()
 	{
-		ItemState[] swords = new ItemState[10];
 		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
 		{
+			p.AddReturningHoldings();
 			p.Gold = 10000000;
-			for (int i = 0; i < swords.Length; i++)
+			for (int i = 0; i < 5; i++)
 			{
-				swords[i] = p.AddItem(10001002);
-				swords[i].Grade = 5;			// A: B and lower can't be enchanted
+				p.AddItem(10002002);		// more of the materials, so that a try succeeds
+				p.AddItem(10001004);
 			}
 		});
 		ItemManager items = ClassSingleton<ItemManager>.Instance;
-
-		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.ITEM_ENCHANT);
-		EquipmentEnchantWindow enchant = (EquipmentEnchantWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
-		UnityEngine.GameObject fadeIn = (UnityEngine.GameObject)Field(enchant, "_whiteOutFadeIn");
-		UnityEngine.GameObject fadeOut = (UnityEngine.GameObject)Field(enchant, "_whiteOutFadeOut");
-		enchant.ClickEquipment(items.GetItem(swords[0].Srl));
-		int material = 1;
-		for (; material < 8 && swords[0].ReinforceCount == 0; material++)
+		UIManager ui = LimitedSingleton<UIManager>.Instance;
+		// the base, then materials of one kind, tapped in the window until a try raises the base
+		Action<UIWindow, string, ItemState, int> untilSuccess = (id, panel, baseItem, materialID) =>
 		{
-			long gold = User.Gold;
-			enchant.ClickEquipment(items.GetItem(swords[material].Srl));
-			long price = Shown(Field(enchant, "_equipmentEnchantPanel"), "_costGoldLabel");
-			enchant.ClickEnchantBtn();
-			ItemState used = swords[material];
-			TestGame.RunUntil(() => items.GetItem(used.Srl) == null, 10, "the material used up");
-			Assert.Equal(gold - price, User.Gold);
-			Assert.Equal(player.Gold, User.Gold);
-			Assert.Equal(swords[0].ReinforceCount, GSingleton<UserManager>.UniqueInstance.InventoryManager.dictItem[swords[0].Srl].nReinforceCount);
-			// the white screen's fade-in shows the result (a failure clears the material slot), its fade-out ends it
-			TestGame.RunUntil(() => !fadeIn.activeSelf && !fadeOut.activeSelf, 5, "the white screen's fade-out");
-			LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
-		}
-		Assert.Equal(1, swords[0].ReinforceCount);
+			ui.OpenWindow(id);
+			dynamic window = ui.GetCurrentUIWindow();
+			UnityEngine.GameObject fadeIn = (UnityEngine.GameObject)Field(window, "_whiteOutFadeIn");
+			UnityEngine.GameObject fadeOut = (UnityEngine.GameObject)Field(window, "_whiteOutFadeOut");
+			window.ClickEquipment(items.GetItem(baseItem.Srl));
+			int count = baseItem.ReinforceCount;
+			foreach (ItemState material in player.Items.Where(i => i.ID == materialID && i.ReinforceCount == 0).ToList())
+			{
+				if (baseItem.ReinforceCount > count)
+					break;
+				long gold = User.Gold;
+				window.ClickEquipment(items.GetItem(material.Srl));
+				long price = Shown(Field(window, panel), "_costGoldLabel");
+				window.ClickEnchantBtn();
+				TestGame.RunUntil(() => items.GetItem(material.Srl) == null, 10, "the material used up");
+				Assert.Equal(gold - price, User.Gold);
+				Assert.Equal(player.Gold, User.Gold);
+				Assert.Equal(baseItem.ReinforceCount, GSingleton<UserManager>.UniqueInstance.InventoryManager.dictItem[baseItem.Srl].nReinforceCount);
+				// the white screen's fade-in shows the result (a failure clears the material slot), its fade-out ends it
+				TestGame.RunUntil(() => !fadeIn.activeSelf && !fadeOut.activeSelf, 5, "the white screen's fade-out");
+				ui.ClosePopupWindows();
+			}
+			Assert.Equal(count + 1, baseItem.ReinforceCount);
+			window.ClickBackBtn();
+		};
+		untilSuccess(UIWindow.ITEM_ENCHANT, "_equipmentEnchantPanel", player.Items.Find(i => i.ID == 10001003 && i.ReinforceCount == 0), 10002002);
+		untilSuccess(UIWindow.ITEM_TRANSCEND, "_equipmentTranscendPanel", player.Items.Find(i => i.ID == 10001004 && i.ReinforceCount == 5), 10001004);
 
+		ItemState[] swords = player.Items.Where(i => i.ID == 10001003 && i.ReinforceCount == 5).ToArray();
 		long mana = User.ManaStone;
-		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.ITEM_MIX);
-		EquipmentMixWindow mix = (EquipmentMixWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
-		mix.ClickEquipment(items.GetItem(swords[8].Srl));
-		mix.ClickEquipment(items.GetItem(swords[9].Srl));
+		ui.OpenWindow(UIWindow.ITEM_MIX);
+		EquipmentMixWindow mix = (EquipmentMixWindow)ui.GetCurrentUIWindow();
+		mix.ClickEquipment(items.GetItem(swords[0].Srl));
+		mix.ClickEquipment(items.GetItem(swords[1].Srl));
 		mix.ClickMixBtn();
-		TestGame.RunUntil(() => items.GetItem(swords[8].Srl) == null && items.GetItem(swords[9].Srl) == null, 10, "the mixed swords used up");
+		TestGame.RunUntil(() => items.GetItem(swords[0].Srl) == null && items.GetItem(swords[1].Srl) == null, 10, "the mixed swords used up");
 		Assert.Equal(mana - 1000, User.ManaStone);
 		ItemState made = player.Items[player.Items.Count - 1];
 		Assert.Equal(6, made.Grade);
