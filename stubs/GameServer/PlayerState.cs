@@ -345,9 +345,10 @@ namespace GameServer
 
 		/// <summary>
 		/// What long play brings a returning player (--player), as battles, mixing and gifts would:
-		/// two grade B warriors at +5 to mix, a grade SS one at +5 to transcend with three more of its
-		/// kind, a grade C archer to use up in an enchant; two grade A swords at +5 to mix, a grade A
-		/// sword to enchant with two steel lances, a grade SS sword at +5 to transcend with three more.
+		/// two grade B warriors at +5 to mix, a grade SS one at +5 and Lv. 10 to transcend with three
+		/// more of its kind, a grade C archer to use up in an enchant; two grade A swords at +5 to mix,
+		/// a grade A sword to enchant with two steel lances, a grade SS sword at +5 to transcend with
+		/// three more.
 		/// </summary>
 		public void AddReturningHoldings()
 		{
@@ -362,7 +363,10 @@ namespace GameServer
 				AddItem(10001003).ReinforceCount = 5;
 				AddItem(10002002);
 			}
-			AddHero(100008, 1010, 200201).ReinforceCount = 5;
+			HeroState transcend = AddHero(100008, 1010, 200201);
+			transcend.ReinforceCount = 5;
+			transcend.Level = 10;		// with the exp of level.csv's level below
+			transcend.Exp = DataTable.Shared("level").Int(9, "HERO_EXP");
 			AddHero(100003, 1030, 200301);
 			AddItem(10001003);
 			AddItem(10001004).ReinforceCount = 5;

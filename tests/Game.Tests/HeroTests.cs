@@ -232,7 +232,8 @@ public class HeroTests
 		Assert.Equal(heroState.Exp, hero.LiquidData.Exp);
 	}
 
-	// J22: hiring a hero at the inn opens the got-hero window with the new hero.
+	// J22: hiring a hero at the inn, or summoning one with gems, opens the got-hero window with the
+	// new hero.
 	[Fact]
 	public void HiringAHeroAtTheInnShowsIt()
 	{
@@ -250,6 +251,16 @@ public class HeroTests
 		Assert.NotNull(ClassSingleton<HeroManager>.Instance.GetHero(player.Heroes[2].Srl));
 		Assert.Equal(player.FightMoney, GSingleton<UserManager>.UniqueInstance.UserInfo.FightMoney);
 		Assert.True(player.FightMoney < 5000);
+
+		// the gem summon plus: a hero for the gem summon's 100 gems
+		long gem = player.Gem;
+		TestGame.Find<GetHeroWindow>().ClickConfirmBtn();
+		TestGame.Find<TerritoryManageUIController>().OnRecruitClick();
+		TestGame.Find<HeroEmployWindow>().ClickEmployGemHeroPlus();
+		TestGame.RunUntil(() => TestGame.Find<GetHeroWindow>() != null && ClassSingleton<HeroManager>.Instance.HeroList.Count == 4, 10, "the summoned hero");
+		Assert.NotNull(ClassSingleton<HeroManager>.Instance.GetHero(player.Heroes[3].Srl));
+		Assert.Equal(gem - 100, player.Gem);
+		Assert.Equal(player.Gem, GSingleton<UserManager>.UniqueInstance.UserInfo.Gem);
 	}
 
 	// the row of the window's hero list that shows the hero
@@ -264,20 +275,13 @@ public class HeroTests
 		return ((GameObject)cell.GetType().GetField(part, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(cell)).transform;
 	}
 
-	// J20: mixing two enchanted heroes of one grade makes a new hero a grade higher.
+	// J20: a returning player's two grade B warriors at +5 mixed make hero.csv's grade A warrior.
 	[Fact]
 	public void MixingTwoHeroesMakesANewOne()
 	{
-		PlayerState player = Start(p =>
-		{
-			foreach (HeroState h in p.Heroes)
-			{
-				h.Grade = 4;
-				h.ReinforceCount = 5;
-			}
-			p.AddHero(100003, 1030, 200301);
-		});
-		long[] srls = { player.Heroes[0].Srl, player.Heroes[1].Srl };
+		PlayerState player = Start(p => p.AddReturningHoldings());
+		long[] srls = player.Heroes.Where(h => h.ReinforceCount == 5 && h.Grade == 4).Select(h => h.Srl).ToArray();
+		int count = player.Heroes.Count;
 		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
 		long mana = player.ManaStone;
 
@@ -287,11 +291,11 @@ public class HeroTests
 		foreach (long srl in srls)
 			TapRow(HeroRow(window, srl));
 		window.ClickMixBtn();
-		TestGame.RunUntil(() => heroes.HeroList.Count == 2 && heroes.GetHero(srls[0]) == null, 10, "the mixed hero");
+		TestGame.RunUntil(() => heroes.HeroList.Count == count - 1 && heroes.GetHero(srls[0]) == null, 10, "the mixed hero");
 
-		Assert.Equal(2, player.Heroes.Count);
-		HeroState mixed = player.Heroes[1];
-		Assert.Equal(5, mixed.Grade);
+		Assert.Equal(count - 1, player.Heroes.Count);
+		HeroState mixed = player.Heroes[player.Heroes.Count - 1];
+		Assert.Equal(100007, mixed.ID);
 		Assert.Equal(Constant.COMMON_RANK.CR_A, heroes.GetHero(mixed.Srl).LiquidData.Rank);
 		Assert.Null(heroes.GetHero(srls[1]));
 		Assert.Equal(mana - 1000, player.ManaStone);		// the 1000 mana stones the window shows
@@ -323,7 +327,7 @@ public class HeroTests
 	}
 
 	// J22 (the inn shop) and J34: a hero bought at the inn shop goes into the hero pictorial book;
-	// the book leads on to the item book.
+	// the book leads on to the item book, whose items tell the ways to get them.
 	[Fact]
 	public void AHeroBoughtAtTheInnShopIsInThePictorialBook()
 	{
@@ -349,26 +353,24 @@ public class HeroTests
 		Assert.Same(book, UI.GetCurrentUIWindow());
 		book.ClickItemPictorialBookBtn();
 		Assert.IsType<ItemPictorialBookWindow>(UI.GetCurrentUIWindow());
+		// an item of the book tapped: its info tells the ways to get it (item.csv GAIN_INFO_ID)
+		Object.FindObjectsOfType<ItemPictorialBookGridItem>().First(g => g.gameObject.activeInHierarchy).ClickItem();
+		Assert.True(Object.FindObjectsOfType<UILabel>().Any(l => l.text.StartsWith("[ff5050]1.[ffffff]")), "the item's ways to get it");
 	}
 
-	// J19, transcending: an SS hero at +5 is tried with SS heroes of its kind until it rises past
-	// +5; each failure is told in the transcend window, where the next try goes on.
+	// J19, transcending: a returning player's SS hero at +5 is tried with SS heroes of its kind until
+	// it rises past +5; each failure is told in the transcend window, where the next try goes on.
 	[Fact]
 	public void TranscendingAnSSHeroRaisesItPastFive()
 	{
 		PlayerState player = Start(p =>
 		{
+			p.AddReturningHoldings();
 			p.Gold = 1000000;
-			p.Heroes.RemoveAt(1);
-			for (int i = 0; i < 16; i++)
-				p.AddHero(100001, 1010, 200201);		// the base's kind: +10
-			foreach (HeroState h in p.Heroes)
-			{
-				h.Grade = 7;
-				h.ReinforceCount = 5;
-			}
+			for (int i = 0; i < 10; i++)
+				p.AddHero(100008, 1010, 200201);		// more of the base's kind (+10), so that a try succeeds
 		});
-		HeroState baseState = player.Heroes[0];
+		HeroState baseState = player.Heroes.Find(h => h.Grade == 7 && h.ReinforceCount == 5);
 		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
 
 		// SS on SS at the sixth step: the table's 30%, +10 for the same kind, +5 a failure
