@@ -345,23 +345,22 @@ namespace GameServer
 
 		/// <summary>
 		/// What long play brings a returning player (--player), as battles, mixing and gifts would:
-		/// two grade B warriors at +5 to mix, a grade SS one at +5 and Lv. 10 to transcend with three
+		/// two grade B warriors at +5 to mix, a grade SS one at +5 and Lv. 10 to transcend with five
 		/// more of its kind, a grade C archer to use up in an enchant; two grade A swords at +5 to mix,
-		/// a grade A sword to enchant with two steel lances, a grade SS sword at +5 to transcend with
-		/// three more.
+		/// a grade A sword to enchant with two grade SS swords, a steel lance (grade SS among lances)
+		/// at +5 to transcend with six more.
 		/// </summary>
 		public void AddReturningHoldings()
 		{
-			for (int i = 0; i < 3; i++)
-			{
+			for (int i = 0; i < 5; i++)
 				AddHero(100008, 1010, 200201);
-				AddItem(10001004);
-			}
+			for (int i = 0; i < 6; i++)
+				AddItem(10002002);
 			for (int i = 0; i < 2; i++)
 			{
 				AddHero(100001, 1010, 200201).ReinforceCount = 5;
 				AddItem(10001003).ReinforceCount = 5;
-				AddItem(10002002);
+				AddItem(10001004);
 			}
 			HeroState transcend = AddHero(100008, 1010, 200201);
 			transcend.ReinforceCount = 5;
@@ -369,7 +368,7 @@ namespace GameServer
 			transcend.Exp = DataTable.Shared("level").Int(9, "HERO_EXP");
 			AddHero(100003, 1030, 200301);
 			AddItem(10001003);
-			AddItem(10001004).ReinforceCount = 5;
+			AddItem(10002002).ReinforceCount = 5;
 			HeroAlbum.AddRange(new int[] { 100003, 100008 });
 			ItemAlbum.AddRange(new int[] { 10001003, 10001004, 10002002 });
 		}

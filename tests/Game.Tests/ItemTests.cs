@@ -262,9 +262,9 @@ public class ItemTests
 		Assert.Null(research.pCurrentUpdate);
 	}
 
-	// J28: at the dwarf village a returning player's grade A sword is enchanted with steel lances
-	// and its grade SS sword at +5 transcended with SS swords, each until it succeeds (each try
-	// costs the gold the window shows and rolls its chance); its two grade A swords at +5 are mixed
+	// J28: at the dwarf village a returning player's grade A sword is enchanted with SS swords and
+	// its SS lance at +5 transcended with others, each until it succeeds (each try costs the gold
+	// the window shows and rolls its chance); its two grade A swords at +5 are mixed
 	[Fact]
 	public void EnchantTranscendAndMixEquipment()
 	{
@@ -308,8 +308,8 @@ public class ItemTests
 			Assert.Equal(count + 1, baseItem.ReinforceCount);
 			window.ClickBackBtn();
 		};
-		untilSuccess(UIWindow.ITEM_ENCHANT, "_equipmentEnchantPanel", player.Items.Find(i => i.ID == 10001003 && i.ReinforceCount == 0), 10002002);
-		untilSuccess(UIWindow.ITEM_TRANSCEND, "_equipmentTranscendPanel", player.Items.Find(i => i.ID == 10001004 && i.ReinforceCount == 5), 10001004);
+		untilSuccess(UIWindow.ITEM_ENCHANT, "_equipmentEnchantPanel", player.Items.Find(i => i.ID == 10001003 && i.ReinforceCount == 0), 10001004);
+		untilSuccess(UIWindow.ITEM_TRANSCEND, "_equipmentTranscendPanel", player.Items.Find(i => i.ID == 10002002 && i.ReinforceCount == 5), 10002002);
 
 		ItemState[] swords = player.Items.Where(i => i.ID == 10001003 && i.ReinforceCount == 5).ToArray();
 		long mana = User.ManaStone;
