@@ -301,7 +301,7 @@ public class HeroTests
 		Assert.Equal(mana - 1000, player.ManaStone);		// the 1000 mana stones the window shows
 		Assert.Equal(player.ManaStone, GSingleton<UserManager>.UniqueInstance.UserInfo.ManaStone);
 		// the starting heroes and the mixed one are in the pictorial book
-		Assert.True(GSingleton<UserManager>.UniqueInstance.HeroAlbumManager.dictAlbum.ContainsKey(mixed.ID));
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.HeroAlbumManager.dictAlbum.ContainsKey(mixed.ID), 10, "the album entry");
 		Assert.True(GSingleton<UserManager>.UniqueInstance.HeroAlbumManager.dictAlbum.ContainsKey(100002));
 	}
 
