@@ -2,7 +2,8 @@
 //   screen                  what is on screen: each open window, popup and scene panel with its
 //                           labels and the tap methods its scripts offer, the player's resources
 //   tap <Script> [n] [Method]  taps the n-th (from 1) active object carrying the game script (or
-//                           UIButton/UIEventListener for a button with none): NGUI's click message,
+//                           UIButton/UIEventListener/UIToggle/UIPopupList for a button, toggle or
+//                           popup list with none): NGUI's click message,
 //                           as UICamera sends it, or the named public method; a tap on a territory
 //                           building selects it as BuildControl does on a touch
 //   drag <Building> [n] <dx> <dz>  holds the building, moves it dx, dz tiles and taps beside it, which
@@ -150,7 +151,7 @@ public static class PlayerConsole
 		foreach (MonoBehaviour script in t.GetComponents<MonoBehaviour>())
 		{
 			if (lines.Count == 0 && numbers.ContainsKey(script) && script.GetType().Assembly != s_Game && TakesClick(t.gameObject))
-				lines.Add(Numbered(script, numbers) + ": OnClick [" + t.name + "]");
+				lines.Add(Numbered(script, numbers) + ": OnClick [" + t.name + "]" + State(script));
 		}
 		if (lines.Count > 0 && !top)
 			own = new List<string>();
@@ -164,6 +165,14 @@ public static class PlayerConsole
 		if (own != labels && own.Count > 0)
 			lines[lines.Count - 1] += "  (" + string.Join(" | ", own) + ")";
 		taps.InsertRange(at, lines);
+	}
+
+	// what a toggle or a popup list shows: on or off, the item picked
+	static string State(MonoBehaviour script)
+	{
+		if (script is UIToggle)
+			return ((UIToggle)script).value ? " on" : " off";
+		return script is UIPopupList ? " " + ((UIPopupList)script).value : "";
 	}
 
 	static string Numbered(MonoBehaviour script, Dictionary<MonoBehaviour, int> numbers)
@@ -196,7 +205,7 @@ public static class PlayerConsole
 			if (button != null && button.onClick.Count > 0)
 				return true;
 			UIEventListener listener = c as UIEventListener;
-			if (listener != null && listener.onClick != null || c is UIToggle)
+			if (listener != null && listener.onClick != null || c is UIToggle || c is UIPopupList)
 				return true;
 			if (c.GetType().Assembly == s_Game && FindMethod(c.GetType(), "OnClick") != null)
 				return true;
@@ -215,7 +224,7 @@ public static class PlayerConsole
 		List<MonoBehaviour> scripts = new List<MonoBehaviour>();
 		foreach (MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
 		{
-			if ((script.GetType().Assembly == s_Game || script is UIButton || script is UIEventListener) && script.enabled)
+			if ((script.GetType().Assembly == s_Game || script is UIButton || script is UIEventListener || script is UIToggle || script is UIPopupList) && script.enabled)
 				scripts.Add(script);
 		}
 		return scripts;

@@ -1,5 +1,6 @@
-// What the option popup's prefab holds: each toggle tells its window when it flips; the coupon and
-// device code panels wait closed, and the coupon panel's input field shows what is typed in its label.
+// What the option popup's prefab holds: each toggle tells its window when it flips, and so does the
+// language list when a language is picked; the coupon and device code panels wait closed, and the
+// coupon panel's input field shows what is typed in its label.
 using System.Reflection;
 using UnityEngine;
 
@@ -27,6 +28,10 @@ public class OptionWiring : SceneWiring
 		code.SetActive(false);
 		for (int i = 0; i < Toggles.Length; i += 2)
 			((UIToggle)Field(window, Toggles[i])).onChange.Add(new EventDelegate(window, Toggles[i + 1]));
+		// the language list offers the languages whose string tables the game holds; a pick changes it
+		UIPopupList locale = (UIPopupList)Field(window, "_popupLocale");
+		locale.items.AddRange(new[] { "한국어", "English" });
+		locale.onChange.Add(new EventDelegate(window, "ChangeLocale"));
 	}
 
 	static object Field(object owner, string name)

@@ -94,11 +94,11 @@ public class TerritoryWiring : SceneWiring
 		basic._MakingIcon = Template<UISprite>("MakingIcon", templates.transform, typeof(MakingIconNGUI));
 		basic._NoticeIcon = Template<UISprite>("NoticeIcon", templates.transform, typeof(NoticeIcon), typeof(FollowIcon));
 		SetField(basic, "_riseText", Template<RiseText>("RiseText", templates.transform));
-		SetField(basic._ExpBar, "_addExp", FromPrefab<UILabel>("FadeAwayText", basic._ExpBar.transform));
+		SetField(basic._ExpBar, "_addExp", Notice(basic._ExpBar.transform));
 		NoticeTextBox notices = (NoticeTextBox)typeof(BasicUI).GetField("_noticeTextBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(basic);
 		UILabel[] noticeLabels = new UILabel[NoticeLines];
 		for (int i = 0; i < NoticeLines; i++)
-			noticeLabels[i] = FromPrefab<UILabel>("FadeAwayText", notices.transform);
+			noticeLabels[i] = Notice(notices.transform);
 		SetField(notices, "NoticeLables", noticeLabels);
 		basic._BuildingInfoPanel = FromPrefab<UIWidget>("BuildingInfoPanelNGUI", basic.transform);
 		basic._BuildingFeaturePanel = FromPrefab<UIWidget>("BuildingFeatureEventsNGUI", basic.transform);
@@ -136,6 +136,14 @@ public class TerritoryWiring : SceneWiring
 		"BlueprintAssembleButton", "SellBuildingButton", "OpenBoxButton", "ReloadTrapButton",
 		"ReloadAllTrapButton", "ChargeShieldButton",
 	};
+
+	// a floating notice's label, shown for its display time (seconds, as RiseText's) and then faded out
+	static UILabel Notice(Transform parent)
+	{
+		UILabel label = FromPrefab<UILabel>("FadeAwayText", parent);
+		label.GetComponent<FadeAwayText>()._Time = 3f;
+		return label;
+	}
 
 	// a template the scene holds: an object with these scripts only, their parts blank children
 	static T Template<T>(string name, Transform parent, params System.Type[] scripts) where T : Component

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application, SystemInfo and Screen (a fixed 1280x720 Android-like device).
+// Stand-in for the Unity engine: Application, SystemInfo and Screen (a fixed 1280x720 Android-like device in the machine's language).
 using System;
 using System.IO;
 
@@ -54,7 +54,25 @@ namespace UnityEngine
 		public static bool runInBackground { get; set; }
 		public static string version { get { return "1.0"; } }
 		public static string unityVersion { get { return "5.4.0f3"; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.Korean; } }
+		// the machine's language (its UI culture; the C locale's is English)
+		public static SystemLanguage systemLanguage
+		{
+			get
+			{
+				System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentUICulture;
+				switch (culture.TwoLetterISOLanguageName)
+				{
+					case "ko": return SystemLanguage.Korean;
+					case "ja": return SystemLanguage.Japanese;
+					case "zh": return culture.Name.Contains("Hant") || culture.Name.EndsWith("TW") || culture.Name.EndsWith("HK") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+					case "fr": return SystemLanguage.French;
+					case "de": return SystemLanguage.German;
+					case "en":
+					case "iv": return SystemLanguage.English;
+					default: return SystemLanguage.Unknown;
+				}
+			}
+		}
 		internal static bool isQuitting { get; private set; }
 
 		public static void Quit()

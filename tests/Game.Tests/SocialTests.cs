@@ -207,8 +207,8 @@ public class SocialTests
 		return options;
 	}
 
-	// J5: sound, effects, model, UI size and language changed in the options popup are saved in
-	// PlayerPrefs and read back at the next start.
+	// J5: sound, effects, model, UI size and the language picked from its list in the options popup
+	// are saved in PlayerPrefs and read back at the next start.
 	[Fact]
 	public void OptionsAreSavedAndReadBack()
 	{
@@ -221,8 +221,9 @@ public class SocialTests
 			OptionPopupWindow options = OpenOptions();
 			foreach (string toggle in new[] { "_bgmToggleBtn", "_effectSoundToggleBtn", "_showModelToggleBtn", "_uiSmallToggleBtn" })
 				Part<UIToggle>(options, toggle).SendMessage("OnClick");
-			Part<UIPopupList>(options, "_popupLocale").value = other == StringTable.eLanguage.KOR ? "한국어" : "English";
-			options.ChangeLocale();
+			Transform locale = options.transform.Find("_popupLocale");
+			TerritoryTests.Tap(locale.gameObject);
+			TerritoryTests.Tap(locale.Find("DropDown/" + (other == StringTable.eLanguage.KOR ? "한국어" : "English")).gameObject);
 			options.ClickCloseBtn();
 			Assert.Equal(0, PlayerPrefs.GetInt("BGMSound"));
 			Assert.Equal((int)other, PlayerPrefs.GetInt("Locale"));
