@@ -288,9 +288,18 @@ public static class PlayerConsole
 			return;
 		s_NextFrame = delegate
 		{
-			building.transform.position += new Vector3(dx, 0, dz);
-			if (!UnityEngine.Object.FindObjectOfType<BuildControl>().BuilidLocate())
-				Console.WriteLine("[Player] drag: " + words[1] + " can't stand there; drag it again");
+			// the grid runs against the world's axes (BuildControl.ConvertGridToVector3)
+			building.transform.position -= new Vector3(dx, 0, dz);
+			// the indicator follows it at the frame's end, and the next frame's physics step tells
+			// it what it overlaps; then the tap beside it
+			s_NextFrame = delegate
+			{
+				s_NextFrame = delegate
+				{
+					if (!UnityEngine.Object.FindObjectOfType<BuildControl>().BuilidLocate())
+						Console.WriteLine("[Player] drag: " + words[1] + " can't stand there; drag it again");
+				};
+			};
 		};
 	}
 

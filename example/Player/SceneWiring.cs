@@ -81,6 +81,10 @@ public class TerritoryWiring : SceneWiring
 		// (-26.5, -26.5), as BuildingManger.ConstructBuilding places a building on it
 		BuildControl control = loader._BuildController.GetComponent<BuildControl>();
 		control.IndicatorObject = null;
+		// the indicator's tile is a trigger box (a unit cube it scales to the building's tiles); its
+		// prefab waits out of the scene
+		control._IndicatorPrefab.SetActive(false);
+		control._IndicatorPrefab.AddComponent<BoxCollider>().isTrigger = true;
 		control._gridsizeX = control._gridsizeZ = GridTiles;
 		control.startPoint = new Vector3(-26.5f, 0f, -26.5f);
 

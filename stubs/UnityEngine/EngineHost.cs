@@ -86,7 +86,7 @@ namespace UnityEngine
 				SceneBuilt(sceneName);
 		}
 
-		// one whole frame: pending scene loads, Start, FixedUpdate(s), Update, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, destroys
+		// one whole frame: pending scene loads, Start, FixedUpdate(s), the trigger messages, Update, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, destroys
 		// raised when a scene (single or additive) has been built, for the host to show
 		public static event Action<string> SceneBuilt;
 
@@ -132,6 +132,7 @@ namespace UnityEngine
 				if (steps == 10)
 					Time.fixedTime = Time.time;
 				Time.deltaTime = frameDelta;
+				Physics.RunTriggers();
 
 				World.RunMessage("Update");
 				Scheduler.RunInvokes();

@@ -1,4 +1,8 @@
-// Stand-in for the Unity engine: physics (colliders hold their values; raycasts hit nothing).
+// Stand-in for the Unity engine: physics (colliders hold their values; a raycast hits the nearest
+// box on its layers, other casts nothing; overlapping colliders, one a trigger, raise trigger
+// messages once a frame).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public struct RaycastHit
@@ -20,18 +24,106 @@ namespace UnityEngine
 
 		public static Vector3 gravity { get; set; }
 
-		public static bool Raycast(Ray ray) { return false; }
-		public static bool Raycast(Ray ray, float maxDistance) { return false; }
-		public static bool Raycast(Ray ray, float maxDistance, int layerMask) { return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+		public static bool Raycast(Ray ray) { RaycastHit hit; return Cast(ray, Mathf.Infinity, DefaultRaycastLayers, out hit); }
+		public static bool Raycast(Ray ray, float maxDistance) { RaycastHit hit; return Cast(ray, maxDistance, DefaultRaycastLayers, out hit); }
+		public static bool Raycast(Ray ray, float maxDistance, int layerMask) { RaycastHit hit; return Cast(ray, maxDistance, layerMask, out hit); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Cast(ray, Mathf.Infinity, DefaultRaycastLayers, out hitInfo); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Cast(ray, maxDistance, DefaultRaycastLayers, out hitInfo); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Cast(ray, maxDistance, layerMask, out hitInfo); }
+		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(new Ray(origin, direction)); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return Raycast(new Ray(origin, direction), maxDistance); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), maxDistance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
+
+		// the nearest active box collider on the mask's layers the ray enters within maxDistance
+		static bool Cast(Ray ray, float maxDistance, int layerMask, out RaycastHit hitInfo)
+		{
+			hitInfo = new RaycastHit();
+			float nearest = maxDistance;
+			foreach (Component c in World.EnumerateActiveComponents(typeof(BoxCollider)))
+			{
+				Collider collider = (Collider)c;
+				float distance;
+				if (collider.enabled && (layerMask & (1 << collider.gameObject.layer)) != 0 && Enters(ray, collider.bounds, out distance) && distance <= nearest)
+				{
+					nearest = distance;
+					hitInfo = new RaycastHit { point = ray.GetPoint(distance), distance = distance, collider = collider };
+				}
+			}
+			return hitInfo.collider != null;
+		}
+
+		// the distance along the ray to where it enters the box (0 from inside it)
+		static bool Enters(Ray ray, Bounds box, out float distance)
+		{
+			float near = 0f, far = Mathf.Infinity;
+			for (int axis = 0; axis < 3; axis++)
+			{
+				float o = ray.origin[axis], d = ray.direction[axis], lo = box.min[axis], hi = box.max[axis];
+				if (Mathf.Abs(d) < 1e-6f)
+				{
+					if (o < lo || o > hi)
+					{
+						distance = 0f;
+						return false;
+					}
+					continue;
+				}
+				float t1 = (lo - o) / d, t2 = (hi - o) / d;
+				near = Mathf.Max(near, Mathf.Min(t1, t2));
+				far = Mathf.Min(far, Mathf.Max(t1, t2));
+			}
+			distance = near;
+			return near <= far;
+		}
+
+		// pairs of colliders whose boxes overlapped at the last step
+		static List<KeyValuePair<Collider, Collider>> s_Touching = new List<KeyValuePair<Collider, Collider>>();
+
+		// the frame's physics step: two active colliders of different objects, one a trigger, whose
+		// boxes begin to overlap send OnTriggerEnter to each other's object, and OnTriggerExit when
+		// they part (one destroyed or switched off leaves without it, as in Unity)
+		internal static void RunTriggers()
+		{
+			List<Collider> colliders = new List<Collider>();
+			List<Bounds> boxes = new List<Bounds>();
+			foreach (Component c in World.EnumerateActiveComponents(typeof(Collider)))
+			{
+				if (((Collider)c).enabled)
+				{
+					colliders.Add((Collider)c);
+					boxes.Add(((Collider)c).bounds);
+				}
+			}
+			List<KeyValuePair<Collider, Collider>> touching = new List<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < colliders.Count; i++)
+			{
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					Collider a = colliders[i], b = colliders[j];
+					if ((!a.isTrigger && !b.isTrigger) || a.gameObject == b.gameObject || !boxes[i].Intersects(boxes[j]))
+						continue;
+					KeyValuePair<Collider, Collider> pair = a.GetInstanceID() < b.GetInstanceID() ? new KeyValuePair<Collider, Collider>(a, b) : new KeyValuePair<Collider, Collider>(b, a);
+					touching.Add(pair);
+					if (!s_Touching.Contains(pair))
+						Send("OnTriggerEnter", pair);
+				}
+			}
+			foreach (KeyValuePair<Collider, Collider> pair in s_Touching)
+			{
+				if (!touching.Contains(pair) && colliders.Contains(pair.Key) && colliders.Contains(pair.Value))
+					Send("OnTriggerExit", pair);
+			}
+			s_Touching = touching;
+		}
+
+		static void Send(string message, KeyValuePair<Collider, Collider> pair)
+		{
+			pair.Key.gameObject.SendMessage(message, pair.Value, SendMessageOptions.DontRequireReceiver);
+			pair.Value.gameObject.SendMessage(message, pair.Key, SendMessageOptions.DontRequireReceiver);
+		}
 
 		public static RaycastHit[] RaycastAll(Ray ray) { return s_NoHits; }
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return s_NoHits; }

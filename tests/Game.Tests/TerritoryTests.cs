@@ -54,7 +54,7 @@ public class TerritoryTests
 		EngineHost.Frame(1f / 30f);
 		BuildButtonNGUI button = window.GetComponentsInChildren<BuildButtonNGUI>().First(b => b._ID == id);
 		button.OnClick();
-		EngineHost.Frame(1f / 30f);
+		EngineHost.RunUntil(() => false, 0.1f);
 		Window<ConfirmButton>().SetBuild();
 	}
 
@@ -205,18 +205,17 @@ public class TerritoryTests
 		Assert.Equal(player.Food, GSingleton<UserManager>.UniqueInstance.UserInfo.Food);
 	}
 
-	// J8: a picked building dragged ten tiles over is settled by the next tap: the server moves it
+	// J8: a building dragged at the console onto the castle can't stand there and stays held;
+	// dragged on to a free spot, the next tap settles it there: the server moves it
 	[Fact]
 	public void MoveABuilding()
 	{
 		PlayerState player = Enter();
 		StructureState farm = ServerStructure(player, 11);
-		BuildControl control = TestGame.Find<BuildControl>();
 
-		BuildingObject building = Select(farm.Srl);
-		control.IndicatorObject = building.gameObject;
-		building.transform.position = building.transform.position - new Vector3(10, 0, 10);
-		Assert.True(control.BuilidLocate());
+		Drag("drag Farm -6 6");
+		Assert.NotNull(TestGame.Find<BuildControl>().IndicatorObject);
+		Drag("drag Farm 16 4");
 		TestGame.RunUntil(() => farm.X == 42 && farm.Y == 30, 5, "the farm moved on the server");
 		TestGame.RunUntil(() => ClassSingleton<StructureManger>.Instance.GetStruct(farm.Srl)._gridPos == new Vector2(42, 30), 5, "the farm moved in the game");
 	}
@@ -506,6 +505,17 @@ public class TerritoryTests
 		Assert.Equal(12, GSingleton<UserManager>.UniqueInstance.UserInfo.TutorialGrade);
 		foreach (int type in new[] { 12, 14, 11, 15, 10, 26, 27, 4 })
 			Assert.Equal(1, ClassSingleton<BuildingManger>.Instance.GetTypeCount(type));
+	}
+
+	// a console line the Player runs between the frames
+	static void Drag(string line)
+	{
+		Assert.True(PlayerConsole.Queue(line));
+		for (int i = 0; i < 4; i++)
+		{
+			EngineHost.Frame(1f / 30f);
+			PlayerConsole.RunQueued();
+		}
 	}
 
 	// a tap: NGUI's click message to the object's listeners and button
