@@ -361,7 +361,9 @@ public class BattleInfoWiring : SceneWiring
 	}
 }
 
-// A battle map scene (DATA_battle_map SCENE) holds the main camera the battle looks through (and, as every scene, a UIManager).
+// A battle map scene (DATA_battle_map SCENE) holds the main camera the battle looks through, above
+// the field and looking down on it (and, as every scene, a UIManager); the field's prefab is a flat
+// box on the "Field" layer, its top the ground the units stand on, that a tap's ray lands on.
 public class BattleMapWiring : SceneWiring
 {
 	void Awake()
@@ -369,6 +371,13 @@ public class BattleMapWiring : SceneWiring
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
+		camera.transform.position = new Vector3(10f, 25f, -10f);
+		camera.transform.rotation = Quaternion.Euler(55f, 0f, 0f);
+		GameObject field = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/Common", "field", false);
+		field.layer = LayerMask.NameToLayer("Field");
+		BoxCollider ground = field.GetComponent<BoxCollider>();
+		ground.size = new Vector3(200f, 1f, 200f);
+		ground.center = new Vector3(0f, -0.5f, 0f);
 	}
 }
 

@@ -6,8 +6,10 @@
 //                           popup list with none): NGUI's click message,
 //                           as UICamera sends it, or the named public method; a tap on a territory
 //                           building selects it as BuildControl does on a touch
-//   drag <Building> [n] <dx> <dz>  holds the building, moves it dx, dz tiles and taps beside it, which
-//                           settles it there (BuildControl.MoveBuilding, BuilidLocate)
+//   drag <Building> [n] <dx> <dz>  holds the building, moves its grid spot dx, dz tiles and taps
+//                           beside it, which settles it there (BuildControl.MoveBuilding, BuilidLocate)
+//   touch <x> <z>           touches the screen where the camera shows the field's point x, z (a
+//                           battle's field: an armed skill or item is used there, BattleUI.LateUpdate)
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -27,7 +29,7 @@ public static class PlayerConsole
 	// takes a console line that is a command (from the console thread)
 	public static bool Queue(string line)
 	{
-		if (line != "screen" && !line.StartsWith("tap ") && !line.StartsWith("drag "))
+		if (line != "screen" && !line.StartsWith("tap ") && !line.StartsWith("drag ") && !line.StartsWith("touch "))
 			return false;
 		lock (s_Commands)
 			s_Commands.Enqueue(line);
@@ -55,6 +57,8 @@ public static class PlayerConsole
 				Run(line, Screen);
 			else if (line.StartsWith("drag "))
 				Run(line, delegate { Drag(words); });
+			else if (line.StartsWith("touch "))
+				Run(line, delegate { Touch(words); });
 			else
 				Run(line, delegate { Tap(words); });
 		}
@@ -301,6 +305,17 @@ public static class PlayerConsole
 				};
 			};
 		};
+	}
+
+	static void Touch(string[] words)
+	{
+		float x, z;
+		if (words.Length != 3 || !float.TryParse(words[1], out x) || !float.TryParse(words[2], out z) || Camera.main == null)
+		{
+			Console.WriteLine("[Player] touch <x> <z> (a point of the field the camera shows)");
+			return;
+		}
+		EngineHost.Touch(Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z)));
 	}
 
 	// what BuildControl.HighlightObject does when a touch ends on a building

@@ -96,6 +96,13 @@ namespace UnityEngine
 			Input.Press(key);
 		}
 
+		// a tap of one finger at a screen point (pixels from the bottom left); down during the next
+		// frame, up the frame after
+		public static void Touch(Vector2 position)
+		{
+			Input.AddTouch(position);
+		}
+
 		public static void Frame(float deltaTime)
 		{
 			if (s_InFrame)

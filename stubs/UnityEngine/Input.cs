@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (no touches, mouse at zero: tests call the click methods directly; keys the host presses are down for one frame).
+// Stand-in for the Unity engine: Input (the touches the host makes: down one frame, up the next; mouse at zero; keys the host presses are down for one frame).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -49,10 +49,13 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly Touch[] s_NoTouches = new Touch[0];
+		// touches the host made: a finger down (Began) for one frame, then up (Ended) the next
+		static readonly List<Vector2> s_Touched = new List<Vector2>();
+		static Touch[] s_Touches = s_NoTouches;
 
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return s_NoTouches; } }
-		public static Touch GetTouch(int index) { return new Touch(); }
+		public static int touchCount { get { return s_Touches.Length; } }
+		public static Touch[] touches { get { return s_Touches; } }
+		public static Touch GetTouch(int index) { return s_Touches[index]; }
 		public static bool multiTouchEnabled { get; set; }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool anyKey { get { return false; } }
@@ -67,12 +70,23 @@ namespace UnityEngine
 
 		internal static void Press(KeyCode key) { lock (s_Pressed) s_Pressed.Add(key); }
 
+		internal static void AddTouch(Vector2 position) { lock (s_Pressed) s_Touched.Add(position); }
+
 		internal static void BeginFrame()
 		{
 			lock (s_Pressed)
 			{
 				s_Down = new List<KeyCode>(s_Pressed);
 				s_Pressed.Clear();
+				if (s_Touches.Length > 0 && s_Touches[0].phase == TouchPhase.Began)
+					s_Touches = new Touch[] { new Touch { position = s_Touches[0].position, tapCount = 1, phase = TouchPhase.Ended } };
+				else if (s_Touched.Count > 0)
+				{
+					s_Touches = new Touch[] { new Touch { position = s_Touched[0], tapCount = 1, phase = TouchPhase.Began } };
+					s_Touched.RemoveAt(0);
+				}
+				else
+					s_Touches = s_NoTouches;
 			}
 		}
 

@@ -269,9 +269,9 @@ public class BattleTests
 		BattleStageManager stage = TestGame.Find<BattleStageManager>();
 		TestGame.RunUntil(() => stage.battleStageGameStart, 30, "the battle's start");
 
-		// the item button waits for a tap on the field, which sends the spot
+		// the item button waits for a touch on the field, which sends the spot
 		stage._battleUI._itemButtonController.ClickItem1();
-		stage._battleUI.SendUseItem(0, 5f, 10f);
+		TerritoryTests.AtConsole("touch 5 10");
 		TestGame.RunUntil(() => !me.Items.Contains(potion), 20, "the item used");
 		EngineHost.RunUntil(() => false, 1);
 		Assert.DoesNotContain(Object.FindObjectsOfType<UnitController>(), u => u.attribute._srl == 51);

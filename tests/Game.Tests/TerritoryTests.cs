@@ -213,9 +213,9 @@ public class TerritoryTests
 		PlayerState player = Enter();
 		StructureState farm = ServerStructure(player, 11);
 
-		Drag("drag Farm -6 6");
+		AtConsole("drag Farm -6 6");
 		Assert.NotNull(TestGame.Find<BuildControl>().IndicatorObject);
-		Drag("drag Farm 16 4");
+		AtConsole("drag Farm 16 4");
 		TestGame.RunUntil(() => farm.X == 42 && farm.Y == 30, 5, "the farm moved on the server");
 		TestGame.RunUntil(() => ClassSingleton<StructureManger>.Instance.GetStruct(farm.Srl)._gridPos == new Vector2(42, 30), 5, "the farm moved in the game");
 	}
@@ -508,7 +508,7 @@ public class TerritoryTests
 	}
 
 	// a console line the Player runs between the frames
-	static void Drag(string line)
+	internal static void AtConsole(string line)
 	{
 		Assert.True(PlayerConsole.Queue(line));
 		for (int i = 0; i < 4; i++)
