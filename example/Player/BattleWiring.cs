@@ -361,18 +361,16 @@ public class BattleInfoWiring : SceneWiring
 	}
 }
 
-// A battle map scene (DATA_battle_map SCENE) holds the main camera the battle looks through, above
-// the field and looking down on it (and, as every scene, a UIManager); the field's prefab is a flat
-// box on the "Field" layer, its top the ground the units stand on, that a tap's ray lands on.
+// A battle map scene (DATA_battle_map SCENE) holds the main camera the battle looks through (the one
+// the engine gives a scene), above the field and looking down on it (and, as every scene, a
+// UIManager); the field's prefab is a flat box on the "Field" layer, its top the ground the units
+// stand on, that a tap's ray lands on.
 public class BattleMapWiring : SceneWiring
 {
 	void Awake()
 	{
-		GameObject camera = new GameObject("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		camera.transform.position = new Vector3(10f, 25f, -10f);
-		camera.transform.rotation = Quaternion.Euler(55f, 0f, 0f);
+		Camera.main.transform.position = new Vector3(10f, 25f, -10f);
+		Camera.main.transform.rotation = Quaternion.Euler(55f, 0f, 0f);
 		GameObject field = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/Common", "field", false);
 		field.layer = LayerMask.NameToLayer("Field");
 		BoxCollider ground = field.GetComponent<BoxCollider>();
