@@ -120,7 +120,7 @@ public class TerritoryTests
 	}
 
 	// J9: the upgrade button, the upgrade window's confirm; the server's finish push then ends the
-	// upgrade, and the exp it brings raises the player's level with the level-up popup
+	// upgrade with its notice, and the exp it brings raises the player's level with the level-up popup
 	[Fact]
 	public void UpgradeABuildingAndItsFinishRaisesTheLevel()
 	{
@@ -140,6 +140,9 @@ public class TerritoryTests
 		Assert.Equal(1102, building._fixedData.Id);
 		Assert.Equal(2, GSingleton<UserManager>.UniqueInstance.UserInfo.Level);
 		TestGame.RunUntil(() => Window<LevelUpPopupWindow>() != null, 5, "the level-up popup");
+		// the floating notice of the finish stays for its time
+		EngineHost.RunUntil(() => false, 1f);
+		Assert.Contains(Window<NoticeTextBox>().GetComponentsInChildren<UILabel>(), l => l.text == "Farm: construction complete");
 	}
 
 	// J13: a farm, a gold mine and a mana tree an hour after their last harvest show the harvest
