@@ -2,11 +2,14 @@
 //   screen                  what is on screen: each open window, popup and scene panel with its
 //                           labels and the tap methods its scripts offer, the player's resources
 //   tap <Script> [n] [Method]  taps the n-th (from 1) active object carrying the game script (or
-//                           UIButton/UIEventListener for a button with none): NGUI's click message,
+//                           UIButton/UIEventListener/UIToggle/UIPopupList for a button, toggle or
+//                           popup list with none): NGUI's click message,
 //                           as UICamera sends it, or the named public method; a tap on a territory
 //                           building selects it as BuildControl does on a touch
-//   drag <Building> [n] <dx> <dz>  holds the building, moves it dx, dz tiles and taps beside it, which
-//                           settles it there (BuildControl.MoveBuilding, BuilidLocate)
+//   drag <Building> [n] <dx> <dz>  holds the building, moves its grid spot dx, dz tiles and taps
+//                           beside it, which settles it there (BuildControl.MoveBuilding, BuilidLocate)
+//   touch <x> <z>           touches the screen where the camera shows the field's point x, z (a
+//                           battle's field: an armed skill or item is used there, BattleUI.LateUpdate)
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -26,7 +29,7 @@ public static class PlayerConsole
 	// takes a console line that is a command (from the console thread)
 	public static bool Queue(string line)
 	{
-		if (line != "screen" && !line.StartsWith("tap ") && !line.StartsWith("drag "))
+		if (line != "screen" && !line.StartsWith("tap ") && !line.StartsWith("drag ") && !line.StartsWith("touch "))
 			return false;
 		lock (s_Commands)
 			s_Commands.Enqueue(line);
@@ -54,6 +57,8 @@ public static class PlayerConsole
 				Run(line, Screen);
 			else if (line.StartsWith("drag "))
 				Run(line, delegate { Drag(words); });
+			else if (line.StartsWith("touch "))
+				Run(line, delegate { Touch(words); });
 			else
 				Run(line, delegate { Tap(words); });
 		}
@@ -150,7 +155,7 @@ public static class PlayerConsole
 		foreach (MonoBehaviour script in t.GetComponents<MonoBehaviour>())
 		{
 			if (lines.Count == 0 && numbers.ContainsKey(script) && script.GetType().Assembly != s_Game && TakesClick(t.gameObject))
-				lines.Add(Numbered(script, numbers) + ": OnClick [" + t.name + "]");
+				lines.Add(Numbered(script, numbers) + ": OnClick [" + t.name + "]" + State(script));
 		}
 		if (lines.Count > 0 && !top)
 			own = new List<string>();
@@ -164,6 +169,14 @@ public static class PlayerConsole
 		if (own != labels && own.Count > 0)
 			lines[lines.Count - 1] += "  (" + string.Join(" | ", own) + ")";
 		taps.InsertRange(at, lines);
+	}
+
+	// what a toggle or a popup list shows: on or off, the item picked
+	static string State(MonoBehaviour script)
+	{
+		if (script is UIToggle)
+			return ((UIToggle)script).value ? " on" : " off";
+		return script is UIPopupList ? " " + ((UIPopupList)script).value : "";
 	}
 
 	static string Numbered(MonoBehaviour script, Dictionary<MonoBehaviour, int> numbers)
@@ -196,7 +209,7 @@ public static class PlayerConsole
 			if (button != null && button.onClick.Count > 0)
 				return true;
 			UIEventListener listener = c as UIEventListener;
-			if (listener != null && listener.onClick != null || c is UIToggle)
+			if (listener != null && listener.onClick != null || c is UIToggle || c is UIPopupList)
 				return true;
 			if (c.GetType().Assembly == s_Game && FindMethod(c.GetType(), "OnClick") != null)
 				return true;
@@ -215,7 +228,7 @@ public static class PlayerConsole
 		List<MonoBehaviour> scripts = new List<MonoBehaviour>();
 		foreach (MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
 		{
-			if ((script.GetType().Assembly == s_Game || script is UIButton || script is UIEventListener) && script.enabled)
+			if ((script.GetType().Assembly == s_Game || script is UIButton || script is UIEventListener || script is UIToggle || script is UIPopupList) && script.enabled)
 				scripts.Add(script);
 		}
 		return scripts;
@@ -279,10 +292,30 @@ public static class PlayerConsole
 			return;
 		s_NextFrame = delegate
 		{
-			building.transform.position += new Vector3(dx, 0, dz);
-			if (!UnityEngine.Object.FindObjectOfType<BuildControl>().BuilidLocate())
-				Console.WriteLine("[Player] drag: " + words[1] + " can't stand there; drag it again");
+			// the grid runs against the world's axes (BuildControl.ConvertGridToVector3)
+			building.transform.position -= new Vector3(dx, 0, dz);
+			// the indicator follows it at the frame's end, and the next frame's physics step tells
+			// it what it overlaps; then the tap beside it
+			s_NextFrame = delegate
+			{
+				s_NextFrame = delegate
+				{
+					if (!UnityEngine.Object.FindObjectOfType<BuildControl>().BuilidLocate())
+						Console.WriteLine("[Player] drag: " + words[1] + " can't stand there; drag it again");
+				};
+			};
 		};
+	}
+
+	static void Touch(string[] words)
+	{
+		float x, z;
+		if (words.Length != 3 || !float.TryParse(words[1], out x) || !float.TryParse(words[2], out z) || Camera.main == null)
+		{
+			Console.WriteLine("[Player] touch <x> <z> (a point of the field the camera shows)");
+			return;
+		}
+		EngineHost.Touch(Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z)));
 	}
 
 	// what BuildControl.HighlightObject does when a touch ends on a building
