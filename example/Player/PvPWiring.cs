@@ -5,9 +5,14 @@ using System.Reflection;
 using UnityEngine;
 
 // The battle scene's info root also binds the start windows of a siege, a revenge, a live match,
-// a friend's live match and a friend battle (a match or a siege).
+// a friend's live match and a friend battle (a match or a siege). The live match window's deck
+// list holds a row a deck (0 to 4) and its formation list a row a formation (DATA_battle_formation
+// 1 to 4), each centred by its tap, as the deck editor's.
 public class PvPInfoWiring : SceneWiring
 {
+	const int Decks = 5;
+	const int Formations = 4;
+
 	void Awake()
 	{
 		BattleMapPreLoader loader = FindObjectOfType<BattleMapPreLoader>();
@@ -17,6 +22,7 @@ public class PvPInfoWiring : SceneWiring
 		Bind<BattleRevengeDualWindow>(table, UIWindow.BATTLE_REVENGE_DUAL);
 		Bind<BattleInfoPvPTerritory>(table, UIWindow.BATTLE_REVENGE_SIEGE, "BattleRevengeSiege");
 		Bind<BattleInfoPvPDualControlMatchWindow>(table, UIWindow.BATTLE_PVP_DUAL_CONTROL_MATCH);
+		Rows(table[UIWindow.BATTLE_PVP_DUAL_CONTROL_MATCH]);
 		Bind<BattleInfoPvPDualControlWindow>(table, UIWindow.BATTLE_PVP_DUAL_CONTROL);
 		Bind<BattleFriendPvPDualWindow>(table, UIWindow.BATTLE_FRIEND_PVP_DUAL);
 		Bind<BattleFriendPvPSiegeWindow>(table, UIWindow.BATTLE_FRIEND_PVP_SIEGE);
@@ -29,6 +35,26 @@ public class PvPInfoWiring : SceneWiring
 		typeof(BattleInfoWindow).GetField("_id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab, id);
 		Parts(prefab);
 		table[id] = prefab;
+	}
+
+	static void Rows(Component window)
+	{
+		foreach (UIGrid list in window.GetComponentsInChildren<UIGrid>(true))
+		{
+			bool decks = list is DeckSelectList;
+			if (!decks && !(list is FormationSelectList) || list.transform.childCount > 0)
+				continue;
+			for (int i = 0; i < (decks ? Decks : Formations); i++)
+			{
+				GameObject row = new GameObject((decks ? "Deck" : "Formation") + i);
+				row.transform.parent = list.transform;
+				if (decks)
+					typeof(DeckSelectListItem).GetField("_deckIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(row.AddComponent<DeckSelectListItem>(), i);
+				else
+					typeof(FormationSelectListItem).GetField("_formationIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(row.AddComponent<FormationSelectListItem>(), i + 1);
+				CentreOnTap.Add(row);
+			}
+		}
 	}
 
 	// what a start window's parts carry in the prefab: the deck and formation lists centre on a

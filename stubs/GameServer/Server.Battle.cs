@@ -89,6 +89,15 @@ namespace GameServer
 		public DateTime ClearTime = DateTime.Now;
 		public byte Revenge;
 		public bool DefenderChecked = true;	// false: the defender has not seen it yet (the alarm at entry)
+		public short AttackerLevel = 1;
+		public short DefenderLevel = 1;
+		public long AttackerFame;			// the fames after the fight
+		public long DefenderFame;
+		public byte AttackerDead;			// heroes fallen and fought, of each side
+		public byte DefenderDead;
+		public byte AttackerTotal;
+		public byte DefenderTotal;
+		public int Seconds;					// the fight's length
 		public List<OutPacket> Record = new List<OutPacket>();		// the start and the fight as sent (its replay)
 
 		public void Encode(OutPacket p)
@@ -98,10 +107,10 @@ namespace GameServer
 			p.Encode4(DefenderCSN);
 			p.EncodeStr(AttackerName);
 			p.EncodeStr(DefenderName);
-			p.Encode2((short)1);
-			p.Encode2((short)1);
-			p.Encode8((long)0);
-			p.Encode8((long)0);
+			p.Encode2(AttackerLevel);
+			p.Encode2(DefenderLevel);
+			p.Encode8(AttackerFame);
+			p.Encode8(DefenderFame);
 			p.Encode2((short)(AttackerWin ? 10 : -10));
 			p.Encode2((short)(AttackerWin ? -10 : 10));
 			p.Encode1((byte)(AttackerWin ? 1 : 0));
@@ -110,11 +119,25 @@ namespace GameServer
 			Packets.EncodeDateTime(p, ClearTime);
 			p.Encode1((byte)(DefenderChecked ? 1 : 0));
 			p.Encode1(Revenge);
-			p.Encode1((byte)0);				// dead and total unit counts
-			p.Encode1((byte)0);
-			p.Encode1((byte)2);
-			p.Encode1((byte)2);
-			p.Encode4(0);					// remaining time
+			p.Encode1(AttackerDead);
+			p.Encode1(DefenderDead);
+			p.Encode1(AttackerTotal);
+			p.Encode1(DefenderTotal);
+			p.Encode4(Seconds);
+		}
+
+		// what the fight of attacker and defender, begun at start, came to: their levels and
+		// fames, the heroes each fought with and lost, its length
+		public void Fought(PlayerState attacker, PlayerState defender, int attackers, int defenders, int defendersDead, DateTime start)
+		{
+			AttackerLevel = attacker.Level;
+			DefenderLevel = defender.Level;
+			AttackerFame = attacker.Fame;
+			DefenderFame = defender.Fame;
+			AttackerTotal = (byte)attackers;
+			DefenderTotal = (byte)defenders;
+			DefenderDead = (byte)defendersDead;
+			Seconds = (int)(ClearTime - start).TotalSeconds;
 		}
 	}
 
@@ -142,6 +165,7 @@ namespace GameServer
 			Handlers[CI.CI_BattleGiveUp] = OnBattleGiveUp;
 			Handlers[CI.CI_StartSearchBattle] = OnStartSearchBattle;
 			Handlers[CI.CI_BattleUseSkill] = OnBattleUseSkill;
+			Handlers[CI.CI_BattleActorStart] = OnBattleActorStart;
 			Handlers[CI.CI_BattleUseItem] = OnBattleUseItem;
 			Handlers[CI.CI_BattleRenewal] = OnBattleRenewal;
 			Handlers[CI.CI_BattleSavedFormationIDRequest] = OnBattleSavedFormationID;
@@ -463,8 +487,7 @@ namespace GameServer
 			damage.Encode2((short)100);
 			damage.Encode2((short)200);
 			damage.Encode2((short)1);				// the attacker
-			session.Send(damage);					// not kept: a replay's blob reads a damage update in
-													// another layout (PacketHandler.OnBattleUnitStateUpdate)
+			SendRecorded(session, damage, record);
 		}
 
 		/// <summary>
@@ -520,6 +543,21 @@ namespace GameServer
 				fight.Clock = null;
 				return true;
 			}
+		}
+
+		/// <summary>
+		/// u32 unit srl, u32 csn: the player sets the group of its hero going (its first skill tap) →
+		/// IC_BattleGroupStart: u8 count, per group u8 side, u8 group (the hero of unit srl 1 + g, or
+		/// a live match's defender's 101 + g, leads group g).
+		/// </summary>
+		void OnBattleActorStart(ClientSession session, InPacket packet)
+		{
+			int unit = (int)packet.Decode4();
+			OutPacket start = Packets.Reply(IC.IC_BattleGroupStart);
+			start.Encode1((byte)1);
+			start.Encode1((byte)(unit > 100 ? 1 : 0));
+			start.Encode1((byte)((unit - 1) % 100));
+			session.Send(start);
 		}
 
 		/// <summary>

@@ -22,13 +22,17 @@ namespace GameServer
 		public PlayerState Attacker;
 		public PlayerState Defender;
 		public bool Friend;					// a friend's match (BT_NONE)
-		public bool Watched;				// an attack the defender watches (a PvP match)
+		public bool Watched;				// an attack the defender watches (a PvP match or siege)
+		public bool Siege;					// a watched siege
 		public bool Moving;					// the player is on the way to the battle server
 		public int Formation = 1;			// the player's formation in the lobby
 		public long[] AttackerDeck;			// the decks picked in the lobby (null: the current deck)
 		public long[] DefenderDeck;
+		public short[] AttackerPositions;	// the formations' position ids (DATA_battle_position) of
+		public short[] DefenderPositions;	// each deck slot sent in the lobby (null: the formation's)
 		public bool Ready;
 		public bool Started;				// the room is sent; the fight starts once it is loaded
+		public DateTime Start;				// when the room was sent
 		public bool Ended;
 		public PVPHistoryState History;		// the record of its end
 		public List<OutPacket> Sent = new List<OutPacket>();	// the start and the fight as sent (its replay)
@@ -56,6 +60,7 @@ namespace GameServer
 		partial void RegisterLive()
 		{
 			Handlers[CI.CI_ControlLobbyFormationNumberUpdate] = OnControlLobbyFormationNumber;
+			Handlers[CI.CI_ControlLobbyFormationUpdate] = OnControlLobbyFormationUpdate;
 			Handlers[CI.CI_ControlLobbyReadyToStart] = OnControlLobbyReady;
 			Handlers[CI.CI_ControlLobbyDeckUpdate] = OnControlLobbyDeckUpdate;
 			Handlers[CI.CI_ControlLobbyGiveUp] = OnControlLobbyGiveUp;
@@ -132,6 +137,35 @@ namespace GameServer
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode4(session.Player.CSN);
 			reply.Encode4(formation);
+			session.Send(reply);
+		}
+
+		/// <summary>
+		/// u64 lobby srl, 12 u16 position ids (a deck slot's each) → IC_LobbyFormationUpdateResult:
+		/// u32 error, u32 csn, the 12 ids.
+		/// </summary>
+		void OnControlLobbyFormationUpdate(ClientSession session, InPacket packet)
+		{
+			packet.Decode8();
+			short[] positions = new short[12];
+			for (int i = 0; i < positions.Length; i++)
+				positions[i] = (short)packet.Decode2();
+			PlayerState player = session.Player;
+			LiveMatchState match = player == null ? null : LiveMatchOf(player);
+			if (match == null || match.Started)
+			{
+				SendError(session, IC.IC_LobbyFormationUpdateResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			if (player == match.Attacker)
+				match.AttackerPositions = positions;
+			else
+				match.DefenderPositions = positions;
+			OutPacket reply = Packets.Reply(IC.IC_LobbyFormationUpdateResult);
+			reply.Encode4((int)ErrorCode.SUCCESS);
+			reply.Encode4(player.CSN);
+			for (int i = 0; i < positions.Length; i++)
+				reply.Encode2(positions[i]);
 			session.Send(reply);
 		}
 
@@ -259,6 +293,7 @@ namespace GameServer
 			session.Send(countdown);
 
 			match.Started = true;
+			match.Start = DateTime.Now;
 			OutPacket start = Packets.Reply(match.Friend ? IC.IC_FriendControlMatchStartBattleResult : IC.IC_PVPControlMatchStartBattleResult);
 			start.Encode4((int)ErrorCode.SUCCESS);
 			start.Encode4(match.Attacker.CSN);
@@ -267,7 +302,8 @@ namespace GameServer
 		}
 
 		// CCombatRoom: the attacker's deck on side 0 (units 1..), the defender's on side 1 (101..):
-		// the decks picked in the lobby, else the current ones
+		// the decks picked in the lobby, else the current ones, each hero where its slot's position
+		// stands (DATA_battle_position, tenths)
 		static void EncodeLiveRoom(OutPacket p, LiveMatchState match)
 		{
 			List<HeroState> attackers = DeckHeroes(match.Attacker, match.AttackerDeck);
@@ -277,14 +313,33 @@ namespace GameServer
 			p.Encode4(0);							// stage index
 			p.Encode4(attackers.Count);
 			for (int g = 0; g < attackers.Count; g++)
-				EncodeCombatUnit(p, match.Attacker.CSN, attackers[g].Srl, (short)(g + 1), attackers[g].ID, (byte)g, 0, attackers[g].SkillID, (short)(g * 20), 0);
+			{
+				int at = Position(match, g, true);
+				EncodeCombatUnit(p, match.Attacker.CSN, attackers[g].Srl, (short)(g + 1), attackers[g].ID, (byte)g, 0, attackers[g].SkillID, (short)(s_position.Float(at, "X_POSITION") * 10), (short)(s_position.Float(at, "Z_POSITION") * 10));
+			}
 			p.Encode4(defenders.Count);
 			for (int g = 0; g < defenders.Count; g++)
-				EncodeCombatUnit(p, match.Defender.CSN, defenders[g].Srl, (short)(101 + g), defenders[g].ID, (byte)g, 1, defenders[g].SkillID, (short)(g * 20), 200);
+			{
+				int at = Position(match, g, false);
+				EncodeCombatUnit(p, match.Defender.CSN, defenders[g].Srl, (short)(101 + g), defenders[g].ID, (byte)g, 1, defenders[g].SkillID, (short)(s_position.Float(at, "X_POSITION") * 10), (short)(s_position.Float(at, "Z_POSITION") * 10));
+			}
 			for (int i = 0; i < 4; i++)
 				p.Encode1((byte)0);					// no usable items
 			for (int i = 1; i < ResourceTypeCount; i++)
 				p.Encode8((long)0);
+		}
+
+		static readonly DataTable s_formation = DataTable.Shared("DATA_battle_formation");
+		static readonly DataTable s_position = DataTable.Shared("DATA_battle_position");
+
+		// the position id of deck slot g of a side: the one its formation update sent, else the
+		// slot's of the formation picked (the attacker's Unit columns, the defender's Enemy ones)
+		static int Position(LiveMatchState match, int g, bool attacker)
+		{
+			short[] sent = attacker ? match.AttackerPositions : match.DefenderPositions;
+			if (sent != null && sent[g] != 0)
+				return sent[g];
+			return s_formation.Int(match.Formation, string.Format(attacker ? "Unit{0}_pos" : "Enemy{0}_pos", g));
 		}
 
 		//------------------------------
@@ -354,24 +409,21 @@ namespace GameServer
 
 		/// <summary>
 		/// The defender's view is loaded: the attack's room is relayed to it
-		/// (IC_PVPMatchStartBattleResult: u32 error, CCombatRoom).
+		/// (IC_PVPMatchStartBattleResult, a siege's IC_PVPSiegeStartBattleResult: u32 error, CCombatRoom).
 		/// </summary>
 		void OnDefendingPlayerResourceLoading(ClientSession session, InPacket packet)
 		{
-			PlayerState attacker = null;
-			lock (_pvpTargets)
-			{
-				if (session.Player != null)
-					_pvpTargets.TryGetValue(session, out attacker);
-			}
-			if (attacker == null)
+			LiveMatchState match = session.Player == null ? null : LiveMatchOf(session.Player);
+			if (match == null || !match.Watched || match.Started)
 				return;
-			LiveMatchState match = NewLiveMatch(attacker, session.Player);
-			match.Watched = true;
 			match.Started = true;
-			OutPacket room = Packets.Reply(IC.IC_PVPMatchStartBattleResult);
+			match.Start = DateTime.Now;
+			OutPacket room = Packets.Reply(match.Siege ? IC.IC_PVPSiegeStartBattleResult : IC.IC_PVPMatchStartBattleResult);
 			room.Encode4((int)ErrorCode.SUCCESS);
-			EncodeLiveRoom(room, match);
+			if (match.Siege)
+				EncodePvPRoom(room, match.Attacker, match.Defender, true);
+			else
+				EncodeLiveRoom(room, match);
 			SendRecorded(session, room, match.Sent);
 		}
 
@@ -382,8 +434,8 @@ namespace GameServer
 		/// <summary>
 		/// u32 attacker csn: a live match's room is loaded. IC_DoCombatPlaying, the attacker's first
 		/// hero strikes the defender's first hero down (it falls), and the end: a live match's end packet, or
-		/// for a watched attack the match's end and IC_ReleaseDefendingTarget. Other battles (the
-		/// attacker's own of a watched attack too) go to their own handler.
+		/// for a watched attack the match's end and IC_ReleaseDefendingTarget (a watched siege:
+		/// WatchSiege). Other battles (the attacker's own of a watched attack too) go to their own handler.
 		/// </summary>
 		void OnLiveResourceLoadComplete(ClientSession session, InPacket packet)
 		{
@@ -395,6 +447,11 @@ namespace GameServer
 				return;
 			}
 			match.Ended = true;
+			if (match.Siege)
+			{
+				WatchSiege(session, match);
+				return;
+			}
 			OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
 			playing.Encode8(LiveRoomSrl);
 			SendRecorded(session, playing, match.Sent);
@@ -410,6 +467,7 @@ namespace GameServer
 			history.AttackerWin = true;
 			history.Stars = 3;
 			history.Record = match.Sent;
+			history.Fought(match.Attacker, match.Defender, DeckHeroes(match.Attacker, match.AttackerDeck).Count, DeckHeroes(match.Defender, match.DefenderDeck).Count, 1, match.Start);
 			match.History = history;
 			if (match.Friend)
 				SendFriendControlEnd(session, match);

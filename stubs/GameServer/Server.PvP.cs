@@ -17,6 +17,8 @@ namespace GameServer
 
 		// the player each session is about to fight (from the target search, a revenge, the lobby or a defence)
 		readonly Dictionary<ClientSession, PlayerState> _pvpTargets = new Dictionary<ClientSession, PlayerState>();
+		// the defenders told of a siege (not a match) of their territory
+		readonly HashSet<ClientSession> _siegeDefenders = new HashSet<ClientSession>();
 
 		partial void RegisterPvP()
 		{
@@ -37,10 +39,10 @@ namespace GameServer
 		//------------------------------
 
 		/// <summary>
-		/// IC_DefendingPlayerStartRoomAccept (no body): attacker has started a match against
-		/// defender, who may watch it.
+		/// IC_DefendingPlayerStartRoomAccept (no body): attacker has started a match (or a siege)
+		/// against defender, who may watch it.
 		/// </summary>
-		public void PushDefendingStart(PlayerState defender, PlayerState attacker)
+		public void PushDefendingStart(PlayerState defender, PlayerState attacker, bool siege = false)
 		{
 			List<ClientSession> sessions;
 			lock (_sessions)
@@ -50,16 +52,49 @@ namespace GameServer
 				if (s.Player == defender && !s.Closed)
 				{
 					lock (_pvpTargets)
+					{
 						_pvpTargets[s] = attacker;
+						if (siege)
+							_siegeDefenders.Add(s);
+						else
+							_siegeDefenders.Remove(s);
+					}
 					s.Send(Packets.Reply(IC.IC_DefendingPlayerStartRoomAccept));
 				}
 			}
 		}
 
 		/// <summary>
-		/// The defender watches: → u32 error, u8 battle type (a match), the attacker as
-		/// PVPUserData.DecodeFromForPVPMatch reads it (UserInfo.DecodeFromForPVP, deck, heroes,
-		/// items, u16 castle level, u32 battle map).
+		/// IC_ReleaseDefendingTarget (no body): attacker's match against defender has ended; a
+		/// defender told of it who does not watch it is let go (a watching one is at its view's end,
+		/// Server.Live.cs).
+		/// </summary>
+		public void ReleaseDefender(PlayerState defender, PlayerState attacker)
+		{
+			LiveMatchState watched = LiveMatchOf(defender);
+			if (watched != null && watched.Watched)
+				return;
+			List<ClientSession> sessions;
+			lock (_sessions)
+				sessions = new List<ClientSession>(_sessions);
+			foreach (ClientSession s in sessions)
+			{
+				PlayerState told;
+				lock (_pvpTargets)
+				{
+					if (s.Player != defender || s.Closed || !_pvpTargets.TryGetValue(s, out told) || told != attacker)
+						continue;
+					_pvpTargets.Remove(s);
+				}
+				s.Send(Packets.Reply(IC.IC_ReleaseDefendingTarget));
+			}
+		}
+
+		/// <summary>
+		/// The defender watches (the attack's live match is kept for its view, Server.Live.cs): → u32
+		/// error, u8 battle type; a match: the attacker as PVPUserData.DecodeFromForPVPMatch reads
+		/// it (UserInfo.DecodeFromForPVP, deck, heroes, items, u16 castle level, u32 battle map); a
+		/// siege: the attacker and the defender's own territory as DecodeFromForPVPSiege reads it.
 		/// </summary>
 		void OnBattleSendPacketToDefending(ClientSession session, InPacket packet)
 		{
@@ -75,13 +110,28 @@ namespace GameServer
 				SendError(session, IC.IC_BattleSendPacketToDefendingResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
+			bool siege;
+			lock (_pvpTargets)
+				siege = _siegeDefenders.Contains(session);
 			reply.Encode4((int)ErrorCode.SUCCESS);
-			reply.Encode1((byte)BattleTypeMatch);
+			reply.Encode1((byte)(siege ? BattleTypeSiege : BattleTypeMatch));
 			EncodePvPUser(reply, attacker);
-			EncodePvPDeck(reply, attacker);
-			reply.Encode2(CastleLevel(attacker));
-			reply.Encode4(1);						// battle map (DATA_battle_map)
+			if (siege)
+			{
+				EncodePvPTerritory(reply, session.Player);
+				reply.Encode2(CastleLevel(session.Player));
+				EncodeTrapCharges(reply, session.Player);
+			}
+			else
+			{
+				EncodePvPDeck(reply, attacker);
+				reply.Encode2(CastleLevel(attacker));
+				reply.Encode4(1);					// battle map (DATA_battle_map)
+			}
 			session.Send(reply);
+			LiveMatchState watched = NewLiveMatch(attacker, session.Player);
+			watched.Watched = true;
+			watched.Siege = siege;
 		}
 
 		//------------------------------
@@ -292,19 +342,25 @@ namespace GameServer
 			EncodePvPUser(reply, target);
 			EncodePvPTerritory(reply, target);
 			reply.Encode2(CastleLevel(target));
+			EncodeTrapCharges(reply, target);
+			session.Send(reply);
+		}
+
+		// u32 count, (u64 srl, u8 charges): the target's charged traps
+		static void EncodeTrapCharges(OutPacket p, PlayerState target)
+		{
 			List<StructureState> traps = new List<StructureState>();
 			foreach (StructureState s in target.Structures)
 			{
 				if (s.ChargeCount > 0)
 					traps.Add(s);
 			}
-			reply.Encode4(traps.Count);
+			p.Encode4(traps.Count);
 			foreach (StructureState s in traps)
 			{
-				reply.Encode8(s.Srl);
-				reply.Encode1(s.ChargeCount);
+				p.Encode8(s.Srl);
+				p.Encode1(s.ChargeCount);
 			}
-			session.Send(reply);
 		}
 
 		/// <summary>
@@ -366,8 +422,8 @@ namespace GameServer
 		/// <summary>
 		/// u32 formation, (for a siege: 12 u16 facings), u64 item srls → u32 error, CCombatRoom:
 		/// the heroes of the player's current deck against those of the target's deck (a siege: its
-		/// buildings). The fight is kept for the client's load (Server.PvPFight.cs); a match's
-		/// defender, if online, is told it may watch (PushDefendingStart).
+		/// buildings). The fight is kept for the client's load (Server.PvPFight.cs); the defender of
+		/// a match or siege, if online, is told it may watch (PushDefendingStart).
 		/// </summary>
 		void OnPvPStartBattle(ClientSession session, InPacket packet, IC replyType)
 		{
@@ -386,9 +442,21 @@ namespace GameServer
 				SendError(session, replyType, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
-			List<HeroState> enemies = DeckHeroes(target);
 			bool siege = replyType == IC.IC_PVPSiegeStartBattleResult || replyType == IC.IC_FriendSiegeStartBattleResult;
 			reply.Encode4((int)ErrorCode.SUCCESS);
+			EncodePvPRoom(reply, player, target, siege);
+			session.Send(reply);
+			KeepPvPFight(session, target, siege, reply);
+			if (replyType == IC.IC_PVPMatchStartBattleResult || replyType == IC.IC_PVPSiegeStartBattleResult)
+				PushDefendingStart(target, player, siege);
+		}
+
+		// CCombatRoom: the heroes of the player's current deck against those of the target's deck
+		// (a siege: its buildings)
+		static void EncodePvPRoom(OutPacket reply, PlayerState player, PlayerState target, bool siege)
+		{
+			List<HeroState> deck = DeckHeroes(player);
+			List<HeroState> enemies = DeckHeroes(target);
 			reply.Encode8(PvPRoomSrl);
 			reply.Encode8((long)target.CSN);
 			reply.Encode4(0);						// stage index
@@ -407,10 +475,6 @@ namespace GameServer
 				reply.Encode1((byte)0);			// no usable items
 			for (int i = 1; i < ResourceTypeCount; i++)
 				reply.Encode8((long)0);
-			session.Send(reply);
-			KeepPvPFight(session, target, siege, reply);
-			if (replyType == IC.IC_PVPMatchStartBattleResult)
-				PushDefendingStart(target, player);
 		}
 
 		readonly Random _pvpRandom = new Random();

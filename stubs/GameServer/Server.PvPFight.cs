@@ -70,6 +70,7 @@ namespace GameServer
 			public PlayerState Target;
 			public bool Siege;
 			public bool Friend;		// a friend battle (Server.Friend.cs): it ends in IC_FriendBattleEnd
+			public DateTime Start = DateTime.Now;	// its start reply
 			public List<OutPacket> Sent = new List<OutPacket>();	// the start and the fight as sent
 		}
 
@@ -135,7 +136,7 @@ namespace GameServer
 			if (fight.Siege)
 				EndSiege(session, player, target, fight.Sent);
 			else
-				EndMatch(session, player, target, fight.Sent);
+				EndMatch(session, player, target, fight.Sent, fight.Start);
 			CountDailyQuest(player, 2);
 			return true;
 		}
@@ -168,7 +169,7 @@ namespace GameServer
 		}
 
 		// IC_PVPMatchBattleEnd as BattlePacketManager.OnPVPMatchEndGameEnd reads it
-		void EndMatch(ClientSession session, PlayerState player, PlayerState target, List<OutPacket> sent)
+		void EndMatch(ClientSession session, PlayerState player, PlayerState target, List<OutPacket> sent, DateTime start)
 		{
 			PVPHistoryState match = new PVPHistoryState();
 			match.Srl = Interlocked.Increment(ref s_pvpRecordSrl);
@@ -180,6 +181,7 @@ namespace GameServer
 			match.Stars = 3;
 			match.DefenderChecked = false;
 			match.Record = sent;
+			match.Fought(player, target, DeckHeroes(player).Count, DeckHeroes(target).Count, DeckHeroes(target).Count, start);
 			player.PVPMatchAttacks.Add(match);
 			target.PVPMatchDefenses.Add(match);
 			player.Gold += MatchWinGold;
@@ -199,11 +201,14 @@ namespace GameServer
 			match.Encode(end);
 			EncodeTotals(end, player);
 			session.Send(end);
+			ReleaseDefender(target, player);
 		}
 
 		// IC_BattleStealResource and IC_BattleUpdateStar, then IC_PVPSiegeBattleEnd as
-		// BattlePacketManager.OnPVPSiegeEndGameEnd reads it
-		void EndSiege(ClientSession session, PlayerState player, PlayerState target, List<OutPacket> sent)
+		// BattlePacketManager.OnPVPSiegeEndGameEnd reads it, to the session of the attacker (or of
+		// the defender whose view fights it, WatchSiege); a defender told of it is let go, one that
+		// watches gets it as fought
+		PVPSiegeHistoryState EndSiege(ClientSession session, PlayerState player, PlayerState target, List<OutPacket> sent)
 		{
 			PVPSiegeHistoryState siege = new PVPSiegeHistoryState();
 			siege.Srl = Interlocked.Increment(ref s_pvpRecordSrl);
@@ -256,7 +261,16 @@ namespace GameServer
 			OutPacket star = Packets.Reply(IC.IC_BattleUpdateStar);
 			star.Encode1(siege.Stars);
 			SendRecorded(session, star, sent);
+			session.Send(SiegeEnd(player, target, siege, session.Player));
+			if (session.Player == player)
+				ReleaseDefender(target, player);
+			return siege;
+		}
 
+		// IC_PVPSiegeBattleEnd: the attacker's side, the record, and reader's totals (the attacker
+		// is credited what it won, the defender debited what it lost)
+		static OutPacket SiegeEnd(PlayerState player, PlayerState target, PVPSiegeHistoryState siege, PlayerState reader)
+		{
 			OutPacket end = Packets.Reply(IC.IC_PVPSiegeBattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
 			end.Encode4(player.CSN);				// the attacker: the player's side of the end
@@ -277,8 +291,35 @@ namespace GameServer
 				end.Encode8((long)0);				// attack bonus
 			siege.Encode(end);
 			end.Encode1((byte)0);					// buildings broken
-			EncodeTotals(end, player);
-			session.Send(end);
+			EncodeTotals(end, reader);
+			return end;
+		}
+
+		/// <summary>
+		/// The watching defender's view is loaded: the attacker's siege as fought (its packets after
+		/// the start), or fought now for the view where the attacker's own fight has not ended; the
+		/// end with the defender's totals, then IC_ReleaseDefendingTarget lets it go.
+		/// </summary>
+		void WatchSiege(ClientSession session, LiveMatchState match)
+		{
+			PVPSiegeHistoryState siege = match.Defender.PVPSiegeDefenses.FindLast(h => h.AttackerCSN == match.Attacker.CSN && !h.DefenderChecked);
+			if (siege == null)
+			{
+				OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
+				playing.Encode8(PvPRoomSrl);
+				SendRecorded(session, playing, match.Sent);
+				siege = EndSiege(session, match.Attacker, match.Defender, match.Sent);
+			}
+			else
+			{
+				for (int i = 1; i < siege.Record.Count; i++)
+					session.Send(siege.Record[i]);
+				session.Send(SiegeEnd(match.Attacker, match.Defender, siege, match.Defender));
+			}
+			siege.DefenderChecked = true;
+			session.Send(Packets.Reply(IC.IC_ReleaseDefendingTarget));
+			lock (_pvpTargets)
+				_pvpTargets.Remove(session);
 		}
 
 		// u32 count, CCombatUnit: the sieged territory's buildings, unit srls from 0, in one group

@@ -269,6 +269,12 @@ public class BattleTests
 		BattleStageManager stage = TestGame.Find<BattleStageManager>();
 		TestGame.RunUntil(() => stage.battleStageGameStart, 30, "the battle's start");
 
+		// the first hero's skill button: the first tap sets its group going, the server's answer
+		// takes its ready mark off
+		SkillPortraitButton skill = stage._battleUI._skillButton[0];
+		stage._battleUI.ClickSkill1();
+		TestGame.RunUntil(() => !skill._readyObject.activeSelf, 10, "the group's start");
+
 		// the item button waits for a tap on the field, which sends the spot
 		stage._battleUI._itemButtonController.ClickItem1();
 		stage._battleUI.SendUseItem(0, 5f, 10f);
@@ -276,8 +282,6 @@ public class BattleTests
 		EngineHost.RunUntil(() => false, 1);
 		Assert.DoesNotContain(Object.FindObjectsOfType<UnitController>(), u => u.attribute._srl == 51);
 
-		SkillPortraitButton skill = stage._battleUI._skillButton[0];
-		stage._battleUI.ClickSkill1();
 		TestGame.RunUntil(() => skill.IsEnable(), 60, "the skill ready");
 		stage._battleUI.ClickSkill1();
 		TestGame.RunUntil(() => enemy.attribute._hp == 10f, 20, "the skill's strike");
@@ -334,16 +338,24 @@ public class BattleTests
 		Assert.Equal(0, GSingleton<UserManager>.UniqueInstance.BattleInfoManager.m_mapBattleInfo[server::GameServer.Server.QuestSrl].m_nCurrentIndex);
 	}
 
-	// J36: the hero quest button opens the quest map; a second click on the open quest starts its
-	// duel, the start window sends the deck, the opening talk plays, the server's packets strike the
-	// enemy hero down, the closing talk plays and the win unlocks the next quest.
+	// J36: the hero quest button opens the quest map; an attack on the player there (no territory
+	// to watch it from) starts and ends, letting the player go; a second click on the open quest
+	// starts its duel, the start window sends the deck, the opening talk plays, the server's
+	// packets strike the enemy hero down, the closing talk plays and the win unlocks the next quest.
 	[Fact]
 	public void HeroQuestIsFoughtToItsEnd()
 	{
+		TestGame.EnsureServer();
+		PlayerState raider = TestGame.Server.Players.Find("pvp-raider") ?? TestGame.Server.Players.Create("pvp-raider", "Raider");
 		PlayerState me = TestGame.ToFreshTerritory(null);
 		int keys = me.EntryTicketCount;
 		ToBattleTypeChoice().ClickHeroQuestBtn();
 		TestGame.RunUntil(() => TestGame.Scene == "BattleHero" && TestGame.Find<LoadingSceneMain>() == null, 60, "the hero quest map");
+		UserManager user = GSingleton<UserManager>.UniqueInstance;
+		TestGame.Server.PushDefendingStart(me, raider);
+		TestGame.RunUntil(() => user.bIsDefending, 10, "the attack's start");
+		TestGame.Server.ReleaseDefender(me, raider);
+		TestGame.RunUntil(() => !user.bIsDefending, 10, "the attack's end");
 
 		// the map's slot of the first quest: the first tap selects it, the second starts it
 		HeroQuestHistoryContainer slot = null;
@@ -436,7 +448,12 @@ public class BattleTests
 		Assert.Contains(match, rival.PVPMatchDefenses);
 		Assert.True(match.AttackerWin);
 		UserManager user = GSingleton<UserManager>.UniqueInstance;
-		Assert.Equal((int)rival.CSN, user.BattlePVPMatchAttackHistoryManager.dictHistory[match.Srl].nDefenderCSN);
+		// the history row's values are the fight's: the fame after it, the heroes fought and felled
+		CBattlePVPMatchHistoryInfo shown = user.BattlePVPMatchAttackHistoryManager.dictHistory[match.Srl];
+		Assert.Equal((int)rival.CSN, shown.nDefenderCSN);
+		Assert.Equal(me.Fame, shown.nAttackerFame);
+		Assert.Equal(me.Decks[me.CurrentDeck].Count(srl => srl != 0), shown.btAttackerTotalCount);
+		Assert.Equal(rival.Decks[rival.CurrentDeck].Count(srl => srl != 0), shown.btDefenderDeadCount);
 		Assert.Equal(System.Math.Max(0, fame - 10), rival.Fame);
 		Assert.Equal(10, me.Fame);
 		Assert.Equal(me.Fame, user.UserInfo.Fame);

@@ -248,12 +248,13 @@ public class PvPTests
 
 	// J39: the real-time button enters the lobby; with a player waiting there the match is made,
 	// the battle scene opens the live match window and it gets the opponent's data; the deck and
-	// formation picked, ready and the fight of that deck to its end.
+	// formation rows tapped, the heroes' places swapped, ready and the fight of that deck, placed
+	// by the formation, to its end.
 	[Fact]
 	public void LiveMatchWithAWaitingPlayerIsFoughtToItsEnd()
 	{
 		PlayerState opponent = Waiting("pvp-waiting", "Waiting");
-		PlayerState me = ToLiveMatchWindow(p => p.Decks[1][0] = p.Heroes[1].Srl, opponent);
+		PlayerState me = ToLiveMatchWindow(p => { p.Decks[1][0] = p.Heroes[1].Srl; p.Decks[1][1] = p.Heroes[0].Srl; }, opponent);
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
 
 		Assert.Equal("Waiting", pvp.PVPUserInfo.StrGameName);
@@ -261,21 +262,25 @@ public class PvPTests
 		Assert.Equal(BattleStartType.DUALCONTROL, ClassSingleton<BattleInfoManager>.Instance.BattleStartType);
 		Assert.Empty(TestGame.Server.PVPLobby);
 
-		// the player takes its second deck (one hero) and the second formation and is ready; the
-		// other player is ready too, the room of that deck comes, the server's packets fight it to
-		// the player's win and the result leads to the territory's reward
+		// the player takes its second deck (two heroes) and the second formation, swaps its heroes'
+		// places and is ready; the other player is ready too, the room of that deck comes with each
+		// side where the formation places it, the server's packets fight it to the player's win and
+		// the result leads to the territory's reward
 		server::GameServer.LiveMatchState match = TestGame.Server.LiveMatches.Last();
 		BattleInfoPvPDualControlMatchWindow window = TestGame.Find<BattleInfoPvPDualControlMatchWindow>();
-		DeckSelectList decks = (DeckSelectList)typeof(BattleInfoPvPDualControlMatchWindow).GetField("_deckSelectList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
-		decks.FuncSetDeckIndex(1);
-		TestGame.RunUntil(() => match.AttackerDeck != null, 10, "the deck picked");
-		FormationSelectList formations = (FormationSelectList)typeof(BattleInfoPvPDualControlMatchWindow).GetField("_formationSelectList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
-		formations.FuncSetFormationIndex(2);
+		TerritoryTests.Tap(window.GetComponentsInChildren<DeckSelectListItem>().Single(d => d.DeckIndex == 1).gameObject);
+		TestGame.RunUntil(() => match.AttackerDeck != null && match.AttackerDeck[1] != 0, 10, "the deck picked");
+		TerritoryTests.Tap(window.GetComponentsInChildren<FormationSelectListItem>().Single(f => f.FormationIndex == 2).gameObject);
+		foreach (BattleInfoHeroPosition hero in Object.FindObjectsOfType<BattleInfoHeroPosition>().Take(2))
+			hero.ClickBattleInfoHeroPosition();
+		TestGame.RunUntil(() => match.AttackerPositions != null && match.Formation == 2, 10, "the formation");
 		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
 		room.nRoomSrl = 0;
 		window.ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the match's room");
-		Assert.Equal(me.Heroes[1].ID, room.dictUnit[0].Values.Single().nDataID);
+		Assert.Equal(me.Heroes[1].ID, room.dictUnit[0][1].nDataID);
+		Assert.Equal(new Vector3(2, 0, 0), room.dictUnit[0][2].vecPos);		// DATA_battle_position 2
+		Assert.Equal(new Vector3(0, 0, 12), room.dictUnit[1][101].vecPos);	// 11, the other side's first
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory with the match's reward");
 
 		UserManager user = GSingleton<UserManager>.UniqueInstance;
@@ -396,6 +401,30 @@ public class PvPTests
 			row.ClickMatchBtn();
 		friend = buddy;
 		return me;
+	}
+
+	// J38 on an online target: a siege of the player's territory starts; the popup's button
+	// watches it on the player's own map, the siege is fought for the view, and its end takes from
+	// what the player's screen shows the tenth stolen; back in the territory, the player is let go.
+	[Fact]
+	public void OwnTerritorySiegedIsWatchedAndShowsWhatWasTaken()
+	{
+		TestGame.EnsureServer();
+		PlayerState attacker = TestGame.Server.Players.Find("pvp-raider") ?? TestGame.Server.Players.Create("pvp-raider", "Raider");
+		PlayerState me = TestGame.ToFreshTerritory(null);
+		long gold = me.Gold;
+		TestGame.Server.PushDefendingStart(me, attacker, true);
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the defence popup");
+		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
+		UserManager user = GSingleton<UserManager>.UniqueInstance;
+		TestGame.RunUntil(() => user.bIsDefendingView && TestGame.Scene == "territory01", 30, "the view on the player's map");
+		Assert.Equal(Constant.BATTLE_TYPE.BT_SIEGE, user.BattleType);
+
+		TestGame.RunUntil(() => ClassSingleton<SceneLoader>.Instance.TargetSceneName == "TerritoryManage01" && TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null && !user.bIsDefendingView, 90, "the territory after the watched siege");
+		Assert.Equal(gold - gold / 10, me.Gold);
+		Assert.Equal(me.Gold, user.UserInfo.Gold);
+		Assert.True(me.PVPSiegeDefenses.Single().DefenderChecked);
+		Assert.False(user.bIsDefending);
 	}
 
 	// J41: an attack on the player starts; the popup's button asks to watch it, the attacker's

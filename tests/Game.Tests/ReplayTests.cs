@@ -45,6 +45,7 @@ public class ReplayTests
 		// the recorded move runs the player's first hero (unit 1, from its start towards z 19); the target's falls
 		UnitController hero = units._controllerData[(int)Constant.COMBAT_UNIT_GROUP.CUG_ALLY].GetController(1);
 		TestGame.RunUntil(() => hero.transform.position.z > 0.1f, 5, "the recorded move");
+		TestGame.RunUntil(() => enemy.attribute._hp == 0f, 10, "the recorded strike's damage");
 		TestGame.RunUntil(() => enemy._unitState == BaseController.UnitState.Die, 10, "the recorded deaths");
 		TestGame.RunUntil(() => TestGame.Find<BattleResult>() != null && TestGame.Find<BattleResult>().gameObject.activeInHierarchy, 30, "the replay's result");
 
