@@ -97,7 +97,7 @@ namespace GameServer
 		public byte DefenderDead;
 		public byte AttackerTotal;
 		public byte DefenderTotal;
-		public int Seconds;					// the fight's length
+		public int RemainTime;				// seconds left on the battle's clock at its end
 		public List<OutPacket> Record = new List<OutPacket>();		// the start and the fight as sent (its replay)
 
 		public void Encode(OutPacket p)
@@ -123,11 +123,11 @@ namespace GameServer
 			p.Encode1(DefenderDead);
 			p.Encode1(AttackerTotal);
 			p.Encode1(DefenderTotal);
-			p.Encode4(Seconds);
+			p.Encode4(RemainTime);
 		}
 
 		// what the fight of attacker and defender, begun at start, came to: their levels and
-		// fames, the heroes each fought with and lost, its length
+		// fames, the heroes each fought with and lost, the time left on its clock (BattleUI's 150 s)
 		public void Fought(PlayerState attacker, PlayerState defender, int attackers, int defenders, int defendersDead, DateTime start)
 		{
 			AttackerLevel = attacker.Level;
@@ -137,7 +137,7 @@ namespace GameServer
 			AttackerTotal = (byte)attackers;
 			DefenderTotal = (byte)defenders;
 			DefenderDead = (byte)defendersDead;
-			Seconds = (int)(ClearTime - start).TotalSeconds;
+			RemainTime = Math.Max(0, 150 - (int)(ClearTime - start).TotalSeconds);
 		}
 	}
 

@@ -65,9 +65,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// IC_ReleaseDefendingTarget (no body): attacker's match against defender has ended; a
-		/// defender told of it who does not watch it is let go (a watching one is at its view's end,
-		/// Server.Live.cs).
+		/// IC_ReleaseDefendingTarget (no body): attacker's match or siege against defender has
+		/// ended; a defender told of it who does not watch it is let go (a watching one is at its
+		/// view's end, Server.Live.cs). It may still watch it as fought, from the popup it was shown.
 		/// </summary>
 		public void ReleaseDefender(PlayerState defender, PlayerState attacker)
 		{
@@ -81,12 +81,9 @@ namespace GameServer
 			{
 				PlayerState told;
 				lock (_pvpTargets)
-				{
-					if (s.Player != defender || s.Closed || !_pvpTargets.TryGetValue(s, out told) || told != attacker)
-						continue;
-					_pvpTargets.Remove(s);
-				}
-				s.Send(Packets.Reply(IC.IC_ReleaseDefendingTarget));
+					_pvpTargets.TryGetValue(s, out told);
+				if (s.Player == defender && !s.Closed && told == attacker)
+					s.Send(Packets.Reply(IC.IC_ReleaseDefendingTarget));
 			}
 		}
 

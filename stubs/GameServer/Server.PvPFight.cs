@@ -218,7 +218,7 @@ namespace GameServer
 			siege.DefenderName = target.Name;
 			siege.AttackerWin = true;
 			siege.Stars = 3;
-			siege.DefenderChecked = false;
+			siege.DefenderChecked = session.Player == target;	// unseen, unless fought for the defender's view
 			siege.Record = sent;
 			// the stealable tenth EncodePvPTerritory showed
 			siege.Stealable[1] = siege.Stolen[1] = target.Food / 10;
@@ -312,11 +312,11 @@ namespace GameServer
 			}
 			else
 			{
+				siege.DefenderChecked = true;
 				for (int i = 1; i < siege.Record.Count; i++)
 					session.Send(siege.Record[i]);
 				session.Send(SiegeEnd(match.Attacker, match.Defender, siege, match.Defender));
 			}
-			siege.DefenderChecked = true;
 			session.Send(Packets.Reply(IC.IC_ReleaseDefendingTarget));
 			lock (_pvpTargets)
 				_pvpTargets.Remove(session);

@@ -454,6 +454,7 @@ public class BattleTests
 		Assert.Equal(me.Fame, shown.nAttackerFame);
 		Assert.Equal(me.Decks[me.CurrentDeck].Count(srl => srl != 0), shown.btAttackerTotalCount);
 		Assert.Equal(rival.Decks[rival.CurrentDeck].Count(srl => srl != 0), shown.btDefenderDeadCount);
+		Assert.InRange(shown.nRemainTime, 1, 150);
 		Assert.Equal(System.Math.Max(0, fame - 10), rival.Fame);
 		Assert.Equal(10, me.Fame);
 		Assert.Equal(me.Fame, user.UserInfo.Fame);
