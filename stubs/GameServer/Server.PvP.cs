@@ -67,7 +67,8 @@ namespace GameServer
 		/// <summary>
 		/// IC_ReleaseDefendingTarget (no body): attacker's match or siege against defender has
 		/// ended; a defender told of it who does not watch it is let go (a watching one is at its
-		/// view's end, Server.Live.cs). It may still watch it as fought, from the popup it was shown.
+		/// view's end, Server.Live.cs). A siege may still be watched as fought, from the popup it was
+		/// shown; a match not (its view places the sides by the defending flag the release clears).
 		/// </summary>
 		public void ReleaseDefender(PlayerState defender, PlayerState attacker)
 		{
@@ -81,9 +82,13 @@ namespace GameServer
 			{
 				PlayerState told;
 				lock (_pvpTargets)
-					_pvpTargets.TryGetValue(s, out told);
-				if (s.Player == defender && !s.Closed && told == attacker)
-					s.Send(Packets.Reply(IC.IC_ReleaseDefendingTarget));
+				{
+					if (s.Player != defender || s.Closed || !_pvpTargets.TryGetValue(s, out told) || told != attacker)
+						continue;
+					if (!_siegeDefenders.Contains(s))
+						_pvpTargets.Remove(s);
+				}
+				s.Send(Packets.Reply(IC.IC_ReleaseDefendingTarget));
 			}
 		}
 
