@@ -39,8 +39,8 @@ public class TutorialWiring : SceneWiring
 		// the inn's recruit button prefab, found by its copy's name; the inn window's hire button and
 		// the got-hero window's confirm button, found by name
 		basic._BuildingFeaturePanel.GetComponent<BuildingFeatureEventsNGUI>()._buttons[(int)FeatureButton._RecruitButton].name = "RecruitButton";
-		Part("HeroEmployWindow", "EmployDefaultHeroContainer");
-		Part("GetHeroWindow", "ConfirmBtn");
+		Part("HeroEmployWindow", "EmployDefaultHeroContainer", "ClickEmployDefaultHero");
+		Part("GetHeroWindow", "ConfirmBtn", "ClickConfirmBtn");
 
 		TerritoryManageUIController controller = FindObjectOfType<TerritoryManageUIController>();
 		Button("BuildButton", basic._BaseUI.transform, controller, "OpenBuildingWindow");
@@ -186,11 +186,11 @@ public class TutorialWiring : SceneWiring
 	}
 
 	// a named child of a window prefab with nothing drawn (a button: its click runs the window's method)
-	static void Part(string window, string name)
+	static void Part(string window, string name, string method)
 	{
 		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window);
 		if (prefab.transform.Find(name) == null)
-			PrefabPart(prefab, name).GetComponent<UISprite>();
+			TapTarget(PrefabPart(prefab, name)).onClick.Add(new EventDelegate((MonoBehaviour)prefab.GetComponent(window), method));
 	}
 
 	// a part of the scene with nothing drawn: it answers for any component asked of it

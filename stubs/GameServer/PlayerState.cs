@@ -345,6 +345,23 @@ namespace GameServer
 			ManaStone = Math.Min(ManaStone, Server.StorageMax(this, 3));
 		}
 
+		/// <summary>
+		/// A new character's territory as the territory tutorial's steps take it (TerritoryTutorial
+		/// UpdateStep1..12): without what they build (the gold mine, gold storage, farm, food storage,
+		/// inn, command center, barrack and arrow tower), with the two reviewing stands (deck places)
+		/// of the deck step, its knight out of the deck and an armour (not a base item) for the step to
+		/// place and put on; a returning player keeps the starting state.
+		/// </summary>
+		public void SetTutorialState()
+		{
+			int[] built = { 12, 14, 11, 15, 10, 26, 27, 4 };
+			Structures.RemoveAll(s => Array.IndexOf(built, s.TypeID) >= 0);
+			AddStructure(56, 16, 26);
+			AddStructure(56, 36, 26);
+			Decks[0][1] = 0;
+			AddItem(10007002);
+		}
+
 		public StructureState AddStructure(int typeID, short x, short y)
 		{
 			StructureState s = new StructureState();

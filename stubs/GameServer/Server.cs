@@ -242,6 +242,7 @@ namespace GameServer
 			if (result == RC.RC_Success)
 			{
 				PlayerState player = Players.Create(session.AccountID, name);
+				player.SetTutorialState();
 				if (session.AccountID.StartsWith(FacebookAccount))
 					player.FacebookID = session.AccountID.Substring(FacebookAccount.Length);
 				Log("session " + session.ID + ": new character '" + name + "' csn " + player.CSN);

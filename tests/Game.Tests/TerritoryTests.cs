@@ -424,17 +424,12 @@ public class TerritoryTests
 	[Fact]
 	public void ANewPlayerWalksTheTerritoryTutorial()
 	{
-		// a new player (grade 0) skips the opening into the territory: the castle, the builder and
-		// the mana tree only
+		// a new character (grade 0, the server's new territory: none of the tutorial's buildings)
+		// skips the opening into the territory
 		TestGame.ToLoginScreen();
 		PlayerState player = TestGame.Server.Players.Create(Util.GetUniqueID(), "Newcomer");
-		player.Structures.RemoveAll(s => s.TypeID != 28 && s.TypeID != 9 && s.TypeID != 13);
-		// two reviewing stands (two deck places), the second hero (a knight) out of the deck and an
-		// armour for the first hero
-		player.AddStructure(56, 30, 30);
-		player.AddStructure(56, 30, 34);
-		player.Decks[0][1] = 0;
-		long armour = player.AddItem(10007002).Srl;
+		player.SetTutorialState();
+		long armour = player.Items.Last().Srl;
 		int heroes = player.Heroes.Count;
 		TestGame.Find<Login>().ClickPressTouch();
 		TestGame.RunUntil(() => TestGame.Find<OpeningMain>() != null, 30, "the opening");
@@ -452,12 +447,9 @@ public class TerritoryTests
 		// the inn: its recruit button, the hire button, the got-hero window's confirm
 		Highlighted(tutorial, "RecruitButton(Clone)").GetComponent<RecruitButtonNGUI>().OnButtonClick();
 		EngineHost.Frame(1f / 30f);
-		GameObject hire = Highlighted(tutorial, "EmployDefaultHeroContainer");
-		TestGame.Find<HeroEmployWindow>().ClickEmployDefaultHero();
-		Tap(hire);
+		Tap(Highlighted(tutorial, "EmployDefaultHeroContainer"));
 		// the tutorial brings the got-hero window forward once it listens to its confirm
 		TestGame.RunUntil(() => TestGame.Find<GetHeroWindow>() != null && TestGame.Find<GetHeroWindow>().GetComponent<UIPanel>().depth == 8, 10, "the got-hero window");
-		TestGame.Find<GetHeroWindow>().ClickConfirmBtn();
 		Tap(GameObject.Find("ConfirmBtn"));
 		TestGame.RunUntil(() => player.TutorialGrade == 6 && GSingleton<UserManager>.UniqueInstance.UserInfo.TutorialGrade == 6, 5, "grade 6 saved");
 		Assert.Equal(heroes + 1, player.Heroes.Count);
