@@ -599,7 +599,7 @@ public class ReviewingStandV2 : BuildingObject
 
         for (int i = 0; i < heroData.Soldier.MaxCount - _SoldierCount; ++i)
         {
-            if (_TroopPosLIst[_maxSoldierCount].Count <= i)
+            if (_TroopPosLIst[_maxSoldierCount].Count <= _SoldierCount + i)
                 continue;
 
             tombList[i].transform.parent = _TroopPosLIst[_maxSoldierCount][_SoldierCount + i];

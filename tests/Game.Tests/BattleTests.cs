@@ -208,6 +208,8 @@ public class BattleTests
 			golem.Srl = p.NextSrl();
 			golem.ID = 10082001;				// consume_item ITEM_TYPE 82: summons a unit
 			p.Items.Add(golem);
+			p.AddStructure(56, 20, 20);			// a reviewing stand: its ten places, a cap raised past them
+			p.Heroes.ForEach(h => h.SoldierMaxCount = 11);
 		});
 		int keys = me.EntryTicketCount;
 		PlayerPrefs.DeleteKey("BattleAuto");
@@ -251,6 +253,7 @@ public class BattleTests
 		Assert.Equal(me.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
 		Assert.Equal(keys - 1, me.EntryTicketCount);
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.UserInfo.EntryTicketCount == keys - 1, 10, "the key count");
+		Assert.NotNull(TestGame.Find<ReviewingStandV2>().Hero);
 	}
 
 	// J35, the fight's end: without the auto battle, an item that summons nothing casts its skill
