@@ -137,6 +137,9 @@ public class ItemWiring : SceneWiring
 			Parts(academy, tree, "_soldierDevelopmentList", ResearchLevels);
 		// its consumable research list: a page of rows, each knowing its container
 		ConsumeItemDevelopContainer consumables = (ConsumeItemDevelopContainer)Get(Get(academy.GetComponent<AcademyWindow>(), "_developPanel"), "_consumeItemDevelopContainer");
+		// its soldier and item info panels wait hidden until they are opened
+		foreach (string info in new[] { "_developSoldierInfoPanel", "_developItemInfoPanel" })
+			((Component)Get(Get(academy.GetComponent<AcademyWindow>(), "_developPanel"), info)).gameObject.SetActive(false);
 		foreach (ConsumeItemDevelopmentListItem row in Rows<ConsumeItemDevelopmentListItem>((Component)Get(consumables, "_consumeItemDevelopmentList"), ListRows))
 			Set(row, "_ParentContainer", consumables);
 		// its list of research types centres on a child: a tab per soldier type, then the potion,

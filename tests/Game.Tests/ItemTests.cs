@@ -228,6 +228,9 @@ public class ItemTests
 		CResearchManager research = GSingleton<UserManager>.UniqueInstance.ResearchManager;
 		long mana = User.ManaStone;
 		AcademyWindow academy = OpenWindow<AcademyWindow>(UIWindow.ACADEMY, 20);
+		// the info panels wait closed
+		Assert.False(((DevelopSoldierInfoPanel)Field(Field(academy, "_developPanel"), "_developSoldierInfoPanel")).gameObject.activeSelf);
+		Assert.False(((DevelopItemInfoPanel)Field(Field(academy, "_developPanel"), "_developItemInfoPanel")).gameObject.activeSelf);
 		// the develop panel's first soldier tree
 		SoldierDevelopContainer spearmen = Array.Find(academy.GetComponentsInChildren<SoldierDevelopContainer>(true), delegate(SoldierDevelopContainer c) { return c.gameObject != academy.gameObject; });
 		spearmen.SetSoldierDevelopTree((SOLDIER_TYPE)0);
