@@ -313,11 +313,15 @@ namespace GameServer
 		/// <summary>
 		/// The friend's side falls (heroes, or a siege's buildings) and IC_FriendBattleEnd as
 		/// BattlePacketManager.OnFriendGameEnd reads it: u32 error, u8 CES_WIN, u8 stars, u16 the
-		/// player's and the friend's score (the units each side felled).
+		/// player's soldiers fallen (none) and its soldiers in the fight (the result shows the
+		/// survivors as their difference, of the whole).
 		/// </summary>
 		bool EndFriendBattle(ClientSession session, PlayerState friend, bool siege)
 		{
 			int fallen = siege ? friend.Structures.Count : DeckHeroes(friend).Count;
+			int soldiers = 0;
+			foreach (HeroState h in DeckHeroes(session.Player))
+				soldiers += h.SoldierCount;
 			if (!siege)
 				SendStrike(session, 0);
 			SendDeaths(session, fallen, (short)(siege ? 0 : 101), 0);
@@ -326,8 +330,8 @@ namespace GameServer
 			end.Encode4((int)ErrorCode.SUCCESS);
 			end.Encode1((byte)0);					// COMBAT_END_STATE: CES_WIN
 			end.Encode1((byte)3);					// stars
-			end.Encode2((short)fallen);
 			end.Encode2((short)0);
+			end.Encode2((short)soldiers);
 			session.Send(end);
 			return true;
 		}

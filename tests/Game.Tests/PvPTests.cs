@@ -377,6 +377,12 @@ public class PvPTests
 		TestGame.Find<BattleFriendPvPSiegeWindow>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the friend siege's room");
 		Assert.Equal((long)friend.CSN, room.nBattleInfoSrl);
+		// the result: none of the player's soldiers fell, of all its deck's
+		TestGame.RunUntil(() => TestGame.Find<BattleStageManager>() != null, 30, "the friend siege");
+		BattleResult shown = (BattleResult)typeof(BattleUI).GetField("_reusltPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<BattleStageManager>()._battleUI);
+		TestGame.RunUntil(() => shown.gameObject.activeInHierarchy, 60, "the friend siege's result");
+		int soldiers = me.Heroes.Where(h => me.Decks[me.CurrentDeck].Contains(h.Srl)).Sum(h => h.SoldierCount);
+		Assert.Equal(soldiers + " / " + soldiers, shown.transform.Find("SoldierCountLabel").GetComponent<UILabel>().text + " " + shown.transform.Find("TotalSoldierCountLabel").GetComponent<UILabel>().text);
 		BattleResultReceiver result = BattleResultReceiver.Instance;
 		TestGame.RunUntil(() => ClassSingleton<SceneLoader>.Instance.TargetSceneName == "TerritoryManage01" && TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the friend siege");
 		Assert.True(result.IsBattleWin);
