@@ -49,13 +49,13 @@ public class SocialWiring : SceneWiring
 		Then(events._alphaExplane, events, "FinishExplaneAnimation", false);
 
 		GameObject achievements = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "AchievementWindow");
-		GameObject processing = achievements.transform.Find("_achievementProcessingList").gameObject;
+		AchievementWindow achievementWindow = achievements.GetComponent<AchievementWindow>();
+		GameObject processing = ((Component)TutorialWiring.Get(achievementWindow, "_achievementProcessingList")).gameObject;
 		if (processing.transform.childCount == 0)
 		{
 			for (int i = 0; i < AchievementRows; i++)
 				Part<AchievementProcessingListItem>(processing, "AchievementProcessingListItem" + i);
 		}
-		AchievementWindow achievementWindow = achievements.GetComponent<AchievementWindow>();
 		ListRows.Fill<AchievementDoneListItem>((Component)TutorialWiring.Get(achievementWindow, "_achievementDoneList"), AchievementRows);
 		// the in-progress list scrolls in its panel; the tabs (in progress, done) show their own list
 		processing.transform.parent = ((UIPanel)TutorialWiring.Get(achievementWindow, "_panelProcessingList")).transform;
