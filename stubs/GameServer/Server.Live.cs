@@ -522,18 +522,22 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// IC_FriendControlMatchEnd: u32 error, u8 COMBAT_END_STATE, u8 stars, u16 own and the other
-		/// side's score (heroes standing).
+		/// IC_FriendControlMatchEnd: u32 error, u8 COMBAT_END_STATE, u8 stars, u16 the player's soldiers
+		/// fallen (all of the loser's) and its soldiers in the fight (the result shows the survivors as
+		/// their difference, of the whole, as for IC_FriendBattleEnd).
 		/// </summary>
 		void SendFriendControlEnd(ClientSession session, LiveMatchState match)
 		{
 			bool win = session.Player == match.Attacker;
+			short soldiers = 0;
+			foreach (HeroState h in DeckHeroes(session.Player))
+				soldiers += (short)h.SoldierCount;
 			OutPacket end = Packets.Reply(IC.IC_FriendControlMatchEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
 			end.Encode1((byte)(win ? 0 : 1));
 			end.Encode1((byte)(win ? 3 : 0));
-			end.Encode2((short)(win ? 1 : 0));
-			end.Encode2((short)(win ? 0 : 1));
+			end.Encode2(win ? (short)0 : soldiers);
+			end.Encode2(soldiers);
 			session.Send(end);
 		}
 

@@ -219,6 +219,12 @@ public class PvPTests
 		// ready: the friend is ready too, the server's packets fight the match (the friend attacks
 		// and wins) and the result leads back to the territory
 		TestGame.Find<BattleInfoPvPDualControlWindow>().ClickBattleStartBtn();
+		// the result: all of the player's soldiers fell, of all its deck's
+		TestGame.RunUntil(() => TestGame.Find<BattleStageManager>() != null && TestGame.Find<BattleStageManager>()._battleUI != null, 30, "the friend match");
+		BattleResult shown = (BattleResult)typeof(BattleUI).GetField("_reusltPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<BattleStageManager>()._battleUI);
+		TestGame.RunUntil(() => shown.gameObject.activeInHierarchy, 60, "the friend match's result");
+		int soldiers = me.Heroes.Where(h => me.Decks[me.CurrentDeck].Contains(h.Srl)).Sum(h => h.SoldierCount);
+		Assert.Equal("0 / " + soldiers, shown.transform.Find("SoldierCountLabel").GetComponent<UILabel>().text + " " + shown.transform.Find("TotalSoldierCountLabel").GetComponent<UILabel>().text);
 		TestGame.RunUntil(() => match.Ended && ClassSingleton<SceneLoader>.Instance.TargetSceneName == "TerritoryManage01" && TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the match");
 		Assert.False(user.bIsPVPControl);
 		Assert.Null(TestGame.Find<BattleUI>());
