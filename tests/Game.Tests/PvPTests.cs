@@ -220,14 +220,24 @@ public class PvPTests
 		// and wins) and the result leads back to the territory
 		TestGame.Find<BattleInfoPvPDualControlWindow>().ClickBattleStartBtn();
 		// the result: all of the player's soldiers fell, of all its deck's
-		TestGame.RunUntil(() => TestGame.Find<BattleStageManager>() != null && TestGame.Find<BattleStageManager>()._battleUI != null, 30, "the friend match");
-		BattleResult shown = (BattleResult)typeof(BattleUI).GetField("_reusltPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<BattleStageManager>()._battleUI);
-		TestGame.RunUntil(() => shown.gameObject.activeInHierarchy, 60, "the friend match's result");
-		int soldiers = me.Heroes.Where(h => me.Decks[me.CurrentDeck].Contains(h.Srl)).Sum(h => h.SoldierCount);
-		Assert.Equal("0 / " + soldiers, shown.transform.Find("SoldierCountLabel").GetComponent<UILabel>().text + " " + shown.transform.Find("TotalSoldierCountLabel").GetComponent<UILabel>().text);
+		Assert.Equal("0 / " + DeckSoldiers(me), ShownSoldiers());
 		TestGame.RunUntil(() => match.Ended && ClassSingleton<SceneLoader>.Instance.TargetSceneName == "TerritoryManage01" && TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the match");
 		Assert.False(user.bIsPVPControl);
 		Assert.Null(TestGame.Find<BattleUI>());
+	}
+
+	static int DeckSoldiers(PlayerState me)
+	{
+		return me.Heroes.Where(h => me.Decks[me.CurrentDeck].Contains(h.Srl)).Sum(h => h.SoldierCount);
+	}
+
+	// the friend fight's result panel, once shown: its survivors and its whole
+	static string ShownSoldiers()
+	{
+		TestGame.RunUntil(() => TestGame.Find<BattleStageManager>() != null && TestGame.Find<BattleStageManager>()._battleUI != null, 30, "the friend fight");
+		BattleResult shown = (BattleResult)typeof(BattleUI).GetField("_reusltPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<BattleStageManager>()._battleUI);
+		TestGame.RunUntil(() => shown.gameObject.activeInHierarchy, 60, "the friend fight's result");
+		return shown.transform.Find("SoldierCountLabel").GetComponent<UILabel>().text + " " + shown.transform.Find("TotalSoldierCountLabel").GetComponent<UILabel>().text;
 	}
 
 	// The real-time button of a fresh player (setup as ToFreshTerritory's) with these players waiting
@@ -384,11 +394,7 @@ public class PvPTests
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the friend siege's room");
 		Assert.Equal((long)friend.CSN, room.nBattleInfoSrl);
 		// the result: none of the player's soldiers fell, of all its deck's
-		TestGame.RunUntil(() => TestGame.Find<BattleStageManager>() != null, 30, "the friend siege");
-		BattleResult shown = (BattleResult)typeof(BattleUI).GetField("_reusltPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<BattleStageManager>()._battleUI);
-		TestGame.RunUntil(() => shown.gameObject.activeInHierarchy, 60, "the friend siege's result");
-		int soldiers = me.Heroes.Where(h => me.Decks[me.CurrentDeck].Contains(h.Srl)).Sum(h => h.SoldierCount);
-		Assert.Equal(soldiers + " / " + soldiers, shown.transform.Find("SoldierCountLabel").GetComponent<UILabel>().text + " " + shown.transform.Find("TotalSoldierCountLabel").GetComponent<UILabel>().text);
+		Assert.Equal(DeckSoldiers(me) + " / " + DeckSoldiers(me), ShownSoldiers());
 		BattleResultReceiver result = BattleResultReceiver.Instance;
 		TestGame.RunUntil(() => ClassSingleton<SceneLoader>.Instance.TargetSceneName == "TerritoryManage01" && TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the friend siege");
 		Assert.True(result.IsBattleWin);
