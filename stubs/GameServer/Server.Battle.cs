@@ -93,6 +93,7 @@ namespace GameServer
 		public short DefenderLevel = 1;
 		public long AttackerFame;			// the fames after the fight
 		public long DefenderFame;
+		public short DefenderFameAdd = -10;	// the defender's fame as the fight moved it (to 0 at most)
 		public byte AttackerDead;			// heroes fallen and fought, of each side
 		public byte DefenderDead;
 		public byte AttackerTotal;
@@ -112,7 +113,7 @@ namespace GameServer
 			p.Encode8(AttackerFame);
 			p.Encode8(DefenderFame);
 			p.Encode2((short)(AttackerWin ? 10 : -10));
-			p.Encode2((short)(AttackerWin ? -10 : 10));
+			p.Encode2((short)(AttackerWin ? DefenderFameAdd : 10));
 			p.Encode1((byte)(AttackerWin ? 1 : 0));
 			p.Encode1(Stars);
 			p.Encode8((long)0);

@@ -408,7 +408,7 @@ namespace GameServer
 		//------------------------------
 
 		/// <summary>
-		/// The defender's view is loaded: the attack's room is relayed to it
+		/// The defender's view is loaded: the attack's room, as the attacker got it, is relayed to it
 		/// (IC_PVPMatchStartBattleResult, a siege's IC_PVPSiegeStartBattleResult: u32 error, CCombatRoom).
 		/// </summary>
 		void OnDefendingPlayerResourceLoading(ClientSession session, InPacket packet)
@@ -420,10 +420,7 @@ namespace GameServer
 			match.Start = DateTime.Now;
 			OutPacket room = Packets.Reply(match.Siege ? IC.IC_PVPSiegeStartBattleResult : IC.IC_PVPMatchStartBattleResult);
 			room.Encode4((int)ErrorCode.SUCCESS);
-			if (match.Siege)
-				EncodePvPRoom(room, match.Attacker, match.Defender, true);
-			else
-				EncodeLiveRoom(room, match);
+			EncodePvPRoom(room, match.Attacker, match.Defender, match.Siege);
 			SendRecorded(session, room, match.Sent);
 		}
 
@@ -435,7 +432,7 @@ namespace GameServer
 		/// u32 attacker csn: a live match's room is loaded. IC_DoCombatPlaying, the attacker's first
 		/// hero strikes the defender's first hero down (it falls), and the end: a live match's end packet, or
 		/// for a watched attack the match's end and IC_ReleaseDefendingTarget (a watched siege:
-		/// WatchSiege). Other battles (the attacker's own of a watched attack too) go to their own handler.
+		/// WatchSiege; a match the attacker has fought: that fight's packets). Other battles (the attacker's own of a watched attack too) go to their own handler.
 		/// </summary>
 		void OnLiveResourceLoadComplete(ClientSession session, InPacket packet)
 		{
@@ -450,6 +447,16 @@ namespace GameServer
 			if (match.Siege)
 			{
 				WatchSiege(session, match);
+				return;
+			}
+			// a watched match the attacker's own fight has ended (Server.PvPFight.cs): that fight
+			PVPHistoryState fought = match.Watched ? match.Defender.PVPMatchDefenses.FindLast(h => h.AttackerCSN == match.Attacker.CSN && !h.DefenderChecked) : null;
+			if (fought != null)
+			{
+				for (int i = 1; i < fought.Record.Count; i++)
+					session.Send(fought.Record[i]);
+				match.History = fought;
+				SendWatchedMatchEnd(session, match);
 				return;
 			}
 			OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
@@ -467,6 +474,8 @@ namespace GameServer
 			history.AttackerWin = true;
 			history.Stars = 3;
 			history.Record = match.Sent;
+			if (match.Watched)
+				history.DefenderFameAdd = MoveFame(match.Attacker, match.Defender);
 			history.Fought(match.Attacker, match.Defender, DeckHeroes(match.Attacker, match.AttackerDeck).Count, DeckHeroes(match.Defender, match.DefenderDeck).Count, 1, match.Start);
 			match.History = history;
 			if (match.Friend)
@@ -523,20 +532,21 @@ namespace GameServer
 
 		/// <summary>
 		/// IC_FriendControlMatchEnd: u32 error, u8 COMBAT_END_STATE, u8 stars, u16 the player's soldiers
-		/// fallen (all of the loser's) and its soldiers in the fight (the result shows the survivors as
-		/// their difference, of the whole, as for IC_FriendBattleEnd).
+		/// fallen (the loser's: those of its first hero, struck down) and its soldiers in the fight (the
+		/// result shows the survivors as their difference, of the whole, as for IC_FriendBattleEnd).
 		/// </summary>
 		void SendFriendControlEnd(ClientSession session, LiveMatchState match)
 		{
 			bool win = session.Player == match.Attacker;
+			List<HeroState> deck = win ? DeckHeroes(match.Attacker, match.AttackerDeck) : DeckHeroes(match.Defender, match.DefenderDeck);
 			short soldiers = 0;
-			foreach (HeroState h in DeckHeroes(session.Player))
+			foreach (HeroState h in deck)
 				soldiers += (short)h.SoldierCount;
 			OutPacket end = Packets.Reply(IC.IC_FriendControlMatchEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
 			end.Encode1((byte)(win ? 0 : 1));
 			end.Encode1((byte)(win ? 3 : 0));
-			end.Encode2(win ? (short)0 : soldiers);
+			end.Encode2(win ? (short)0 : (short)deck[0].SoldierCount);
 			end.Encode2(soldiers);
 			session.Send(end);
 		}
@@ -544,21 +554,15 @@ namespace GameServer
 		/// <summary>
 		/// IC_PVPMatchBattleEnd to the watching defender, as BattlePacketManager.OnPVPMatchEndGameEnd
 		/// reads it: u32 the attacker's csn, u16 fame, u64 ×2 used items, u32 heroes, 3 u64
-		/// resources, the match record, 4 u64 resources. Where the attacker's own fight has ended
-		/// (Server.PvPFight.cs), the record is that fight's; else it goes to both players (the
-		/// defender loses 10 fame). Then IC_ReleaseDefendingTarget (no body) lets the defender go.
+		/// resources, the match record (one fought for the view goes to both players), 4 u64
+		/// resources. Then IC_ReleaseDefendingTarget (no body) lets the defender go.
 		/// </summary>
 		void SendWatchedMatchEnd(ClientSession session, LiveMatchState match)
 		{
-			PVPHistoryState fought = match.Defender.PVPMatchDefenses.FindLast(h => h.AttackerCSN == match.Attacker.CSN && !h.DefenderChecked);
-			if (fought != null)
-				match.History = fought;
-			else
+			if (!match.Defender.PVPMatchDefenses.Contains(match.History))
 			{
 				match.Attacker.PVPMatchAttacks.Add(match.History);
 				match.Defender.PVPMatchDefenses.Add(match.History);
-				match.Attacker.Fame += PvPWinFame;
-				match.Defender.Fame = Math.Max(0, match.Defender.Fame - PvPWinFame);
 			}
 			match.History.DefenderChecked = true;		// the defender watched it
 			OutPacket end = Packets.Reply(IC.IC_PVPMatchBattleEnd);

@@ -24,6 +24,11 @@ namespace GameServer
 		public DateTime ClearTime = DateTime.Now;
 		public byte Revenge;
 		public bool DefenderChecked = true;	// false: the defender has not seen it yet
+		public short AttackerLevel = 1;
+		public short DefenderLevel = 1;
+		public long AttackerFame;			// the fames after the fight
+		public long DefenderFame;
+		public short DefenderFameAdd = -Server.PvPWinFame;	// the defender's fame as it moved (to 0 at most)
 		public long[] Stolen = new long[Server.ResourceTypeCount];		// food, gold, mana stone (slot 0 unused)
 		public long[] Stealable = new long[Server.ResourceTypeCount];
 		public List<OutPacket> Record = new List<OutPacket>();		// the start and the fight as sent (its replay)
@@ -35,12 +40,12 @@ namespace GameServer
 			p.Encode4(DefenderCSN);
 			p.EncodeStr(AttackerName);
 			p.EncodeStr(DefenderName);
-			p.Encode2((short)1);
-			p.Encode2((short)1);
-			p.Encode8((long)0);
-			p.Encode8((long)0);
+			p.Encode2(AttackerLevel);
+			p.Encode2(DefenderLevel);
+			p.Encode8(AttackerFame);
+			p.Encode8(DefenderFame);
 			p.Encode2((short)(AttackerWin ? Server.PvPWinFame : -Server.PvPWinFame));
-			p.Encode2((short)(AttackerWin ? -Server.PvPWinFame : Server.PvPWinFame));
+			p.Encode2((short)(AttackerWin ? DefenderFameAdd : Server.PvPWinFame));
 			p.Encode1((byte)(AttackerWin ? 1 : 0));
 			p.Encode1(Stars);
 			p.Encode1((byte)(AttackerWin ? 100 : 0));	// destroyed percent
@@ -130,8 +135,6 @@ namespace GameServer
 			if (fight.Friend)
 				return EndFriendBattle(session, target, fight.Siege);
 
-			player.Fame += PvPWinFame;
-			target.Fame = Math.Max(0, target.Fame - PvPWinFame);
 			player.FightMoney += PvPWinFightMoney;
 			if (fight.Siege)
 				EndSiege(session, player, target, fight.Sent);
@@ -139,6 +142,15 @@ namespace GameServer
 				EndMatch(session, player, target, fight.Sent, fight.Start);
 			CountDailyQuest(player, 2);
 			return true;
+		}
+
+		// a PvP win's fame: the winner's up, the loser's down (to 0 at most); the loser's change as made
+		static short MoveFame(PlayerState winner, PlayerState loser)
+		{
+			long fame = loser.Fame;
+			winner.Fame += PvPWinFame;
+			loser.Fame = Math.Max(0, fame - PvPWinFame);
+			return (short)(loser.Fame - fame);
 		}
 
 		// a packet of a fight, kept in its record (null: none kept) as sent
@@ -181,6 +193,7 @@ namespace GameServer
 			match.Stars = 3;
 			match.DefenderChecked = false;
 			match.Record = sent;
+			match.DefenderFameAdd = MoveFame(player, target);
 			match.Fought(player, target, DeckHeroes(player).Count, DeckHeroes(target).Count, DeckHeroes(target).Count, start);
 			player.PVPMatchAttacks.Add(match);
 			target.PVPMatchDefenses.Add(match);
@@ -201,7 +214,9 @@ namespace GameServer
 			match.Encode(end);
 			EncodeTotals(end, player);
 			session.Send(end);
-			ReleaseDefender(target, player);
+			// a defender told of it may still watch it, as fought, from its popup while the match's
+			// clock runs; then it is let go
+			System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(match.RemainTime)).ContinueWith(t => ReleaseDefender(target, player));
 		}
 
 		// IC_BattleStealResource and IC_BattleUpdateStar, then IC_PVPSiegeBattleEnd as
@@ -230,6 +245,11 @@ namespace GameServer
 			player.Food += siege.Stolen[1];
 			player.Gold += siege.Stolen[2];
 			player.ManaStone += siege.Stolen[3];
+			siege.DefenderFameAdd = MoveFame(player, target);
+			siege.AttackerLevel = player.Level;
+			siege.DefenderLevel = target.Level;
+			siege.AttackerFame = player.Fame;
+			siege.DefenderFame = target.Fame;
 			player.PVPSiegeAttacks.Add(siege);
 			target.PVPSiegeDefenses.Add(siege);
 

@@ -44,6 +44,7 @@ public class PvPTests
 		room.nRoomSrl = 0;
 		long stolenGold = target.Gold / 10;		// the stealable tenth the window showed
 		long targetFood = target.Food;
+		target.Fame = 5;
 		TestGame.Find<BattleInfoPvPTerritory>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the siege's battle room");
 		Assert.Equal((long)target.CSN, room.nBattleInfoSrl);
@@ -60,6 +61,8 @@ public class PvPTests
 		CBattlePVPSiegeHistoryInfo shown = user.BattlePVPSiegeAttackHistoryManager.dictHistory[siege.Srl];
 		Assert.Equal(stolenGold, shown.nStealResourceAmount[(int)Constant.RESOURCE_TYPE.RT_GOLD]);
 		Assert.Equal(3, shown.btStarCount);
+		Assert.Equal(me.Fame, shown.nAttackerFame);		// J43: each side's fame as the siege left it
+		Assert.Equal(-5, shown.nDefenderAddFame);			// the target's 5, to 0
 		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
 	}
 
@@ -219,8 +222,8 @@ public class PvPTests
 		// ready: the friend is ready too, the server's packets fight the match (the friend attacks
 		// and wins) and the result leads back to the territory
 		TestGame.Find<BattleInfoPvPDualControlWindow>().ClickBattleStartBtn();
-		// the result: all of the player's soldiers fell, of all its deck's
-		Assert.Equal("0 / " + DeckSoldiers(me), ShownSoldiers());
+		// the result: the soldiers of the player's first hero, struck down, fell, of all its deck's
+		Assert.Equal(DeckSoldiers(me) - me.Heroes.Single(h => h.Srl == me.Decks[me.CurrentDeck][0]).SoldierCount + " / " + DeckSoldiers(me), ShownSoldiers());
 		TestGame.RunUntil(() => match.Ended && ClassSingleton<SceneLoader>.Instance.TargetSceneName == "TerritoryManage01" && TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the match");
 		Assert.False(user.bIsPVPControl);
 		Assert.Null(TestGame.Find<BattleUI>());
@@ -429,7 +432,7 @@ public class PvPTests
 	{
 		TestGame.EnsureServer();
 		PlayerState attacker = TestGame.Server.Players.Find("pvp-raider") ?? TestGame.Server.Players.Create("pvp-raider", "Raider");
-		PlayerState me = TestGame.ToFreshTerritory(null);
+		PlayerState me = TestGame.ToFreshTerritory(p => p.Fame = 5);
 		long gold = me.Gold;
 		TestGame.Server.PushDefendingStart(me, attacker, true);
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the defence popup");
@@ -441,6 +444,7 @@ public class PvPTests
 		TestGame.RunUntil(() => ClassSingleton<SceneLoader>.Instance.TargetSceneName == "TerritoryManage01" && TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null && !user.bIsDefendingView, 90, "the territory after the watched siege");
 		Assert.Equal(gold - gold / 10, me.Gold);
 		Assert.Equal(me.Gold, user.UserInfo.Gold);
+		Assert.Equal(me.Fame, user.UserInfo.Fame);		// the 5 lost, to 0
 		Assert.True(me.PVPSiegeDefenses.Single().DefenderChecked);
 		Assert.False(user.bIsDefending);
 	}
@@ -452,11 +456,11 @@ public class PvPTests
 	{
 		TestGame.EnsureServer();
 		PlayerState attacker = TestGame.Server.Players.Find("pvp-raider") ?? TestGame.Server.Players.Create("pvp-raider", "Raider");
-		PlayerState me = TestGame.ToFreshTerritory(null);
+		PlayerState me = TestGame.ToFreshTerritory(p => p.Fame = 5);
+		UserManager user = GSingleton<UserManager>.UniqueInstance;
 		TestGame.Server.PushDefendingStart(me, attacker);
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the defence popup");
 		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
-		UserManager user = GSingleton<UserManager>.UniqueInstance;
 		TestGame.RunUntil(() => user.bIsDefendingView, 20, "the defender's view");
 
 		Assert.Equal("Raider", user.pvpUserData.PVPUserInfo.StrGameName);
@@ -471,6 +475,9 @@ public class PvPTests
 		Assert.Equal(attacker.CSN, lost.AttackerCSN);
 		Assert.Equal(1, user.BattlePVPMatchDefenseHistoryManager.dictHistory[lost.Srl].btIsAttacketWin);
 		Assert.True(lost.DefenderChecked);		// watched: seen, no alarm at the next entry
+		Assert.Equal(-5, user.BattlePVPMatchDefenseHistoryManager.dictHistory[lost.Srl].nDefenderAddFame);	// the fame lost, to 0
+		Assert.Equal(0L, me.Fame);
+		Assert.Equal(me.Fame, user.UserInfo.Fame);
 		Assert.Equal((byte)eBLBattleHistoryCheck.blHISTORY_CHECK, user.BattlePVPMatchDefenseHistoryManager.dictHistory[lost.Srl].btIsDefenderCheck);
 		Assert.False(user.bIsDefending);
 		UILabel told = (UILabel)typeof(MessagePopupWindow).GetField("_textLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<MessagePopupWindow>());
