@@ -432,7 +432,8 @@ namespace GameServer
 		/// u32 attacker csn: a live match's room is loaded. IC_DoCombatPlaying, the attacker's first
 		/// hero strikes the defender's first hero down (it falls), and the end: a live match's end packet, or
 		/// for a watched attack the match's end and IC_ReleaseDefendingTarget (a watched siege:
-		/// WatchSiege; a match the attacker has fought: that fight's packets). Other battles (the attacker's own of a watched attack too) go to their own handler.
+		/// WatchSiege; a match the attacker has fought: that fight's packets). Other battles (the
+		/// attacker's own of a watched attack too) go to their own handler.
 		/// </summary>
 		void OnLiveResourceLoadComplete(ClientSession session, InPacket packet)
 		{
