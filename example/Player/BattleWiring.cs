@@ -252,11 +252,9 @@ public class BattleInfoWiring : SceneWiring
 			ClickWithArgument.Add(row.gameObject.AddComponent<UIButton>(), window, "ClickBattleItemListItem", row, "Item");
 	}
 
-	// the battle-stage prefab's packet manager drives the unit manager of the same prefab; the units'
-	// health bars are drawn by the health-bar effect's script
+	// the battle-stage prefab's packet manager drives the unit manager of the same prefab
 	static void BattleStagePrefab()
 	{
-		MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/Effect/etc", "healthBar").GetComponent<UnitHealthBar>();
 		BattleStageManager stage = ((GameObject)Resources.Load("Prefabs/BattleStageManager", typeof(GameObject))).GetComponent<BattleStageManager>();
 		// the battle UI and the talk UI are made by Init from their own prefabs, not held by this one
 		if (stage._battleUI != null)
@@ -321,6 +319,8 @@ public class BattleInfoWiring : SceneWiring
 
 	internal static void BattleUIPrefab()
 	{
+		// the units' health bars (a battle's and a replay's) are drawn by the health-bar effect's script
+		MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/Effect/etc", "healthBar").GetComponent<UnitHealthBar>();
 		GameObject result = ((Component)Resources.Load("Prefabs/UI/BattleResult", typeof(BattleResult))).gameObject;
 		if (result.transform.Find("Victory") == null)
 		{

@@ -49,6 +49,15 @@ public class HeroWiring : SceneWiring
 		Whole<EquipItemSubWindow>(squad.GetComponent<SquadInfoWindow>(), Get<object>(squad.GetComponent<SquadInfoWindow>(), "_basicInfoControl"), "_equipItemSubWindow");
 		SquadInfoWindow inner = Get<SquadInfoWindow>(inventoryMain, "_objectHeroInfo");
 		SquadInfo(inner);
+		// it lies in the inventory's hero info panel; that panel and the soldier preferment (its back button
+		// back to the info) wait hidden till a hero is tapped
+		GameObject infoPanel = Get<GameObject>(inventoryMain, "_objectHeroInfoPanel");
+		inner.transform.parent = infoPanel.transform;
+		infoPanel.SetActive(false);
+		SoldierPrefermentWindow preferment = Get<SoldierPrefermentWindow>(inventoryMain, "_objectSoldierPrefermentWindow");
+		preferment.gameObject.SetActive(false);
+		if (preferment.transform.Find("BackBtn") == null)
+			TutorialWiring.Button("BackBtn", preferment.transform, inventoryMain, "ClickSoldierPrefermentBackButton");
 		// the inventory's squad info holds its own item and soldier sub windows, whole
 		object control = Get<object>(inner, "_basicInfoControl");
 		Whole<EquipItemSubWindow>(inner, control, "_equipItemSubWindow");
@@ -129,9 +138,19 @@ public class HeroWiring : SceneWiring
 		classes.gameObject.AddComponent<UICenterOnChild>();
 		for (int i = 0; i < (int)Constant.JOB_CLASS.JC_MAX; i++)
 			ItemWiring.Set(ItemWiring.Tab<HeroPictorialBookCategoryListItem>(classes, i), "_heroClass", (Constant.JOB_CLASS)i);
-		object left = Get<object>(Get<object>(heroBook.GetComponent<HeroPictorialBookWindow>(), "_heroInfoPanel"), "_heroInfoLeftPanel");
+		object heroInfo = Get<object>(heroBook.GetComponent<HeroPictorialBookWindow>(), "_heroInfoPanel");
+		object left = Get<object>(heroInfo, "_heroInfoLeftPanel");
 		ItemWiring.Row(heroBook, left, "_defenceTypeList", Elements);
 		ItemWiring.Row(heroBook, left, "_defenceTypeValueList", Elements);
+		// its soldier panel lies deeper than the placeholders reach: whole, with its defence types
+		// and stats, hidden till its button opens it
+		object basic = Get<object>(heroInfo, "_basicInfoControl");
+		Whole<HeroPictorialBookSoldierInfoPanel>(heroBook.GetComponent<HeroPictorialBookWindow>(), basic, "_soldierInfoSubWindow");
+		HeroPictorialBookSoldierInfoPanel soldiers = Get<HeroPictorialBookSoldierInfoPanel>(basic, "_soldierInfoSubWindow");
+		foreach (string labels in new[] { "_defenceElementalLabel", "_defenceElementalValueLabel" })
+			ItemWiring.Row(soldiers.gameObject, soldiers, labels, Elements);
+		ItemWiring.Row(soldiers.gameObject, soldiers, "_statusLabelList", Stats);
+		soldiers.gameObject.SetActive(false);
 		HeroPictorialBookGridItem heroEntry = Resources.Load<HeroPictorialBookGridItem>(Constants.PREFABS_UI_PATH + "/HeroPictorialBookGridItem");
 		ItemWiring.Tap(heroEntry.gameObject, heroEntry, "ClickItem", null);
 		ItemWiring.Set(panel, "_heroPictorialBookGridItemPrefab", heroEntry.gameObject);

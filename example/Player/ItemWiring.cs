@@ -38,18 +38,23 @@ public class ItemWiring : SceneWiring
 		MakingLine("TrainingSoldierWindow", "_producingSoldierPanel", "_producingSoldierList", "ClickProducingSoldier");
 		ProduceWindows();
 
+		// the soldier preferment's (its own window, and the one inside the hero inventory)
 		GameObject preferment = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "SoldierPrefermentWindow");
-		foreach (string info in new[] { "_currentSoldierInfo", "_nextSoldierInfo" })
+		GameObject inventory = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "HeroInventoryWindow");
+		foreach (SoldierPrefermentWindow window in new[] { preferment.GetComponent<SoldierPrefermentWindow>(), (SoldierPrefermentWindow)Get(inventory.GetComponent<HeroInventoryWindow>(), "_objectSoldierPrefermentWindow") })
 		{
-			object soldierInfo = Get(preferment.GetComponent<SoldierPrefermentWindow>(), info);
-			Row(preferment, soldierInfo, "_defenceElementalLabel", Elements);
-			Row(preferment, soldierInfo, "_defenceElementalValueLabel", Elements);
-			Row(preferment, soldierInfo, "_statusLabelList", Stats);
+			foreach (string info in new[] { "_currentSoldierInfo", "_nextSoldierInfo" })
+			{
+				object soldierInfo = Get(window, info);
+				Row(window.gameObject, soldierInfo, "_defenceElementalLabel", Elements);
+				Row(window.gameObject, soldierInfo, "_defenceElementalValueLabel", Elements);
+				Row(window.gameObject, soldierInfo, "_statusLabelList", Stats);
+			}
 		}
 		// the same rows in the squad info's soldier info (where the cap is raised), and in the hero
 		// inventory's squad info's
 		GameObject squad = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "SquadInfoWindow");
-		foreach (GameObject holder in new[] { squad, MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "HeroInventoryWindow") })
+		foreach (GameObject holder in new[] { squad, inventory })
 		{
 			foreach (SoldierInfoSubWindow soldierInfo in holder.GetComponentsInChildren<SoldierInfoSubWindow>(true))
 			{

@@ -32,7 +32,7 @@ public class ReplayWiring : SceneWiring
 		// the effect pools the unit manager fills, kept with it across the map load
 		main.gameObject.AddComponent<dfPoolManager>();
 		main.gameObject.AddComponent<ReplayUnitControllerManager>();
-		// the result panel's children, as the battle UI's
+		// the result panel's children and the units' health bars, as the battle's
 		BattleInfoWiring.BattleUIPrefab();
 		GameObject prefab = ((Component)Resources.Load("Prefabs/UI/ReplayUI", typeof(ReplayUI))).gameObject;
 		if (prefab.GetComponent<UIRoot>() == null)

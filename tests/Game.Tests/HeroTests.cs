@@ -48,12 +48,13 @@ public class HeroTests
 		return inventory;
 	}
 
-	// J18: the hero inventory lists the heroes by class; a hero's info shows its squad, its soldier
-	// button the troop (J31)
+	// J18: the hero inventory lists the heroes by class; a hero's info (hidden till a hero is tapped)
+	// shows its squad, its soldier button the troop (J31), its preferment (its class researched)
+	// goes back to it; the info's back button hides it
 	[Fact]
 	public void HeroInventoryListsHeroesAndShowsASquadInfo()
 	{
-		PlayerState player = Start(null);
+		PlayerState player = Start(p => { p.Heroes[0].SoldierID = 200001; p.Researches.Add(7001); });
 		Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(player.Heroes[0].Srl);
 
 		Tap<ReinforceHeroButton>().OnClick();
@@ -63,6 +64,8 @@ public class HeroTests
 		// the card's info button, not its pick
 		HeroDrawing card = null;
 		TestGame.RunUntil(() => (card = Object.FindObjectsOfType<HeroDrawing>().FirstOrDefault(d => d.Data != null && d.Data.HeroData == hero)) != null, 5, "the hero's card");
+		Assert.Null(TestGame.Find<SquadInfoWindow>());
+		Assert.Null(TestGame.Find<SoldierPrefermentWindow>());
 		card.ClickInfoBtn();
 		Assert.True(LabelShows(hero.FixedData.Name), "the squad info shows the hero's name");
 		// its soldier button shows the troop (hidden till then), whose cap button offers a higher cap
@@ -70,6 +73,12 @@ public class HeroTests
 		TestGame.Find<SquadInfoWindow>().ClickSoldierBtn();
 		TestGame.Find<SoldierInfoSubWindow>().IncreaseSoldierCountBtn();
 		Assert.NotNull(TestGame.Find<IncreaseSoldierMaxCountPopupWindow>());
+		TestGame.Find<SquadInfoWindow>().ClickPrefermentBtn();
+		TapRow(TestGame.Find<SoldierPrefermentWindow>().GetComponentInChildren<UIButton>());
+		Assert.Null(TestGame.Find<SoldierPrefermentWindow>());
+		Assert.NotNull(TestGame.Find<SquadInfoWindow>());
+		inventory.ClickHeroInfoBackBtn();
+		Assert.Null(TestGame.Find<SquadInfoWindow>());
 	}
 
 	// J24: selling a hero from its squad info, after yes.
@@ -332,8 +341,9 @@ public class HeroTests
 		Assert.Null(ClassSingleton<MaterialItemManager>.Instance.GetItem(piece));
 	}
 
-	// J22 (the inn shop) and J34: a hero bought at the inn shop goes into the hero pictorial book;
-	// the book leads on to the item book, whose items tell the ways to get them.
+	// J22 (the inn shop) and J34: a hero bought at the inn shop goes into the hero pictorial book,
+	// whose soldier button shows a hero's troop; the book leads on to the item book, whose items
+	// tell the ways to get them.
 	[Fact]
 	public void AHeroBoughtAtTheInnShopIsInThePictorialBook()
 	{
@@ -357,6 +367,10 @@ public class HeroTests
 		TestGame.Find<TerritoryManageUIController>().OnHeroBookClick();
 		HeroPictorialBookWindow book = TestGame.Find<HeroPictorialBookWindow>();
 		Assert.Same(book, UI.GetCurrentUIWindow());
+		Assert.Null(TestGame.Find<HeroPictorialBookSoldierInfoPanel>());
+		Object.FindObjectsOfType<HeroPictorialBookGridItem>().First(g => g.gameObject.activeInHierarchy).ClickItem();
+		book.ClickSoldierBtn();
+		Assert.NotNull(TestGame.Find<HeroPictorialBookSoldierInfoPanel>());
 		book.ClickItemPictorialBookBtn();
 		Assert.IsType<ItemPictorialBookWindow>(UI.GetCurrentUIWindow());
 		// an item of the book tapped: its info tells the ways to get it (item.csv GAIN_INFO_ID)

@@ -27,6 +27,8 @@ public class ReplayTests
 		CloseReward();
 		server::GameServer.PVPHistoryState match = me.PVPMatchAttacks.Single();
 
+		// as in a run with no battle before it: the health-bar asset without what the battle's wiring gave it
+		Object.DestroyImmediate(MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/Effect/etc", "healthBar").GetComponent<UnitHealthBar>());
 		// the offence list's row of that match
 		DualOffenceHistoryListItem row = TestGame.HistoryRow<DualOffenceHistoryListItem>(w => w.ClickDualTabBtn(), w => w.ClickDualOffenceTabBtn());
 		row.ClickReplayBtn();
