@@ -49,8 +49,8 @@ public class HeroWiring : SceneWiring
 		Whole<EquipItemSubWindow>(squad.GetComponent<SquadInfoWindow>(), Get<object>(squad.GetComponent<SquadInfoWindow>(), "_basicInfoControl"), "_equipItemSubWindow");
 		SquadInfoWindow inner = Get<SquadInfoWindow>(inventoryMain, "_objectHeroInfo");
 		SquadInfo(inner);
-		// it lies in the inventory's hero info panel; that panel and the soldier preferment (its back button
-		// back to the info) wait hidden till a hero is tapped
+		// it lies in the inventory's hero info panel; that panel and the soldier preferment (its
+		// back button back to the info) wait hidden till a hero is tapped
 		GameObject infoPanel = Get<GameObject>(inventoryMain, "_objectHeroInfoPanel");
 		inner.transform.parent = infoPanel.transform;
 		infoPanel.SetActive(false);
