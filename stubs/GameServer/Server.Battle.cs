@@ -70,6 +70,7 @@ namespace GameServer
 		public int StartedHeroQuest;		// the hero quest of the battle being started (0: none)
 		public bool Fighting;				// a quest stage's fight is on
 		public ItemState[] Items = new ItemState[2];	// the items taken into it
+		public long[] Used = new long[2];				// the srls of those used up in it, by slot (0: none)
 		public int EnemyHP;
 		public System.Threading.Timer Clock;
 	}
@@ -272,6 +273,7 @@ namespace GameServer
 		}
 
 		public const long QuestSrl = 7001;
+		public const long StageGold = 100, QuestGold = 500;		// the rewards of its one stage and of the quest
 		public const long EnemyHeroSrl = 7101;
 
 		static void EncodeQuest(OutPacket p, PlayerState player)
@@ -280,7 +282,7 @@ namespace GameServer
 			p.Encode8(QuestSrl);
 			p.Encode4(1);					// race
 			p.Encode4(2);					// reward: gold
-			p.Encode8((long)500);
+			p.Encode8(QuestGold);
 			p.Encode4(1);					// title (DATA_battle_title)
 			p.Encode4(0);
 			p.Encode4(0);
@@ -309,7 +311,7 @@ namespace GameServer
 					p.Encode4(1);
 			}
 			p.Encode4(2);					// stage reward: gold
-			p.Encode8((long)100);
+			p.Encode8(StageGold);
 			p.Encode4(1);					// formation
 			p.Encode4(1);					// enemy heroes
 			EnemyHero().Encode(p);
@@ -368,6 +370,7 @@ namespace GameServer
 			{
 				long itemSrl = (long)packet.Decode8();
 				items[i] = itemSrl == 0 ? null : player.Items.Find(delegate(ItemState item) { return item.Srl == itemSrl; });
+				player.QuestFight.Used[i] = 0;
 			}
 			player.QuestFight.StartedQuest = questSrl;
 			reply.Encode4((int)ErrorCode.SUCCESS);
@@ -524,7 +527,7 @@ namespace GameServer
 				fight.Clock = new System.Threading.Timer(delegate(object o)
 				{
 					if (EndQuestFight(player))
-						session.Send(QuestEnd(1, 0));	// CES_LOSE, no stars
+						session.Send(QuestEnd(player, 1, 0));	// CES_LOSE, no stars
 				}, null, QuestFightSeconds * 1000, System.Threading.Timeout.Infinite);
 			}
 		}
@@ -628,6 +631,7 @@ namespace GameServer
 				return;
 			ItemState item = items[slot];
 			items[slot] = null;
+			player.QuestFight.Used[slot] = item.Srl;
 			if (--item.Count <= 0)
 				player.Items.Remove(item);
 			if (_consumeItem.Int(item.ID, "ITEM_TYPE") == 82)
@@ -672,24 +676,27 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The quest stage's fight is won: IC_BattleEnd reports the win: one stage of the quest done,
-		/// the stage's gold reward and a battle history record; the battle key it spent follows
-		/// (IC_UpdateEntryKeyCount). It counts for the daily quest.
+		/// The quest stage's fight is won: IC_BattleEnd reports the win: its one stage, the last, done,
+		/// the quest's reward (as the quest board shows it), the gold of the stage and the quest and a
+		/// battle history record; the battle key it spent follows (IC_UpdateEntryKeyCount). It counts
+		/// for the daily quest.
 		/// </summary>
 		void SendQuestWin(ClientSession session, PlayerState player)
 		{
 			player.EntryTicketCount--;
-			long reward = 100;
+			long reward = StageGold + QuestGold;
 			player.Gold += reward;
 			BattleHistoryState history = new BattleHistoryState();
 			history.Srl = player.NextSrl();
 			history.RewardAmount = reward;
 			player.BattleHistories.Add(history);
 
-			OutPacket end = QuestEnd(0, 3);			// CES_WIN, three stars
+			OutPacket end = QuestEnd(player, 0, 3);			// CES_WIN, three stars
 			end.Encode8(QuestSrl);
 			end.Encode4(1);							// the quest's next stage
-			end.Encode1((byte)0);					// no extra reward
+			end.Encode1((byte)1);					// the quest's reward: BRT_GOLD, its amount
+			end.Encode1((byte)2);
+			end.Encode8(QuestGold);
 			end.Encode8((long)0);					// gained food, gold, mana stone
 			end.Encode8(reward);
 			end.Encode8((long)0);
@@ -713,8 +720,9 @@ namespace GameServer
 		}
 
 		// IC_BattleEnd's head: u32 error, u8 COMBAT_END_STATE, u8 stars, the key timer's date, nothing
-		// opened, no item used up, no heroes' soldier counts or updates (a win's part follows)
-		static OutPacket QuestEnd(byte state, byte stars)
+		// opened, the items used up in the fight (one each, by slot), no heroes' soldier counts or
+		// updates (a win's part follows)
+		static OutPacket QuestEnd(PlayerState player, byte state, byte stars)
 		{
 			OutPacket end = Packets.Reply(IC.IC_BattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
@@ -723,8 +731,8 @@ namespace GameServer
 			Packets.EncodeDateTime(end, DateTime.Now);
 			end.Encode1((byte)0);
 			end.Encode8((long)0);
-			end.Encode8((long)0);
-			end.Encode8((long)0);
+			end.Encode8(player.QuestFight.Used[0]);
+			end.Encode8(player.QuestFight.Used[1]);
 			end.Encode1((byte)0);
 			end.Encode1((byte)0);
 			return end;
@@ -738,7 +746,7 @@ namespace GameServer
 		{
 			if (session.Player == null || !EndQuestFight(session.Player))
 				return;
-			session.Send(QuestEnd(1, 0));			// CES_LOSE, no stars
+			session.Send(QuestEnd(session.Player, 1, 0));	// CES_LOSE, no stars
 		}
 
 		//------------------------------

@@ -213,9 +213,7 @@ namespace GameServer
 			}
 
 			int chance = ReinforceChance(_heroReinforceSuccess, hero.ReinforceCount, hero.Grade, material.Grade, hero.ID == material.ID, Fails(session, baseSrl));
-			// a failure at the fifth enchant goes to the enchant window (OnHeroReinforceResult), not
-			// to the transcend window that sent it: that one shows no bonus for it
-			bool success = RollReinforce(session, baseSrl, chance, _heroRandom, hero.ReinforceCount != 5);
+			bool success = RollReinforce(session, baseSrl, chance, _heroRandom);
 			player.Gold -= price;
 			if (success)
 				hero.ReinforceCount++;

@@ -195,14 +195,14 @@ namespace GameServer
 
 		/// <summary>
 		/// The roll, and the failures in a row on this base that the window counts for its bonus
-		/// (shown: false where the client hands the failure to a window that isn't open).
+		/// (the result goes to the enchant or transcend window that sent it; each counts them).
 		/// </summary>
-		static bool RollReinforce(ClientSession session, long baseSrl, int chance, Random random, bool shown)
+		static bool RollReinforce(ClientSession session, long baseSrl, int chance, Random random)
 		{
 			int fails = Fails(session, baseSrl);
 			bool success = random.Next(100) < chance;
 			session.ReinforceFailSrl = success ? 0 : baseSrl;
-			session.ReinforceFailCount = success ? 0 : fails + (shown ? 1 : 0);
+			session.ReinforceFailCount = success ? 0 : fails + 1;
 			return success;
 		}
 
@@ -993,7 +993,7 @@ namespace GameServer
 			}
 
 			int chance = ReinforceChance(_itemReinforceSuccess, item.ReinforceCount, item.Grade, material.Grade, item.ID == material.ID, Fails(session, baseSrl));
-			bool success = RollReinforce(session, baseSrl, chance, _itemRandom, true);
+			bool success = RollReinforce(session, baseSrl, chance, _itemRandom);
 			player.Gold -= price;
 			long heroSrl;
 			int slot;
@@ -1054,6 +1054,7 @@ namespace GameServer
 			}
 			ItemState made = MixItem(player, item, material);
 			made.Encode(reply);
+			made.ReinforceCount++;		// EquipmentMixSuccessPanel counts the mix as one enchant step
 			reply.Encode4(mana);
 			reply.Encode8(GetResource(player, mana));
 			session.Send(reply);

@@ -198,7 +198,8 @@ public class BattleTests
 
 	// J35: the quest's start window sends the deck and an item, and the server's room (the deck's
 	// heroes against the quest's enemy) is decoded for the battle; the server's packets, a skill, the
-	// item and the auto battle fight it to a win, and the territory shows the reward and the key spent.
+	// item and the auto battle fight it to a win, and the territory shows the reward and the key spent;
+	// the win of its last stage pays the quest's reward too, as the quest board shows it.
 	[Fact]
 	public void QuestStageIsFoughtToItsEnd()
 	{
@@ -212,6 +213,7 @@ public class BattleTests
 			p.Heroes.ForEach(h => h.SoldierMaxCount = 11);
 		});
 		int keys = me.EntryTicketCount;
+		long gold = me.Gold;
 		PlayerPrefs.DeleteKey("BattleAuto");
 		CCombatRoom room = ToQuestFight(golem.Srl);
 		Assert.Equal(10082001, room.UsableItem[0].ID);
@@ -250,6 +252,7 @@ public class BattleTests
 		Assert.Equal(0f, enemy.attribute._hp);
 		Assert.Equal(BaseController.UnitState.Die, enemy._unitState);
 		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
+		Assert.Equal(gold + 100 + 500, me.Gold);
 		Assert.Equal(me.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
 		Assert.Equal(keys - 1, me.EntryTicketCount);
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.UserInfo.EntryTicketCount == keys - 1, 10, "the key count");
@@ -257,8 +260,8 @@ public class BattleTests
 	}
 
 	// J35, the fight's end: without the auto battle, an item that summons nothing casts its skill
-	// where the player taps (no unit comes); the first hero's skill, used twice, strikes the enemy
-	// hero down and the fight ends in the win.
+	// where the player taps (no unit comes), one of three used up on both sides; the first hero's
+	// skill, used twice, strikes the enemy hero down and the fight ends in the win.
 	[Fact]
 	public void QuestStageEndsWhenTheEnemyIsDown()
 	{
@@ -267,6 +270,7 @@ public class BattleTests
 		{
 			potion.Srl = p.NextSrl();
 			potion.ID = 10080001;				// consume_item ITEM_TYPE 80
+			potion.Count = 3;
 			p.Items.Add(potion);
 		});
 		int keys = me.EntryTicketCount;
@@ -286,7 +290,7 @@ public class BattleTests
 		// the item button waits for a touch on the field, which sends the spot
 		stage._battleUI._itemButtonController.ClickItem1();
 		TerritoryTests.AtConsole("touch 5 10");
-		TestGame.RunUntil(() => !me.Items.Contains(potion), 20, "the item used");
+		TestGame.RunUntil(() => potion.Count == 2, 20, "the item used");
 		EngineHost.RunUntil(() => false, 1);
 		Assert.DoesNotContain(Object.FindObjectsOfType<UnitController>(), u => u.attribute._srl == 51);
 
@@ -301,6 +305,7 @@ public class BattleTests
 		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
 		Assert.Equal(keys - 1, me.EntryTicketCount);
 		Assert.Single(me.BattleHistories);
+		Assert.Equal(2, ClassSingleton<ConsumeItemManager>.Instance.GetItem(potion.Srl).LiquidData.Count);
 	}
 
 	// J35, giving up: the give-up button's popup, confirmed, asks the server to end the fight; it is

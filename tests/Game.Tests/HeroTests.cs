@@ -364,8 +364,15 @@ public class HeroTests
 		Assert.True(Object.FindObjectsOfType<UILabel>().Any(l => l.text.StartsWith("[ff5050]1.[ffffff]")), "the item's ways to get it");
 	}
 
+	// the server's dice, fixed: 42 of 100
+	class Roll42 : System.Random
+	{
+		public override int Next(int max) { return max * 42 / 100; }
+	}
+
 	// J19, transcending: a returning player's SS hero at +5 is tried with SS heroes of its kind until
-	// it rises past +5; each failure is told in the transcend window, where the next try goes on.
+	// it rises past +5; each failure is told in the transcend window, where the next try goes on with
+	// the chance it shows: a roll of 42 fails at 40% and succeeds at 45%.
 	[Fact]
 	public void TranscendingAnSSHeroRaisesItPastFive()
 	{
@@ -373,9 +380,10 @@ public class HeroTests
 		{
 			p.AddReturningHoldings();
 			p.Gold = 1000000;
-			for (int i = 0; i < 10; i++)
-				p.AddHero(100008, 1010, 200201);		// more of the base's kind (+10), so that a try succeeds
 		});
+		System.Reflection.FieldInfo dice = typeof(server::GameServer.Server).GetField("_heroRandom", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		object random = dice.GetValue(TestGame.Server);
+		dice.SetValue(TestGame.Server, new Roll42());
 		HeroState baseState = player.Heroes.Find(h => h.Grade == 7 && h.ReinforceCount == 5);
 		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
 
@@ -404,6 +412,7 @@ public class HeroTests
 				TestGame.RunUntil(() => !fadeOut.activeSelf, 5, "the white screen's fade-out");
 			}
 		}
+		dice.SetValue(TestGame.Server, random);
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.HeroManager.dictHero[baseState.Srl].nReinforceCount == 6, 10, "the transcended hero");
 
 		Assert.Equal(6, baseState.ReinforceCount);

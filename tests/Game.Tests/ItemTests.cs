@@ -280,7 +280,7 @@ public class ItemTests
 
 	// J28: at the dwarf village a returning player's grade A sword is enchanted with SS swords and
 	// its SS lance at +5 transcended with others, each until it succeeds (each try costs the gold
-	// the window shows and rolls its chance); its two grade A swords at +5 are mixed
+	// the window shows and rolls its chance); its two grade A swords at +5 are mixed into a new +1
 	[Fact]
 	public void EnchantTranscendAndMixEquipment()
 	{
@@ -339,6 +339,9 @@ public class ItemTests
 		ItemState made = player.Items[player.Items.Count - 1];
 		Assert.Equal(6, made.Grade);
 		Assert.Equal(ITEM_TYPE.IT_SWORD, items.GetItem(made.Srl).FixedData.ItemType);
+		// the success panel shows the new sword at +1 (a mix is an enchant step), as the server holds it
+		TestGame.RunUntil(() => items.GetItem(made.Srl).LiquidData.EnchantCount == 1, 10, "the mix's success panel");
+		Assert.Equal(1, made.ReinforceCount);
 	}
 
 	// J28, the mistake: without gold or gems, the enchant and transcend windows offer to buy the
