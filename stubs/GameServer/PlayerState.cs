@@ -292,8 +292,8 @@ namespace GameServer
 
 		/// <summary>
 		/// What a new character starts with: a castle, a builder, a farm, a gold mine, a mana tree
-		/// and their storages, the workshops of the item jobs, obstacles and a treasure box, two heroes
-		/// (in deck 0, in the album), two pieces of equipment and the pieces, rune and cubic the item
+		/// and their storages, the workshops of the item jobs, a reviewing stand, obstacles and a
+		/// treasure box, two heroes (in deck 0, in the album), two pieces of equipment and the pieces, rune and cubic the item
 		/// jobs take; of each resource no more than its storages hold.
 		/// </summary>
 		public void SetStartingState()
@@ -313,6 +313,7 @@ namespace GameServer
 			AddStructure(27, 26, 10);	// barrack
 			AddStructure(20, 26, 42);	// academy
 			AddStructure(26, 6, 26);	// command center
+			AddStructure(56, 44, 26);	// reviewing stand: a deck place, the one structure_type.csv allows
 			AddStructure(32, 48, 4);	// a rock, a tree and a bush on the land, and a treasure box
 			AddStructure(33, 4, 48);
 			AddStructure(34, 50, 50);
@@ -376,18 +377,16 @@ namespace GameServer
 		/// <summary>
 		/// A new character's territory as the territory tutorial's steps take it (TerritoryTutorial
 		/// UpdateStep1..12): without what they build (the gold mine, gold storage, farm, food storage,
-		/// inn, command center, barrack and arrow tower), with the two reviewing stands (deck places)
-		/// of the deck step, its knight out of the deck and an armour (not a base item) for the step to
-		/// place and put on; a returning player keeps the starting state.
+		/// inn, command center, barrack and arrow tower), with its deck empty for the deck step to
+		/// place its knight on the reviewing stand's place, and a knight's armour (not a base item)
+		/// for the step to put on; a returning player keeps the starting state.
 		/// </summary>
 		public void SetTutorialState()
 		{
 			int[] built = { 12, 14, 11, 15, 10, 26, 27, 4 };
 			Structures.RemoveAll(s => Array.IndexOf(built, s.TypeID) >= 0);
-			AddStructure(56, 16, 26);
-			AddStructure(56, 36, 26);
-			Decks[0][1] = 0;
-			AddItem(10007002);
+			Decks[0] = new long[10];
+			AddItem(10008002);
 		}
 
 		public StructureState AddStructure(int typeID, short x, short y)

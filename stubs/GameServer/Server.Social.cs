@@ -253,14 +253,32 @@ namespace GameServer
 			lock (_timerEvents)
 			{
 				_timerEvents[eventID] = DateTime.Now.AddMinutes(minutes);
-				_timerEventEnds.Add(new System.Threading.Timer(delegate
-				{
-					lock (_timerEvents)
-						_timerEvents.Remove(eventID);
-					PushTimerEvent(eventID, false, 0);
-				}, null, minutes * 60000, System.Threading.Timeout.Infinite));
+				_timerEventEnds.Add(new System.Threading.Timer(delegate { EndTimerEvent(eventID); }, null, minutes * 60000, System.Threading.Timeout.Infinite));
 			}
 			PushTimerEvent(eventID, true, minutes);
+		}
+
+		public void EndTimerEvent(int eventID)
+		{
+			lock (_timerEvents)
+				_timerEvents.Remove(eventID);
+			PushTimerEvent(eventID, false, 0);
+		}
+
+		// what a running timer event makes of its resource's harvests (timer_event.csv PRODUCT_TYPE,
+		// RATE: "Gold mines make double gold for a while."), else 1
+		int EventRate(int productType)
+		{
+			DataTable events = DataTable.Shared("timer_event");
+			lock (_timerEvents)
+			{
+				foreach (int id in _timerEvents.Keys)
+				{
+					if (events.Int(id, "PRODUCT_TYPE") == productType)
+						return events.Int(id, "RATE");
+				}
+			}
+			return 1;
 		}
 
 		// a login (not a return from a server move: that client still holds them): the timer events
@@ -554,8 +572,10 @@ namespace GameServer
 			PlayerState player = session.Player;
 			PlayerState target = Players.FindByUserCode(userCode);
 			ErrorCode err = ErrorCode.SUCCESS;
-			if (player == null || target == null)
+			if (player == null)
 				err = ErrorCode.SOMETHING_WRONG;
+			else if (target == null)
+				err = ErrorCode.CONNECT_DEVICE_NOT_EXIST_CODE;
 			else if (target == player)
 				err = ErrorCode.CONNECT_DEVICE_ID_IS_SAME;
 			else

@@ -245,12 +245,13 @@ namespace GameServer
 			return ErrorCode.NOT_ENOUGH_GOLD;
 		}
 
-		// the price of a structure table row; a builder's hut doubles with each one owned (BuildButtonNGUI)
+		// the price of a structure table row; a builder's hut doubles with each one owned, the
+		// power rounded down first as BuildButtonNGUI does (the second hut is free)
 		int Price(PlayerState player, int id)
 		{
 			int price = _structure.Int(id, "PRICE");
 			if (_structure.Int(id, "TYPE_ID") == BuilderType)
-				price = (int)(price * Math.Pow(2, CountType(player, BuilderType) - 2));
+				price *= (int)Math.Pow(2, CountType(player, BuilderType) - 2);
 			return price;
 		}
 
@@ -691,8 +692,9 @@ namespace GameServer
 		/// <summary>
 		/// i64 srl → u32 error, i64 srl, date of the harvest, i64 seconds, u32 resource type, i64 new
 		/// balance. A farm, gold mine or mana tree (PRODUCT_TYPE 1..3) makes PRODUCTION_RATE a minute
-		/// since its last harvest (the structure's effect date), up to CAPACITY and up to what the
-		/// storages still hold (HarvestButtonNGUI refuses a full one).
+		/// since its last harvest (the structure's effect date), times the RATE of a running timer
+		/// event of its PRODUCT_TYPE, up to CAPACITY and up to what the storages still hold
+		/// (HarvestButtonNGUI refuses a full one).
 		/// </summary>
 		void OnGatherResource(ClientSession session, InPacket packet)
 		{
@@ -718,7 +720,7 @@ namespace GameServer
 			}
 			DateTime now = DateTime.Now;
 			double minutes = s.EffectEnd == DateTime.MinValue ? 0 : Math.Max(0, (now - s.EffectEnd).TotalMinutes);
-			long amount = Math.Min((long)(minutes * _structure.Int(s.ID, "PRODUCTION_RATE")), _structure.Int(s.ID, "CAPACITY"));
+			long amount = Math.Min((long)(minutes * _structure.Int(s.ID, "PRODUCTION_RATE") * EventRate(type)), _structure.Int(s.ID, "CAPACITY"));
 			amount = Math.Min(amount, room);
 			AddResource(player, type, amount);
 			s.EffectEnd = now;

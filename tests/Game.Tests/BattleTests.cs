@@ -208,8 +208,7 @@ public class BattleTests
 			golem.Srl = p.NextSrl();
 			golem.ID = 10082001;				// consume_item ITEM_TYPE 82: summons a unit
 			p.Items.Add(golem);
-			p.AddStructure(56, 20, 20);			// a reviewing stand: its ten places, a cap raised past them
-			p.Heroes.ForEach(h => h.SoldierMaxCount = 11);
+			p.Heroes.ForEach(h => h.SoldierMaxCount = 11);	// past the reviewing stand's ten places
 		});
 		int keys = me.EntryTicketCount;
 		PlayerPrefs.DeleteKey("BattleAuto");

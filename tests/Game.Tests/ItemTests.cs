@@ -133,7 +133,7 @@ public class ItemTests
 		Assert.Equal(Player.Items.Find(delegate(ItemState i) { return i.ID == 10080001; }).Count, potion.LiquidData.Count);
 	}
 
-	// J33: take a hero out of deck 0 in the deck editor, then turn to deck 2
+	// J33: take a hero out of deck 0 in the deck editor, then turn to deck 2 and put a hero in it
 	[Fact]
 	public void EditADeckAndChangeTheCurrentDeck()
 	{
@@ -153,6 +153,15 @@ public class ItemTests
 		deck2.SendMessage("OnClick");		// a tap centres the list on deck 2
 		TestGame.RunUntil(() => User.CurrentSelectedDeckNum == 2, 10, "deck 2 to be the current deck");
 		Assert.Equal(2, player.CurrentDeck);
+
+		// deck 2's first place, the reviewing stand's, takes a hero picked in the inventory
+		TerritoryTests.Tap(UnityEngine.GameObject.Find("HeroSlot 1"));
+		Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(second);
+		TestGame.Find<HeroInventoryWindow>().OnClickCategory(hero.FixedData.JobClass);
+		HeroDrawing card = null;
+		TestGame.RunUntil(() => (card = UnityEngine.Object.FindObjectsOfType<HeroDrawing>().FirstOrDefault(d => d.Data != null && d.Data.HeroData == hero)) != null, 5, "the hero's card");
+		card.OnClick();
+		TestGame.RunUntil(() => player.Decks[2][0] == second, 10, "the hero in deck 2 at the server");
 	}
 
 	// J31: five more soldiers at the barrack, a class change, a higher cap; a full squad is refused

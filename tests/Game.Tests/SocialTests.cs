@@ -80,7 +80,8 @@ public class SocialTests
 		Assert.Equal(2, User.Level);
 	}
 
-	// J51: a shield bought with gems from the shop, through the payment confirmation.
+	// J51: a shield bought with gems from the shop, through the payment confirmation; a second
+	// builder's hut from the builders' shop.
 	[Fact]
 	public void ShieldIsBoughtWithGems()
 	{
@@ -96,6 +97,19 @@ public class SocialTests
 		Assert.True(User.dtShieldTime > DateTime.Now.AddHours(23));
 		Frames(2);
 		Assert.NotEqual("", Part<UILabel>(TestGame.Find<BasicUI>(), "_ShieldTime").text);
+
+		// the builders' shop: a second hut for the gems its button shows, none (PRICE x 2^-1, rounded down)
+		UnityEngine.Object.FindObjectsOfType<OpenInstantShopButton>().First(b => b.type == ProductType.BUILDER).OpenShopWindow();
+		BuildButtonNGUI hut = TestGame.Find<BuildButtonNGUI>();
+		Assert.Equal("0", Part<UILabel>(hut, "_Cost").text);
+		Frames(1);
+		hut.OnClick();
+		Frames(3);
+		TestGame.Find<ConfirmButton>().SetBuild();
+		TestGame.RunUntil(() => player.Structures.Count(s => s.TypeID == 9) == 2, 10, "the second hut");
+		Frames(3);
+		Assert.Equal(490, player.Gem);
+		Assert.Equal(490, User.Gem);
 	}
 
 	// J51: with fewer gems than the price the shop button refuses, and nothing is asked or sent.
@@ -307,8 +321,8 @@ public class SocialTests
 
 	// J50: the daily gift and the commuter pass day are taken on entering the territory (popups),
 	// the day's quest (collect resources 5 times) is completed by its fifth harvest and opens the
-	// daily quest popup, its exp the lord's (the exp bar's), and a pushed timer event shows, its
-	// text on a tap of its icon.
+	// daily quest popup, its exp the lord's (the exp bar's); the running food event doubles that
+	// harvest and shows, its text on a tap of its icon.
 	[Fact]
 	public void DailyRewardsAndPushesArrive()
 	{
@@ -330,7 +344,7 @@ public class SocialTests
 			p.DailyQuestID = 1;
 			p.DailyQuestCount = 4;
 			p.Food = 100;
-			p.Structures.First(s => s.TypeID == 11).EffectEnd = DateTime.Now.AddHours(-1);
+			p.Structures.First(s => s.TypeID == 11).EffectEnd = DateTime.Now.AddMinutes(-10);
 		});
 		TestGame.RunUntil(() => TestGame.Find<DailyGiftController>() != null, 10, "the daily gift");
 		Assert.Equal(1, player.DailyGiftDay[0]);
@@ -342,6 +356,9 @@ public class SocialTests
 		// a gift's amount is what its mail shows (nPresentID), as the mail's check popup reads it
 		Assert.Equal(player.Mails.Sum(m => m.Amount), GSingleton<UserManager>.UniqueInstance.MailManager.GetList().Sum(m => (long)m.nPresentID));
 
+		// the food event (timer_event.csv row 1) runs: the farm's ten minutes make double food
+		TestGame.Server.StartTimerEvent(1, 60);
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.timerEventManager.m_dictEvent.ContainsKey(1), 10, "the timer event");
 		StructureState farm = player.Structures.First(s => s.TypeID == 11);
 		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance.FindBuildingObject(farm.Srl)._isShowen, 10, "the farm's harvest icon");
 		TerritoryTests.Select(farm.Srl);
@@ -349,14 +366,15 @@ public class SocialTests
 		TestGame.RunUntil(() => TestGame.Find<DailyQuestPopupWindow>() != null, 10, "the daily quest popup");
 		Assert.Equal(player.Exp, User.Exp);
 		Assert.Equal(player.Exp, ClassSingleton<LordManager>.Instance.Exp);
+		Assert.InRange(player.Food, 300, 305);
+		Assert.Equal(player.Food, User.Food);
 
-		TestGame.Server.PushTimerEvent(1, true, 60);
-		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.timerEventManager.m_dictEvent.ContainsKey(1), 10, "the timer event");
 		// a tap on its icon shows its text
 		UserEventController events = TestGame.Find<BasicUI>().userEventController;
 		events._pItem.ClickExplane();
 		Assert.True(events._labelExplane.gameObject.activeInHierarchy);
 		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(ClassSingleton<CSVDataManager>.Instance.GetData("timer_event").GetIntValue(1, "TEXT_ID")), events._labelExplane.text);
+		TestGame.Server.EndTimerEvent(1);
 
 		// the day's quest stays done at the next login
 		TestGame.ToTerritory();
@@ -440,8 +458,9 @@ public class SocialTests
 		}
 	}
 
-	// J5: the user code of another account, typed in the options, moves this device to that
-	// account: after the confirmation the game starts again in its territory.
+	// J5: a user code of no account is refused with its message; the user code of another
+	// account, typed in the options, moves this device to that account: after the confirmation
+	// the game starts again in its territory.
 	[Fact]
 	public void DeviceCodeMovesToAnotherAccount()
 	{
@@ -451,6 +470,13 @@ public class SocialTests
 		TestGame.ToFreshTerritory(null);
 
 		OptionPopupWindow options = OpenOptions();
+		options.ClickUserCodeOpenBtn();
+		Part<UIInput>(options, "_userCodeInputPanel/_userCodeInput").value = "U99999999";
+		options.ConnectUserCode();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the unknown code's message");
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(802602), Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
+		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
+		Frames(1);
 		options.ClickUserCodeOpenBtn();
 		Part<UIInput>(options, "_userCodeInputPanel/_userCodeInput").value = other.UserCode;
 		options.ConnectUserCode();

@@ -458,10 +458,10 @@ public class TerritoryTests
 
 		BuildInTutorial(tutorial, player, "Category4", 2601, 7, false);
 
-		// the deck: the deck edit button, the empty second slot, the knight class, a knight for it;
-		// the first slot's hero info, its armour slot, the armour the player owns; back twice
+		// the deck: the deck edit button, the empty slot of the one reviewing stand, the knight
+		// class, a knight for it; its hero info, its armour slot, the armour the player owns; back twice
 		Tap(Highlighted(tutorial, "DeckEditButton"));
-		Tap(Highlighted(tutorial, "HeroSlot 2"));
+		Tap(Highlighted(tutorial, "HeroSlot 1"));
 		Tap(Raised<HeroInventoryCategory>(tutorial));
 		HeroDrawing knight = Raised<HeroDrawing>(tutorial).GetComponent<HeroDrawing>();
 		TestGame.RunUntil(() => knight.Data != null, 5, "the knight's card");
@@ -473,8 +473,8 @@ public class TerritoryTests
 		Tap(Highlighted(tutorial, "BackBtn"));
 		Tap(Highlighted(tutorial, "BackBtn", false));
 		TestGame.RunUntil(() => player.TutorialGrade == 8, 5, "grade 8 saved");
-		Assert.Equal(armour, player.Heroes[0].EquipItem[1]);
-		Assert.Equal(2, player.Decks[0].Count(srl => srl != 0));
+		Assert.Equal(armour, player.Heroes.First(h => h.Srl == player.Decks[0][0]).EquipItem[1]);
+		Assert.Equal(1, player.Decks[0].Count(srl => srl != 0));
 
 		// the battle button, the battle choice's hero quest button, the first quest's duel: the
 		// battle saves grade 9; back in the territory the reward's close goes on
