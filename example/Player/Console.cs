@@ -7,7 +7,8 @@
 //                           as UICamera sends it, or the named public method; a tap on a territory
 //                           building selects it as BuildControl does on a touch
 //   drag <Building> [n] <dx> <dz>  holds the building, moves its grid spot dx, dz tiles and taps
-//                           beside it, which settles it there (BuildControl.MoveBuilding, BuilidLocate)
+//                           beside it, which settles it there (BuildControl.MoveBuilding, BuilidLocate);
+//                           the building being placed only moves (its confirm button places it)
 //   touch <x> <z>           touches the screen where the camera shows the field's point x, z (a
 //                           battle's field: an armed skill or item is used there, BattleUI.LateUpdate)
 using System;
@@ -294,6 +295,9 @@ public static class PlayerConsole
 		{
 			// the grid runs against the world's axes (BuildControl.ConvertGridToVector3)
 			building.transform.position -= new Vector3(dx, 0, dz);
+			// the building being placed waits there for its confirm button
+			if (Field(UnityEngine.Object.FindObjectOfType<BuildControl>(), "indicatorOpen").Equals(true))
+				return;
 			// the indicator follows it at the frame's end, and the next frame's physics step tells
 			// it what it overlaps; then the tap beside it
 			s_NextFrame = delegate
@@ -322,12 +326,13 @@ public static class PlayerConsole
 	static bool SelectBuilding(BuildingObject building)
 	{
 		BuildControl control = UnityEngine.Object.FindObjectOfType<BuildControl>();
-		if (Field(control, "openUI").Equals(true) || Field(control, "indicatorOpen").Equals(true))
+		Transform selected = (Transform)Field(control, "objectTm");
+		// the building being placed is the only one a touch holds then (BuildControl.HighlightObject)
+		if (Field(control, "openUI").Equals(true) || (Field(control, "indicatorOpen").Equals(true) && selected != building.transform))
 		{
 			Console.WriteLine("[Player] tap: the territory takes no touch now");
 			return false;
 		}
-		Transform selected = (Transform)Field(control, "objectTm");
 		if (selected == building.transform)
 			return true;
 		if (selected != null)

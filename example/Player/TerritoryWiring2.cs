@@ -87,22 +87,41 @@ public static class TerritoryPrefabs
 		f.SetValue(owner, parts);
 	}
 
-	// the farm's and the mana tree's models hold the crop a harvest waits with, found by name
+	// the farm's and the mana tree's models hold the crop a harvest waits with, found by name; a
+	// fence's four pieces and the 3x3 and 4x4 construction overlays (both stages) hold a box of 0.8
+	// of their tiles, as the game sizes a model's (BuildingObject.UpgradeEnd)
 	public static void Models()
 	{
+		for (int tiles = 3; tiles <= 4; tiles++)
+		{
+			Box(string.Format("constructiong_{0}x{0}_01", tiles), tiles);
+			Box(string.Format("constructiong_{0}x{0}_02", tiles), tiles);
+		}
 		CSVData structure = ClassSingleton<CSVDataManager>.Instance.GetData("structure");
 		foreach (string key in structure.GetColumnValues("ID"))
 		{
 			int id = Convert.ToInt32(key);
 			int type = structure.GetIntValue(id, "TYPE_ID");
+			for (int i = 0; type == 3 && i < 4; i++)
+				Box(structure.GetStringValue(id, "MODELING_PREFAB") + "_" + i, 1);
 			string crop = type == 11 ? "farm_lv01_plant" : type == 13 ? "Manastones" : null;
 			if (crop == null)
 				continue;
-			GameObject model = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("ArtAsset/building/territory01/prefab", structure.GetStringValue(id, "MODELING_PREFAB"));
+			GameObject model = Model(structure.GetStringValue(id, "MODELING_PREFAB"));
 			if (model == null || model.transform.Find(crop) != null)
 				continue;
 			new GameObject(crop).transform.parent = model.transform;
 		}
+	}
+
+	static GameObject Model(string name)
+	{
+		return MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("ArtAsset/building/territory01/prefab", name);
+	}
+
+	static void Box(string model, int tiles)
+	{
+		Model(model).GetComponent<BoxCollider>().size = new Vector3(tiles * 0.8f, 0.9f, tiles * 0.8f);
 	}
 }
 

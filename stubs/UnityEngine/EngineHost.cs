@@ -139,6 +139,8 @@ namespace UnityEngine
 				if (steps == 10)
 					Time.fixedTime = Time.time;
 				Time.deltaTime = frameDelta;
+				// what a fixed step made (a network reply's objects) starts before it gets trigger messages
+				World.RunStarts();
 				Physics.RunTriggers();
 
 				World.RunMessage("Update");

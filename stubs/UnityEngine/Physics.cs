@@ -103,7 +103,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
 					Collider a = colliders[i], b = colliders[j];
-					if ((!a.isTrigger && !b.isTrigger) || a.gameObject == b.gameObject || !boxes[i].Intersects(boxes[j]))
+					if ((!a.isTrigger && !b.isTrigger) || a.gameObject == b.gameObject || !Overlap(boxes[i], boxes[j]))
 						continue;
 					KeyValuePair<Collider, Collider> pair = a.GetInstanceID() < b.GetInstanceID() ? new KeyValuePair<Collider, Collider>(a, b) : new KeyValuePair<Collider, Collider>(b, a);
 					touching.Add(pair);
@@ -117,6 +117,17 @@ namespace UnityEngine
 					Send("OnTriggerExit", pair);
 			}
 			s_Touching = touching;
+		}
+
+		// boxes that share room; boxes that only touch don't
+		static bool Overlap(Bounds a, Bounds b)
+		{
+			for (int axis = 0; axis < 3; axis++)
+			{
+				if (a.min[axis] >= b.max[axis] || b.min[axis] >= a.max[axis])
+					return false;
+			}
+			return true;
 		}
 
 		static void Send(string message, KeyValuePair<Collider, Collider> pair)

@@ -43,8 +43,9 @@ public class TerritoryTests
 		return TestGame.Find<T>();
 	}
 
-	// the build menu, its category tab, the listed building's button, then the confirm button
-	static void PlaceFromBuildMenu(int category, int id)
+	// the build menu, its category tab, the listed building's button (short of its price, the buy
+	// popup's yes), a drag at the console if given, then the confirm button; where it was offered
+	static Vector3 PlaceFromBuildMenu(int category, int id, string drag = null)
 	{
 		TestGame.Find<TerritoryManageUIController>().OpenBuildingWindow();
 		BuildingWindow window = Window<BuildingWindow>();
@@ -55,15 +56,34 @@ public class TerritoryTests
 		BuildButtonNGUI button = window.GetComponentsInChildren<BuildButtonNGUI>().First(b => b._ID == id);
 		button.OnClick();
 		EngineHost.RunUntil(() => false, 0.1f);
+		if (Window<BuyResourcePopupWindow>() != null)
+		{
+			Window<BuyResourcePopupWindow>().ClickYesBtn();
+			EngineHost.RunUntil(() => false, 0.1f);
+		}
+		Vector3 offered = TestGame.Find<BuildControl>().IndicatorObject.transform.position;
+		if (drag != null)
+			AtConsole(drag);
 		Window<ConfirmButton>().SetBuild();
+		return offered;
+	}
+
+	// the count of that type placed, then all built
+	static void Built(int typeID, int count)
+	{
+		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance.GetTypeCount(typeID) == count, 5, "type " + typeID + " placed");
+		TestGame.Server.FinishDueStructures(DateTime.Now.AddHours(1));
+		TestGame.RunUntil(() => ClassSingleton<StructureManger>.Instance.GetUpGradingList().Count == 0, 5, "the building built");
 	}
 
 	// J7: the build menu places an inn; the server builds it with the free builder and takes its
-	// price; the next building goes to tiles of its own
+	// price; the next building goes to tiles of its own, beside the inn under construction too (its
+	// confirm finds the builder busy); a fence goes beside a fence; short of gold, the buy popup's
+	// yes offers the next one, dragged a tile before its confirm
 	[Fact]
 	public void PlaceABuildingFromTheBuildMenu()
 	{
-		PlayerState player = Enter();
+		PlayerState player = Enter(p => p.Gold = 400);
 		long gold = player.Gold;
 
 		PlaceFromBuildMenu(4, Inn);
@@ -75,14 +95,32 @@ public class TerritoryTests
 		Assert.Equal(gold - 100, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
 		Assert.True(ClassSingleton<StructureManger>.Instance.GetStruct(inn.Srl).IsUpgrading);
 
-		// built, the next building placed (3 x 3 tiles, as the inn) looks for free tiles beside the
-		// castle: none of the inn's
-		TestGame.Server.FinishDueStructures(DateTime.Now.AddHours(1));
-		TestGame.RunUntil(() => !ClassSingleton<StructureManger>.Instance.GetStruct(inn.Srl).IsUpgrading, 5, "the inn built");
+		// the next building placed (3 x 3 tiles, as the inn) looks for free tiles beside the castle:
+		// none of the inn's, under construction (the builder busy: the boost popup) or built
+		Vector3 offered = PlaceFromBuildMenu(4, 1801) - Building(inn.Srl).transform.position;
+		Assert.True(Math.Abs(offered.x) >= 3 || Math.Abs(offered.z) >= 3, "the store offered " + offered + " off the inn");
+		Window<BuildBoostPopupWindow>().ClickNoBtn();
+		Built(10, 1);
 		PlaceFromBuildMenu(4, 1801);
-		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance.GetTypeCount(18) == 1, 5, "the general store placed");
+		Built(18, 1);
 		StructureState store = ServerStructure(player, 18);
 		Assert.True(Math.Abs(store.X - inn.X) >= 3 || Math.Abs(store.Y - inn.Y) >= 3, "the store at " + store.X + "," + store.Y + ", the inn at " + inn.X + "," + inn.Y);
+
+		PlaceFromBuildMenu(3, 301);
+		Built(3, 1);
+		PlaceFromBuildMenu(3, 301);
+		Built(3, 2);
+		StructureState[] fences = player.Structures.Where(s => s.TypeID == 3).ToArray();
+		Assert.Equal(1, Math.Abs(fences[0].X - fences[1].X) + Math.Abs(fences[0].Y - fences[1].Y));
+		// the buy's reply offers the fence in its frame, with no exception
+		string error = null;
+		Application.LogCallback caught = delegate(string text, string stack, LogType type) { if (type == LogType.Exception) error = text; };
+		Application.logMessageReceived += caught;
+		offered = PlaceFromBuildMenu(3, 301, "drag Fence 3 -1 0");
+		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance.GetTypeCount(3) == 3, 5, "the third fence placed");
+		Application.logMessageReceived -= caught;
+		Assert.Null(error);
+		Assert.Equal(offered + Vector3.right, Building(player.Structures.Last(s => s.TypeID == 3).Srl).transform.position);
 	}
 
 	// J7, the mistake: with the only builder busy, confirming opens the build-boost popup and sends nothing
