@@ -295,16 +295,15 @@ public static class PlayerConsole
 		{
 			// the grid runs against the world's axes (BuildControl.ConvertGridToVector3)
 			building.transform.position -= new Vector3(dx, 0, dz);
-			// the building being placed waits there for its confirm button
-			if (Field(UnityEngine.Object.FindObjectOfType<BuildControl>(), "indicatorOpen").Equals(true))
-				return;
 			// the indicator follows it at the frame's end, and the next frame's physics step tells
-			// it what it overlaps; then the tap beside it
+			// it what it overlaps; then the tap beside it (the building being placed waits there
+			// for its confirm button)
 			s_NextFrame = delegate
 			{
 				s_NextFrame = delegate
 				{
-					if (!UnityEngine.Object.FindObjectOfType<BuildControl>().BuilidLocate())
+					BuildControl control = UnityEngine.Object.FindObjectOfType<BuildControl>();
+					if (Field(control, "indicatorOpen").Equals(true) ? !((GameObject)Field(control, "_IndicatorTile")).GetComponent<Indicator>().IsCanbulid() : !control.BuilidLocate())
 						Console.WriteLine("[Player] drag: " + words[1] + " can't stand there; drag it again");
 				};
 			};
