@@ -283,7 +283,7 @@ public class FacebookController : MonoSingleton<FacebookController>
         string url = profile["pictureurl"];
 
         Debug.Log(url);
-        StartCoroutine("OnMyPhotoDownStart", url);
+        FB.API("/me?fields=friends{picture}", HttpMethod.GET, FriendAPICallback);
     }
 
     void FriendAPICallback(IResult result)

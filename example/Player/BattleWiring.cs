@@ -150,16 +150,29 @@ public class PvPHistoryWiring : SceneWiring
 		// show their own part only
 		WindowTab.Add(ranking, RankingTabs, true, "_fameTabLabel", "ClickFameTabBtn", Emblem);
 		WindowTab.Add(dual, RankingTabs, true, "_fameTabLabel", "ClickRankTabBtn", Emblem);
+		int subTabs = RankingSubTabs;
 		foreach (string period in new[] { "_fame", "_weekly", "_total" })
 		{
 			string tab = period + "RankingTabLabel";
 			string name = char.ToUpper(period[1]) + period.Substring(2);
 			WindowTab.Add(ranking, RankingTabs, false, tab, "Click" + name + "RankingTabBtn", period + "RankingAllHistoryListBg", period + "RankingDualHistoryListBg", period + "RankingTerritoryHistoryListBg");
 			WindowTab.Add(dual, RankingTabs, false, tab, "Click" + (period == "_fame" ? "" : name) + "ControlRankingTabBtn", period + "RankingAllHistoryListBg");
+			// its sub-tabs (all, match, siege: the all toggle and two beside it) in its part, each
+			// showing its own list
+			GameObject part = TutorialWiring.PrefabPart(ranking.gameObject, tab + "Part");
+			Transform(ranking, period + "RankingAllToggleBtn").parent = part.transform;
+			foreach (string type in new[] { "All", "Dual", "Territory" })
+			{
+				if (type != "All")
+					TutorialWiring.PrefabPart(part, period + "Ranking" + type + "ToggleBtn");
+				WindowTab.Add(ranking, subTabs, type == "All", period + "Ranking" + type + "ToggleBtn", "Click" + name + "Ranking" + type + "TabBtn", period + "Ranking" + type + "HistoryListBg");
+			}
+			subTabs++;
 		}
 	}
 
 	const int RankingTabs = 2;	// the toggle group of a ranking window's tabs
+	const int RankingSubTabs = 4;	// the first of the groups of its sub-tabs, one a tab
 	static readonly string[] Emblem =
 	{
 		"_fameTexture", "_fameNameLabel", "_territoryFoodBonusLabel", "_territoryGoldBonusLabel", "_territoryManaStoneBonusLabel",

@@ -3,10 +3,11 @@
 // the friend window's rows.
 using UnityEngine;
 
-// The territory's chat panel with its rows, the instant shop's buttons, the shield timer and the
-// timer event's text; the battle history window's tab buttons and its mail tab's page of MailItem
-// rows (MailController.pList); the rows of the achievement window's lists and its tabs; the rows of
-// the friend window's lists (friends, gifts waiting, requests received) and its search's result.
+// The territory's chat panel with its rows, the instant shop's buttons, the badges' numbers, the
+// shield timer and the timer event's text; the battle history window's tab buttons and its mail
+// tab's page of MailItem rows (MailController.pList); the rows of the achievement window's lists
+// and its tabs; the rows of the friend window's lists (friends, gifts waiting, requests received)
+// and its search's result.
 public class SocialWiring : SceneWiring
 {
 	const int FriendRows = 5;
@@ -36,6 +37,9 @@ public class SocialWiring : SceneWiring
 			go.AddComponent<UISprite>();
 			go.AddComponent<UIButton>().onClick.Add(new EventDelegate(opener, "OpenShopWindow"));
 		}
+		// the mail and friend badges' numbers sit on their badges, hidden with them
+		basic.labelMailReceivedCount.transform.parent = basic.objMailReceivedCount.transform;
+		basic.labelReceivedCount.transform.parent = basic.objReceivedCount.transform;
 		// the shield's time left counts down on its label (BasicUI.SetShiledTime)
 		UILabel shield = Part<UILabel>(basic, "_ShieldTime");
 		shield.gameObject.AddComponent<TimerText>()._timeLabel = shield;
@@ -136,6 +140,9 @@ public class WindowTab : MonoBehaviour
 
 	static Transform Field(Component window, string field)
 	{
+		// a tab with no field (one the wiring adds): the window's object of that name
+		if (window.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic) == null)
+			return System.Array.Find(window.GetComponentsInChildren<Transform>(true), t => t.name == field);
 		object part = TutorialWiring.Get(window, field);
 		return part is GameObject ? ((GameObject)part).transform : ((Component)part).transform;
 	}

@@ -94,7 +94,7 @@ namespace Facebook.Unity
 		}
 
 		/// <summary>
-		/// Answers "/me" (its ?fields=), "/me/permissions" and the friend lists of the logged-in local user.
+		/// Answers "/me" (its ?fields=, friends{picture} among them), "/me/permissions" and the friend lists of the logged-in local user.
 		/// </summary>
 		public static void API(string query, HttpMethod method, FacebookDelegate callback)
 		{
@@ -146,18 +146,16 @@ namespace Facebook.Unity
 						case "first_name": value = FBLocalUser.FirstName; break;
 						case "email": value = FBLocalUser.Email; break;
 						case "locale": value = FBLocalUser.Locale; break;
-						case "picture": break;
+						case "picture": case "friends{picture}": break;
 						default: continue;
 					}
 					if (first == false)
 						raw.Append(',');
 					first = false;
 					if (field == "picture")
-					{
-						raw.Append("\"picture\":{\"data\":{");
-						AppendField(raw, "url", FBLocalUser.PictureUrl);
-						raw.Append(",\"is_silhouette\":false}}");
-					}
+						AppendPicture(raw, FBLocalUser.PictureUrl);
+					else if (field == "friends{picture}")
+						AppendFriends(raw.Append("\"friends\":"));
 					else
 					{
 						AppendField(raw, field, value);
@@ -178,9 +176,13 @@ namespace Facebook.Unity
 				}
 				raw.Append("]}");
 			}
-			else if (path == "/me/friends" || path == "/me/taggable_friends")
+			else if (path == "/me/friends")
 			{
-				// The local user has no friends on the network.
+				AppendFriends(raw);
+			}
+			else if (path == "/me/taggable_friends")
+			{
+				// The local user has no friends outside the game to tag.
 				raw.Append("{\"data\":[]}");
 			}
 			else
@@ -194,6 +196,28 @@ namespace Facebook.Unity
 		{
 			if (callback != null)
 				callback(result);
+		}
+
+		static void AppendPicture(StringBuilder raw, string url)
+		{
+			raw.Append("\"picture\":{\"data\":{");
+			AppendField(raw, "url", url);
+			raw.Append(",\"is_silhouette\":false}}");
+		}
+
+		// {"data":[...]}: the local user's friends (FBLocalUser.Friends), each its id and picture
+		static void AppendFriends(StringBuilder raw)
+		{
+			raw.Append("{\"data\":[");
+			string[] ids = FBLocalUser.Friends.Split(',', System.StringSplitOptions.RemoveEmptyEntries);
+			for (int i = 0; i < ids.Length; i++)
+			{
+				raw.Append(i > 0 ? ",{" : "{");
+				AppendField(raw, "id", ids[i]);
+				AppendPicture(raw.Append(','), FBLocalUser.Picture(ids[i]));
+				raw.Append('}');
+			}
+			raw.Append("]}");
 		}
 
 		static void AppendField(StringBuilder raw, string name, string value)

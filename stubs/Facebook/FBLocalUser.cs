@@ -12,7 +12,14 @@ namespace Facebook.Unity
 		public static string Email = Setting("FB_LOCAL_EMAIL", "local.player@localhost");
 		public static string Locale = Setting("FB_LOCAL_LOCALE", "en_US");
 		// Downloaded by the game with WWW after the profile request.
-		public static string PictureUrl = Setting("FB_LOCAL_PICTURE_URL", "http://127.0.0.1/fb/" + Id + "/picture.png");
+		public static string PictureUrl = Setting("FB_LOCAL_PICTURE_URL", Picture(Id));
+		// The user's friends: Facebook ids, comma-separated, each with the picture the web stand-in serves.
+		public static string Friends = Setting("FB_LOCAL_FRIENDS", "");
+
+		public static string Picture(string id)
+		{
+			return "http://127.0.0.1/fb/" + id + "/picture.png";
+		}
 
 		static string Setting(string name, string defaultValue)
 		{

@@ -85,17 +85,23 @@ public class BattleTests
 		RankingWindow window = TestGame.Find<RankingWindow>();
 		window.transform.Find("_fameRankingTabLabel").SendMessage("OnClick");
 		TestGame.RunUntil(() => !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_NONE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_GRADE), 20, "the ranking");
-		System.Func<Component, string, bool> shown = (w, part) => w.GetComponentsInChildren<Transform>(true).First(t => t.name == part).gameObject.activeInHierarchy;
-		Assert.True(shown(window, "_fameRankingAllHistoryListBg"));
+		System.Func<string, GameObject> part = name => window.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+		Assert.True(part("_fameRankingAllHistoryListBg").activeInHierarchy);
 		window.transform.Find("_totalRankingTabLabel").SendMessage("OnClick");
-		Assert.False(shown(window, "_fameRankingAllHistoryListBg"));
+		Assert.False(part("_fameRankingAllHistoryListBg").activeInHierarchy);
 
 		Assert.Equal("Rival", rankings.dictRankingGrade[0][1].szName);
 		Assert.Contains(rankings.dictRankingGrade[0].Values, r => r.szName == "Returning");
 
-		window.ClickTotalRankingDualTabBtn();
-		window.ClickTotalRankingTerritoryTabBtn();
-		TestGame.RunUntil(() => !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_MATCH, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL) && !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_SIEGE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL), 20, "the dual and territory rankings");
+		// the total tab's match and siege sub-tabs, tapped: each shows its own list, the match list
+		// this player's row
+		part("_totalRankingDualToggleBtn").SendMessage("OnClick");
+		TestGame.RunUntil(() => part("_totalRankingDualHistoryListBg").activeInHierarchy && part("_totalRankingDualHistoryListBg").GetComponentsInChildren<UILabel>().Any(l => l.text.StartsWith("Returning\n")), 20, "the dual ranking");
+		Assert.False(part("_totalRankingAllHistoryListBg").activeInHierarchy);
+		part("_totalRankingTerritoryToggleBtn").SendMessage("OnClick");
+		TestGame.RunUntil(() => !rankings.IsRequestSendAble(Constant.BATTLE_TYPE.BT_SIEGE, Constant.PVP_RANKING_TYPE.PVP_RANKING_TYPE_TOTAL), 20, "the territory ranking");
+		Assert.True(part("_totalRankingTerritoryHistoryListBg").activeInHierarchy);
+		Assert.False(part("_totalRankingDualHistoryListBg").activeInHierarchy);
 		CPVPRanking mine = rankings.dictRankingTotal[1].Values.Single(r => r.nCSN == (int)me.CSN);
 		Assert.Equal(1, mine.nWinCount);
 		Assert.Equal(0, mine.nLoseCount);

@@ -41,7 +41,8 @@ public class SocialTests
 
 	// J46: mails with gifts come with the mail list on entering the territory; the mailbox
 	// (battle history window) shows them; taking one adds the gems, names them and removes the
-	// mail, taking the exp raises the level past level.csv's USER_EXP on both sides.
+	// mail, taking the exp raises the level past level.csv's USER_EXP on both sides; the mail
+	// badge's number goes with the last.
 	[Fact]
 	public void MailGiftIsListedAndTaken()
 	{
@@ -60,6 +61,8 @@ public class SocialTests
 		});
 		CMailManager mails = GSingleton<UserManager>.UniqueInstance.MailManager;
 		TestGame.RunUntil(() => mails.GetCount() == 2, 10, "the mail list");
+		UILabel badge = LimitedSingleton<BasicUI>.Instance.labelMailReceivedCount;
+		Assert.True(badge.text == "2" && badge.gameObject.activeInHierarchy);
 
 		TestGame.Find<TerritoryManageUIController>().OnPVPBattleHistoryWindowClick();
 		MailController box = TestGame.Find<MailController>();
@@ -78,6 +81,7 @@ public class SocialTests
 		TestGame.RunUntil(() => mails.GetCount() == 0 && User.Exp == 300, 10, "the exp");
 		Assert.Equal(2, player.Level);
 		Assert.Equal(2, User.Level);
+		Assert.False(badge.gameObject.activeInHierarchy);
 	}
 
 	// J51: a shield bought with gems from the shop, through the payment confirmation.
@@ -467,8 +471,8 @@ public class SocialTests
 
 	// J6: with the Facebook login type saved, the touch signs in through Facebook and reaches the
 	// territory of the player linked to that Facebook user, whatever the device; another Facebook
-	// user on the device has no character yet and goes on to create one, and the first, a Facebook
-	// friend in the game, becomes a friend; once the device has taken the first's account by its
+	// user on the device has no character yet and goes on to create one, and the first, its
+	// Facebook friend (the stand-in's friends), becomes a friend; once the device has taken the first's account by its
 	// device code, that Facebook user plays it.
 	[Fact]
 	public void FacebookLoginPlaysTheLinkedPlayer()
@@ -491,7 +495,7 @@ public class SocialTests
 			Facebook.Unity.FB.LogOut();
 			Facebook.Unity.FBLocalUser.Id = "100000000000002";
 			TestGame.ToLoginScreen();
-			MonoSingleton<FacebookController>.UniqueInstance.dictPhotoUrlPool[first] = "";
+			Facebook.Unity.FBLocalUser.Friends = first;
 			TestGame.Find<Login>().ClickPressTouch();
 			TestGame.RunUntil(() => TestGame.Scene == "2_CreateCharacter" && TestGame.Find<CreateCharacter>() != null, 60, "the new character");
 			TestGame.Find<CreateCharacter>().transform.Find("_nameInputLabel").GetComponent<UILabel>().text = "Second";
@@ -512,6 +516,7 @@ public class SocialTests
 		{
 			MonoSingleton<FacebookController>.UniqueInstance.dictPhotoUrlPool.Remove(first);
 			Facebook.Unity.FBLocalUser.Id = first;
+			Facebook.Unity.FBLocalUser.Friends = "";
 			TestGame.Server.Players.Delete(player);
 			PlayerState second = TestGame.Server.Players.FindByFacebookID("100000000000002");
 			if (second != null)
@@ -563,7 +568,8 @@ public class SocialTests
 	}
 
 	// J47: the friends and the requests received come with the user data at login; the friend
-	// window's rows take a friend's gift, send one, remove a friend and accept a request.
+	// window's rows take a friend's gift, send one, remove a friend and accept a request; the
+	// friend badge's number (gifts and requests waiting) goes once both are answered.
 	[Fact]
 	public void FriendListComesWithTheLoginAndItsRowsAnswer()
 	{
@@ -584,6 +590,8 @@ public class SocialTests
 		CFriend friend;
 		Assert.True(GSingleton<UserManager>.UniqueInstance.FriendManager.GetFriend((int)bram.CSN, out friend));
 		Assert.Equal("Bram", friend.struserName);
+		UILabel badge = LimitedSingleton<BasicUI>.Instance.labelReceivedCount;
+		TestGame.RunUntil(() => badge.text == "2" && badge.gameObject.activeInHierarchy, 5, "the friend badge");
 
 		TestGame.Find<TerritoryManageUIController>().OnFriendClick();
 		FriendWindow window = UI.GetCurrentUIWindow() as FriendWindow;
@@ -616,5 +624,6 @@ public class SocialTests
 		Assert.Equal(new[] { "Aria", "Cara" }, window.FriendList.Select(f => f.struserName));
 		Assert.Contains(cara.Friends, f => f.CSN == me.CSN);
 		Assert.Empty(cara.FriendRequestsSent);
+		Assert.False(badge.gameObject.activeInHierarchy);
 	}
 }
