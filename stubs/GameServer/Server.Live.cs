@@ -25,7 +25,8 @@ namespace GameServer
 		public bool Watched;				// an attack the defender watches (a PvP match or siege)
 		public bool Siege;					// a watched siege
 		public bool Moving;					// the player is on the way to the battle server
-		public int Formation = 1;			// the player's formation in the lobby
+		public int Formation = 1;			// the attacker's formation in the lobby
+		public int DefenderFormation = 1;	// the defender's
 		public long[] AttackerDeck;			// the decks picked in the lobby (null: the current deck)
 		public long[] DefenderDeck;
 		public short[] AttackerPositions;	// the formations' position ids (DATA_battle_position) of
@@ -133,7 +134,10 @@ namespace GameServer
 				SendError(session, IC.IC_LobbyFormationNumberUpdateResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
-			match.Formation = formation;
+			if (session.Player == match.Attacker)
+				match.Formation = formation;
+			else
+				match.DefenderFormation = formation;
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode4(session.Player.CSN);
 			reply.Encode4(formation);
@@ -339,7 +343,7 @@ namespace GameServer
 			short[] sent = attacker ? match.AttackerPositions : match.DefenderPositions;
 			if (sent != null && sent[g] != 0)
 				return sent[g];
-			return s_formation.Int(match.Formation, string.Format(attacker ? "Unit{0}_pos" : "Enemy{0}_pos", g));
+			return s_formation.Int(attacker ? match.Formation : match.DefenderFormation, string.Format(attacker ? "Unit{0}_pos" : "Enemy{0}_pos", g));
 		}
 
 		//------------------------------

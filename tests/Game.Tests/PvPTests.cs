@@ -295,8 +295,8 @@ public class PvPTests
 		window.ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the match's room");
 		Assert.Equal(me.Heroes[1].ID, room.dictUnit[0][1].nDataID);
-		Assert.Equal(new Vector3(2, 0, 0), room.dictUnit[0][2].vecPos);		// DATA_battle_position 2
-		Assert.Equal(new Vector3(0, 0, 12), room.dictUnit[1][101].vecPos);	// 11, the other side's first
+		Assert.Equal(new Vector3(2, 0, 2), room.dictUnit[0][2].vecPos);		// formation 2's second: DATA_battle_position 7
+		Assert.Equal(new Vector3(0, 0, 12), room.dictUnit[1][101].vecPos);	// 11, the other side's first of its formation 1
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory with the match's reward");
 
 		UserManager user = GSingleton<UserManager>.UniqueInstance;

@@ -440,7 +440,8 @@ public class TerritoryTests
 		TerritoryTutorial tutorial = TestGame.Find<TerritoryTutorial>();
 		TestGame.RunUntil(() => tutorial._ActiveTutorial, 5, "the tutorial");
 
-		BuildInTutorial(tutorial, player, "Category2", 1201, 1, true);
+		// the gold mine built, its line then one more
+		Assert.Equal(2, BuildInTutorial(tutorial, player, "Category2", 1201, 1, true));
 		BuildInTutorial(tutorial, player, "Category2", 1401, 2, false);
 		BuildInTutorial(tutorial, player, "Category2", 1101, 3, false);
 		BuildInTutorial(tutorial, player, "Category2", 1501, 4, false);
@@ -466,10 +467,13 @@ public class TerritoryTests
 		HeroDrawing knight = Raised<HeroDrawing>(tutorial).GetComponent<HeroDrawing>();
 		TestGame.RunUntil(() => knight.Data != null, 5, "the knight's card");
 		Tap(knight.gameObject);
+		Assert.Contains("knight", NextLine(tutorial));
 		Tap(Highlighted(tutorial, "HeroSlot 1"));
 		Tap(Highlighted(tutorial, "HeroInfoBtn", false));
+		Assert.Contains("strength", NextLine(tutorial));
 		Tap(Highlighted(tutorial, "ItemSlotBtn 2"));
 		Tap(Highlighted(tutorial, "EquipItemSlot 1", false));
+		Assert.Contains("armour", NextLine(tutorial));
 		Tap(Highlighted(tutorial, "BackBtn"));
 		Tap(Highlighted(tutorial, "BackBtn", false));
 		TestGame.RunUntil(() => player.TutorialGrade == 8, 5, "grade 8 saved");
@@ -537,6 +541,20 @@ public class TerritoryTests
 		return go;
 	}
 
+	// the tutorial's line on screen
+	static string Line(Component tutorial)
+	{
+		return string.Join(" ", tutorial.GetComponentsInChildren<UILabel>().Where(l => l.enabled).Select(l => l.text)).Trim();
+	}
+
+	// the line the tutorial shows next
+	static string NextLine(Component tutorial)
+	{
+		string line = null;
+		TestGame.RunUntil(() => (line = Line(tutorial)).Length > 0, 5, "a line");
+		return line;
+	}
+
 	// the object with that script once the tutorial has raised it to point at it
 	static GameObject Raised<T>(Component tutorial) where T : Component
 	{
@@ -546,8 +564,9 @@ public class TerritoryTests
 	}
 
 	// a building step: the build button, the tab, the building, the confirm button; the server
-	// finishes the construction, the lines after it are tapped through, and the step is saved
-	static void BuildInTutorial(TerritoryTutorial tutorial, PlayerState player, string tab, int id, int grade, bool linesAfter)
+	// finishes the construction, the lines after it are tapped through (returns how many differ up to
+	// the step's end), and the step is saved
+	static int BuildInTutorial(TerritoryTutorial tutorial, PlayerState player, string tab, int id, int grade, bool linesAfter)
 	{
 		Tap(Highlighted(tutorial, "BuildButton"));
 		Highlighted(tutorial, tab, false).GetComponent<BuildingCategoryButtonNGUI>().OpenBuildingList();
@@ -561,11 +580,18 @@ public class TerritoryTests
 		TestGame.RunUntil(() => ClassSingleton<StructureManger>.Instance.GetCertainTypeList(id / 100).Any(s => s.IsUpgrading), 5, id + " under construction");
 		EngineHost.Frame(1f / 30f);
 		TestGame.Server.FinishDueStructures(DateTime.Now.AddHours(1));
+		var lines = new System.Collections.Generic.List<string>();
 		TestGame.RunUntil(() =>
 		{
 			if (linesAfter && tutorial != null)
+			{
+				string line = Line(tutorial);
+				if (line.Length > 0 || lines.Count > 0)
+					lines.Add(line);
 				tutorial.SetNextText();
+			}
 			return player.TutorialGrade == grade && GSingleton<UserManager>.UniqueInstance.UserInfo.TutorialGrade == grade;
 		}, 5, "grade " + grade + " saved");
+		return lines.TakeWhile(l => l.Length > 0).Distinct().Count();
 	}
 }
