@@ -96,6 +96,7 @@ public static class PlayerConsole
 		Dictionary<MonoBehaviour, int> numbers = new Dictionary<MonoBehaviour, int>();
 		List<MonoBehaviour> windows = new List<MonoBehaviour>();
 		List<string> buildings = new List<string>();
+		List<string> places = new List<string>();
 		foreach (MonoBehaviour script in GameScripts())
 		{
 			int n;
@@ -107,6 +108,14 @@ public static class PlayerConsole
 			Structure record = building == null || building._fixedData == null ? null : ClassSingleton<StructureManger>.Instance.GetStruct(building._fixedData.Srl);
 			if (building != null)
 				buildings.Add(Numbered(script, numbers) + (record == null ? "" : " (" + record._gridPos.x + "," + record._gridPos.y + ")"));
+			// the field spots of a start window's hero markers and of the battle's heroes
+			PropertyInfo coord = script.GetType().GetProperty("Coord");
+			UnitController unit = script as UnitController;
+			if (coord != null || unit != null && (object)unit.attribute != null && unit.attribute._isHero)
+			{
+				Vector3 at = coord != null ? (Vector3)coord.GetValue(script) : script.transform.position;
+				places.Add(Numbered(script, numbers) + " (" + at.x.ToString("0.#") + "," + at.z.ToString("0.#") + ")");
+			}
 		}
 
 		text.AppendLine("[Player] screen");
@@ -128,6 +137,8 @@ public static class PlayerConsole
 		}
 		if (buildings.Count > 0)
 			text.AppendLine("  buildings: " + string.Join(", ", buildings));
+		if (places.Count > 0)
+			text.AppendLine("  places: " + string.Join(", ", places));
 		Console.Write(text.ToString());
 	}
 
