@@ -870,14 +870,14 @@ namespace GameServer
 		/// <summary>
 		/// → u32 error, u64 food paid (20 a lord level), the target (UserInfo.DecodeFromForPVP, its
 		/// deck, heroes and items, u16 castle level, u32 battle map), u16 target rank, u16 own rank,
-		/// u16 rank points for a win and a loss. The target is another player with heroes, picked at
+		/// u16 rank points for a win and a loss. The target is another player with heroes in its deck, picked at
 		/// random (another than the one shown before, where there is another), kept for the match's start.
 		/// </summary>
 		void OnGetRandomPVPMatchTarget(ClientSession session, InPacket packet)
 		{
 			PlayerState player = session.Player;
 			OutPacket reply = Packets.Reply(IC.IC_GetRandomPVPMatchTargetResult);
-			PlayerState target = player == null ? null : RandomOther(session, player, delegate(PlayerState p) { return p.Heroes.Count > 0; });
+			PlayerState target = player == null ? null : RandomOther(session, player, delegate(PlayerState p) { return DeckHeroes(p).Count > 0; });
 			long cost = player == null ? 0 : player.Level * 20;
 			if (target == null || player.Food < cost)
 			{
