@@ -449,8 +449,9 @@ public class PvPTests
 		Assert.False(user.bIsDefending);
 	}
 
-	// J41: an attack on the player starts; the popup's button asks to watch it, the attacker's
-	// deck comes for the defender's view of the battle, and the attack is watched to its end.
+	// J41: another player's client attacks the player and fights the match; the popup's button,
+	// tapped after that, asks to watch it, the attacker's deck comes for the defender's view of
+	// the battle, and the attack is watched as fought to its end.
 	[Fact]
 	public void OwnDefenceIsWatchedLiveToItsEnd()
 	{
@@ -458,8 +459,34 @@ public class PvPTests
 		PlayerState attacker = TestGame.Server.Players.Find("pvp-raider") ?? TestGame.Server.Players.Create("pvp-raider", "Raider");
 		PlayerState me = TestGame.ToFreshTerritory(p => p.Fame = 5);
 		UserManager user = GSingleton<UserManager>.UniqueInstance;
-		TestGame.Server.PushDefendingStart(me, attacker);
+		// the attacker's client, on a connection of its own: it logs in, starts the match on the
+		// player (the server's pick of its target set to the player) and fights it to its end
+		using var attack = new System.Net.Sockets.TcpClient("127.0.0.1", 6251);
+		System.IO.Stream wire = attack.GetStream();
+		byte[] seq = new byte[12];
+		for (int got = 0; got < 12; )
+			got += wire.Read(seq, got, 12 - got);
+		uint seed = System.BitConverter.ToUInt32(seq, 4);
+		var login = new NetworkModule.OutPacket(PacketProtocol.ECLIENTINTER.CI_AccountLogin);
+		login.Encode1(0);
+		foreach (string s in new[] { "pvp-raider", "", "", "", "", "", "" })
+			login.EncodeStr(s);
+		Send(wire, ref seed, login);
+		var sessions = (System.Collections.Generic.List<server::GameServer.ClientSession>)typeof(server::GameServer.Server).GetField("_sessions", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Server);
+		server::GameServer.ClientSession attacking = null;
+		TestGame.RunUntil(() => (attacking = sessions.ToArray().LastOrDefault(c => c.Player == attacker)) != null, 10, "the attacker's login");
+		var targets = (System.Collections.Generic.Dictionary<server::GameServer.ClientSession, PlayerState>)typeof(server::GameServer.Server).GetField("_pvpTargets", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Server);
+		lock (targets)
+			targets[attacking] = me;
+		var start = new NetworkModule.OutPacket(PacketProtocol.ECLIENTINTER.CI_PVPMatchStartBattle);
+		start.Encode4(0);
+		Send(wire, ref seed, start);
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the defence popup");
+		var loaded = new NetworkModule.OutPacket(PacketProtocol.ECLIENTINTER.CI_ResourceLoadComplete);
+		loaded.Encode4(0);
+		Send(wire, ref seed, loaded);
+		TestGame.RunUntil(() => me.PVPMatchDefenses.Count == 1, 10, "the attacker's fight");
+		// the popup, answered after the attacker's fight, watches it as fought
 		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
 		TestGame.RunUntil(() => user.bIsDefendingView, 20, "the defender's view");
 
@@ -482,5 +509,16 @@ public class PvPTests
 		Assert.False(user.bIsDefending);
 		UILabel told = (UILabel)typeof(MessagePopupWindow).GetField("_textLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<MessagePopupWindow>());
 		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(662, false), told.text);
+	}
+
+	// a packet as the game's client sends it (BlockingSocket.SendPacket): packed with the send
+	// seed, which then steps on
+	static void Send(System.IO.Stream wire, ref uint seed, NetworkModule.OutPacket packet)
+	{
+		var chunks = new System.Collections.Generic.List<byte[]>();
+		packet.Pack(chunks, 3, seed);
+		NetworkModule.EncDec.CrtRand(ref seed);
+		foreach (byte[] chunk in chunks)
+			wire.Write(chunk, 0, chunk.Length);
 	}
 }
