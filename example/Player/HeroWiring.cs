@@ -54,6 +54,11 @@ public class HeroWiring : SceneWiring
 		GameObject infoPanel = Get<GameObject>(inventoryMain, "_objectHeroInfoPanel");
 		inner.transform.parent = infoPanel.transform;
 		infoPanel.SetActive(false);
+		// the title lies in the basic panel, the class and hero lists in the list panel: the info
+		// hides both
+		Get<UILabel>(inventoryMain, "_labelTitle").transform.parent = Get<GameObject>(inventoryMain, "_objectBasicPanel").transform;
+		foreach (string list in new[] { "_heroCategoryList", "_heroDrawingList" })
+			Get<Component>(inventoryMain, list).transform.parent = Get<GameObject>(inventoryMain, "_objectListPanel").transform;
 		SoldierPrefermentWindow preferment = Get<SoldierPrefermentWindow>(inventoryMain, "_objectSoldierPrefermentWindow");
 		preferment.gameObject.SetActive(false);
 		if (preferment.transform.Find("BackBtn") == null)

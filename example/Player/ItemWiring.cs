@@ -58,9 +58,9 @@ public class ItemWiring : SceneWiring
 		{
 			foreach (SoldierInfoSubWindow soldierInfo in holder.GetComponentsInChildren<SoldierInfoSubWindow>(true))
 			{
-				Row(holder, soldierInfo, "_defenceElementalLabel", Elements);
-				Row(holder, soldierInfo, "_defenceElementalValueLabel", Elements);
-				Row(holder, soldierInfo, "_statusLabelList", Stats);
+				Row(soldierInfo.gameObject, soldierInfo, "_defenceElementalLabel", Elements);
+				Row(soldierInfo.gameObject, soldierInfo, "_defenceElementalValueLabel", Elements);
+				Row(soldierInfo.gameObject, soldierInfo, "_statusLabelList", Stats);
 			}
 		}
 		// its cap popup lies deeper than the placeholders reach: its labels

@@ -91,7 +91,8 @@ public class TutorialWiring : SceneWiring
 	// ("HeroSlot 1" to "5", each a button with its hero info button) and back button; the hero
 	// inventory's class cells (three rows of two) and hero cards (four rows of two), which take the
 	// tap themselves; the squad info's item slot buttons ("ItemSlotBtn 1" to "4"), the rows of its
-	// item list ("EquipItemSlot 1" and "2" in each of two) and back button.
+	// item list ("EquipItemSlot 1" and "2" in each of two), as in the hero inventory's squad info,
+	// and its back button.
 	static void DeckStep()
 	{
 		GameObject deck = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "DeckEditWindow");
@@ -120,6 +121,14 @@ public class TutorialWiring : SceneWiring
 
 		GameObject squad = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "SquadInfoWindow");
 		SquadInfoWindow squadMain = squad.GetComponent<SquadInfoWindow>();
+		SquadInfo(squadMain);
+		SquadInfo((SquadInfoWindow)Get(inventoryMain, "_objectHeroInfo"));
+		TapTarget(PrefabPart(squad, "BackBtn")).onClick.Add(new EventDelegate(squadMain, "ClickBackBtn"));
+	}
+
+	// a squad info's item slot buttons and the rows of its item list
+	static void SquadInfo(SquadInfoWindow squadMain)
+	{
 		List<ItemSlotBtn> itemSlots = (List<ItemSlotBtn>)Get(Get(squadMain, "_heroInfoRightTopPanel"), "_itemSlotBtnList");
 		for (int i = 0; i < itemSlots.Count; i++)
 		{
@@ -139,7 +148,6 @@ public class TutorialWiring : SceneWiring
 					stats.Add(PrefabPart(item.gameObject, "_statLabelList" + j).GetComponent<UILabel>());
 			}
 		}
-		TapTarget(PrefabPart(squad, "BackBtn")).onClick.Add(new EventDelegate(squadMain, "ClickBackBtn"));
 	}
 
 	const int HeroSlots = 5;

@@ -49,8 +49,8 @@ public class HeroTests
 	}
 
 	// J18: the hero inventory lists the heroes by class; a hero's info (hidden till a hero is tapped)
-	// shows its squad, its soldier button the troop (J31), its preferment (its class researched)
-	// goes back to it; the info's back button hides it
+	// shows its squad beside no hero list, its soldier button the troop (J31), its rows gone with it;
+	// its preferment (its class researched) goes back to it; the info's back button hides it
 	[Fact]
 	public void HeroInventoryListsHeroesAndShowsASquadInfo()
 	{
@@ -68,8 +68,13 @@ public class HeroTests
 		Assert.Null(TestGame.Find<SoldierPrefermentWindow>());
 		card.ClickInfoBtn();
 		Assert.True(LabelShows(hero.FixedData.Name), "the squad info shows the hero's name");
+		Assert.False(card.gameObject.activeInHierarchy, "the hero list hidden beside the info");
 		// its soldier button shows the troop (hidden till then), whose cap button offers a higher cap
 		Assert.Null(TestGame.Find<SoldierInfoSubWindow>());
+		TestGame.Find<SquadInfoWindow>().ClickSoldierBtn();
+		Assert.True(LabelShows("Impact"), "the troop's defence rows");
+		TestGame.Find<SoldierInfoSubWindow>().ClickCloseBtn();
+		Assert.False(LabelShows("Impact"), "the troop's rows gone with it");
 		TestGame.Find<SquadInfoWindow>().ClickSoldierBtn();
 		TestGame.Find<SoldierInfoSubWindow>().IncreaseSoldierCountBtn();
 		Assert.NotNull(TestGame.Find<IncreaseSoldierMaxCountPopupWindow>());
@@ -118,7 +123,8 @@ public class HeroTests
 		Assert.Single(player.Heroes);
 	}
 
-	// J25: equipping an owned item on a hero from its squad info's item slot.
+	// J25: equipping an owned item on a hero from its squad info's item slot, tapped (in the hero
+	// inventory) as its row.
 	[Fact]
 	public void EquippingAnItemPutsItOnTheHero()
 	{
@@ -129,8 +135,10 @@ public class HeroTests
 
 		Tap<ReinforceHeroButton>().OnClick();
 		OpenInventory(hero).ClickHeroInfo(hero.FixedData.Srl);
-		TestGame.Find<SquadInfoWindow>().ClickItemSlotBtn(0);
-		Object.FindObjectsOfType<EquipItemSubWindow>().First(w => w.CurrentItem != null).ClickHaveEquipment(itemSrl);
+		TapRow(TestGame.Find<SquadInfoWindow>().GetComponentsInChildren<ItemSlotBtn>().First(b => b.ItemSlotIndex == 0));
+		EquipItemSlot row = null;
+		TestGame.RunUntil(() => (row = Object.FindObjectsOfType<EquipItemSlot>().FirstOrDefault(s => s.name == "EquipItemSlot 1")) != null, 5, "the item's row");
+		TapRow(row);
 		TestGame.RunUntil(() => hero.ItemSlotList[0].Item != null && hero.ItemSlotList[0].Item.FixedData.Srl == itemSrl, 10, "the item on the hero");
 
 		Assert.Equal(itemSrl, heroState.EquipItem[0]);
