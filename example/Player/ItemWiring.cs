@@ -139,7 +139,11 @@ public class ItemWiring : SceneWiring
 		// the academy's soldier research trees: a step per research level
 		GameObject academy = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "AcademyWindow");
 		foreach (SoldierDevelopContainer tree in academy.GetComponentsInChildren<SoldierDevelopContainer>(true))
+		{
 			Parts(academy, tree, "_soldierDevelopmentList", ResearchLevels);
+			// the next research's cost and time lie in its develop box
+			Under(tree, "_developCtrlContainer", "_costLabel", "_timeLabel");
+		}
 		// its consumable research list: a page of rows, each knowing its container
 		ConsumeItemDevelopContainer consumables = (ConsumeItemDevelopContainer)Get(Get(academy.GetComponent<AcademyWindow>(), "_developPanel"), "_consumeItemDevelopContainer");
 		// its soldier and item info panels wait hidden until they are opened
@@ -176,6 +180,8 @@ public class ItemWiring : SceneWiring
 		{
 			if (item.GetComponent<TweenPosition>() == null)
 				item.gameObject.AddComponent<TweenPosition>();
+			// its place in the deck lies on its flag
+			Under(item, "_flagSprite", "_flagNumberLabel");
 		}
 		DeckSelectList decks = (DeckSelectList)Get(deckEdit.GetComponent<DeckEditWindow>(), "_deckSelectList");
 		if (decks.GetComponentInChildren<DeckSelectListItem>(true) != null)
@@ -307,6 +313,15 @@ public class ItemWiring : SceneWiring
 			slot.onClick.Add(new EventDelegate(slot.GetComponent<OpenCubicListButton>(), "OpenCubicList"));
 	}
 
+	// parts the prefab holds under another part of the owner (hidden with it)
+	internal static void Under(object owner, string part, params string[] fields)
+	{
+		object holder = Get(owner, part);
+		Transform parent = holder is GameObject ? ((GameObject)holder).transform : ((Component)holder).transform;
+		foreach (string field in fields)
+			((Component)Get(owner, field)).transform.parent = parent;
+	}
+
 	internal static object Get(object owner, string field)
 	{
 		return owner.GetType().GetField(field, Fields).GetValue(owner);
@@ -399,6 +414,10 @@ public class ItemWiring : SceneWiring
 			Component slot = (Component)slots[i];
 			Tap(slot.gameObject, main, cancel, slot, "ItemSrl");
 			Tap(((UIButton)Get(slot, "_makeBoostBtn")).gameObject, main, "ClickMakeBoostBtn", slot, "ItemSrl");
+			// its labels (count, time, gems) lie in the box of what it makes
+			foreach (FieldInfo f in slot.GetType().GetFields(Fields))
+				if (f.FieldType == typeof(UILabel))
+					Under(slot, "_itemBg", f.Name);
 		}
 	}
 

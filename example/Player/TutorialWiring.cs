@@ -110,6 +110,9 @@ public class TutorialWiring : SceneWiring
 			GameObject info = (GameObject)Get(slot, "_heroInfoBtn");
 			info.name = "HeroInfoBtn";
 			TapTarget(info).onClick.Add(new EventDelegate(slot, "ClickHeroInfoBtn"));
+			// the hero's name and level lie in its hero info, its troop's count in its soldier info
+			ItemWiring.Under(slot, "_heroInfo", "_heroNameLabel", "_heroLevelLabel");
+			ItemWiring.Under(slot, "_soldierInfo", "_soldierCountLabel");
 			slots.Add(slot);
 		}
 		TapTarget(PrefabPart(deck, "BackBtn")).onClick.Add(new EventDelegate(deckMain, "ClickBackBtn"));
