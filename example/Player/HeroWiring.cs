@@ -30,8 +30,11 @@ public class HeroWiring : SceneWiring
 		// the hero inventory's grade filter: All, then E to SS
 		GameObject inventory = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "HeroInventoryWindow");
 		HeroInventoryWindow inventoryMain = inventory.GetComponent<HeroInventoryWindow>();
-		Row<UIToggle>(inventoryMain, "_toggleGrade", 8);
-		Row<UILabel>(inventoryMain, "_labelGrade", 8);
+		// lies in its grade buttons' part (hidden at the class level), in the list panel
+		Transform gradeButtons = Get<GameObject>(inventoryMain, "_gradeButtons").transform;
+		gradeButtons.parent = Get<GameObject>(inventoryMain, "_objectListPanel").transform;
+		Row<UIToggle>(inventoryMain, "_toggleGrade", 8, gradeButtons);
+		Row<UILabel>(inventoryMain, "_labelGrade", 8, gradeButtons);
 		// the window it works for is found when it opens (pDeckWindow, ...): the prefab holds none
 		foreach (string host in new[] { "pDeckWindow", "pHeroEnchantWindow", "pHeroTrainingWindow" })
 		{
@@ -221,7 +224,7 @@ public class HeroWiring : SceneWiring
 		}
 	}
 
-	static void Row<T>(MonoBehaviour main, string field, int count) where T : Component
+	static void Row<T>(MonoBehaviour main, string field, int count, Transform parent) where T : Component
 	{
 		FieldInfo f = main.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 		T[] row = (T[])f.GetValue(main);
@@ -231,7 +234,7 @@ public class HeroWiring : SceneWiring
 		for (int i = 0; i < count; i++)
 		{
 			row[i] = Resources.Load<T>(Constants.PREFABS_UI_PATH + "/" + main.GetType().Name + "/" + field + i);
-			row[i].transform.parent = main.transform;
+			row[i].transform.parent = parent;
 		}
 		f.SetValue(main, row);
 	}
