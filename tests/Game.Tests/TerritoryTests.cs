@@ -302,7 +302,7 @@ public class TerritoryTests
 
 	// J15: the arrow tower's info button opens the info window with its attack element, the farm's
 	// with its production state on screen (its HP); the upgrade windows of the castle and the magic
-	// tower list what the next level brings; the arrow tower's build-menu entry opens the info popup
+	// tower list what the next level brings; the arrow tower's and the shield's build-menu entries open the info popup
 	[Fact]
 	public void OpenTheBuildingInfoWindowAndTheBuildMenuInfoPopup()
 	{
@@ -329,6 +329,11 @@ public class TerritoryTests
 		window.GetComponentsInChildren<BuildingCategoryButtonNGUI>().First(b => b._categoryID == 3).OpenBuildingList();
 		window.GetComponentsInChildren<BuildButtonNGUI>().First(b => b._ID == 401).OpenBuildingInfo();
 		Assert.Single(Window<BuildingInfoPopUpWindow>().GetComponentsInChildren<DefenceBuildingStateInfo>());
+		LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
+		TestGame.RunUntil(() => Window<BuildingInfoPopUpWindow>() == null, 5, "the tower's popup closed");
+		// the anti-magic shield's entry: its skill line from its trap row's skill
+		window.GetComponentsInChildren<BuildButtonNGUI>().First(b => b._ID == 7001).OpenBuildingInfo();
+		Assert.Contains(Window<BuildingInfoPopUpWindow>().GetComponentsInChildren<UILabel>(), l => l.text == "Magic ward, power 100%");
 	}
 
 	// J12: the land's rock: its remove button pays its removal; a decoration's sell button gains
