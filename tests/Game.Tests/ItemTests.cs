@@ -225,7 +225,7 @@ public class ItemTests
 	}
 
 	// J32: research at the academy: started and cancelled, started and finished by the server,
-	// the next level boosted; the potion's research from the potion tab's row
+	// the next level boosted; the axemen's tab's research; the potion's research from the potion tab's row
 	[Fact]
 	public void StartCancelFinishAndBoostResearch()
 	{
@@ -267,6 +267,14 @@ public class ItemTests
 		academy.ClickMakeBoostBtn();
 		TestGame.RunUntil(() => research.pCurrentUpdate == null, 10, "the boosted research");
 		Assert.Equal(gem - 2, User.Gem);			// 120 s: two gems
+		// another soldier tab (the dwarf axemen) names and starts its own research
+		spearmen.SetSoldierDevelopTree((SOLDIER_TYPE)1);
+		Assert.Equal("Axe Drill I", ((UILabel)Field(spearmen, "_developLevelLabel")).text);
+		spearmen.ClickDevelopBtn();
+		TestGame.RunUntil(() => research.pCurrentUpdate != null, 10, "the axemen's research to start");
+		Assert.Equal(7011, player.ResearchID);
+		academy.ClickMakeBoostBtn();
+		TestGame.RunUntil(() => research.pCurrentUpdate == null, 10, "the boosted axemen research");
 
 		// the potion tab lists the potion's research: started from its row, finished by the server
 		Array.Find(academy.GetComponentsInChildren<DevelopmentTypeListItem>(), delegate(DevelopmentTypeListItem t) { return t.DevelopmentType.ItemType == ITEM_TYPE.IT_POTION; }).SendMessage("OnClick");
