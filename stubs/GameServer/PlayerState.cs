@@ -293,7 +293,7 @@ namespace GameServer
 		/// <summary>
 		/// What a new character starts with: a castle, a builder, a farm, a gold mine, a mana tree
 		/// and their storages, the workshops of the item jobs, a reviewing stand, obstacles and a
-		/// treasure box, two heroes (in deck 0, in the album), two pieces of equipment and the pieces, rune and cubic the item
+		/// treasure box, two heroes (in the album, the first in deck 0 on the stand's place), two pieces of equipment and the pieces, rune and cubic the item
 		/// jobs take; of each resource no more than its storages hold.
 		/// </summary>
 		public void SetStartingState()
@@ -323,7 +323,6 @@ namespace GameServer
 			HeroState hero1 = AddHero(100001, 1010, 200201);
 			HeroState hero2 = AddHero(100002, 1020, 200501);
 			Decks[0][0] = hero1.Srl;
-			Decks[0][1] = hero2.Srl;
 			HeroAlbum.Add(hero1.ID);
 			HeroAlbum.Add(hero2.ID);
 

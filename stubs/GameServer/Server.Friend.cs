@@ -71,7 +71,8 @@ namespace GameServer
 		/// <summary>
 		/// u32 count, str each Facebook id (the Facebook friends of the game not yet friends, sent
 		/// after a Facebook login) → u32 error, the players of those ids, now friends on both sides
-		/// (CFriendManager.DecodeFrom: u32 count, CFriend each).
+		/// (CFriendManager.DecodeFrom: u32 count, CFriend each); each of them online gets the player
+		/// (IC_UpdateFriendListToTargetUser: CFriend, no error).
 		/// </summary>
 		void OnUpdateFriendList(ClientSession session, InPacket packet)
 		{
@@ -95,7 +96,12 @@ namespace GameServer
 			{
 				player.Friends.Add(new FriendState(other));
 				if (Entry(other.Friends, player.CSN) == null)
+				{
 					other.Friends.Add(new FriendState(player));
+					OutPacket push = Packets.Reply(IC.IC_UpdateFriendListToTargetUser);
+					new FriendState(player).Encode(push);
+					SendToPlayers(push, other);
+				}
 				new FriendState(other).Encode(reply);
 			}
 			session.Send(reply);

@@ -238,9 +238,9 @@ namespace GameServer
 				SendToPlayers(push);
 		}
 
-		// the timer events the server's operator started (Program's --event): their ends, and the
-		// timers that end them
-		readonly Dictionary<int, DateTime> _timerEvents = new Dictionary<int, DateTime>();
+		// the timer events the server's operator started (Program's --event): their starts and ends
+		// (kept after the end: the minutes a harvest had under one), and the timers that end them
+		readonly Dictionary<int, DateTime[]> _timerEvents = new Dictionary<int, DateTime[]>();
 		readonly List<System.Threading.Timer> _timerEventEnds = new List<System.Threading.Timer>();
 
 		/// <summary>
@@ -252,7 +252,7 @@ namespace GameServer
 		{
 			lock (_timerEvents)
 			{
-				_timerEvents[eventID] = DateTime.Now.AddMinutes(minutes);
+				_timerEvents[eventID] = new DateTime[] { DateTime.Now, DateTime.Now.AddMinutes(minutes) };
 				_timerEventEnds.Add(new System.Threading.Timer(delegate { EndTimerEvent(eventID); }, null, minutes * 60000, System.Threading.Timeout.Infinite));
 			}
 			PushTimerEvent(eventID, true, minutes);
@@ -261,24 +261,29 @@ namespace GameServer
 		public void EndTimerEvent(int eventID)
 		{
 			lock (_timerEvents)
-				_timerEvents.Remove(eventID);
+			{
+				if (_timerEvents.ContainsKey(eventID) && _timerEvents[eventID][1] > DateTime.Now)
+					_timerEvents[eventID][1] = DateTime.Now;
+			}
 			PushTimerEvent(eventID, false, 0);
 		}
 
-		// what a running timer event makes of its resource's harvests (timer_event.csv PRODUCT_TYPE,
-		// RATE: "Gold mines make double gold for a while."), else 1
-		int EventRate(int productType)
+		// the minutes from a resource's last harvest to now, each minute under a timer event of that
+		// resource counted RATE times (timer_event.csv PRODUCT_TYPE, RATE: "Gold mines make double
+		// gold for a while.")
+		double EventMinutes(int productType, DateTime from, DateTime now)
 		{
 			DataTable events = DataTable.Shared("timer_event");
+			double minutes = (now - from).TotalMinutes;
 			lock (_timerEvents)
 			{
-				foreach (int id in _timerEvents.Keys)
+				foreach (KeyValuePair<int, DateTime[]> e in _timerEvents)
 				{
-					if (events.Int(id, "PRODUCT_TYPE") == productType)
-						return events.Int(id, "RATE");
+					if (events.Int(e.Key, "PRODUCT_TYPE") == productType)
+						minutes += (events.Int(e.Key, "RATE") - 1) * Math.Max(0, new TimeSpan(Math.Min(e.Value[1].Ticks, now.Ticks) - Math.Max(e.Value[0].Ticks, from.Ticks)).TotalMinutes);
 				}
 			}
-			return 1;
+			return minutes;
 		}
 
 		// a login (not a return from a server move: that client still holds them): the timer events
@@ -288,8 +293,11 @@ namespace GameServer
 			DateTime now = DateTime.Now;
 			lock (_timerEvents)
 			{
-				foreach (KeyValuePair<int, DateTime> e in _timerEvents)
-					PushTimerEvent(e.Key, true, (short)Math.Ceiling((e.Value - now).TotalMinutes), session);
+				foreach (KeyValuePair<int, DateTime[]> e in _timerEvents)
+				{
+					if (e.Value[1] > now)
+						PushTimerEvent(e.Key, true, (short)Math.Ceiling((e.Value[1] - now).TotalMinutes), session);
+				}
 			}
 		}
 

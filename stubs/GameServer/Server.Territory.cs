@@ -692,8 +692,8 @@ namespace GameServer
 		/// <summary>
 		/// i64 srl → u32 error, i64 srl, date of the harvest, i64 seconds, u32 resource type, i64 new
 		/// balance. A farm, gold mine or mana tree (PRODUCT_TYPE 1..3) makes PRODUCTION_RATE a minute
-		/// since its last harvest (the structure's effect date), times the RATE of a running timer
-		/// event of its PRODUCT_TYPE, up to CAPACITY and up to what the storages still hold
+		/// since its last harvest (the structure's effect date), the minutes under a timer event of
+		/// its PRODUCT_TYPE times the event's RATE, up to CAPACITY and up to what the storages still hold
 		/// (HarvestButtonNGUI refuses a full one).
 		/// </summary>
 		void OnGatherResource(ClientSession session, InPacket packet)
@@ -719,8 +719,8 @@ namespace GameServer
 				return;
 			}
 			DateTime now = DateTime.Now;
-			double minutes = s.EffectEnd == DateTime.MinValue ? 0 : Math.Max(0, (now - s.EffectEnd).TotalMinutes);
-			long amount = Math.Min((long)(minutes * _structure.Int(s.ID, "PRODUCTION_RATE") * EventRate(type)), _structure.Int(s.ID, "CAPACITY"));
+			double minutes = s.EffectEnd == DateTime.MinValue ? 0 : Math.Max(0, EventMinutes(type, s.EffectEnd, now));
+			long amount = Math.Min((long)(minutes * _structure.Int(s.ID, "PRODUCTION_RATE")), _structure.Int(s.ID, "CAPACITY"));
 			amount = Math.Min(amount, room);
 			AddResource(player, type, amount);
 			s.EffectEnd = now;

@@ -223,7 +223,7 @@ public class BattleTests
 		CCombatRoom room = ToQuestFight(golem.Srl);
 		Assert.Equal(10082001, room.UsableItem[0].ID);
 		Assert.Equal(server::GameServer.Server.QuestSrl, room.nBattleInfoSrl);
-		Assert.Equal(2, room.dictUnit[0].Count);
+		Assert.Equal(me.Decks[me.CurrentDeck].Count(srl => srl != 0), room.dictUnit[0].Count);
 		Assert.Equal(100002, room.dictUnitByGroup[1, 0][0].nDataID);
 		Assert.Equal(10.0f, room.dictUnitByGroup[1, 0][0].vecPos.x);
 

@@ -133,19 +133,20 @@ public class ItemTests
 		Assert.Equal(Player.Items.Find(delegate(ItemState i) { return i.ID == 10080001; }).Count, potion.LiquidData.Count);
 	}
 
-	// J33: take a hero out of deck 0 in the deck editor, then turn to deck 2 and put a hero in it
+	// J33: a returning player's deck 0 holds no more heroes than its reviewing stands allow; take
+	// its hero out in the deck editor, then turn to deck 2 and put a hero in it
 	[Fact]
 	public void EditADeckAndChangeTheCurrentDeck()
 	{
 		PlayerState player = TestGame.ToFreshTerritory(null);
-		long second = player.Decks[0][1];
+		Assert.Equal(ClassSingleton<StructureManger>.Instance.GetCertainTypeList(56).Count, player.Decks[0].Count(srl => srl != 0));
+		long second = player.Decks[0][0];
 		TestGame.Find<TerritoryManageUIController>().OnDeckEditClick();
 		DeckEditWindow window = Assert.IsType<DeckEditWindow>(LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow());
 
 		ClassSingleton<DeckEditManager>.Instance.RemoveHeroInDeck(0);
-		TestGame.RunUntil(() => player.Decks[0][0] == second, 10, "the deck update at the server");
-		Assert.Equal(0, player.Decks[0][1]);
-		Assert.Equal(second, ClassSingleton<DeckManager>.Instance.CurrentSelectDeck[0]);
+		TestGame.RunUntil(() => player.Decks[0][0] == 0, 10, "the deck update at the server");
+		Assert.Equal(0, ClassSingleton<DeckManager>.Instance.CurrentSelectDeck[0]);
 
 		DeckSelectListItem deck2 = Array.Find(window.GetComponentsInChildren<DeckSelectListItem>(true), delegate(DeckSelectListItem d) { return d.DeckIndex == 2; });
 		DeckSelectList decks = deck2.transform.parent.GetComponent<DeckSelectList>();

@@ -48,7 +48,7 @@ public class PvPTests
 		TestGame.Find<BattleInfoPvPTerritory>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the siege's battle room");
 		Assert.Equal((long)target.CSN, room.nBattleInfoSrl);
-		Assert.Equal(2, room.dictUnit[0].Count);
+		Assert.Equal(me.Decks[me.CurrentDeck].Count(srl => srl != 0), room.dictUnit[0].Count);
 
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory with the battle reward");
 		server::GameServer.PVPSiegeHistoryState siege = me.PVPSiegeAttacks.Single();
@@ -133,7 +133,7 @@ public class PvPTests
 		TestGame.Find<BattleRevengeDualWindow>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the revenge's battle room");
 		Assert.Equal((long)attacker.CSN, room.nBattleInfoSrl);
-		Assert.Equal(attacker.Heroes.Count, room.dictUnit[1].Count);
+		Assert.Equal(attacker.Decks[attacker.CurrentDeck].Count(srl => srl != 0), room.dictUnit[1].Count);
 
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory with the battle reward");
 		PVPHistoryState revenge = avenger.PVPMatchAttacks.Single();
@@ -368,7 +368,7 @@ public class PvPTests
 		TestGame.Find<BattleFriendPvPDualWindow>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the friend match's room");
 		Assert.Equal((long)friend.CSN, room.nBattleInfoSrl);
-		Assert.Equal(friend.Heroes.Count, room.dictUnit[1].Count);
+		Assert.Equal(friend.Decks[friend.CurrentDeck].Count(srl => srl != 0), room.dictUnit[1].Count);
 
 		// the territory drops the result at once (no reward for a friend battle): keep it to look at
 		BattleResultReceiver result = BattleResultReceiver.Instance;
@@ -462,16 +462,8 @@ public class PvPTests
 		// the attacker's client, on a connection of its own: it logs in, starts the match on the
 		// player (the server's pick of its target set to the player) and fights it to its end
 		using var attack = new System.Net.Sockets.TcpClient("127.0.0.1", 6251);
-		System.IO.Stream wire = attack.GetStream();
-		byte[] seq = new byte[12];
-		for (int got = 0; got < 12; )
-			got += wire.Read(seq, got, 12 - got);
-		uint seed = System.BitConverter.ToUInt32(seq, 4);
-		var login = new NetworkModule.OutPacket(PacketProtocol.ECLIENTINTER.CI_AccountLogin);
-		login.Encode1(0);
-		foreach (string s in new[] { "pvp-raider", "", "", "", "", "", "" })
-			login.EncodeStr(s);
-		Send(wire, ref seed, login);
+		uint seed;
+		System.IO.Stream wire = Login(attack, "pvp-raider", out seed);
 		var sessions = (System.Collections.Generic.List<server::GameServer.ClientSession>)typeof(server::GameServer.Server).GetField("_sessions", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Server);
 		server::GameServer.ClientSession attacking = null;
 		TestGame.RunUntil(() => (attacking = sessions.ToArray().LastOrDefault(c => c.Player == attacker)) != null, 10, "the attacker's login");
@@ -511,9 +503,26 @@ public class PvPTests
 		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(662, false), told.text);
 	}
 
+	// another client's connection, logged in to the account as a guest (CI_AccountLogin): its
+	// stream, and the send seed the server's first packet gives
+	internal static System.IO.Stream Login(System.Net.Sockets.TcpClient client, string account, out uint seed)
+	{
+		System.IO.Stream wire = client.GetStream();
+		byte[] seq = new byte[12];
+		for (int got = 0; got < 12; )
+			got += wire.Read(seq, got, 12 - got);
+		seed = System.BitConverter.ToUInt32(seq, 4);
+		var login = new NetworkModule.OutPacket(PacketProtocol.ECLIENTINTER.CI_AccountLogin);
+		login.Encode1(0);
+		foreach (string s in new[] { account, "", "", "", "", "", "" })
+			login.EncodeStr(s);
+		Send(wire, ref seed, login);
+		return wire;
+	}
+
 	// a packet as the game's client sends it (BlockingSocket.SendPacket): packed with the send
 	// seed, which then steps on
-	static void Send(System.IO.Stream wire, ref uint seed, NetworkModule.OutPacket packet)
+	internal static void Send(System.IO.Stream wire, ref uint seed, NetworkModule.OutPacket packet)
 	{
 		var chunks = new System.Collections.Generic.List<byte[]>();
 		packet.Pack(chunks, 3, seed);

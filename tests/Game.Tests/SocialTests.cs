@@ -360,7 +360,8 @@ public class SocialTests
 		// a gift's amount is what its mail shows (nPresentID), as the mail's check popup reads it
 		Assert.Equal(player.Mails.Sum(m => m.Amount), GSingleton<UserManager>.UniqueInstance.MailManager.GetList().Sum(m => (long)m.nPresentID));
 
-		// the food event (timer_event.csv row 1) runs: the farm's ten minutes make double food
+		// the food event (timer_event.csv row 1) starts: only the farm's minutes under it make double
+		// food, its ten minutes before it food once
 		TestGame.Server.StartTimerEvent(1, 60);
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.timerEventManager.m_dictEvent.ContainsKey(1), 10, "the timer event");
 		StructureState farm = player.Structures.First(s => s.TypeID == 11);
@@ -370,7 +371,7 @@ public class SocialTests
 		TestGame.RunUntil(() => TestGame.Find<DailyQuestPopupWindow>() != null, 10, "the daily quest popup");
 		Assert.Equal(player.Exp, User.Exp);
 		Assert.Equal(player.Exp, ClassSingleton<LordManager>.Instance.Exp);
-		Assert.InRange(player.Food, 300, 305);
+		Assert.InRange(player.Food, 200, 205);
 		Assert.Equal(player.Food, User.Food);
 
 		// a tap on its icon shows its text
@@ -537,6 +538,18 @@ public class SocialTests
 			TestGame.Find<Login>().ClickPressTouch();
 			TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && TestGame.Find<LoadingSceneMain>() == null, 60, "the account taken");
 			Assert.Equal("Linked", User.StrGameName);
+
+			// another player's client, the first its Facebook friend, sends its Facebook friends
+			// while the first plays here: the first has the new friend at once
+			PlayerState third = TestGame.Server.Players.Create("facebook-third", "Third");
+			using var client = new System.Net.Sockets.TcpClient("127.0.0.1", 6251);
+			uint seed;
+			System.IO.Stream wire = PvPTests.Login(client, "facebook-third", out seed);
+			var friends = new NetworkModule.OutPacket(PacketProtocol.ECLIENTINTER.CI_UpdateFriendListRequest);
+			friends.Encode4(1);
+			friends.EncodeStr(first);
+			PvPTests.Send(wire, ref seed, friends);
+			TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.FriendManager.GetFriend((int)third.CSN, out friend), 10, "the new friend online");
 		}
 		finally
 		{
@@ -544,6 +557,7 @@ public class SocialTests
 			Facebook.Unity.FBLocalUser.Id = first;
 			Facebook.Unity.FBLocalUser.Friends = "";
 			TestGame.Server.Players.Delete(player);
+			TestGame.Server.Players.Delete(TestGame.Server.Players.Find("facebook-third"));
 			PlayerState second = TestGame.Server.Players.FindByFacebookID("100000000000002");
 			if (second != null)
 				TestGame.Server.Players.Delete(second);
