@@ -337,8 +337,10 @@ public static class PlayerConsole
 	{
 		BuildControl control = UnityEngine.Object.FindObjectOfType<BuildControl>();
 		Transform selected = (Transform)Field(control, "objectTm");
-		// the building being placed is the only one a touch holds then (BuildControl.HighlightObject)
-		if (Field(control, "openUI").Equals(true) || (Field(control, "indicatorOpen").Equals(true) && selected != building.transform))
+		// the building being placed is the only one a touch holds then (BuildControl.HighlightObject);
+		// a touch on the tutorial's full-screen dark panel is dropped (BuildControl.CheckUITouch)
+		TerritoryTutorial tutorial = UnityEngine.Object.FindObjectOfType<TerritoryTutorial>();
+		if (Field(control, "openUI").Equals(true) || (Field(control, "indicatorOpen").Equals(true) && selected != building.transform) || (tutorial != null && ((UISprite)Field(tutorial, "_disablePanel")).gameObject.activeInHierarchy))
 		{
 			Console.WriteLine("[Player] tap: the territory takes no touch now");
 			return false;

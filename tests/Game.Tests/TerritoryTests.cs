@@ -459,8 +459,9 @@ public class TerritoryTests
 	}
 
 	// J17: a new player walks the territory tutorial: each step's lines tapped through, the
-	// highlighted buttons tapped, the constructions finished by the server, which saves each grade
-	// it is sent, up to 12 (done); the battle tutorial saves grade 9 in the hero quest's battle.
+	// highlighted buttons tapped (a drag of the building being placed dropped), the constructions
+	// finished by the server, which saves each grade it is sent, up to 12 (done); the battle
+	// tutorial saves grade 9 in the hero quest's battle.
 	[Fact]
 	public void ANewPlayerWalksTheTerritoryTutorial()
 	{
@@ -614,6 +615,11 @@ public class TerritoryTests
 		entry.OnClick();
 		EngineHost.Frame(1f / 30f);
 		GameObject confirm = Highlighted(tutorial, "ConfirmButton(Clone)", false);
+		// a drag is a touch on the tutorial's dark panel: dropped, the building stays where offered
+		GameObject placed = TestGame.Find<BuildControl>().IndicatorObject;
+		Vector3 offered = placed.transform.position;
+		AtConsole("drag " + placed.GetComponent<BuildingObject>().GetType().Name + " 2 2");
+		Assert.Equal(offered, placed.transform.position);
 		Tap(confirm);
 		TestGame.RunUntil(() => ClassSingleton<StructureManger>.Instance.GetCertainTypeList(id / 100).Any(s => s.IsUpgrading), 5, id + " under construction");
 		EngineHost.Frame(1f / 30f);
