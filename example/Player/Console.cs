@@ -9,6 +9,8 @@
 //   drag <Building> [n] <dx> <dz>  holds the building, moves its grid spot dx, dz tiles and taps
 //                           beside it, which settles it there (BuildControl.MoveBuilding, BuilidLocate);
 //                           the building being placed only moves (its confirm button places it)
+//   scroll <Script> [n] <rows>  drags the list the n-th object carrying the script is or lies in by
+//                           rows (forward for rows above 0), as a finger drags it (UIWrapContent.Scroll)
 //   touch <x> <z>           touches the screen where the camera shows the field's point x, z (a
 //                           battle's field: an armed skill or item is used there, BattleUI.LateUpdate)
 using System;
@@ -30,7 +32,7 @@ public static class PlayerConsole
 	// takes a console line that is a command (from the console thread)
 	public static bool Queue(string line)
 	{
-		if (line != "screen" && !line.StartsWith("tap ") && !line.StartsWith("drag ") && !line.StartsWith("touch "))
+		if (line != "screen" && !line.StartsWith("tap ") && !line.StartsWith("drag ") && !line.StartsWith("touch ") && !line.StartsWith("scroll "))
 			return false;
 		lock (s_Commands)
 			s_Commands.Enqueue(line);
@@ -60,6 +62,8 @@ public static class PlayerConsole
 				Run(line, delegate { Drag(words); });
 			else if (line.StartsWith("touch "))
 				Run(line, delegate { Touch(words); });
+			else if (line.StartsWith("scroll "))
+				Run(line, delegate { Scroll(words); });
 			else
 				Run(line, delegate { Tap(words); });
 		}
@@ -330,6 +334,22 @@ public static class PlayerConsole
 			return;
 		}
 		EngineHost.Touch(Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z)));
+	}
+
+	static void Scroll(string[] words)
+	{
+		int rows, n = 1;
+		if (words.Length < 3 || !int.TryParse(words[words.Length - 1], out rows) || (words.Length > 3 && !int.TryParse(words[2], out n)))
+		{
+			Console.WriteLine("[Player] scroll <Script> [n] <rows>");
+			return;
+		}
+		MonoBehaviour target = OnScreen("scroll", words[1], n);
+		UIWrapContent[] lists = target == null ? null : target.GetComponentsInParent<UIWrapContent>();
+		if (lists != null && lists.Length == 0)
+			Console.WriteLine("[Player] scroll: " + words[1] + " " + n + " lies in no list");
+		else if (lists != null)
+			Console.WriteLine("[Player] scroll: " + lists[0].GetType().Name + " moved " + lists[0].Scroll(rows) + " of " + rows + " rows");
 	}
 
 	// what BuildControl.HighlightObject does when a touch ends on a building

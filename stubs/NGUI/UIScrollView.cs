@@ -1,9 +1,23 @@
-// Stand-in for NGUI: UIScrollView, UIDragScrollView, UICenterOnChild (they keep their values; nothing is dragged).
+// Stand-in for NGUI: UIScrollView (a drag moves its content: MoveRelative), UIDragScrollView, UICenterOnChild (they keep their values).
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
 	Vector2 mDragAmount = Vector2.zero;
+	Vector3 mMoved = Vector3.zero;
+
+	/// <summary>
+	/// What a drag does: the content (this object) moves by relative and its panel's clip the other
+	/// way, so the panel shows the same place of the screen.
+	/// </summary>
+	public void MoveRelative(Vector3 relative)
+	{
+		transform.localPosition += relative;
+		mMoved += relative;
+		UIPanel panel = GetComponent<UIPanel>();
+		if (panel != null)
+			panel.clipOffset -= new Vector2(relative.x, relative.y);
+	}
 
 	/// <summary>
 	/// Scroll position as a fraction of the scrollable range.
@@ -14,10 +28,12 @@ public class UIScrollView : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Back to the start of the content.
+	/// Back to the start of the content: the drags' moves undone.
 	/// </summary>
 	public void ResetPosition()
 	{
+		if (mMoved != Vector3.zero)
+			MoveRelative(-mMoved);
 		SetDragAmount(0f, 0f, false);
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI: UIWrapContent (a fixed set of row children that lists fill; nothing scrolls, so rows are not recycled).
+// Stand-in for NGUI: UIWrapContent (a fixed set of row children that lists fill; a drag by rows recycles them: Scroll).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -60,5 +60,44 @@ public class UIWrapContent : MonoBehaviour
 			mFilled[row] = realIndex;
 			onInitializeItem(row.gameObject, i, realIndex);
 		}
+	}
+
+	/// <summary>
+	/// What a drag of the list by rows does (forward for rows above 0: up a vertical list, left a
+	/// horizontal one): one row at a time the content moves itemSize, and the row it takes out of
+	/// view at one end goes to the other end, filled through onInitializeItem with the index of its
+	/// new place, as long as that index lies within minIndex..maxIndex (any, when they are equal);
+	/// at the list's end it stops. Returns the rows moved.
+	/// </summary>
+	public int Scroll(int rows)
+	{
+		int step = rows > 0 ? 1 : -1;
+		for (int moved = 0; moved != rows; moved += step)
+		{
+			Transform edge = null;
+			foreach (Transform row in mChildren)
+			{
+				float at = mHorizontal ? -row.localPosition.x : row.localPosition.y;
+				if (edge == null || (at - (mHorizontal ? -edge.localPosition.x : edge.localPosition.y)) * step > 0)
+					edge = row;
+			}
+			if (edge == null)
+				return moved;
+			Vector3 pos = edge.localPosition;
+			float shift = step * itemSize * mChildren.Count;
+			if (mHorizontal)
+				pos.x += shift;
+			else
+				pos.y -= shift;
+			int realIndex = Mathf.RoundToInt((mHorizontal ? pos.x : pos.y) / Mathf.Max(itemSize, 1));
+			if (minIndex != maxIndex && (realIndex < minIndex || realIndex > maxIndex))
+				return moved;
+			edge.localPosition = pos;
+			mScroll.MoveRelative(mHorizontal ? new Vector3(-step * itemSize, 0, 0) : new Vector3(0, step * itemSize, 0));
+			mFilled[edge] = realIndex;
+			if (onInitializeItem != null)
+				onInitializeItem(edge.gameObject, mChildren.IndexOf(edge), realIndex);
+		}
+		return rows;
 	}
 }
