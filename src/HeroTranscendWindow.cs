@@ -45,6 +45,8 @@ class HeroTranscendPanel
 
 	public void Open()
 	{
+		_failBaseSrl = -1;
+		_failCount = 0;
 		NGUITools.SetActive(_heroEnchantPanel, true);
 		NGUITools.SetActive(_failBonusChance.gameObject, false);
 

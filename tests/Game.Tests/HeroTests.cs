@@ -386,7 +386,7 @@ public class HeroTests
 
 	// J19, transcending: a returning player's SS hero at +5 is tried with SS heroes of its kind until
 	// it rises past +5; each failure is told in the transcend window, where the next try goes on with
-	// the chance it shows: a roll of 42 fails at 40% and succeeds at 45%.
+	// the chance it shows: a roll of 42 fails at 40% and succeeds at 45%; the step after starts afresh.
 	[Fact]
 	public void TranscendingAnSSHeroRaisesItPastFive()
 	{
@@ -431,6 +431,16 @@ public class HeroTests
 
 		Assert.Equal(6, baseState.ReinforceCount);
 		Assert.Equal(player.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
+
+		// the success confirmed: the next step shows 35% (25% +10), without the old failure's 5%
+		TestGame.RunUntil(() => fadeOut.activeSelf, 5, "the white screen");
+		TestGame.RunUntil(() => !fadeOut.activeSelf, 5, "the white screen's fade-out");
+		window.ClickConfirmBtn();
+		HeroMixEnchantHeroListItem next = null;
+		TestGame.RunUntil(() => (next = HeroRow(window, baseState.Srl)) != null, 5, "the transcend window's hero list");
+		TapRow(next);
+		TapRow(window.GetComponentsInChildren<HeroMixEnchantHeroListItem>().First(r => r.Data != null && r.Data.Hero.FixedData.Srl != baseState.Srl));
+		Assert.True(LabelShows("35%"));
 	}
 
 	// J23: the five blueprint pieces a new player holds, at the smithy, make the item.
