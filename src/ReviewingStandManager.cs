@@ -275,9 +275,9 @@ public class ReviewingStandManager : ClassSingleton<ReviewingStandManager>
 	}
 	
 	/// <summary>
-	/// Puts a newly trained soldier on its hero's stand and drops one tomb from that slot. Soldiers
-	/// plus tombs then still equal the maximum count. The slot needs pool entries and at least one
-	/// tomb.
+	/// Puts a newly trained soldier on its hero's stand and drops one tomb from that slot, if one is
+	/// left: tombs are made at load, so a cap raised since has none for its new places. The slot
+	/// needs pool entries.
 	/// </summary>
 	public void SetSoldierInStand(TrainingObject obj)
 	{
@@ -293,7 +293,8 @@ public class ReviewingStandManager : ClassSingleton<ReviewingStandManager>
 			
 			_SoldierModelPool[i].Add(obj._SolderModel);
 			
-			_TombObjectList[i].Remove(_TombObjectList[i][0]);
+			if(_TombObjectList[i].Count > 0)
+				_TombObjectList[i].Remove(_TombObjectList[i][0]);
 		}
 	}
 	

@@ -51,7 +51,8 @@ public class TutorialWiring : SceneWiring
 	}
 
 	// The reviewing stand's model holds the stand of its hero and a layer of ten soldier places;
-	// the soldiers' (and their horses') models carry a "Shadow" child the stand shows.
+	// the soldiers' (and their horses') models carry a "Shadow" child the stand shows, a tomb one it
+	// hides as a soldier takes its place.
 	static void ReviewingStands()
 	{
 		const string Models = "ArtAsset/building/territory01/prefab";
@@ -76,6 +77,7 @@ public class TutorialWiring : SceneWiring
 		foreach (string horse in soldiers.GetColumnValues("HORSE_PREFAB"))
 			if (!string.IsNullOrEmpty(horse))
 				Shadow("Prefabs/Character/Horse", horse);
+		Shadow("Prefabs/Effect/Battle", "tomb");
 	}
 
 	const int SoldierPlaces = 10;

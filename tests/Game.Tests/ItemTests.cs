@@ -164,13 +164,14 @@ public class ItemTests
 		TestGame.RunUntil(() => player.Decks[2][0] == second, 10, "the hero in deck 2 at the server");
 	}
 
-	// J31: five more soldiers at the barrack, a class change, a higher cap; a full squad is refused
+	// J31: five more soldiers at the barrack, a class change, a higher cap; a full squad is refused;
+	// a soldier trained past the old cap takes its place on the reviewing stand (no tomb made for it)
 	[Fact]
 	public void ProduceSoldiersChangeTheirClassAndRaiseTheCap()
 	{
 		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
 		{
-			p.Heroes[0].SoldierCount = 5;
+			p.Heroes[0].SoldierCount = 7;
 			p.Heroes[0].SoldierMaxCount = 8;
 			p.Heroes[0].SoldierID = 200001;
 			p.Food = 100000;
@@ -191,7 +192,7 @@ public class ItemTests
 		lock (TestGame.Server.Players.SyncRoot)
 			player.Maked[0].End = DateTime.Now;
 		Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(heroSrl);
-		TestGame.RunUntil(() => hero.Soldier.LiquidData.CurrentCount == 6, 10, "a trained soldier");
+		TestGame.RunUntil(() => hero.Soldier.LiquidData.CurrentCount == 8, 10, "a trained soldier");
 
 		// the other hero's squad is full
 		barrack.ClickProduceSoldier(player.Heroes[1].Srl, ErrorCode.SUCCESS, 20);
@@ -222,6 +223,12 @@ public class ItemTests
 		Assert.Equal(cap + 1, player.Heroes[0].SoldierMaxCount);
 		Assert.Equal(food - price, User.Food);
 		Assert.Equal(player.Food, User.Food);
+
+		OpenWindow<TrainingSoldierWindow>(UIWindow.BARRACK, 27).ClickProduceSoldier(heroSrl, ErrorCode.SUCCESS, 0);
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the soldier in the barrack's queue");
+		lock (TestGame.Server.Players.SyncRoot)
+			player.Maked[0].End = DateTime.Now;
+		TestGame.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TrainingObject>().Count(t => !t.enabled) == 2, 20, "both soldiers on the stand");
 	}
 
 	// J32: research at the academy: started and cancelled, started and finished by the server,
