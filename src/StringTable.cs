@@ -318,6 +318,8 @@ public class StringTable : GSingleton<StringTable>
 	{
 		eLanguage eOfferLanguage = eLanguage.ENG;
 		Dictionary<eLanguage, Dictionary<int, string>> Table = null;
+		if (!m_mTranslationTable.ContainsKey(curLanguage) && !m_mTranslationTableForLogin.ContainsKey(curLanguage))
+			Init(curLanguage, bIsLogin);
 		if (bIsLogin)
 		{
 			Table = m_mTranslationTableForLogin;

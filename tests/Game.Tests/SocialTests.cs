@@ -226,7 +226,8 @@ public class SocialTests
 	}
 
 	// J5: sound, effects, model, UI size and the language picked from its list in the options popup
-	// are saved in PlayerPrefs and read back at the next start.
+	// are saved in PlayerPrefs and read back at the next start; a wrong coupon right after the
+	// switch (its confirm closes the options) is refused with its message.
 	[Fact]
 	public void OptionsAreSavedAndReadBack()
 	{
@@ -242,7 +243,11 @@ public class SocialTests
 			Transform locale = options.transform.Find("_popupLocale");
 			TerritoryTests.Tap(locale.gameObject);
 			TerritoryTests.Tap(locale.Find("DropDown/" + (other == StringTable.eLanguage.KOR ? "한국어" : "English")).gameObject);
-			options.ClickCloseBtn();
+			options.ClickCouponBtn();
+			Part<UILabel>(options, "_couponLabel").text = "NOSUCHCODE";
+			options.ClickCouponConfirmBtn();
+			TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the wrong coupon's message");
+			TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
 			Assert.Equal(0, PlayerPrefs.GetInt("BGMSound"));
 			Assert.Equal((int)other, PlayerPrefs.GetInt("Locale"));
 
