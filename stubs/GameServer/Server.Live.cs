@@ -14,7 +14,7 @@ namespace GameServer
 {
 	/// <summary>
 	/// One live match: the lobby's match of two players, a friend's match, or an attack its
-	/// defender watches.
+	/// defender is told of (and may watch).
 	/// </summary>
 	public class LiveMatchState
 	{
@@ -23,9 +23,9 @@ namespace GameServer
 		public PlayerState Defender;
 		public bool Friend;					// a friend's match (BT_NONE)
 		public bool Watched;				// an attack the defender watches (a PvP match or siege)
-		public bool Siege;					// a watched siege
+		public bool Siege;					// an attack that is a siege
 		public bool Moving;					// the player is on the way to the battle server
-		public int Formation = 1;			// the attacker's formation in the lobby
+		public int Formation = 1;			// the attacker's formation in the lobby (an attack's: sent at its start)
 		public int DefenderFormation = 1;	// the defender's
 		public long[] AttackerDeck;			// the decks picked in the lobby (null: the current deck)
 		public long[] DefenderDeck;
@@ -306,27 +306,14 @@ namespace GameServer
 		}
 
 		// CCombatRoom: the attacker's deck on side 0 (units 1..), the defender's on side 1 (101..):
-		// the decks picked in the lobby, else the current ones, each hero where its slot's position
-		// stands (DATA_battle_position, tenths)
+		// the decks picked in the lobby, else the current ones
 		static void EncodeLiveRoom(OutPacket p, LiveMatchState match)
 		{
-			List<HeroState> attackers = DeckHeroes(match.Attacker, match.AttackerDeck);
-			List<HeroState> defenders = DeckHeroes(match.Defender, match.DefenderDeck);
 			p.Encode8(LiveRoomSrl);
 			p.Encode8((long)match.Defender.CSN);
 			p.Encode4(0);							// stage index
-			p.Encode4(attackers.Count);
-			for (int g = 0; g < attackers.Count; g++)
-			{
-				int at = Position(match, g, true);
-				EncodeCombatUnit(p, match.Attacker.CSN, attackers[g].Srl, (short)(g + 1), attackers[g].ID, (byte)g, 0, attackers[g].SkillID, (short)(s_position.Float(at, "X_POSITION") * 10), (short)(s_position.Float(at, "Z_POSITION") * 10));
-			}
-			p.Encode4(defenders.Count);
-			for (int g = 0; g < defenders.Count; g++)
-			{
-				int at = Position(match, g, false);
-				EncodeCombatUnit(p, match.Defender.CSN, defenders[g].Srl, (short)(101 + g), defenders[g].ID, (byte)g, 1, defenders[g].SkillID, (short)(s_position.Float(at, "X_POSITION") * 10), (short)(s_position.Float(at, "Z_POSITION") * 10));
-			}
+			EncodeSide(p, match.Attacker, DeckHeroes(match.Attacker, match.AttackerDeck), match.Formation, match.AttackerPositions, true);
+			EncodeSide(p, match.Defender, DeckHeroes(match.Defender, match.DefenderDeck), match.DefenderFormation, match.DefenderPositions, false);
 			for (int i = 0; i < 4; i++)
 				p.Encode1((byte)0);					// no usable items
 			for (int i = 1; i < ResourceTypeCount; i++)
@@ -336,14 +323,18 @@ namespace GameServer
 		static readonly DataTable s_formation = DataTable.Shared("DATA_battle_formation");
 		static readonly DataTable s_position = DataTable.Shared("DATA_battle_position");
 
-		// the position id of deck slot g of a side: the one its formation update sent, else the
-		// slot's of the formation picked (the attacker's Unit columns, the defender's Enemy ones)
-		static int Position(LiveMatchState match, int g, bool attacker)
+		// u32 count, CCombatUnit: a side's heroes (the attacker's on side 0, units 1..; the
+		// defender's on side 1, 101..), each where its deck slot's position stands (DATA_battle_position,
+		// tenths): the one its formation update sent (null: none), else the slot's of the formation
+		// (the attacker's Unit columns, the defender's Enemy ones)
+		static void EncodeSide(OutPacket p, PlayerState owner, List<HeroState> heroes, int formation, short[] sent, bool attacker)
 		{
-			short[] sent = attacker ? match.AttackerPositions : match.DefenderPositions;
-			if (sent != null && sent[g] != 0)
-				return sent[g];
-			return s_formation.Int(attacker ? match.Formation : match.DefenderFormation, string.Format(attacker ? "Unit{0}_pos" : "Enemy{0}_pos", g));
+			p.Encode4(heroes.Count);
+			for (int g = 0; g < heroes.Count; g++)
+			{
+				int at = sent != null && sent[g] != 0 ? sent[g] : s_formation.Int(formation, string.Format(attacker ? "Unit{0}_pos" : "Enemy{0}_pos", g));
+				EncodeCombatUnit(p, owner.CSN, heroes[g].Srl, (short)(attacker ? g + 1 : 101 + g), heroes[g].ID, (byte)g, (byte)(attacker ? 0 : 1), heroes[g].SkillID, (short)(s_position.Float(at, "X_POSITION") * 10), (short)(s_position.Float(at, "Z_POSITION") * 10));
+			}
 		}
 
 		//------------------------------
@@ -424,7 +415,7 @@ namespace GameServer
 			match.Start = DateTime.Now;
 			OutPacket room = Packets.Reply(match.Siege ? IC.IC_PVPSiegeStartBattleResult : IC.IC_PVPMatchStartBattleResult);
 			room.Encode4((int)ErrorCode.SUCCESS);
-			EncodePvPRoom(room, match.Attacker, match.Defender, match.Siege);
+			EncodePvPRoom(room, match.Attacker, match.Defender, match.Siege, match.Formation);
 			SendRecorded(session, room, match.Sent);
 		}
 
@@ -585,7 +576,7 @@ namespace GameServer
 			session.Send(end);
 			session.Send(Packets.Reply(IC.IC_ReleaseDefendingTarget));
 			lock (_pvpTargets)
-				_pvpTargets.Remove(session);
+				_defences.Remove(session);
 		}
 	}
 }

@@ -15,10 +15,10 @@ namespace GameServer
 		const int BattleTypeMatch = 1;			// Constant.BATTLE_TYPE.BT_MATCH
 		const int BattleTypeSiege = 2;			// Constant.BATTLE_TYPE.BT_SIEGE
 
-		// the player each session is about to fight (from the target search, a revenge, the lobby or a defence)
+		// the player each session is about to fight (from the target search, a revenge or the lobby)
 		readonly Dictionary<ClientSession, PlayerState> _pvpTargets = new Dictionary<ClientSession, PlayerState>();
-		// the defenders told of a siege (not a match) of their territory
-		readonly HashSet<ClientSession> _siegeDefenders = new HashSet<ClientSession>();
+		// the attack (a match or a siege) each defender's session was told of last
+		readonly Dictionary<ClientSession, LiveMatchState> _defences = new Dictionary<ClientSession, LiveMatchState>();
 
 		partial void RegisterPvP()
 		{
@@ -40,10 +40,15 @@ namespace GameServer
 
 		/// <summary>
 		/// IC_DefendingPlayerStartRoomAccept (no body): attacker has started a match (or a siege)
-		/// against defender, who may watch it.
+		/// against defender, with formation, which defender may watch: the attack told of.
 		/// </summary>
-		public void PushDefendingStart(PlayerState defender, PlayerState attacker, bool siege = false)
+		public LiveMatchState PushDefendingStart(PlayerState defender, PlayerState attacker, bool siege = false, int formation = 1)
 		{
+			LiveMatchState attack = new LiveMatchState();
+			attack.Attacker = attacker;
+			attack.Defender = defender;
+			attack.Siege = siege;
+			attack.Formation = formation;
 			List<ClientSession> sessions;
 			lock (_sessions)
 				sessions = new List<ClientSession>(_sessions);
@@ -52,41 +57,35 @@ namespace GameServer
 				if (s.Player == defender && !s.Closed)
 				{
 					lock (_pvpTargets)
-					{
-						_pvpTargets[s] = attacker;
-						if (siege)
-							_siegeDefenders.Add(s);
-						else
-							_siegeDefenders.Remove(s);
-					}
+						_defences[s] = attack;
 					s.Send(Packets.Reply(IC.IC_DefendingPlayerStartRoomAccept));
 				}
 			}
+			return attack;
 		}
 
 		/// <summary>
-		/// IC_ReleaseDefendingTarget (no body): attacker's match or siege against defender has
-		/// ended; a defender told of it who does not watch it is let go (a watching one is at its
-		/// view's end, Server.Live.cs). A siege may still be watched as fought, from the popup it was
-		/// shown; a match not (its view places the sides by the defending flag the release clears).
+		/// IC_ReleaseDefendingTarget (no body): the attack has ended; the defender's sessions told of
+		/// it (not of a later one) are let go, unless it is watched (a watching one is at its view's
+		/// end, Server.Live.cs). A siege may still be watched as fought, from the popup it was shown;
+		/// a match not (its view places the sides by the defending flag the release clears).
 		/// </summary>
-		public void ReleaseDefender(PlayerState defender, PlayerState attacker)
+		public void ReleaseDefender(LiveMatchState attack)
 		{
-			LiveMatchState watched = LiveMatchOf(defender);
-			if (watched != null && watched.Watched)
+			if (attack.Watched)
 				return;
 			List<ClientSession> sessions;
 			lock (_sessions)
 				sessions = new List<ClientSession>(_sessions);
 			foreach (ClientSession s in sessions)
 			{
-				PlayerState told;
+				LiveMatchState told;
 				lock (_pvpTargets)
 				{
-					if (s.Player != defender || s.Closed || !_pvpTargets.TryGetValue(s, out told) || told != attacker)
+					if (s.Closed || !_defences.TryGetValue(s, out told) || told != attack)
 						continue;
-					if (!_siegeDefenders.Contains(s))
-						_pvpTargets.Remove(s);
+					if (!attack.Siege)
+						_defences.Remove(s);
 				}
 				s.Send(Packets.Reply(IC.IC_ReleaseDefendingTarget));
 			}
@@ -100,21 +99,20 @@ namespace GameServer
 		/// </summary>
 		void OnBattleSendPacketToDefending(ClientSession session, InPacket packet)
 		{
-			PlayerState attacker = null;
+			LiveMatchState attack = null;
 			lock (_pvpTargets)
 			{
 				if (session.Player != null)
-					_pvpTargets.TryGetValue(session, out attacker);
+					_defences.TryGetValue(session, out attack);
 			}
 			OutPacket reply = Packets.Reply(IC.IC_BattleSendPacketToDefendingResult);
-			if (attacker == null)
+			if (attack == null)
 			{
 				SendError(session, IC.IC_BattleSendPacketToDefendingResult, ErrorCode.SOMETHING_WRONG);
 				return;
 			}
-			bool siege;
-			lock (_pvpTargets)
-				siege = _siegeDefenders.Contains(session);
+			PlayerState attacker = attack.Attacker;
+			bool siege = attack.Siege;
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode1((byte)(siege ? BattleTypeSiege : BattleTypeMatch));
 			EncodePvPUser(reply, attacker);
@@ -131,9 +129,9 @@ namespace GameServer
 				reply.Encode4(1);					// battle map (DATA_battle_map)
 			}
 			session.Send(reply);
-			LiveMatchState watched = NewLiveMatch(attacker, session.Player);
-			watched.Watched = true;
-			watched.Siege = siege;
+			attack.Watched = true;
+			lock (LiveMatches)
+				LiveMatches.Add(attack);
 		}
 
 		//------------------------------
@@ -429,7 +427,7 @@ namespace GameServer
 		/// </summary>
 		void OnPvPStartBattle(ClientSession session, InPacket packet, IC replyType)
 		{
-			packet.Decode4();
+			int formation = (int)packet.Decode4();
 			PlayerState player = session.Player;
 			PlayerState target = null;
 			lock (_pvpTargets)
@@ -446,33 +444,26 @@ namespace GameServer
 			}
 			bool siege = replyType == IC.IC_PVPSiegeStartBattleResult || replyType == IC.IC_FriendSiegeStartBattleResult;
 			reply.Encode4((int)ErrorCode.SUCCESS);
-			EncodePvPRoom(reply, player, target, siege);
+			EncodePvPRoom(reply, player, target, siege, formation);
 			session.Send(reply);
-			KeepPvPFight(session, target, siege, reply);
+			PvPFight fight = KeepPvPFight(session, target, siege, reply);
 			if (replyType == IC.IC_PVPMatchStartBattleResult || replyType == IC.IC_PVPSiegeStartBattleResult)
-				PushDefendingStart(target, player, siege);
+				fight.Defence = PushDefendingStart(target, player, siege, formation);
 		}
 
-		// CCombatRoom: the heroes of the player's current deck against those of the target's deck
+		// CCombatRoom: the heroes of the player's current deck, placed by the formation sent, against
+		// those of the target's deck where the start windows show them, by formation 1 (Server.Live.cs)
 		// (a siege: its buildings)
-		static void EncodePvPRoom(OutPacket reply, PlayerState player, PlayerState target, bool siege)
+		static void EncodePvPRoom(OutPacket reply, PlayerState player, PlayerState target, bool siege, int formation)
 		{
-			List<HeroState> deck = DeckHeroes(player);
-			List<HeroState> enemies = DeckHeroes(target);
 			reply.Encode8(PvPRoomSrl);
 			reply.Encode8((long)target.CSN);
 			reply.Encode4(0);						// stage index
-			reply.Encode4(deck.Count);
-			for (int g = 0; g < deck.Count; g++)
-				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
+			EncodeSide(reply, player, DeckHeroes(player), formation, null, true);
 			if (siege)
 				EncodeSiegedStructures(reply, target);	// a siege's other side: the target's buildings
 			else
-			{
-				reply.Encode4(enemies.Count);
-				for (int g = 0; g < enemies.Count; g++)
-					EncodeCombatUnit(reply, target.CSN, enemies[g].Srl, (short)(101 + g), enemies[g].ID, (byte)g, 1, enemies[g].SkillID, (short)(g * 20), 200);
-			}
+				EncodeSide(reply, target, DeckHeroes(target), 1, null, false);
 			for (int i = 0; i < 4; i++)
 				reply.Encode1((byte)0);			// no usable items
 			for (int i = 1; i < ResourceTypeCount; i++)
@@ -524,14 +515,16 @@ namespace GameServer
 			return deck;
 		}
 
-		// the target's current deck, its heroes and its items (CDeck, CHeroManager, CInventoryManager)
+		// the target's current deck, its heroes and its items (CDeck, CHeroManager, CInventoryManager):
+		// the deck's heroes only, the enemies the match windows list
 		static void EncodePvPDeck(OutPacket p, PlayerState target)
 		{
 			p.Encode1(target.CurrentDeck);
 			for (int i = 0; i < 10; i++)
 				p.Encode8(target.Decks[target.CurrentDeck][i]);
-			p.Encode4(target.Heroes.Count);
-			foreach (HeroState h in target.Heroes)
+			List<HeroState> deck = DeckHeroes(target);
+			p.Encode4(deck.Count);
+			foreach (HeroState h in deck)
 				h.Encode(p);
 			p.Encode4(target.Items.Count);
 			foreach (ItemState item in target.Items)

@@ -75,6 +75,7 @@ namespace GameServer
 			public PlayerState Target;
 			public bool Siege;
 			public bool Friend;		// a friend battle (Server.Friend.cs): it ends in IC_FriendBattleEnd
+			public LiveMatchState Defence;	// the attack its defender was told of (PushDefendingStart)
 			public DateTime Start = DateTime.Now;	// its start reply
 			public List<OutPacket> Sent = new List<OutPacket>();	// the start and the fight as sent
 		}
@@ -90,7 +91,7 @@ namespace GameServer
 		}
 
 		// the start reply of a match or siege against target has gone out
-		void KeepPvPFight(ClientSession session, PlayerState target, bool siege, OutPacket start)
+		PvPFight KeepPvPFight(ClientSession session, PlayerState target, bool siege, OutPacket start)
 		{
 			PvPFight fight = new PvPFight();
 			fight.Target = target;
@@ -98,6 +99,7 @@ namespace GameServer
 			fight.Sent.Add(start);
 			lock (_pvpFights)
 				_pvpFights[session] = fight;
+			return fight;
 		}
 
 		/// <summary>
@@ -137,9 +139,9 @@ namespace GameServer
 
 			player.FightMoney += PvPWinFightMoney;
 			if (fight.Siege)
-				EndSiege(session, player, target, fight.Sent);
+				EndSiege(session, player, target, fight.Sent, fight.Defence);
 			else
-				EndMatch(session, player, target, fight.Sent, fight.Start);
+				EndMatch(session, player, target, fight.Sent, fight.Start, fight.Defence);
 			CountDailyQuest(player, 2);
 			return true;
 		}
@@ -181,7 +183,7 @@ namespace GameServer
 		}
 
 		// IC_PVPMatchBattleEnd as BattlePacketManager.OnPVPMatchEndGameEnd reads it
-		void EndMatch(ClientSession session, PlayerState player, PlayerState target, List<OutPacket> sent, DateTime start)
+		void EndMatch(ClientSession session, PlayerState player, PlayerState target, List<OutPacket> sent, DateTime start, LiveMatchState defence)
 		{
 			PVPHistoryState match = new PVPHistoryState();
 			match.Srl = Interlocked.Increment(ref s_pvpRecordSrl);
@@ -215,15 +217,15 @@ namespace GameServer
 			EncodeTotals(end, player);
 			session.Send(end);
 			// a defender told of it may still watch it, as fought, from its popup while the match's
-			// clock runs; then it is let go
-			System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(match.RemainTime)).ContinueWith(t => ReleaseDefender(target, player));
+			// clock runs; then it is let go of this match
+			System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(match.RemainTime)).ContinueWith(t => ReleaseDefender(defence));
 		}
 
 		// IC_BattleStealResource and IC_BattleUpdateStar, then IC_PVPSiegeBattleEnd as
 		// BattlePacketManager.OnPVPSiegeEndGameEnd reads it, to the session of the attacker (or of
 		// the defender whose view fights it, WatchSiege); a defender told of it is let go, one that
 		// watches gets it as fought
-		PVPSiegeHistoryState EndSiege(ClientSession session, PlayerState player, PlayerState target, List<OutPacket> sent)
+		PVPSiegeHistoryState EndSiege(ClientSession session, PlayerState player, PlayerState target, List<OutPacket> sent, LiveMatchState defence)
 		{
 			PVPSiegeHistoryState siege = new PVPSiegeHistoryState();
 			siege.Srl = Interlocked.Increment(ref s_pvpRecordSrl);
@@ -283,7 +285,7 @@ namespace GameServer
 			SendRecorded(session, star, sent);
 			session.Send(SiegeEnd(player, target, siege, session.Player));
 			if (session.Player == player)
-				ReleaseDefender(target, player);
+				ReleaseDefender(defence);
 			return siege;
 		}
 
@@ -328,7 +330,7 @@ namespace GameServer
 				OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
 				playing.Encode8(PvPRoomSrl);
 				SendRecorded(session, playing, match.Sent);
-				siege = EndSiege(session, match.Attacker, match.Defender, match.Sent);
+				siege = EndSiege(session, match.Attacker, match.Defender, match.Sent, match);
 			}
 			else
 			{
@@ -339,7 +341,7 @@ namespace GameServer
 			}
 			session.Send(Packets.Reply(IC.IC_ReleaseDefendingTarget));
 			lock (_pvpTargets)
-				_pvpTargets.Remove(session);
+				_defences.Remove(session);
 		}
 
 		// u32 count, CCombatUnit: the sieged territory's buildings, unit srls from 0, in one group

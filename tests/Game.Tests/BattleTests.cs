@@ -376,9 +376,9 @@ public class BattleTests
 		TestGame.Find<BattleTypeChoiceWindow>().ClickHeroQuestBtn();
 		TestGame.RunUntil(() => TestGame.Scene == "BattleHero" && TestGame.Find<LoadingSceneMain>() == null, 60, "the hero quest map again");
 		UserManager user = GSingleton<UserManager>.UniqueInstance;
-		TestGame.Server.PushDefendingStart(me, raider);
+		var attack = TestGame.Server.PushDefendingStart(me, raider);
 		TestGame.RunUntil(() => user.bIsDefending, 10, "the attack's start");
-		TestGame.Server.ReleaseDefender(me, raider);
+		TestGame.Server.ReleaseDefender(attack);
 		TestGame.RunUntil(() => !user.bIsDefending, 10, "the attack's end");
 
 		// the map's slot of the first quest: the first tap selects it, the second starts it
@@ -438,7 +438,7 @@ public class BattleTests
 
 		Assert.NotEqual(me, first);
 		Assert.Equal(first.Name, pvp.PVPUserInfo.StrGameName);
-		Assert.Equal(first.Heroes.Count, pvp.PVPHeroManager.dictHero.Count);
+		Assert.Equal(first.Decks[first.CurrentDeck].Count(srl => srl != 0), pvp.PVPHeroManager.dictHero.Count);	// its deck's heroes
 		Assert.Equal(980, me.Food);				// 20 food a lord level
 
 		TestGame.Find<BattleInfoPvPDualWindow>().ClickResearchBtn();

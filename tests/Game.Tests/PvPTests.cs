@@ -97,14 +97,16 @@ public class PvPTests
 		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle-type window");
 	}
 
-	// J37 revenge: the revenge button of a lost defence fetches the attacker's deck into the revenge
-	// window; its start button gets the battle room against the attacker's heroes, and the fight
-	// is won: the match goes into both players' histories, the fame moves, back in the territory.
+	// J37 revenge: the revenge button of a lost defence fetches the attacker's deck (its deck's
+	// heroes only) into the revenge window; with the second formation picked, its start button gets
+	// the battle room against the attacker's heroes, each side where the window shows it, and the
+	// fight is won: the match goes into both players' histories, the fame moves, back in the territory.
 	[Fact]
 	public void RevengeOnTheAttackerIsFoughtToItsEnd()
 	{
 		TestGame.EnsureServer();
 		PlayerState attacker = TestGame.Server.Players.Find("pvp-avenger") ?? TestGame.Server.Players.Create("pvp-avenger", "Avenger");
+		attacker.AddHero(100003, 1030, 200301);		// a hero besides its deck's
 		PVPHistoryState lost = new PVPHistoryState();
 		PlayerState avenger = TestGame.ToFreshTerritory(delegate(PlayerState me)
 		{
@@ -123,17 +125,21 @@ public class PvPTests
 
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
 		Assert.Equal("Avenger", pvp.PVPUserInfo.StrGameName);
-		Assert.Equal(attacker.Heroes.Count, pvp.PVPHeroManager.dictHero.Count);
+		Assert.Equal(2, pvp.PVPHeroManager.dictHero.Count);
 		Assert.Equal(1, shown.btRevenge);
 		Assert.Equal(1, lost.Revenge);
 
 		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
 		room.nRoomSrl = 0;
 		long fame = attacker.Fame;
+		TestGame.Find<BattleRevengeDualWindow>().GetComponentsInChildren<FormationSelectList>(true).Single(l => l.FuncSetFormationIndex != null).FuncSetFormationIndex(2);	// its row centred
+		TestGame.RunUntil(() => Object.FindObjectsOfType<BattleInfoHeroPosition>().Any(h => h.Coord == new Vector3(2, 0, 2)), 10, "the second formation");
 		TestGame.Find<BattleRevengeDualWindow>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the revenge's battle room");
 		Assert.Equal((long)attacker.CSN, room.nBattleInfoSrl);
-		Assert.Equal(attacker.Heroes.Count, room.dictUnit[1].Count);
+		Assert.Equal(2, room.dictUnit[1].Count);
+		Assert.Equal(new Vector3(2, 0, 2), room.dictUnit[0][2].vecPos);		// formation 2's second: DATA_battle_position 7
+		Assert.Equal(new Vector3(2, 0, 12), room.dictUnit[1][102].vecPos);	// 12, the window's enemy second (formation 1)
 
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory with the battle reward");
 		PVPHistoryState revenge = avenger.PVPMatchAttacks.Single();
@@ -449,8 +455,8 @@ public class PvPTests
 		Assert.False(user.bIsDefending);
 	}
 
-	// J41: another player's client attacks the player and fights the match; the popup's button,
-	// tapped after that, asks to watch it, the attacker's deck comes for the defender's view of
+	// J41: another player's client attacks the player and fights the match (an earlier strike's
+	// release lets go of that strike only); the popup's button, tapped after that, asks to watch it, the attacker's deck comes for the defender's view of
 	// the battle, and the attack is watched as fought to its end.
 	[Fact]
 	public void OwnDefenceIsWatchedLiveToItsEnd()
@@ -459,6 +465,8 @@ public class PvPTests
 		PlayerState attacker = TestGame.Server.Players.Find("pvp-raider") ?? TestGame.Server.Players.Create("pvp-raider", "Raider");
 		PlayerState me = TestGame.ToFreshTerritory(p => p.Fame = 5);
 		UserManager user = GSingleton<UserManager>.UniqueInstance;
+		// the attacker struck once before: that strike's release comes at its clock's end (below)
+		var earlier = TestGame.Server.PushDefendingStart(me, attacker);
 		// the attacker's client, on a connection of its own: it logs in, starts the match on the
 		// player (the server's pick of its target set to the player) and fights it to its end
 		using var attack = new System.Net.Sockets.TcpClient("127.0.0.1", 6251);
@@ -479,13 +487,14 @@ public class PvPTests
 		lock (targets)
 			targets[attacking] = me;
 		var start = new NetworkModule.OutPacket(PacketProtocol.ECLIENTINTER.CI_PVPMatchStartBattle);
-		start.Encode4(0);
+		start.Encode4(1);						// formation 1
 		Send(wire, ref seed, start);
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the defence popup");
 		var loaded = new NetworkModule.OutPacket(PacketProtocol.ECLIENTINTER.CI_ResourceLoadComplete);
 		loaded.Encode4(0);
 		Send(wire, ref seed, loaded);
 		TestGame.RunUntil(() => me.PVPMatchDefenses.Count == 1, 10, "the attacker's fight");
+		TestGame.Server.ReleaseDefender(earlier);
 		// the popup, answered after the attacker's fight, watches it as fought
 		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
 		TestGame.RunUntil(() => user.bIsDefendingView, 20, "the defender's view");
