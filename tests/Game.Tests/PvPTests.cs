@@ -365,7 +365,7 @@ public class PvPTests
 
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
 		Assert.Equal("Buddy", pvp.PVPUserInfo.StrGameName);
-		Assert.Equal(friend.Heroes.Count, pvp.PVPHeroManager.dictHero.Count);
+		Assert.Equal(friend.Decks[friend.CurrentDeck].Count(srl => srl != 0), pvp.PVPHeroManager.dictHero.Count);
 
 		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
 		room.nRoomSrl = 0;
@@ -491,7 +491,7 @@ public class PvPTests
 		TestGame.RunUntil(() => user.bIsDefendingView, 20, "the defender's view");
 
 		Assert.Equal("Raider", user.pvpUserData.PVPUserInfo.StrGameName);
-		Assert.Equal(attacker.Heroes.Count, user.pvpUserData.PVPHeroManager.dictHero.Count);
+		Assert.Equal(attacker.Decks[attacker.CurrentDeck].Count(srl => srl != 0), user.pvpUserData.PVPHeroManager.dictHero.Count);
 		Assert.Equal(BattleStartType.DUAL, ClassSingleton<BattleInfoManager>.Instance.BattleStartType);
 		Assert.Equal("BattleScene", ClassSingleton<SceneLoader>.Instance.TargetSceneName);
 
