@@ -180,8 +180,19 @@ public class ItemWiring : SceneWiring
 		{
 			if (item.GetComponent<TweenPosition>() == null)
 				item.gameObject.AddComponent<TweenPosition>();
+			// each slides in after the one before: its end starts the next, the last the arrows
+			TweenPosition slide = item.GetComponent<TweenPosition>();
+			if (slide.onFinished.Count == 0)
+				slide.onFinished.Add(new EventDelegate(heroList, "EndOneAnimation"));
 			// its place in the deck lies on its flag
 			Under(item, "_flagSprite", "_flagNumberLabel");
+		}
+		// its arrows turn its pages (the heroes past the eighth)
+		if (heroList.buttonRightArrow.onClick.Count == 0)
+		{
+			Tap(heroList.buttonLeftArrow.gameObject, heroList, "LeftSetData", null);
+			Tap(heroList.buttonRightArrow.gameObject, heroList, "RightSetData", null);
+			heroList.buttonLeftArrow.transform.parent = heroList.buttonRightArrow.transform.parent = heroList.transform;
 		}
 		DeckSelectList decks = (DeckSelectList)Get(deckEdit.GetComponent<DeckEditWindow>(), "_deckSelectList");
 		if (decks.GetComponentInChildren<DeckSelectListItem>(true) != null)
