@@ -228,6 +228,7 @@ public class BattleInfoWiring : SceneWiring
 		Centered(hero, "_formationSelectList");
 		Centered(dual, "_deckSelectList");
 		Centered(dual, "_formationSelectList");
+		PvPInfoWiring.Rows(dual);
 		ItemSlots(melee);
 		BattleUIPrefab();
 		BattleStagePrefab();

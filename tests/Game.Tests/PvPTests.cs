@@ -131,7 +131,7 @@ public class PvPTests
 		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
 		room.nRoomSrl = 0;
 		long fame = attacker.Fame;
-		TestGame.Find<BattleRevengeDualWindow>().GetComponentsInChildren<FormationSelectList>(true).Single(l => l.FuncSetFormationIndex != null).FuncSetFormationIndex(2);	// its row centred
+		TerritoryTests.Tap(TestGame.Find<BattleRevengeDualWindow>().GetComponentsInChildren<FormationSelectListItem>().Single(f => f.FormationIndex == 2).gameObject);
 		TestGame.RunUntil(() => Object.FindObjectsOfType<BattleInfoHeroPosition>().Any(h => h.Coord == new Vector3(0, 0, 2)), 10, "the second formation");
 		TestGame.Find<BattleRevengeDualWindow>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the revenge's battle room");
