@@ -26,6 +26,14 @@ public class OptionWiring : SceneWiring
 		((UIInput)Field(window, "_userCodeInput")).transform.parent = code.transform;
 		coupon.SetActive(false);
 		code.SetActive(false);
+		// the notice window and the staff roll, terms and policy panels wait closed; a panel's tap closes it
+		((NoticeWindow)Field(window, "_noticeWindow")).gameObject.SetActive(false);
+		foreach (string roll in new[] { "_staffrollPanel", "_serviceTermsPanel", "_personalPolicyPanel" })
+		{
+			StaffrollPanel panel = (StaffrollPanel)Field(window, roll);
+			ItemWiring.Set(panel, "_panel", panel.gameObject);
+			panel.gameObject.SetActive(false);
+		}
 		for (int i = 0; i < Toggles.Length; i += 2)
 			((UIToggle)Field(window, Toggles[i])).onChange.Add(new EventDelegate(window, Toggles[i + 1]));
 		// the language list offers the languages whose string tables the game holds; a pick changes it

@@ -57,6 +57,8 @@ public class LoginWiring : SceneWiring
 		Then(Part<TweenPosition>(main, "_twSword2"), main, "Sword2BeginFinish", false);
 		Then(Part<TweenPosition>(main, "_twLogoTexPos"), main, "LogoMoveFinish", false);
 		Part<TweenAlpha>(main, "_loginWidget").gameObject.SetActive(false);
+		// the ID field's label lies in the ID input part, which Start hides
+		Part<UILabel>(main, "_idInputLabel").transform.parent = main.transform.Find("_objectInput");
 		Then(NewTween<TweenAlpha>(main), main, "BgTexFinish", true);
 	}
 }
