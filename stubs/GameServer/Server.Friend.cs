@@ -110,17 +110,22 @@ namespace GameServer
 		/// <summary>
 		/// u32 csn → u32 error, the request sent (CAddFriendRequest.DecodeFrom, of the other player).
 		/// The other player has it as a request received: at once if online (IC_SendAddFriendResponse:
-		/// u32 error, the asker), else with the next login. None to oneself, a friend, or a player a
-		/// request already stands with.
+		/// u32 error, the asker), else with the next login. None to oneself, a friend
+		/// (FRIEND_ALREADY_EXIST_IN_LIST), or a player a request already stands with
+		/// (FRIEND_REQUEST_EXIST_IN_LIST).
 		/// </summary>
 		void OnSendAddFriend(ClientSession session, InPacket packet)
 		{
 			uint csn = packet.Decode4();
 			PlayerState player = session.Player;
 			PlayerState target = player == null ? null : Players.FindByCSN(csn);
-			if (target == null || target == player || Entry(player.Friends, csn) != null || Entry(player.FriendRequestsSent, csn) != null || Entry(player.FriendRequestsReceived, csn) != null)
+			ErrorCode err = target == null || target == player ? ErrorCode.SOMETHING_WRONG
+				: Entry(player.Friends, csn) != null ? ErrorCode.FRIEND_ALREADY_EXIST_IN_LIST
+				: Entry(player.FriendRequestsSent, csn) != null || Entry(player.FriendRequestsReceived, csn) != null ? ErrorCode.FRIEND_REQUEST_EXIST_IN_LIST
+				: ErrorCode.SUCCESS;
+			if (err != ErrorCode.SUCCESS)
 			{
-				SendError(session, IC.IC_SendAddFriendResult, ErrorCode.SOMETHING_WRONG);
+				SendError(session, IC.IC_SendAddFriendResult, err);
 				return;
 			}
 			player.FriendRequestsSent.Add(new FriendState(target));

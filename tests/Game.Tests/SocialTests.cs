@@ -572,8 +572,8 @@ public class SocialTests
 	}
 
 	// J47: the friend window's search finds the player of the name typed, whose add button sends a
-	// friend request (on the sent list, waiting at the other player); the other player's answer adds
-	// the friend to the open window, on both sides.
+	// friend request (on the sent list, waiting at the other player), a second one refused for it; the
+	// other player's answer adds the friend to the open window, on both sides.
 	[Fact]
 	public void FriendIsSearchedAskedAndAnswered()
 	{
@@ -592,6 +592,11 @@ public class SocialTests
 		window.ClickAddFriendBtn();
 		TestGame.RunUntil(() => window.SendList.Count == 1, 10, "the request sent");
 		Assert.Equal(me.CSN, Assert.Single(friend.FriendRequestsReceived).CSN);
+		// asked again: refused for the request waiting (errorcode.csv's text)
+		window.ClickAddFriendBtn();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(801809), Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
+		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
 
 		TestGame.Server.PushFriendAnswer(friend, me, true);
 		TestGame.RunUntil(() => window.FriendList.Count == 1, 10, "the friend list refresh");
