@@ -35,6 +35,14 @@ public class HeroWiring : SceneWiring
 		gradeButtons.parent = Get<GameObject>(inventoryMain, "_objectListPanel").transform;
 		Row<UIToggle>(inventoryMain, "_toggleGrade", 8, gradeButtons);
 		Row<UILabel>(inventoryMain, "_labelGrade", 8, gradeButtons);
+		// a grade's toggle, tapped, runs its filter and turns the others off
+		UIToggle[] grades = Get<UIToggle[]>(inventoryMain, "_toggleGrade");
+		string[] filters = { "OnClickAll", "OnClickE", "OnClickD", "OnClickC", "OnClickB", "OnClickA", "OnClickS", "OnClickSS" };
+		for (int i = 0; i < grades.Length && grades[i].group == 0; i++)
+		{
+			grades[i].group = 2;
+			ItemWiring.Tap(grades[i].gameObject, inventoryMain, filters[i], null);
+		}
 		// the window it works for is found when it opens (pDeckWindow, ...): the prefab holds none
 		foreach (string host in new[] { "pDeckWindow", "pHeroEnchantWindow", "pHeroTrainingWindow" })
 		{

@@ -182,6 +182,7 @@ public class ItemWiring : SceneWiring
 				item.gameObject.AddComponent<TweenPosition>();
 			// each slides in after the one before: its end starts the next, the last the arrows
 			TweenPosition slide = item.GetComponent<TweenPosition>();
+			slide.enabled = false;		// till its turn comes
 			if (slide.onFinished.Count == 0)
 				slide.onFinished.Add(new EventDelegate(heroList, "EndOneAnimation"));
 			// its place in the deck lies on its flag
