@@ -290,6 +290,7 @@ class HeroTranscendPanel
 		// Records which base hero earned the bonus, so removing it later asks for confirmation
 		// first.
 		_failBaseSrl = _heroDataList[0].Hero.FixedData.Srl;
+		_goldLabel.text = Constants.ConvertCommaNnumber((int)ClassSingleton<LordManager>.Instance.Gold);
 	}
 
 	/// <summary>

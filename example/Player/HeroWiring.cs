@@ -26,6 +26,16 @@ public class HeroWiring : SceneWiring
 		Slots("HeroEnchantWindow", "_heroEnchantPanel");
 		Slots("HeroTranscendWindow", "_heroEnchantPanel");
 		Slots("HeroMixWindow", "_heroMixPanel");
+		// the panel's labels lie in it, the cost on its enchant button and the chance in its part,
+		// which go with a slot emptied; a result's labels in its panel, which its Close hides
+		foreach (string window in new[] { "HeroEnchantWindow", "HeroTranscendWindow" })
+		{
+			MonoBehaviour enchant = (MonoBehaviour)MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window).GetComponent(window);
+			Labels(Get<object>(enchant, "_heroEnchantPanel"), "_heroEnchantPanel");
+			ItemWiring.Under(Get<object>(enchant, "_heroEnchantPanel"), "_enchantBtn", "_costGoldLabel");
+			ItemWiring.Under(Get<object>(enchant, "_heroEnchantPanel"), "_enchantChance", "_enchantChanceLabel");
+			Labels(Get<object>(enchant, "_heroEnchantSuccessPanel"), "_heroEnchantSuccessPanel");
+		}
 
 		// the hero inventory's grade filter: All, then E to SS
 		GameObject inventory = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "HeroInventoryWindow");
@@ -269,9 +279,19 @@ public class HeroWiring : SceneWiring
 			for (int i = list.Count; i < 2; i++)
 			{
 				Component c = (Component)Resources.Load(Constants.PREFABS_UI_PATH + "/" + window + "/" + part.Name + i, part);
-				c.transform.parent = prefab.transform;
+				c.transform.parent = Get<GameObject>(panel, panelField).transform;		// which its Close hides
 				list.Add(c);
 			}
+		}
+	}
+
+	// every label of a panel lies in its part
+	static void Labels(object panel, string part)
+	{
+		foreach (FieldInfo f in panel.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+		{
+			if (f.FieldType == typeof(UILabel))
+				ItemWiring.Under(panel, part, f.Name);
 		}
 	}
 

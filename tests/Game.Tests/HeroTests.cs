@@ -394,7 +394,8 @@ public class HeroTests
 
 	// J19, transcending: a returning player's SS hero at +5 is tried with SS heroes of its kind until
 	// it rises past +5; each failure is told in the transcend window, where the next try goes on with
-	// the chance it shows: a roll of 42 fails at 40% and succeeds at 45%; the step after starts afresh.
+	// the chance it shows (and the gold left): a roll of 42 fails at 40% and succeeds at 45%; the step
+	// after starts afresh.
 	[Fact]
 	public void TranscendingAnSSHeroRaisesItPastFive()
 	{
@@ -430,6 +431,7 @@ public class HeroTests
 			if (baseState.ReinforceCount == 5)
 			{
 				TestGame.RunUntil(() => TestGame.Find<FailMessagePopupWindow>() != null, 10, "the transcend failure message");
+				Assert.Contains(window.GetComponentsInChildren<UILabel>(), l => l.text == Constants.ConvertCommaNnumber((int)player.Gold));
 				UI.ClosePopupWindows();
 				TestGame.RunUntil(() => !fadeOut.activeSelf, 5, "the white screen's fade-out");
 			}
