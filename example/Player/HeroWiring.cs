@@ -26,16 +26,11 @@ public class HeroWiring : SceneWiring
 		Slots("HeroEnchantWindow", "_heroEnchantPanel");
 		Slots("HeroTranscendWindow", "_heroEnchantPanel");
 		Slots("HeroMixWindow", "_heroMixPanel");
-		// the panel's labels lie in it, the cost on its enchant button and the chance in its part,
-		// which go with a slot emptied; a result's labels in its panel, which its Close hides
-		foreach (string window in new[] { "HeroEnchantWindow", "HeroTranscendWindow" })
-		{
-			MonoBehaviour enchant = (MonoBehaviour)MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window).GetComponent(window);
-			Labels(Get<object>(enchant, "_heroEnchantPanel"), "_heroEnchantPanel");
-			ItemWiring.Under(Get<object>(enchant, "_heroEnchantPanel"), "_enchantBtn", "_costGoldLabel");
-			ItemWiring.Under(Get<object>(enchant, "_heroEnchantPanel"), "_enchantChance", "_enchantChanceLabel");
-			Labels(Get<object>(enchant, "_heroEnchantSuccessPanel"), "_heroEnchantSuccessPanel");
-		}
+		// the panel's labels, hero list, button (the cost on it) and expected result's part, which
+		// go with a slot emptied, lie in the panel; a result's labels in its panel: their Close hides them
+		Panels("HeroEnchantWindow", "_heroEnchantPanel", "_heroEnchantHeroList", "_enchantBtn", "_costGoldLabel", "_enchantChance", "_enchantChanceLabel", "_heroEnchantSuccessPanel");
+		Panels("HeroTranscendWindow", "_heroEnchantPanel", "_heroEnchantHeroList", "_enchantBtn", "_costGoldLabel", "_enchantChance", "_enchantChanceLabel", "_heroEnchantSuccessPanel");
+		Panels("HeroMixWindow", "_heroMixPanel", "_heroMixHeroList", "_mixBtn", "_costManaStoneLabel", "_mixExpect", "_classLabel", "_heroMixSuccessPanel");
 
 		// the hero inventory's grade filter: All, then E to SS
 		GameObject inventory = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "HeroInventoryWindow");
@@ -283,6 +278,21 @@ public class HeroWiring : SceneWiring
 				list.Add(c);
 			}
 		}
+	}
+
+	static void Panels(string window, string panelField, string list, string button, string cost, string expect, string label, string successField)
+	{
+		MonoBehaviour main = (MonoBehaviour)MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window).GetComponent(window);
+		object panel = Get<object>(main, panelField);
+		Labels(panel, panelField);
+		ItemWiring.Under(panel, button, cost);
+		ItemWiring.Under(panel, expect, label);
+		ItemWiring.Under(panel, panelField, list, button);
+		Get<GameObject>(panel, expect).transform.parent = Get<GameObject>(panel, panelField).transform;
+		object success = Get<object>(main, successField);
+		Labels(success, successField);
+		if (success.GetType().GetField("_heroInfo", BindingFlags.Instance | BindingFlags.NonPublic) != null)
+			ItemWiring.Under(success, successField, "_heroInfo");
 	}
 
 	// every label of a panel lies in its part
