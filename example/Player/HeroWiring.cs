@@ -31,6 +31,13 @@ public class HeroWiring : SceneWiring
 		Panels("HeroEnchantWindow", "_heroEnchantPanel", "_heroEnchantHeroList", "_enchantBtn", "_costGoldLabel", "_enchantChance", "_enchantChanceLabel", "_heroEnchantSuccessPanel");
 		Panels("HeroTranscendWindow", "_heroEnchantPanel", "_heroEnchantHeroList", "_enchantBtn", "_costGoldLabel", "_enchantChance", "_enchantChanceLabel", "_heroEnchantSuccessPanel");
 		Panels("HeroMixWindow", "_heroMixPanel", "_heroMixHeroList", "_mixBtn", "_costManaStoneLabel", "_mixExpect", "_classLabel", "_heroMixSuccessPanel");
+		// the training window's panels: each one's hero and labels lie in it, which its Close hides
+		MonoBehaviour training = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "TrainingHeroWindow").GetComponent<TrainingHeroWindow>();
+		foreach (string panel in new[] { "_selectHeroPanel", "_trainingHeroPanel", "_trainingEndPanel" })
+		{
+			Labels(Get<object>(training, panel), panel);
+			ItemWiring.Under(Get<object>(training, panel), panel, "_selectHero");
+		}
 
 		// the hero inventory's grade filter: All, then E to SS
 		GameObject inventory = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "HeroInventoryWindow");
