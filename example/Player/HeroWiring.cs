@@ -218,6 +218,22 @@ public class HeroWiring : SceneWiring
 		Parts(squad, Get<object>(squad, "_heroInfoLeftPanel"), "_defenceTypeList", 5);
 		Parts(squad, Get<object>(squad, "_heroInfoLeftPanel"), "_defenceTypeValueList", 5);
 		Parts(squad, Get<object>(squad, "_heroInfoRightTopPanel"), "_itemSlotBtnList", 4);
+		// its profile toggle shows the profile or the status and troop, each in its container; the
+		// tap's button reads the toggle before the toggle flips
+		object left = Get<object>(squad, "_heroInfoLeftPanel");
+		Transform status = Get<GameObject>(left, "_statusSoldierContainer").transform;
+		Labels(left, "_statusSoldierContainer");
+		foreach (string list in new[] { "_defenceTypeList", "_defenceTypeValueList" })
+			foreach (Component c in Get<System.Collections.IList>(left, list))
+				c.transform.parent = status;
+		ItemWiring.Under(left, "_profileContainer", "_profileLabel", "_heroPortrait");
+		UIToggle profile = Get<UIToggle>(left, "_profileBtn");
+		if (profile.GetComponent<UIButton>() != null)
+			return;
+		GameObject toggle = profile.gameObject;
+		DestroyImmediate(profile);
+		ItemWiring.Tap(toggle, squad, "ClickProfileBtn", null);
+		ItemWiring.Set(left, "_profileBtn", toggle.AddComponent<UIToggle>());
 	}
 
 	static T Get<T>(object owner, string field) where T : class
