@@ -92,9 +92,11 @@ public class HeroWiring : SceneWiring
 		Whole<SoldierInfoSubWindow>(inner, control, "_soldierInfoSubWindow");
 		foreach (SquadInfoWindow s in new[] { inner, squad.GetComponent<SquadInfoWindow>() })
 		{
-			// the item shown in the equip sub window lists up to four stats
+			// the item shown in the equip sub window (the one worn: "Equipped") lists up to four stats
 			EquipItemSlot slot = Get<EquipItemSlot>(Get<EquipItemSubWindow>(Get<object>(s, "_basicInfoControl"), "_equipItemSubWindow"), "_currentEquipItemSlot");
 			Parts(slot, slot, "_statLabelList", 4);
+			ItemWiring.Under(slot, "_equipHero", "_levelLabel", "_portraitTexture");
+			ItemWiring.Set(slot, "_isCurrentEquip", true);
 			// its soldier sub window and the cap popup in it wait hidden until they are opened
 			SoldierInfoSubWindow soldiers = Get<SoldierInfoSubWindow>(Get<object>(s, "_basicInfoControl"), "_soldierInfoSubWindow");
 			soldiers.gameObject.SetActive(false);

@@ -148,6 +148,8 @@ public class TutorialWiring : SceneWiring
 				EquipItemSlot item = (EquipItemSlot)Get(row, "_equipItemSlot" + i);
 				item.name = "EquipItemSlot " + i;
 				ClickWithArgument.Add(TapTarget(item.gameObject), equip, "ClickHaveEquipment", item, "ItemSrl");
+				// the level of the hero wearing it lies in that hero's part
+				ItemWiring.Under(item, "_equipHero", "_levelLabel", "_portraitTexture");
 				List<UILabel> stats = (List<UILabel>)Get(item, "_statLabelList");
 				for (int j = stats.Count; j < ItemStats; j++)
 					stats.Add(PrefabPart(item.gameObject, "_statLabelList" + j).GetComponent<UILabel>());
