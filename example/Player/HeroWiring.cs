@@ -26,6 +26,18 @@ public class HeroWiring : SceneWiring
 		Slots("HeroEnchantWindow", "_heroEnchantPanel");
 		Slots("HeroTranscendWindow", "_heroEnchantPanel");
 		Slots("HeroMixWindow", "_heroMixPanel");
+		// the panel's labels, hero list, button (the cost on it) and expected result's part, which
+		// go with a slot emptied, lie in the panel; a result's labels in its panel: their Close hides them
+		Panels("HeroEnchantWindow", "_heroEnchantPanel", "_heroEnchantHeroList", "_enchantBtn", "_costGoldLabel", "_enchantChance", "_enchantChanceLabel", "_heroEnchantSuccessPanel");
+		Panels("HeroTranscendWindow", "_heroEnchantPanel", "_heroEnchantHeroList", "_enchantBtn", "_costGoldLabel", "_enchantChance", "_enchantChanceLabel", "_heroEnchantSuccessPanel");
+		Panels("HeroMixWindow", "_heroMixPanel", "_heroMixHeroList", "_mixBtn", "_costManaStoneLabel", "_mixExpect", "_classLabel", "_heroMixSuccessPanel");
+		// the training window's panels: each one's hero and labels lie in it, which its Close hides
+		MonoBehaviour training = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "TrainingHeroWindow").GetComponent<TrainingHeroWindow>();
+		foreach (string panel in new[] { "_selectHeroPanel", "_trainingHeroPanel", "_trainingEndPanel" })
+		{
+			Labels(Get<object>(training, panel), panel);
+			ItemWiring.Under(Get<object>(training, panel), panel, "_selectHero");
+		}
 
 		// the hero inventory's grade filter: All, then E to SS
 		GameObject inventory = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "HeroInventoryWindow");
@@ -35,6 +47,14 @@ public class HeroWiring : SceneWiring
 		gradeButtons.parent = Get<GameObject>(inventoryMain, "_objectListPanel").transform;
 		Row<UIToggle>(inventoryMain, "_toggleGrade", 8, gradeButtons);
 		Row<UILabel>(inventoryMain, "_labelGrade", 8, gradeButtons);
+		// a grade's toggle, tapped, runs its filter and turns the others off
+		UIToggle[] grades = Get<UIToggle[]>(inventoryMain, "_toggleGrade");
+		string[] filters = { "OnClickAll", "OnClickE", "OnClickD", "OnClickC", "OnClickB", "OnClickA", "OnClickS", "OnClickSS" };
+		for (int i = 0; i < grades.Length && grades[i].group == 0; i++)
+		{
+			grades[i].group = 2;
+			ItemWiring.Tap(grades[i].gameObject, inventoryMain, filters[i], null);
+		}
 		// the window it works for is found when it opens (pDeckWindow, ...): the prefab holds none
 		foreach (string host in new[] { "pDeckWindow", "pHeroEnchantWindow", "pHeroTrainingWindow" })
 		{
@@ -72,9 +92,11 @@ public class HeroWiring : SceneWiring
 		Whole<SoldierInfoSubWindow>(inner, control, "_soldierInfoSubWindow");
 		foreach (SquadInfoWindow s in new[] { inner, squad.GetComponent<SquadInfoWindow>() })
 		{
-			// the item shown in the equip sub window lists up to four stats
+			// the item shown in the equip sub window (the one worn: "Equipped") lists up to four stats
 			EquipItemSlot slot = Get<EquipItemSlot>(Get<EquipItemSubWindow>(Get<object>(s, "_basicInfoControl"), "_equipItemSubWindow"), "_currentEquipItemSlot");
 			Parts(slot, slot, "_statLabelList", 4);
+			ItemWiring.Under(slot, "_equipHero", "_levelLabel", "_portraitTexture");
+			ItemWiring.Set(slot, "_isCurrentEquip", true);
 			// its soldier sub window and the cap popup in it wait hidden until they are opened
 			SoldierInfoSubWindow soldiers = Get<SoldierInfoSubWindow>(Get<object>(s, "_basicInfoControl"), "_soldierInfoSubWindow");
 			soldiers.gameObject.SetActive(false);
@@ -198,6 +220,22 @@ public class HeroWiring : SceneWiring
 		Parts(squad, Get<object>(squad, "_heroInfoLeftPanel"), "_defenceTypeList", 5);
 		Parts(squad, Get<object>(squad, "_heroInfoLeftPanel"), "_defenceTypeValueList", 5);
 		Parts(squad, Get<object>(squad, "_heroInfoRightTopPanel"), "_itemSlotBtnList", 4);
+		// its profile toggle shows the profile or the status and troop, each in its container; the
+		// tap's button reads the toggle before the toggle flips
+		object left = Get<object>(squad, "_heroInfoLeftPanel");
+		Transform status = Get<GameObject>(left, "_statusSoldierContainer").transform;
+		Labels(left, "_statusSoldierContainer");
+		foreach (string list in new[] { "_defenceTypeList", "_defenceTypeValueList" })
+			foreach (Component c in Get<System.Collections.IList>(left, list))
+				c.transform.parent = status;
+		ItemWiring.Under(left, "_profileContainer", "_profileLabel", "_heroPortrait");
+		UIToggle profile = Get<UIToggle>(left, "_profileBtn");
+		if (profile.GetComponent<UIButton>() != null)
+			return;
+		GameObject toggle = profile.gameObject;
+		DestroyImmediate(profile);
+		ItemWiring.Tap(toggle, squad, "ClickProfileBtn", null);
+		ItemWiring.Set(left, "_profileBtn", toggle.AddComponent<UIToggle>());
 	}
 
 	static T Get<T>(object owner, string field) where T : class
@@ -261,9 +299,34 @@ public class HeroWiring : SceneWiring
 			for (int i = list.Count; i < 2; i++)
 			{
 				Component c = (Component)Resources.Load(Constants.PREFABS_UI_PATH + "/" + window + "/" + part.Name + i, part);
-				c.transform.parent = prefab.transform;
+				c.transform.parent = Get<GameObject>(panel, panelField).transform;		// which its Close hides
 				list.Add(c);
 			}
+		}
+	}
+
+	static void Panels(string window, string panelField, string list, string button, string cost, string expect, string label, string successField)
+	{
+		MonoBehaviour main = (MonoBehaviour)MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window).GetComponent(window);
+		object panel = Get<object>(main, panelField);
+		Labels(panel, panelField);
+		ItemWiring.Under(panel, button, cost);
+		ItemWiring.Under(panel, expect, label);
+		ItemWiring.Under(panel, panelField, list, button);
+		Get<GameObject>(panel, expect).transform.parent = Get<GameObject>(panel, panelField).transform;
+		object success = Get<object>(main, successField);
+		Labels(success, successField);
+		if (success.GetType().GetField("_heroInfo", BindingFlags.Instance | BindingFlags.NonPublic) != null)
+			ItemWiring.Under(success, successField, "_heroInfo");
+	}
+
+	// every label of a panel lies in its part
+	static void Labels(object panel, string part)
+	{
+		foreach (FieldInfo f in panel.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+		{
+			if (f.FieldType == typeof(UILabel))
+				ItemWiring.Under(panel, part, f.Name);
 		}
 	}
 
