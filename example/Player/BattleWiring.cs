@@ -229,6 +229,8 @@ public class BattleInfoWiring : SceneWiring
 		Centered(dual, "_deckSelectList");
 		Centered(dual, "_formationSelectList");
 		PvPInfoWiring.Rows(dual);
+		PvPInfoWiring.Rows(melee);
+		PvPInfoWiring.Rows(hero);
 		ItemSlots(melee);
 		BattleUIPrefab();
 		BattleStagePrefab();

@@ -5,10 +5,10 @@ using System.Reflection;
 using UnityEngine;
 
 // The battle scene's info root also binds the start windows of a siege, a revenge, a live match,
-// a friend's live match and a friend battle (a match or a siege). The match windows' deck lists
-// (live, revenge, friend's, and the match's own) hold a row a deck (0 to 4) and their formation
-// lists a row a formation (DATA_battle_formation 1 to 4), each centred by its tap, as the deck
-// editor's.
+// a friend's live match and a friend battle (a match or a siege). The start windows' deck lists
+// (these, the match's own, a quest stage's and a hero quest's) hold a row a deck (0 to 4) and their
+// formation lists a row a formation (DATA_battle_formation 1 to 4), each centred by its tap, as the
+// deck editor's.
 public class PvPInfoWiring : SceneWiring
 {
 	const int Decks = 5;
@@ -23,11 +23,8 @@ public class PvPInfoWiring : SceneWiring
 		Bind<BattleRevengeDualWindow>(table, UIWindow.BATTLE_REVENGE_DUAL);
 		Bind<BattleInfoPvPTerritory>(table, UIWindow.BATTLE_REVENGE_SIEGE, "BattleRevengeSiege");
 		Bind<BattleInfoPvPDualControlMatchWindow>(table, UIWindow.BATTLE_PVP_DUAL_CONTROL_MATCH);
-		Rows(table[UIWindow.BATTLE_PVP_DUAL_CONTROL_MATCH]);
-		Rows(table[UIWindow.BATTLE_REVENGE_DUAL]);
 		Bind<BattleInfoPvPDualControlWindow>(table, UIWindow.BATTLE_PVP_DUAL_CONTROL);
 		Bind<BattleFriendPvPDualWindow>(table, UIWindow.BATTLE_FRIEND_PVP_DUAL);
-		Rows(table[UIWindow.BATTLE_FRIEND_PVP_DUAL]);
 		Bind<BattleFriendPvPSiegeWindow>(table, UIWindow.BATTLE_FRIEND_PVP_SIEGE);
 	}
 
@@ -37,6 +34,7 @@ public class PvPInfoWiring : SceneWiring
 		T prefab = (T)Resources.Load("Prefabs/UI/" + (prefabName ?? typeof(T).Name), typeof(T));
 		typeof(BattleInfoWindow).GetField("_id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab, id);
 		Parts(prefab);
+		Rows(prefab);
 		table[id] = prefab;
 	}
 
