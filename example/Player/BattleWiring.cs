@@ -266,6 +266,8 @@ public class BattleInfoWiring : SceneWiring
 		}
 		foreach (BattleItemListItem row in ListRows.Fill<BattleItemListItem>((Component)TutorialWiring.Get(window, "_battleItemList"), 4))
 			ClickWithArgument.Add(row.gameObject.AddComponent<UIButton>(), window, "ClickBattleItemListItem", row, "Item");
+		// the list lies in its background, which a pick or the close button hides
+		((Component)TutorialWiring.Get(window, "_battleItemList")).transform.parent = ((GameObject)typeof(BattleInfoWindow).GetField("_itemListBg", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window)).transform;
 	}
 
 	// the battle-stage prefab's packet manager drives the unit manager of the same prefab
