@@ -180,8 +180,9 @@ public class ItemWiring : SceneWiring
 		{
 			if (item.GetComponent<TweenPosition>() == null)
 				item.gameObject.AddComponent<TweenPosition>();
-			// each slides in after the one before: its end starts the next, the last the arrows
+			// each slides in after the one before (at rest till the list plays it): its end starts the next, the last the arrows
 			TweenPosition slide = item.GetComponent<TweenPosition>();
+			slide.enabled = false;
 			if (slide.onFinished.Count == 0)
 				slide.onFinished.Add(new EventDelegate(heroList, "EndOneAnimation"));
 			// its place in the deck lies on its flag
