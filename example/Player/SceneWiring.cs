@@ -194,7 +194,10 @@ public class TerritoryWiring : SceneWiring
 			button.AddComponent<UIButtonOffset>();
 			category._categoryID = i;
 			SetField(category, "_parentUI", window);
-			SetField(category, "newBuildingCount", new GameObject("newBuildingCount").AddComponent<UILabel>());
+			// its badge, the count of buildings it has newly to build, on the tab
+			UILabel badge = new GameObject("newBuildingCount").AddComponent<UILabel>();
+			badge.transform.parent = button.transform;
+			SetField(category, "newBuildingCount", badge);
 			button.SetActive(true);
 		}
 	}
