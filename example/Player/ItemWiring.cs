@@ -82,9 +82,32 @@ public class ItemWiring : SceneWiring
 		foreach (string[] w in new[] { new[] { "EquipmentEnchantWindow", "_equipmentEnchantPanel" }, new[] { "EquipmentMixWindow", "_equipmentMixPanel" }, new[] { "EquipmentTranscendWindow", "_equipmentTranscendPanel" } })
 		{
 			GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, w[0]);
-			Parts(prefab, Get(prefab.GetComponent(w[0]), w[1]), "_equipmentContainerList", 2);
-			foreach (EquipmentContainer container in (IList)Get(Get(prefab.GetComponent(w[0]), w[1]), "_equipmentContainerList"))
-				Row(prefab, container, "_statusLabelList", Stats);
+			object panel = Get(prefab.GetComponent(w[0]), w[1]);
+			string part = w[0] == "EquipmentMixWindow" ? "_equipmentMixPanel" : "_equipmentEnchantPanel";
+			Parts((GameObject)Get(panel, part), panel, "_equipmentContainerList", 2);
+			foreach (EquipmentContainer container in (IList)Get(panel, "_equipmentContainerList"))
+			{
+				Row((GameObject)Get(container, "_equipmentInfo"), container, "_statusLabelList", Stats);
+				Under(container, "_equipmentInfo", "_nameLabel", "_enchantCountLabel");
+			}
+			// the cost lies on its button, the chance (the mix's expected grade and class) in its part
+			if (w[0] == "EquipmentMixWindow")
+			{
+				Under(panel, "_mixBtn", "_costManaStoneLabel");
+				Under(panel, "_mixExpect", "_expectRankSprite", "_classLabel");
+				Under(panel, part, "_manaStoneLabel", "_mixBtn", "_mixExpect", "_equipmentListSubWindow");
+			}
+			else
+			{
+				Under(panel, "_enchantBtn", "_costGoldLabel");
+				Under(panel, "_enchantChance", "_enchantChanceLabel");
+				Under(panel, part, "_goldLabel", "_enchantBtn", "_enchantChance", "_failBonusChance", "_enchantCountLabel", "_equipmentListSubWindow");
+			}
+			// the success panel's labels lie in the part it shows and hides
+			object success = Get(prefab.GetComponent(w[0]), w[1].Replace("Panel", "SuccessPanel"));
+			foreach (FieldInfo f in success.GetType().GetFields(Fields))
+				if (f.FieldType == typeof(UILabel))
+					Under(success, part.Replace("Panel", "SuccessPanel"), f.Name);
 			HeroWiring.WhiteOut(w[0]);
 			EquipmentPicker(prefab, (MonoBehaviour)prefab.GetComponent(w[0]), (EquipmentListSubWindow)Get(Get(prefab.GetComponent(w[0]), w[1]), "_equipmentListSubWindow"));
 		}
@@ -236,12 +259,15 @@ public class ItemWiring : SceneWiring
 		EquipItemProduceWindow equipMain = equip.GetComponent<EquipItemProduceWindow>();
 		panel = Get(equipMain, "_produceEquipItemPanel");
 		Categories((Component)Get(panel, "_produceEquipItemCategoryList"), equipMain, "ClickProduceCategoryItem");
+		// each list lies in the background a tab shows or hides
+		foreach (string list in new[] { "_produceEquipItemCategoryList", "_produceEquipItemList", "_sellEquipItemList" })
+			Under(panel, list + "Bg", list);
 		foreach (ProduceEquipItemListItem row in Rows<ProduceEquipItemListItem>((Component)Get(panel, "_produceEquipItemList"), ListRows))
 		{
 			foreach (string cell in new[] { "_produceEquipItem1", "_produceEquipItem2" })
 			{
 				ProduceEquipItem item = (ProduceEquipItem)Get(row, cell);
-				Row(equip, item, "_statusLabelList", Stats);
+				Row(item.gameObject, item, "_statusLabelList", Stats);
 				Tap(item.gameObject, equipMain, "ClickProduceEquipItem", item, "ItemID", "ErrorCode", "RequireCost");
 			}
 		}
@@ -250,7 +276,7 @@ public class ItemWiring : SceneWiring
 			foreach (string cell in new[] { "_sellEquipItem1", "_sellEquipItem2" })
 			{
 				SellEquipItem item = (SellEquipItem)Get(row, cell);
-				Row(equip, item, "_statusLabelList", Stats);
+				Row(item.gameObject, item, "_statusLabelList", Stats);
 				Tap(item.gameObject, equipMain, "ClickSellEquipItem", item, "ItemSrl");
 			}
 		}
@@ -278,6 +304,8 @@ public class ItemWiring : SceneWiring
 		Component categories = (Component)Get(picker, "_equipmentCategoryList");
 		if (categories.transform.childCount > 0)
 			return;
+		Under(picker, "_equipmentCategoryListBg", "_equipmentCategoryList");
+		Under(picker, "_equipmentListBg", "_equipmentList");
 		foreach (EquipmentCategoryListItem row in Rows<EquipmentCategoryListItem>(categories, EquipmentTypeRows))
 		{
 			foreach (string cell in new[] { "_category1", "_category2" })
@@ -291,7 +319,7 @@ public class ItemWiring : SceneWiring
 			foreach (string cell in new[] { "_equipmentItem1", "_equipmentItem2" })
 			{
 				EquipmentItem item = (EquipmentItem)Get(row, cell);
-				Row(prefab, item, "_statusLabelList", Stats);
+				Row(item.gameObject, item, "_statusLabelList", Stats);
 				Tap(item.gameObject, window, "ClickEquipment", item, "Item");
 			}
 		}
@@ -330,7 +358,10 @@ public class ItemWiring : SceneWiring
 		object holder = Get(owner, part);
 		Transform parent = holder is GameObject ? ((GameObject)holder).transform : ((Component)holder).transform;
 		foreach (string field in fields)
-			((Component)Get(owner, field)).transform.parent = parent;
+		{
+			object o = Get(owner, field);
+			(o is GameObject ? ((GameObject)o).transform : ((Component)o).transform).parent = parent;
+		}
 	}
 
 	internal static object Get(object owner, string field)
