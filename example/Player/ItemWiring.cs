@@ -141,11 +141,16 @@ public class ItemWiring : SceneWiring
 		EquipRuneWindow runeMain = runes.GetComponent<EquipRuneWindow>();
 		object runePanel = Get(runeMain, "_equipRunePanel");
 		int runeSlots = ((IList)Get(runePanel, "_runeInfoContainerList")).Count;
-		Parts(runes, runePanel, "_runeInfoContainerList", 3);
+		Parts((GameObject)Get(runePanel, "_equipRunePanel"), runePanel, "_runeInfoContainerList", 3);
+		// each panel's parts lie in it (the picker and the slots show by turns), a slot's
+		// selectable mark in its empty part
+		Under(runePanel, "_equipRunePanel", "_titleLabel");
+		Under(Get(runeMain, "_selectRunePanel"), "_selectRunePanel", "_titleLabel", "_runeList");
 		for (int i = runeSlots; i < 3; i++)
 		{
 			RuneInfoContainer slot = (RuneInfoContainer)((IList)Get(runePanel, "_runeInfoContainerList"))[i];
 			Set(slot, "_index", i);
+			Under(slot, "_emptyRune", "_selectableEffect");
 			Tap((GameObject)Get(slot, "_selectableEffect"), runeMain, "ClickRuneSelectableEffect", slot, "Index");
 			Tap((GameObject)Get(slot, "_runeSlot"), runeMain, "ClickExceptRune", slot, "Index");
 		}
