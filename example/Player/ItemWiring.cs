@@ -164,21 +164,28 @@ public class ItemWiring : SceneWiring
 			}
 		}
 
-		// the academy's soldier research trees: a step per research level
+		// the academy's soldier research trees: a step per research level, each in its tree
 		GameObject academy = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "AcademyWindow");
 		foreach (SoldierDevelopContainer tree in academy.GetComponentsInChildren<SoldierDevelopContainer>(true))
 		{
-			Parts(academy, tree, "_soldierDevelopmentList", ResearchLevels);
+			Parts(tree.gameObject, tree, "_soldierDevelopmentList", ResearchLevels);
 			// the next research's cost and time lie in its develop box
 			Under(tree, "_developCtrlContainer", "_costLabel", "_timeLabel");
 		}
-		// its consumable research list: a page of rows, each knowing its container
+		// each panel's parts lie in it (the research list and the running research show by turns)
+		Under(Get(academy.GetComponent<AcademyWindow>(), "_developPanel"), "_developPanel", "_nameLabel", "_soldier3DevelopContainer", "_soldier4DevelopContainer", "_consumeItemDevelopContainer", "_developSoldierInfoPanel", "_developItemInfoPanel");
+		Under(Get(academy.GetComponent<AcademyWindow>(), "_developingPanel"), "_developingPanel", "_developLevelLabel", "_timeLabel", "_gemLabel", "_makeBoostBtn");
+		// its consumable research list: a page of rows, each knowing its container, its cost and
+		// time in its develop box
 		ConsumeItemDevelopContainer consumables = (ConsumeItemDevelopContainer)Get(Get(academy.GetComponent<AcademyWindow>(), "_developPanel"), "_consumeItemDevelopContainer");
 		// its soldier and item info panels wait hidden until they are opened
 		foreach (string info in new[] { "_developSoldierInfoPanel", "_developItemInfoPanel" })
 			((Component)Get(Get(academy.GetComponent<AcademyWindow>(), "_developPanel"), info)).gameObject.SetActive(false);
 		foreach (ConsumeItemDevelopmentListItem row in Rows<ConsumeItemDevelopmentListItem>((Component)Get(consumables, "_consumeItemDevelopmentList"), ListRows))
+		{
 			Set(row, "_ParentContainer", consumables);
+			Under(row, "_developCtrlContainer", "_costLabel", "_timeLabel");
+		}
 		// its list of research types centres on a child: a tab per soldier type, then the potion,
 		// scroll and siege weapon
 		foreach (DevelopmentTypeList types in academy.GetComponentsInChildren<DevelopmentTypeList>(true))
