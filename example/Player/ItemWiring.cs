@@ -218,7 +218,10 @@ public class ItemWiring : SceneWiring
 			// each slides in after the one before: its end starts the next, the last the arrows
 			TweenPosition slide = item.GetComponent<TweenPosition>();
 			if (slide.onFinished.Count == 0)
+			{
 				slide.onFinished.Add(new EventDelegate(heroList, "EndOneAnimation"));
+				slide.enabled = false;		// still until its turn
+			}
 			// its place in the deck lies on its flag
 			Under(item, "_flagSprite", "_flagNumberLabel");
 		}
