@@ -159,6 +159,9 @@ public class HeroWiring : SceneWiring
 			ItemWiring.Row(soldiers.gameObject, soldiers, labels, Elements);
 		ItemWiring.Row(soldiers.gameObject, soldiers, "_statusLabelList", Stats);
 		soldiers.gameObject.SetActive(false);
+		// the hero info's parts lie in its panel (hidden with it)
+		foreach (string part in new[] { "_basicInfoControl", "_heroInfoLeftPanel", "_heroInfoRightTopPanel", "_heroInfoRightBottomPanel" })
+			ItemWiring.AllUnder(Get<object>(heroInfo, part), Get<GameObject>(heroInfo, "_heroInfoPanel").transform);
 		HeroPictorialBookGridItem heroEntry = Resources.Load<HeroPictorialBookGridItem>(Constants.PREFABS_UI_PATH + "/HeroPictorialBookGridItem");
 		ItemWiring.Tap(heroEntry.gameObject, heroEntry, "ClickItem", null);
 		ItemWiring.Set(panel, "_heroPictorialBookGridItemPrefab", heroEntry.gameObject);
@@ -170,10 +173,14 @@ public class HeroWiring : SceneWiring
 		for (int i = (int)Constant.ITEM_TYPE.IT_SWORD; i < (int)Constant.ITEM_TYPE.IT_MAX; i++)
 			ItemWiring.Set(ItemWiring.Tab<ItemPictorialBookCategoryListItem>(types, i - 1), "_itemType", (Constant.ITEM_TYPE)i);
 		object info = Get<object>(itemMain, "_itemInfoPanel");
-		ItemWiring.Row(itemBook, info, "_defenceElementalLabel", Elements);
-		ItemWiring.Row(itemBook, info, "_defenceElementalValueLabel", Elements);
+		// its item info's parts lie in the info panel (hidden with it), the defence rows in their part
+		ItemWiring.Row(Get<GameObject>(info, "_defenceElemental"), info, "_defenceElementalLabel", Elements);
+		ItemWiring.Row(Get<GameObject>(info, "_defenceElemental"), info, "_defenceElementalValueLabel", Elements);
 		foreach (string stats in new[] { "_statusSpriteList", "_statusLabelList", "_statusValueLabelList" })
-			ItemWiring.Row(itemBook, info, stats, Stats);
+			ItemWiring.Row(Get<GameObject>(info, "_itemInfoPanel"), info, stats, Stats);
+		ItemWiring.OnIcons(info);
+		ItemWiring.Under(info, "_attackElemental", "_attackElementalLabel");
+		ItemWiring.Under(info, "_itemInfoPanel", "_attackElemental", "_defenceElemental", "_nameLabel", "_takeWaysLabel", "_profileLabel");
 		ItemPictorialBookGridItem itemEntry = Resources.Load<ItemPictorialBookGridItem>(Constants.PREFABS_UI_PATH + "/ItemPictorialBookGridItem");
 		ItemWiring.Tap(itemEntry.gameObject, itemEntry, "ClickItem", null);
 		ItemWiring.Set(itemMain, "_itemPictorialBookGridItemPrefab", itemEntry.gameObject);

@@ -357,6 +357,7 @@ public class ItemWiring : SceneWiring
 				if (container.GetType().GetField(stats, Fields) != null)
 					Row(prefab, container, stats, Stats);
 			}
+			OnIcons(container);
 		}
 		object equip = Get(main, "_equipItemInfoSubContainer");
 		if (((IList)Get(equip, "_cubicButtonList")).Count > 0)
@@ -365,6 +366,34 @@ public class ItemWiring : SceneWiring
 		// (a slot's opener and its icon: blank parts of the slot)
 		foreach (UIButton slot in (IList)Get(equip, "_cubicButtonList"))
 			slot.onClick.Add(new EventDelegate(slot.GetComponent<OpenCubicListButton>(), "OpenCubicList"));
+	}
+
+	// every part the owner names (its rows too) lies under the given part (hidden with it)
+	internal static void AllUnder(object owner, Transform parent)
+	{
+		foreach (FieldInfo f in owner.GetType().GetFields(Fields))
+		{
+			object v = f.GetValue(owner);
+			foreach (object o in v is IList ? (IList)v : new object[] { v })
+			{
+				Transform t = o is GameObject ? ((GameObject)o).transform : o is Component ? ((Component)o).transform : null;
+				if (t != null && !parent.IsChildOf(t))
+					t.parent = parent;
+			}
+		}
+	}
+
+	// a stat's name and value lie on its icon (hidden with it)
+	internal static void OnIcons(object owner)
+	{
+		if (owner.GetType().GetField("_statusSpriteList", Fields) == null)
+			return;
+		IList icons = (IList)Get(owner, "_statusSpriteList");
+		foreach (string list in new[] { "_statusLabelList", "_statusValueLabelList" })
+		{
+			for (int i = 0; owner.GetType().GetField(list, Fields) != null && i < icons.Count; i++)
+				((Component)((IList)Get(owner, list))[i]).transform.parent = ((Component)icons[i]).transform;
+		}
 	}
 
 	// parts the prefab holds under another part of the owner (hidden with it)
