@@ -27,6 +27,7 @@ public class ItemTests
 		ProduceBuildingWindowParam param = new ProduceBuildingWindowParam();
 		param.Srl = BuildingSrl(buildingType);
 		LimitedSingleton<UIManager>.Instance.OpenWindow(id, param);
+		UnityEngine.EngineHost.Frame(1f / 30f);		// shown before it is tapped
 		return (T)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
 	}
 
@@ -426,6 +427,7 @@ public class ItemTests
 
 		// the first slot's selectable mark, then the rune the picker lists
 		((UnityEngine.GameObject)Field(window.GetComponentsInChildren<RuneInfoContainer>()[0], "_selectableEffect")).SendMessage("OnClick");
+		UnityEngine.EngineHost.Frame(1f / 30f);
 		window.GetComponentsInChildren<Rune>().Single(r => r.Data != null && r.Data.FixedData.ID == rune.ID).SendMessage("OnClick");
 		TestGame.RunUntil(() => runes.dictRune[tower].nrgSlot[0] == rune.Srl, 10, "the rune in the first slot");
 		Assert.Equal(60000001, runes.dictRune[tower].nrgSlotID[0]);
