@@ -357,12 +357,14 @@ public class ItemWiring : SceneWiring
 				if (container.GetType().GetField(stats, Fields) != null)
 					Row(prefab, container, stats, Stats);
 			}
+			// its parts lie in its own part (shown for its kind of item only)
+			AllUnder(container, ((GameObject)Get(container, sub)).transform);
 			OnIcons(container);
 		}
 		object equip = Get(main, "_equipItemInfoSubContainer");
 		if (((IList)Get(equip, "_cubicButtonList")).Count > 0)
 			return;
-		Row(prefab, equip, "_cubicButtonList", CubicSlots);
+		Row((GameObject)Get(equip, "_equipItemInfoSubContainer"), equip, "_cubicButtonList", CubicSlots);
 		// (a slot's opener and its icon: blank parts of the slot)
 		foreach (UIButton slot in (IList)Get(equip, "_cubicButtonList"))
 			slot.onClick.Add(new EventDelegate(slot.GetComponent<OpenCubicListButton>(), "OpenCubicList"));
