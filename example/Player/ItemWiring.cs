@@ -82,9 +82,32 @@ public class ItemWiring : SceneWiring
 		foreach (string[] w in new[] { new[] { "EquipmentEnchantWindow", "_equipmentEnchantPanel" }, new[] { "EquipmentMixWindow", "_equipmentMixPanel" }, new[] { "EquipmentTranscendWindow", "_equipmentTranscendPanel" } })
 		{
 			GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, w[0]);
-			Parts(prefab, Get(prefab.GetComponent(w[0]), w[1]), "_equipmentContainerList", 2);
-			foreach (EquipmentContainer container in (IList)Get(Get(prefab.GetComponent(w[0]), w[1]), "_equipmentContainerList"))
-				Row(prefab, container, "_statusLabelList", Stats);
+			object panel = Get(prefab.GetComponent(w[0]), w[1]);
+			string part = w[0] == "EquipmentMixWindow" ? "_equipmentMixPanel" : "_equipmentEnchantPanel";
+			Parts((GameObject)Get(panel, part), panel, "_equipmentContainerList", 2);
+			foreach (EquipmentContainer container in (IList)Get(panel, "_equipmentContainerList"))
+			{
+				Row((GameObject)Get(container, "_equipmentInfo"), container, "_statusLabelList", Stats);
+				Under(container, "_equipmentInfo", "_nameLabel", "_enchantCountLabel");
+			}
+			// the cost lies on its button, the chance (the mix's expected grade and class) in its part
+			if (w[0] == "EquipmentMixWindow")
+			{
+				Under(panel, "_mixBtn", "_costManaStoneLabel");
+				Under(panel, "_mixExpect", "_expectRankSprite", "_classLabel");
+				Under(panel, part, "_manaStoneLabel", "_mixBtn", "_mixExpect", "_equipmentListSubWindow");
+			}
+			else
+			{
+				Under(panel, "_enchantBtn", "_costGoldLabel");
+				Under(panel, "_enchantChance", "_enchantChanceLabel");
+				Under(panel, part, "_goldLabel", "_enchantBtn", "_enchantChance", "_failBonusChance", "_enchantCountLabel", "_equipmentListSubWindow");
+			}
+			// the success panel's labels lie in the part it shows and hides
+			object success = Get(prefab.GetComponent(w[0]), w[1].Replace("Panel", "SuccessPanel"));
+			foreach (FieldInfo f in success.GetType().GetFields(Fields))
+				if (f.FieldType == typeof(UILabel))
+					Under(success, part.Replace("Panel", "SuccessPanel"), f.Name);
 			HeroWiring.WhiteOut(w[0]);
 			EquipmentPicker(prefab, (MonoBehaviour)prefab.GetComponent(w[0]), (EquipmentListSubWindow)Get(Get(prefab.GetComponent(w[0]), w[1]), "_equipmentListSubWindow"));
 		}
@@ -118,11 +141,16 @@ public class ItemWiring : SceneWiring
 		EquipRuneWindow runeMain = runes.GetComponent<EquipRuneWindow>();
 		object runePanel = Get(runeMain, "_equipRunePanel");
 		int runeSlots = ((IList)Get(runePanel, "_runeInfoContainerList")).Count;
-		Parts(runes, runePanel, "_runeInfoContainerList", 3);
+		Parts((GameObject)Get(runePanel, "_equipRunePanel"), runePanel, "_runeInfoContainerList", 3);
+		// each panel's parts lie in it (the picker and the slots show by turns), a slot's
+		// selectable mark in its empty part
+		Under(runePanel, "_equipRunePanel", "_titleLabel");
+		Under(Get(runeMain, "_selectRunePanel"), "_selectRunePanel", "_titleLabel", "_runeList");
 		for (int i = runeSlots; i < 3; i++)
 		{
 			RuneInfoContainer slot = (RuneInfoContainer)((IList)Get(runePanel, "_runeInfoContainerList"))[i];
 			Set(slot, "_index", i);
+			Under(slot, "_emptyRune", "_selectableEffect");
 			Tap((GameObject)Get(slot, "_selectableEffect"), runeMain, "ClickRuneSelectableEffect", slot, "Index");
 			Tap((GameObject)Get(slot, "_runeSlot"), runeMain, "ClickExceptRune", slot, "Index");
 		}
@@ -136,21 +164,28 @@ public class ItemWiring : SceneWiring
 			}
 		}
 
-		// the academy's soldier research trees: a step per research level
+		// the academy's soldier research trees: a step per research level, each in its tree
 		GameObject academy = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "AcademyWindow");
 		foreach (SoldierDevelopContainer tree in academy.GetComponentsInChildren<SoldierDevelopContainer>(true))
 		{
-			Parts(academy, tree, "_soldierDevelopmentList", ResearchLevels);
+			Parts(tree.gameObject, tree, "_soldierDevelopmentList", ResearchLevels);
 			// the next research's cost and time lie in its develop box
 			Under(tree, "_developCtrlContainer", "_costLabel", "_timeLabel");
 		}
-		// its consumable research list: a page of rows, each knowing its container
+		// each panel's parts lie in it (the research list and the running research show by turns)
+		Under(Get(academy.GetComponent<AcademyWindow>(), "_developPanel"), "_developPanel", "_nameLabel", "_soldier3DevelopContainer", "_soldier4DevelopContainer", "_consumeItemDevelopContainer", "_developSoldierInfoPanel", "_developItemInfoPanel");
+		Under(Get(academy.GetComponent<AcademyWindow>(), "_developingPanel"), "_developingPanel", "_developLevelLabel", "_timeLabel", "_gemLabel", "_makeBoostBtn");
+		// its consumable research list: a page of rows, each knowing its container, its cost and
+		// time in its develop box
 		ConsumeItemDevelopContainer consumables = (ConsumeItemDevelopContainer)Get(Get(academy.GetComponent<AcademyWindow>(), "_developPanel"), "_consumeItemDevelopContainer");
 		// its soldier and item info panels wait hidden until they are opened
 		foreach (string info in new[] { "_developSoldierInfoPanel", "_developItemInfoPanel" })
 			((Component)Get(Get(academy.GetComponent<AcademyWindow>(), "_developPanel"), info)).gameObject.SetActive(false);
 		foreach (ConsumeItemDevelopmentListItem row in Rows<ConsumeItemDevelopmentListItem>((Component)Get(consumables, "_consumeItemDevelopmentList"), ListRows))
+		{
 			Set(row, "_ParentContainer", consumables);
+			Under(row, "_developCtrlContainer", "_costLabel", "_timeLabel");
+		}
 		// its list of research types centres on a child: a tab per soldier type, then the potion,
 		// scroll and siege weapon
 		foreach (DevelopmentTypeList types in academy.GetComponentsInChildren<DevelopmentTypeList>(true))
@@ -184,7 +219,10 @@ public class ItemWiring : SceneWiring
 			TweenPosition slide = item.GetComponent<TweenPosition>();
 			slide.enabled = false;
 			if (slide.onFinished.Count == 0)
+			{
 				slide.onFinished.Add(new EventDelegate(heroList, "EndOneAnimation"));
+				slide.enabled = false;		// still until its turn
+			}
 			// its place in the deck lies on its flag
 			Under(item, "_flagSprite", "_flagNumberLabel");
 		}
@@ -237,12 +275,15 @@ public class ItemWiring : SceneWiring
 		EquipItemProduceWindow equipMain = equip.GetComponent<EquipItemProduceWindow>();
 		panel = Get(equipMain, "_produceEquipItemPanel");
 		Categories((Component)Get(panel, "_produceEquipItemCategoryList"), equipMain, "ClickProduceCategoryItem");
+		// each list lies in the background a tab shows or hides
+		foreach (string list in new[] { "_produceEquipItemCategoryList", "_produceEquipItemList", "_sellEquipItemList" })
+			Under(panel, list + "Bg", list);
 		foreach (ProduceEquipItemListItem row in Rows<ProduceEquipItemListItem>((Component)Get(panel, "_produceEquipItemList"), ListRows))
 		{
 			foreach (string cell in new[] { "_produceEquipItem1", "_produceEquipItem2" })
 			{
 				ProduceEquipItem item = (ProduceEquipItem)Get(row, cell);
-				Row(equip, item, "_statusLabelList", Stats);
+				Row(item.gameObject, item, "_statusLabelList", Stats);
 				Tap(item.gameObject, equipMain, "ClickProduceEquipItem", item, "ItemID", "ErrorCode", "RequireCost");
 			}
 		}
@@ -251,7 +292,7 @@ public class ItemWiring : SceneWiring
 			foreach (string cell in new[] { "_sellEquipItem1", "_sellEquipItem2" })
 			{
 				SellEquipItem item = (SellEquipItem)Get(row, cell);
-				Row(equip, item, "_statusLabelList", Stats);
+				Row(item.gameObject, item, "_statusLabelList", Stats);
 				Tap(item.gameObject, equipMain, "ClickSellEquipItem", item, "ItemSrl");
 			}
 		}
@@ -279,6 +320,8 @@ public class ItemWiring : SceneWiring
 		Component categories = (Component)Get(picker, "_equipmentCategoryList");
 		if (categories.transform.childCount > 0)
 			return;
+		Under(picker, "_equipmentCategoryListBg", "_equipmentCategoryList");
+		Under(picker, "_equipmentListBg", "_equipmentList");
 		foreach (EquipmentCategoryListItem row in Rows<EquipmentCategoryListItem>(categories, EquipmentTypeRows))
 		{
 			foreach (string cell in new[] { "_category1", "_category2" })
@@ -292,7 +335,7 @@ public class ItemWiring : SceneWiring
 			foreach (string cell in new[] { "_equipmentItem1", "_equipmentItem2" })
 			{
 				EquipmentItem item = (EquipmentItem)Get(row, cell);
-				Row(prefab, item, "_statusLabelList", Stats);
+				Row(item.gameObject, item, "_statusLabelList", Stats);
 				Tap(item.gameObject, window, "ClickEquipment", item, "Item");
 			}
 		}
@@ -315,14 +358,45 @@ public class ItemWiring : SceneWiring
 				if (container.GetType().GetField(stats, Fields) != null)
 					Row(prefab, container, stats, Stats);
 			}
+			// its parts lie in its own part (shown for its kind of item only)
+			AllUnder(container, ((GameObject)Get(container, sub)).transform);
+			OnIcons(container);
 		}
 		object equip = Get(main, "_equipItemInfoSubContainer");
 		if (((IList)Get(equip, "_cubicButtonList")).Count > 0)
 			return;
-		Row(prefab, equip, "_cubicButtonList", CubicSlots);
+		Row((GameObject)Get(equip, "_equipItemInfoSubContainer"), equip, "_cubicButtonList", CubicSlots);
 		// (a slot's opener and its icon: blank parts of the slot)
 		foreach (UIButton slot in (IList)Get(equip, "_cubicButtonList"))
 			slot.onClick.Add(new EventDelegate(slot.GetComponent<OpenCubicListButton>(), "OpenCubicList"));
+	}
+
+	// every part the owner names (its rows too) lies under the given part (hidden with it)
+	internal static void AllUnder(object owner, Transform parent)
+	{
+		foreach (FieldInfo f in owner.GetType().GetFields(Fields))
+		{
+			object v = f.GetValue(owner);
+			foreach (object o in v is IList ? (IList)v : new object[] { v })
+			{
+				Transform t = o is GameObject ? ((GameObject)o).transform : o is Component ? ((Component)o).transform : null;
+				if (t != null && !parent.IsChildOf(t))
+					t.parent = parent;
+			}
+		}
+	}
+
+	// a stat's name and value lie on its icon (hidden with it)
+	internal static void OnIcons(object owner)
+	{
+		if (owner.GetType().GetField("_statusSpriteList", Fields) == null)
+			return;
+		IList icons = (IList)Get(owner, "_statusSpriteList");
+		foreach (string list in new[] { "_statusLabelList", "_statusValueLabelList" })
+		{
+			for (int i = 0; owner.GetType().GetField(list, Fields) != null && i < icons.Count; i++)
+				((Component)((IList)Get(owner, list))[i]).transform.parent = ((Component)icons[i]).transform;
+		}
 	}
 
 	// parts the prefab holds under another part of the owner (hidden with it)
@@ -331,7 +405,10 @@ public class ItemWiring : SceneWiring
 		object holder = Get(owner, part);
 		Transform parent = holder is GameObject ? ((GameObject)holder).transform : ((Component)holder).transform;
 		foreach (string field in fields)
-			((Component)Get(owner, field)).transform.parent = parent;
+		{
+			object o = Get(owner, field);
+			(o is GameObject ? ((GameObject)o).transform : ((Component)o).transform).parent = parent;
+		}
 	}
 
 	internal static object Get(object owner, string field)
