@@ -219,10 +219,7 @@ public class ItemWiring : SceneWiring
 			TweenPosition slide = item.GetComponent<TweenPosition>();
 			slide.enabled = false;
 			if (slide.onFinished.Count == 0)
-			{
 				slide.onFinished.Add(new EventDelegate(heroList, "EndOneAnimation"));
-				slide.enabled = false;		// still until its turn
-			}
 			// its place in the deck lies on its flag
 			Under(item, "_flagSprite", "_flagNumberLabel");
 		}
