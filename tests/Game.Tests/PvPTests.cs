@@ -124,7 +124,7 @@ public class PvPTests
 
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
 		Assert.Equal("Avenger", pvp.PVPUserInfo.StrGameName);
-		Assert.Equal(1, pvp.PVPHeroManager.dictHero.Count);			// its deck's hero, not its album's two
+		Assert.Single(pvp.PVPHeroManager.dictHero);			// its deck's hero, not its album's two
 		Assert.Equal(1, shown.btRevenge);
 		Assert.Equal(1, lost.Revenge);
 
@@ -136,7 +136,7 @@ public class PvPTests
 		TestGame.Find<BattleRevengeDualWindow>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the revenge's battle room");
 		Assert.Equal((long)attacker.CSN, room.nBattleInfoSrl);
-		Assert.Equal(1, room.dictUnit[1].Count);
+		Assert.Single(room.dictUnit[1]);
 		Assert.Equal(new Vector3(0, 0, 2), room.dictUnit[0][1].vecPos);		// formation 2's first: DATA_battle_position 6
 		Assert.Equal(new Vector3(0, 0, 12), room.dictUnit[1][101].vecPos);	// 11, the window's enemy first (formation 1)
 
