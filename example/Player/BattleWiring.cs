@@ -127,6 +127,17 @@ public class PvPHistoryWiring : SceneWiring
 		// mail tab's part, so a tab shows its own list only
 		for (int i = 0; i < Nesting.Length; i += 2)
 			Transform(window, Nesting[i]).parent = Transform(window, Nesting[i + 1]);
+		// the siege and match tabs' defence toggles and the attack ones beside them, in their tab's
+		// part, each showing its own list
+		int group = HistorySubTabs;
+		foreach (string side in new[] { "Territory", "Dual" })
+		{
+			string field = "_" + side.ToLower();
+			Transform(window, field + "DefenceToggleBtn").parent = Transform(window, field + "History");
+			TutorialWiring.PrefabPart(Transform(window, field + "History").gameObject, field + "OffenceToggleBtn");
+			WindowTab.Add(window, group, true, field + "DefenceToggleBtn", "Click" + side + "DefenceTabBtn", field + "DefenceHistoryListBg");
+			WindowTab.Add(window, group++, false, field + "OffenceToggleBtn", "Click" + side + "OffenceTabBtn", field + "OffenceHistoryListBg");
+		}
 
 		// the ranking window's lists (fame, weekly, total; all, match, siege) likewise, in their backgrounds
 		RankingWindow ranking = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "RankingWindow").GetComponent<RankingWindow>();
@@ -173,6 +184,7 @@ public class PvPHistoryWiring : SceneWiring
 
 	const int RankingTabs = 2;	// the toggle group of a ranking window's tabs
 	const int RankingSubTabs = 4;	// the first of the groups of its sub-tabs, one a tab
+	const int HistorySubTabs = 8;	// the PvP history's groups of defence and attack toggles, one a tab
 	static readonly string[] Emblem =
 	{
 		"_fameTexture", "_fameNameLabel", "_territoryFoodBonusLabel", "_territoryGoldBonusLabel", "_territoryManaStoneBonusLabel",
