@@ -35,7 +35,7 @@ public class HeroWiring : SceneWiring
 		MonoBehaviour training = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, "TrainingHeroWindow").GetComponent<TrainingHeroWindow>();
 		foreach (string panel in new[] { "_selectHeroPanel", "_trainingHeroPanel", "_trainingEndPanel" })
 		{
-			Labels(Get<object>(training, panel), panel);
+			ItemWiring.Labels(Get<object>(training, panel), panel);
 			ItemWiring.Under(Get<object>(training, panel), panel, "_selectHero");
 		}
 
@@ -231,7 +231,7 @@ public class HeroWiring : SceneWiring
 		// tap's button reads the toggle before the toggle flips
 		object left = Get<object>(squad, "_heroInfoLeftPanel");
 		Transform status = Get<GameObject>(left, "_statusSoldierContainer").transform;
-		Labels(left, "_statusSoldierContainer");
+		ItemWiring.Labels(left, "_statusSoldierContainer");
 		foreach (string list in new[] { "_defenceTypeList", "_defenceTypeValueList" })
 			foreach (Component c in Get<System.Collections.IList>(left, list))
 				c.transform.parent = status;
@@ -316,25 +316,15 @@ public class HeroWiring : SceneWiring
 	{
 		MonoBehaviour main = (MonoBehaviour)MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_PATH, window).GetComponent(window);
 		object panel = Get<object>(main, panelField);
-		Labels(panel, panelField);
+		ItemWiring.Labels(panel, panelField);
 		ItemWiring.Under(panel, button, cost);
 		ItemWiring.Under(panel, expect, label);
 		ItemWiring.Under(panel, panelField, list, button);
 		Get<GameObject>(panel, expect).transform.parent = Get<GameObject>(panel, panelField).transform;
 		object success = Get<object>(main, successField);
-		Labels(success, successField);
+		ItemWiring.Labels(success, successField);
 		if (success.GetType().GetField("_heroInfo", BindingFlags.Instance | BindingFlags.NonPublic) != null)
 			ItemWiring.Under(success, successField, "_heroInfo");
-	}
-
-	// every label of a panel lies in its part
-	static void Labels(object panel, string part)
-	{
-		foreach (FieldInfo f in panel.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
-		{
-			if (f.FieldType == typeof(UILabel))
-				ItemWiring.Under(panel, part, f.Name);
-		}
 	}
 
 	internal static void WhiteOut(string window)

@@ -105,9 +105,7 @@ public class ItemWiring : SceneWiring
 			}
 			// the success panel's labels lie in the part it shows and hides
 			object success = Get(prefab.GetComponent(w[0]), w[1].Replace("Panel", "SuccessPanel"));
-			foreach (FieldInfo f in success.GetType().GetFields(Fields))
-				if (f.FieldType == typeof(UILabel))
-					Under(success, part.Replace("Panel", "SuccessPanel"), f.Name);
+			Labels(success, part.Replace("Panel", "SuccessPanel"));
 			HeroWiring.WhiteOut(w[0]);
 			EquipmentPicker(prefab, (MonoBehaviour)prefab.GetComponent(w[0]), (EquipmentListSubWindow)Get(Get(prefab.GetComponent(w[0]), w[1]), "_equipmentListSubWindow"));
 		}
@@ -396,6 +394,14 @@ public class ItemWiring : SceneWiring
 		}
 	}
 
+	// every label of the owner lies in its part
+	internal static void Labels(object owner, string part)
+	{
+		foreach (FieldInfo f in owner.GetType().GetFields(Fields))
+			if (f.FieldType == typeof(UILabel))
+				Under(owner, part, f.Name);
+	}
+
 	// parts the prefab holds under another part of the owner (hidden with it)
 	internal static void Under(object owner, string part, params string[] fields)
 	{
@@ -501,9 +507,7 @@ public class ItemWiring : SceneWiring
 			Tap(slot.gameObject, main, cancel, slot, "ItemSrl");
 			Tap(((UIButton)Get(slot, "_makeBoostBtn")).gameObject, main, "ClickMakeBoostBtn", slot, "ItemSrl");
 			// its labels (count, time, gems) lie in the box of what it makes
-			foreach (FieldInfo f in slot.GetType().GetFields(Fields))
-				if (f.FieldType == typeof(UILabel))
-					Under(slot, "_itemBg", f.Name);
+			Labels(slot, "_itemBg");
 		}
 	}
 
