@@ -238,8 +238,7 @@ public class BattleInfoWiring : SceneWiring
 		Centered(melee, "_deckSelectList");
 		Centered(hero, "_deckSelectList");
 		Centered(hero, "_formationSelectList");
-		Centered(dual, "_deckSelectList");
-		Centered(dual, "_formationSelectList");
+		PvPInfoWiring.Parts(dual);
 		PvPInfoWiring.Rows(dual);
 		PvPInfoWiring.Rows(melee);
 		PvPInfoWiring.Rows(hero);
