@@ -1,6 +1,7 @@
 // What the option popup's prefab holds: each toggle tells its window when it flips, and so does the
 // language list when a language is picked; the coupon and device code panels wait closed, and the
-// coupon panel's input field shows what is typed in its label.
+// coupon panel's input field shows what is typed in its label. The UIManager's object is the scene's
+// UI root, from which a language switch reaches the windows and popups open under it.
 using System.Reflection;
 using UnityEngine;
 
@@ -15,6 +16,7 @@ public class OptionWiring : SceneWiring
 
 	void Awake()
 	{
+		FindObjectOfType<UIManager>().gameObject.AddComponent<UIRoot>();
 		GameObject prefab = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "OptionPopupWindow");
 		OptionPopupWindow window = prefab.GetComponent<OptionPopupWindow>();
 		if (((UIToggle)Field(window, Toggles[0])).onChange.Count > 0)

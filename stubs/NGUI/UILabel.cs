@@ -44,6 +44,13 @@ public class UILabel : UIWidget
 		}
 	}
 
+	// the language switch's broadcast (OptionManager.SetSelectedLocalize): a label with a string id reads it again
+	void TextLocalize()
+	{
+		if (mStringId >= 0)
+			stringId = mStringId;
+	}
+
 	public Overflow overflowMethod
 	{
 		get { return mOverflow; }

@@ -226,8 +226,9 @@ public class SocialTests
 	}
 
 	// J5: sound, effects, model, UI size and the language picked from its list in the options popup
-	// are saved in PlayerPrefs and read back at the next start; a wrong coupon right after the
-	// switch (its confirm closes the options) is refused with its message.
+	// are saved in PlayerPrefs and read back at the next start; the open popup shows the picked
+	// language at once; a wrong coupon right after the switch (its confirm closes the options) is
+	// refused with its message.
 	[Fact]
 	public void OptionsAreSavedAndReadBack()
 	{
@@ -243,6 +244,7 @@ public class SocialTests
 			Transform locale = options.transform.Find("_popupLocale");
 			TerritoryTests.Tap(locale.gameObject);
 			TerritoryTests.Tap(locale.Find("DropDown/" + (other == StringTable.eLanguage.KOR ? "한국어" : "English")).gameObject);
+			Assert.Equal(other == StringTable.eLanguage.KOR ? "로그인" : "Log in", Part<UILabel>(options, "_facebookLabel").text);
 			options.ClickCouponBtn();
 			Part<UILabel>(options, "_couponLabel").text = "NOSUCHCODE";
 			options.ClickCouponConfirmBtn();
