@@ -46,7 +46,7 @@ public class OpeningWiring : SceneWiring
 }
 
 // The notice windows, of the title and of the option popup prefab: their lists hold rows, each
-// with the label a notice is shown in.
+// with the label a notice is shown in. The title's waits closed until the notices are downloaded.
 public class NoticeWiring : SceneWiring
 {
 	const int ROW_COUNT = 5;
@@ -54,7 +54,9 @@ public class NoticeWiring : SceneWiring
 	void Awake()
 	{
 		Login main = FindObjectOfType<Login>();
-		AddRows(Part<NoticeWindow>(main, "_noticeWindow"));
+		NoticeWindow notice = Part<NoticeWindow>(main, "_noticeWindow");
+		AddRows(notice);
+		notice.gameObject.SetActive(false);
 
 		GameObject option = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>(Constants.PREFABS_UI_POPUPUIWINDOW_PATH, "OptionPopupWindow");
 		if (option != null)
