@@ -7,12 +7,11 @@ using UnityEngine;
 // The battle scene's info root also binds the start windows of a siege, a revenge, a live match,
 // a friend's live match and a friend battle (a match or a siege). The start windows' deck lists
 // (these, the match's own, a quest stage's and a hero quest's) hold a row a deck (0 to 4) and their
-// formation lists a row a formation (DATA_battle_formation 1 to 4), each centred by its tap, as the
-// deck editor's.
+// formation lists a row a formation of DATA_battle_formation (1 to its count), each centred by its
+// tap, as the deck editor's.
 public class PvPInfoWiring : SceneWiring
 {
 	const int Decks = 5;
-	const int Formations = 4;
 
 	void Awake()
 	{
@@ -45,7 +44,8 @@ public class PvPInfoWiring : SceneWiring
 			bool decks = list is DeckSelectList;
 			if (!decks && !(list is FormationSelectList) || list.transform.childCount > 0)
 				continue;
-			for (int i = 0; i < (decks ? Decks : Formations); i++)
+			int count = decks ? Decks : ClassSingleton<CSVDataManager>.Instance.GetData("DATA_battle_formation").Count;
+			for (int i = 0; i < count; i++)
 			{
 				GameObject row = new GameObject((decks ? "Deck" : "Formation") + i);
 				row.transform.parent = list.transform;

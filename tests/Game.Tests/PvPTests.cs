@@ -98,7 +98,7 @@ public class PvPTests
 	}
 
 	// J37 revenge: the revenge button of a lost defence fetches the attacker's deck (its deck's
-	// heroes only) into the revenge window; with the second formation picked, its start button gets
+	// heroes only) into the revenge window; with the seventh formation picked, its start button gets
 	// the battle room against the attacker's heroes, each side where the window shows it, and the
 	// fight is won: the match goes into both players' histories, the fame moves, back in the territory.
 	[Fact]
@@ -131,13 +131,13 @@ public class PvPTests
 		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
 		room.nRoomSrl = 0;
 		long fame = attacker.Fame;
-		TerritoryTests.Tap(TestGame.Find<BattleRevengeDualWindow>().GetComponentsInChildren<FormationSelectListItem>().Single(f => f.FormationIndex == 2).gameObject);
-		TestGame.RunUntil(() => Object.FindObjectsOfType<BattleInfoHeroPosition>().Any(h => h.Coord == new Vector3(0, 0, 2)), 10, "the second formation");
+		TerritoryTests.Tap(TestGame.Find<BattleRevengeDualWindow>().GetComponentsInChildren<FormationSelectListItem>().Single(f => f.FormationIndex == 7).gameObject);
+		TestGame.RunUntil(() => Object.FindObjectsOfType<BattleInfoHeroPosition>().Any(h => h.Coord == new Vector3(4, 0, 2)), 10, "the seventh formation");
 		TestGame.Find<BattleRevengeDualWindow>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the revenge's battle room");
 		Assert.Equal((long)attacker.CSN, room.nBattleInfoSrl);
 		Assert.Single(room.dictUnit[1]);
-		Assert.Equal(new Vector3(0, 0, 2), room.dictUnit[0][1].vecPos);		// formation 2's first: DATA_battle_position 6
+		Assert.Equal(new Vector3(4, 0, 2), room.dictUnit[0][1].vecPos);		// formation 7's first: DATA_battle_position 8
 		Assert.Equal(new Vector3(0, 0, 12), room.dictUnit[1][101].vecPos);	// 11, the window's enemy first (formation 1)
 
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory with the battle reward");
@@ -286,7 +286,7 @@ public class PvPTests
 		Assert.Equal(BattleStartType.DUALCONTROL, ClassSingleton<BattleInfoManager>.Instance.BattleStartType);
 		Assert.Empty(TestGame.Server.PVPLobby);
 
-		// the player takes its second deck (two heroes) and the second formation, swaps its heroes'
+		// the player takes its second deck (two heroes) and the eighth formation, swaps its heroes'
 		// places and is ready; the other player is ready too, the room of that deck comes with each
 		// side where the formation places it, the server's packets fight it to the player's win and
 		// the result leads to the territory's reward
@@ -294,23 +294,23 @@ public class PvPTests
 		BattleInfoPvPDualControlMatchWindow window = TestGame.Find<BattleInfoPvPDualControlMatchWindow>();
 		TerritoryTests.Tap(window.GetComponentsInChildren<DeckSelectListItem>().Single(d => d.DeckIndex == 1).gameObject);
 		TestGame.RunUntil(() => match.AttackerDeck != null && match.AttackerDeck[1] != 0, 10, "the deck picked");
-		TerritoryTests.Tap(window.GetComponentsInChildren<FormationSelectListItem>().Single(f => f.FormationIndex == 2).gameObject);
+		TerritoryTests.Tap(window.GetComponentsInChildren<FormationSelectListItem>().Single(f => f.FormationIndex == 8).gameObject);
 		foreach (BattleInfoHeroPosition hero in Object.FindObjectsOfType<BattleInfoHeroPosition>().Take(2))
 			hero.ClickBattleInfoHeroPosition();
-		TestGame.RunUntil(() => match.AttackerPositions != null && match.Formation == 2, 10, "the formation");
+		TestGame.RunUntil(() => match.AttackerPositions != null && match.Formation == 8, 10, "the formation");
 		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
 		room.nRoomSrl = 0;
 		window.ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the match's room");
 		Assert.Equal(me.Heroes[1].ID, room.dictUnit[0][1].nDataID);
-		Assert.Equal(new Vector3(2, 0, 2), room.dictUnit[0][2].vecPos);		// formation 2's second: DATA_battle_position 7
+		Assert.Equal(new Vector3(8, 0, 2), room.dictUnit[0][2].vecPos);		// formation 8's second: DATA_battle_position 10
 		Assert.Equal(new Vector3(0, 0, 12), room.dictUnit[1][101].vecPos);	// 11, the other side's first of its formation 1
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory with the match's reward");
 
 		UserManager user = GSingleton<UserManager>.UniqueInstance;
 		Assert.Equal(me, match.Attacker);
 		Assert.Equal(opponent, match.Defender);
-		Assert.Equal(2, match.Formation);
+		Assert.Equal(8, match.Formation);
 		Assert.Equal(1, pvp.btReadyOK);
 		Assert.True(match.Ended);
 		Assert.True(user.BattlePVPControlMatchHistoryManager.dictHistory.ContainsKey(match.History.Srl));
