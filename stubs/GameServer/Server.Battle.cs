@@ -351,7 +351,8 @@ namespace GameServer
 
 		/// <summary>
 		/// u64 quest srl, u32 formation, 12 u16 positions, 2 u64 item srls → u32 error, CCombatRoom:
-		/// the heroes of the player's current deck against the quest's enemy hero.
+		/// the heroes of the player's current deck against the quest's enemy hero. No key left:
+		/// BATTLE_SEARCH_KEY_IS_EMPTY.
 		/// </summary>
 		void OnStartBattle(ClientSession session, InPacket packet)
 		{
@@ -361,9 +362,14 @@ namespace GameServer
 				packet.Decode2();
 			PlayerState player = session.Player;
 			OutPacket reply = Packets.Reply(IC.IC_StartBattleResult);
-			if (player == null || questSrl != QuestSrl || player.EntryTicketCount <= 0)
+			if (player == null || questSrl != QuestSrl)
 			{
 				SendError(session, IC.IC_StartBattleResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			if (player.EntryTicketCount <= 0)
+			{
+				SendError(session, IC.IC_StartBattleResult, ErrorCode.BATTLE_SEARCH_KEY_IS_EMPTY);
 				return;
 			}
 			ItemState[] items = player.QuestFight.Items;
@@ -756,18 +762,25 @@ namespace GameServer
 
 		/// <summary>
 		/// u32 hero quest (herostage ID), u32 formation, 12 u16 positions, item srls → u32 error,
-		/// the battle keys (u32 count, u64 timer, date, u32 used), CCombatRoom: the deck's heroes
-		/// against the quest's enemy hero, facing each other (a duel). A quest above the unlocked
-		/// one or no key is refused.
+		/// the battle keys (u32 count, u64 timer, date, u32 used), CCombatRoom: the deck's heroes,
+		/// placed by the formation sent, against the quest's enemy hero where the start window shows
+		/// it (formation 1; Server.Live.cs), facing each other (a duel). A quest above the unlocked
+		/// one is refused, as is a start with no key left (BATTLE_SEARCH_KEY_IS_EMPTY).
 		/// </summary>
 		void OnStartSearchBattle(ClientSession session, InPacket packet)
 		{
 			int quest = (int)packet.Decode4();
+			int formation = (int)packet.Decode4();
 			PlayerState player = session.Player;
 			OutPacket reply = Packets.Reply(IC.IC_StartSearchBattleResult);
-			if (player == null || quest < 1 || quest > player.UnlockStageNum || player.EntryTicketCount <= 0)
+			if (player == null || quest < 1 || quest > player.UnlockStageNum)
 			{
 				SendError(session, IC.IC_StartSearchBattleResult, ErrorCode.SOMETHING_WRONG);
+				return;
+			}
+			if (player.EntryTicketCount <= 0)
+			{
+				SendError(session, IC.IC_StartSearchBattleResult, ErrorCode.BATTLE_SEARCH_KEY_IS_EMPTY);
 				return;
 			}
 			player.QuestFight.StartedHeroQuest = quest;
@@ -780,13 +793,8 @@ namespace GameServer
 			reply.Encode8(RoomSrl);
 			reply.Encode8((long)quest);
 			reply.Encode4(0);						// stage index
-			List<HeroState> deck = DeckHeroes(player);
-			reply.Encode4(deck.Count);
-			for (int g = 0; g < deck.Count; g++)
-				EncodeCombatUnit(reply, player.CSN, deck[g].Srl, (short)(g + 1), deck[g].ID, (byte)g, 0, deck[g].SkillID, (short)(g * 20), 0);
-			HeroState enemy = EnemyHero();
-			reply.Encode4(1);
-			EncodeCombatUnit(reply, 0, enemy.Srl, 101, enemy.ID, 0, 1, enemy.SkillID, 100, 200);
+			EncodeSide(reply, player, DeckHeroes(player), formation, null, true);
+			EncodeSide(reply, new PlayerState(null, 0, null), new List<HeroState> { EnemyHero() }, 1, null, false);	// the quest's: no player's (csn 0)
 			for (int i = 0; i < 4; i++)
 				reply.Encode1((byte)0);				// no usable items
 			for (int i = 1; i < ResourceTypeCount; i++)

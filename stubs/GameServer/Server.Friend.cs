@@ -187,9 +187,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// u32 csn → u32 error, u32 csn: one gift a friend a day (NewDay starts them again). The
-		/// friend's gift waits to be taken; a friend online hears of it (IC_SendGiftToFriendOnline:
-		/// u32 the sender's csn).
+		/// u32 csn → u32 error, u32 csn: one gift a friend a day (NewDay starts them again; a second:
+		/// FRIEND_CANT_SEND_BECAUSE_ALREADY_SEND_GIFT). The friend's gift waits to be taken; a friend
+		/// online hears of it (IC_SendGiftToFriendOnline: u32 the sender's csn).
 		/// </summary>
 		void OnSendGiftToFriend(ClientSession session, InPacket packet)
 		{
@@ -198,7 +198,7 @@ namespace GameServer
 			FriendState to = player == null ? null : Entry(player.Friends, csn);
 			if (to == null || to.SendedGift == 1)
 			{
-				SendError(session, IC.IC_SendGiftToFriendResult, ErrorCode.SOMETHING_WRONG);
+				SendError(session, IC.IC_SendGiftToFriendResult, to == null ? ErrorCode.SOMETHING_WRONG : ErrorCode.FRIEND_CANT_SEND_BECAUSE_ALREADY_SEND_GIFT);
 				return;
 			}
 			to.SendedGift = 1;

@@ -313,8 +313,9 @@ public class BattleTests
 		Assert.Equal(2, ClassSingleton<ConsumeItemManager>.Instance.GetItem(potion.Srl).LiquidData.Count);
 	}
 
-	// J35, giving up: the give-up button's popup, confirmed, asks the server to end the fight; it is
-	// lost: no reward, no key spent, no history, back in the territory.
+	// J35, giving up: a start with no key left is refused for it; the give-up button's popup,
+	// confirmed, asks the server to end the fight; it is lost: no reward, no key spent, no history,
+	// back in the territory.
 	[Fact]
 	public void QuestStageGivenUpIsLost()
 	{
@@ -324,6 +325,7 @@ public class BattleTests
 		ToBattleQuest();
 		TestGame.Find<QuestInfoSubWindow>().ClickBattleReadyBtn();
 		TestGame.RunUntil(() => TestGame.Find<BattleInfoAdvMeleeWindow>() != null, 60, "the stage's start window");
+		RefusedForNoKey(me, TestGame.Find<BattleInfoAdvMeleeWindow>().ClickBattleStartBtn);
 		TestGame.Find<BattleInfoAdvMeleeWindow>().ClickBattleStartBtn();
 		BattleStageManager stage = null;
 		TestGame.RunUntil(() => (stage = TestGame.Find<BattleStageManager>()) != null && stage.battleStageGameStart, 60, "the battle's start");
@@ -335,6 +337,19 @@ public class BattleTests
 		Assert.Equal(gold, me.Gold);
 		Assert.Equal(keys, me.EntryTicketCount);
 		Assert.Empty(me.BattleHistories);
+	}
+
+	// a start window's start with the player's keys spent meanwhile: refused for it (errorcode.csv's
+	// text), the keys given back
+	static void RefusedForNoKey(PlayerState me, System.Action start)
+	{
+		int keys = me.EntryTicketCount;
+		me.EntryTicketCount = 0;
+		start();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal for the key");
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(800625), SocialTests.Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
+		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
+		me.EntryTicketCount = keys;
 	}
 
 	// J35, a new quest: the quest board's give-up button, confirmed, pays 500 gold a lord level for
@@ -358,9 +373,10 @@ public class BattleTests
 
 	// J36: the hero quest button opens the quest map (the back key leads back); an attack on the
 	// player there (no territory to watch it from) starts and ends, letting the player go; a second
-	// click on the open quest starts its duel, the start window sends the deck, the opening talk
-	// plays, the server's packets strike the enemy hero down, the closing talk plays and the win
-	// unlocks the next quest.
+	// click on the open quest starts its duel (with no key left: refused for it), the start window
+	// sends the deck and the second formation, the room places both sides where the window draws
+	// them, the opening talk plays, the server's packets strike the enemy hero down, the closing
+	// talk plays and the win unlocks the next quest.
 	[Fact]
 	public void HeroQuestIsFoughtToItsEnd()
 	{
@@ -388,7 +404,17 @@ public class BattleTests
 		TerritoryTests.Tap(slot.gameObject);
 		TestGame.RunUntil(() => TestGame.Find<BattleHeroInfoDualWindow>() != null, 60, "the hero quest's start window");
 
-		TestGame.Find<BattleHeroInfoDualWindow>().ClickBattleStartBtn();
+		BattleHeroInfoDualWindow window = TestGame.Find<BattleHeroInfoDualWindow>();
+		RefusedForNoKey(me, window.ClickBattleStartBtn);
+		TerritoryTests.Tap(window.GetComponentsInChildren<FormationSelectListItem>().Single(f => f.FormationIndex == 2).gameObject);
+		TestGame.RunUntil(() => Object.FindObjectsOfType<BattleInfoHeroPosition>().Any(h => h.Coord == new Vector3(0, 0, 2)), 10, "the second formation");
+		Assert.Equal(new Vector3(0, 0, 12), Object.FindObjectOfType<BattleInfoEnemyPosition>().Coord);
+		CCombatRoom room = GSingleton<UserManager>.UniqueInstance.BattleInfoManager.combatRoom;
+		room.nRoomSrl = 0;
+		window.ClickBattleStartBtn();
+		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the duel's room");
+		Assert.Equal(new Vector3(0, 0, 2), room.dictUnit[0][1].vecPos);		// formation 2's first: DATA_battle_position 6
+		Assert.Equal(new Vector3(0, 0, 12), room.dictUnit[1][101].vecPos);	// 11, the window's enemy (formation 1)
 		TestGame.RunUntil(() => TestGame.Find<BattleTalkUI>() != null, 30, "the opening talk");
 		UnitController enemy = null;
 		TestGame.RunUntil(() => (enemy = EnemyUnit(101)) != null, 30, "the enemy hero on the field");

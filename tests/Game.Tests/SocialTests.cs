@@ -212,7 +212,7 @@ public class SocialTests
 		Assert.Equal(0, player.ViewUnityAd);
 	}
 
-	static T Part<T>(Component owner, string field) where T : Component
+	internal static T Part<T>(Component owner, string field) where T : Component
 	{
 		return owner.transform.Find(field).GetComponent<T>();
 	}
@@ -659,11 +659,16 @@ public class SocialTests
 		Assert.Equal(money + 10, User.FightMoney);
 		Assert.Equal(me.FightMoney, User.FightMoney);
 
-		// a gift to Aria (the first row), once a day; Bram (the second) removed
+		// a gift to Aria (the first row), once a day: a second refused for it (errorcode.csv's text);
+		// Bram (the second) removed
 		FriendListItem[] rows = UnityEngine.Object.FindObjectsOfType<FriendListItem>();
 		rows[0].ClickSendGiftBtn();
 		TestGame.RunUntil(() => window.FriendList[0].btSendedGift == 1, 10, "the gift sent");
 		Assert.Equal(1, Assert.Single(aria.Friends).ReceivedGift);
+		rows[0].ClickSendGiftBtn();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(801805), Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
+		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
 		rows[1].ClickDeleteBtn();
 		TestGame.RunUntil(() => window.FriendList.Count == 1, 10, "the friend removed");
 		Assert.DoesNotContain(me.Friends, f => f.CSN == bram.CSN);
