@@ -167,6 +167,9 @@ public class ItemWiring : SceneWiring
 		foreach (SoldierDevelopContainer tree in academy.GetComponentsInChildren<SoldierDevelopContainer>(true))
 		{
 			Parts(tree.gameObject, tree, "_soldierDevelopmentList", ResearchLevels);
+			// a step's name lies on its background, which a step not yet open hides
+			foreach (SoldierDevelopment step in (List<SoldierDevelopment>)Get(tree, "_soldierDevelopmentList"))
+				Under(Get(step, "_development"), "_bg", "_nameLabel");
 			// the next research's cost and time lie in its develop box
 			Under(tree, "_developCtrlContainer", "_costLabel", "_timeLabel");
 		}

@@ -167,7 +167,8 @@ public class ItemTests
 	}
 
 	// J31: five more soldiers at the barrack, a class change, a higher cap; a full squad is refused;
-	// a soldier trained past the old cap takes its place on the reviewing stand (no tomb made for it)
+	// a soldier trained past the old cap takes its place on the reviewing stand (no tomb made for it);
+	// a squad at the last class of its line is promoted no further
 	[Fact]
 	public void ProduceSoldiersChangeTheirClassAndRaiseTheCap()
 	{
@@ -175,7 +176,8 @@ public class ItemTests
 		{
 			p.Heroes[0].SoldierCount = 7;
 			p.Heroes[0].SoldierMaxCount = 8;
-			p.Heroes[0].SoldierID = 200001;
+			p.Heroes[1].SoldierID = 200203;		// the elf swordsmen's last class, their research done
+			p.Researches.AddRange(new int[] { 7021, 7022 });
 			p.Food = 100000;
 		});
 		long heroSrl = player.Heroes[0].Srl;
@@ -200,20 +202,24 @@ public class ItemTests
 		barrack.ClickProduceSoldier(player.Heroes[1].Srl, ErrorCode.SUCCESS, 20);
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
 		Assert.Equal(0, structures.dictStructureMakedList.Count);
+		LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
 
-		// the squad info's preferment button (its list of heroes goes along, for the way back)
-		SoldierPrefermentWindowParm param = new SoldierPrefermentWindowParm();
-		param.HeroList = new System.Collections.Generic.List<Hero> { hero };
-		param.HeroSrl = heroSrl;
-		param.SoldierPrefermentID = 200002;
-		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SOLDIER_PREFERMENT, param);
+		// the squad info's preferment button: the next class of the hero's elf swordsmen; the other
+		// hero's squad, at the last class, goes no further
+		SquadInfoWindowParam squad = new SquadInfoWindowParam();
+		squad.HeroList = new System.Collections.Generic.List<Hero> { hero, ClassSingleton<HeroManager>.Instance.GetHero(player.Heroes[1].Srl) };
+		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SQUAD_INFO, squad);
+		((SquadInfoWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickPrefermentBtn();
 		((SoldierPrefermentWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickPrefermentBtn();
-		TestGame.RunUntil(() => hero.Soldier.FixedData.ID == 200002, 10, "the new soldier class");
-		Assert.Equal(200002, player.Heroes[0].SoldierID);
+		TestGame.RunUntil(() => hero.Soldier.FixedData.ID == 200202, 10, "the new soldier class");
+		Assert.Equal(200202, player.Heroes[0].SoldierID);
+		squad.Index = 1;
+		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SQUAD_INFO, squad);
+		((SquadInfoWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickPrefermentBtn();
+		Assert.Equal("This troop can't be promoted any further.", ((UILabel)Field(TestGame.Find<MessagePopupWindow>(), "_textLabel")).text);
 
 		int cap = hero.Soldier.LiquidData.MaxCount;
-		SquadInfoWindowParam squad = new SquadInfoWindowParam();
-		squad.HeroList = new System.Collections.Generic.List<Hero> { hero };
+		squad.Index = 0;
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SQUAD_INFO, squad);
 		Assert.Null(TestGame.Find<SoldierInfoSubWindow>());		// hidden until its button opens it
 		((SquadInfoWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickSoldierBtn();
@@ -276,10 +282,12 @@ public class ItemTests
 		academy.ClickMakeBoostBtn();
 		TestGame.RunUntil(() => research.pCurrentUpdate == null, 10, "the boosted research");
 		Assert.Equal(gem - 2, User.Gem);			// 120 s: two gems
-		// another soldier tab (the dwarf axemen) names and starts its own research
-		spearmen.SetSoldierDevelopTree((SOLDIER_TYPE)1);
-		Assert.Equal("Axe Drill I", ((UILabel)Field(spearmen, "_developLevelLabel")).text);
-		spearmen.ClickDevelopBtn();
+		// another soldier tab (the dwarf axemen) draws its own line, names and starts its own research
+		Array.Find(academy.GetComponentsInChildren<DevelopmentTypeListItem>(), delegate(DevelopmentTypeListItem t) { return t.DevelopmentType.DevelopType == DevelopType.SOLDIER && t.DevelopmentType.SoldierType == (SOLDIER_TYPE)1; }).SendMessage("OnClick");
+		SoldierDevelopContainer axemen = Array.Find(academy.GetComponentsInChildren<SoldierDevelopContainer>(), delegate(SoldierDevelopContainer c) { return c.gameObject != academy.gameObject; });
+		Assert.Equal(new[] { 200101, 200102, 200103 }, axemen.GetComponentsInChildren<Development>().Select(d => d.ID).Where(id => id > 0));
+		Assert.Equal("Axe Drill I", ((UILabel)Field(axemen, "_developLevelLabel")).text);
+		axemen.ClickDevelopBtn();
 		TestGame.RunUntil(() => research.pCurrentUpdate != null, 10, "the axemen's research to start");
 		Assert.Equal(7011, player.ResearchID);
 		academy.ClickMakeBoostBtn();
@@ -438,18 +446,22 @@ public class ItemTests
 		Assert.Equal(rune.Srl, GSingleton<UserManager>.UniqueInstance.RuneManager.dictRune[tower].nrgSlot[0]);
 	}
 
-	// the item's info, its first cubic slot tapped, and the cubic its list shows tapped
-	static void TapListedCubic(long itemSrl)
+	static PopupUIWindowBase OpenItemInfo(long itemSrl)
 	{
 		ItemInfoPopupWindowParam info = new ItemInfoPopupWindowParam();
 		info.Item = ClassSingleton<ItemManager>.Instance.GetItem(itemSrl);
-		PopupUIWindowBase popup = LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.ITEM_INFO, info);
-		popup.GetComponentsInChildren<OpenCubicListButton>()[0].SendMessage("OnClick");
+		return LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.ITEM_INFO, info);
+	}
+
+	// the item's info, its first cubic slot tapped, and the cubic its list shows tapped
+	static void TapListedCubic(long itemSrl)
+	{
+		OpenItemInfo(itemSrl).GetComponentsInChildren<OpenCubicListButton>()[0].SendMessage("OnClick");
 		TestGame.Find<CubicListPopupWindow>().GetComponentsInChildren<CubicButtonContainer>()[0].GetComponentsInChildren<CubicInfoButton>()[0].SendMessage("OnClick");
 	}
 
-	// J29: a cubic into a sword's first slot, and out again with a remover; without a remover the
-	// removal is refused
+	// J29: a cubic into a sword's first slot, its effect listed and added to the sword's stat, and
+	// out again with a remover; without a remover the removal is refused
 	[Fact]
 	public void InsertAndRemoveACubic()
 	{
@@ -461,9 +473,12 @@ public class ItemTests
 		CInventoryManager inventory = GSingleton<UserManager>.UniqueInstance.InventoryManager;
 
 		TapListedCubic(sword.Srl);
+		Assert.Equal("Attack +5", ((UILabel)Field(TestGame.Find<CubicInfoButton>(), "_infoTextLabel")).text);
 		TestGame.Find<MessageYesNoPopupWindow>().ClickYesBtn();
 		TestGame.RunUntil(() => inventory.GetItem(sword.Srl).nrgCubicSrl[0] == cubic.Srl, 10, "the cubic in the sword");
 		Assert.Equal(cubic.Srl, sword.CubicSrl[0]);
+		LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
+		Assert.Equal("+6", ((System.Collections.Generic.List<UILabel>)Field(Field(OpenItemInfo(sword.Srl), "_equipItemInfoSubContainer"), "_statusValueLabelList"))[0].text);	// the training sword's ATK 1 and the ruby's 5
 
 		CubicListPopupWindowParam param = new CubicListPopupWindowParam();
 		param.nTargetItemSrl = sword.Srl;
