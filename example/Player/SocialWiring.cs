@@ -90,7 +90,11 @@ public class SocialWiring : SceneWiring
 			history._spriteTabButton[i] = Part<UISprite>(history._panelTabButton[i].gameObject, "_spriteTabButton" + i);
 		}
 		for (int i = 0; i < MailRowsPerPage; i++)
+		{
 			mail.pList.Add(Part<MailItem>(mail.gameObject, "MailItem" + i));
+			// a row's gift checker waits closed until the row opens it (OpenCheckGift)
+			((Component)TutorialWiring.Get(mail.pList[i], "pGiftChecker")).gameObject.SetActive(false);
+		}
 	}
 
 	// a part of a prefab: a child object carrying the component, as the prefab asset holds it

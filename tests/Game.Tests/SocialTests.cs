@@ -40,9 +40,9 @@ public class SocialTests
 	}
 
 	// J46: mails with gifts come with the mail list on entering the territory; the mailbox
-	// (battle history window) shows them; taking one adds the gems, names them and removes the
-	// mail, taking the exp raises the level past level.csv's USER_EXP on both sides; the mail
-	// badge's number goes with the last.
+	// (battle history window) shows them, their gift checkers closed; taking one adds the gems,
+	// names them and removes the mail, taking the exp raises the level past level.csv's USER_EXP
+	// on both sides; the mail badge's number goes with the last.
 	[Fact]
 	public void MailGiftIsListedAndTaken()
 	{
@@ -69,6 +69,7 @@ public class SocialTests
 		TestGame.RunUntil(() => box.labelGiftCount.text == "2", 10, "the mailbox page");
 		Assert.True(box.pList[1].gameObject.activeSelf);
 		Assert.False(box.pList[2].gameObject.activeSelf);
+		Assert.Null(TestGame.Find<MailGiftCheckController>());	// a row's gift checker opens on its tap only
 
 		long gem = User.Gem;
 		box.pList[0].ClickReceive();
