@@ -275,15 +275,17 @@ namespace GameServer
 		/// u32 friend csn → u32 error, the friend (UserInfo.DecodeFromForPVP), then as
 		/// OnBattleWithFriendMatchResult reads it: deck, heroes, items, u16 castle level, u32 battle
 		/// map; or as OnBattleWithFriendSiegeResult reads it: structures, runes, gold and mana stone
-		/// (nothing is to be stolen from a friend), u16 castle level, trap charges.
+		/// (nothing is to be stolen from a friend), u16 castle level, trap charges. A player no
+		/// longer a friend (who removed this one) is refused with FRIEND_USER_ALREADY_REMOVED.
 		/// </summary>
 		void OnBattleWithFriend(ClientSession session, InPacket packet, bool siege)
 		{
-			PlayerState friend = FriendTarget(session, packet.Decode4());
+			uint csn = packet.Decode4();
+			PlayerState friend = session.Player == null || Entry(session.Player.Friends, csn) == null ? null : FriendTarget(session, csn);
 			IC replyType = siege ? IC.IC_BattleWithFriendSiegeResult : IC.IC_BattleWithFriendMatchResult;
 			if (friend == null)
 			{
-				SendError(session, replyType, ErrorCode.SOMETHING_WRONG);
+				SendError(session, replyType, session.Player == null ? ErrorCode.SOMETHING_WRONG : ErrorCode.FRIEND_USER_ALREADY_REMOVED);
 				return;
 			}
 			OutPacket reply = Packets.Reply(replyType);

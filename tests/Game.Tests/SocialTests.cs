@@ -621,8 +621,9 @@ public class SocialTests
 	}
 
 	// J47: the friends and the requests received come with the user data at login; the friend
-	// window's rows take a friend's gift, send one, remove a friend and accept a request; the
-	// friend badge's number (gifts and requests waiting) goes once both are answered.
+	// window's rows take a friend's gift, send one, remove a friend (no battle with him then) and
+	// accept a request; the friend badge's number (gifts and requests waiting) goes once both are
+	// answered.
 	[Fact]
 	public void FriendListComesWithTheLoginAndItsRowsAnswer()
 	{
@@ -675,6 +676,11 @@ public class SocialTests
 		rows[1].ClickDeleteBtn();
 		TestGame.RunUntil(() => window.FriendList.Count == 1, 10, "the friend removed");
 		Assert.DoesNotContain(me.Friends, f => f.CSN == bram.CSN);
+		// a battle with Bram, a friend no more (a row left from before): refused (errorcode.csv's text)
+		window.ClickFriendBattleBtn(friend, Constant.BATTLE_TYPE.BT_MATCH);
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the battle refused");
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(801830), Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
+		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
 
 		// Cara's request accepted: a friend on both sides
 		TestGame.Find<FriendReceivedListItem>().ClickAcceptBtn();
