@@ -184,6 +184,18 @@ public class HeroWiring : SceneWiring
 		// the hero info's parts lie in its panel (hidden with it)
 		foreach (string part in new[] { "_basicInfoControl", "_heroInfoLeftPanel", "_heroInfoRightTopPanel", "_heroInfoRightBottomPanel" })
 			ItemWiring.AllUnder(Get<object>(heroInfo, part), Get<GameObject>(heroInfo, "_heroInfoPanel").transform);
+		// the class tabs and grid lie in the book's panel (hidden beside a hero's page); the page's
+		// profile toggle shows the profile or the stats, each in its container, as the squad info's
+		ItemWiring.Under(panel, "_pictorialBookPanel", "_classNameLabel", "_heroPictorialBookCategoryList", "_heroPictorialBookGridScrollView", "_heroPictorialBookGrid");
+		ItemWiring.Labels(left, "_statusSoldierContainer");
+		foreach (string list in new[] { "_defenceTypeList", "_defenceTypeValueList" })
+			foreach (Component c in Get<System.Collections.IList>(left, list))
+				c.transform.parent = Get<GameObject>(left, "_statusSoldierContainer").transform;
+		ItemWiring.Under(left, "_profileContainer", "_profileLabel", "_heroPortrait");
+		GameObject toggle = Get<UIToggle>(left, "_profileBtn").gameObject;
+		DestroyImmediate(toggle.GetComponent<UIToggle>());
+		ItemWiring.Tap(toggle, heroBook.GetComponent<HeroPictorialBookWindow>(), "ClickProfileBtn", null);
+		ItemWiring.Set(left, "_profileBtn", toggle.AddComponent<UIToggle>());
 		HeroPictorialBookGridItem heroEntry = Resources.Load<HeroPictorialBookGridItem>(Constants.PREFABS_UI_PATH + "/HeroPictorialBookGridItem");
 		ItemWiring.Tap(heroEntry.gameObject, heroEntry, "ClickItem", null);
 		ItemWiring.Set(panel, "_heroPictorialBookGridItemPrefab", heroEntry.gameObject);

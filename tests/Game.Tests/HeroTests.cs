@@ -350,8 +350,8 @@ public class HeroTests
 	}
 
 	// J22 (the inn shop) and J34: a hero bought at the inn shop goes into the hero pictorial book,
-	// whose soldier button shows a hero's troop; the book leads on to the item book, whose items
-	// tell the ways to get them.
+	// whose hero page (in place of the grid) toggles its profile and whose soldier button shows a
+	// hero's troop; the book leads on to the item book, whose items tell the ways to get them.
 	[Fact]
 	public void AHeroBoughtAtTheInnShopIsInThePictorialBook()
 	{
@@ -376,7 +376,12 @@ public class HeroTests
 		HeroPictorialBookWindow book = TestGame.Find<HeroPictorialBookWindow>();
 		Assert.Same(book, UI.GetCurrentUIWindow());
 		Assert.Null(TestGame.Find<HeroPictorialBookSoldierInfoPanel>());
-		Object.FindObjectsOfType<HeroPictorialBookGridItem>().First(g => g.gameObject.activeInHierarchy).ClickItem();
+		HeroPictorialBookGridItem entry = Object.FindObjectsOfType<HeroPictorialBookGridItem>().First(g => g.gameObject.activeInHierarchy);
+		entry.ClickItem();
+		Assert.False(entry.gameObject.activeInHierarchy, "the grid hidden beside the hero's page");
+		// the page's profile toggle, tapped, shows the profile in place of the stats
+		TapRow(book.GetComponentsInChildren<UIToggle>().First(t => t.name == "_profileBtn"));
+		Assert.True(LabelShows("Aldren, a warrior of the realm.") && !LabelShows("Elf Swordsman"));
 		book.ClickSoldierBtn();
 		Assert.NotNull(TestGame.Find<HeroPictorialBookSoldierInfoPanel>());
 		book.ClickItemPictorialBookBtn();
