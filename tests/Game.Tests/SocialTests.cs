@@ -246,7 +246,7 @@ public class SocialTests
 			TerritoryTests.Tap(locale.Find("DropDown/" + (other == StringTable.eLanguage.KOR ? "한국어" : "English")).gameObject);
 			Assert.Equal(other == StringTable.eLanguage.KOR ? "로그인" : "Log in", Part<UILabel>(options, "_facebookLabel").text);
 			options.ClickCouponBtn();
-			Part<UILabel>(options, "_couponLabel").text = "NOSUCHCODE";
+			Part<UILabel>(options, "_couponPanel/_couponLabel").text = "NOSUCHCODE";
 			options.ClickCouponConfirmBtn();
 			TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the wrong coupon's message");
 			TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
@@ -280,13 +280,13 @@ public class SocialTests
 		PlayerState player = TestGame.ToFreshTerritory(null);
 		OptionPopupWindow options = OpenOptions();
 		options.ClickCouponBtn();
-		Part<UILabel>(options, "_couponLabel").text = "WELCOME2016";
+		Part<UILabel>(options, "_couponPanel/_couponLabel").text = "WELCOME2016";
 		options.ClickCouponConfirmBtn();
 		TestGame.RunUntil(() => User.Gem == 600, 10, "the coupon's gems");
 		Assert.Equal(600, player.Gem);
 
 		options = OpenOptions();
-		Part<UILabel>(options, "_couponLabel").text = "WELCOME2016";
+		Part<UILabel>(options, "_couponPanel/_couponLabel").text = "WELCOME2016";
 		options.ClickCouponConfirmBtn();
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
 		Assert.Equal("You already used this coupon.", Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
