@@ -125,7 +125,8 @@ public static class TerritoryPrefabs
 	}
 }
 
-// The battle scene's loader builds its battle from the battle-stage prefab the scene links.
+// The battle scene's loader builds its battle from the battle-stage prefab the scene links; its
+// tips lie on its loading picture, which it hides once the map is ready.
 public class BattleSceneWiring : SceneWiring
 {
 	void Awake()
@@ -133,6 +134,9 @@ public class BattleSceneWiring : SceneWiring
 		BattleMapPreLoader loader = FindObjectOfType<BattleMapPreLoader>();
 		if (loader._battleGameObject == null)
 			loader._battleGameObject = (GameObject)Resources.Load("Prefabs/BattleStageManager", typeof(GameObject));
+		Transform picture = ((UITexture)Field(loader, "_loadingTexture").GetValue(loader)).transform;
+		((UILabel)Field(loader, "_rightTip").GetValue(loader)).transform.parent = picture;
+		((UILabel)Field(loader, "_leftTip").GetValue(loader)).transform.parent = picture;
 
 		// the info root's bound windows: the visit window
 		BattleInfoUIRoot root = (BattleInfoUIRoot)Field(loader, "_battleInfoUIRoot").GetValue(loader);
