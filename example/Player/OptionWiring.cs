@@ -1,7 +1,7 @@
 // What the option popup's prefab holds: each toggle tells its window when it flips, and so does the
-// language list when a language is picked; the coupon and device code panels wait closed, and the
-// coupon panel's input field shows what is typed in its label, which lies in the panel. The UIManager's
-// object is the scene's UI root, from which a language switch reaches the windows and popups open under it.
+// language list when a language is picked; the coupon and device code panels wait closed, and their
+// input fields show what is typed in their labels, which lie in the panels. The UIManager's object
+// is the scene's UI root, from which a language switch reaches the windows and popups open under it.
 using System.Reflection;
 using UnityEngine;
 
@@ -21,12 +21,15 @@ public class OptionWiring : SceneWiring
 		OptionPopupWindow window = prefab.GetComponent<OptionPopupWindow>();
 		if (((UIToggle)Field(window, Toggles[0])).onChange.Count > 0)
 			return;
-		// the coupon and the device code panels wait closed, the coupon's label and the device code's field in their panels
+		// the coupon and the device code panels wait closed, the coupon's label and the device code's field (and its label) in them
 		GameObject coupon = (GameObject)Field(window, "_couponPanel");
 		GameObject code = (GameObject)Field(window, "_userCodeInputPanel");
 		coupon.GetComponent<UIInput>().label = (UILabel)Field(window, "_couponLabel");
 		coupon.GetComponent<UIInput>().label.transform.parent = coupon.transform;
-		((UIInput)Field(window, "_userCodeInput")).transform.parent = code.transform;
+		UIInput codeInput = (UIInput)Field(window, "_userCodeInput");
+		codeInput.transform.parent = code.transform;
+		codeInput.label = new GameObject("Label").AddComponent<UILabel>();
+		codeInput.label.transform.parent = codeInput.transform;
 		coupon.SetActive(false);
 		code.SetActive(false);
 		// the notice window and the staff roll, terms and policy panels wait closed; a panel's tap closes it
