@@ -56,7 +56,7 @@ internal class EquipItemInfoSubContainer
 		{
 			_nameLabel.text = $"{item.FixedData.Name} +{item.LiquidData.EnchantCount}";
 		}
-		UnitStatus unitStatus = item.Status;
+		UnitStatus unitStatus = item.Status.Clone();
 		int slotIndex = 0;
 		// The displayed stats are the item's status plus the bonuses of its equipped cubics.
 		UnitStatus cubicStatus = GetCubicStatus(item);

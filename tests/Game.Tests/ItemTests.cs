@@ -478,7 +478,8 @@ public class ItemTests
 		TestGame.RunUntil(() => inventory.GetItem(sword.Srl).nrgCubicSrl[0] == cubic.Srl, 10, "the cubic in the sword");
 		Assert.Equal(cubic.Srl, sword.CubicSrl[0]);
 		LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
-		Assert.Equal("+6", ((System.Collections.Generic.List<UILabel>)Field(Field(OpenItemInfo(sword.Srl), "_equipItemInfoSubContainer"), "_statusValueLabelList"))[0].text);	// the training sword's ATK 1 and the ruby's 5
+		Func<string> shownAtk = () => ((System.Collections.Generic.List<UILabel>)Field(Field(OpenItemInfo(sword.Srl), "_equipItemInfoSubContainer"), "_statusValueLabelList"))[0].text;
+		Assert.Equal("+6", shownAtk());	// the training sword's ATK 1 and the ruby's 5
 
 		CubicListPopupWindowParam param = new CubicListPopupWindowParam();
 		param.nTargetItemSrl = sword.Srl;
@@ -490,6 +491,8 @@ public class ItemTests
 		TestGame.RunUntil(() => inventory.GetItem(sword.Srl).nrgCubicSrl[0] == 0, 10, "the cubic out of the sword");
 		Assert.Equal(0, sword.CubicSrl[0]);
 		Assert.Null(ClassSingleton<ConsumeItemManager>.Instance.GetItem(remover.Srl));
+		LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
+		Assert.Equal("+1", shownAtk());		// the ruby's 5 shown on a copy, not added to the sword
 
 		// the remover is used up: the next removal stops at the client
 		LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
