@@ -511,6 +511,9 @@ public class ItemWiring : SceneWiring
 			Tap(((UIButton)Get(slot, "_makeBoostBtn")).gameObject, main, "ClickMakeBoostBtn", slot, "ItemSrl");
 			// its labels (count, time, gems) lie in the box of what it makes
 			Labels(slot, "_itemBg");
+			// only the first slot's making ticks on a progress bar; a waiting one shows its whole time
+			if (i > 0)
+				Set(slot, "_timeProgress", null);
 		}
 	}
 
