@@ -146,6 +146,7 @@ public class ProducingConsumeItem : MonoBehaviour
 
 			_itemSrl = -1;
 			_elapsedMakeTime = 0;
+			_maxTime = 0;
 		}
 	}
 }

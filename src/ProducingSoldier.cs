@@ -210,10 +210,11 @@ public class ProducingSoldier : MonoBehaviour
 			NGUITools.SetActive(_emptyBg, true);
 			NGUITools.SetActive(_itemBg, false);
 
-			// -1 marks an empty slot; ElapsedMakeTime then returns 0 for non-progress slots.
+			// -1 marks an empty slot and no make time is left; ElapsedMakeTime then returns 0.
 			_itemSrl = -1;
 			_heroSrl = -1;
 			_elapsedMakeTime = 0;
+			_maxTime = 0;
 		}
 	}
 	#endregion
