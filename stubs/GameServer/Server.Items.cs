@@ -434,8 +434,9 @@ namespace GameServer
 
 		/// <summary>
 		/// i64 entry srl → u32 error, i64 srl, u32 units left, i64 next entry srl (0: none),
-		/// i64 its seconds left, u32 resource type, i64 resource held after the refund. One unit is
-		/// taken off and its price paid back.
+		/// i64 its seconds left, u32 resource type, i64 resource held after the refund, and with a
+		/// next entry its end time. One unit is taken off and its price paid back; the building's
+		/// later entries move up by the time it freed.
 		/// </summary>
 		void OnCancelStructureMakedList(ClientSession session, InPacket packet)
 		{
@@ -450,17 +451,33 @@ namespace GameServer
 			}
 
 			AddResource(player, entry.PriceType, entry.UnitPrice);
+			DateTime now = DateTime.Now;
+			DateTime start = entry.End.AddSeconds(-entry.UnitSeconds);
+			// a running entry's last unit frees what is left of it, any other unit its whole time
+			TimeSpan freed = entry.Param[1] > 1 ? TimeSpan.FromSeconds(entry.UnitSeconds) : entry.End - (start > now ? start : now);
 			entry.Param[1]--;
 			if (entry.Param[1] <= 0)
 				player.Maked.Remove(entry);
+			MakedState next = null;
+			foreach (MakedState m in player.Maked)
+			{
+				if (m.StructureSrl == entry.StructureSrl && m.Srl > srl)
+				{
+					m.End -= freed;
+					if (next == null || m.Srl < next.Srl)
+						next = m;
+				}
+			}
 
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode8(srl);
 			reply.Encode4(Math.Max(0, entry.Param[1]));
-			reply.Encode8((long)0);
-			reply.Encode8((long)0);
+			reply.Encode8(next == null ? 0 : next.Srl);
+			reply.Encode8(next == null || next.End <= now ? 0 : (long)(next.End - now).TotalSeconds);
 			reply.Encode4(entry.PriceType);
 			reply.Encode8(GetResource(player, entry.PriceType));
+			if (next != null)
+				Packets.EncodeDateTime(reply, next.End);
 			session.Send(reply);
 		}
 
@@ -616,7 +633,8 @@ namespace GameServer
 						continue;
 					OutPacket push = Packets.Reply(IC.IC_UpdateStructureMakedListResult);
 					push.Encode4((int)ErrorCode.SUCCESS);
-					EncodeFinished(player, finished, now, push);
+					// with the rest of those buildings' queues, whose times the client takes again
+					EncodeFinished(player, player.Maked.FindAll(delegate(MakedState m) { return finished.Exists(delegate(MakedState f) { return f.StructureSrl == m.StructureSrl; }); }), now, push);
 					session.Send(push);
 				}
 			}

@@ -81,8 +81,9 @@ public class ItemTests
 		Assert.Equal(0, GSingleton<UserManager>.UniqueInstance.HeroManager.GetHeroBySrl(player.Heroes[0].Srl).EquipItem[0]);
 	}
 
-	// J26: a new player's sword at the smithy, the gold it lacks bought with gems, cancelled; a
-	// potion at the temple, boosted; one more that finishes
+	// J26: a new player's sword at the smithy, the gold it lacks bought with gems, and a second;
+	// both cancelled (the waiting one moves up); two potions at the temple, boosted (no making
+	// time left shown); one more that finishes
 	[Fact]
 	public void CraftCancelBoostAndReceiveItems()
 	{
@@ -103,10 +104,19 @@ public class ItemTests
 		Assert.Equal(gem - (price - gold + 999) / 1000, User.Gem);		// a gem a started 1,000 gold
 		Assert.Equal(Player.Gold, User.Gold);
 		Assert.Equal(Player.Gem, User.Gem);
-		long swordSlot = new System.Collections.Generic.List<long>(structures.dictStructureMakedList.Keys)[0];
-		forge.GetComponentsInChildren<ProducingEquipItem>().Single(p => p.ItemSrl == swordSlot).SendMessage("OnClick");	// a tap on its making slot
-		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the cancelled sword to leave the queue");
-		Assert.Equal(price, User.Gold);
+		swordRow.SendMessage("OnClick");
+		TestGame.Find<BuyResourcePopupWindow>().ClickYesBtn();
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 2, 10, "a second sword waiting in the queue");
+		Action<int> cancel = left =>	// a tap on the first making slot
+		{
+			long slot = structures.dictStructureMakedList.Keys.Min();
+			forge.GetComponentsInChildren<ProducingEquipItem>().Single(p => p.ItemSrl == slot).SendMessage("OnClick");
+			TestGame.RunUntil(() => structures.dictStructureMakedList.Count == left, 10, "the cancelled sword to leave the queue");
+		};
+		cancel(1);
+		Assert.True(structures.dictStructureMakedList.Values.Single().dtEffectRemainTime <= DateTime.Now.AddSeconds(60), "the waiting sword starts now");
+		cancel(0);
+		Assert.Equal(2 * price, User.Gold);
 
 		gold = User.Gold;
 		gem = User.Gem;
@@ -116,12 +126,14 @@ public class ItemTests
 		ProduceConsumeItemListItem potionRow = temple.GetComponentsInChildren<ProduceConsumeItemListItem>()[0];
 		price = Shown(potionRow);
 		potionRow.SendMessage("OnClick");
-		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the potion in the temple's queue");
-		Assert.Equal(gold - price, User.Gold);
+		potionRow.SendMessage("OnClick");
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1 && User.Gold == gold - 2 * price, 10, "two potions in the temple's queue");
 		long potionSlot = new System.Collections.Generic.List<long>(structures.dictStructureMakedList.Keys)[0];
 		((UIButton)Field(temple.GetComponentsInChildren<ProducingConsumeItem>().Single(p => p.ItemSrl == potionSlot), "_makeBoostBtn")).SendMessage("OnClick");
-		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the boosted potion");
-		Assert.Equal(gem - 1, User.Gem);				// 30 s: one gem
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the boosted potions");
+		Assert.Equal(gem - 1, User.Gem);				// 60 s: one gem
+		UILabel total = (UILabel)Field(Field(temple, "_producingConsumeItemPanel"), "_totalProduceTimeLabel");
+		TestGame.RunUntil(() => total.text == "0s", 5, "no making time left");
 		Assert.NotNull(TestGame.Find<ItemGetPopupWindow>());
 
 		// the next one finishes by itself: the server's push brings it
