@@ -325,6 +325,7 @@ public class ItemWiring : SceneWiring
 			foreach (string cell in new[] { "_category1", "_category2" })
 			{
 				EquipmentCategory category = (EquipmentCategory)Get(row, cell);
+				Set(category, "_equipmentCategory", category.gameObject);	// what a row's empty half hides
 				Tap(category.gameObject, picker, "ClickEquipmentCategory", category, "ItemType");
 			}
 		}
