@@ -325,7 +325,7 @@ public class ItemWiring : SceneWiring
 			foreach (string cell in new[] { "_category1", "_category2" })
 			{
 				EquipmentCategory category = (EquipmentCategory)Get(row, cell);
-				Set(category, "_equipmentCategory", category.gameObject);	// what a row's empty half hides
+				Set(category, "_equipmentCategory", category.gameObject);	// the part a row's empty half hides
 				Tap(category.gameObject, picker, "ClickEquipmentCategory", category, "ItemType");
 			}
 		}
@@ -334,6 +334,7 @@ public class ItemWiring : SceneWiring
 			foreach (string cell in new[] { "_equipmentItem1", "_equipmentItem2" })
 			{
 				EquipmentItem item = (EquipmentItem)Get(row, cell);
+				Set(item, "_equipmentItem", item.gameObject);			// the part a row's empty half hides
 				Row(item.gameObject, item, "_statusLabelList", Stats);
 				Tap(item.gameObject, window, "ClickEquipment", item, "Item");
 			}
