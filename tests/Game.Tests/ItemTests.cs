@@ -180,7 +180,7 @@ public class ItemTests
 
 	// J31: five more soldiers at the barrack, a class change, a higher cap; a full squad is refused;
 	// a soldier trained past the old cap takes its place on the reviewing stand (no tomb made for it);
-	// a squad at the last class of its line is promoted no further
+	// the class change is paid in food; a squad at the last class of its line is promoted no further
 	[Fact]
 	public void ProduceSoldiersChangeTheirClassAndRaiseTheCap()
 	{
@@ -222,9 +222,13 @@ public class ItemTests
 		squad.HeroList = new System.Collections.Generic.List<Hero> { hero, ClassSingleton<HeroManager>.Instance.GetHero(player.Heroes[1].Srl) };
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SQUAD_INFO, squad);
 		((SquadInfoWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickPrefermentBtn();
-		((SoldierPrefermentWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickPrefermentBtn();
+		SoldierPrefermentWindow preferment = (SoldierPrefermentWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
+		food = User.Food;
+		price = Shown(preferment);
+		preferment.ClickPrefermentBtn();
 		TestGame.RunUntil(() => hero.Soldier.FixedData.ID == 200202, 10, "the new soldier class");
 		Assert.Equal(200202, player.Heroes[0].SoldierID);
+		Assert.Equal(food - price, User.Food);		// paid in the food the window checks
 		squad.Index = 1;
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SQUAD_INFO, squad);
 		((SquadInfoWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickPrefermentBtn();
