@@ -428,12 +428,10 @@ namespace GameServer
 			item.Srl = NextSrl();
 			item.ID = id;
 			if (id < Server.ConsumeItemFirstID)
-			{
 				item.Grade = Server.ItemGrade(id);	// equipment: the rank the produce window shows
-				string[] stats = { "HP", "ATK", "DEF", "DEX" };	// and the stats of its item.csv row
-				for (int i = 0; i < stats.Length; i++)
-					item.Stat[i] = (short)DataTable.Shared("item").Int(id, stats[i]);
-			}
+			string[] stats = { "HP", "ATK", "DEF", "DEX" };	// and the stats of its item.csv (consume_item.csv) row
+			for (int i = 0; i < stats.Length; i++)
+				item.Stat[i] = (short)DataTable.Shared(id < Server.ConsumeItemFirstID ? "item" : "consume_item").Int(id, stats[i]);
 			Items.Add(item);
 			return item;
 		}

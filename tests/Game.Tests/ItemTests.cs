@@ -144,6 +144,7 @@ public class ItemTests
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the finished potion");
 		ConsumeItem potion = ClassSingleton<ConsumeItemManager>.Instance.ItemList.Find(delegate(ConsumeItem i) { return i.FixedData.ID == 10080001; });
 		Assert.Equal(Player.Items.Find(delegate(ItemState i) { return i.ID == 10080001; }).Count, potion.LiquidData.Count);
+		Assert.Equal(200, potion.Status.HP);		// its consume_item.csv row's, as its info shows
 	}
 
 	// J33: a returning player's deck 0 holds no more heroes than its reviewing stands allow; take
