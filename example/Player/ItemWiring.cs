@@ -325,6 +325,7 @@ public class ItemWiring : SceneWiring
 			foreach (string cell in new[] { "_category1", "_category2" })
 			{
 				EquipmentCategory category = (EquipmentCategory)Get(row, cell);
+				Set(category, "_equipmentCategory", category.gameObject);	// the part a row's empty half hides
 				Tap(category.gameObject, picker, "ClickEquipmentCategory", category, "ItemType");
 			}
 		}
@@ -333,6 +334,7 @@ public class ItemWiring : SceneWiring
 			foreach (string cell in new[] { "_equipmentItem1", "_equipmentItem2" })
 			{
 				EquipmentItem item = (EquipmentItem)Get(row, cell);
+				Set(item, "_equipmentItem", item.gameObject);			// the part a row's empty half hides
 				Row(item.gameObject, item, "_statusLabelList", Stats);
 				Tap(item.gameObject, window, "ClickEquipment", item, "Item");
 			}
@@ -511,6 +513,9 @@ public class ItemWiring : SceneWiring
 			Tap(((UIButton)Get(slot, "_makeBoostBtn")).gameObject, main, "ClickMakeBoostBtn", slot, "ItemSrl");
 			// its labels (count, time, gems) lie in the box of what it makes
 			Labels(slot, "_itemBg");
+			// only the first slot's making ticks on a progress bar; a waiting one shows its whole time
+			if (i > 0)
+				Set(slot, "_timeProgress", null);
 		}
 	}
 

@@ -81,8 +81,9 @@ public class ItemTests
 		Assert.Equal(0, GSingleton<UserManager>.UniqueInstance.HeroManager.GetHeroBySrl(player.Heroes[0].Srl).EquipItem[0]);
 	}
 
-	// J26: a new player's sword at the smithy, the gold it lacks bought with gems, cancelled; a
-	// potion at the temple, boosted; one more that finishes
+	// J26: a new player's sword at the smithy, the gold it lacks bought with gems, and a second;
+	// both cancelled (the waiting one moves up); two potions at the temple, boosted (no making
+	// time left shown); one more that finishes
 	[Fact]
 	public void CraftCancelBoostAndReceiveItems()
 	{
@@ -103,10 +104,19 @@ public class ItemTests
 		Assert.Equal(gem - (price - gold + 999) / 1000, User.Gem);		// a gem a started 1,000 gold
 		Assert.Equal(Player.Gold, User.Gold);
 		Assert.Equal(Player.Gem, User.Gem);
-		long swordSlot = new System.Collections.Generic.List<long>(structures.dictStructureMakedList.Keys)[0];
-		forge.GetComponentsInChildren<ProducingEquipItem>().Single(p => p.ItemSrl == swordSlot).SendMessage("OnClick");	// a tap on its making slot
-		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the cancelled sword to leave the queue");
-		Assert.Equal(price, User.Gold);
+		swordRow.SendMessage("OnClick");
+		TestGame.Find<BuyResourcePopupWindow>().ClickYesBtn();
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 2, 10, "a second sword waiting in the queue");
+		Action<int> cancel = left =>	// a tap on the first making slot
+		{
+			long slot = structures.dictStructureMakedList.Keys.Min();
+			forge.GetComponentsInChildren<ProducingEquipItem>().Single(p => p.ItemSrl == slot).SendMessage("OnClick");
+			TestGame.RunUntil(() => structures.dictStructureMakedList.Count == left, 10, "the cancelled sword to leave the queue");
+		};
+		cancel(1);
+		Assert.True(structures.dictStructureMakedList.Values.Single().dtEffectRemainTime <= DateTime.Now.AddSeconds(60), "the waiting sword starts now");
+		cancel(0);
+		Assert.Equal(2 * price, User.Gold);
 
 		gold = User.Gold;
 		gem = User.Gem;
@@ -116,12 +126,14 @@ public class ItemTests
 		ProduceConsumeItemListItem potionRow = temple.GetComponentsInChildren<ProduceConsumeItemListItem>()[0];
 		price = Shown(potionRow);
 		potionRow.SendMessage("OnClick");
-		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1, 10, "the potion in the temple's queue");
-		Assert.Equal(gold - price, User.Gold);
+		potionRow.SendMessage("OnClick");
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 1 && User.Gold == gold - 2 * price, 10, "two potions in the temple's queue");
 		long potionSlot = new System.Collections.Generic.List<long>(structures.dictStructureMakedList.Keys)[0];
 		((UIButton)Field(temple.GetComponentsInChildren<ProducingConsumeItem>().Single(p => p.ItemSrl == potionSlot), "_makeBoostBtn")).SendMessage("OnClick");
-		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the boosted potion");
-		Assert.Equal(gem - 1, User.Gem);				// 30 s: one gem
+		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the boosted potions");
+		Assert.Equal(gem - 1, User.Gem);				// 60 s: one gem
+		UILabel total = (UILabel)Field(Field(temple, "_producingConsumeItemPanel"), "_totalProduceTimeLabel");
+		TestGame.RunUntil(() => total.text == "0s", 5, "no making time left");
 		Assert.NotNull(TestGame.Find<ItemGetPopupWindow>());
 
 		// the next one finishes by itself: the server's push brings it
@@ -132,6 +144,7 @@ public class ItemTests
 		TestGame.RunUntil(() => structures.dictStructureMakedList.Count == 0, 10, "the finished potion");
 		ConsumeItem potion = ClassSingleton<ConsumeItemManager>.Instance.ItemList.Find(delegate(ConsumeItem i) { return i.FixedData.ID == 10080001; });
 		Assert.Equal(Player.Items.Find(delegate(ItemState i) { return i.ID == 10080001; }).Count, potion.LiquidData.Count);
+		Assert.Equal(200, potion.Status.HP);		// its consume_item.csv row's, as its info shows
 	}
 
 	// J33: a returning player's deck 0 holds no more heroes than its reviewing stands allow; take
@@ -168,7 +181,7 @@ public class ItemTests
 
 	// J31: five more soldiers at the barrack, a class change, a higher cap; a full squad is refused;
 	// a soldier trained past the old cap takes its place on the reviewing stand (no tomb made for it);
-	// a squad at the last class of its line is promoted no further
+	// the class change is paid in food; a squad at the last class of its line is promoted no further
 	[Fact]
 	public void ProduceSoldiersChangeTheirClassAndRaiseTheCap()
 	{
@@ -210,9 +223,13 @@ public class ItemTests
 		squad.HeroList = new System.Collections.Generic.List<Hero> { hero, ClassSingleton<HeroManager>.Instance.GetHero(player.Heroes[1].Srl) };
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SQUAD_INFO, squad);
 		((SquadInfoWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickPrefermentBtn();
-		((SoldierPrefermentWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickPrefermentBtn();
+		SoldierPrefermentWindow preferment = (SoldierPrefermentWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
+		food = User.Food;
+		price = Shown(preferment);
+		preferment.ClickPrefermentBtn();
 		TestGame.RunUntil(() => hero.Soldier.FixedData.ID == 200202, 10, "the new soldier class");
 		Assert.Equal(200202, player.Heroes[0].SoldierID);
+		Assert.Equal(food - price, User.Food);		// paid in the food the window checks
 		squad.Index = 1;
 		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SQUAD_INFO, squad);
 		((SquadInfoWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickPrefermentBtn();
@@ -478,7 +495,8 @@ public class ItemTests
 		TestGame.RunUntil(() => inventory.GetItem(sword.Srl).nrgCubicSrl[0] == cubic.Srl, 10, "the cubic in the sword");
 		Assert.Equal(cubic.Srl, sword.CubicSrl[0]);
 		LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
-		Assert.Equal("+6", ((System.Collections.Generic.List<UILabel>)Field(Field(OpenItemInfo(sword.Srl), "_equipItemInfoSubContainer"), "_statusValueLabelList"))[0].text);	// the training sword's ATK 1 and the ruby's 5
+		Func<string> shownAtk = () => ((System.Collections.Generic.List<UILabel>)Field(Field(OpenItemInfo(sword.Srl), "_equipItemInfoSubContainer"), "_statusValueLabelList"))[0].text;
+		Assert.Equal("+6", shownAtk());	// the training sword's ATK 1 and the ruby's 5
 
 		CubicListPopupWindowParam param = new CubicListPopupWindowParam();
 		param.nTargetItemSrl = sword.Srl;
@@ -490,6 +508,8 @@ public class ItemTests
 		TestGame.RunUntil(() => inventory.GetItem(sword.Srl).nrgCubicSrl[0] == 0, 10, "the cubic out of the sword");
 		Assert.Equal(0, sword.CubicSrl[0]);
 		Assert.Null(ClassSingleton<ConsumeItemManager>.Instance.GetItem(remover.Srl));
+		LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
+		Assert.Equal("+1", shownAtk());		// the ruby's 5 shown on a copy, not added to the sword
 
 		// the remover is used up: the next removal stops at the client
 		LimitedSingleton<UIManager>.Instance.ClosePopupWindows();
