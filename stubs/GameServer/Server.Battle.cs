@@ -971,7 +971,7 @@ namespace GameServer
 				EncodeReplayFames(reply, siegeRecord.AttackerWin);
 				reply.Encode1((byte)(siegeRecord.AttackerWin ? 0 : 1));	// COMBAT_END_STATE
 				reply.Encode1(siegeRecord.Stars);
-				reply.Encode2((short)0);				// fight money
+				reply.Encode2((short)(siegeRecord.AttackerWin ? PvPWinFightMoney : 0));
 				reply.Encode1((byte)0);					// dead and total counts of the attacker
 				reply.Encode1((byte)2);
 				reply.Encode2((short)60);				// remaining time
@@ -992,7 +992,7 @@ namespace GameServer
 			reply.Encode2((ushort)IC.IC_PVPMatchBattleEnd);
 			reply.Encode4(match.AttackerWin ? match.DefenderCSN : match.AttackerCSN);
 			reply.Encode4(match.AttackerWin ? 0 : 1);
-			EncodeReplayMatchEnd(reply, match, match.AttackerWin);
+			EncodeReplayMatchEnd(reply, match, match.AttackerWin, PvPWinFightMoney);
 			session.Send(reply);
 		}
 
@@ -1026,7 +1026,7 @@ namespace GameServer
 			reply.Encode4(match.AttackerWin ? match.DefenderCSN : match.AttackerCSN);
 			reply.Encode4(match.AttackerWin ? match.AttackerCSN : match.DefenderCSN);
 			reply.Encode4(match.AttackerCSN);
-			EncodeReplayMatchEnd(reply, match, match.AttackerWin == attacked);
+			EncodeReplayMatchEnd(reply, match, match.AttackerWin == attacked, LiveWinFightMoney);
 			session.Send(reply);
 		}
 
@@ -1078,18 +1078,18 @@ namespace GameServer
 		}
 
 		// the rest of a match's or live match's end record: fames, the end state (won: the
-		// replay's side won), stars, counts, time, bonus
-		static void EncodeReplayMatchEnd(OutPacket p, PVPHistoryState match, bool won)
+		// replay's side won), stars, the winner's fight money, the history's counts and time, bonus
+		static void EncodeReplayMatchEnd(OutPacket p, PVPHistoryState match, bool won, int fightMoney)
 		{
 			EncodeReplayFames(p, match.AttackerWin);
 			p.Encode1((byte)(won ? 0 : 1));			// COMBAT_END_STATE
 			p.Encode1(match.Stars);
-			p.Encode2((short)0);					// fight money
-			p.Encode1((byte)0);						// dead and total counts
-			p.Encode1((byte)2);
-			p.Encode1((byte)2);
-			p.Encode1((byte)2);
-			p.Encode2((short)60);					// remaining time
+			p.Encode2((short)fightMoney);
+			p.Encode1(match.AttackerDead);			// dead and total counts
+			p.Encode1(match.DefenderDead);
+			p.Encode1(match.AttackerTotal);
+			p.Encode1(match.DefenderTotal);
+			p.Encode2((short)match.RemainTime);
 			for (int i = 1; i < ResourceTypeCount; i++)
 				p.Encode4(0);						// bonus
 		}

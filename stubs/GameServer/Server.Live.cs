@@ -47,6 +47,7 @@ namespace GameServer
 	public partial class Server
 	{
 		const long LiveRoomSrl = 8201;
+		const int LiveWinFightMoney = 5;	// a live match's (its end and its replay's)
 		// live match records go into both players' histories: their srls come from one counter
 		static long s_liveRecordSrl = 6000000;
 
@@ -493,12 +494,11 @@ namespace GameServer
 		void SendControlEnd(ClientSession session, LiveMatchState match)
 		{
 			PlayerState player = session.Player;
-			const short fightMoney = 5;
 			match.Attacker.RankPoint += 10;
 			match.Defender.RankPoint = Math.Max(0, match.Defender.RankPoint - 10);
 			match.Attacker.PVPControlMatches.Add(match.History);
 			match.Defender.PVPControlMatches.Add(match.History);
-			player.FightMoney += fightMoney;
+			player.FightMoney += LiveWinFightMoney;
 			OutPacket end = Packets.Reply(IC.IC_PVPControlMatchEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
 			end.Encode4(match.Defender.CSN);
@@ -511,7 +511,7 @@ namespace GameServer
 			end.Encode2((short)10);
 			end.Encode1((byte)(player == match.Attacker ? 0 : 1));	// COMBAT_END_STATE
 			end.Encode1((byte)0);
-			end.Encode2(fightMoney);
+			end.Encode2((short)LiveWinFightMoney);
 			for (int i = 0; i < 4; i++)
 				end.Encode1((byte)0);
 			end.Encode2((short)0);					// honor

@@ -16,7 +16,7 @@ public class ReplayTests
 
 	// J42: a match is fought; the replay button of its row in the history fetches the recorded
 	// battle; the replay scene plays the packets the fight sent (the two sides, the start, the
-	// move, the strike and the deaths) and the end, shows the result and returns to the
+	// move, the strike and the deaths) and the end (as fought), shows the result and returns to the
 	// territory, leaving no replay behind.
 	[Fact]
 	public void ReplayOfAMatchIsWatchedToItsEnd()
@@ -38,6 +38,9 @@ public class ReplayTests
 		BattlePacketSaveManager record = replay._saveManager;
 		Assert.Equal(target.Name, record._enemyName);
 		Assert.True(record._isVictory);
+		// its end as fought: the fight money won, the heroes of the history's row
+		Assert.Equal(server::GameServer.Server.PvPWinFightMoney, record._fightMoney);
+		Assert.Equal(match.AttackerTotal - match.AttackerDead, record._afterSoldier);
 		Assert.Equal(match.Record.Count + 1, record._battlePackeList.Count);
 		Assert.Equal("battlemap01", TestGame.Scene);
 		// the target's side as it was fought: its deck's heroes
