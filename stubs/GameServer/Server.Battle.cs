@@ -804,8 +804,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The hero quest's fight, once the client has loaded it: IC_DoCombatPlaying, the first hero
-		/// strikes the enemy hero down, and IC_SearchBattleEnd reports the win: a battle key spent,
-		/// the next hero quest unlocked.
+		/// strikes the enemy hero down, and IC_SearchBattleEnd reports the win: the deck's heroes
+		/// (the result counts their soldiers), a battle key spent, the next hero quest unlocked.
 		/// </summary>
 		void FightHeroQuest(ClientSession session, PlayerState player)
 		{
@@ -830,7 +830,10 @@ namespace GameServer
 			end.Encode4(0);							// no item won
 			end.Encode8((long)0);					// no item used up
 			end.Encode8((long)0);
-			end.Encode1((byte)0);					// heroes updated
+			List<HeroState> deck = DeckHeroes(player);
+			end.Encode1((byte)deck.Count);			// the deck's heroes as they came out (none fell)
+			foreach (HeroState h in deck)
+				h.Encode(end);
 			end.Encode4(player.EntryTicketCount);
 			end.Encode8((long)0);
 			Packets.EncodeDateTime(end, DateTime.Now);

@@ -375,8 +375,8 @@ public class BattleTests
 	// player there (no territory to watch it from) starts and ends, letting the player go; a second
 	// click on the open quest starts its duel (with no key left: refused for it), the start window
 	// sends the deck and the second formation, the room places both sides where the window draws
-	// them, the opening talk plays, the server's packets strike the enemy hero down, the closing
-	// talk plays and the win unlocks the next quest.
+	// them, the opening talk plays, the server's packets strike the enemy hero down, the result
+	// counts the deck's soldiers, the closing talk plays and the win unlocks the next quest.
 	[Fact]
 	public void HeroQuestIsFoughtToItsEnd()
 	{
@@ -418,6 +418,9 @@ public class BattleTests
 		TestGame.RunUntil(() => TestGame.Find<BattleTalkUI>() != null, 30, "the opening talk");
 		UnitController enemy = null;
 		TestGame.RunUntil(() => (enemy = EnemyUnit(101)) != null, 30, "the enemy hero on the field");
+		// the result counts the deck's soldiers, none fallen
+		string soldiers = me.Heroes.Where(h => me.Decks[me.CurrentDeck].Contains(h.Srl)).Sum(h => h.SoldierCount).ToString();
+		Assert.Equal(soldiers + " / " + soldiers, PvPTests.ShownSoldiers());
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the closing talk");
 
 		Assert.Equal(BaseController.UnitState.Die, enemy._unitState);

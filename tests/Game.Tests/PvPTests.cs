@@ -239,12 +239,12 @@ public class PvPTests
 		return me.Heroes.Where(h => me.Decks[me.CurrentDeck].Contains(h.Srl)).Sum(h => h.SoldierCount);
 	}
 
-	// the friend fight's result panel, once shown: its survivors and its whole
-	static string ShownSoldiers()
+	// the fight's result panel, once shown: its survivors and its whole
+	internal static string ShownSoldiers()
 	{
-		TestGame.RunUntil(() => TestGame.Find<BattleStageManager>() != null && TestGame.Find<BattleStageManager>()._battleUI != null, 30, "the friend fight");
+		TestGame.RunUntil(() => TestGame.Find<BattleStageManager>() != null && TestGame.Find<BattleStageManager>()._battleUI != null, 30, "the fight");
 		BattleResult shown = (BattleResult)typeof(BattleUI).GetField("_reusltPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<BattleStageManager>()._battleUI);
-		TestGame.RunUntil(() => shown.gameObject.activeInHierarchy, 60, "the friend fight's result");
+		TestGame.RunUntil(() => shown.gameObject.activeInHierarchy, 60, "the fight's result");
 		return shown.transform.Find("SoldierCountLabel").GetComponent<UILabel>().text + " " + shown.transform.Find("TotalSoldierCountLabel").GetComponent<UILabel>().text;
 	}
 
