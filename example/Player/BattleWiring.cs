@@ -435,6 +435,7 @@ public class BattleMapWiring : SceneWiring
 
 // The battle reward window's tabs, level-up and item reward: toggles of one group, the level-up tab
 // on when the window opens; a tab's toggle calls the window's ClickTabBtn with its value and its tab.
+// The level-up tab holds a hero container a deck place; both tabs name the window's one title.
 public class RewardWiring : SceneWiring
 {
 	void Awake()
@@ -451,6 +452,16 @@ public class RewardWiring : SceneWiring
 			toggle.group = 1;
 			toggle.startsActive = state == RewardTabBtnState.LEVEL_UP;
 			toggle.onChange.Add(new EventDelegate(tab.gameObject.AddComponent<RewardTabChange>(), "Run"));
+		}
+		// the level-up tab's containers, one a deck's hero, in its part; the tabs' one title, which
+		// the open tab names
+		object levelUp = TutorialWiring.Get(prefab.GetComponent<BattleRewardWindow>(), "_levelUpPanel");
+		TutorialWiring.Set(TutorialWiring.Get(prefab.GetComponent<BattleRewardWindow>(), "_itemRewardPanel"), "_titleLabel", TutorialWiring.Get(levelUp, "_titleLabel"));
+		List<LevelUpContainer> heroes = (List<LevelUpContainer>)TutorialWiring.Get(levelUp, "_levelUpContainerList");
+		for (int i = heroes.Count; i < 10; i++)
+		{
+			heroes.Add(Resources.Load<LevelUpContainer>("Prefabs/UI/" + prefab.name + prefab.GetInstanceID() + "/LevelUp" + i));
+			heroes[i].transform.parent = ((GameObject)TutorialWiring.Get(levelUp, "_levelUpPanel")).transform;
 		}
 	}
 }

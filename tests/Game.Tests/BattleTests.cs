@@ -376,7 +376,8 @@ public class BattleTests
 	// click on the open quest starts its duel (with no key left: refused for it), the start window
 	// sends the deck and the second formation, the room places both sides where the window draws
 	// them, the opening talk plays, the server's packets strike the enemy hero down, the result
-	// counts the deck's soldiers, the closing talk plays and the win unlocks the next quest.
+	// counts the deck's soldiers, the closing talk plays, the win unlocks the next quest and the
+	// reward shows the heroes.
 	[Fact]
 	public void HeroQuestIsFoughtToItsEnd()
 	{
@@ -428,6 +429,8 @@ public class BattleTests
 		Assert.Equal(2, ClassSingleton<LordManager>.Instance.CurrentHeroQuestIndex);
 		Assert.Equal(2, me.UnlockStageNum);
 		Assert.Equal(keys - 1, me.EntryTicketCount);
+		// the reward's level-up tab shows the deck's heroes
+		Assert.Equal(me.Decks[me.CurrentDeck].Count(srl => srl != 0), TestGame.Find<BattleRewardWindow>().GetComponentsInChildren<LevelUpContainer>().Length);
 	}
 
 	static UnitController EnemyUnit(int srl)
