@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-// The quest panel of "BattleQuest" holds one choice button per quest the server can offer.
+// The quest panel of "BattleQuest" holds one choice button per quest the server can offer, and its
+// give-up popup its cost text and yes button.
 public class BattleQuestWiring : SceneWiring
 {
 	const int QuestButtons = 4;
@@ -19,6 +20,9 @@ public class BattleQuestWiring : SceneWiring
 			buttons.Add(Instantiate(prefab, quest.transform));
 		}
 		typeof(QuestInfoSubWindow).GetField("_questChoiceBtnList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(quest, buttons);
+		// the give-up popup's cost text and yes button sit in it
+		((UILabel)TutorialWiring.Get(quest, "_questGiveUpCostLabel")).transform.parent = ((GameObject)TutorialWiring.Get(quest, "_questGiveUpPopupPanel")).transform;
+		((UIButton)TutorialWiring.Get(quest, "_questGiveUpYesBtn")).transform.parent = ((GameObject)TutorialWiring.Get(quest, "_questGiveUpPopupPanel")).transform;
 
 		// the board's rows of four battle slots, a slot's tap landing on the part it shows
 		foreach (BattleHistoryListItem row in ListRows.Fill<BattleHistoryListItem>(Part<BattleHistoryList>(main, "_battleHistoryList"), 3, "_evenNumberRoad", 2, "_oddNumberRoad", 2, "_battleHistoryList", 4))

@@ -352,8 +352,9 @@ public class BattleTests
 		me.EntryTicketCount = keys;
 	}
 
-	// J35, a new quest: the quest board's give-up button, confirmed, pays 500 gold a lord level for
-	// the quest anew; the gold agrees on both sides and the loading popup closes.
+	// J35, a new quest: the quest board's give-up button, its popup showing the cost, confirmed, pays
+	// 500 gold a lord level for the quest anew; the gold agrees on both sides and the popup and the
+	// loading popup close.
 	[Fact]
 	public void QuestIsRenewedForGold()
 	{
@@ -362,6 +363,8 @@ public class BattleTests
 		ToBattleQuest();
 		QuestInfoSubWindow quest = TestGame.Find<QuestInfoSubWindow>();
 		quest.ClickQuestGiveUpBtn();
+		UILabel cost = (UILabel)typeof(QuestInfoSubWindow).GetField("_questGiveUpCostLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(quest);
+		Assert.True(cost.gameObject.activeInHierarchy);
 		quest.ClickQuestGiveUpPopupPanelYesBtn();
 		GameObject loading = (GameObject)typeof(UIManager).GetField("_loadingPopup", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(LimitedSingleton<UIManager>.Instance);
 		TestGame.RunUntil(() => !loading.activeSelf, 20, "the renewal's answer");
@@ -369,6 +372,7 @@ public class BattleTests
 		Assert.Equal(gold - 500, me.Gold);
 		Assert.Equal(me.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
 		Assert.Equal(0, GSingleton<UserManager>.UniqueInstance.BattleInfoManager.m_mapBattleInfo[server::GameServer.Server.QuestSrl].m_nCurrentIndex);
+		Assert.False(cost.gameObject.activeInHierarchy);		// the popup's text went with it
 	}
 
 	// J36: the hero quest button opens the quest map (the back key leads back); an attack on the
