@@ -367,7 +367,7 @@ namespace GameServer
 		/// u32 kind (1 a match, 2 a siege), u64 defence history srl → u32 error, u32 revenge error,
 		/// u32 battle type, u64 srl, the attacker (UserInfo.DecodeFromForPVP; for a siege its
 		/// structures, runes and resources; for a match its deck, heroes, items and battle map),
-		/// u16 castle level. A match or siege is revenged once.
+		/// u16 castle level. A match or siege is revenged once (again: BATTLE_PVP_SIEGE_ALREADY_REVENGE).
 		/// </summary>
 		void OnRevengePVP(ClientSession session, InPacket packet)
 		{
@@ -392,7 +392,7 @@ namespace GameServer
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			if ((found != null ? found.Revenge : foundSiege.Revenge) != 0)
 			{
-				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
+				reply.Encode4((int)ErrorCode.BATTLE_PVP_SIEGE_ALREADY_REVENGE);
 				reply.Encode4(battleType);
 				reply.Encode8(srl);
 				session.Send(reply);

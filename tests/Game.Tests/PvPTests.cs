@@ -100,7 +100,8 @@ public class PvPTests
 	// J37 revenge: the revenge button of a lost defence fetches the attacker's deck (its deck's
 	// heroes only) into the revenge window; with the seventh formation picked, its start button gets
 	// the battle room against the attacker's heroes, each side where the window shows it, and the
-	// fight is won: the match goes into both players' histories, the fame moves, back in the territory.
+	// fight is won: the match goes into both players' histories, the fame moves, back in the territory;
+	// a second revenge of it is refused as one already taken.
 	[Fact]
 	public void RevengeOnTheAttackerIsFoughtToItsEnd()
 	{
@@ -147,6 +148,12 @@ public class PvPTests
 		Assert.Equal(System.Math.Max(0, fame - 10), attacker.Fame);
 		Assert.Equal(avenger.Fame, ClassSingleton<LordManager>.Instance.Fame);
 		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
+
+		// the same defence's revenge button again: refused, for its own reason
+		TestGame.Find<BattleRewardWindow>().ClickCloseBtn();
+		TestGame.HistoryRow<DualDefenceHistoryListItem>(w => w.ClickDualTabBtn(), w => w.ClickDualDefenceTabBtn()).ClickRevengeBtn();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(800619), SocialTests.Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
 	}
 
 	// J37 revenge of a siege: the revenge button of a lost siege defence fetches the attacker's
