@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-// The quest panel of "BattleQuest" holds one choice button per quest the server can offer.
+// The quest panel of "BattleQuest" holds one choice button per quest the server can offer, and its
+// give-up popup its cost text and yes button.
 public class BattleQuestWiring : SceneWiring
 {
 	const int QuestButtons = 4;
@@ -19,6 +20,9 @@ public class BattleQuestWiring : SceneWiring
 			buttons.Add(Instantiate(prefab, quest.transform));
 		}
 		typeof(QuestInfoSubWindow).GetField("_questChoiceBtnList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(quest, buttons);
+		// the give-up popup's cost text and yes button sit in it
+		((UILabel)TutorialWiring.Get(quest, "_questGiveUpCostLabel")).transform.parent = ((GameObject)TutorialWiring.Get(quest, "_questGiveUpPopupPanel")).transform;
+		((UIButton)TutorialWiring.Get(quest, "_questGiveUpYesBtn")).transform.parent = ((GameObject)TutorialWiring.Get(quest, "_questGiveUpPopupPanel")).transform;
 
 		// the board's rows of four battle slots, a slot's tap landing on the part it shows
 		foreach (BattleHistoryListItem row in ListRows.Fill<BattleHistoryListItem>(Part<BattleHistoryList>(main, "_battleHistoryList"), 3, "_evenNumberRoad", 2, "_oddNumberRoad", 2, "_battleHistoryList", 4))
@@ -435,6 +439,7 @@ public class BattleMapWiring : SceneWiring
 
 // The battle reward window's tabs, level-up and item reward: toggles of one group, the level-up tab
 // on when the window opens; a tab's toggle calls the window's ClickTabBtn with its value and its tab.
+// The level-up tab holds a hero container a deck place; both tabs name the window's one title.
 public class RewardWiring : SceneWiring
 {
 	void Awake()
@@ -451,6 +456,16 @@ public class RewardWiring : SceneWiring
 			toggle.group = 1;
 			toggle.startsActive = state == RewardTabBtnState.LEVEL_UP;
 			toggle.onChange.Add(new EventDelegate(tab.gameObject.AddComponent<RewardTabChange>(), "Run"));
+		}
+		// the level-up tab's containers, one a deck's hero, in its part; the tabs' one title, which
+		// the open tab names
+		object levelUp = TutorialWiring.Get(prefab.GetComponent<BattleRewardWindow>(), "_levelUpPanel");
+		TutorialWiring.Set(TutorialWiring.Get(prefab.GetComponent<BattleRewardWindow>(), "_itemRewardPanel"), "_titleLabel", TutorialWiring.Get(levelUp, "_titleLabel"));
+		List<LevelUpContainer> heroes = (List<LevelUpContainer>)TutorialWiring.Get(levelUp, "_levelUpContainerList");
+		for (int i = heroes.Count; i < 10; i++)
+		{
+			heroes.Add(Resources.Load<LevelUpContainer>("Prefabs/UI/" + prefab.name + prefab.GetInstanceID() + "/LevelUp" + i));
+			heroes[i].transform.parent = ((GameObject)TutorialWiring.Get(levelUp, "_levelUpPanel")).transform;
 		}
 	}
 }

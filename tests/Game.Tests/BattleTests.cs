@@ -352,8 +352,9 @@ public class BattleTests
 		me.EntryTicketCount = keys;
 	}
 
-	// J35, a new quest: the quest board's give-up button, confirmed, pays 500 gold a lord level for
-	// the quest anew; the gold agrees on both sides and the loading popup closes.
+	// J35, a new quest: the quest board's give-up button, its popup showing the cost, confirmed, pays
+	// 500 gold a lord level for the quest anew; the gold agrees on both sides and the popup and the
+	// loading popup close.
 	[Fact]
 	public void QuestIsRenewedForGold()
 	{
@@ -362,6 +363,8 @@ public class BattleTests
 		ToBattleQuest();
 		QuestInfoSubWindow quest = TestGame.Find<QuestInfoSubWindow>();
 		quest.ClickQuestGiveUpBtn();
+		UILabel cost = (UILabel)typeof(QuestInfoSubWindow).GetField("_questGiveUpCostLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(quest);
+		Assert.True(cost.gameObject.activeInHierarchy);
 		quest.ClickQuestGiveUpPopupPanelYesBtn();
 		GameObject loading = (GameObject)typeof(UIManager).GetField("_loadingPopup", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(LimitedSingleton<UIManager>.Instance);
 		TestGame.RunUntil(() => !loading.activeSelf, 20, "the renewal's answer");
@@ -369,14 +372,16 @@ public class BattleTests
 		Assert.Equal(gold - 500, me.Gold);
 		Assert.Equal(me.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
 		Assert.Equal(0, GSingleton<UserManager>.UniqueInstance.BattleInfoManager.m_mapBattleInfo[server::GameServer.Server.QuestSrl].m_nCurrentIndex);
+		Assert.False(cost.gameObject.activeInHierarchy);		// the popup's text went with it
 	}
 
 	// J36: the hero quest button opens the quest map (the back key leads back); an attack on the
 	// player there (no territory to watch it from) starts and ends, letting the player go; a second
 	// click on the open quest starts its duel (with no key left: refused for it), the start window
 	// sends the deck and the second formation, the room places both sides where the window draws
-	// them, the opening talk plays, the server's packets strike the enemy hero down, the closing
-	// talk plays and the win unlocks the next quest.
+	// them, the opening talk plays, the server's packets strike the enemy hero down, the result
+	// counts the deck's soldiers, the closing talk plays, the win unlocks the next quest and the
+	// reward shows the heroes.
 	[Fact]
 	public void HeroQuestIsFoughtToItsEnd()
 	{
@@ -418,6 +423,9 @@ public class BattleTests
 		TestGame.RunUntil(() => TestGame.Find<BattleTalkUI>() != null, 30, "the opening talk");
 		UnitController enemy = null;
 		TestGame.RunUntil(() => (enemy = EnemyUnit(101)) != null, 30, "the enemy hero on the field");
+		// the result counts the deck's soldiers, none fallen
+		string soldiers = me.Heroes.Where(h => me.Decks[me.CurrentDeck].Contains(h.Srl)).Sum(h => h.SoldierCount).ToString();
+		Assert.Equal(soldiers + " / " + soldiers, PvPTests.ShownSoldiers());
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the closing talk");
 
 		Assert.Equal(BaseController.UnitState.Die, enemy._unitState);
@@ -425,6 +433,8 @@ public class BattleTests
 		Assert.Equal(2, ClassSingleton<LordManager>.Instance.CurrentHeroQuestIndex);
 		Assert.Equal(2, me.UnlockStageNum);
 		Assert.Equal(keys - 1, me.EntryTicketCount);
+		// the reward's level-up tab shows the deck's heroes
+		Assert.Equal(me.Decks[me.CurrentDeck].Count(srl => srl != 0), TestGame.Find<BattleRewardWindow>().GetComponentsInChildren<LevelUpContainer>().Length);
 	}
 
 	static UnitController EnemyUnit(int srl)

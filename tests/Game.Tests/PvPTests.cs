@@ -100,7 +100,8 @@ public class PvPTests
 	// J37 revenge: the revenge button of a lost defence fetches the attacker's deck (its deck's
 	// heroes only) into the revenge window; with the seventh formation picked, its start button gets
 	// the battle room against the attacker's heroes, each side where the window shows it, and the
-	// fight is won: the match goes into both players' histories, the fame moves, back in the territory.
+	// fight is won: the match goes into both players' histories, the fame moves, back in the territory;
+	// a second revenge of it is refused as one already taken.
 	[Fact]
 	public void RevengeOnTheAttackerIsFoughtToItsEnd()
 	{
@@ -147,6 +148,12 @@ public class PvPTests
 		Assert.Equal(System.Math.Max(0, fame - 10), attacker.Fame);
 		Assert.Equal(avenger.Fame, ClassSingleton<LordManager>.Instance.Fame);
 		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
+
+		// the same defence's revenge button again: refused, for its own reason
+		TestGame.Find<BattleRewardWindow>().ClickCloseBtn();
+		TestGame.HistoryRow<DualDefenceHistoryListItem>(w => w.ClickDualTabBtn(), w => w.ClickDualDefenceTabBtn()).ClickRevengeBtn();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(800619), SocialTests.Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
 	}
 
 	// J37 revenge of a siege: the revenge button of a lost siege defence fetches the attacker's
@@ -239,12 +246,12 @@ public class PvPTests
 		return me.Heroes.Where(h => me.Decks[me.CurrentDeck].Contains(h.Srl)).Sum(h => h.SoldierCount);
 	}
 
-	// the friend fight's result panel, once shown: its survivors and its whole
-	static string ShownSoldiers()
+	// the fight's result panel, once shown: its survivors and its whole
+	internal static string ShownSoldiers()
 	{
-		TestGame.RunUntil(() => TestGame.Find<BattleStageManager>() != null && TestGame.Find<BattleStageManager>()._battleUI != null, 30, "the friend fight");
+		TestGame.RunUntil(() => TestGame.Find<BattleStageManager>() != null && TestGame.Find<BattleStageManager>()._battleUI != null, 30, "the fight");
 		BattleResult shown = (BattleResult)typeof(BattleUI).GetField("_reusltPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<BattleStageManager>()._battleUI);
-		TestGame.RunUntil(() => shown.gameObject.activeInHierarchy, 60, "the friend fight's result");
+		TestGame.RunUntil(() => shown.gameObject.activeInHierarchy, 60, "the fight's result");
 		return shown.transform.Find("SoldierCountLabel").GetComponent<UILabel>().text + " " + shown.transform.Find("TotalSoldierCountLabel").GetComponent<UILabel>().text;
 	}
 
