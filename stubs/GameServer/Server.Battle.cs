@@ -727,8 +727,8 @@ namespace GameServer
 		}
 
 		// IC_BattleEnd's head: u32 error, u8 COMBAT_END_STATE, u8 stars, the key timer's date, nothing
-		// opened, the items used up in the fight (one each, by slot), no heroes' soldier counts or
-		// updates (a win's part follows)
+		// opened, the items used up in the fight (one each, by slot), no heroes' soldier counts, the
+		// deck's heroes as they came out (the reward's level-up tab lists them; a win's part follows)
 		static OutPacket QuestEnd(PlayerState player, byte state, byte stars)
 		{
 			OutPacket end = Packets.Reply(IC.IC_BattleEnd);
@@ -741,7 +741,10 @@ namespace GameServer
 			end.Encode8(player.QuestFight.Used[0]);
 			end.Encode8(player.QuestFight.Used[1]);
 			end.Encode1((byte)0);
-			end.Encode1((byte)0);
+			List<HeroState> deck = DeckHeroes(player);
+			end.Encode1((byte)deck.Count);
+			foreach (HeroState h in deck)
+				h.Encode(end);
 			return end;
 		}
 

@@ -204,8 +204,9 @@ public class BattleTests
 
 	// J35: the quest's start window sends the deck and an item, and the server's room (the deck's
 	// heroes against the quest's enemy) is decoded for the battle; the server's packets, a skill, the
-	// item and the auto battle fight it to a win, and the territory shows the reward and the key spent;
-	// the win of its last stage pays the quest's reward too, as the quest board shows it.
+	// item and the auto battle fight it to a win, and the territory shows the reward (the deck's
+	// heroes on its level-up tab) and the key spent; the win of its last stage pays the quest's
+	// reward too, as the quest board shows it.
 	[Fact]
 	public void QuestStageIsFoughtToItsEnd()
 	{
@@ -254,6 +255,7 @@ public class BattleTests
 		PlayerPrefs.DeleteKey("BattleAuto");
 		System.Reflection.FieldInfo tab = typeof(BattleRewardWindow).GetField("_rewardTabBtnState", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 		TestGame.RunUntil(() => RewardTabBtnState.LEVEL_UP.Equals(tab.GetValue(TestGame.Find<BattleRewardWindow>())), 5, "the reward window on its level-up tab");
+		Assert.Equal(room.dictUnit[0].Count, TestGame.Find<BattleRewardWindow>().GetComponentsInChildren<LevelUpContainer>().Length);	// the deck's heroes
 		Assert.Equal(0f, enemy.attribute._hp);
 		Assert.Equal(BaseController.UnitState.Die, enemy._unitState);
 		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
