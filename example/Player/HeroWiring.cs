@@ -185,17 +185,9 @@ public class HeroWiring : SceneWiring
 		foreach (string part in new[] { "_basicInfoControl", "_heroInfoLeftPanel", "_heroInfoRightTopPanel", "_heroInfoRightBottomPanel" })
 			ItemWiring.AllUnder(Get<object>(heroInfo, part), Get<GameObject>(heroInfo, "_heroInfoPanel").transform);
 		// the class tabs and grid lie in the book's panel (hidden beside a hero's page); the page's
-		// profile toggle shows the profile or the stats, each in its container, as the squad info's
+		// profile toggle as the squad info's
 		ItemWiring.Under(panel, "_pictorialBookPanel", "_classNameLabel", "_heroPictorialBookCategoryList", "_heroPictorialBookGridScrollView", "_heroPictorialBookGrid");
-		ItemWiring.Labels(left, "_statusSoldierContainer");
-		foreach (string list in new[] { "_defenceTypeList", "_defenceTypeValueList" })
-			foreach (Component c in Get<System.Collections.IList>(left, list))
-				c.transform.parent = Get<GameObject>(left, "_statusSoldierContainer").transform;
-		ItemWiring.Under(left, "_profileContainer", "_profileLabel", "_heroPortrait");
-		GameObject toggle = Get<UIToggle>(left, "_profileBtn").gameObject;
-		DestroyImmediate(toggle.GetComponent<UIToggle>());
-		ItemWiring.Tap(toggle, heroBook.GetComponent<HeroPictorialBookWindow>(), "ClickProfileBtn", null);
-		ItemWiring.Set(left, "_profileBtn", toggle.AddComponent<UIToggle>());
+		ProfileToggle(left, heroBook.GetComponent<HeroPictorialBookWindow>());
 		HeroPictorialBookGridItem heroEntry = Resources.Load<HeroPictorialBookGridItem>(Constants.PREFABS_UI_PATH + "/HeroPictorialBookGridItem");
 		ItemWiring.Tap(heroEntry.gameObject, heroEntry, "ClickItem", null);
 		ItemWiring.Set(panel, "_heroPictorialBookGridItemPrefab", heroEntry.gameObject);
@@ -239,9 +231,14 @@ public class HeroWiring : SceneWiring
 		Parts(squad, Get<object>(squad, "_heroInfoLeftPanel"), "_defenceTypeList", 5);
 		Parts(squad, Get<object>(squad, "_heroInfoLeftPanel"), "_defenceTypeValueList", 5);
 		Parts(squad, Get<object>(squad, "_heroInfoRightTopPanel"), "_itemSlotBtnList", 4);
-		// its profile toggle shows the profile or the status and troop, each in its container; the
-		// tap's button reads the toggle before the toggle flips
-		object left = Get<object>(squad, "_heroInfoLeftPanel");
+		ProfileToggle(Get<object>(squad, "_heroInfoLeftPanel"), squad);
+	}
+
+	// a hero info's left panel: its profile toggle shows the profile or the status and troop, each
+	// in its container; the tap's button (the owner's ClickProfileBtn) reads the toggle before the
+	// toggle flips
+	static void ProfileToggle(object left, MonoBehaviour owner)
+	{
 		Transform status = Get<GameObject>(left, "_statusSoldierContainer").transform;
 		ItemWiring.Labels(left, "_statusSoldierContainer");
 		foreach (string list in new[] { "_defenceTypeList", "_defenceTypeValueList" })
@@ -253,7 +250,7 @@ public class HeroWiring : SceneWiring
 			return;
 		GameObject toggle = profile.gameObject;
 		DestroyImmediate(profile);
-		ItemWiring.Tap(toggle, squad, "ClickProfileBtn", null);
+		ItemWiring.Tap(toggle, owner, "ClickProfileBtn", null);
 		ItemWiring.Set(left, "_profileBtn", toggle.AddComponent<UIToggle>());
 	}
 

@@ -741,10 +741,7 @@ namespace GameServer
 			end.Encode8(player.QuestFight.Used[0]);
 			end.Encode8(player.QuestFight.Used[1]);
 			end.Encode1((byte)0);
-			List<HeroState> deck = DeckHeroes(player);
-			end.Encode1((byte)deck.Count);
-			foreach (HeroState h in deck)
-				h.Encode(end);
+			EncodeFightHeroes(end, player, true);
 			return end;
 		}
 
@@ -833,10 +830,7 @@ namespace GameServer
 			end.Encode4(0);							// no item won
 			end.Encode8((long)0);					// no item used up
 			end.Encode8((long)0);
-			List<HeroState> deck = DeckHeroes(player);
-			end.Encode1((byte)deck.Count);			// the deck's heroes as they came out (none fell)
-			foreach (HeroState h in deck)
-				h.Encode(end);
+			EncodeFightHeroes(end, player, true);	// the deck's heroes as they came out (none fell)
 			end.Encode4(player.EntryTicketCount);
 			end.Encode8((long)0);
 			Packets.EncodeDateTime(end, DateTime.Now);

@@ -378,11 +378,14 @@ namespace GameServer
 			}
 		}
 
-		// u32 count, CHero: the deck's heroes after the fight
-		static void EncodeFightHeroes(OutPacket p, PlayerState player)
+		// u32 (a quest's end: u8) count, CHero: the deck's heroes after the fight
+		static void EncodeFightHeroes(OutPacket p, PlayerState player, bool byteCount = false)
 		{
 			List<HeroState> deck = DeckHeroes(player);
-			p.Encode4(deck.Count);
+			if (byteCount)
+				p.Encode1((byte)deck.Count);
+			else
+				p.Encode4(deck.Count);
 			foreach (HeroState h in deck)
 				h.Encode(p);
 		}
