@@ -266,7 +266,9 @@ public static class PlayerConsole
 		if (target == null)
 			return;
 
-		if (method != null)
+		if (TutorialPanelTakes(target.gameObject))
+			Console.WriteLine("[Player] tap: the tutorial's panel lies over " + words[1] + " " + n + " and takes the tap");
+		else if (method != null)
 		{
 			MethodInfo info = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
 			if (info == null)
@@ -280,6 +282,19 @@ public static class PlayerConsole
 			target.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 		else
 			Console.WriteLine("[Player] tap: " + words[1] + " " + n + " takes no click; tap it with one of: " + string.Join(", ", TapMethods(target)));
+	}
+
+	// Whether the tutorial's dark panel or BasicUI's input block (BasicUI.BlockInput) lies over the
+	// object and takes a touch meant for it: all but what the tutorial raised into its own panel
+	// (and its dialogue box) and the popups, whose panels lie above (UIManager.OpenPopupWindow).
+	static bool TutorialPanelTakes(GameObject go)
+	{
+		TerritoryTutorial tutorial = UnityEngine.Object.FindObjectOfType<TerritoryTutorial>();
+		BasicUI basic = UnityEngine.Object.FindObjectOfType<BasicUI>();
+		GameObject block = basic == null ? null : (GameObject)Field(basic, "_tutorialPanel");
+		if (!(tutorial != null && ((UISprite)Field(tutorial, "_disablePanel")).gameObject.activeInHierarchy) && !(block != null && block.activeInHierarchy))
+			return false;
+		return !(tutorial != null && go.transform.IsChildOf(tutorial.transform)) && go.GetComponentInParent<PopupUIWindowBase>() == null;
 	}
 
 	// the n-th object on screen carrying the script, or null (said)
@@ -359,8 +374,7 @@ public static class PlayerConsole
 		Transform selected = (Transform)Field(control, "objectTm");
 		// the building being placed is the only one a touch holds then (BuildControl.HighlightObject);
 		// a touch on the tutorial's full-screen dark panel is dropped (BuildControl.CheckUITouch)
-		TerritoryTutorial tutorial = UnityEngine.Object.FindObjectOfType<TerritoryTutorial>();
-		if (Field(control, "openUI").Equals(true) || (Field(control, "indicatorOpen").Equals(true) && selected != building.transform) || (tutorial != null && ((UISprite)Field(tutorial, "_disablePanel")).gameObject.activeInHierarchy))
+		if (Field(control, "openUI").Equals(true) || (Field(control, "indicatorOpen").Equals(true) && selected != building.transform) || TutorialPanelTakes(building.gameObject))
 		{
 			Console.WriteLine("[Player] tap: the territory takes no touch now");
 			return false;

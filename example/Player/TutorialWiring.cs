@@ -36,6 +36,10 @@ public class TutorialWiring : SceneWiring
 			confirm.onClick.Add(new EventDelegate(install._Confirm.GetComponent<ConfirmButton>(), "SetBuild"));
 
 		BasicUI basic = FindObjectOfType<BasicUI>();
+		// the panel over the screen that blocks input while the tutorial (or the first setup) waits
+		GameObject block = Blank<Transform>("_tutorialPanel", basic.transform).gameObject;
+		block.SetActive(false);
+		Set(basic, "_tutorialPanel", block);
 		// the inn's recruit button prefab, found by its copy's name; the inn window's hire button and
 		// the got-hero window's confirm button, found by name
 		basic._BuildingFeaturePanel.GetComponent<BuildingFeatureEventsNGUI>()._buttons[(int)FeatureButton._RecruitButton].name = "RecruitButton";

@@ -155,20 +155,20 @@ namespace GameServer
 		public uint CSN;
 		public byte SendedGift;			// a gift sent to this friend today
 		public byte ReceivedGift;			// a gift from this friend waits to be taken
-		public short Level = 1;
-		public long Fame;
-		public long RankPoint;
 		public byte IsRemoved;
+		readonly PlayerState m_Friend;
+		// the friend's level, fame and rank point as they are now
+		public short Level { get { return m_Friend.Level; } }
+		public long Fame { get { return m_Friend.Fame; } }
+		public long RankPoint { get { return m_Friend.RankPoint; } }
 
 		public FriendState(PlayerState friend)
 		{
+			m_Friend = friend;
 			PhotoUrl = friend.PhotoUrl;
 			UserID = friend.AccountID;
 			Name = friend.Name;
 			CSN = friend.CSN;
-			Level = friend.Level;
-			Fame = friend.Fame;
-			RankPoint = friend.RankPoint;
 		}
 
 		// CFriend.DecodeFrom

@@ -198,7 +198,7 @@ namespace GameServer
 			FriendState to = player == null ? null : Entry(player.Friends, csn);
 			if (to == null || to.SendedGift == 1)
 			{
-				SendError(session, IC.IC_SendGiftToFriendResult, to == null ? ErrorCode.SOMETHING_WRONG : ErrorCode.FRIEND_CANT_SEND_BECAUSE_ALREADY_SEND_GIFT);
+				SendError(session, IC.IC_SendGiftToFriendResult, to != null ? ErrorCode.FRIEND_CANT_SEND_BECAUSE_ALREADY_SEND_GIFT : player == null ? ErrorCode.SOMETHING_WRONG : ErrorCode.FRIEND_USER_ALREADY_REMOVED);
 				return;
 			}
 			to.SendedGift = 1;

@@ -519,7 +519,7 @@ namespace GameServer
 				end.Encode4(0);						// territory resources
 			end.Encode8((long)0);					// no item used up
 			end.Encode8((long)0);
-			end.Encode4(0);							// heroes updated
+			EncodeFightHeroes(end, player, false, player == match.Attacker ? match.AttackerDeck : match.DefenderDeck);
 			match.History.Encode(end);
 			session.Send(end);
 			if (player == match.Attacker)

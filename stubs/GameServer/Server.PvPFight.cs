@@ -378,10 +378,11 @@ namespace GameServer
 			}
 		}
 
-		// u32 (a quest's end: u8) count, CHero: the deck's heroes after the fight
-		static void EncodeFightHeroes(OutPacket p, PlayerState player, bool byteCount = false)
+		// u32 (a quest's end: u8) count, CHero: the deck's heroes after the fight (srls: the deck
+		// fought with; null: the current deck)
+		static void EncodeFightHeroes(OutPacket p, PlayerState player, bool byteCount = false, long[] srls = null)
 		{
-			List<HeroState> deck = DeckHeroes(player);
+			List<HeroState> deck = DeckHeroes(player, srls);
 			if (byteCount)
 				p.Encode1((byte)deck.Count);
 			else

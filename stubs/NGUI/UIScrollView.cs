@@ -50,6 +50,7 @@ public class UICenterOnChild : MonoBehaviour
 	public OnCenterCallback onCenter;
 
 	bool mCentered = false;
+	Vector3 mCenter = Vector3.zero;		// where CenterOn moved the list: the centred child's place
 
 	protected void OnEnable()
 	{
@@ -57,8 +58,9 @@ public class UICenterOnChild : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Once enabled, the first frame centres the child nearest the centre (the first of equals) and
-	/// tells onCenter, as a list does when it shows up; set in Start, onCenter is in place by then.
+	/// Once enabled, the first frame centres the child nearest the centre (the first of equals), the
+	/// list's centre being the child CenterOn last moved it onto, and tells onCenter, as a list does
+	/// when it shows up; set in Start, onCenter is in place by then.
 	/// </summary>
 	protected void Update()
 	{
@@ -78,7 +80,7 @@ public class UICenterOnChild : MonoBehaviour
 			Transform child = t.GetChild(i);
 			if (!child.gameObject.activeInHierarchy)
 				continue;
-			float dist = child.localPosition.sqrMagnitude;
+			float dist = (child.localPosition - mCenter).sqrMagnitude;
 			if (dist < best)
 			{
 				best = dist;
@@ -95,6 +97,7 @@ public class UICenterOnChild : MonoBehaviour
 	public void CenterOn(Transform target)
 	{
 		mCentered = true;
+		mCenter = target.localPosition;
 		if (onCenter != null)
 			onCenter(target.gameObject);
 	}

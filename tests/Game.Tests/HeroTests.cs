@@ -384,6 +384,15 @@ public class HeroTests
 		Assert.True(LabelShows("Aldren, a warrior of the realm.") && !LabelShows("Elf Swordsman"));
 		book.ClickSoldierBtn();
 		Assert.NotNull(TestGame.Find<HeroPictorialBookSoldierInfoPanel>());
+		// back to the grid, the archer tab tapped, an archer's page opened and left: the archer tab again
+		book.ClickHeroInfoBackBtn();
+		TapRow(book.GetComponentsInChildren<HeroPictorialBookCategoryListItem>().First(t => t.HeroClass == Constant.JOB_CLASS.JC_ARCHER));
+		EngineHost.RunUntil(() => false, 0.2f);
+		Object.FindObjectsOfType<HeroPictorialBookGridItem>().First(g => g.gameObject.activeInHierarchy).ClickItem();
+		book.ClickHeroInfoBackBtn();
+		EngineHost.RunUntil(() => false, 0.2f);
+		object panel = typeof(HeroPictorialBookWindow).GetField("_pictorialBookPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(book);
+		Assert.Equal(Constant.JOB_CLASS.JC_ARCHER, panel.GetType().GetField("_currentClassType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(panel));
 		book.ClickItemPictorialBookBtn();
 		Assert.IsType<ItemPictorialBookWindow>(UI.GetCurrentUIWindow());
 		// an item of the book tapped: its info tells the ways to get it (item.csv GAIN_INFO_ID)

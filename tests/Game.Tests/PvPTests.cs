@@ -312,7 +312,11 @@ public class PvPTests
 		Assert.Equal(me.Heroes[1].ID, room.dictUnit[0][1].nDataID);
 		Assert.Equal(new Vector3(8, 0, 2), room.dictUnit[0][2].vecPos);		// formation 8's second: DATA_battle_position 10
 		Assert.Equal(new Vector3(0, 0, 12), room.dictUnit[1][101].vecPos);	// 11, the other side's first of its formation 1
+		// the result counts the deck's soldiers, none fallen, and the reward's level-up tab its heroes
+		string soldiers = (me.Heroes[0].SoldierCount + me.Heroes[1].SoldierCount).ToString();
+		Assert.Equal(soldiers + " / " + soldiers, ShownSoldiers());
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory with the match's reward");
+		Assert.Equal(2, TestGame.Find<BattleRewardWindow>().GetComponentsInChildren<LevelUpContainer>().Length);
 
 		UserManager user = GSingleton<UserManager>.UniqueInstance;
 		Assert.Equal(me, match.Attacker);

@@ -638,12 +638,14 @@ public class SocialTests
 			gift.ReceivedGift = 1;
 			p.Friends.Add(gift);
 			p.FriendRequestsReceived.Add(new FriendState(cara));
+			bram.Level = 7;		// since the friendship formed: the list shows the level he has now
 		});
 		aria.Friends.Add(new FriendState(me));
 		cara.FriendRequestsSent.Add(new FriendState(me));
 		CFriend friend;
 		Assert.True(GSingleton<UserManager>.UniqueInstance.FriendManager.GetFriend((int)bram.CSN, out friend));
 		Assert.Equal("Bram", friend.struserName);
+		Assert.Equal(7, friend.nLevel);
 		UILabel badge = LimitedSingleton<BasicUI>.Instance.labelReceivedCount;
 		TestGame.RunUntil(() => badge.text == "2" && badge.gameObject.activeInHierarchy, 5, "the friend badge");
 
@@ -672,6 +674,14 @@ public class SocialTests
 		rows[0].ClickSendGiftBtn();
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
 		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(801805), Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
+		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
+		// Aria removes this player, her row left on screen: a gift refused as a battle is below
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() == null, 5, "the refusal closed");
+		aria.Friends.Clear();
+		me.Friends.RemoveAll(f => f.CSN == aria.CSN);
+		rows[0].ClickSendGiftBtn();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the gift refused");
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(801830), Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
 		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
 		rows[1].ClickDeleteBtn();
 		TestGame.RunUntil(() => window.FriendList.Count == 1, 10, "the friend removed");

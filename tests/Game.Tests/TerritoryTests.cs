@@ -13,16 +13,20 @@ public class TerritoryTests
 
 	// the territory of a fresh returning player, with the castle, the builder, the producers,
 	// their storages and the land's obstacles and treasure box only (the other areas' buildings
-	// left out), changed by setup
+	// left out), changed by setup; once its base UI takes touches (its input block,
+	// BasicUI.BlockInput, is up for 3 s on entering)
 	static PlayerState Enter(Action<PlayerState> setup = null)
 	{
-		return TestGame.ToFreshTerritory(p =>
+		PlayerState player = TestGame.ToFreshTerritory(p =>
 		{
 			int[] basic = { 28, 9, 11, 12, 13, 14, 15, 32, 33, 34, 35 };
 			p.Structures.RemoveAll(s => !basic.Contains(s.TypeID));
 			if (setup != null)
 				setup(p);
 		});
+		GameObject block = (GameObject)typeof(BasicUI).GetField("_tutorialPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Find<BasicUI>());
+		TestGame.RunUntil(() => !block.activeSelf, 5, "the base UI taking touches");
+		return player;
 	}
 
 	static StructureState ServerStructure(PlayerState player, int typeID)
@@ -483,6 +487,10 @@ public class TerritoryTests
 		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && player.DailyGiftDate == DateTime.Today, 60, "the territory");
 		TerritoryTutorial tutorial = TestGame.Find<TerritoryTutorial>();
 		TestGame.RunUntil(() => tutorial._ActiveTutorial, 5, "the tutorial");
+		// a tap on the battle button, not raised, lands on the tutorial's dark panel
+		NextLine(tutorial);
+		AtConsole("tap TerritoryManageUIController 1 OnBattleWindowClick");
+		Assert.NotEqual("BattleTypeChoice", ClassSingleton<SceneLoader>.Instance.TargetSceneName);
 
 		// the gold mine built, its line then one more
 		Assert.Equal(2, BuildInTutorial(tutorial, player, "Category2", 1201, 1, true));

@@ -58,8 +58,12 @@ public static class TestGame
 		}
 		else
 		{
-			// a battle's reward left open is closed first, as a player does (it hands the battle's
-			// results over to the territory)
+			// a battle's results are taken by the territory (BuildControl.initWorks, 2.2 s in) before
+			// another player logs in; a battle's reward left open is closed first, as a player does (it
+			// hands the battle's results over to the territory)
+			BattleResultReceiver results = ClassSingleton<BattleResultReceiver>.Instance;
+			if (results.IsBattleEnd || results.UpdateHeroTable.Count > 0)
+				RunUntil(() => ClassSingleton<BattleResultReceiver>.Instance != results || Find<BattleRewardWindow>() != null, 60, "the territory taking the battle's results");
 			BattleRewardWindow reward = Find<BattleRewardWindow>();
 			if (reward != null)
 				reward.ClickCloseBtn();
