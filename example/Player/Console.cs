@@ -267,7 +267,7 @@ public static class PlayerConsole
 			return;
 
 		if (TutorialPanelTakes(target.gameObject))
-			Console.WriteLine("[Player] tap: the tutorial's panel lies over " + words[1] + " " + n + " and takes the tap");
+			Console.WriteLine("[Player] tap: a blocking panel lies over " + words[1] + " " + n + " and takes the tap");
 		else if (method != null)
 		{
 			MethodInfo info = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
@@ -284,17 +284,18 @@ public static class PlayerConsole
 			Console.WriteLine("[Player] tap: " + words[1] + " " + n + " takes no click; tap it with one of: " + string.Join(", ", TapMethods(target)));
 	}
 
-	// Whether the tutorial's dark panel or BasicUI's input block (BasicUI.BlockInput) lies over the
-	// object and takes a touch meant for it: all but what the tutorial raised into its own panel
-	// (and its dialogue box) and the popups, whose panels lie above (UIManager.OpenPopupWindow).
+	// Whether a panel lies over the object and takes a touch meant for it: the tutorial's dark panel
+	// over all but what the tutorial raised into its own panel (and its dialogue box), BasicUI's
+	// input block (BasicUI.BlockInput) over the base UI and the territory, under the windows; the
+	// popups' panels lie above both (UIManager.OpenPopupWindow).
 	static bool TutorialPanelTakes(GameObject go)
 	{
 		TerritoryTutorial tutorial = UnityEngine.Object.FindObjectOfType<TerritoryTutorial>();
+		if ((tutorial != null && go.transform.IsChildOf(tutorial.transform)) || go.GetComponentsInParent<PopupUIWindowBase>().Length > 0)
+			return false;
 		BasicUI basic = UnityEngine.Object.FindObjectOfType<BasicUI>();
 		GameObject block = basic == null ? null : (GameObject)Field(basic, "_tutorialPanel");
-		if (!(tutorial != null && ((UISprite)Field(tutorial, "_disablePanel")).gameObject.activeInHierarchy) && !(block != null && block.activeInHierarchy))
-			return false;
-		return !(tutorial != null && go.transform.IsChildOf(tutorial.transform)) && go.GetComponentInParent<PopupUIWindowBase>() == null;
+		return (tutorial != null && ((UISprite)Field(tutorial, "_disablePanel")).gameObject.activeInHierarchy) || (block != null && block.activeInHierarchy && go.GetComponentsInParent<UIWindowBase>().Length == 0);
 	}
 
 	// the n-th object on screen carrying the script, or null (said)

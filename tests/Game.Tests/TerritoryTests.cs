@@ -468,7 +468,8 @@ public class TerritoryTests
 	}
 
 	// J17: a new player walks the territory tutorial: each step's lines tapped through, the
-	// highlighted buttons tapped (a drag of the building being placed dropped), the constructions
+	// highlighted buttons tapped (a drag of the building being placed and a tap on the build
+	// window's close dropped), the constructions
 	// finished by the server, which saves each grade it is sent, up to 12 (done); the battle
 	// tutorial saves grade 9 in the hero quest's battle.
 	[Fact]
@@ -487,10 +488,6 @@ public class TerritoryTests
 		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance._IsInit && player.DailyGiftDate == DateTime.Today, 60, "the territory");
 		TerritoryTutorial tutorial = TestGame.Find<TerritoryTutorial>();
 		TestGame.RunUntil(() => tutorial._ActiveTutorial, 5, "the tutorial");
-		// a tap on the battle button, not raised, lands on the tutorial's dark panel
-		NextLine(tutorial);
-		AtConsole("tap TerritoryManageUIController 1 OnBattleWindowClick");
-		Assert.NotEqual("BattleTypeChoice", ClassSingleton<SceneLoader>.Instance.TargetSceneName);
 
 		// the gold mine built, its line then one more
 		Assert.Equal(2, BuildInTutorial(tutorial, player, "Category2", 1201, 1, true));
@@ -621,6 +618,9 @@ public class TerritoryTests
 	static int BuildInTutorial(TerritoryTutorial tutorial, PlayerState player, string tab, int id, int grade, bool linesAfter)
 	{
 		Tap(Highlighted(tutorial, "BuildButton"));
+		// a tap on the window's close button, not raised, lands on the tutorial's dark panel
+		AtConsole("tap BuildingWindow 1 CloseWindow");
+		Assert.NotNull(Window<BuildingWindow>());
 		Highlighted(tutorial, tab, false).GetComponent<BuildingCategoryButtonNGUI>().OpenBuildingList();
 		EngineHost.Frame(1f / 30f);
 		BuildButtonNGUI entry = null;
