@@ -727,7 +727,7 @@ namespace GameServer
 		}
 
 		// IC_BattleEnd's head: u32 error, u8 COMBAT_END_STATE, u8 stars, the key timer's date, nothing
-		// opened, the items used up in the fight (one each, by slot), no heroes' soldier counts, the
+		// opened, the items used up in the fight (one each, by slot), each deck hero's soldiers fallen, the
 		// deck's heroes as they came out (the reward's level-up tab lists them; a win's part follows)
 		static OutPacket QuestEnd(PlayerState player, byte state, byte stars)
 		{
@@ -740,7 +740,13 @@ namespace GameServer
 			end.Encode8((long)0);
 			end.Encode8(player.QuestFight.Used[0]);
 			end.Encode8(player.QuestFight.Used[1]);
-			end.Encode1((byte)0);
+			List<HeroState> deck = DeckHeroes(player);
+			end.Encode1((byte)deck.Count);
+			foreach (HeroState h in deck)
+			{
+				end.Encode8(h.Srl);
+				end.Encode1((byte)0);	// fallen (OnGameEnd shows the rest as left): the stand-in's fight takes none
+			}
 			EncodeFightHeroes(end, player, true);
 			return end;
 		}

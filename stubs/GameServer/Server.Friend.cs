@@ -166,7 +166,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// u32 csn → u32 error, u32 csn. Each is off the other's friend list.
+		/// u32 csn → u32 error, u32 csn. Each is off the other's friend list (one who removed this
+		/// one already: FRIEND_USER_ALREADY_REMOVED).
 		/// </summary>
 		void OnDeleteFriend(ClientSession session, InPacket packet)
 		{
@@ -174,7 +175,7 @@ namespace GameServer
 			PlayerState player = session.Player;
 			if (player == null || player.Friends.RemoveAll(f => f.CSN == csn) == 0)
 			{
-				SendError(session, IC.IC_DeleteFriendResult, ErrorCode.SOMETHING_WRONG);
+				SendError(session, IC.IC_DeleteFriendResult, player == null ? ErrorCode.SOMETHING_WRONG : ErrorCode.FRIEND_USER_ALREADY_REMOVED);
 				return;
 			}
 			PlayerState friend = Players.FindByCSN(csn);
@@ -218,7 +219,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// u32 csn → u32 error, u32 csn, u64 the fight money now, the friend's gift added.
+		/// u32 csn → u32 error, u32 csn, u64 the fight money now, the friend's gift added (one who
+		/// removed this one: FRIEND_USER_ALREADY_REMOVED).
 		/// </summary>
 		void OnReceiveGiftFromFriend(ClientSession session, InPacket packet)
 		{
@@ -227,7 +229,7 @@ namespace GameServer
 			FriendState from = player == null ? null : Entry(player.Friends, csn);
 			if (from == null || from.ReceivedGift != 1)
 			{
-				SendError(session, IC.IC_ReceiveGiftFromFriendResult, ErrorCode.SOMETHING_WRONG);
+				SendError(session, IC.IC_ReceiveGiftFromFriendResult, from == null && player != null ? ErrorCode.FRIEND_USER_ALREADY_REMOVED : ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			from.ReceivedGift = 0;
@@ -241,16 +243,18 @@ namespace GameServer
 
 		/// <summary>
 		/// u32 csn of a friend online → u32 error, u32 csn; the friend gets the invitation
-		/// (PushFriendMatchInvitation), whose answer starts the match (Server.PvP.cs).
+		/// (PushFriendMatchInvitation), whose answer starts the match (Server.PvP.cs); one who removed
+		/// this one: FRIEND_USER_ALREADY_REMOVED.
 		/// </summary>
 		void OnFriendMatchInvitation(ClientSession session, InPacket packet)
 		{
 			uint csn = packet.Decode4();
 			PlayerState player = session.Player;
-			PlayerState friend = player == null || Entry(player.Friends, csn) == null ? null : Players.FindByCSN(csn);
+			bool removed = player != null && Entry(player.Friends, csn) == null;
+			PlayerState friend = player == null || removed ? null : Players.FindByCSN(csn);
 			if (friend == null || !OpenSessions().Exists(s => s.Player == friend && !s.Closed))
 			{
-				SendError(session, IC.IC_BattleWithFriendPVPMatchResult, ErrorCode.SOMETHING_WRONG);
+				SendError(session, IC.IC_BattleWithFriendPVPMatchResult, removed ? ErrorCode.FRIEND_USER_ALREADY_REMOVED : ErrorCode.SOMETHING_WRONG);
 				return;
 			}
 			OutPacket reply = Packets.Reply(IC.IC_BattleWithFriendPVPMatchResult);

@@ -522,15 +522,16 @@ namespace GameServer
 			reply.Encode8(srl);
 			reply.Encode4(ResGem);
 			reply.Encode8(player.Gem);
-			EncodeFinished(player, queue, now, reply);
+			EncodeFinished(session, player, queue, now, reply);
 			session.Send(reply);
 		}
 
 		/// <summary>
 		/// Takes the finished units off the entries and encodes three lists: one record per
-		/// finished unit, the items made (absolute counts), and the entries still running.
+		/// finished unit, the items made (absolute counts; new ones enter the item book), and the
+		/// entries still running.
 		/// </summary>
-		void EncodeFinished(PlayerState player, List<MakedState> entries, DateTime now, OutPacket p)
+		void EncodeFinished(ClientSession session, PlayerState player, List<MakedState> entries, DateTime now, OutPacket p)
 		{
 			List<MakedState> done = new List<MakedState>();
 			List<DateTime> doneNext = new List<DateTime>();
@@ -550,6 +551,7 @@ namespace GameServer
 						ItemState item = FinishItem(player, m.Param[0]);
 						if (!made.Contains(item))
 							made.Add(item);
+						AlbumItem(session, player, item.ID);
 					}
 				}
 				if (m.Param[1] <= 0)
@@ -634,7 +636,7 @@ namespace GameServer
 					OutPacket push = Packets.Reply(IC.IC_UpdateStructureMakedListResult);
 					push.Encode4((int)ErrorCode.SUCCESS);
 					// with the rest of those buildings' queues, whose times the client takes again
-					EncodeFinished(player, player.Maked.FindAll(delegate(MakedState m) { return finished.Exists(delegate(MakedState f) { return f.StructureSrl == m.StructureSrl; }); }), now, push);
+					EncodeFinished(session, player, player.Maked.FindAll(delegate(MakedState m) { return finished.Exists(delegate(MakedState f) { return f.StructureSrl == m.StructureSrl; }); }), now, push);
 					session.Send(push);
 				}
 			}
@@ -1071,6 +1073,7 @@ namespace GameServer
 				reply.Encode4(Math.Max(0, slot));
 			}
 			ItemState made = MixItem(player, item, material);
+			AlbumItem(session, player, made.ID);
 			made.Encode(reply);
 			made.ReinforceCount++;		// EquipmentMixSuccessPanel counts the mix as one enchant step
 			reply.Encode4(mana);

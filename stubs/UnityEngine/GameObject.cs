@@ -270,16 +270,21 @@ namespace UnityEngine
 				child.m_GameObject.CollectInChildren(type, includeInactive, list);
 		}
 
+		// a component there up the chain first; only then a blank placeholder's new one
 		public Component GetComponentInParent(Type type)
 		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (!t.m_GameObject.activeInHierarchy && !m_IsAsset)
-					continue;
-				Component c = t.m_GameObject.GetComponent(type);
-				if (c != null)
-					return c;
-			}
+			List<Component> found = new List<Component>();
+			for (int pass = 0; pass < 2; pass++)
+				for (Transform t = m_Transform; t != null; t = t.m_Parent)
+				{
+					if (!t.m_GameObject.activeInHierarchy && !m_IsAsset)
+						continue;
+					if (pass == 0)
+						t.m_GameObject.CollectComponents(type, found);
+					Component c = pass == 0 ? (found.Count > 0 ? found[0] : null) : t.m_GameObject.GetComponent(type);
+					if (c != null)
+						return c;
+				}
 			return null;
 		}
 

@@ -316,8 +316,8 @@ public class BattleTests
 	}
 
 	// J35, giving up: a start with no key left is refused for it; the give-up button's popup,
-	// confirmed, asks the server to end the fight; it is lost: no reward, no key spent, no history,
-	// back in the territory.
+	// confirmed, asks the server to end the fight; it is lost: the result counts the deck's soldiers,
+	// no reward, no key spent, no history, back in the territory.
 	[Fact]
 	public void QuestStageGivenUpIsLost()
 	{
@@ -334,6 +334,8 @@ public class BattleTests
 
 		stage._battleUI.ClickGiveUp();
 		((BattlePopup)typeof(BattleUI).GetField("_battlePopup", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(stage._battleUI)).ConfirmButton();
+		string soldiers = me.Heroes.Where(h => me.Decks[me.CurrentDeck].Contains(h.Srl)).Sum(h => h.SoldierCount).ToString();
+		Assert.Equal(soldiers + " / " + soldiers, PvPTests.ShownSoldiers());	// the deck's soldiers, none fallen
 		TestGame.RunUntil(() => TestGame.Find<BuildControl>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory after the lost battle");
 
 		Assert.Equal(gold, me.Gold);

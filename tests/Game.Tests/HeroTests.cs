@@ -351,7 +351,8 @@ public class HeroTests
 
 	// J22 (the inn shop) and J34: a hero bought at the inn shop goes into the hero pictorial book,
 	// whose hero page (in place of the grid) toggles its profile and whose soldier button shows a
-	// hero's troop; the book leads on to the item book, whose items tell the ways to get them.
+	// hero's troop; the book leads on to the item book, whose items tell the ways to get them and
+	// which holds a sword mixed before.
 	[Fact]
 	public void AHeroBoughtAtTheInnShopIsInThePictorialBook()
 	{
@@ -359,7 +360,19 @@ public class HeroTests
 		{
 			p.AddStructure(10, 30, 30);
 			p.FightMoney = 5000;
+			p.AddItem(10001003).ReinforceCount = 5;
+			p.AddItem(10001003).ReinforceCount = 5;
 		});
+		// two swords mixed: the new one enters the item book
+		server::GameServer.ItemState[] swords = player.Items.Where(i => i.ID == 10001003).ToArray();
+		UI.OpenWindow(UIWindow.ITEM_MIX);
+		EquipmentMixWindow mix = (EquipmentMixWindow)UI.GetCurrentUIWindow();
+		mix.ClickEquipment(ClassSingleton<ItemManager>.Instance.GetItem(swords[0].Srl));
+		mix.ClickEquipment(ClassSingleton<ItemManager>.Instance.GetItem(swords[1].Srl));
+		mix.ClickMixBtn();
+		TestGame.RunUntil(() => ClassSingleton<ItemManager>.Instance.GetItem(swords[0].Srl) == null && ClassSingleton<ItemManager>.Instance.GetItem(swords[1].Srl) == null, 10, "the mixed swords used up");
+		int mixed = player.Items[player.Items.Count - 1].ID;
+		mix.ClickBackBtn();
 
 		TestGame.Find<TerritoryManageUIController>().OnRecruitClick();
 		TestGame.Find<HeroEmployWindow>().ClickBuyingHeroBtn();
@@ -398,6 +411,8 @@ public class HeroTests
 		// an item of the book tapped: its info tells the ways to get it (item.csv GAIN_INFO_ID)
 		Object.FindObjectsOfType<ItemPictorialBookGridItem>().First(g => g.gameObject.activeInHierarchy).ClickItem();
 		Assert.True(Object.FindObjectsOfType<UILabel>().Any(l => l.text.StartsWith("[ff5050]1.[ffffff]")), "the item's ways to get it");
+		ItemPictorialBookGridItem owned = Object.FindObjectsOfType<ItemPictorialBookGridItem>().Single(g => g.Data.ID == mixed);
+		Assert.False(((GameObject)typeof(ItemPictorialBookGridItem).GetField("_disable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owned)).activeSelf, "the mixed sword owned");
 	}
 
 	// the server's dice, fixed: 42 of 100

@@ -436,6 +436,7 @@ public class PvPTests
 			row.ClickSiegeBtn();
 		else
 			row.ClickMatchBtn();
+		Assert.Single(Object.FindObjectsOfType<FriendWindow>());		// the row's own window asked
 		friend = buddy;
 		return me;
 	}

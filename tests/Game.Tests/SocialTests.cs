@@ -675,14 +675,18 @@ public class SocialTests
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
 		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(801805), Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
 		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
-		// Aria removes this player, her row left on screen: a gift refused as a battle is below
-		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() == null, 5, "the refusal closed");
+		// Aria removes this player, her row left on screen: a gift and the row's removal refused as a
+		// battle is below
 		aria.Friends.Clear();
 		me.Friends.RemoveAll(f => f.CSN == aria.CSN);
-		rows[0].ClickSendGiftBtn();
-		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the gift refused");
-		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(801830), Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
-		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
+		foreach (System.Action tap in new System.Action[] { rows[0].ClickSendGiftBtn, rows[0].ClickDeleteBtn })
+		{
+			TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() == null, 5, "the refusal closed");
+			tap();
+			TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
+			Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(801830), Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
+			TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
+		}
 		rows[1].ClickDeleteBtn();
 		TestGame.RunUntil(() => window.FriendList.Count == 1, 10, "the friend removed");
 		Assert.DoesNotContain(me.Friends, f => f.CSN == bram.CSN);
