@@ -273,18 +273,17 @@ namespace UnityEngine
 		// a component there up the chain first; only then a blank placeholder's new one
 		public Component GetComponentInParent(Type type)
 		{
-			List<Component> found = new List<Component>();
-			for (int pass = 0; pass < 2; pass++)
-				for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				{
-					if (!t.m_GameObject.activeInHierarchy && !m_IsAsset)
-						continue;
-					if (pass == 0)
-						t.m_GameObject.CollectComponents(type, found);
-					Component c = pass == 0 ? (found.Count > 0 ? found[0] : null) : t.m_GameObject.GetComponent(type);
-					if (c != null)
-						return c;
-				}
+			Component[] there = GetComponentsInParent(type, m_IsAsset);
+			if (there.Length > 0)
+				return there[0];
+			for (Transform t = m_Transform; t != null; t = t.m_Parent)
+			{
+				if (!t.m_GameObject.activeInHierarchy && !m_IsAsset)
+					continue;
+				Component c = t.m_GameObject.GetComponent(type);
+				if (c != null)
+					return c;
+			}
 			return null;
 		}
 
