@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The hero quest map ("BattleHero", found by name by the battle tutorial): the herostage quests in
 /// pages of four, as HeroQuestHistoryListItem shows them, opened at the page of the current quest.
-/// A quest's slot hands its taps to HeroQuestClickManager; the back button leads to the battle type choice.
+/// A quest's slot hands its taps to HeroQuestClickManager; the ready button (found by name by the
+/// battle tutorial) starts the selected quest; the back button leads to the battle type choice.
 /// </summary>
 public class BattleHeroWindow : MonoBehaviour
 {
@@ -41,6 +42,20 @@ public class BattleHeroWindow : MonoBehaviour
 		// removes it under the same test.
 		if (GSingleton<UserManager>.UniqueInstance.UserInfo.TutorialGrade >= 12)
 			Singleton<OptionManager>.Instance.ImportFuncProcessingBackBtn(ClickBackBtn, gameObject.name);
+	}
+
+	/// <summary>
+	/// The selected quest starts, or the current one where none is selected.
+	/// </summary>
+	public void ClickBattleReadyBtn()
+	{
+		HeroQuestHistoryContainerData quest = ClassSingleton<HeroQuestClickManager>.Instance.HeroQuestHistoryContainerData;
+		if (quest == null)
+		{
+			quest = new HeroQuestHistoryContainerData();
+			quest.QuestIndex = ClassSingleton<LordManager>.Instance.CurrentHeroQuestIndex;
+		}
+		ClassSingleton<HeroQuestClickManager>.Instance.StartHeroQuest(quest);
 	}
 
 	public void ClickBackBtn()

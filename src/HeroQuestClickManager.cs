@@ -47,7 +47,7 @@ public class HeroQuestClickManager : ClassSingleton<HeroQuestClickManager>
 	/// The quest index is the herostage row BattleMapPreLoader and the hero info windows read.
 	/// Hero quests are fought as duels (BATTLE_HERO_INFO_DUAL), as in the battle tutorial.
 	/// </summary>
-	private void StartHeroQuest(HeroQuestHistoryContainerData data)
+	public void StartHeroQuest(HeroQuestHistoryContainerData data)
 	{
 		ClassSingleton<BattleInfoManager>.Instance.BattleStartType = BattleStartType.HEROWAR;
 		ClassSingleton<BattleInfoManager>.Instance.BattleStageID = data.QuestIndex;

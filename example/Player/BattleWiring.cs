@@ -57,12 +57,14 @@ public class BoardSlotTap : MonoBehaviour
 	}
 }
 
-// The hero quest map holds its quests in pages of four slots, a slot's tap selecting (then starting) its quest.
+// The hero quest map holds its quests in pages of four slots, a slot's tap selecting (then starting)
+// its quest, and its ready button, found by name by the battle tutorial.
 public class HeroQuestWiring : SceneWiring
 {
 	void Awake()
 	{
 		BattleHeroWindow main = FindObjectOfType<BattleHeroWindow>();
+		TutorialWiring.Button("BattleReadyBtn", main.transform, main, "ClickBattleReadyBtn");
 		foreach (HeroQuestHistoryListItem page in ListRows.Fill<HeroQuestHistoryListItem>(Part<HeroQuestHistoryList>(main, "_heroQuestHistoryList"), 2, "_evenNumberRoad", 2, "_oddNumberRoad", 2, "_heroQuestHistoryContainerList", 4))
 		{
 			foreach (HeroQuestHistoryContainer slot in page.HeroQuestHistoryContainerList)

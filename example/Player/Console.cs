@@ -284,18 +284,20 @@ public static class PlayerConsole
 			Console.WriteLine("[Player] tap: " + words[1] + " " + n + " takes no click; tap it with one of: " + string.Join(", ", TapMethods(target)));
 	}
 
-	// Whether a panel lies over the object and takes a touch meant for it: the tutorial's dark panel
-	// over all but what the tutorial raised into its own panel (and its dialogue box), BasicUI's
-	// input block (BasicUI.BlockInput) over the base UI and the territory, under the windows; the
-	// popups' panels lie above both (UIManager.OpenPopupWindow).
+	// Whether a panel lies over the object and takes a touch meant for it: a tutorial's dark panel
+	// (the territory's or a battle's) over all but what the tutorial raised into its own panel (and
+	// its dialogue box), BasicUI's input block (BasicUI.BlockInput) over the base UI and the
+	// territory, under the windows; the popups' panels lie above both (UIManager.OpenPopupWindow).
 	static bool TutorialPanelTakes(GameObject go)
 	{
-		TerritoryTutorial tutorial = UnityEngine.Object.FindObjectOfType<TerritoryTutorial>();
-		if ((tutorial != null && go.transform.IsChildOf(tutorial.transform)) || go.GetComponentsInParent<PopupUIWindowBase>().Length > 0)
+		List<MonoBehaviour> tutorials = new List<MonoBehaviour>(UnityEngine.Object.FindObjectsOfType<BattleTutorial>());
+		tutorials.Add(UnityEngine.Object.FindObjectOfType<TerritoryTutorial>());
+		tutorials.RemoveAll(t => t == null);
+		if (tutorials.Exists(t => go.transform.IsChildOf(t.transform)) || go.GetComponentsInParent<PopupUIWindowBase>().Length > 0)
 			return false;
 		BasicUI basic = UnityEngine.Object.FindObjectOfType<BasicUI>();
 		GameObject block = basic == null ? null : (GameObject)Field(basic, "_tutorialPanel");
-		return (tutorial != null && ((UISprite)Field(tutorial, "_disablePanel")).gameObject.activeInHierarchy) || (block != null && block.activeInHierarchy && go.GetComponentsInParent<UIWindowBase>().Length == 0);
+		return tutorials.Exists(t => ((UISprite)Field(t, "_disablePanel")).gameObject.activeInHierarchy) || (block != null && block.activeInHierarchy && go.GetComponentsInParent<UIWindowBase>().Length == 0);
 	}
 
 	// the n-th object on screen carrying the script, or null (said)

@@ -328,6 +328,7 @@ namespace GameServer
 
 			AddItem(10001001).CubicCount = 1;	// with a slot for a cubic
 			AddItem(10007001);
+			ItemAlbum.AddRange(new int[] { 10001001, 10007001 });
 			// what the item jobs work on, as battles and gifts would bring it: the pieces of a hero
 			// soul and of a blueprint (piece.csv REQUIRE_NUMBER), a rune, a cubic and the potion
 			// that takes a cubic out
@@ -386,6 +387,7 @@ namespace GameServer
 			Structures.RemoveAll(s => Array.IndexOf(built, s.TypeID) >= 0);
 			Decks[0] = new long[10];
 			AddItem(10008002);
+			ItemAlbum.Add(10008002);
 		}
 
 		public StructureState AddStructure(int typeID, short x, short y)

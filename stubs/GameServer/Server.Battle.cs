@@ -978,9 +978,9 @@ namespace GameServer
 				reply.Encode1((byte)(siegeRecord.AttackerWin ? 0 : 1));	// COMBAT_END_STATE
 				reply.Encode1(siegeRecord.Stars);
 				reply.Encode2((short)(siegeRecord.AttackerWin ? PvPWinFightMoney : 0));
-				reply.Encode1((byte)0);					// dead and total counts of the attacker
-				reply.Encode1((byte)2);
-				reply.Encode2((short)60);				// remaining time
+				reply.Encode1(siegeRecord.AttackerDead);	// dead and total counts of the attacker
+				reply.Encode1(siegeRecord.AttackerTotal);
+				reply.Encode2((short)siegeRecord.RemainTime);
 				for (int i = 1; i < ResourceTypeCount; i++)
 					reply.Encode4((int)siegeRecord.Stolen[i]);
 				for (int i = 1; i < ResourceTypeCount; i++)

@@ -244,7 +244,7 @@ namespace GameServer
 		/// <summary>
 		/// u32 csn of a friend online → u32 error, u32 csn; the friend gets the invitation
 		/// (PushFriendMatchInvitation), whose answer starts the match (Server.PvP.cs); one who removed
-		/// this one: FRIEND_USER_ALREADY_REMOVED.
+		/// this one: FRIEND_USER_ALREADY_REMOVED; one offline: FRIEND_NOT_ONLINE.
 		/// </summary>
 		void OnFriendMatchInvitation(ClientSession session, InPacket packet)
 		{
@@ -254,7 +254,7 @@ namespace GameServer
 			PlayerState friend = player == null || removed ? null : Players.FindByCSN(csn);
 			if (friend == null || !OpenSessions().Exists(s => s.Player == friend && !s.Closed))
 			{
-				SendError(session, IC.IC_BattleWithFriendPVPMatchResult, removed ? ErrorCode.FRIEND_USER_ALREADY_REMOVED : ErrorCode.SOMETHING_WRONG);
+				SendError(session, IC.IC_BattleWithFriendPVPMatchResult, removed ? ErrorCode.FRIEND_USER_ALREADY_REMOVED : friend == null ? ErrorCode.SOMETHING_WRONG : ErrorCode.FRIEND_NOT_ONLINE);
 				return;
 			}
 			OutPacket reply = Packets.Reply(IC.IC_BattleWithFriendPVPMatchResult);

@@ -234,10 +234,10 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// u64 lobby srl: the player searches again → IC_LobbyRescreeningResult: u64 food, u32 csn.
-		/// The client adds back what it holds above that food, so the food it holds goes out: the
-		/// search costs nothing more. The match ends; the opponent waits in the lobby again and the
-		/// player's next lobby picks among the others there (Server.PvP.cs).
+		/// u64 lobby srl: the player searches again → IC_LobbyRescreeningResult: u64 food needed, u32
+		/// csn. The search costs the food the window shows (20 a lord level), which the client takes
+		/// off what it holds. The match ends; the opponent waits in the lobby again and the player's
+		/// next lobby picks among the others there (Server.PvP.cs).
 		/// </summary>
 		void OnControlLobbyRescreening(ClientSession session, InPacket packet)
 		{
@@ -256,8 +256,10 @@ namespace GameServer
 						PVPLobby.Add(opponent);
 				}
 			}
+			long cost = player.Level * 20;
+			player.Food -= cost;
 			OutPacket reply = Packets.Reply(IC.IC_LobbyRescreeningResult);
-			reply.Encode8(player.Food);
+			reply.Encode8(cost);
 			reply.Encode4(player.CSN);
 			session.Send(reply);
 		}

@@ -31,6 +31,9 @@ namespace GameServer
 		public short DefenderFameAdd = -Server.PvPWinFame;	// the defender's fame as it moved (to 0 at most)
 		public long[] Stolen = new long[Server.ResourceTypeCount];		// food, gold, mana stone (slot 0 unused)
 		public long[] Stealable = new long[Server.ResourceTypeCount];
+		public byte AttackerDead;			// the attacker's heroes fallen and fought, as a match's (its replay's end)
+		public byte AttackerTotal;
+		public int RemainTime;				// seconds left on the battle's clock at its end
 		public List<OutPacket> Record = new List<OutPacket>();		// the start and the fight as sent (its replay)
 
 		public void Encode(OutPacket p)
@@ -139,7 +142,7 @@ namespace GameServer
 
 			player.FightMoney += PvPWinFightMoney;
 			if (fight.Siege)
-				EndSiege(session, player, target, fight.Sent, fight.Defence);
+				EndSiege(session, player, target, fight.Sent, fight.Start, fight.Defence);
 			else
 				EndMatch(session, player, target, fight.Sent, fight.Start, fight.Defence);
 			CountDailyQuest(player, 2);
@@ -225,7 +228,7 @@ namespace GameServer
 		// BattlePacketManager.OnPVPSiegeEndGameEnd reads it, to the session of the attacker (or of
 		// the defender whose view fights it, WatchSiege); a defender told of it is let go, one that
 		// watches gets it as fought
-		PVPSiegeHistoryState EndSiege(ClientSession session, PlayerState player, PlayerState target, List<OutPacket> sent, LiveMatchState defence)
+		PVPSiegeHistoryState EndSiege(ClientSession session, PlayerState player, PlayerState target, List<OutPacket> sent, DateTime start, LiveMatchState defence)
 		{
 			PVPSiegeHistoryState siege = new PVPSiegeHistoryState();
 			siege.Srl = Interlocked.Increment(ref s_pvpRecordSrl);
@@ -252,6 +255,8 @@ namespace GameServer
 			siege.DefenderLevel = target.Level;
 			siege.AttackerFame = player.Fame;
 			siege.DefenderFame = target.Fame;
+			siege.AttackerTotal = (byte)DeckHeroes(player).Count;
+			siege.RemainTime = Math.Max(0, 150 - (int)(siege.ClearTime - start).TotalSeconds);
 			player.PVPSiegeAttacks.Add(siege);
 			target.PVPSiegeDefenses.Add(siege);
 
@@ -330,7 +335,7 @@ namespace GameServer
 				OutPacket playing = Packets.Reply(IC.IC_DoCombatPlaying);
 				playing.Encode8(PvPRoomSrl);
 				SendRecorded(session, playing, match.Sent);
-				siege = EndSiege(session, match.Attacker, match.Defender, match.Sent, match);
+				siege = EndSiege(session, match.Attacker, match.Defender, match.Sent, match.Start, match);
 			}
 			else
 			{

@@ -352,7 +352,7 @@ public class HeroTests
 	// J22 (the inn shop) and J34: a hero bought at the inn shop goes into the hero pictorial book,
 	// whose hero page (in place of the grid) toggles its profile and whose soldier button shows a
 	// hero's troop; the book leads on to the item book, whose items tell the ways to get them and
-	// which holds a sword mixed before.
+	// which holds a sword mixed before and the training sword the player started with.
 	[Fact]
 	public void AHeroBoughtAtTheInnShopIsInThePictorialBook()
 	{
@@ -411,8 +411,11 @@ public class HeroTests
 		// an item of the book tapped: its info tells the ways to get it (item.csv GAIN_INFO_ID)
 		Object.FindObjectsOfType<ItemPictorialBookGridItem>().First(g => g.gameObject.activeInHierarchy).ClickItem();
 		Assert.True(Object.FindObjectsOfType<UILabel>().Any(l => l.text.StartsWith("[ff5050]1.[ffffff]")), "the item's ways to get it");
-		ItemPictorialBookGridItem owned = Object.FindObjectsOfType<ItemPictorialBookGridItem>().Single(g => g.Data.ID == mixed);
-		Assert.False(((GameObject)typeof(ItemPictorialBookGridItem).GetField("_disable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owned)).activeSelf, "the mixed sword owned");
+		foreach (int id in new[] { mixed, 10001001 })
+		{
+			ItemPictorialBookGridItem owned = Object.FindObjectsOfType<ItemPictorialBookGridItem>().Single(g => g.Data.ID == id);
+			Assert.False(((GameObject)typeof(ItemPictorialBookGridItem).GetField("_disable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owned)).activeSelf, "owned: " + id);
+		}
 	}
 
 	// the server's dice, fixed: 42 of 100

@@ -83,11 +83,12 @@ public class ItemTests
 
 	// J26: a new player's sword at the smithy, the gold it lacks bought with gems, and a second;
 	// both cancelled (the waiting one moves up); two potions at the temple, boosted (no making
-	// time left shown); one more that finishes
+	// time left shown); one more that finishes. Each category of the three workshops lists an item
+	// of its kind to make.
 	[Fact]
 	public void CraftCancelBoostAndReceiveItems()
 	{
-		TestGame.ToFreshTerritory(null);
+		TestGame.ToFreshTerritory(p => { p.AddStructure(45, 48, 14); p.AddStructure(18, 14, 48); });	// an armorer, a general store
 		CStructureManager structures = GSingleton<UserManager>.UniqueInstance.StructureManager;
 		long gold = User.Gold;
 		long gem = User.Gem;
@@ -117,6 +118,15 @@ public class ItemTests
 		Assert.True(structures.dictStructureMakedList.Values.Single().dtEffectRemainTime <= DateTime.Now.AddSeconds(60), "the waiting sword starts now");
 		cancel(0);
 		Assert.Equal(2 * price, User.Gold);
+		foreach (Tuple<UIWindow, int> workshop in new[] { Tuple.Create(UIWindow.WEAPON_FORGE, 17), Tuple.Create(UIWindow.ARMOR_FORGE, 45), Tuple.Create(UIWindow.GOODS_STORE, 18) })
+		{
+			EquipItemProduceWindow window = OpenWindow<EquipItemProduceWindow>(workshop.Item1, workshop.Item2);
+			foreach (ITEM_TYPE type in (System.Collections.Generic.List<ITEM_TYPE>)Field(Field(window, "_produceEquipItemPanel"), "_producibleItemTypeList"))
+			{
+				window.ClickProduceCategoryItem(type);
+				TestGame.RunUntil(() => window.GetComponentsInChildren<ProduceEquipItem>().Any(r => r.ItemID / 1000 % 100 == (int)type), 5, type + "'s rows");
+			}
+		}
 
 		gold = User.Gold;
 		gem = User.Gem;

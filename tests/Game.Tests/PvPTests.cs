@@ -194,8 +194,8 @@ public class PvPTests
 		Assert.Contains(attacker.PVPSiegeDefenses, h => h.AttackerCSN == avenger.CSN && h.AttackerWin);
 	}
 
-	// J40, the live match: a friend's invitation pushed by the server asks the player (and no one
-	// else); Yes sends the acceptance back, the player moves to the battle server for the friend's
+	// J40, the live match: the player's invitation to the friend, offline, is refused for it; a
+	// friend's invitation pushed by the server asks the player (and no one else); Yes sends the acceptance back, the player moves to the battle server for the friend's
 	// match and plays it to its end.
 	[Fact]
 	public void FriendLiveMatchIsAcceptedAndFoughtToItsEnd()
@@ -205,6 +205,12 @@ public class PvPTests
 		PlayerState me = TestGame.ToFreshTerritory(p => p.Friends.Add(new server::GameServer.FriendState(friend)));
 		lock (TestGame.Server.FriendMatchAnswers)
 			TestGame.Server.FriendMatchAnswers.Remove(friend.CSN);
+		TestGame.Find<TerritoryManageUIController>().OnFriendClick();
+		TestGame.RunUntil(() => TestGame.Find<FriendListItem>() != null, 5, "the friend's row");
+		TestGame.Find<FriendListItem>().ClickLiveMatchBtn();
+		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(801817), SocialTests.Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
+		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
 
 		// the invitation of a player not among the friends does not come
 		TestGame.Server.PushFriendMatchInvitation(friend);
@@ -333,8 +339,8 @@ public class PvPTests
 	}
 
 	// J39, search again and give up: the live match window's search again ends the match and the
-	// lobby matches the player with the other waiting player (the food held as it was on both
-	// sides); its back button gives the match up and leads back to the battle-type window.
+	// lobby matches the player with the other waiting player (the food the window shows paid on
+	// both sides); its back button gives the match up and leads back to the battle-type window.
 	[Fact]
 	public void LiveMatchIsSearchedAgainAndGivenUp()
 	{
@@ -344,6 +350,7 @@ public class PvPTests
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
 		server::GameServer.LiveMatchState first = TestGame.Server.LiveMatches.Last();
 		Assert.Equal((uint)pvp.PVPUserInfo.CSN, first.Defender.CSN);
+		long food = me.Food;
 
 		TestGame.Find<BattleInfoPvPDualControlMatchWindow>().ClickResearchBtn();
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 20, "the search again's popup");
@@ -353,6 +360,7 @@ public class PvPTests
 		Assert.True(first.Ended);
 		Assert.Equal((uint)pvp.PVPUserInfo.CSN, second.Defender.CSN);
 		Assert.Contains(first.Defender, TestGame.Server.PVPLobby);
+		Assert.Equal(food - me.Level * 20, me.Food);
 		Assert.Equal(me.Food, GSingleton<UserManager>.UniqueInstance.UserInfo.Food);
 
 		TestGame.Find<BattleInfoPvPDualControlMatchWindow>().ClickBackBtn();

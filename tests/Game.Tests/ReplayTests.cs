@@ -68,6 +68,9 @@ public class ReplayTests
 	[Fact]
 	public void ReplayOfASiegeIsWatchedOnTheTerritoryMap()
 	{
+		TestGame.EnsureServer();
+		if (TestGame.Server.Players.Find("pvp-sieged") == null)
+			TestGame.Server.Players.Create("pvp-sieged", "Sieged");
 		PlayerState me = TestGame.ToFreshTerritory(delegate(PlayerState p) { p.Gold = 1000; });
 		BattleTests.ToBattleTypeChoice().ClickTerritoryBtn();
 		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPTerritory>() != null, 60, "the siege window");
@@ -86,6 +89,8 @@ public class ReplayTests
 		Assert.Equal(Constant.BATTLE_TYPE.BT_SIEGE, record._battleType);
 		Assert.Equal(siege.Record.Count + 1, record._battlePackeList.Count);
 		Assert.Equal(siege.Stolen[1], record._food);
+		int heroes = me.Decks[me.CurrentDeck].Count(srl => srl != 0);	// the siege's own counts: its heroes, none fallen
+		Assert.Equal(heroes + " / " + heroes, record._afterSoldier + " / " + record._beforeSoldier);
 		Assert.True(record._isVictory);
 		Assert.Equal("territory01", TestGame.Scene);
 		Assert.Equal(buildings, replay.GetComponent<ReplayUnitControllerManager>()._buildingController.Length);

@@ -529,17 +529,22 @@ public class TerritoryTests
 		Assert.Equal(armour, player.Heroes.First(h => h.Srl == player.Decks[0][0]).EquipItem[1]);
 		Assert.Equal(1, player.Decks[0].Count(srl => srl != 0));
 
-		// the battle button, the battle choice's hero quest button, the first quest's duel: the
-		// battle saves grade 9; back in the territory the reward's close goes on
+		// the battle button, the battle choice's hero quest button (its key purchase, not raised,
+		// lands on the battle tutorial's dark panel), the map's ready button (a quest's slot the same),
+		// the first quest's duel: the battle saves grade 9; back in the territory the reward's close goes on
 		Tap(Highlighted(tutorial, "BattleButton"));
 		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<BattleTutorial>() != null, 60, "the battle choice");
-		Tap(Highlighted(TestGame.Find<BattleTutorial>(), "HeroQuestBtn"));
+		GameObject heroQuest = Highlighted(TestGame.Find<BattleTutorial>(), "HeroQuestBtn");
+		AtConsole("tap BattleTypeChoiceWindow 1 ClickBuyBattleKeyBtn");
+		Assert.Null(TestGame.Find<MessagePopupWindow>());
+		Tap(heroQuest);
 		TestGame.RunUntil(() => TestGame.Scene == "BattleHero" && TestGame.Find<LoadingSceneMain>() == null, 60, "the hero quest map");
-		HeroQuestHistoryContainer quest = null;
-		TestGame.RunUntil(() => (quest = UnityEngine.Object.FindObjectsOfType<HeroQuestHistoryContainer>().FirstOrDefault(q => q.Data != null && q.Data.QuestIndex == 1)) != null, 10, "the first quest's slot");
-		Tap(quest.gameObject);
-		Tap(quest.gameObject);
+		GameObject ready = Highlighted(TestGame.Find<BattleTutorial>(), "BattleReadyBtn");
+		AtConsole("tap HeroQuestHistoryContainer 1");
+		Assert.Null(ClassSingleton<HeroQuestClickManager>.Instance.HeroQuestHistoryContainerData);
+		Tap(ready);
 		TestGame.RunUntil(() => TestGame.Find<BattleHeroInfoDualWindow>() != null, 60, "the hero quest's start window");
+		Assert.Equal(1, ClassSingleton<BattleInfoManager>.Instance.BattleStageID);
 		Tap(Highlighted(TestGame.Find<BattleTutorial>(), "BattleStartBtn"));
 		TestGame.RunUntil(() => player.TutorialGrade == 9, 30, "grade 9 saved in the battle");
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 90, "the territory after the battle");
