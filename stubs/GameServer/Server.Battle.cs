@@ -139,7 +139,13 @@ namespace GameServer
 			AttackerTotal = (byte)attackers;
 			DefenderTotal = (byte)defenders;
 			DefenderDead = (byte)defendersDead;
-			RemainTime = Math.Max(0, 150 - (int)(ClearTime - start).TotalSeconds);
+			RemainTime = TimeLeft(start, ClearTime);
+		}
+
+		// the seconds left on the battle's clock (BattleUI's 150 s) of a fight from start to end
+		public static int TimeLeft(DateTime start, DateTime end)
+		{
+			return Math.Max(0, 150 - (int)(end - start).TotalSeconds);
 		}
 	}
 

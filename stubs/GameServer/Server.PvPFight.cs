@@ -256,7 +256,7 @@ namespace GameServer
 			siege.AttackerFame = player.Fame;
 			siege.DefenderFame = target.Fame;
 			siege.AttackerTotal = (byte)DeckHeroes(player).Count;
-			siege.RemainTime = Math.Max(0, 150 - (int)(siege.ClearTime - start).TotalSeconds);
+			siege.RemainTime = PVPHistoryState.TimeLeft(start, siege.ClearTime);
 			player.PVPSiegeAttacks.Add(siege);
 			target.PVPSiegeDefenses.Add(siege);
 
