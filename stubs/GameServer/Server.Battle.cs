@@ -898,7 +898,7 @@ namespace GameServer
 			PlayerState player = session.Player;
 			OutPacket reply = Packets.Reply(IC.IC_GetRandomPVPMatchTargetResult);
 			PlayerState target = player == null ? null : RandomOther(session, player, delegate(PlayerState p) { return DeckHeroes(p).Count > 0; });
-			long cost = player == null ? 0 : player.Level * 20;
+			long cost = player == null ? 0 : SearchCost(player);
 			if (target == null || player.Food < cost)
 			{
 				SendError(session, IC.IC_GetRandomPVPMatchTargetResult, ErrorCode.SOMETHING_WRONG);
@@ -984,7 +984,7 @@ namespace GameServer
 				reply.Encode1((byte)(siegeRecord.AttackerWin ? 0 : 1));	// COMBAT_END_STATE
 				reply.Encode1(siegeRecord.Stars);
 				reply.Encode2((short)(siegeRecord.AttackerWin ? PvPWinFightMoney : 0));
-				reply.Encode1(siegeRecord.AttackerDead);	// dead and total counts of the attacker
+				reply.Encode1((byte)0);					// dead (none fall in the stand-in's siege) and total counts of the attacker
 				reply.Encode1(siegeRecord.AttackerTotal);
 				reply.Encode2((short)siegeRecord.RemainTime);
 				for (int i = 1; i < ResourceTypeCount; i++)

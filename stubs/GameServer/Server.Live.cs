@@ -256,7 +256,7 @@ namespace GameServer
 						PVPLobby.Add(opponent);
 				}
 			}
-			long cost = player.Level * 20;
+			long cost = SearchCost(player);
 			player.Food -= cost;
 			OutPacket reply = Packets.Reply(IC.IC_LobbyRescreeningResult);
 			reply.Encode8(cost);

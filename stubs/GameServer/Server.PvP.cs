@@ -328,7 +328,7 @@ namespace GameServer
 			PlayerState player = session.Player;
 			OutPacket reply = Packets.Reply(IC.IC_GetRandomPVPSiegeTargetResult);
 			PlayerState target = player == null ? null : RandomOther(session, player, delegate(PlayerState p) { return p.Structures.Count > 0; });
-			long cost = player == null ? 0 : player.Level * 20;
+			long cost = player == null ? 0 : SearchCost(player);
 			if (target == null || player.Gold < cost)
 			{
 				SendError(session, IC.IC_GetRandomPVPSiegeTargetResult, ErrorCode.SOMETHING_WRONG);
@@ -492,6 +492,12 @@ namespace GameServer
 				return null;
 			lock (_pvpRandom)
 				return others[_pvpRandom.Next(others.Count)];
+		}
+
+		// what a search for a PvP target costs, as the windows show it: 20 a lord level
+		static long SearchCost(PlayerState player)
+		{
+			return player.Level * 20;
 		}
 
 		// the heroes of the player's current deck, in deck order

@@ -31,8 +31,7 @@ namespace GameServer
 		public short DefenderFameAdd = -Server.PvPWinFame;	// the defender's fame as it moved (to 0 at most)
 		public long[] Stolen = new long[Server.ResourceTypeCount];		// food, gold, mana stone (slot 0 unused)
 		public long[] Stealable = new long[Server.ResourceTypeCount];
-		public byte AttackerDead;			// the attacker's heroes fallen and fought, as a match's (its replay's end)
-		public byte AttackerTotal;
+		public byte AttackerTotal;			// the attacker's heroes fought, as a match's (its replay's end)
 		public int RemainTime;				// seconds left on the battle's clock at its end
 		public List<OutPacket> Record = new List<OutPacket>();		// the start and the fight as sent (its replay)
 
