@@ -107,7 +107,7 @@ class HeroEnchantPanel
 
         // ExportModel created these models and parented them under village slot positions, so they
         // are destroyed here rather than left in the scene.
-        for (int i = 0; i < _heroModelList.Count; ++i)
+        for (int i = 0; _heroModelList != null && i < _heroModelList.Count; ++i)
         {
             if (_heroModelList[i] != null)
             {

@@ -78,6 +78,7 @@ public class IncreaseSoldierMaxCountPopupWindow : MonoBehaviour
 	public void Close()
 	{
 		_hero = null;
+		Singleton<UIController>.Instance.TargetRefreshUI = null;
 		NGUITools.SetActive(this.gameObject, false);
 	}
 	

@@ -194,12 +194,12 @@ public partial class PacketHandler : GSingleton<PacketHandler>
         long needAmount = (long)iPacket.Decode8();
         int csn = (int)iPacket.Decode4();
         // The food left is the current food minus the server's needAmount. With 500 food and
-        // needAmount 200, food becomes 300. It is only applied when the result is positive
+        // needAmount 200, food becomes 300. It is only applied when the result is not negative
         // and the csn in the packet matches this user's CSN.
         long regainAmount = GSingleton<UserManager>.UniqueInstance.UserInfo.GetResource(Constant.RESOURCE_TYPE.RT_FOOD) - needAmount;
         // The int csn is cast to ulong before the compare, so a negative csn becomes a very large
         // value and never matches.
-        if (regainAmount > 0 && GSingleton<UserManager>.UniqueInstance.UserInfo.CSN == (ulong)csn)
+        if (regainAmount >= 0 && GSingleton<UserManager>.UniqueInstance.UserInfo.CSN == (ulong)csn)
         {
             GSingleton<UserManager>.UniqueInstance.UserInfo.SetResource(Constant.RESOURCE_TYPE.RT_FOOD, regainAmount);
         }

@@ -28,7 +28,7 @@ public static class Program
 		// one FixedUpdate a frame, as the game's fixed step is 0.02 s
 		const float frame = 1f / 50f;
 		var clock = Stopwatch.StartNew();
-		while (clock.Elapsed.TotalSeconds < limit)
+		while (clock.Elapsed.TotalSeconds < limit && !EngineHost.Quitting)
 		{
 			double start = clock.Elapsed.TotalSeconds;
 			EngineHost.Frame(frame);

@@ -95,7 +95,7 @@ namespace GameServer
 		public long AttackerFame;			// the fames after the fight
 		public long DefenderFame;
 		public short DefenderFameAdd = -10;	// the defender's fame as the fight moved it (to 0 at most)
-		public byte AttackerDead;			// heroes fallen and fought, of each side
+		public byte AttackerDead;			// soldiers fallen and fought, of each side
 		public byte DefenderDead;
 		public byte AttackerTotal;
 		public byte DefenderTotal;
@@ -129,7 +129,7 @@ namespace GameServer
 		}
 
 		// what the fight of attacker and defender, begun at start, came to: their levels and
-		// fames, the heroes each fought with and lost, the time left on its clock (BattleUI's 150 s)
+		// fames, the soldiers each fought with and lost, the time left on its clock (BattleUI's 150 s)
 		public void Fought(PlayerState attacker, PlayerState defender, int attackers, int defenders, int defendersDead, DateTime start)
 		{
 			AttackerLevel = attacker.Level;

@@ -336,9 +336,7 @@ namespace GameServer
 		bool EndFriendBattle(ClientSession session, PlayerState friend, bool siege)
 		{
 			int fallen = siege ? friend.Structures.Count : DeckHeroes(friend).Count;
-			int soldiers = 0;
-			foreach (HeroState h in DeckHeroes(session.Player))
-				soldiers += h.SoldierCount;
+			int soldiers = Soldiers(DeckHeroes(session.Player));
 			if (!siege)
 				SendStrike(session, 0);
 			SendDeaths(session, fallen, (short)(siege ? 0 : 101), 0);

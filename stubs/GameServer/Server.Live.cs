@@ -475,7 +475,8 @@ namespace GameServer
 			history.Record = match.Sent;
 			if (match.Watched)
 				history.DefenderFameAdd = MoveFame(match.Attacker, match.Defender);
-			history.Fought(match.Attacker, match.Defender, DeckHeroes(match.Attacker, match.AttackerDeck).Count, DeckHeroes(match.Defender, match.DefenderDeck).Count, 1, match.Start);
+			List<HeroState> defenders = DeckHeroes(match.Defender, match.DefenderDeck);
+			history.Fought(match.Attacker, match.Defender, Soldiers(DeckHeroes(match.Attacker, match.AttackerDeck)), Soldiers(defenders), defenders[0].SoldierCount, match.Start);
 			match.History = history;
 			if (match.Friend)
 				SendFriendControlEnd(session, match);
@@ -537,9 +538,7 @@ namespace GameServer
 		{
 			bool win = session.Player == match.Attacker;
 			List<HeroState> deck = win ? DeckHeroes(match.Attacker, match.AttackerDeck) : DeckHeroes(match.Defender, match.DefenderDeck);
-			short soldiers = 0;
-			foreach (HeroState h in deck)
-				soldiers += (short)h.SoldierCount;
+			short soldiers = (short)Soldiers(deck);
 			OutPacket end = Packets.Reply(IC.IC_FriendControlMatchEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
 			end.Encode1((byte)(win ? 0 : 1));

@@ -521,6 +521,15 @@ namespace GameServer
 			return deck;
 		}
 
+		// the soldiers of the heroes, all told (a fight's units, as its results count them)
+		static int Soldiers(List<HeroState> heroes)
+		{
+			int soldiers = 0;
+			foreach (HeroState h in heroes)
+				soldiers += h.SoldierCount;
+			return soldiers;
+		}
+
 		// the target's current deck, its heroes and its items (CDeck, CHeroManager, CInventoryManager):
 		// the deck's heroes only, the enemies the match windows list
 		static void EncodePvPDeck(OutPacket p, PlayerState target)

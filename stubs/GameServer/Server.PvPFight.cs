@@ -31,7 +31,7 @@ namespace GameServer
 		public short DefenderFameAdd = -Server.PvPWinFame;	// the defender's fame as it moved (to 0 at most)
 		public long[] Stolen = new long[Server.ResourceTypeCount];		// food, gold, mana stone (slot 0 unused)
 		public long[] Stealable = new long[Server.ResourceTypeCount];
-		public byte AttackerTotal;			// the attacker's heroes fought, as a match's (its replay's end)
+		public byte AttackerTotal;			// the attacker's soldiers fought, as a match's (its replay's end)
 		public int RemainTime;				// seconds left on the battle's clock at its end
 		public List<OutPacket> Record = new List<OutPacket>();		// the start and the fight as sent (its replay)
 
@@ -198,7 +198,7 @@ namespace GameServer
 			match.DefenderChecked = false;
 			match.Record = sent;
 			match.DefenderFameAdd = MoveFame(player, target);
-			match.Fought(player, target, DeckHeroes(player).Count, DeckHeroes(target).Count, DeckHeroes(target).Count, start);
+			match.Fought(player, target, Soldiers(DeckHeroes(player)), Soldiers(DeckHeroes(target)), Soldiers(DeckHeroes(target)), start);
 			player.PVPMatchAttacks.Add(match);
 			target.PVPMatchDefenses.Add(match);
 			player.Gold += MatchWinGold;
@@ -254,7 +254,7 @@ namespace GameServer
 			siege.DefenderLevel = target.Level;
 			siege.AttackerFame = player.Fame;
 			siege.DefenderFame = target.Fame;
-			siege.AttackerTotal = (byte)DeckHeroes(player).Count;
+			siege.AttackerTotal = (byte)Soldiers(DeckHeroes(player));
 			siege.RemainTime = PVPHistoryState.TimeLeft(start, siege.ClearTime);
 			player.PVPSiegeAttacks.Add(siege);
 			target.PVPSiegeDefenses.Add(siege);

@@ -90,6 +90,12 @@ namespace UnityEngine
 		// raised when a scene (single or additive) has been built, for the host to show
 		public static event Action<string> SceneBuilt;
 
+		// set once the game calls Application.Quit: the host ends then, as Unity's player does
+		public static bool Quitting
+		{
+			get { return Application.isQuitting; }
+		}
+
 		// a key press the player makes (the console's Enter for Return); down during the next frame
 		public static void PressKey(KeyCode key)
 		{

@@ -512,12 +512,12 @@ public class BattleTests
 		Assert.Contains(match, rival.PVPMatchDefenses);
 		Assert.True(match.AttackerWin);
 		UserManager user = GSingleton<UserManager>.UniqueInstance;
-		// the history row's values are the fight's: the fame after it, the heroes fought and felled
+		// the history row's values are the fight's: the fame after it, the soldiers fought and felled
 		CBattlePVPMatchHistoryInfo shown = user.BattlePVPMatchAttackHistoryManager.dictHistory[match.Srl];
 		Assert.Equal((int)rival.CSN, shown.nDefenderCSN);
 		Assert.Equal(me.Fame, shown.nAttackerFame);
-		Assert.Equal(me.Decks[me.CurrentDeck].Count(srl => srl != 0), shown.btAttackerTotalCount);
-		Assert.Equal(rival.Decks[rival.CurrentDeck].Count(srl => srl != 0), shown.btDefenderDeadCount);
+		Assert.Equal(PvPTests.DeckSoldiers(me), shown.btAttackerTotalCount);
+		Assert.Equal(PvPTests.DeckSoldiers(rival), shown.btDefenderDeadCount);
 		Assert.InRange(shown.nRemainTime, 1, 150);
 		Assert.Equal(System.Math.Max(0, fame - 10), rival.Fame);
 		Assert.Equal(10, me.Fame);

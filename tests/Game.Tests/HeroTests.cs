@@ -189,6 +189,9 @@ public class HeroTests
 		Assert.Equal(1, baseState.ReinforceCount);
 		Assert.True(LabelShows("+1"));
 		Assert.Equal(2 + material.Length - tries, player.Heroes.Count);
+		// the back key leaves the success panel and the window
+		EngineHost.PressKey(KeyCode.Escape);
+		TestGame.RunUntil(() => TestGame.Find<HeroEnchantWindow>() == null, 10, "the enchant window closed");
 	}
 
 	// J19, the mistake: without the gold for the enchant, the buy-resource popup opens instead.

@@ -266,6 +266,36 @@ public class ItemTests
 		TestGame.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TrainingObject>().Count(t => !t.enabled) == 2, 20, "both soldiers on the stand");
 	}
 
+	// J31: the food a higher cap lacks, offered for gems and declined, the popup closed: the
+	// barrack's offer of the food its soldiers lack, taken, then trains them
+	[Fact]
+	public void DeclinedCapPurchaseLeavesTheBarracksPurchaseToTrain()
+	{
+		PlayerState player = TestGame.ToFreshTerritory(delegate(PlayerState p)
+		{
+			p.Heroes[0].SoldierCount = 7;
+			p.Heroes[0].SoldierMaxCount = 8;
+			p.Food = 0;
+		});
+		long heroSrl = player.Heroes[0].Srl;
+		SquadInfoWindowParam squad = new SquadInfoWindowParam();
+		squad.HeroList = new System.Collections.Generic.List<Hero> { ClassSingleton<HeroManager>.Instance.GetHero(heroSrl) };
+		LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.SQUAD_INFO, squad);
+		((SquadInfoWindow)LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow()).ClickSoldierBtn();
+		TestGame.Find<SoldierInfoSubWindow>().IncreaseSoldierCountBtn();
+		IncreaseSoldierMaxCountPopupWindow cap = TestGame.Find<IncreaseSoldierMaxCountPopupWindow>();
+		cap.ClickIncreaseBtn();
+		TestGame.Find<BuyResourcePopupWindow>().ClickNoBtn();
+		cap.ClickCloseBtn();
+
+		TrainingSoldierWindow barrack = OpenWindow<TrainingSoldierWindow>(UIWindow.BARRACK, 27);
+		ProduceSoldierListItem soldierRow = null;
+		TestGame.RunUntil(() => (soldierRow = barrack.GetComponentsInChildren<ProduceSoldierListItem>().FirstOrDefault(r => r.HeroSrl == heroSrl)) != null, 5, "the hero's row");
+		soldierRow.SendMessage("OnClick");
+		TestGame.Find<BuyResourcePopupWindow>().ClickYesBtn();
+		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.StructureManager.dictStructureMakedList.Count == 1, 10, "the soldiers in the barrack's queue");
+	}
+
 	// J32: research at the academy: started and cancelled, started and finished by the server,
 	// the next level boosted; the axemen's tab's research; the potion's research from the potion tab's row
 	[Fact]

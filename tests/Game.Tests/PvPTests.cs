@@ -247,7 +247,7 @@ public class PvPTests
 		Assert.Null(TestGame.Find<BattleUI>());
 	}
 
-	static int DeckSoldiers(PlayerState me)
+	internal static int DeckSoldiers(PlayerState me)
 	{
 		return me.Heroes.Where(h => me.Decks[me.CurrentDeck].Contains(h.Srl)).Sum(h => h.SoldierCount);
 	}
@@ -346,7 +346,7 @@ public class PvPTests
 	{
 		PlayerState one = Waiting("pvp-waiting", "Waiting");
 		PlayerState two = Waiting("pvp-waiting2", "Waiting2");
-		PlayerState me = ToLiveMatchWindow(null, one, two);
+		PlayerState me = ToLiveMatchWindow(p => p.Food = p.Level * 20, one, two);	// the cost, to the last
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
 		server::GameServer.LiveMatchState first = TestGame.Server.LiveMatches.Last();
 		Assert.Equal((uint)pvp.PVPUserInfo.CSN, first.Defender.CSN);

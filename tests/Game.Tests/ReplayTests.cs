@@ -24,6 +24,7 @@ public class ReplayTests
 		PlayerState target;
 		PlayerState me = BattleTests.ToMatchWindow(out target);
 		TestGame.Find<BattleInfoPvPDualWindow>().ClickBattleStartBtn();
+		string live = PvPTests.ShownSoldiers();
 		CloseReward();
 		server::GameServer.PVPHistoryState match = me.PVPMatchAttacks.Single();
 
@@ -38,9 +39,9 @@ public class ReplayTests
 		BattlePacketSaveManager record = replay._saveManager;
 		Assert.Equal(target.Name, record._enemyName);
 		Assert.True(record._isVictory);
-		// its end as fought: the fight money won, the heroes of the history's row
+		// its end as fought: the fight money won, the soldiers of the history's row as the live result counted them
 		Assert.Equal(server::GameServer.Server.PvPWinFightMoney, record._fightMoney);
-		Assert.Equal(match.AttackerTotal - match.AttackerDead, record._afterSoldier);
+		Assert.Equal(live, record._afterSoldier + " / " + record._beforeSoldier);
 		Assert.Equal(match.Record.Count + 1, record._battlePackeList.Count);
 		Assert.Equal("battlemap01", TestGame.Scene);
 		// the target's side as it was fought: its deck's heroes
@@ -89,8 +90,8 @@ public class ReplayTests
 		Assert.Equal(Constant.BATTLE_TYPE.BT_SIEGE, record._battleType);
 		Assert.Equal(siege.Record.Count + 1, record._battlePackeList.Count);
 		Assert.Equal(siege.Stolen[1], record._food);
-		int heroes = me.Decks[me.CurrentDeck].Count(srl => srl != 0);	// the siege's own counts: its heroes, none fallen
-		Assert.Equal(heroes + " / " + heroes, record._afterSoldier + " / " + record._beforeSoldier);
+		int soldiers = PvPTests.DeckSoldiers(me);	// the siege's own counts: its heroes' soldiers, none fallen
+		Assert.Equal(soldiers + " / " + soldiers, record._afterSoldier + " / " + record._beforeSoldier);
 		Assert.True(record._isVictory);
 		Assert.Equal("territory01", TestGame.Scene);
 		Assert.Equal(buildings, replay.GetComponent<ReplayUnitControllerManager>()._buildingController.Length);
@@ -112,6 +113,7 @@ public class ReplayTests
 		PlayerState opponent = TestGame.Server.Players.Find("pvp-waiting") ?? TestGame.Server.Players.Create("pvp-waiting", "Waiting");
 		PlayerState me = PvPTests.ToLiveMatchWindow(null, opponent);
 		TestGame.Find<BattleInfoPvPDualControlMatchWindow>().ClickBattleStartBtn();
+		string live = PvPTests.ShownSoldiers();
 		CloseReward();
 		server::GameServer.PVPHistoryState match = me.PVPControlMatches.Single();
 
@@ -123,6 +125,7 @@ public class ReplayTests
 		Assert.True(GSingleton<UserManager>.UniqueInstance.bIsPVPControl);
 		Assert.True(GSingleton<UserManager>.UniqueInstance.IsAttacker());
 		Assert.True(replay._saveManager._isVictory);
+		Assert.Equal(live, replay._saveManager._afterSoldier + " / " + replay._saveManager._beforeSoldier);
 		Assert.Equal(match.Record.Count + 1, replay._saveManager._battlePackeList.Count);
 		UnitController enemy = replay.GetComponent<ReplayUnitControllerManager>()._controllerData[(int)Constant.COMBAT_UNIT_GROUP.CUG_ENEMY].GetController(101);
 		TestGame.RunUntil(() => enemy._unitState == BaseController.UnitState.Die, 10, "the recorded strike");
