@@ -198,12 +198,13 @@ namespace GameServer
 			match.DefenderChecked = false;
 			match.Record = sent;
 			match.DefenderFameAdd = MoveFame(player, target);
-			match.Fought(player, target, Soldiers(DeckHeroes(player)), Soldiers(DeckHeroes(target)), Soldiers(DeckHeroes(target)), start);
+			List<HeroState> defenders = DeckHeroes(target);
+			match.Fought(player, target, Soldiers(DeckHeroes(player)), Soldiers(defenders), Soldiers(defenders), start);
 			player.PVPMatchAttacks.Add(match);
 			target.PVPMatchDefenses.Add(match);
 			player.Gold += MatchWinGold;
 			SendStrike(session, 0, sent);
-			SendDeaths(session, DeckHeroes(target).Count, 101, 0, sent);
+			SendDeaths(session, defenders.Count, 101, 0, sent);
 
 			OutPacket end = Packets.Reply(IC.IC_PVPMatchBattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
