@@ -629,13 +629,12 @@ public partial class PacketHandler : GSingleton<PacketHandler>
         }
         else if (err == Constant.ErrorCode.CONNECT_FACEBOOK_ALREADY_CONNECTED_FACEBOOK_ID)
         {
-            PlayerPrefs.SetString("logintype", "facebook");
-            PlayerPrefs.Save();
-
             MessageYesNoPopupWindowParam param = new MessageYesNoPopupWindowParam();
             param.Text = GSingleton<StringTable>.UniqueInstance.GetString(705);
             param.FuncClickYesBtn = () => 
             {
+                PlayerPrefs.SetString("logintype", "facebook");
+                PlayerPrefs.Save();
                 MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.ChangeStartScene();
             };
             LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.MESSAGE_YES_NO, param);

@@ -324,6 +324,12 @@ public static class PlayerConsole
 		BuildingObject building = OnScreen("drag", words[1], n) as BuildingObject;
 		if (building == null || UnityEngine.Object.FindObjectOfType<BuildControl>() == null || !SelectBuilding(building))
 			return;
+		// the game's drag moves only what can move (BuildControl's MouseEvent.Move)
+		if (!building._fixedData.CanMove)
+		{
+			Console.WriteLine("[Player] drag: " + words[1] + " can't move; it stays where it is");
+			return;
+		}
 		s_NextFrame = delegate
 		{
 			// the grid runs against the world's axes (BuildControl.ConvertGridToVector3)

@@ -313,7 +313,7 @@ namespace GameServer
 			AddStructure(27, 26, 10);	// barrack
 			AddStructure(20, 26, 42);	// academy
 			AddStructure(26, 6, 26);	// command center
-			AddStructure(56, 44, 26);	// reviewing stand: a deck place, the one structure_type.csv allows
+			AddStructure(56, 44, 26);	// reviewing stand: a deck place, the one castle_level.csv allows at castle level 1
 			AddStructure(32, 48, 4);	// a rock, a tree and a bush on the land, and a treasure box
 			AddStructure(33, 4, 48);
 			AddStructure(34, 50, 50);

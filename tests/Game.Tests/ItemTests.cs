@@ -157,14 +157,17 @@ public class ItemTests
 		Assert.Equal(200, potion.Status.HP);		// its consume_item.csv row's, as its info shows
 	}
 
-	// J33: a returning player's deck 0 holds no more heroes than its reviewing stands allow; take
-	// its hero out in the deck editor, then turn to deck 2 and put a hero in it
+	// J33: a returning player's deck 0 holds no more heroes than its reviewing stands allow; at
+	// castle level 2 a second stand is built; take deck 0's hero out in the deck editor, then turn
+	// to deck 2 and put a hero on each stand's place
 	[Fact]
 	public void EditADeckAndChangeTheCurrentDeck()
 	{
-		PlayerState player = TestGame.ToFreshTerritory(null);
+		PlayerState player = TestGame.ToFreshTerritory(p => p.Structures.First(s => s.TypeID == 28).Level = 2);
 		Assert.Equal(ClassSingleton<StructureManger>.Instance.GetCertainTypeList(56).Count, player.Decks[0].Count(srl => srl != 0));
 		long second = player.Decks[0][0];
+		TerritoryTests.PlaceFromBuildMenu(2, 5601);
+		TerritoryTests.Built(56, 2);
 		TestGame.Find<TerritoryManageUIController>().OnDeckEditClick();
 		DeckEditWindow window = Assert.IsType<DeckEditWindow>(LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow());
 
@@ -187,6 +190,14 @@ public class ItemTests
 		TestGame.RunUntil(() => (card = UnityEngine.Object.FindObjectsOfType<HeroDrawing>().FirstOrDefault(d => d.Data != null && d.Data.HeroData == hero)) != null, 5, "the hero's card");
 		card.OnClick();
 		TestGame.RunUntil(() => player.Decks[2][0] == second, 10, "the hero in deck 2 at the server");
+
+		// the second stand's place takes another hero
+		TerritoryTests.Tap(UnityEngine.GameObject.Find("HeroSlot 2"));
+		hero = ClassSingleton<HeroManager>.Instance.HeroList.First(h => h.FixedData.Srl != second);
+		TestGame.Find<HeroInventoryWindow>().OnClickCategory(hero.FixedData.JobClass);
+		TestGame.RunUntil(() => (card = UnityEngine.Object.FindObjectsOfType<HeroDrawing>().FirstOrDefault(d => d.Data != null && d.Data.HeroData == hero)) != null, 5, "the other hero's card");
+		card.OnClick();
+		TestGame.RunUntil(() => player.Decks[2][1] == hero.FixedData.Srl, 10, "the second hero in deck 2 at the server");
 	}
 
 	// J31: five more soldiers at the barrack, a class change, a higher cap; a full squad is refused;

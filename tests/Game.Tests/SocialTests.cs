@@ -444,14 +444,25 @@ public class SocialTests
 	}
 
 	// J5: the Facebook button links the signed-in Facebook user to the account; pressed again
-	// (confirmed) it logs out and goes back to the start as a guest.
+	// (confirmed) it logs out and goes back to the start as a guest. A Facebook user linked to
+	// another player asks to log in with it; no keeps the login type.
 	[Fact]
 	public void FacebookIsLinkedAndLoggedOut()
 	{
 		PlayerState player = TestGame.ToFreshTerritory(null);
+		PlayerState other = TestGame.Server.Players.Create("facebook-other", "Other");
 		try
 		{
+			other.FacebookID = Facebook.Unity.FBLocalUser.Id;
 			OptionPopupWindow options = OpenOptions();
+			options.ClickLoginoutBtn();
+			TestGame.RunUntil(() => TestGame.Find<MessageYesNoPopupWindow>() != null, 10, "the question");
+			Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(705), Part<UILabel>(TestGame.Find<MessageYesNoPopupWindow>(), "_textLabel").text);
+			TestGame.Find<MessageYesNoPopupWindow>().ClickNoBtn();
+			Assert.Equal("default", PlayerPrefs.GetString("logintype"));
+			other.FacebookID = string.Empty;
+			Facebook.Unity.FB.LogOut();
+
 			options.ClickLoginoutBtn();
 			TestGame.RunUntil(() => User.strFacebookID == Facebook.Unity.FBLocalUser.Id, 10, "the Facebook link");
 			Assert.Equal(Facebook.Unity.FBLocalUser.Id, player.FacebookID);
@@ -466,6 +477,7 @@ public class SocialTests
 		}
 		finally
 		{
+			TestGame.Server.Players.Remove("facebook-other");
 			PlayerPrefs.SetString("logintype", "default");
 			Facebook.Unity.FB.LogOut();
 		}

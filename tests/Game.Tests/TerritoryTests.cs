@@ -49,7 +49,7 @@ public class TerritoryTests
 
 	// the build menu, its category tab, the listed building's button (short of its price, the buy
 	// popup's yes), a drag at the console if given, then the confirm button; where it was offered
-	static Vector3 PlaceFromBuildMenu(int category, int id, string drag = null)
+	internal static Vector3 PlaceFromBuildMenu(int category, int id, string drag = null)
 	{
 		TestGame.Find<TerritoryManageUIController>().OpenBuildingWindow();
 		BuildingWindow window = Window<BuildingWindow>();
@@ -73,7 +73,7 @@ public class TerritoryTests
 	}
 
 	// the count of that type placed, then all built
-	static void Built(int typeID, int count)
+	internal static void Built(int typeID, int count)
 	{
 		TestGame.RunUntil(() => ClassSingleton<BuildingManger>.Instance.GetTypeCount(typeID) == count, 5, "type " + typeID + " placed");
 		TestGame.Server.FinishDueStructures(DateTime.Now.AddHours(1));
