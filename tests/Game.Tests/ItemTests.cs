@@ -182,22 +182,19 @@ public class ItemTests
 		TestGame.RunUntil(() => User.CurrentSelectedDeckNum == 2, 10, "deck 2 to be the current deck");
 		Assert.Equal(2, player.CurrentDeck);
 
-		// deck 2's first place, the reviewing stand's, takes a hero picked in the inventory
-		TerritoryTests.Tap(UnityEngine.GameObject.Find("HeroSlot 1"));
-		Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(second);
-		TestGame.Find<HeroInventoryWindow>().OnClickCategory(hero.FixedData.JobClass);
-		HeroDrawing card = null;
-		TestGame.RunUntil(() => (card = UnityEngine.Object.FindObjectsOfType<HeroDrawing>().FirstOrDefault(d => d.Data != null && d.Data.HeroData == hero)) != null, 5, "the hero's card");
-		card.OnClick();
-		TestGame.RunUntil(() => player.Decks[2][0] == second, 10, "the hero in deck 2 at the server");
-
+		// deck 2's place (a reviewing stand's) takes a hero picked in the inventory
+		Action<int, Hero> place = delegate(int index, Hero hero)
+		{
+			TerritoryTests.Tap(UnityEngine.GameObject.Find("HeroSlot " + (index + 1)));
+			TestGame.Find<HeroInventoryWindow>().OnClickCategory(hero.FixedData.JobClass);
+			HeroDrawing card = null;
+			TestGame.RunUntil(() => (card = UnityEngine.Object.FindObjectsOfType<HeroDrawing>().FirstOrDefault(d => d.Data != null && d.Data.HeroData == hero)) != null, 5, "the hero's card");
+			card.OnClick();
+			TestGame.RunUntil(() => player.Decks[2][index] == hero.FixedData.Srl, 10, "the hero on deck 2's place " + (index + 1) + " at the server");
+		};
+		place(0, ClassSingleton<HeroManager>.Instance.GetHero(second));
 		// the second stand's place takes another hero
-		TerritoryTests.Tap(UnityEngine.GameObject.Find("HeroSlot 2"));
-		hero = ClassSingleton<HeroManager>.Instance.HeroList.First(h => h.FixedData.Srl != second);
-		TestGame.Find<HeroInventoryWindow>().OnClickCategory(hero.FixedData.JobClass);
-		TestGame.RunUntil(() => (card = UnityEngine.Object.FindObjectsOfType<HeroDrawing>().FirstOrDefault(d => d.Data != null && d.Data.HeroData == hero)) != null, 5, "the other hero's card");
-		card.OnClick();
-		TestGame.RunUntil(() => player.Decks[2][1] == hero.FixedData.Srl, 10, "the second hero in deck 2 at the server");
+		place(1, ClassSingleton<HeroManager>.Instance.HeroList.First(h => h.FixedData.Srl != second));
 	}
 
 	// J31: five more soldiers at the barrack, a class change, a higher cap; a full squad is refused;
