@@ -49,6 +49,7 @@ public class BattleInfoPvPDualControlMatchWindow : BattleInfoWindow
     private List<BattleInfoEnemyPosition> _battleInfoEnemyHeroPositionList;
     private int _enemyFormationIndex = -1;
     protected List<int> _EnemyPosIdList;
+    private List<int> _enemyPosOverride;
     bool _isHomePostion = true;
 
     public BattleInfoPvPDualControlMatchWindow()
@@ -229,7 +230,9 @@ public class BattleInfoPvPDualControlMatchWindow : BattleInfoWindow
             }
         }
         _battleInfoEnemyList.SetData(enemyList, -1);
-        CreateBattleInfoEnemyPosition(enemyList);
+        _enemyPosOverride = PosList;
+        CreateBattleInfoEnemyPosition(enemyList, _enemyFormationIndex);
+        _enemyPosOverride = null;
     }
 
     public void ClickResearchBtn()
@@ -431,6 +434,8 @@ public class BattleInfoPvPDualControlMatchWindow : BattleInfoWindow
             // "Enemy3_pos".
             string enemysPos = _isHomePostion ? "Enemy{0}_pos" : "Unit{0}_pos";
             int currentPosID = battle_formationCSV.GetIntValue(formationNum, string.Format(enemysPos, i));
+            if (_enemyPosOverride != null && i < _enemyPosOverride.Count)
+                currentPosID = _enemyPosOverride[i];
 
             Vector3 nextPosition = new Vector3(battle_positionCSV.GetFloatValue(currentPosID, "X_POSITION"),
                                                                      0,
