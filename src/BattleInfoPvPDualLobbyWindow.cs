@@ -42,6 +42,8 @@ public class BattleInfoPvPDualLobbyWindow : BattleInfoWindow
 
 		int _enemyFormationIndex = -1;
 
+		List<int> _enemyPosListOverride = null;
+
 		bool _isHomePostion = true;
 		public void Update()
 		{
@@ -158,7 +160,9 @@ public class BattleInfoPvPDualLobbyWindow : BattleInfoWindow
 			}
 			
 			_battleInfoEnemyList.SetData(heroList, -1);
+			_enemyPosListOverride = PosList;
             CreateBattleInfoEnemyPosition(heroList, 1);
+			_enemyPosListOverride = null;
 		}
 
 
@@ -384,7 +388,7 @@ public class BattleInfoPvPDualLobbyWindow : BattleInfoWindow
 				// Slot column names are the reverse of the hero side: on the home side enemies
 				// read Enemy{i}_pos and own heroes read Unit{i}_pos.
 				string posSlot = _isHomePostion ?  "Enemy{0}_pos" : "Unit{0}_pos";
-				int formationToPosID = formationCSV.GetIntValue(formationNum, string.Format(posSlot, i));
+				int formationToPosID = (_enemyPosListOverride != null && i < _enemyPosListOverride.Count) ? _enemyPosListOverride[i] : formationCSV.GetIntValue(formationNum, string.Format(posSlot, i));
 
 				Vector3 pos = new Vector3(positionCSV.GetFloatValue(formationToPosID, "X_POSITION"), 0, positionCSV.GetFloatValue(formationToPosID, "Z_POSITION"));
 
