@@ -1219,7 +1219,7 @@ public class BattlePacketManager : MonoBehaviour
 			_battleStageManager.SetGameEnd( ( hisinfo.btIsAttacketWin == 1 ) ? true : false, hisinfo.btStarCount, ( int )newArtifactEffectBuff[2], ( int )newArtifactEffectBuff[1], ( int )newArtifactEffectBuff[3], hisinfo.nAttackerAddFame, nAddFame, deadcount, remaincount );
 			_battleStageManager.SetBonusResource( ( int )newAttackBufValueList[2], ( int )newAttackBufValueList[1], ( int )newAttackBufValueList[3], hisinfo.nAttackerAddFame, pInfo.RankPoint );
 		} else {
-			_battleStageManager.SetGameEnd( pBRR.IsBattleWin, ( hisinfo.btStarCount == 1 ) ? 0 : hisinfo.btStarCount, 0, 0, 0, hisinfo.nDefenderAddFame, 0, 0, 0 );
+			_battleStageManager.SetGameEnd( pBRR.IsBattleWin, ( hisinfo.btIsAttacketWin == 1 ) ? 0 : hisinfo.btStarCount, 0, 0, 0, hisinfo.nDefenderAddFame, 0, 0, 0 );
 		}
 	}
 
