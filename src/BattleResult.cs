@@ -123,7 +123,10 @@ public class BattleResult : MonoBehaviour
 		// Fame and rank points are mapped to textures by Constants. The raw numbers themselves are
 		// not shown.
 		this._fameTexture.mainTexture = Constants.GetFameTexture( fame );
-		this._rankTexture.mainTexture = Constants.GetRankTexture( rankpoint );
+		if ( this._rankTexture != null )
+		{
+			this._rankTexture.mainTexture = Constants.GetRankTexture( rankpoint );
+		}
 		this._foodBonusLabel.text = Constants.ConvertCommaNnumber( food );
 		this._manaBonusLabel.text = Constants.ConvertCommaNnumber( mana );
 		this._goldBonusLabel.text = Constants.ConvertCommaNnumber( gold );
