@@ -1427,6 +1427,7 @@ public class BattleUI : MonoBehaviour
 
             if (_clickedSkillNumber == number)
             {
+                DeactiveTargetClickWait();
                 return true;
             }
 
@@ -1533,10 +1534,9 @@ public class BattleUI : MonoBehaviour
     void WaitPortraitChangeProcess(int selectGroup, int dummy)
     {
         _skillButton[selectGroup].SetPortraitOutInPosition(true);
-        _skillButton[selectGroup].ChangeCharacter(_waitPortraitButton[_clickWaitButton]);
-
         if (_clickWaitButton != -1)
         {
+            _skillButton[selectGroup].ChangeCharacter(_waitPortraitButton[_clickWaitButton]);
             _waitPortraitButton[_clickWaitButton].SetWaitPortraitOut();
         }
 
