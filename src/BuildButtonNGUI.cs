@@ -301,6 +301,7 @@ public class BuildButtonNGUI : MonoBehaviour {
 				_Cost.color = Constants.NEGATIVE_COLOR;
 			}
 			
+			_islessResource = _priceValue > GetPrice(typeOfPrice);
 			canbuild = false;
 		} else {
 			// Clears the shortage overlay and red cost that an earlier pass may have set.
