@@ -113,13 +113,11 @@ public class TPCreateBuilding : TerritoryPacket
                     }
 
                     // If no row matches both TYPE_ID and the lord castle level, limit stays 0, so
-                    // this test is always true and the window is not reopened. Returning here also
-                    // skips ShowNewBuildingCount and the SetBenefit cost deduction at the end of
-                    // the method.
-                    if( ClassSingleton<BuildingManger>.Instance.GetTypeCount(targetType) >= limit )
+                    // this test is always false and the window is not reopened. Either way the
+                    // method goes on to ShowNewBuildingCount and the SetBenefit cost deduction at
+                    // the end of the method.
+                    if( ClassSingleton<BuildingManger>.Instance.GetTypeCount(targetType) < limit )
                     {
-                        return;
-                    }
 
                     // GameObject.Find only finds an active object with exactly this name. Both
                     // GetComponent calls need BuildControl on it.
@@ -130,6 +128,7 @@ public class TPCreateBuilding : TerritoryPacket
                     BuildingParam buildController = new BuildingParam();
                     buildController.targetObject = buildControler.GetComponent<BuildControl>().GetIndicatorObject();
                     LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.BUILDING_UI,buildController);
+                    }
                 }
 
             }
