@@ -37,6 +37,8 @@ public class BuildingInfoPopUpWindow : PopupUIWindowBase{
 	[SerializeField]
 	private BuildingStateInfo[] infoPrefabs;
 	
+	private GameObject _previewObj;
+	
 	public override void Open(UIParam param)
 	{
 		int buildingId = (param as BuildingInfoPopupParam).BuildingID;
@@ -58,6 +60,7 @@ public class BuildingInfoPopUpWindow : PopupUIWindowBase{
 		// A standalone BuildingObject holding only fixed data and level 1 lets the state panels
 		// initialise without a placed building.
 		GameObject obj = new GameObject();
+		_previewObj = obj;
 		obj.AddComponent<BuildingObject>();
 		BuildingObject bobj = obj.GetComponent<BuildingObject>();
 		StructureFixedData fixedData = new StructureFixedData(0,"",_buildingName.stringId,"",buildingId,typeid,0,0,0,0,0,false);
@@ -144,6 +147,11 @@ public class BuildingInfoPopUpWindow : PopupUIWindowBase{
 
 	public override void Close()
 	{
+		if(_previewObj != null)
+		{
+			Destroy(_previewObj);
+			_previewObj = null;
+		}
 	}
 
 	public void ClickCloseBtn()
