@@ -114,6 +114,8 @@ public class BuildingManger : ClassSingleton<BuildingManger>
                 }
 
                 _BuildingList.Remove(building);
+                _produceBuildingList.Remove(building);
+                _OutWallBuildingList.Remove(building);
                 // Leaving the loop right after Remove is required, because the foreach enumerator
                 // throws on its next step once the list has changed.
                 break;
@@ -271,7 +273,7 @@ public class BuildingManger : ClassSingleton<BuildingManger>
                 GameObject.Destroy(_wall);
             }
 
-            _wall = MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("ArtAsset/building/territory01/prefab", "terrain_wall_lv" + _WallLevel.ToString("D2"), false);
+            _wall = GameObject.Instantiate(MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("ArtAsset/building/territory01/prefab", "terrain_wall_lv" + _WallLevel.ToString("D2"), false)) as GameObject;
         }
 
     }
@@ -519,6 +521,7 @@ public class BuildingManger : ClassSingleton<BuildingManger>
         if (ClassSingleton<BuildingManger>.Instance.FindBuildingObject(castle.FixedData.Srl) == null)
         {
             Debug.LogWarning("castle is null : line 365");
+            return;
         }
 
         // The castle is gated by the lord's level, not the castle level. A value of -1 means there
