@@ -192,7 +192,7 @@ public class BuildingObject : MonoBehaviour
       // The swap happens once per build, guarded by _halfbuild, and only for footprints wider than
       // 2 tiles. The finishing branch needs _halfbuild, so for TileSizeH of 2 or less this method
       // never sets state back to Normal.
-      if((_buildingTime - _remaintotalTime) / _buildingTime < 0.5f && !_halfbuild && TileSizeH > 2)
+      if((_buildingTime - _remaintotalTime) / _buildingTime >= 0.5f && !_halfbuild && TileSizeH > 2)
       {
         GameObject halfConstructObj = null;
         
@@ -244,7 +244,7 @@ public class BuildingObject : MonoBehaviour
       if(_remaintotalTime <= 0f)
         _remaintotalTime = 0f;
 
-      if((_buildingTime - _remaintotalTime) / _buildingTime < 0.5f && !_halfbuild && TileSizeH > 2)
+      if((_buildingTime - _remaintotalTime) / _buildingTime >= 0.5f && !_halfbuild && TileSizeH > 2)
       {
         Debug.Log(string.Format("half build {0}", _halfConstructionPrefabPath));
 
@@ -503,6 +503,8 @@ public class BuildingObject : MonoBehaviour
       }
       else
         _constructionPrefabPath = _fixedData.ModelPrefabname;
+
+      _halfConstructionPrefabPath = _constructionPrefabPath;
     }
 
     state = BuildingState.Building;
