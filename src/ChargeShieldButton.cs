@@ -79,7 +79,8 @@ public class ChargeShieldButton : MonoBehaviour
                 _isMaxcount = false;
             }
         }
-        _countLable.text = string.Format("{0} / {1}", structure.ChargeCount, _maxCount);
+        if (structure != null)
+            _countLable.text = string.Format("{0} / {1}", structure.ChargeCount, _maxCount);
 
         if (!CheckResoucre())
         {
@@ -128,7 +129,8 @@ public class ChargeShieldButton : MonoBehaviour
                 _isMaxcount = false;
             }
         }
-        _countLable.text = string.Format("{0} / {1}", structure.ChargeCount, _maxCount);
+        if (structure != null)
+            _countLable.text = string.Format("{0} / {1}", structure.ChargeCount, _maxCount);
     }
 
     public void OnButtonClick()
