@@ -516,8 +516,8 @@ public static class Constants
 		
 		int grade = 0;
 		
-		// _fameList is not filled here. GetFameGrade, GetFameName or GetFameNameString must run
-		// first, or this loop throws on a null list.
+		// _fameList is filled through GetFameGrade when no other fame function has run yet.
+		if (_fameList == null) GetFameGrade(fame);
 		for (int index = 0; index < _fameList.Count; ++index)
 		{
 			if (_fameList[index] <= fame)
@@ -665,8 +665,8 @@ public static class Constants
 		
 		int grade = 0;
 		
-		// _rankList is not filled here. GetRankGrade, GetRankNameID or GetRankName must run first,
-		// or this loop throws on a null list.
+		// _rankList is filled through GetRankGrade when no other rank function has run yet.
+		if (_rankList == null) GetRankGrade(fame);
 		for (int index = 0; index < _rankList.Count; ++index)
 		{
 			if (_rankList[index] <= fame)
