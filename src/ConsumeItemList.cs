@@ -57,6 +57,10 @@ public class ConsumeItemListItem : MelmevoListItem<ConsumeItemListData>
         if(_data != null)
         { 
             ConsumeItem item = ClassSingleton<ConsumeItemManager>.Instance.GetItem(_data.ItemSrl);
+            if (item == null)
+            {
+                return;
+            }
             int level = ClassSingleton<DevelopManager>.Instance.ConsumeItemDevelopLevelTable[item.FixedData.ID];
 
             // A develop level above 0 is appended, for example "Name +2".
