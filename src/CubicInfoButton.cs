@@ -41,6 +41,7 @@ public class CubicInfoButton : MonoBehaviour
 		}
 		else
 		{
+			NGUITools.SetActive(_reinforceCountLabel.gameObject , true);
 			_reinforceCountLabel.text = string.Format("+{0}",item.LiquidData.Reinforcecount);
 		}
 		Texture tmp= MonoSingleton<AssetController>.UniqueInstance.GetAsset<Texture>( "ArtAsset/UI/ItemIcon", item.FixedData.CubicIconName);
