@@ -140,6 +140,8 @@ public class DeckEditTutorial : MonoBehaviour {
                     _arrowSprite.GetComponent<TweenPosition>().to = from;
                     _arrowSprite.GetComponent<UISprite>().enabled = true;
                 }
+                if (heroSlot == null)
+                    return;
                 if (heroSlot.GetComponent<UIButton>() != null)
                 {
                     EventDelegate.Add(heroSlot.GetComponent<UIButton>().onClick, ClickEventFunc);
@@ -156,9 +158,6 @@ public class DeckEditTutorial : MonoBehaviour {
                 // The flag is cleared before the search, so if no card qualifies the phase waits
                 // for another tap.
                 _clicked = false;
-                // _targetUI is the slot highlighted in phase 2, the same object that received the
-                // handler.
-                EventDelegate.Remove(_targetUI.GetComponent<UIButton>().onClick, ClickEventFunc);
                 GameObject heroList = GameObject.Find("HeroList");
                 GameObject targetHeroListItem = null;
                 // The first hero card that is not already in the deck becomes the one to pick.
@@ -177,6 +176,9 @@ public class DeckEditTutorial : MonoBehaviour {
                 }
                 if (targetHeroListItem != null)
                 {
+                    // _targetUI is the slot highlighted in phase 2, the same object that received the
+                    // handler.
+                    EventDelegate.Remove(_targetUI.GetComponent<UIButton>().onClick, ClickEventFunc);
                     HighLightUI(targetHeroListItem);
                     // Lowers the list's sorting order while its card is lifted above the blocker;
                     // phase 5 sets it back to 0.
@@ -193,7 +195,7 @@ public class DeckEditTutorial : MonoBehaviour {
             for (int i = 0; i < heroItems.Length; ++i)
             {
                 Transform t = heroItems[i].transform.FindChild("SelectableCircleSprite");
-                if (t != null & (t.gameObject.activeSelf == bIs))
+                if (t != null && (t.gameObject.activeSelf == bIs))
                 {
                     // The pin is placed under the card's parent to take the card's local position,
                     // then moved under this object. Unity keeps world position when reparenting,
