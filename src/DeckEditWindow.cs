@@ -40,7 +40,7 @@ public class DeckEditWindow : UIWindowBase
         if (_currentEmptySlotIndex != -1)
         {
             if (_mainCamera == null)
-                _mainCamera = Camera.main;
+                _mainCamera = LimitedSingleton<VillageController>.Instance.DeckEditCamera;
             if (_uiCamera == null)
                 _uiCamera = NGUITools.FindCameraForLayer(gameObject.layer);
 
