@@ -42,7 +42,7 @@ public class DialogueScript {
 public class DialogueManager {
     const int _columnCount = 6;
 
-    Queue<DialogueScript> _scriptList; 
+    Queue<DialogueScript> _scriptList = new Queue<DialogueScript>(); 
 
     /// <summary>
     /// 영웅별 아이디에 맞는 대사를 찾아 저장한다.
