@@ -88,14 +88,14 @@ class EquipmentMixPanel
         {
             // The base fills first, then the material. Once both are set, further picks do nothing
             // until a slot is cleared.
-            if (_itemList[0] == null)
+            if (_itemList[0] == null && (_itemList[1] == null || _itemList[1].LiquidData.Rank == item.LiquidData.Rank))
             {
                 this.SetItem(MixEnchantPositionType.BASE, item);
             }
-            else if (_itemList[1] == null)
+            else if (_itemList[0] == null || _itemList[1] == null)
             {
                 // 같은 등급끼리만 합성 가능
-                if (_itemList[0].LiquidData.Rank != item.LiquidData.Rank)
+                if ((_itemList[0] ?? _itemList[1]).LiquidData.Rank != item.LiquidData.Rank)
                 {
                     // A rank mismatch only shows the message. The material slot stays empty.
                     MessagePopupWindowParam param = new MessagePopupWindowParam();
