@@ -49,6 +49,8 @@ class EquipmentTranscendPanel
         NGUITools.SetActive(_equipmentEnchantPanel, true);
         // 실패 횟수 텍스트의 비활성화.
         NGUITools.SetActive(_failBonusChance.gameObject, false);
+        _failBaseSrl = -1;
+        _failCount = 0;
 
         _equipmentListSubWindow.ClickCloseBtn();
 
