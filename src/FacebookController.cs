@@ -14,6 +14,10 @@ public class FacebookController : MonoSingleton<FacebookController>
     public FacebookController()
     {
         Reset();
+    }
+
+    private void Awake()
+    {
         DontDestroyOnLoad(gameObject);
     }
 
@@ -328,7 +332,7 @@ public class FacebookController : MonoSingleton<FacebookController>
         string query = width != null ? "&width=" + width.ToString() : string.Empty;
         query += height != null ? "&height=" + height.ToString() : string.Empty;
         query += type != null ? "&type=" + type : string.Empty;
-        query = query == string.Empty ? string.Empty : "?g" + query;
+        query = query == string.Empty ? "?g" : "?g" + query;
         return url + query + "&redirect=false";
     }
 
@@ -455,7 +459,7 @@ public class FacebookController : MonoSingleton<FacebookController>
     {
         // For the id "0" the caller gets a new empty Texture, and for an id not in the pool it
         // gets null.
-        texPhoto = new Texture();
+        texPhoto = new Texture2D(128, 128);
 
         if (strFacebookID == "0")
             return;
