@@ -120,7 +120,7 @@ public class FadeAwayText : MonoBehaviour
 		_visible = false;
 		_Text.text = string.Empty;
 		_currentTime = 0;
-        _delayTime = 0;
+        _delayTime = 1.5f;
         
         if (_BackSprite != null)
         {
