@@ -32,9 +32,9 @@ public class Farm : BuildingObject
                                              FeatureButton._HarvestButton};
             SetBuildingButtons();
         }
-        // "farm_lv01_plant" is the crop shown while a harvest waits. Without includeInactive, an
-        // inactive child is not found here.
-        Transform[] childs = GetComponentsInChildren<Transform>();
+        // "farm_lv01_plant" is the crop shown while a harvest waits. includeInactive lets an
+        // inactive child be found here.
+        Transform[] childs = GetComponentsInChildren<Transform>(true);
         foreach (Transform t in childs )
         {
             if( t.name == "farm_lv01_plant" )
@@ -162,7 +162,7 @@ public class Farm : BuildingObject
         _isShowen = false;
 
         // The new model brings its own plant child, so the reference is looked up again.
-        Transform[] childs = GetComponentsInChildren<Transform>();
+        Transform[] childs = GetComponentsInChildren<Transform>(true);
         foreach (Transform t in childs )
         {
             if( t.name == "farm_lv01_plant" )
