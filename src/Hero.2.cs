@@ -399,22 +399,25 @@ public class Hero
 			body.GetComponent<Renderer>().materials = materialList.ToArray();
 			
 			// 얼굴.			
-			body = fase.GetComponentInChildren<SkinnedMeshRenderer>().gameObject;
-			
-			// Only the face's first material is replaced.
-			Material face = new Material(body.GetComponent<Renderer>().materials[0]);
-			
-			if(face.shader.name == "Guarneri/Mobile/CharacterDiffuse" )
+			if ( fase != null )
 			{
-				face.shader = Shader.Find("Guarneri/Mobile/CharacterRimDiffuse");
+				body = fase.GetComponentInChildren<SkinnedMeshRenderer>().gameObject;
+				
+				// Only the face's first material is replaced.
+				Material face = new Material(body.GetComponent<Renderer>().materials[0]);
+				
+				if(face.shader.name == "Guarneri/Mobile/CharacterDiffuse" )
+				{
+					face.shader = Shader.Find("Guarneri/Mobile/CharacterRimDiffuse");
+				}
+				else
+					face.shader = Shader.Find("Guarneri/Mobile/TransparentCutoutRimlight");
+				
+				face.SetColor("_RimColor",new Color(0.6f,0.6f,0.6f,0.6f));
+				face.SetFloat("_RimPower",6);
+				
+				body.GetComponent<Renderer>().material = face;
 			}
-			else
-				face.shader = Shader.Find("Guarneri/Mobile/TransparentCutoutRimlight");
-			
-			face.SetColor("_RimColor",new Color(0.6f,0.6f,0.6f,0.6f));
-			face.SetFloat("_RimPower",6);
-			
-			body.GetComponent<Renderer>().material = face;
 		}
 		
 		// 무기(무기, 방패) (앞)
@@ -528,7 +531,8 @@ public class Hero
 		if ( horse != null )
 			horse.transform.parent = model.transform;
 		
-		fase.transform.parent = model.transform;
+		if ( fase != null )
+			fase.transform.parent = model.transform;
 		
 		model.transform.localPosition = Vector3.zero;
 		model.transform.localRotation = Quaternion.identity;
