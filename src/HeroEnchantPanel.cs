@@ -180,6 +180,8 @@ class HeroEnchantPanel
             // exported.
             if (_heroDataList[0] != null)
                 ExceptHero(MixEnchantPositionType.BASE);
+            if (_heroDataList[0] != null)
+                return false;
 
             SetHero(MixEnchantPositionType.BASE, hero);
             return true;
