@@ -607,6 +607,8 @@ public class HeroInventoryWindow : PopupUIWindowBase
         NGUITools.SetActive(_objectNotExistHero, false);
         NGUITools.SetActive(_backBtn, false);
 
+        Singleton<OptionManager>.Instance.RemoveFuncProcessingBackBtn(ClickBackBtn);
+
         NGUITools.SetActive(_backgroundCategory, true);
         NGUITools.SetActive(_backgroundCategoryInside, true);
         NGUITools.SetActive(_backgroundItem, false);
