@@ -39,6 +39,11 @@ public class HeroList : MonoBehaviour
     public void ImportData(List<Hero> dataList)
     {
         listHero = dataList;
+        int nLastPage = Mathf.Max(0, (listHero.Count - 1) / COUNT_PER_PAGE);
+        if (nCurrentPage > nLastPage)
+        {
+            nCurrentPage = nLastPage;
+        }
         SetEnableControlArrow(false);      
         SetPage(nCurrentPage);
         SetAnimation(true);
@@ -71,9 +76,9 @@ public class HeroList : MonoBehaviour
 
     public void RightSetData()
     {
-        // Stops when the current page's last slot is past the list. With 10 heroes, page 0 checks
-        // index 7 and may advance, while page 1 checks 15 and stops.
-        if (nCurrentPage * COUNT_PER_PAGE + COUNT_PER_PAGE - 1 >= listHero.Count)
+        // Stops when the next page's first slot is past the list. With 10 heroes, page 0 checks
+        // index 8 and may advance, while page 1 checks 16 and stops.
+        if (nCurrentPage * COUNT_PER_PAGE + COUNT_PER_PAGE >= listHero.Count)
         {
             return;
         }
@@ -258,7 +263,7 @@ public class HeroList : MonoBehaviour
             // A rightward slide passed the last item. The right arrow is on only if a further page
             // holds heroes.
             SwitchCollideEnable( true );
-            if (nCurrentPage * COUNT_PER_PAGE + COUNT_PER_PAGE - 1 >= listHero.Count)
+            if (nCurrentPage * COUNT_PER_PAGE + COUNT_PER_PAGE >= listHero.Count)
             {
                 SetEnableControlRightArrow(false);
             }
