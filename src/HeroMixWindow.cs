@@ -130,6 +130,15 @@ class HeroMixPanel
 		// 베이스UI가 비었다면.
 		if (_heroDataList[(int)MixEnchantPositionType.BASE] == null)
 		{ 
+			// With a material already placed, the base must have the material's rank.
+			if (_heroDataList[(int)MixEnchantPositionType.MATERIAL] != null && _heroDataList[(int)MixEnchantPositionType.MATERIAL].Hero.LiquidData.Rank != hero.Hero.LiquidData.Rank)
+			{
+				var param = new MessagePopupWindowParam();
+				param.Text = ServiceText.GetSerivceText(ServiceText.eTextID.CAN_SAME_RATE_ITEM_COMBINE, null);
+				LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.MESSAGE, param);
+				return false;
+			}
+
 			SetHero(MixEnchantPositionType.BASE, hero);
 			return true;
 		}
