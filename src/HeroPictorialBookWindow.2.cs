@@ -20,7 +20,7 @@ public class HeroPictorialBookWindow : UIWindowBase
 	{
 		// The main camera is remembered only if it was enabled here, so Close re-enables only the
 		// camera this window turned off. A camera that was already off stays off.
-		if( Camera.main.enabled == true ) {
+		if( Camera.main != null && Camera.main.enabled == true ) {
 			_mainCamera				= Camera.main;
 			Camera.main.enabled		= false;
 		}
