@@ -174,9 +174,11 @@ public class Indicator : MonoBehaviour
         _targetObject = target;
         _targetTransform = _targetObject.transform;
         _targetBuilding = _targetObject.GetComponent<BuildingObject>();
-        // Overlaps from the previous target are dropped; if none re-enter, LateUpdate sets the
-        // indicator back to green.
-        _triggerList.Clear();
+        // Overlaps carry over to the new target, except its own shape collider; once none remain,
+        // LateUpdate sets the indicator back to green.
+        _triggerList.Remove(_targetBuilding._shapeObject);
+        if (_triggerList.Count > 0)
+            _targetBuilding.SetColor(BuildingObject.ColorState.SelectColorRed);
 
         // 움을 이동 변경//
         if (_targetBuilding._fixedData.CanMove)
