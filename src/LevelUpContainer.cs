@@ -84,7 +84,7 @@ public class LevelUpContainer : MonoBehaviour
 		else
 		{
 			if(this._updateHero != null)
-				this._tickExp = (this._updateHero.EXP - this._hero.LiquidData.Exp) / 2f;
+				this._tickExp = Mathf.Max(1f, (this._updateHero.EXP - this._hero.LiquidData.Exp) / 2f);
 
 			this.CheckNeedUpdate(this._hero.LiquidData.Exp, this._hero.LiquidData.Level);
 
@@ -238,6 +238,12 @@ public class LevelUpContainer : MonoBehaviour
 	{
 		// Only a changed level highlights anything. Stats, skill level and the cap are compared
 		// against the server copy.
+		if(this._updateHero != null && this._hero.LiquidData.Level == this._updateHero.Level)
+		{
+			this._hero.UpdateServerData(this._updateHero);
+			this._updateHero = null;
+		}
+
 		if(this._updateHero != null && this._hero.LiquidData.Level != this._updateHero.Level)
 		{
 			this._isMaxLevel = (this._updateHero.Level == 80);
