@@ -11,7 +11,7 @@ public class MailGiftAlarm : MonoBehaviour
     public TweenAlpha tweenAlpha;
 
     /// <summary>
-    /// panel is only assigned in Start, so OpenAlarm needs Start to have run first.
+    /// panel is assigned in Start, or in OpenAlarm if that runs before Start.
     /// </summary>
     private UIPanel panel;
 
@@ -23,6 +23,8 @@ public class MailGiftAlarm : MonoBehaviour
         NGUITools.SetActive(gameObject, true);
 
         // Full opacity is restored before the fade from 1 to 0 is replayed from its beginning.
+        if (panel == null)
+            panel = this.GetComponent<UIPanel>();
         panel.alpha = 1.0f;
 
         tweenAlpha.ResetToBeginning();
