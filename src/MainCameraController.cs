@@ -235,7 +235,7 @@ public class MainCameraController : MonoBehaviour
             _moveCamera = true;
             // Stops any running tween so two moves don't fight.
             iTween.Stop(_mainCameraTm);
-            iTween.MoveTo(_mainCameraTm, iTween.Hash("position", _mainCameraTm.transform.position + direction, "time", 0.7f, "oncomplete", "EndCameraMove"));
+            iTween.MoveTo(_mainCameraTm, iTween.Hash("position", _mainCameraTm.transform.position + direction, "time", 0.7f, "oncomplete", "EndCameraMove", "oncompletetarget", gameObject));
         }
     }
 
