@@ -282,17 +282,17 @@ public class MapManager : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Integer division halves the width. Example: width 10, centre 0, index 3 gives 3 - 5 = -2,
+    /// The width is halved as a float. Example: width 10, centre 0, index 3 gives 3 - 5 = -2,
     /// and PositionToIndexX maps -2 back to 3.
     /// </summary>
     private float IndexToPositionX(int x)
     {
-        return (x - (_widthX / 2)) + _centerX;
+        return (x - (_widthX * 0.5f)) + _centerX;
     }
 
     private float IndexToPositionZ(int z)
     {
-        return (z - (_heightZ / 2)) + _centerZ;
+        return (z - (_heightZ * 0.5f)) + _centerZ;
     }
 
     /// <summary>
