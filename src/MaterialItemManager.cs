@@ -47,7 +47,9 @@ public class MaterialItemManager : ClassSingleton<MaterialItemManager> {
         
         MaterialItem item = _itemSrlTable[srl];
         _itemSrlTable.Remove( srl );
-        _itemTypeItemTable[ item.FixedData.ItemType ].Remove( item );
+        if (_itemTypeItemTable.ContainsKey(item.FixedData.ItemType) == true) {
+            _itemTypeItemTable[ item.FixedData.ItemType ].Remove( item );
+        }
     }
 
     public void RemoveItem(MaterialItem item) {
