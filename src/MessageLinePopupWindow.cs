@@ -44,9 +44,9 @@ public class MessageLinePopupWindow : PopupUIWindowBase
 	{
 		_textTweenList[1].ResetToBeginning();
 		_textLabelList[1].text = _textLabelList[0].text;
-		// Remaining time is _aliveTime minus the time already elapsed. With the defaults and
-		// tweenFactor 0.25, that is 1 - 2 × 0.25 = 0.5s.
-		_textTweenList[1].duration = _aliveTime - (_aliveTime + _delayTime) * _textTweenList[0].tweenFactor;
+		// Remaining time is the full duration minus the time already elapsed. With the defaults and
+		// tweenFactor 0.25, that is 2 - 2 × 0.25 = 1.5s.
+		_textTweenList[1].duration = (_aliveTime + _delayTime) - (_aliveTime + _delayTime) * _textTweenList[0].tweenFactor;
 		_textTweenList[1].from = _textTweenList[0].value;
 		_textTweenList[1].value = _textTweenList[0].value;
 		_textTweenList[1].delay = _textTweenList[0].delay;
