@@ -174,7 +174,7 @@ public class MissileEffect : dfPooledObject
                     _audioSource = gameObject.AddComponent<AudioSource>();
             }
             
-            _audioSource.clip = GetComponent<AudioSource>().clip;
+            _audioSource.clip = audioClip;
             _audioSource.loop = false;
             _audioSource.volume = 0.5f;
         }
