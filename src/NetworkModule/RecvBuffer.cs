@@ -42,14 +42,21 @@ namespace NetworkModule
         }
 
         /// <summary>
-        /// Rewinds only once all data has been read; otherwise new bytes go after Length, and
-        /// Array.Copy throws once capacity is exceeded.
+        /// Rewinds once all data has been read; otherwise new bytes go after Length, with unread
+        /// bytes moved to the start when space runs out. Array.Copy throws once capacity is exceeded.
         /// </summary>
         public void Add(byte[] bytes, int length)
         {
             if (this.Position == this.Length)
             {
                 this.Clear();
+            }
+            else if (this.Position > 0 && this.Length + length > m_Buff.Length)
+            {
+                int unread = this.BytesAvalable;
+                Array.Copy(m_Buff, this.Position, m_Buff, 0, unread);
+                this.Position = 0;
+                this.Length = unread;
             }
             Array.Copy(bytes, 0, m_Buff, this.Length, length);
             this.Length += length;
