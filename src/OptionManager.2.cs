@@ -382,6 +382,7 @@ public class LoginController : MonoSingleton<LoginController>
             }
             if(MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.IsConnected())
             {
+                bRet = true;
                 break;
             }
         }
