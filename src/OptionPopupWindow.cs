@@ -192,10 +192,10 @@ public class OptionPopupWindow : PopupUIWindowBase
 				Application.OpenURL("http://www.gamestudio.example/#!blank-8/jpkrl");
 				break;
 			case StringTable.eLanguage.TAIWAN:
-				Application.OpenURL(" http://www.gamestudio.example/#!blank-9/dkqgu");
+				Application.OpenURL("http://www.gamestudio.example/#!blank-9/dkqgu");
 				break;
 			case StringTable.eLanguage.CHINA:
-				Application.OpenURL(" http://www.gamestudio.example/#!blank-9/dkqgu");
+				Application.OpenURL("http://www.gamestudio.example/#!blank-9/dkqgu");
 				break;
 			default:			//ENG
 				Application.OpenURL("http://www.gamestudio.example/#!blank-7/qx9p9");
