@@ -162,7 +162,7 @@ public partial class PacketHandler : GSingleton<PacketHandler> {
 
 
             UIWindowBase cUIWindowBase = LimitedSingleton<UIManager>.Instance.GetCurrentUIWindow();
-            if (cUIWindowBase != null)
+            if (cUIWindowBase is TrainingSoldierWindow)
             {
                 (cUIWindowBase as TrainingSoldierWindow).SetProducingItem(true);
             }
