@@ -25,9 +25,9 @@ public partial class PacketHandler : GSingleton<PacketHandler>
 			{
 				long nCurrent 	= System.DateTime.Now.Ticks;
 				// Ticks are 100 ns units, so dividing by 10,000,000 gives whole elapsed seconds,
-				// and the long division truncates before nSecond is subtracted. For example,
-				// 25,000,000 ticks is 2 s, and with nSecond 1 the wait is 1.
-				fWait 			= (nCurrent - nStartSecond) / 10000000 - nSecond;
+				// and the long division truncates before it is subtracted from nSecond. For example,
+				// 25,000,000 ticks is 2 s, and with nSecond 3 the wait is 1.
+				fWait 			= nSecond - (nCurrent - nStartSecond) / 10000000;
 			}
 
 			yield return new UnityEngine.WaitForSeconds(fWait);
@@ -200,8 +200,8 @@ public partial class PacketHandler : GSingleton<PacketHandler>
 				LimitedSingleton<UIManager>.Instance.CloseLoadingPopup();
 			}
 			
-			// Unlike the handlers below, this one closes the loading popup only on success, before
-			// reading the friend's CSN.
+			// Unlike the handlers below, this one closes the loading popup only after checking the
+			// error code, before reading the friend's CSN.
 			int CSN = (int)iPacket.Decode4();
 
 			CFriendManager pMyFriendManager = GSingleton<UserManager>.UniqueInstance.FriendManager;
@@ -249,6 +249,10 @@ public partial class PacketHandler : GSingleton<PacketHandler>
 		}
 		else
 		{
+			if(null != LimitedSingleton<UIManager>.Instance)
+			{
+				LimitedSingleton<UIManager>.Instance.CloseLoadingPopup();
+			}
 			Constants.PopupErrorMSG(nError);
 		}
 	}
