@@ -221,11 +221,14 @@ public class PictorialBookHeroData
             }
 
             // CharacterDiffuse gets its rim variant, and any other shader becomes
-            // TransparentCutoutRimlight. Only index 1 is a private copy here. The other entries
-            // are the shared materials, so their shader change reaches every renderer that uses
-            // them.
+            // TransparentCutoutRimlight. Every entry is a private copy, so the shader change
+            // stays on this instance.
             for (int ii = 0; ii < materialList.Count; ii++)
             {
+                if (ii != 1 || materialList.Count == 1)
+                {
+                    materialList[ii] = new Material(materialList[ii]);
+                }
                 if (materialList[ii].shader.name == "Guarneri/Mobile/CharacterDiffuse")
                 {
                     materialList[ii].shader = Shader.Find("Guarneri/Mobile/CharacterRimDiffuse");
