@@ -76,8 +76,8 @@ public class ProduceConsumeItemListItem : MelmevoListItem<ProduceConsumeItemList
 				{
 					if(rList[i].Param[0] == _data.ItemID)
 					{
-						// If several entries share this item ID, the last one wins.
-						producingItemCount = rList[i].Param[1];
+						// If several entries share this item ID, their counts are added.
+						producingItemCount += rList[i].Param[1];
 					}
 				}   
 			}
