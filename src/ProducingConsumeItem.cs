@@ -145,6 +145,7 @@ public class ProducingConsumeItem : MonoBehaviour
 			NGUITools.SetActive(_itemBg, false);
 
 			_itemSrl = -1;
+			_itemID = -1;
 			_elapsedMakeTime = 0;
 			_maxTime = 0;
 		}
