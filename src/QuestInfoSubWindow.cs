@@ -42,11 +42,11 @@ public class QuestInfoSubWindow : MonoBehaviour
             _questChoiceBtnList[i].SetData(i, _battleList[i].m_mapStage[_battleList[i].m_nCurrentIndex]);
         }
 
-        if(_currentBattleIndex != -1)
+        if(_currentBattleIndex != -1 && _currentBattleIndex < _battleList.Count)
 		{
             ClickQuestChoiceBtn(_currentBattleIndex);
 		}
-		else
+		else if(_battleList.Count > 0)
 		{
 			ClickQuestChoiceBtn(0);
 		}
