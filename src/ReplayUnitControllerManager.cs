@@ -509,6 +509,7 @@ public class ReplayUnitControllerManager : BaseManager
         CSVData structTypeCSV = ClassSingleton<CSVDataManager>.Instance.GetData("structure_type");
         CSVData structureCSV = ClassSingleton<CSVDataManager>.Instance.GetData("structure");
         _totalEnemyHPCount = 0;
+        _buildingController = new BuildingController[0];
 
         _controllerData[(int)Constant.COMBAT_UNIT_GROUP.CUG_ENEMY] = new UnitControllerData();
 
@@ -531,9 +532,10 @@ public class ReplayUnitControllerManager : BaseManager
                             _totalEnemyHPCount += each.Value.nrgStat[0];
                         }
                     }
-                    // The array is sized to this group's unit count, and UnitPlacement indexes it
-                    // by nUnitSrl, so building serials must be below that count.
-                    _buildingController = new BuildingController[items.Count];
+                    // The array grows by this group's unit count and keeps earlier groups'
+                    // buildings. UnitPlacement indexes it by nUnitSrl, so building serials must be
+                    // below the total count.
+                    Array.Resize(ref _buildingController, _buildingController.Length + items.Count);
                     UnitPlacement(items, i);
                 }
             }
@@ -673,11 +675,11 @@ public class ReplayUnitControllerManager : BaseManager
         for (int i = 0; i < MAX_UNIT_COUNT; i++)
         {
             Dictionary<int, CCombatUnit> items = dictUnitByGroup[(int)battleUserGroup, i];
-            if (items != null)
+            if (items != null && items.Count > 0)
             {
                 CCombatUnit castle = null;
 
-                // Reads key 0, so every non-null group must contain an entry with key 0.
+                // Reads key 0, so every non-empty group must contain an entry with key 0.
                 if (items[0].nGroup < 5)
                 {
                     foreach (KeyValuePair<int, CCombatUnit> each in items)
@@ -1278,14 +1280,14 @@ public class ReplayUnitControllerManager : BaseManager
     }
 
     /// <summary>
-    /// Heals go to unit controllers when the side has a controller lookup, and to buildings
-    /// otherwise. The heal is passed as a negative amount, so it raises the bar.
+    /// Heals go to buildings for the enemy side in siege, and to unit controllers otherwise. The
+    /// heal is passed as a negative amount, so it raises the bar.
     /// </summary>
     private void SetHealToAll(int unitID, bool ally, float heal, float hp, int skillID)
     {
         Constant.COMBAT_UNIT_GROUP userGroup = GSingleton<UserManager>.UniqueInstance.GetUserGroup(ally == true ? (byte)1 : (byte)0);
 
-        if (_controllerData[(int)userGroup]._controllers != null)
+        if (!(GSingleton<UserManager>.UniqueInstance.BattleType == Constant.BATTLE_TYPE.BT_SIEGE && userGroup == Constant.COMBAT_UNIT_GROUP.CUG_ENEMY))
         {
             UnitController unit = _controllerData[(int)userGroup].GetController(unitID);
             if (unit != null)
