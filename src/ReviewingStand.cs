@@ -93,6 +93,7 @@ public class ReviewingStand : BuildingObject
 		// Stands are matched in order position_solder01, 02, and so on during a single pass, so
 		// they must appear in that order in the hierarchy.
 		int index = 1;
+		_SoldierStandList.Clear();
 		Transform[] children = GetComponentsInChildren<Transform>();
 		foreach(Transform child in children)
 		{
@@ -175,7 +176,7 @@ public class ReviewingStand : BuildingObject
 
 		foreach(SoldierModel obj in _SoldierModelList)
 		{
-			if(obj == null)
+			if(obj == null || obj.Model == null)
 			{
 				continue;
 			}
