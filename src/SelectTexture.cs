@@ -30,7 +30,7 @@ public class SelectTexture : MonoBehaviour
 
             Texture t = item.GetComponent<Renderer>().material.mainTexture;
             // Only textures wider than they are tall are treated as column sheets.
-            if (t.width <= t.height)
+            if (t == null || t.width <= t.height)
                 continue;
 
             rendererList.Add(item.GetComponent<Renderer>());
