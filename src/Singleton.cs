@@ -25,6 +25,9 @@ public class Singleton<T> : MonoBehaviour where T : Singleton<T>
 
 						foreach (T manager in managers)
 							Destroy(manager.gameObject);
+
+						GameObject go = new GameObject(typeof(T).Name, typeof(T));
+						_mInstance = go.GetComponent<T>();
 					}
 				}
 				else
