@@ -58,14 +58,14 @@ public class SpinWithMouseAndCameraMove : MonoBehaviour
 				if (touc1.phase == TouchPhase.Moved)
 				{
 					// delta를 이용해 회전값을 구함
-					Vector2 delta = touc1.position - _clickPos1;
+					Vector2 delta = touc1.deltaPosition;
 
 					// The rotation is applied before the current one, so it turns around the
 					// parent's Y. Example: delta.x 100 px with speed 1 turns -50 degrees.
 					target.localRotation = Quaternion.Euler(0, -0.5f * delta.x * speed, 0) * target.localRotation;
 				}
 
-				// Stored every frame, not only on Moved, so the next delta is measured from the
+				// Stored every frame, not only on Moved, so a pinch that follows starts from the
 				// last frame rather than from where the touch began.
 				_clickPos1 = touc1.position;
 			}
