@@ -333,6 +333,11 @@ public class StringTable : GSingleton<StringTable>
 				Table = m_mTranslationTableForLogin;
 		}
 
+		if (!Table.ContainsKey(curLanguage))
+		{
+			@string = null;
+			return false;
+		}
 		return Table[curLanguage].TryGetValue(uKey, out @string);
 	}
 	//-------------------------------------
