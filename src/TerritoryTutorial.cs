@@ -773,6 +773,7 @@ public class TerritoryTutorial : LimitedSingleton<TerritoryTutorial>
             // _isActiveText is cleared right away, so dialogue clicks only set _nextClick, and
             // phase 1 waits for one.
             _dialog._isActiveText = false;
+            _nextClick = false;
             _phase++;
         }
         else if (_phase == 1 && _nextClick)
@@ -2560,6 +2561,7 @@ public class TerritoryTutorial : LimitedSingleton<TerritoryTutorial>
         }
         else if (_phase == 1 && _nextClick)
         {
+            _nextClick = false;
 			_phase++;
         }
         else if (_phase == 2)
