@@ -30,11 +30,12 @@ public class TimeAlertLabel : MonoBehaviour
         _AlertLabel.enabled = true;
         while ( _showTime > 0 )
         {
-            _showTime -= Time.deltaTime;
+            _startTime = Time.time;
 
             this.GetComponent<TweenAlpha>().ResetToBeginning();
             this.GetComponent<TweenAlpha>().PlayForward();
             yield return new WaitForSeconds(_tweenAlpha.duration);
+            _showTime -= Time.time - _startTime;
         }
         _AlertLabel.enabled = false;
     }
