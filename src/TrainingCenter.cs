@@ -154,6 +154,13 @@ public class TrainingCenter : BuildingObject
 			_heroBodyAni = null;
 			_heroHorseAni = null;
 
+			if(_heroModel != null)
+			{
+				_heroModel.Model.transform.parent = null;
+				Destroy(_heroModel.Model);
+				_heroModel = null;
+			}
+
 			Hero hero = ClassSingleton<HeroManager>.Instance.GetHero(tm.dictTrainingByStructure[_fixedData.Srl].nHeroSrl);
 			
 			GameObject tempObj = LimitedSingleton<BasicUI>.Instance.AddSimpleIcon(MonoSingleton<AssetController>.UniqueInstance.GetAsset<GameObject>("Prefabs/Territory/NGUI", simpleIconPath).GetComponent<UISprite>(),_fixedData.Srl);
