@@ -262,6 +262,7 @@ public class TreasureReceivePopupWindow : PopupUIWindowBase
         else
         {
             _objectTreasure.SetActive(false);
+            bAnimIsPlayingCheck = false;
             SetData();
             _objectDataPanel.SetActive(true);
         }
