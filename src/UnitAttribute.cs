@@ -135,13 +135,15 @@ public class UnitAttribute
 	}
 	
 	/// <summary>
-	/// Compares serial, side and hero flag; dereferences both sides.
+	/// Compares serial, side and hero flag; null matches only null.
 	/// </summary>
 	public static bool operator == ( UnitAttribute v1, UnitAttribute v2) {
+		if (ReferenceEquals(v1, v2)) return true;
+		if (ReferenceEquals(v1, null) || ReferenceEquals(v2, null)) return false;
 		return v1._srl == v2._srl && (v1)._isPlayer == v2._isPlayer && (v1)._isHero == v2._isHero;
 	}
 	
 	public static bool operator !=( UnitAttribute v1, UnitAttribute v2) {
-		return !(v1._srl == v2._srl);
+		return !(v1 == v2);
 	}
 }
