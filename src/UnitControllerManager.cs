@@ -321,6 +321,7 @@ public class UnitControllerManager : BaseManager
 			CStructureManager structureManager2 = GSingleton<UserManager>.UniqueInstance.pvpUserData.PVPStructureManager;
 			CSVData data4 = ClassSingleton<CSVDataManager>.Instance.GetData("structure");
 			CSVData data5 = ClassSingleton<CSVDataManager>.Instance.GetData("structure_type");
+			_buildControllerMap = new Dictionary<int, BuildingController>();
 			foreach (CStructure structure in structureManager2.dictStructure.Values)
 			{
 				int intValue7 = data4.GetIntValue(structure.ID, "TYPE_ID");
@@ -333,6 +334,7 @@ public class UnitControllerManager : BaseManager
 				component4._unitControllerManager = this;
 				component4._startPosition = vector2;
 				gameObject4.transform.position = vector2;
+				_buildControllerMap.Add((int)structure.Srl, component4);
 				if (structure.ID >= 100 && structure.ID <= 299)
 				{
 					num = Mathf.Min(structure.ID % 100, num);
@@ -824,6 +826,9 @@ public class UnitControllerManager : BaseManager
 		CSVData data = ClassSingleton<CSVDataManager>.Instance.GetData("structure_type");
 		CSVData data2 = ClassSingleton<CSVDataManager>.Instance.GetData("structure");
 		_controllerData[1] = new UnitControllerData();
+		// The building array is sized by the number of mapped structures, so every nUnitSrl
+		// must be below that count.
+		_buildingController = new BuildingController[_buildControllerMap.Count];
 		for (int i = 0; i < 10; i++)
 		{
 			Dictionary<int, CCombatUnit> dictionary = dictUnitByGroup[1, i];
@@ -831,9 +836,6 @@ public class UnitControllerManager : BaseManager
 			{
 				continue;
 			}
-			// The building array is sized by the number of mapped structures, so every nUnitSrl
-			// must be below that count.
-			_buildingController = new BuildingController[_buildControllerMap.Count];
 			foreach (KeyValuePair<int, CCombatUnit> item in dictionary)
 			{
 				int intValue = data2.GetIntValue(item.Value.nDataID, "TYPE_ID");
@@ -963,7 +965,7 @@ public class UnitControllerManager : BaseManager
 			// Each group's first unit (key 0) decides the path: nGroup below 5 places the group
 			// now, otherwise it waits in the pool. Placement uses the slot index k as the local
 			// group, so a placed group must sit in a slot below the array length of at most 5.
-			if (dictionary2[0].nGroup < 5)
+			if (dictionary2.Count == 0 || dictionary2[0].nGroup < 5)
 			{
 				foreach (KeyValuePair<int, CCombatUnit> item in dictionary2)
 				{
@@ -1814,7 +1816,7 @@ public class UnitControllerManager : BaseManager
 			}
 			if (GSingleton<UserManager>.UniqueInstance.BattleType == Constant.BATTLE_TYPE.BT_SIEGE)
 			{
-				if (!isPlayer && _buildingController[srl] != null)
+				if (!isPlayer && _buildingController.Length > srl && _buildingController[srl] != null && _buildingController[srl].attribute._srl == srl)
 				{
 					_buildingController[srl].RemoveBuff(skillID);
 					if (isDispell)
