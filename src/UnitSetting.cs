@@ -525,6 +525,7 @@ public class UnitSetting
                 // The variant is instantiated only to borrow its mesh, which replaces the wall's
                 // own.
                 innerWall.GetComponent<MeshFilter>().mesh = mf.mesh;
+                Object.Destroy(go);
             }
             else if (existLeft == true)
             {
@@ -534,6 +535,7 @@ public class UnitSetting
                 MeshFilter mf = go.GetComponent<MeshFilter>();
 
                 innerWall.GetComponent<MeshFilter>().mesh = mf.mesh;
+                Object.Destroy(go);
             }
             else if (existRight == true)
             {
@@ -543,6 +545,7 @@ public class UnitSetting
                 MeshFilter mf = go.GetComponent<MeshFilter>();
 
                 innerWall.GetComponent<MeshFilter>().mesh = mf.mesh;
+                Object.Destroy(go);
             }
         }
     }
