@@ -29,6 +29,7 @@ public class Worker : MonoBehaviour
     float _buildTime;
     WorkerState _state = WorkerState.NONE;
     Animation _anim;
+    GameObject _posTarget;
 	
 	void Start()
     {
@@ -84,11 +85,28 @@ public class Worker : MonoBehaviour
         SendNextPosiotion(0, transform.position);
     }
 
+    void OnDestroy()
+    {
+        if (_posTarget != null)
+            Destroy(_posTarget);
+    }
+
     public void Init(Vector3 pos, int size)
     {
         _buidlingPos = pos;
+        _posTarget = new GameObject("WorkerTarget");
+        _posTarget.transform.position = pos;
+        _targetTm = _posTarget.transform;
         _sizeH = size;
         _sizeV = size;
+
+        _aPos[0] = new Vector3(-1f, 0, 0);
+        _aPos[1] = new Vector3(1f, 0, 0);
+        _aPos[2] = new Vector3(0, 0, -1f);
+        _aPos[3] = new Vector3(0, 0, 1f);
+
+        _anim = GetComponent<Animation>();
+        _anim.wrapMode = WrapMode.Loop;
         _init = true;
         SendNextPosiotion(0, transform.position);
     }
