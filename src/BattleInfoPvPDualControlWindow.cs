@@ -40,6 +40,7 @@ public class BattleInfoPvPDualControlWindow : BattleInfoWindow
 
     protected List<int> _EnemyPosIdList;
     private int _enemyFormationIndex = -1;
+    private List<int> _enemyPosOverride;
     private bool _isHomePostion = true;
 
     public BattleInfoPvPDualControlWindow()
@@ -221,7 +222,7 @@ public class BattleInfoPvPDualControlWindow : BattleInfoWindow
     }
 
     /// <summary>
-    /// This rebuilds the enemy view from the deck chosen by PVPDeck.DeckNum, always in formation 1.
+    /// This rebuilds the enemy view from the deck chosen by PVPDeck.DeckNum, at the positions sent.
     /// </summary>
     public void UpdateEnemyFormation(List<int> PosList)
     {
@@ -237,7 +238,9 @@ public class BattleInfoPvPDualControlWindow : BattleInfoWindow
         }
 
         _battleInfoEnemyList.SetData(enemyList, -1);
-        CreateBattleInfoEnemyPosition(enemyList, 1);
+        _enemyPosOverride = PosList;
+        CreateBattleInfoEnemyPosition(enemyList, _enemyFormationIndex);
+        _enemyPosOverride = null;
     }
 
     /// <summary>
@@ -440,6 +443,8 @@ public class BattleInfoPvPDualControlWindow : BattleInfoWindow
             // on the side opposite this player's own units.
             string formationStr = _isHomePostion ? "Enemy{0}_pos" : "Unit{0}_pos";
             int formationIdx = dATA_battle_formation.GetIntValue(formationNum, string.Format(formationStr, j));
+            if (_enemyPosOverride != null && j < _enemyPosOverride.Count)
+                formationIdx = _enemyPosOverride[j];
             Vector3 vector = new Vector3(dATA_battle_position.GetFloatValue(formationIdx, "X_POSITION"), 0f, dATA_battle_position.GetFloatValue(formationIdx, "Z_POSITION"));
             _EnemyPosIdList.Add(formationIdx);
             battleInfoEnemyPosition.Open(asset, j, vector, charactor.nReinforceCount);
