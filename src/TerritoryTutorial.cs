@@ -2058,6 +2058,8 @@ public class TerritoryTutorial : LimitedSingleton<TerritoryTutorial>
 
                 // Registered through EventDelegate, so the next phase waits on _clicked, not
                 // clicked.
+                if (go == null)
+                    return;
                 if (go.GetComponent<UIButton>() != null)
 
                     EventDelegate.Add(go.GetComponent<UIButton>().onClick, ClickEventFunc);
