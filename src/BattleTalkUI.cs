@@ -95,6 +95,14 @@ public class BattleTalkUI : MonoBehaviour
         NGUITools.SetActive(_talkBackground.gameObject, true);
 
         DialogueScript script = _dialogue.GetScript(_isStartScript);
+        if (script == null)
+        {
+            VisibleUI(false);
+
+            if (_sciprEndFunction != null)
+                _sciprEndFunction();
+            return;
+        }
         // A true _position puts the portrait on the right at x 420 and mirrors the speech bubble.
         if (script._position)
         {
