@@ -40,7 +40,7 @@ public class ManaTree : BuildingObject
 			SetBuildingButtons();
 		}
 		
-		Transform[] children = GetComponentsInChildren<Transform>();
+		Transform[] children = GetComponentsInChildren<Transform>(true);
 		foreach (Transform child in children)
         {
 			//마나석 오브젝트와 수확범위를 초기화.
@@ -210,7 +210,7 @@ public class ManaTree : BuildingObject
 		_isShowen = false;
 
 		//아래에서 다시 업그레이드 버튼을 더하는 곳이다.
-		Transform[] children = GetComponentsInChildren<Transform>();
+		Transform[] children = GetComponentsInChildren<Transform>(true);
 		foreach (Transform child in children)
         {
 			//마나석 오브젝트와 수확범위를 초기화.
