@@ -153,7 +153,7 @@ public class BasicInfoControl
 				animateKey = "Deck_Victory";
 		}
 		
-		_heroModel.Face.GetComponent<Animation>().CrossFade(animateKey);
+		if (_heroModel.Face != null) _heroModel.Face.GetComponent<Animation>().CrossFade(animateKey);
 		_heroModel.Model.GetComponent<Animation>().CrossFade(animateKey);
 		if(_heroModel.Horse != null)
 			_heroModel.Horse.GetComponent<Animation>().CrossFade(animateKey);
@@ -171,14 +171,14 @@ public class BasicInfoControl
 		_heroInfoPosition.transform.localScale = Vector3.one;
 		if(_heroModel.Model.GetComponent<Animation>().GetClip("Deck") != null)
 		{
-			_heroModel.Face.GetComponent<Animation>().CrossFade("Deck");
+			if (_heroModel.Face != null) _heroModel.Face.GetComponent<Animation>().CrossFade("Deck");
 			_heroModel.Model.GetComponent<Animation>().CrossFade("Deck");
 			if(_heroModel.Horse != null)
 				_heroModel.Horse.GetComponent<Animation>().CrossFade("Deck");
 		}
 		else
 		{
-			_heroModel.Face.GetComponent<Animation>().CrossFade("Idle");
+			if (_heroModel.Face != null) _heroModel.Face.GetComponent<Animation>().CrossFade("Idle");
 			_heroModel.Model.GetComponent<Animation>().CrossFade("Idle");
 			if(_heroModel.Horse != null)
 				_heroModel.Horse.GetComponent<Animation>().CrossFade("Idle");

@@ -307,7 +307,7 @@ class HeroEnchantPanel
             // optional.
             if (_heroModelList[(int)type].Model.GetComponent<Animation>().GetClip("Deck") != null)
             {
-                _heroModelList[(int)type].Face.GetComponent<Animation>().CrossFade("Deck");
+                if (_heroModelList[(int)type].Face != null) _heroModelList[(int)type].Face.GetComponent<Animation>().CrossFade("Deck");
                 _heroModelList[(int)type].Model.GetComponent<Animation>().CrossFade("Deck");
                 if (_heroModelList[(int)type].Horse != null)
                 {
@@ -316,7 +316,7 @@ class HeroEnchantPanel
             }
             else
             {
-                _heroModelList[(int)type].Face.GetComponent<Animation>().CrossFade("Idle");
+                if (_heroModelList[(int)type].Face != null) _heroModelList[(int)type].Face.GetComponent<Animation>().CrossFade("Idle");
                 _heroModelList[(int)type].Model.GetComponent<Animation>().CrossFade("Idle");
                 if (_heroModelList[(int)type].Horse != null)
                 {

@@ -54,7 +54,7 @@ class HeroEnchantSuccessPanel
 
         if (_heroModel.Model.GetComponent<Animation>().GetClip("Deck") != null)
         {
-            _heroModel.Face.GetComponent<Animation>().CrossFade("Deck");
+            if (_heroModel.Face != null) _heroModel.Face.GetComponent<Animation>().CrossFade("Deck");
             _heroModel.Model.GetComponent<Animation>().CrossFade("Deck");
             if (_heroModel.Horse != null)
             {
@@ -63,7 +63,7 @@ class HeroEnchantSuccessPanel
         }
         else
         {
-            _heroModel.Face.GetComponent<Animation>().CrossFade("Idle");
+            if (_heroModel.Face != null) _heroModel.Face.GetComponent<Animation>().CrossFade("Idle");
             _heroModel.Model.GetComponent<Animation>().CrossFade("Idle");
             if (_heroModel.Horse != null)
             {

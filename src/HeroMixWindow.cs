@@ -278,7 +278,7 @@ class HeroMixPanel
 			// "Deck" or "Idle" without a check of their own.
 			if (_heroModelList [(int)type].Model.GetComponent<Animation> ().GetClip ("Deck") != null) 
 			{
-				_heroModelList [(int)type].Face.GetComponent<Animation> ().CrossFade ("Deck");
+				if (_heroModelList [(int)type].Face != null) _heroModelList [(int)type].Face.GetComponent<Animation> ().CrossFade ("Deck");
 				_heroModelList [(int)type].Model.GetComponent<Animation> ().CrossFade ("Deck");
 				if (_heroModelList [(int)type].Horse != null)
 				{
@@ -287,7 +287,7 @@ class HeroMixPanel
 			} 
 			else 
 			{
-				_heroModelList [(int)type].Face.GetComponent<Animation> ().CrossFade ("Idle");
+				if (_heroModelList [(int)type].Face != null) _heroModelList [(int)type].Face.GetComponent<Animation> ().CrossFade ("Idle");
 				_heroModelList [(int)type].Model.GetComponent<Animation> ().CrossFade ("Idle");
 				if (_heroModelList [(int)type].Horse != null)
 				{
@@ -441,7 +441,7 @@ class HeroMixSuccessPanel
 
 		if (_heroModel.Model.GetComponent<Animation> ().GetClip ("Deck") != null) 
 		{
-			_heroModel.Face.GetComponent<Animation> ().CrossFade ("Deck");
+			if (_heroModel.Face != null) _heroModel.Face.GetComponent<Animation> ().CrossFade ("Deck");
 			_heroModel.Model.GetComponent<Animation> ().CrossFade ("Deck");
 			if (_heroModel.Horse != null)
 			{
@@ -450,7 +450,7 @@ class HeroMixSuccessPanel
 		} 
 		else 
 		{
-			_heroModel.Face.GetComponent<Animation> ().CrossFade ("Idle");
+			if (_heroModel.Face != null) _heroModel.Face.GetComponent<Animation> ().CrossFade ("Idle");
 			_heroModel.Model.GetComponent<Animation> ().CrossFade ("Idle");
 			if (_heroModel.Horse != null)
 			{

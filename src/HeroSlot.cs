@@ -140,7 +140,7 @@ public class HeroSlot : MonoBehaviour
 		// 덱 선택으로 돌아왔을 때 에니메이션이 재생 안되는 이슈 추가
         if( _heroModel.Model.GetComponent<Animation>().GetClip( "Deck" ) != null )
         {
-            _heroModel.Face.GetComponent<Animation>().CrossFade("Deck");
+            if (_heroModel.Face != null) _heroModel.Face.GetComponent<Animation>().CrossFade("Deck");
             _heroModel.Model.GetComponent<Animation>().CrossFade("Deck");
 
             if (_heroModel.Horse != null)

@@ -320,7 +320,7 @@ class HeroTranscendPanel
 			// Plays "Deck" when the model has that clip, otherwise "Idle". The horse is optional.
 			if(_heroModelList[(int)type].Model.GetComponent<Animation>().GetClip("Deck") != null)
 			{
-				_heroModelList[(int)type].Face.GetComponent<Animation>().CrossFade("Deck");
+				if (_heroModelList[(int)type].Face != null) _heroModelList[(int)type].Face.GetComponent<Animation>().CrossFade("Deck");
 				_heroModelList[(int)type].Model.GetComponent<Animation>().CrossFade("Deck");
 				
 				if(_heroModelList[(int)type].Horse != null)
@@ -330,7 +330,7 @@ class HeroTranscendPanel
 			}
 			else
 			{
-				_heroModelList[(int)type].Face.GetComponent<Animation>().CrossFade("Idle");
+				if (_heroModelList[(int)type].Face != null) _heroModelList[(int)type].Face.GetComponent<Animation>().CrossFade("Idle");
 				_heroModelList[(int)type].Model.GetComponent<Animation>().CrossFade("Idle");
 				
 				if(_heroModelList[(int)type].Horse != null)
@@ -536,7 +536,7 @@ class HeroTranscendSuccessPanel
 
 		if(_heroModel.Model.GetComponent<Animation>().GetClip("Deck") != null)
 		{
-			_heroModel.Face.GetComponent<Animation>().CrossFade("Deck");
+			if (_heroModel.Face != null) _heroModel.Face.GetComponent<Animation>().CrossFade("Deck");
 			_heroModel.Model.GetComponent<Animation>().CrossFade("Deck");
 			
 			if(_heroModel.Horse != null)
@@ -546,7 +546,7 @@ class HeroTranscendSuccessPanel
 		}
 		else
 		{
-			_heroModel.Face.GetComponent<Animation>().CrossFade("Idle");
+			if (_heroModel.Face != null) _heroModel.Face.GetComponent<Animation>().CrossFade("Idle");
 			_heroModel.Model.GetComponent<Animation>().CrossFade("Idle");
 			
 			if(_heroModel.Horse != null)
