@@ -276,7 +276,7 @@ public class MainCameraController : MonoBehaviour
             pushObjectBackinFrustom(emptyObject.transform, true);
             pushObjectBackinFrustom(emptyObject.transform, false);
         }
-        iTween.MoveTo(_mainCameraTm, iTween.Hash("position", emptyObject.transform.position, "time", 0.7f, "oncomplete", "EndCameraMove"));
+        iTween.MoveTo(_mainCameraTm, iTween.Hash("position", emptyObject.transform.position, "time", 0.7f, "oncomplete", "EndCameraMove", "oncompletetarget", gameObject));
     }
 
     public void CameraShake(float num)
