@@ -227,7 +227,10 @@ public partial class PacketHandler : GSingleton<PacketHandler>
                 GSingleton<UserManager>.UniqueInstance.pvpUserData.Reset();
                 GSingleton<UserManager>.UniqueInstance.bIsPVPControl = false;
             };
-            LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.MESSAGE, param);
+            if (LimitedSingleton<UIManager>.Instance != null)
+                LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.MESSAGE, param);
+            else
+                param.delAction();
         }
         else
         {
@@ -247,7 +250,10 @@ public partial class PacketHandler : GSingleton<PacketHandler>
                 GSingleton<UserManager>.UniqueInstance.pvpUserData.Reset();
                 GSingleton<UserManager>.UniqueInstance.bIsPVPControl = false;
             };
-            LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.MESSAGE, param);
+            if (LimitedSingleton<UIManager>.Instance != null)
+                LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.MESSAGE, param);
+            else
+                param.delAction();
         }        
     }
 
