@@ -1542,7 +1542,7 @@ public class UnitControllerManager : BaseManager
 	private void SetHealToAll(int unitID, bool ally, float heal, float hp, int skillID)
 	{
 		Constant.COMBAT_UNIT_GROUP userGroup = GSingleton<UserManager>.UniqueInstance.GetUserGroup((byte)(ally ? 1 : 0));
-		if (_controllerData[(int)userGroup]._controllers != null)
+		if (GSingleton<UserManager>.UniqueInstance.BattleType != Constant.BATTLE_TYPE.BT_SIEGE || userGroup != Constant.COMBAT_UNIT_GROUP.CUG_ENEMY)
 		{
 			UnitController controller = _controllerData[(int)userGroup].GetController(unitID);
 			if (controller != null)
