@@ -515,7 +515,7 @@ public class ReviewingStandV2 : BuildingObject
 
         foreach (var soldier in _SoldierModelList)
         {
-            if (soldier == null)
+            if (soldier == null || soldier.Model == null)
                 continue;
             soldier.Model.transform.parent = null;
             DestroyImmediate(soldier.Model);
