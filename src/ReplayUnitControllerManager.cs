@@ -1468,7 +1468,7 @@ public class ReplayUnitControllerManager : BaseManager
             // is empty falls through to the unit lookup.
             if (GSingleton<UserManager>.UniqueInstance.BattleType == Constant.BATTLE_TYPE.BT_SIEGE)
             {
-                if (isPlayer == false && _buildingController[srl] != null)
+                if (isPlayer == false && _buildingController.Length > srl && _buildingController[srl] != null && _buildingController[srl].attribute._srl == srl)
                 {
                     _buildingController[srl].AddBuff(skillID);
                 }
@@ -1500,7 +1500,7 @@ public class ReplayUnitControllerManager : BaseManager
         {
             if (GSingleton<UserManager>.UniqueInstance.BattleType == Constant.BATTLE_TYPE.BT_SIEGE)
             {
-                if (isPlayer == false && _buildingController[srl] != null)
+                if (isPlayer == false && _buildingController.Length > srl && _buildingController[srl] != null && _buildingController[srl].attribute._srl == srl)
                 {
                     _buildingController[srl].RemoveBuff(skillID);
 
