@@ -84,6 +84,13 @@ public class HeroTests
 		Assert.NotNull(TestGame.Find<SquadInfoWindow>());
 		inventory.ClickHeroInfoBackBtn();
 		Assert.Null(TestGame.Find<SquadInfoWindow>());
+		// closed and opened again at the class list: the list's back button back to the class grid,
+		// then one back key closes the inventory
+		inventory.ClickCloseBtn();
+		inventory = OpenInventory(hero);
+		inventory.ClickBackBtn();
+		EngineHost.PressKey(KeyCode.Escape);
+		TestGame.RunUntil(() => TestGame.Find<HeroInventoryWindow>() == null, 5, "the hero inventory closed");
 	}
 
 	// J24: selling a hero from its squad info, after yes.
@@ -305,8 +312,19 @@ public class HeroTests
 	[Fact]
 	public void MixingTwoHeroesMakesANewOne()
 	{
-		PlayerState player = Start(p => p.AddReturningHoldings());
+		PlayerState player = Start(p =>
+		{
+			p.AddReturningHoldings();
+			// for after the mix: two grade A warriors at +5 and one raised to S
+			for (int i = 0; i < 3; i++)
+			{
+				HeroState a = p.AddHero(100007, 1010, 200201);
+				a.ReinforceCount = 5;
+				a.Grade = (byte)(i < 2 ? 5 : 6);
+			}
+		});
 		long[] srls = player.Heroes.Where(h => h.ReinforceCount == 5 && h.Grade == 4).Select(h => h.Srl).ToArray();
+		long[] others = player.Heroes.Where(h => h.ID == 100007).Select(h => h.Srl).ToArray();
 		int count = player.Heroes.Count;
 		HeroManager heroes = ClassSingleton<HeroManager>.Instance;
 		long mana = player.ManaStone;
@@ -329,6 +347,17 @@ public class HeroTests
 		// the starting heroes and the mixed one are in the pictorial book
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.HeroAlbumManager.dictAlbum.ContainsKey(mixed.ID), 10, "the album entry");
 		Assert.True(GSingleton<UserManager>.UniqueInstance.HeroAlbumManager.dictAlbum.ContainsKey(100002));
+		// back at the picks: the base taken off by its name tag, the material left, a grade S hero
+		// picked for the base is refused with the message, and the base stays empty
+		window.ClickConfirmBtn();
+		TestGame.RunUntil(() => HeroRow(window, others[2]) != null, 5, "the mix window's hero list");
+		TapRow(HeroRow(window, others[0]));
+		TapRow(HeroRow(window, others[1]));
+		window.ClickBaseHeroNameTag();
+		TapRow(HeroRow(window, others[2]));
+		Assert.NotNull(TestGame.Find<MessagePopupWindow>());
+		Assert.Single(window.GetComponentsInChildren<HeroMixEnchantHeroNameTagContainer>());
+		UI.ClosePopupWindows();
 	}
 
 	// J23: the ten pieces of a hero soul a new player holds make the hero; the got-hero window shows it.

@@ -432,6 +432,15 @@ public class ItemTests
 		EquipmentMixWindow mix = (EquipmentMixWindow)ui.GetCurrentUIWindow();
 		mix.ClickEquipment(items.GetItem(swords[0].Srl));
 		mix.ClickEquipment(items.GetItem(swords[1].Srl));
+		// the base tapped out while the material stays: an item of another rank (an SS lance) is
+		// refused with the game's message, the base left empty; the sword goes back in
+		mix.ClickBaseEquipmentInfo();
+		mix.ClickEquipment(items.GetItem(player.Items.First(i => i.ID == 10002002).Srl));
+		UnityEngine.GameObject baseShown = (UnityEngine.GameObject)Field(((System.Collections.Generic.List<EquipmentContainer>)Field(Field(mix, "_equipmentMixPanel"), "_equipmentContainerList"))[0], "_equipmentInfo");
+		Assert.False(baseShown.activeSelf, "the base slot shows no item");
+		Assert.Equal("Only items of the same grade can be mixed.", ((UILabel)Field(TestGame.Find<MessagePopupWindow>(), "_textLabel")).text);
+		ui.ClosePopupWindows();
+		mix.ClickEquipment(items.GetItem(swords[0].Srl));
 		mix.ClickMixBtn();
 		TestGame.RunUntil(() => items.GetItem(swords[0].Srl) == null && items.GetItem(swords[1].Srl) == null, 10, "the mixed swords used up");
 		Assert.Equal(mana - 1000, User.ManaStone);

@@ -686,6 +686,8 @@ public class SocialTests
 		rows[0].ClickSendGiftBtn();
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 10, "the refusal");
 		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(801805), Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
+		// the refusal closes the loading popup the send opened
+		Assert.Null(GameObject.Find("LoadingPopup(Clone)"));
 		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
 		// Aria removes this player, her row left on screen: a gift and the row's removal refused as a
 		// battle is below

@@ -491,6 +491,10 @@ public class TerritoryTests
 
 		// the gold mine built, its line then one more
 		Assert.Equal(2, BuildInTutorial(tutorial, player, "Category2", 1201, 1, true));
+		// the treasury's line waits for a tap: a second with none, it stays and the build button is not raised
+		EngineHost.RunUntil(() => false, 1f);
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(196301), Line(tutorial));
+		Assert.NotSame(tutorial.transform, GameObject.Find("BuildButton").transform.parent);
 		BuildInTutorial(tutorial, player, "Category2", 1401, 2, false);
 		BuildInTutorial(tutorial, player, "Category2", 1101, 3, false);
 		BuildInTutorial(tutorial, player, "Category2", 1501, 4, false);
@@ -650,7 +654,9 @@ public class TerritoryTests
 				string line = Line(tutorial);
 				if (line.Length > 0 || lines.Count > 0)
 					lines.Add(line);
-				tutorial.SetNextText();
+				// once the lines are through (the dialogue hidden) no more taps: the next step's first line is left to the test
+				if (!lines.Contains(""))
+					tutorial.SetNextText();
 			}
 			return player.TutorialGrade == grade && GSingleton<UserManager>.UniqueInstance.UserInfo.TutorialGrade == grade;
 		}, 5, "grade " + grade + " saved");
