@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Friends screen (UIWindow.FRIEND). It shows the friend list, the friends whose gifts wait to be
 /// taken, the friend requests received and sent, and the result of a user search. The friend
-/// reply handlers (PacketHandler.8/9) find it as "FriendWindow(Clone)" and ask it to refresh.
+/// reply handlers (PacketHandler.ReplayFriendsAndMail/FriendsAndLiveLobby) find it as "FriendWindow(Clone)" and ask it to refresh.
 /// </summary>
 public class FriendWindow : UIWindowBase
 {

@@ -1,5 +1,5 @@
 // Stand-in for the game server: the hero requests (sell, equip, enchant, mix, training, inn shop,
-// hire, pieces), answered as the client's handlers in PacketHandler.4.cs/5.cs read them.
+// hire, pieces), answered as the client's handlers in PacketHandler.ItemsAndHeroes.cs/TrainingDecksAndBattleStart.cs read them.
 using System;
 using System.Collections.Generic;
 using NetworkModule;
