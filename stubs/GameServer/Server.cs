@@ -29,7 +29,7 @@ namespace GameServer
 		public readonly PlayerStore Players = new PlayerStore();
 
 		/// <summary>
-		/// Request code → handler. Later jobs add their requests here.
+		/// Request code → handler; each part's Register… method adds its requests here.
 		/// </summary>
 		public readonly Dictionary<CI, RequestHandler> Handlers = new Dictionary<CI, RequestHandler>();
 

@@ -28,7 +28,7 @@ public class BattleTests
 		return TestGame.Find<BattleQuestWindow>();
 	}
 
-	// J43: a history slot of the quest board asks the server for that battle and shows it.
+	// A history slot of the quest board asks the server for that battle and shows it.
 	[Fact]
 	public void BattleHistorySlotShowsTheRecordFromTheServer()
 	{
@@ -51,7 +51,7 @@ public class BattleTests
 		Assert.True(TestGame.Find<BattleHistoryInfoSubWindow>().gameObject.activeSelf);
 	}
 
-	// J44: the territory's ranking buttons; the fame ranking tab asks the server for the list and
+	// The territory's ranking buttons; the fame ranking tab asks the server for the list and
 	// shows the players by fame; the dual, territory and live lists are each their own, with the
 	// battles of each won and lost; a tab shows its own lists only, the live ranking its rows.
 	[Fact]
@@ -120,7 +120,7 @@ public class BattleTests
 		Assert.Equal(1, mineLive.nLoseCount);
 	}
 
-	// J45: the battle-type window shows the keys held; a key bought with gems adds one.
+	// The battle-type window shows the keys held; a key bought with gems adds one.
 	[Fact]
 	public void BattleKeyIsShownAndBoughtWithGems()
 	{
@@ -146,7 +146,7 @@ public class BattleTests
 		Assert.Equal(490, me.Gem);
 	}
 
-	// J45, the check: with five keys held the window refuses to sell another.
+	// The check: with five keys held the window refuses to sell another.
 	[Fact]
 	public void BattleKeyIsNotSoldAboveFiveHeld()
 	{
@@ -158,7 +158,7 @@ public class BattleTests
 		Assert.Equal(5, me.EntryTicketCount);
 	}
 
-	// J43, PvP: the territory's history button lists the matches the login brought, newest first.
+	// PvP: the territory's history button lists the matches the login brought, newest first.
 	[Fact]
 	public void PvPHistoryListsTheMatchesOfTheLogin()
 	{
@@ -202,7 +202,7 @@ public class BattleTests
 		return room;
 	}
 
-	// J35: the quest's start window sends the deck and an item, and the server's room (the deck's
+	// The quest's start window sends the deck and an item, and the server's room (the deck's
 	// heroes against the quest's enemy) is decoded for the battle; the server's packets, a skill, the
 	// item and the auto battle fight it to a win, and the territory shows the reward (the deck's
 	// heroes on its level-up tab) and the key spent; the win of its last stage pays the quest's
@@ -266,7 +266,7 @@ public class BattleTests
 		Assert.NotNull(TestGame.Find<ReviewingStandV2>().Hero);
 	}
 
-	// J35, the fight's end: without the auto battle, an item that summons nothing casts its skill
+	// The fight's end: without the auto battle, an item that summons nothing casts its skill
 	// where the player taps (no unit comes), one of three used up on both sides; the first hero's
 	// skill, used twice, strikes the enemy hero down and the fight ends in the win.
 	[Fact]
@@ -315,7 +315,7 @@ public class BattleTests
 		Assert.Equal(2, ClassSingleton<ConsumeItemManager>.Instance.GetItem(potion.Srl).LiquidData.Count);
 	}
 
-	// J35, giving up: a start with no key left is refused for it; the give-up button's popup,
+	// Giving up: a start with no key left is refused for it; the give-up button's popup,
 	// confirmed, asks the server to end the fight; it is lost: the result counts the deck's soldiers,
 	// no reward, no key spent, no history, back in the territory.
 	[Fact]
@@ -356,7 +356,7 @@ public class BattleTests
 		me.EntryTicketCount = keys;
 	}
 
-	// J35, a new quest: the quest board's give-up button, its popup showing the cost, confirmed, pays
+	// A new quest: the quest board's give-up button, its popup showing the cost, confirmed, pays
 	// 500 gold a lord level for the quest anew; the gold agrees on both sides and the popup and the
 	// loading popup close.
 	[Fact]
@@ -379,7 +379,7 @@ public class BattleTests
 		Assert.False(cost.gameObject.activeInHierarchy);		// the popup's text went with it
 	}
 
-	// J36: the hero quest button opens the quest map (the back key leads back); an attack on the
+	// The hero quest button opens the quest map (the back key leads back); an attack on the
 	// player there (no territory to watch it from) starts and ends, letting the player go; a second
 	// click on the open quest starts its duel (with no key left: refused for it), the start window
 	// sends the deck and the second formation, the room places both sides where the window draws
@@ -463,7 +463,7 @@ public class BattleTests
 		return me;
 	}
 
-	// J37: the match button pays food for a random target and shows it in the match window; the
+	// The match button pays food for a random target and shows it in the match window; the
 	// search again pays again and shows another of the other players; the player retreats to the
 	// battle-type window.
 	[Fact]
@@ -492,7 +492,7 @@ public class BattleTests
 		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle-type window");
 	}
 
-	// J37: the match against the random target is fought to its end: the server's packets strike
+	// The match against the random target is fought to its end: the server's packets strike
 	// the target's heroes down; the win goes into both players' match histories with its fame,
 	// fight money and gold (no rank points: the end carries none), and the territory shows the reward.
 	[Fact]
@@ -527,7 +527,7 @@ public class BattleTests
 		Assert.Equal(me.Gold, user.UserInfo.Gold);
 	}
 
-	// J41, the alarm: a match lost while offline, not yet seen, is shown on entering the territory
+	// The alarm: a match lost while offline, not yet seen, is shown on entering the territory
 	// and is seen from then on, on both sides.
 	[Fact]
 	public void OfflineDefenceIsAlarmedAtEntry()

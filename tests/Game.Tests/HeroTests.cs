@@ -5,7 +5,7 @@ using Xunit;
 using PlayerState = server::GameServer.PlayerState;
 using HeroState = server::GameServer.HeroState;
 
-// J18-J25, J34: the hero jobs, from the territory, by the click methods a tap calls.
+// The hero jobs, from the territory, by the click methods a tap calls.
 public class HeroTests
 {
 	static UIManager UI { get { return LimitedSingleton<UIManager>.Instance; } }
@@ -48,8 +48,8 @@ public class HeroTests
 		return inventory;
 	}
 
-	// J18: the hero inventory lists the heroes by class; a hero's info (hidden till a hero is tapped)
-	// shows its squad beside no hero list, its soldier button the troop (J31), its rows gone with it;
+	// The hero inventory lists the heroes by class; a hero's info (hidden till a hero is tapped)
+	// shows its squad beside no hero list, its soldier button the troop, its rows gone with it;
 	// its preferment (its class researched) goes back to it; the info's back button hides it
 	[Fact]
 	public void HeroInventoryListsHeroesAndShowsASquadInfo()
@@ -93,7 +93,7 @@ public class HeroTests
 		TestGame.RunUntil(() => TestGame.Find<HeroInventoryWindow>() == null, 5, "the hero inventory closed");
 	}
 
-	// J24: selling a hero from its squad info, after yes.
+	// Selling a hero from its squad info, after yes.
 	[Fact]
 	public void SellingAHeroAfterYesRemovesItAndPaysGold()
 	{
@@ -115,7 +115,7 @@ public class HeroTests
 		Assert.Equal(0, inventory.HeroCountByJob(hero.FixedData.JobClass));
 	}
 
-	// J24, the mistake: the last hero can't be sold; no yes/no is asked.
+	// The mistake: the last hero can't be sold; no yes/no is asked.
 	[Fact]
 	public void TheLastHeroCannotBeSold()
 	{
@@ -130,7 +130,7 @@ public class HeroTests
 		Assert.Single(player.Heroes);
 	}
 
-	// J25: equipping an owned item on a hero from its squad info's item slot, tapped (in the hero
+	// Equipping an owned item on a hero from its squad info's item slot, tapped (in the hero
 	// inventory) as its row.
 	[Fact]
 	public void EquippingAnItemPutsItOnTheHero()
@@ -151,7 +151,7 @@ public class HeroTests
 		Assert.Equal(itemSrl, heroState.EquipItem[0]);
 	}
 
-	// J19: enchanting a hero (grade C or better) with material heroes until one succeeds: each try
+	// Enchanting a hero (grade C or better) with material heroes until one succeeds: each try
 	// rolls the chance the window shows (+5 a failure) and costs the gold it shows.
 	[Fact]
 	public void EnchantingAHeroRollsTheShownChanceUntilItSucceeds()
@@ -201,7 +201,7 @@ public class HeroTests
 		TestGame.RunUntil(() => TestGame.Find<HeroEnchantWindow>() == null, 10, "the enchant window closed");
 	}
 
-	// J19, the mistake: without the gold for the enchant, the buy-resource popup opens instead.
+	// The mistake: without the gold for the enchant, the buy-resource popup opens instead.
 	[Fact]
 	public void EnchantingWithoutGoldOffersToBuyIt()
 	{
@@ -224,7 +224,7 @@ public class HeroTests
 		Assert.Equal(3, player.Heroes.Count);
 	}
 
-	// J21: a hero not in a deck trains at the training center, then the training is ended.
+	// A hero not in a deck trains at the training center, then the training is ended.
 	[Fact]
 	public void TrainingAHeroStartsAndEnds()
 	{
@@ -265,7 +265,7 @@ public class HeroTests
 		Assert.Equal(heroState.Exp, hero.LiquidData.Exp);
 	}
 
-	// J22: hiring a hero at the inn, or summoning one with gems, opens the got-hero window with the
+	// Hiring a hero at the inn, or summoning one with gems, opens the got-hero window with the
 	// new hero.
 	[Fact]
 	public void HiringAHeroAtTheInnShowsIt()
@@ -308,7 +308,7 @@ public class HeroTests
 		return ((GameObject)cell.GetType().GetField(part, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(cell)).transform;
 	}
 
-	// J20: a returning player's two grade B warriors at +5 mixed make hero.csv's grade A warrior.
+	// A returning player's two grade B warriors at +5 mixed make hero.csv's grade A warrior.
 	[Fact]
 	public void MixingTwoHeroesMakesANewOne()
 	{
@@ -360,7 +360,7 @@ public class HeroTests
 		UI.ClosePopupWindows();
 	}
 
-	// J23: the ten pieces of a hero soul a new player holds make the hero; the got-hero window shows it.
+	// The ten pieces of a hero soul a new player holds make the hero; the got-hero window shows it.
 	[Fact]
 	public void AssemblingAHeroSoulMakesTheHero()
 	{
@@ -381,7 +381,7 @@ public class HeroTests
 		Assert.Null(ClassSingleton<MaterialItemManager>.Instance.GetItem(piece));
 	}
 
-	// J22 (the inn shop) and J34: a hero bought at the inn shop goes into the hero pictorial book,
+	// A hero bought at the inn shop goes into the hero pictorial book,
 	// whose hero page (in place of the grid) toggles its profile and whose soldier button shows a
 	// hero's troop; the book leads on to the item book, whose items tell the ways to get them and
 	// which holds a sword mixed before and the training sword the player started with.
@@ -456,7 +456,7 @@ public class HeroTests
 		public override int Next(int max) { return max * 42 / 100; }
 	}
 
-	// J19, transcending: a returning player's SS hero at +5 is tried with SS heroes of its kind until
+	// Transcending: a returning player's SS hero at +5 is tried with SS heroes of its kind until
 	// it rises past +5; each failure is told in the transcend window, where the next try goes on with
 	// the chance it shows (and the gold left): a roll of 42 fails at 40% and succeeds at 45%; the step
 	// after starts afresh.
@@ -517,7 +517,7 @@ public class HeroTests
 		Assert.True(LabelShows("35%"));
 	}
 
-	// J23: the five blueprint pieces a new player holds, at the smithy, make the item.
+	// The five blueprint pieces a new player holds, at the smithy, make the item.
 	[Fact]
 	public void AssemblingABlueprintMakesTheItem()
 	{

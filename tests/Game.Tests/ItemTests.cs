@@ -7,7 +7,7 @@ using PlayerState = server::GameServer.PlayerState;
 using ItemState = server::GameServer.ItemState;
 using StructureState = server::GameServer.StructureState;
 
-// J26-J33: items, making queues, soldiers, research and decks, from the territory, through the
+// Items, making queues, soldiers, research and decks, from the territory, through the
 // click methods the windows' buttons call.
 public class ItemTests
 {
@@ -47,7 +47,7 @@ public class ItemTests
 		return holder.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(holder);
 	}
 
-	// J27: a new player's training sword sold at the smithy, after yes, for 30% of the price its
+	// A new player's training sword sold at the smithy, after yes, for 30% of the price its
 	// info shows; worn, it leaves its hero's slot
 	[Fact]
 	public void SellEquipmentAtTheSmithy()
@@ -81,7 +81,7 @@ public class ItemTests
 		Assert.Equal(0, GSingleton<UserManager>.UniqueInstance.HeroManager.GetHeroBySrl(player.Heroes[0].Srl).EquipItem[0]);
 	}
 
-	// J26: a new player's sword at the smithy, the gold it lacks bought with gems, and a second;
+	// A new player's sword at the smithy, the gold it lacks bought with gems, and a second;
 	// both cancelled (the waiting one moves up); two potions at the temple, boosted (no making
 	// time left shown); one more that finishes. Each category of the three workshops lists an item
 	// of its kind to make.
@@ -157,7 +157,7 @@ public class ItemTests
 		Assert.Equal(200, potion.Status.HP);		// its consume_item.csv row's, as its info shows
 	}
 
-	// J33: a returning player's deck 0 holds no more heroes than its reviewing stands allow; at
+	// A returning player's deck 0 holds no more heroes than its reviewing stands allow; at
 	// castle level 2 a second stand is built; take deck 0's hero out in the deck editor, then turn
 	// to deck 2 and put a hero on each stand's place
 	[Fact]
@@ -197,7 +197,7 @@ public class ItemTests
 		place(1, ClassSingleton<HeroManager>.Instance.HeroList.First(h => h.FixedData.Srl != second));
 	}
 
-	// J31: five more soldiers at the barrack, a class change, a higher cap; a full squad is refused;
+	// Five more soldiers at the barrack, a class change, a higher cap; a full squad is refused;
 	// a soldier trained past the old cap takes its place on the reviewing stand (no tomb made for it);
 	// the class change is paid in food; a squad at the last class of its line is promoted no further
 	[Fact]
@@ -274,7 +274,7 @@ public class ItemTests
 		TestGame.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TrainingObject>().Count(t => !t.enabled) == 2, 20, "both soldiers on the stand");
 	}
 
-	// J31: the food a higher cap lacks, offered for gems and declined, the popup closed: the
+	// The food a higher cap lacks, offered for gems and declined, the popup closed: the
 	// barrack's offer of the food its soldiers lack, taken, then trains them
 	[Fact]
 	public void DeclinedCapPurchaseLeavesTheBarracksPurchaseToTrain()
@@ -304,7 +304,7 @@ public class ItemTests
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.StructureManager.dictStructureMakedList.Count == 1, 10, "the soldiers in the barrack's queue");
 	}
 
-	// J32: research at the academy: started and cancelled, started and finished by the server,
+	// Research at the academy: started and cancelled, started and finished by the server,
 	// the next level boosted; the axemen's tab's research; the potion's research from the potion tab's row
 	[Fact]
 	public void StartCancelFinishAndBoostResearch()
@@ -377,7 +377,7 @@ public class ItemTests
 		Assert.Null(research.pCurrentUpdate);
 	}
 
-	// J28: at the dwarf village a returning player's grade A sword is enchanted with SS swords and
+	// At the dwarf village a returning player's grade A sword is enchanted with SS swords and
 	// its SS lance at +5 transcended with others, each until it succeeds (each try costs the gold
 	// the window shows and rolls its chance); its two grade A swords at +5 are mixed into a new +1
 	[Fact]
@@ -452,7 +452,7 @@ public class ItemTests
 		Assert.Equal(1, made.ReinforceCount);
 	}
 
-	// J28, the mistake: without gold or gems, the enchant and transcend windows offer to buy the
+	// The mistake: without gold or gems, the enchant and transcend windows offer to buy the
 	// gold; after "yes" has found too few gems, each window still closes
 	[Fact]
 	public void EnchantAndTranscendWindowsCloseAfterTheBuyResourcePopup()
@@ -490,7 +490,7 @@ public class ItemTests
 		tryAndClose(2, transcend.ClickEquipment, transcend.ClickEnchantBtn, transcend.ClickBackBtn);
 	}
 
-	// J30: a rune into the magic tower's first slot
+	// A rune into the magic tower's first slot
 	[Fact]
 	public void EquipARuneAtTheMagicTower()
 	{
@@ -534,7 +534,7 @@ public class ItemTests
 		TestGame.Find<CubicListPopupWindow>().GetComponentsInChildren<CubicButtonContainer>()[0].GetComponentsInChildren<CubicInfoButton>()[0].SendMessage("OnClick");
 	}
 
-	// J29: a cubic into a sword's first slot, its effect listed and added to the sword's stat, and
+	// A cubic into a sword's first slot, its effect listed and added to the sword's stat, and
 	// out again with a remover; without a remover the removal is refused
 	[Fact]
 	public void InsertAndRemoveACubic()

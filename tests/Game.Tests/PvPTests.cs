@@ -18,7 +18,7 @@ public class PvPTests
 		return TestGame.Find<BattleTypeChoiceWindow>();
 	}
 
-	// J38: the territory button pays gold for a random target, loads its territory and shows the
+	// The territory button pays gold for a random target, loads its territory and shows the
 	// siege window; the start button gets the battle room of the two decks, and the siege is won:
 	// the resources stolen move from the target to the player, the siege goes into both players'
 	// histories, back in the territory.
@@ -61,12 +61,12 @@ public class PvPTests
 		CBattlePVPSiegeHistoryInfo shown = user.BattlePVPSiegeAttackHistoryManager.dictHistory[siege.Srl];
 		Assert.Equal(stolenGold, shown.nStealResourceAmount[(int)Constant.RESOURCE_TYPE.RT_GOLD]);
 		Assert.Equal(3, shown.btStarCount);
-		Assert.Equal(me.Fame, shown.nAttackerFame);		// J43: each side's fame as the siege left it
+		Assert.Equal(me.Fame, shown.nAttackerFame);		// each side's fame as the siege left it
 		Assert.Equal(-5, shown.nDefenderAddFame);			// the target's 5, to 0
 		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
 	}
 
-	// J38, the check: without the gold for a siege the button offers to buy it and asks the
+	// The check: without the gold for a siege the button offers to buy it and asks the
 	// server for nothing.
 	[Fact]
 	public void SiegeWithoutTheGoldOffersToBuyIt()
@@ -81,7 +81,7 @@ public class PvPTests
 		Assert.Equal(0, me.Gold);
 	}
 
-	// J38, the retreat: the siege window's back button, over the target's territory map, gives the
+	// The retreat: the siege window's back button, over the target's territory map, gives the
 	// target back and returns to the battle-type window.
 	[Fact]
 	public void SiegeTargetIsGivenUpFromItsMap()
@@ -97,7 +97,7 @@ public class PvPTests
 		TestGame.RunUntil(() => TestGame.Scene == "BattleTypeChoice" && TestGame.Find<BattleTypeChoiceWindow>() != null, 60, "the battle-type window");
 	}
 
-	// J37 revenge: the revenge button of a lost defence fetches the attacker's deck (its deck's
+	// Revenge: the revenge button of a lost defence fetches the attacker's deck (its deck's
 	// heroes only) into the revenge window; with the seventh formation picked, its start button gets
 	// the battle room against the attacker's heroes, each side where the window shows it, and the
 	// fight is won: the match goes into both players' histories, the fame moves, back in the territory;
@@ -156,7 +156,7 @@ public class PvPTests
 		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(800619), SocialTests.Part<UILabel>(TestGame.Find<MessagePopupWindow>(), "_textLabel").text);
 	}
 
-	// J37 revenge of a siege: the revenge button of a lost siege defence fetches the attacker's
+	// Revenge of a siege: the revenge button of a lost siege defence fetches the attacker's
 	// territory into the revenge siege window; its start button gets the room against the
 	// attacker's buildings, and the siege of the attacker is won.
 	[Fact]
@@ -194,7 +194,7 @@ public class PvPTests
 		Assert.Contains(attacker.PVPSiegeDefenses, h => h.AttackerCSN == avenger.CSN && h.AttackerWin);
 	}
 
-	// J40, the live match: the player's invitation to the friend, offline, is refused for it; a
+	// The live match: the player's invitation to the friend, offline, is refused for it; a
 	// friend's invitation pushed by the server asks the player (and no one else); Yes sends the acceptance back, the player moves to the battle server for the friend's
 	// match and plays it to its end.
 	[Fact]
@@ -283,7 +283,7 @@ public class PvPTests
 		return TestGame.Server.Players.Find(id) ?? TestGame.Server.Players.Create(id, name);
 	}
 
-	// J39: the real-time button enters the lobby; with a player waiting there the match is made,
+	// The real-time button enters the lobby; with a player waiting there the match is made,
 	// the battle scene opens the live match window and it gets the opponent's data; the deck and
 	// formation rows tapped, the heroes' places swapped, ready and the fight of that deck, placed
 	// by the formation, to its end.
@@ -338,7 +338,7 @@ public class PvPTests
 		Assert.Equal(0u, (uint)pvp.PVPUserInfo.CSN);
 	}
 
-	// J39, search again and give up: the live match window's search again ends the match and the
+	// Search again and give up: the live match window's search again ends the match and the
 	// lobby matches the player with the other waiting player (the food the window shows paid on
 	// both sides); its back button gives the match up and leads back to the battle-type window.
 	[Fact]
@@ -372,7 +372,7 @@ public class PvPTests
 		Assert.False(GSingleton<UserManager>.UniqueInstance.bIsPVPControl);
 	}
 
-	// J40, a friend battle: a friend's battle button in the friend window fetches the friend's deck
+	// A friend battle: a friend's battle button in the friend window fetches the friend's deck
 	// into the friend match window; its start button gets the room against the friend's heroes,
 	// the fight is won and its end leads back to the territory with nothing won or lost.
 	[Fact]
@@ -404,7 +404,7 @@ public class PvPTests
 		Assert.Equal(fame, friend.Fame);
 	}
 
-	// J40, a friend's siege: the same button for a siege fetches the friend's territory into the
+	// A friend's siege: the same button for a siege fetches the friend's territory into the
 	// friend siege window, whose start gets the room against the friend's buildings, won to its end.
 	[Fact]
 	public void FriendSiegeIsFoughtToItsEnd()
@@ -449,7 +449,7 @@ public class PvPTests
 		return me;
 	}
 
-	// J38 on an online target: a siege of the player's territory starts; the popup's button
+	// On an online target: a siege of the player's territory starts; the popup's button
 	// watches it on the player's own map, the siege is fought for the view, and its end takes from
 	// what the player's screen shows the tenth stolen; back in the territory, the player is let go.
 	[Fact]
@@ -474,7 +474,7 @@ public class PvPTests
 		Assert.False(user.bIsDefending);
 	}
 
-	// J41: another player's client attacks the player and fights the match (an earlier strike's
+	// Another player's client attacks the player and fights the match (an earlier strike's
 	// release lets go of that strike only); the popup's button, tapped after that, asks to watch it, the attacker's deck comes for the defender's view of
 	// the battle, and the attack is watched as fought to its end.
 	[Fact]

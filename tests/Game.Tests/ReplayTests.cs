@@ -14,7 +14,7 @@ public class ReplayTests
 		TestGame.Find<BattleRewardWindow>().ClickCloseBtn();
 	}
 
-	// J42: a match is fought; the replay button of its row in the history fetches the recorded
+	// A match is fought; the replay button of its row in the history fetches the recorded
 	// battle; the replay scene plays the packets the fight sent (the two sides, the start, the
 	// move, the strike and the deaths) and the end (as fought), shows the result and returns to the
 	// territory, leaving no replay behind.
@@ -62,7 +62,7 @@ public class ReplayTests
 		Assert.False(MonoSingleton<DRAMERIXNetworkManager>.UniqueInstance.m_bWatchingReplay);
 	}
 
-	// J42: a siege is fought; the replay button of its row in the territory history fetches it;
+	// A siege is fought; the replay button of its row in the territory history fetches it;
 	// it plays on the territory map: the player's heroes against the target's buildings as they
 	// stood, the strike on a building (its 7-byte target block read alike by the blob's loader
 	// and the replay), the robbing, the siege's end with what was stolen, then back to the territory.
@@ -102,7 +102,7 @@ public class ReplayTests
 		Assert.Null(TestGame.Find<ReplayPacketSaveTransfer>());
 	}
 
-	// J42: a live match is fought in the lobby; the replay button of its row in the control
+	// A live match is fought in the lobby; the replay button of its row in the control
 	// history fetches it with its own request; the replay shows the player's side as the
 	// attacker's, the recorded strike fells the opponent's first hero, the player's win is shown,
 	// and the live-match flags are cleared on the way back to the territory.

@@ -9,7 +9,7 @@ using FriendState = server::GameServer.FriendState;
 using StructureState = server::GameServer.StructureState;
 using StandInServer = server::GameServer.Server;
 
-// The social jobs (tracker issue 10): mail, shop, purchases, ads, options, chat, achievements,
+// The social jobs: mail, shop, purchases, ads, options, chat, achievements,
 // daily rewards, friends and the Facebook sign-in, from the territory by the methods a tap calls.
 public class SocialTests
 {
@@ -39,7 +39,7 @@ public class SocialTests
 		return UnityEngine.Object.FindObjectsOfType<T>().First(b => b._ID == shopID && b.GetType() == typeof(T));
 	}
 
-	// J46: mails with gifts come with the mail list on entering the territory; the mailbox
+	// Mails with gifts come with the mail list on entering the territory; the mailbox
 	// (battle history window) shows them, their gift checkers closed; taking one adds the gems,
 	// names them and removes the mail, taking the exp raises the level past level.csv's USER_EXP
 	// on both sides; the mail badge's number goes with the last.
@@ -85,7 +85,7 @@ public class SocialTests
 		Assert.False(badge.gameObject.activeInHierarchy);
 	}
 
-	// J51: a shield bought with gems from the shop, through the payment confirmation; a second
+	// A shield bought with gems from the shop, through the payment confirmation; a second
 	// builder's hut from the builders' shop.
 	[Fact]
 	public void ShieldIsBoughtWithGems()
@@ -117,7 +117,7 @@ public class SocialTests
 		Assert.Equal(490, User.Gem);
 	}
 
-	// J51: with fewer gems than the price the shop button refuses, and nothing is asked or sent.
+	// With fewer gems than the price the shop button refuses, and nothing is asked or sent.
 	[Fact]
 	public void ShopRefusesWithTooFewGems()
 	{
@@ -130,7 +130,7 @@ public class SocialTests
 		Assert.Equal(5, player.Gem);
 	}
 
-	// J51: the build menu's first entry, the inn, 50 gold short of its price, offers the missing
+	// The build menu's first entry, the inn, 50 gold short of its price, offers the missing
 	// gold for gems; once bought, the entry's click goes on to place the inn.
 	[Fact]
 	public void MissingResourceIsBoughtWithGems()
@@ -152,7 +152,7 @@ public class SocialTests
 		Assert.Equal(499, player.Gem);
 	}
 
-	// J52: a gem pack for real money: the store stand-in answers unpaid, so the failure message
+	// A gem pack for real money: the store stand-in answers unpaid, so the failure message
 	// shows and nothing is granted or sent as a purchase.
 	[Fact]
 	public void InAppPurchaseUnpaidGrantsNothing()
@@ -171,7 +171,7 @@ public class SocialTests
 		Assert.False(PlayerPrefs.HasKey("purchaseID"));
 	}
 
-	// J53: an ad watched to the end gives a gem, up to ten a day; the tenth is the last. The gem
+	// An ad watched to the end gives a gem, up to ten a day; the tenth is the last. The gem
 	// bar's shop button opens the instant shop with the ad the first time, the build menu's shop
 	// the second.
 	[Fact]
@@ -192,7 +192,7 @@ public class SocialTests
 		Assert.Equal(501, player.Gem);
 	}
 
-	// J53: the ads watched count again from 0 each day: at the first login of a day, and while
+	// The ads watched count again from 0 each day: at the first login of a day, and while
 	// playing when the day turns (the server's daily reset reaches the client).
 	[Fact]
 	public void AdViewsStartAgainEachDay()
@@ -226,7 +226,7 @@ public class SocialTests
 		return options;
 	}
 
-	// J5: sound, effects, model, UI size and the language picked from its list in the options popup
+	// Sound, effects, model, UI size and the language picked from its list in the options popup
 	// are saved in PlayerPrefs and read back at the next start; the open popup shows the picked
 	// language at once; a wrong coupon right after the switch (its confirm closes the options) is
 	// refused with its message.
@@ -274,7 +274,7 @@ public class SocialTests
 		}
 	}
 
-	// J5: a coupon code typed in the options gives its gems once; the second time it is refused.
+	// A coupon code typed in the options gives its gems once; the second time it is refused.
 	[Fact]
 	public void CouponGivesGemsOnce()
 	{
@@ -295,7 +295,7 @@ public class SocialTests
 		Assert.Equal(600, player.Gem);
 	}
 
-	// J5: deleting the account (confirmed) removes it on the server and goes back to the start.
+	// Deleting the account (confirmed) removes it on the server and goes back to the start.
 	[Fact]
 	public void DeletedAccountGoesBackToTheStart()
 	{
@@ -311,7 +311,7 @@ public class SocialTests
 		Assert.Null(TestGame.Server.Players.FindByCSN(player.CSN));
 	}
 
-	// J48: a chat line sent from the chat panel comes back from the server to every player and
+	// A chat line sent from the chat panel comes back from the server to every player and
 	// is shown in the panel's list.
 	[Fact]
 	public void ChatIsSentAndShown()
@@ -331,7 +331,7 @@ public class SocialTests
 		Assert.Equal("Hello, kingdom", Part<UILabel>(row, "strChatLabel").text);
 	}
 
-	// J50: the daily gift and the commuter pass day are taken on entering the territory (popups),
+	// The daily gift and the commuter pass day are taken on entering the territory (popups),
 	// the day's quest (collect resources 5 times) is completed by its fifth harvest and opens the
 	// daily quest popup, its exp the lord's (the exp bar's); the running food event doubles that
 	// harvest and shows, its text on a tap of its icon.
@@ -395,7 +395,7 @@ public class SocialTests
 		Assert.Equal(player.DailyQuestID, GSingleton<UserManager>.UniqueInstance.DailyQuest.nID);
 	}
 
-	// J49: the treasury's upgrade to level 2 finishing reaches the treasury achievement's goal
+	// The treasury's upgrade to level 2 finishing reaches the treasury achievement's goal
 	// (achievement.csv 101 VALUE); its reward (EXP, GEM) is claimed from the achievement window and
 	// the group moves to its next step, or is done after its last; the server holds it, so the next
 	// login brings it back.
@@ -443,7 +443,7 @@ public class SocialTests
 		claimed();
 	}
 
-	// J5: the Facebook button links the signed-in Facebook user to the account; pressed again
+	// The Facebook button links the signed-in Facebook user to the account; pressed again
 	// (confirmed) it logs out and goes back to the start as a guest. A Facebook user linked to
 	// another player asks to log in with it; no keeps the login type.
 	[Fact]
@@ -483,7 +483,7 @@ public class SocialTests
 		}
 	}
 
-	// J5: a user code of no account is refused with its message; the user code of another
+	// A user code of no account is refused with its message; the user code of another
 	// account, typed in the options, moves this device to that account: after the confirmation
 	// the game starts again in its territory.
 	[Fact]
@@ -516,7 +516,7 @@ public class SocialTests
 		TestGame.Server.Players.Remove(Util.GetUniqueID());
 	}
 
-	// J6: with the Facebook login type saved, the touch signs in through Facebook and reaches the
+	// With the Facebook login type saved, the touch signs in through Facebook and reaches the
 	// territory of the player linked to that Facebook user, whatever the device; another Facebook
 	// user on the device has no character yet and goes on to create one, and the first, its
 	// Facebook friend (the stand-in's friends), becomes a friend; once the device has taken the first's account by its
@@ -586,7 +586,7 @@ public class SocialTests
 		}
 	}
 
-	// J47: the friend window's search finds the player of the name typed, whose add button sends a
+	// The friend window's search finds the player of the name typed, whose add button sends a
 	// friend request (on the sent list, waiting at the other player), a second one refused for it; the
 	// other player's answer adds the friend to the open window, on both sides.
 	[Fact]
@@ -632,7 +632,7 @@ public class SocialTests
 		Assert.True(empty.gameObject.activeInHierarchy && empty.text.Length > 0);
 	}
 
-	// J47: the friends and the requests received come with the user data at login; the friend
+	// The friends and the requests received come with the user data at login; the friend
 	// window's rows take a friend's gift, send one, remove a friend (no battle with him then) and
 	// accept a request; the friend badge's number (gifts and requests waiting) goes once both are
 	// answered.

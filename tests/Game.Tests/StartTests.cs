@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J1: the start, from GameStartScene through the splash and the login to the territory.
+// The start, from GameStartScene through the splash and the login to the territory.
 public class StartTests
 {
 	// back at the start, Return is pressed as soon as the title is up (during its intro): the login
@@ -28,7 +28,7 @@ public class StartTests
 	}
 }
 
-// J2: a new account gets "user does not exist", names its character, sees the opening, and reaches the territory.
+// A new account gets "user does not exist", names its character, sees the opening, and reaches the territory.
 public class NewPlayerStartTests
 {
 	// the device gets an account id the server has never seen (the keychain holds the game's id)
@@ -116,7 +116,7 @@ public class NewPlayerStartTests
 	}
 }
 
-// J3: the notices on the notice server are shown in the title's notice window before the touch to start.
+// The notices on the notice server are shown in the title's notice window before the touch to start.
 public class NoticeStartTests
 {
 	[Fact]
@@ -155,7 +155,7 @@ public class NoticeStartTests
 	}
 }
 
-// J4: the connection upkeep in the territory, and the way back to the start when the server goes away.
+// The connection upkeep in the territory, and the way back to the start when the server goes away.
 public class UpkeepStartTests
 {
 	[Fact]

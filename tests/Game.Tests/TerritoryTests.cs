@@ -6,7 +6,7 @@ using Xunit;
 using PlayerState = server::GameServer.PlayerState;
 using StructureState = server::GameServer.StructureState;
 
-// Territory jobs (J7-J17), each from the territory, by the click methods a tap would call.
+// Territory jobs, each from the territory, by the click methods a tap would call.
 public class TerritoryTests
 {
 	const int Inn = 1001;
@@ -80,7 +80,7 @@ public class TerritoryTests
 		TestGame.RunUntil(() => ClassSingleton<StructureManger>.Instance.GetUpGradingList().Count == 0, 5, "the building built");
 	}
 
-	// J7: the build menu places an inn; the server builds it with the free builder and takes its
+	// The build menu places an inn; the server builds it with the free builder and takes its
 	// price; the next building goes to tiles of its own, beside the inn under construction too (its
 	// confirm finds the builder busy); a fence goes beside a fence; short of gold, the buy popup's
 	// yes offers the next one, dragged a tile before its confirm
@@ -127,7 +127,7 @@ public class TerritoryTests
 		Assert.Equal(offered + Vector3.right, Building(player.Structures.Last(s => s.TypeID == 3).Srl).transform.position);
 	}
 
-	// J7, the mistake: with the only builder busy, confirming opens the build-boost popup and sends nothing
+	// The mistake: with the only builder busy, confirming opens the build-boost popup and sends nothing
 	[Fact]
 	public void PlacingWithNoFreeBuilderOpensTheBoostPopup()
 	{
@@ -161,7 +161,7 @@ public class TerritoryTests
 		return building;
 	}
 
-	// J9: the upgrade button, the upgrade window's confirm; the server's finish push then ends the
+	// The upgrade button, the upgrade window's confirm; the server's finish push then ends the
 	// upgrade with its notice, and the exp it brings raises the player's level with the level-up popup
 	[Fact]
 	public void UpgradeABuildingAndItsFinishRaisesTheLevel()
@@ -187,7 +187,7 @@ public class TerritoryTests
 		Assert.Contains(Window<NoticeTextBox>().GetComponentsInChildren<UILabel>(), l => l.text == "Farm: construction complete");
 	}
 
-	// J13: a farm, a gold mine and a mana tree an hour after their last harvest show the harvest
+	// A farm, a gold mine and a mana tree an hour after their last harvest show the harvest
 	// icon; a tap on each gathers its capacity, or what the storage has room for
 	[Fact]
 	public void HarvestAFarmAGoldMineAndAManaTree()
@@ -214,7 +214,7 @@ public class TerritoryTests
 		Assert.Equal(400, player.ManaStone);
 	}
 
-	// J13, the harvest button of a selected farm whose icon comes: one gather; a second farm tapped
+	// The harvest button of a selected farm whose icon comes: one gather; a second farm tapped
 	// at once, both replies handled in one frame: the client's food is the server's
 	[Fact]
 	public void TheHarvestButtonGathersOnceAndTwoRepliesInOneFrameCreditTheServersFood()
@@ -250,7 +250,7 @@ public class TerritoryTests
 		Assert.Equal(player.Food, GSingleton<UserManager>.UniqueInstance.UserInfo.Food);
 	}
 
-	// J8: a building dragged at the console onto the castle can't stand there and stays held;
+	// A building dragged at the console onto the castle can't stand there and stays held;
 	// dragged on to a free spot, the next tap settles it there: the server moves it
 	[Fact]
 	public void MoveABuilding()
@@ -265,7 +265,7 @@ public class TerritoryTests
 		TestGame.RunUntil(() => ClassSingleton<StructureManger>.Instance.GetStruct(farm.Srl)._gridPos == new Vector2(42, 30), 5, "the farm moved in the game");
 	}
 
-	// J11: the cancel button of an upgrading farm asks yes/no; yes makes the server take the
+	// The cancel button of an upgrading farm asks yes/no; yes makes the server take the
 	// upgrade back, free the builder and refund its price
 	[Fact]
 	public void CancelAnUpgradeAfterYesRefundsItsPrice()
@@ -286,7 +286,7 @@ public class TerritoryTests
 		Assert.Equal(1101, Building(farm.Srl)._fixedData.Id);
 	}
 
-	// J10: the boost button pays a gem per minute left and the server finishes the upgrade at once
+	// The boost button pays a gem per minute left and the server finishes the upgrade at once
 	[Fact]
 	public void BoostAnUpgradeWithGems()
 	{
@@ -304,7 +304,7 @@ public class TerritoryTests
 		Assert.Equal(1102, Building(farm.Srl)._fixedData.Id);
 	}
 
-	// J15: the arrow tower's info button opens the info window with its attack element, the farm's
+	// The arrow tower's info button opens the info window with its attack element, the farm's
 	// with its production state on screen (its HP); the upgrade windows of the castle and the magic
 	// tower list what the next level brings; the arrow tower's and the shield's build-menu entries open the info popup
 	[Fact]
@@ -340,7 +340,7 @@ public class TerritoryTests
 		Assert.Contains(Window<BuildingInfoPopUpWindow>().GetComponentsInChildren<UILabel>(), l => l.text == "Magic ward, power 100%");
 	}
 
-	// J12: the land's rock: its remove button pays its removal; a decoration's sell button gains
+	// The land's rock: its remove button pays its removal; a decoration's sell button gains
 	// its price; the land's treasure box: its open button opens it and its popup credits its food
 	// once; each goes from the territory
 	[Fact]
@@ -371,7 +371,7 @@ public class TerritoryTests
 		Assert.DoesNotContain(player.Structures, s => s.TypeID == 32 || s.TypeID == 35 || s.TypeID == 36);
 	}
 
-	// J14: a trap's reload button and the shield's charge button each buy a charge
+	// A trap's reload button and the shield's charge button each buy a charge
 	[Fact]
 	public void ReloadATrapAndChargeTheShield()
 	{
@@ -397,7 +397,7 @@ public class TerritoryTests
 		Assert.Equal(mana - 100, GSingleton<UserManager>.UniqueInstance.UserInfo.ManaStone);
 	}
 
-	// J14, the castle's reload-all button: short of gold for both traps, it offers the gold
+	// The castle's reload-all button: short of gold for both traps, it offers the gold
 	// missing; bought with a gem, both traps are reloaded
 	[Fact]
 	public void ReloadAllTrapsOffersTheMissingGoldThenReloadsBoth()
@@ -422,7 +422,7 @@ public class TerritoryTests
 		Assert.Equal(0, player.Gold);
 	}
 
-	// J16: the fame ranking's row of another player: its visit button loads that territory for a
+	// The fame ranking's row of another player: its visit button loads that territory for a
 	// visit; back returns
 	[Fact]
 	public void VisitAnotherPlayersTerritoryAndComeBack()
@@ -449,7 +449,7 @@ public class TerritoryTests
 			UnityEngine.Object.Destroy(battleUI.gameObject);
 	}
 
-	// J17: a player in the middle of the tutorial gets the territory tutorial three seconds in;
+	// A player in the middle of the tutorial gets the territory tutorial three seconds in;
 	// skipping it (yes) saves it done on the server and in the game
 	[Fact]
 	public void TheTerritoryTutorialRunsAndSkippingSavesItDone()
@@ -467,7 +467,7 @@ public class TerritoryTests
 		Assert.Null(TestGame.Find<TerritoryTutorial>());
 	}
 
-	// J17: a new player walks the territory tutorial: each step's lines tapped through, the
+	// A new player walks the territory tutorial: each step's lines tapped through, the
 	// highlighted buttons tapped (a drag of the building being placed and a tap on the build
 	// window's close dropped), the constructions
 	// finished by the server, which saves each grade it is sent, up to 12 (done); the battle
