@@ -228,8 +228,8 @@ public class HeroWiring : SceneWiring
 
 	static void SquadInfo(SquadInfoWindow squad)
 	{
-		Parts(squad, Get<object>(squad, "_heroInfoLeftPanel"), "_defenceTypeList", 5);
-		Parts(squad, Get<object>(squad, "_heroInfoLeftPanel"), "_defenceTypeValueList", 5);
+		Parts(squad, Get<object>(squad, "_heroInfoLeftPanel"), "_defenceTypeList", Elements);
+		Parts(squad, Get<object>(squad, "_heroInfoLeftPanel"), "_defenceTypeValueList", Elements);
 		Parts(squad, Get<object>(squad, "_heroInfoRightTopPanel"), "_itemSlotBtnList", 4);
 		ProfileToggle(Get<object>(squad, "_heroInfoLeftPanel"), squad);
 	}

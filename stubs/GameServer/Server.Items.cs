@@ -40,8 +40,6 @@ namespace GameServer
 	public partial class Server
 	{
 		public const int ConsumeItemFirstID = 10080000;
-		const int ResGold = 2;
-		const int ResGem = 4;
 		DataTable _item;
 		DataTable _consumeItem;
 		DataTable _soldier;
@@ -171,7 +169,7 @@ namespace GameServer
 		// Constants.CalculateItemEnchantCost
 		int ItemEnchantCost(int value, int enchantCount)
 		{
-			int price = ItemPrice(value, ResGold);
+			int price = ItemPrice(value, RT_GOLD);
 			price = (int)Math.Floor(price * (_itemReinforcePrice.Float(enchantCount + 1, "PRICE_PERCENT") * 0.01));
 			if (100 < price)
 				price = (int)(Math.Floor(price * 0.01) * 100);
@@ -520,7 +518,7 @@ namespace GameServer
 
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode8(srl);
-			reply.Encode4(ResGem);
+			reply.Encode4(RT_GEM);
 			reply.Encode8(player.Gem);
 			EncodeFinished(session, player, queue, now, reply);
 			session.Send(reply);
@@ -1027,8 +1025,8 @@ namespace GameServer
 			reply.Encode8(materialSrl);
 			reply.Encode8(heroSrl);
 			reply.Encode4(Math.Max(0, slot));
-			reply.Encode4(ResGold);
-			reply.Encode8(GetResource(player, ResGold));
+			reply.Encode4(RT_GOLD);
+			reply.Encode8(GetResource(player, RT_GOLD));
 			session.Send(reply);
 		}
 

@@ -259,7 +259,7 @@ public class BattleTests
 		Assert.Equal(0f, enemy.attribute._hp);
 		Assert.Equal(BaseController.UnitState.Die, enemy._unitState);
 		Assert.True(BattleResultReceiver.Instance.IsBattleWin);
-		Assert.Equal(gold + 100 + 500, me.Gold);
+		Assert.Equal(gold + server::GameServer.Server.StageGold + server::GameServer.Server.QuestGold, me.Gold);
 		Assert.Equal(me.Gold, GSingleton<UserManager>.UniqueInstance.UserInfo.Gold);
 		Assert.Equal(keys - 1, me.EntryTicketCount);
 		TestGame.RunUntil(() => GSingleton<UserManager>.UniqueInstance.UserInfo.EntryTicketCount == keys - 1, 10, "the key count");
@@ -519,8 +519,8 @@ public class BattleTests
 		Assert.Equal(PvPTests.DeckSoldiers(me), shown.btAttackerTotalCount);
 		Assert.Equal(PvPTests.DeckSoldiers(rival), shown.btDefenderDeadCount);
 		Assert.InRange(shown.nRemainTime, 1, 150);
-		Assert.Equal(System.Math.Max(0, fame - 10), rival.Fame);
-		Assert.Equal(10, me.Fame);
+		Assert.Equal(System.Math.Max(0, fame - server::GameServer.Server.PvPWinFame), rival.Fame);
+		Assert.Equal(server::GameServer.Server.PvPWinFame, me.Fame);
 		Assert.Equal(me.Fame, user.UserInfo.Fame);
 		Assert.Equal(me.RankPoint, user.UserInfo.RankPoint);
 		Assert.Equal(me.FightMoney, user.UserInfo.FightMoney);

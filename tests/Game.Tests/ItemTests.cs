@@ -322,7 +322,7 @@ public class ItemTests
 		Assert.False(((DevelopItemInfoPanel)Field(Field(academy, "_developPanel"), "_developItemInfoPanel")).gameObject.activeSelf);
 		// the develop panel's first soldier tree
 		SoldierDevelopContainer spearmen = Array.Find(academy.GetComponentsInChildren<SoldierDevelopContainer>(true), delegate(SoldierDevelopContainer c) { return c.gameObject != academy.gameObject; });
-		spearmen.SetSoldierDevelopTree((SOLDIER_TYPE)0);
+		spearmen.SetSoldierDevelopTree(SOLDIER_TYPE.ST_SPEARMAN);
 
 		spearmen.ClickDevelopBtn();
 		TestGame.RunUntil(() => research.pCurrentUpdate != null, 10, "the research to start");
@@ -348,7 +348,7 @@ public class ItemTests
 		TestGame.RunUntil(() => research.pCurrentUpdate == null, 10, "the boosted research");
 		Assert.Equal(gem - 2, User.Gem);			// 120 s: two gems
 		// another soldier tab (the dwarf axemen) draws its own line, names and starts its own research
-		Array.Find(academy.GetComponentsInChildren<DevelopmentTypeListItem>(), delegate(DevelopmentTypeListItem t) { return t.DevelopmentType.DevelopType == DevelopType.SOLDIER && t.DevelopmentType.SoldierType == (SOLDIER_TYPE)1; }).SendMessage("OnClick");
+		Array.Find(academy.GetComponentsInChildren<DevelopmentTypeListItem>(), delegate(DevelopmentTypeListItem t) { return t.DevelopmentType.DevelopType == DevelopType.SOLDIER && t.DevelopmentType.SoldierType == SOLDIER_TYPE.ST_ELITE_DWARF; }).SendMessage("OnClick");
 		SoldierDevelopContainer axemen = Array.Find(academy.GetComponentsInChildren<SoldierDevelopContainer>(), delegate(SoldierDevelopContainer c) { return c.gameObject != academy.gameObject; });
 		Assert.Equal(new[] { 200101, 200102, 200103 }, axemen.GetComponentsInChildren<Development>().Select(d => d.ID).Where(id => id > 0));
 		Assert.Equal("Axe Drill I", ((UILabel)Field(axemen, "_developLevelLabel")).text);
