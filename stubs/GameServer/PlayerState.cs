@@ -457,16 +457,16 @@ namespace GameServer
 				Packets.EncodeDateTime(p, ShieldEnd);
 			p.Encode4(EntryTicketCount);
 			p.Encode1((byte)TicketBuyingCount);	// ticket buying count
-			p.Encode1((byte)0);					// update ticket buying count
-			p.Encode8((long)0);					// update ticket timer
+			p.Encode1(0);					// update ticket buying count
+			p.Encode8(0);					// update ticket timer
 			Packets.EncodeDateTime(p, now);
 			p.Encode8(FightMoney);
 			p.Encode4(UnlockStageNum);
 			p.Encode1(TutorialGrade);
-			p.Encode1((byte)0);					// send gift to friend count
-			p.Encode1((byte)0);					// send invitation message count
-			p.Encode2((short)0);				// accumulated invitations
-			p.Encode1((byte)0);					// receive coupon
+			p.Encode1(0);					// send gift to friend count
+			p.Encode1(0);					// send invitation message count
+			p.Encode2(0);				// accumulated invitations
+			p.Encode1(0);					// receive coupon
 			p.EncodeStr(PhotoUrl);
 			p.Encode8(RankPoint);
 			p.Encode1(ViewUnityAd);				// view unity ad
@@ -596,9 +596,9 @@ namespace GameServer
 				h.Encode(p);
 
 			Packets.EncodeDateTime(p, now);		// server time
-			p.Encode1((byte)0);					// defending
-			p.Encode1((byte)0);					// targetted
-			p.Encode1((byte)0);					// defending battle type
+			p.Encode1(0);					// defending
+			p.Encode1(0);					// targetted
+			p.Encode1(0);					// defending battle type
 			p.Encode4(0);						// battle map id
 			int charged = 0;					// trap charge counts
 			foreach (StructureState s in Structures)

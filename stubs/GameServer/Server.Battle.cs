@@ -46,17 +46,17 @@ namespace GameServer
 			p.Encode4(200201);				// soldier
 			p.Encode1(StageIndex);
 			p.Encode1(MaxStage);
-			p.Encode1((byte)1);				// difficulty
+			p.Encode1(1);				// difficulty
 			p.Encode1(StarCount);
 			p.Encode4(BattleType);
-			p.Encode8((long)0);
+			p.Encode8(0);
 			Packets.EncodeDateTime(p, ClearTime);
 			p.Encode4(RewardType);
 			p.Encode8(RewardAmount);
 			p.Encode4(0);
-			p.Encode8((long)0);
+			p.Encode8(0);
 			for (int i = 1; i < Server.ResourceTypeCount; i++)
-				p.Encode8((long)0);			// stolen food, gold, mana stone
+				p.Encode8(0);			// stolen food, gold, mana stone
 		}
 	}
 
@@ -117,7 +117,7 @@ namespace GameServer
 			p.Encode2((short)(AttackerWin ? DefenderFameAdd : 10));
 			p.Encode1((byte)(AttackerWin ? 1 : 0));
 			p.Encode1(Stars);
-			p.Encode8((long)0);
+			p.Encode8(0);
 			Packets.EncodeDateTime(p, ClearTime);
 			p.Encode1((byte)(DefenderChecked ? 1 : 0));
 			p.Encode1(Revenge);
@@ -325,15 +325,15 @@ namespace GameServer
 			p.Encode4(1);					// enemy hero formation slots
 			p.Encode8(EnemyHeroSrl);
 			p.Encode4(0);
-			p.Encode1((byte)1);				// enemy hero positions
+			p.Encode1(1);				// enemy hero positions
 			p.Encode8(EnemyHeroSrl);
 			p.EncodeFloat(10.0f);
 			p.EncodeFloat(20.0f);
-			p.Encode1((byte)0);				// enemy structures
-			p.Encode2((short)0);			// structure slot
-			p.Encode2((short)1);			// castle level
+			p.Encode1(0);				// enemy structures
+			p.Encode2(0);			// structure slot
+			p.Encode2(1);			// castle level
 			for (int i = 1; i < ResourceTypeCount; i++)
-				p.Encode8((long)100);
+				p.Encode8(100);
 		}
 
 		static HeroState EnemyHero()
@@ -404,10 +404,10 @@ namespace GameServer
 				if (item != null)
 					item.Encode(reply);
 			}
-			reply.Encode1((byte)0);				// no remote corps' items
-			reply.Encode1((byte)0);
+			reply.Encode1(0);				// no remote corps' items
+			reply.Encode1(0);
 			for (int i = 1; i < ResourceTypeCount; i++)
-				reply.Encode8((long)0);
+				reply.Encode8(0);
 			session.Send(reply);
 		}
 
@@ -423,27 +423,27 @@ namespace GameServer
 			p.Encode4(csn);
 			p.Encode8(originSrl);
 			p.Encode2(unitSrl);
-			p.Encode1((byte)0);					// not a structure
+			p.Encode1(0);					// not a structure
 			p.Encode1(hero);					// a hero or not
 			p.Encode1(ally);
-			p.Encode1((byte)0);					// not a siege unit
+			p.Encode1(0);					// not a siege unit
 			p.Encode4(dataID);
 			p.Encode1(group);
-			p.Encode2((short)0);				// group index: the hero leads its group
-			p.Encode1((byte)1);					// level
-			p.Encode1((byte)0);					// rank
+			p.Encode2(0);				// group index: the hero leads its group
+			p.Encode1(1);					// level
+			p.Encode1(0);					// rank
 			p.Encode4(skillID);
-			p.Encode1((byte)0);					// soldiers
-			p.Encode1((byte)0);
+			p.Encode1(0);					// soldiers
+			p.Encode1(0);
 			p.Encode2(x);
 			p.Encode2(z);
-			p.Encode1((byte)0);					// siege direction
+			p.Encode1(0);					// siege direction
 			int[] stat = { 100, 10, 5, 5, 10 };	// STAT_TYPE: HP, ATK, DEF, DEX, MOVE_SPEED
 			for (int i = 0; i < stat.Length; i++)
 				p.Encode4(stat[i]);
 			for (int i = 0; i < 4; i++)
 				p.Encode4(0);					// equipment (EQUIP_PART.MAX)
-			p.Encode1((byte)0);					// pvp resource
+			p.Encode1(0);					// pvp resource
 			p.Encode4(0);
 		}
 
@@ -454,20 +454,20 @@ namespace GameServer
 		static void SendQuestFightOpening(ClientSession session)
 		{
 			OutPacket spawn = Packets.Reply(IC.IC_BattleSpawnGroup);
-			spawn.Encode1((byte)1);					// the enemy side
-			spawn.Encode1((byte)0);					// its group 0
-			spawn.Encode1((byte)0);					// no extra units
+			spawn.Encode1(1);					// the enemy side
+			spawn.Encode1(0);					// its group 0
+			spawn.Encode1(0);					// no extra units
 			session.Send(spawn);
 
 			OutPacket move = Packets.Reply(IC.IC_BattleActorMove);
-			move.Encode1((byte)1);
-			move.Encode1((byte)0);					// the player's side
-			move.Encode2((short)1);					// its first hero
-			move.Encode1((byte)2);					// CAMM_MOVE_ATTACK
-			move.Encode2((short)0);					// from (tenths)
-			move.Encode2((short)0);
-			move.Encode2((short)90);				// to the enemy
-			move.Encode2((short)190);
+			move.Encode1(1);
+			move.Encode1(0);					// the player's side
+			move.Encode2(1);					// its first hero
+			move.Encode1(2);					// CAMM_MOVE_ATTACK
+			move.Encode2(0);					// from (tenths)
+			move.Encode2(0);
+			move.Encode2(90);				// to the enemy
+			move.Encode2(190);
 			session.Send(move);
 
 			SendStrike(session, 40);
@@ -478,31 +478,31 @@ namespace GameServer
 		static void SendStrike(ClientSession session, int hp, List<OutPacket> record = null)
 		{
 			OutPacket attack = Packets.Reply(IC.IC_BattleUnitCombat);
-			attack.Encode1((byte)1);
-			attack.Encode1((byte)0);				// UCM_ATTACK
-			attack.Encode1((byte)0);				// attack type
-			attack.Encode1((byte)0);				// the attacker: the player's first hero
-			attack.Encode2((short)1);
-			attack.Encode2((short)90);
-			attack.Encode2((short)190);
-			attack.Encode1((byte)1);				// the target: the enemy hero
-			attack.Encode2((short)101);
-			attack.Encode2((short)100);
-			attack.Encode2((short)200);
+			attack.Encode1(1);
+			attack.Encode1(0);				// UCM_ATTACK
+			attack.Encode1(0);				// attack type
+			attack.Encode1(0);				// the attacker: the player's first hero
+			attack.Encode2(1);
+			attack.Encode2(90);
+			attack.Encode2(190);
+			attack.Encode1(1);				// the target: the enemy hero
+			attack.Encode2(101);
+			attack.Encode2(100);
+			attack.Encode2(200);
 			SendRecorded(session, attack, record);
 
 			OutPacket damage = Packets.Reply(IC.IC_BattleUnitStateUpdate);
-			damage.Encode1((byte)1);
-			damage.Encode1((byte)0);				// COMBAT_UNIT_STATE_UPDATE_DAMAGE
-			damage.Encode1((byte)1);				// the enemy hero
-			damage.Encode2((short)101);
+			damage.Encode1(1);
+			damage.Encode1(0);				// COMBAT_UNIT_STATE_UPDATE_DAMAGE
+			damage.Encode1(1);				// the enemy hero
+			damage.Encode2(101);
 			damage.Encode4(0);						// by no skill
-			damage.Encode1((byte)0);				// attack type
+			damage.Encode1(0);				// attack type
 			damage.Encode4(hp);						// hp left
-			damage.Encode1((byte)0);				// no damage motion
-			damage.Encode2((short)100);
-			damage.Encode2((short)200);
-			damage.Encode2((short)1);				// the attacker
+			damage.Encode1(0);				// no damage motion
+			damage.Encode2(100);
+			damage.Encode2(200);
+			damage.Encode2(1);				// the attacker
 			SendRecorded(session, damage, record);
 		}
 
@@ -570,7 +570,7 @@ namespace GameServer
 		{
 			int unit = (int)packet.Decode4();
 			OutPacket start = Packets.Reply(IC.IC_BattleGroupStart);
-			start.Encode1((byte)1);
+			start.Encode1(1);
 			start.Encode1((byte)(unit > 100 ? 1 : 0));
 			start.Encode1((byte)((unit - 1) % 100));
 			session.Send(start);
@@ -596,28 +596,28 @@ namespace GameServer
 			lock (player.QuestFight)
 				hp = player.QuestFight.EnemyHP = Math.Max(0, player.QuestFight.EnemyHP - SkillDamage);
 			OutPacket use = Packets.Reply(IC.IC_BattleUseSkill);
-			use.Encode1((byte)0);					// the player's side
+			use.Encode1(0);					// the player's side
 			use.Encode2((short)unit);
 			use.Encode4((int)ErrorCode.SUCCESS);
 			use.Encode4(20000);						// cool time (skill.csv COOL_TIME 20 s)
 			use.Encode4(skill);
 			use.Encode2((short)(x * 10));
 			use.Encode2((short)(z * 10));
-			use.Encode1((byte)0);					// a unit's skill
-			use.Encode1((byte)0);
+			use.Encode1(0);					// a unit's skill
+			use.Encode1(0);
 			session.Send(use);
 
 			OutPacket damage = Packets.Reply(IC.IC_BattleUnitStateUpdate);
-			damage.Encode1((byte)1);
-			damage.Encode1((byte)0);				// COMBAT_UNIT_STATE_UPDATE_DAMAGE
-			damage.Encode1((byte)1);				// the enemy hero
-			damage.Encode2((short)101);
+			damage.Encode1(1);
+			damage.Encode1(0);				// COMBAT_UNIT_STATE_UPDATE_DAMAGE
+			damage.Encode1(1);				// the enemy hero
+			damage.Encode2(101);
 			damage.Encode4(skill);					// by the skill
-			damage.Encode1((byte)0);				// attack type
+			damage.Encode1(0);				// attack type
 			damage.Encode4(hp);						// hp left
-			damage.Encode1((byte)1);				// damage motion
-			damage.Encode2((short)100);
-			damage.Encode2((short)200);
+			damage.Encode1(1);				// damage motion
+			damage.Encode2(100);
+			damage.Encode2(200);
 			damage.Encode2((short)unit);			// the attacker
 			session.Send(damage);
 			if (hp == 0 && EndQuestFight(player))
@@ -655,14 +655,14 @@ namespace GameServer
 				return;
 			}
 			OutPacket use = Packets.Reply(IC.IC_BattleUseSkill);
-			use.Encode1((byte)0);					// the player's side
-			use.Encode2((short)0);
+			use.Encode1(0);					// the player's side
+			use.Encode2(0);
 			use.Encode4((int)ErrorCode.SUCCESS);
 			use.Encode4(0);							// no cool time
 			use.Encode4(_consumeItem.Int(item.ID, "SKILL"));
 			use.Encode2((short)(x * 10));
 			use.Encode2((short)(z * 10));
-			use.Encode1((byte)1);					// an item's skill
+			use.Encode1(1);					// an item's skill
 			use.Encode1((byte)slot);
 			session.Send(use);
 		}
@@ -678,7 +678,7 @@ namespace GameServer
 			if (player == null)
 				return;
 			OutPacket auto = Packets.Reply(IC.IC_BattleAutoResult);
-			auto.Encode1((byte)0);					// the player's side
+			auto.Encode1(0);					// the player's side
 			auto.Encode1(on);
 			session.Send(auto);
 			if (on != 1 || !EndQuestFight(player))
@@ -707,12 +707,12 @@ namespace GameServer
 			OutPacket end = QuestEnd(player, 0, 3);			// CES_WIN, three stars
 			end.Encode8(QuestSrl);
 			end.Encode4(1);							// the quest's next stage
-			end.Encode1((byte)1);					// the quest's reward: BRT_GOLD, its amount
-			end.Encode1((byte)2);
+			end.Encode1(1);					// the quest's reward: BRT_GOLD, its amount
+			end.Encode1(2);
 			end.Encode8(QuestGold);
-			end.Encode8((long)0);					// gained food, gold, mana stone
+			end.Encode8(0);					// gained food, gold, mana stone
 			end.Encode8(reward);
-			end.Encode8((long)0);
+			end.Encode8(0);
 			history.Encode(end);
 			end.Encode8(player.Food);				// totals
 			end.Encode8(player.Gold);
@@ -727,7 +727,7 @@ namespace GameServer
 		{
 			OutPacket keys = Packets.Reply(IC.IC_UpdateEntryKeyCount);
 			keys.Encode4(player.EntryTicketCount);
-			keys.Encode8((long)0);
+			keys.Encode8(0);
 			Packets.EncodeDateTime(keys, DateTime.Now);
 			session.Send(keys);
 		}
@@ -742,8 +742,8 @@ namespace GameServer
 			end.Encode1(state);
 			end.Encode1(stars);
 			Packets.EncodeDateTime(end, DateTime.Now);
-			end.Encode1((byte)0);
-			end.Encode8((long)0);
+			end.Encode1(0);
+			end.Encode8(0);
 			end.Encode8(player.QuestFight.Used[0]);
 			end.Encode8(player.QuestFight.Used[1]);
 			List<HeroState> deck = DeckHeroes(player);
@@ -751,7 +751,7 @@ namespace GameServer
 			foreach (HeroState h in deck)
 			{
 				end.Encode8(h.Srl);
-				end.Encode1((byte)0);	// fallen (OnGameEnd shows the rest as left): the stand-in's fight takes none
+				end.Encode1(0);	// fallen (OnGameEnd shows the rest as left): the stand-in's fight takes none
 			}
 			EncodeFightHeroes(end, player, true);
 			return end;
@@ -798,19 +798,19 @@ namespace GameServer
 			player.QuestFight.StartedHeroQuest = quest;
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode4(player.EntryTicketCount);
-			reply.Encode8((long)0);
+			reply.Encode8(0);
 			Packets.EncodeDateTime(reply, DateTime.Now);
 			reply.Encode4(0);
 
 			reply.Encode8(RoomSrl);
-			reply.Encode8((long)quest);
+			reply.Encode8(quest);
 			reply.Encode4(0);						// stage index
 			EncodeSide(reply, player, DeckHeroes(player), formation, null, true);
 			EncodeSide(reply, new PlayerState(null, 0, null), new List<HeroState> { EnemyHero() }, 1, null, false);	// the quest's: no player's (csn 0)
 			for (int i = 0; i < 4; i++)
-				reply.Encode1((byte)0);				// no usable items
+				reply.Encode1(0);				// no usable items
 			for (int i = 1; i < ResourceTypeCount; i++)
-				reply.Encode8((long)0);
+				reply.Encode8(0);
 			session.Send(reply);
 		}
 
@@ -834,17 +834,17 @@ namespace GameServer
 				player.UnlockStageNum++;
 			OutPacket end = Packets.Reply(IC.IC_SearchBattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
-			end.Encode1((byte)0);					// CES_WIN
-			end.Encode1((byte)3);					// three stars
+			end.Encode1(0);					// CES_WIN
+			end.Encode1(3);					// three stars
 			end.Encode2(player.Level);
 			end.Encode8(player.Exp);
 			end.Encode4(player.UnlockStageNum);
 			end.Encode4(0);							// no item won
-			end.Encode8((long)0);					// no item used up
-			end.Encode8((long)0);
+			end.Encode8(0);					// no item used up
+			end.Encode8(0);
 			EncodeFightHeroes(end, player, true);	// the deck's heroes as they came out (none fell)
 			end.Encode4(player.EntryTicketCount);
-			end.Encode8((long)0);
+			end.Encode8(0);
 			Packets.EncodeDateTime(end, DateTime.Now);
 			session.Send(end);
 			CountDailyQuest(player, 2);
@@ -916,14 +916,14 @@ namespace GameServer
 			reply.Encode8(target.Food);
 			reply.Encode8(target.Gold);
 			reply.Encode8(target.ManaStone);
-			reply.Encode8((long)0);					// no shield
+			reply.Encode8(0);					// no shield
 			EncodePvPDeck(reply, target);
-			reply.Encode2((short)1);				// castle level
+			reply.Encode2(1);				// castle level
 			reply.Encode4(1);						// battle map (DATA_battle_map)
-			reply.Encode2((short)1);				// ranks
-			reply.Encode2((short)2);
-			reply.Encode2((short)10);				// rank points for a win, a loss
-			reply.Encode2((short)-10);
+			reply.Encode2(1);				// ranks
+			reply.Encode2(2);
+			reply.Encode2(10);				// rank points for a win, a loss
+			reply.Encode2(-10);
 			session.Send(reply);
 		}
 
@@ -971,12 +971,12 @@ namespace GameServer
 			if (siege)
 			{
 				reply.Encode8(siegeRecord.ClearTime.Ticks);
-				reply.Encode1((byte)1);					// a siege
-				reply.Encode1((byte)0);
+				reply.Encode1(1);					// a siege
+				reply.Encode1(0);
 				reply.Encode4(siegeRecord.Record.Count + 1);
 				EncodeReplayHead(reply, siegeRecord.DefenderCSN, siegeRecord.AttackerCSN, siegeRecord.AttackerName, siegeRecord.DefenderName, SiegeMap);
 				reply = EncodeReplayRecords(reply, siegeRecord.Record);
-				reply.Encode2((short)0);				// and the end
+				reply.Encode2(0);				// and the end
 				reply.Encode2((ushort)IC.IC_PVPSiegeBattleEnd);
 				reply.Encode4(siegeRecord.AttackerWin ? siegeRecord.DefenderCSN : siegeRecord.AttackerCSN);
 				reply.Encode4(siegeRecord.AttackerWin ? 0 : 1);
@@ -984,7 +984,7 @@ namespace GameServer
 				reply.Encode1((byte)(siegeRecord.AttackerWin ? 0 : 1));	// COMBAT_END_STATE
 				reply.Encode1(siegeRecord.Stars);
 				reply.Encode2((short)(siegeRecord.AttackerWin ? PvPWinFightMoney : 0));
-				reply.Encode1((byte)0);					// dead (none fall in the stand-in's siege) and total counts of the attacker
+				reply.Encode1(0);					// dead (none fall in the stand-in's siege) and total counts of the attacker
 				reply.Encode1(siegeRecord.AttackerTotal);
 				reply.Encode2((short)siegeRecord.RemainTime);
 				for (int i = 1; i < ResourceTypeCount; i++)
@@ -995,12 +995,12 @@ namespace GameServer
 				return;
 			}
 			reply.Encode8(match.ClearTime.Ticks);
-			reply.Encode1((byte)0);					// a match, not a siege
-			reply.Encode1((byte)0);
+			reply.Encode1(0);					// a match, not a siege
+			reply.Encode1(0);
 			reply.Encode4(match.Record.Count + 1);
 			EncodeReplayHead(reply, match.DefenderCSN, match.AttackerCSN, match.AttackerName, match.DefenderName, 1);
 			reply = EncodeReplayRecords(reply, match.Record);
-			reply.Encode2((short)0);				// and the end
+			reply.Encode2(0);				// and the end
 			reply.Encode2((ushort)IC.IC_PVPMatchBattleEnd);
 			reply.Encode4(match.AttackerWin ? match.DefenderCSN : match.AttackerCSN);
 			reply.Encode4(match.AttackerWin ? 0 : 1);
@@ -1033,7 +1033,7 @@ namespace GameServer
 			reply.Encode4(1);						// league point
 			EncodeReplayHead(reply, match.AttackerCSN, match.DefenderCSN, match.AttackerName, match.DefenderName, 1);
 			reply = EncodeReplayRecords(reply, match.Record);
-			reply.Encode2((short)0);				// and the end
+			reply.Encode2(0);				// and the end
 			reply.Encode2((ushort)IC.IC_PVPControlMatchEnd);
 			reply.Encode4(match.AttackerWin ? match.DefenderCSN : match.AttackerCSN);
 			reply.Encode4(match.AttackerWin ? match.AttackerCSN : match.DefenderCSN);
@@ -1081,10 +1081,10 @@ namespace GameServer
 		// a replay end's fame and rank points of both sides, and the fame each gained
 		static void EncodeReplayFames(OutPacket p, bool attackerWin)
 		{
-			p.Encode8((long)0);
-			p.Encode8((long)0);
-			p.Encode8((long)0);
-			p.Encode8((long)0);
+			p.Encode8(0);
+			p.Encode8(0);
+			p.Encode8(0);
+			p.Encode8(0);
 			p.Encode2((short)(attackerWin ? 10 : -10));
 			p.Encode2((short)(attackerWin ? -10 : 10));
 		}
@@ -1242,17 +1242,17 @@ namespace GameServer
 			player.EntryTicketCount++;
 			DateTime now = DateTime.Now;
 			reply.Encode4(shopID);
-			reply.Encode8((long)price);
-			reply.Encode8((long)0);			// shield time: none
+			reply.Encode8(price);
+			reply.Encode8(0);			// shield time: none
 			Packets.EncodeDateTime(reply, now);
 			reply.Encode8(player.Food);
 			reply.Encode8(player.Gold);
 			reply.Encode8(player.ManaStone);
 			reply.Encode8(player.Gem);
-			reply.Encode1((byte)1);			// keys bought
-			reply.Encode1((byte)0);			// items updated
-			reply.Encode1((byte)0);			// items added
-			reply.Encode1((byte)0);			// refill coupon
+			reply.Encode1(1);			// keys bought
+			reply.Encode1(0);			// items updated
+			reply.Encode1(0);			// items added
+			reply.Encode1(0);			// refill coupon
 			reply.Encode4(player.VIPLevel);
 			session.Send(reply);
 			SendKeyCount(session, player);

@@ -298,8 +298,8 @@ namespace GameServer
 			if (siege)
 			{
 				EncodePvPStructures(reply, friend);
-				reply.Encode8((long)0);				// gold, mana stone
-				reply.Encode8((long)0);
+				reply.Encode8(0);				// gold, mana stone
+				reply.Encode8(0);
 				reply.Encode2(CastleLevel(friend));
 				reply.Encode4(0);					// no trap charges
 			}
@@ -343,9 +343,9 @@ namespace GameServer
 
 			OutPacket end = Packets.Reply(IC.IC_FriendBattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
-			end.Encode1((byte)0);					// COMBAT_END_STATE: CES_WIN
-			end.Encode1((byte)3);					// stars
-			end.Encode2((short)0);
+			end.Encode1(0);					// COMBAT_END_STATE: CES_WIN
+			end.Encode1(3);					// stars
+			end.Encode2(0);
 			end.Encode2((short)soldiers);
 			session.Send(end);
 			return true;

@@ -443,7 +443,7 @@ namespace GameServer
 			reply.Encode1(employType);
 			reply.Encode2(player.CreatePlusCount);
 			if (replyType == IC.IC_CreateHeroPlusResult)
-				reply.Encode1((byte)0);
+				reply.Encode1(0);
 			session.Send(reply);
 			AlbumHero(session, player, heroID);
 		}

@@ -893,7 +893,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_ResearchStartResult);
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode4(id);
-			reply.Encode8((long)seconds);
+			reply.Encode8(seconds);
 			Packets.EncodeDateTime(reply, player.ResearchEnd);
 			reply.Encode4(type);
 			reply.Encode8(GetResource(player, type));
@@ -951,7 +951,7 @@ namespace GameServer
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode4(id);
 			reply.Encode8(player.Gem);
-			reply.Encode8((long)0);
+			reply.Encode8(0);
 			Packets.EncodeDateTime(reply, now);
 			session.Send(reply);
 		}

@@ -293,7 +293,7 @@ namespace GameServer
 			OutPacket other = Packets.Reply(IC.IC_LobbyReadyToStartResult);
 			other.Encode4((int)ErrorCode.SUCCESS);
 			other.Encode4(match.Other(player).CSN);
-			other.Encode1((byte)1);
+			other.Encode1(1);
 			session.Send(other);
 			OutPacket countdown = Packets.Reply(IC.IC_LobbyCountdownToStart);
 			countdown.Encode4((int)ErrorCode.SUCCESS);
@@ -313,14 +313,14 @@ namespace GameServer
 		static void EncodeLiveRoom(OutPacket p, LiveMatchState match)
 		{
 			p.Encode8(LiveRoomSrl);
-			p.Encode8((long)match.Defender.CSN);
+			p.Encode8(match.Defender.CSN);
 			p.Encode4(0);							// stage index
 			EncodeSide(p, match.Attacker, DeckHeroes(match.Attacker, match.AttackerDeck), match.Formation, match.AttackerPositions, true);
 			EncodeSide(p, match.Defender, DeckHeroes(match.Defender, match.DefenderDeck), match.DefenderFormation, match.DefenderPositions, false);
 			for (int i = 0; i < 4; i++)
-				p.Encode1((byte)0);					// no usable items
+				p.Encode1(0);					// no usable items
 			for (int i = 1; i < ResourceTypeCount; i++)
-				p.Encode8((long)0);
+				p.Encode8(0);
 		}
 
 		static readonly DataTable s_formation = DataTable.Shared("DATA_battle_formation");
@@ -363,7 +363,7 @@ namespace GameServer
 			lobby.EncodeStr("127.0.0.1");
 			lobby.Encode2((short)_port);
 			lobby.Encode4(inviter.CSN);
-			lobby.Encode1((byte)0);
+			lobby.Encode1(0);
 			session.Send(lobby);
 			session.Send(Packets.Reply(IC.IC_MoveServerForPVP));
 		}
@@ -396,8 +396,8 @@ namespace GameServer
 			session.Send(reply);
 			OutPacket load = Packets.Reply(IC.IC_StartLoadPVPControlLobby);
 			load.Encode4(1);						// battle map (DATA_battle_map)
-			load.Encode1((byte)1);					// a friend's match
-			load.Encode1((byte)0);
+			load.Encode1(1);					// a friend's match
+			load.Encode1(0);
 			session.Send(load);
 		}
 
@@ -506,22 +506,22 @@ namespace GameServer
 			end.Encode4((int)ErrorCode.SUCCESS);
 			end.Encode4(match.Defender.CSN);
 			end.Encode4(match.Attacker.CSN);
-			end.Encode8((long)0);
-			end.Encode8((long)0);
+			end.Encode8(0);
+			end.Encode8(0);
 			end.Encode8(match.Defender.Fame);
 			end.Encode8(match.Attacker.Fame);
-			end.Encode2((short)-10);
-			end.Encode2((short)10);
+			end.Encode2(-10);
+			end.Encode2(10);
 			end.Encode1((byte)(player == match.Attacker ? 0 : 1));	// COMBAT_END_STATE
-			end.Encode1((byte)0);
-			end.Encode2((short)LiveWinFightMoney);
+			end.Encode1(0);
+			end.Encode2(LiveWinFightMoney);
 			for (int i = 0; i < 4; i++)
-				end.Encode1((byte)0);
-			end.Encode2((short)0);					// honor
+				end.Encode1(0);
+			end.Encode2(0);					// honor
 			for (int i = 1; i < ResourceTypeCount; i++)
 				end.Encode4(0);						// territory resources
-			end.Encode8((long)0);					// no item used up
-			end.Encode8((long)0);
+			end.Encode8(0);					// no item used up
+			end.Encode8(0);
 			EncodeFightHeroes(end, player, false, player == match.Attacker ? match.AttackerDeck : match.DefenderDeck);
 			match.History.Encode(end);
 			session.Send(end);
@@ -565,15 +565,15 @@ namespace GameServer
 			OutPacket end = Packets.Reply(IC.IC_PVPMatchBattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
 			end.Encode4(match.Attacker.CSN);
-			end.Encode2((short)0);
-			end.Encode8((long)0);
-			end.Encode8((long)0);
+			end.Encode2(0);
+			end.Encode8(0);
+			end.Encode8(0);
 			end.Encode4(0);
 			for (int i = 1; i < ResourceTypeCount; i++)
-				end.Encode8((long)0);
+				end.Encode8(0);
 			match.History.Encode(end);
 			for (int i = 1; i <= ResourceTypeCount; i++)
-				end.Encode8((long)0);
+				end.Encode8(0);
 			session.Send(end);
 			session.Send(Packets.Reply(IC.IC_ReleaseDefendingTarget));
 			lock (_pvpTargets)

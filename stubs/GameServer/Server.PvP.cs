@@ -190,8 +190,8 @@ namespace GameServer
 
 			OutPacket load = Packets.Reply(IC.IC_StartLoadPVPControlLobby);
 			load.Encode4(1);						// battle map (DATA_battle_map)
-			load.Encode1((byte)0);					// not a friend match
-			load.Encode1((byte)0);
+			load.Encode1(0);					// not a friend match
+			load.Encode1(0);
 			session.Send(load);
 
 		}
@@ -217,7 +217,7 @@ namespace GameServer
 				return;
 			OutPacket other = Packets.Reply(IC.IC_SendOtherUserData);
 			other.Encode4(opponent.CSN);
-			other.Encode1((byte)1);					// the opponent's team
+			other.Encode1(1);					// the opponent's team
 			EncodePvPUser(other, opponent);
 			other.Encode4(opponent.Heroes.Count);
 			foreach (HeroState h in opponent.Heroes)
@@ -237,17 +237,17 @@ namespace GameServer
 				other.Encode8(st.Srl);
 				other.Encode4(st.ID);
 				other.Encode2(st.Level);
-				other.Encode8((long)0);
+				other.Encode8(0);
 				other.Encode2(st.X);
 				other.Encode2(st.Y);
 			}
 			other.Encode2(CastleLevel(opponent));
 			other.Encode4(1);						// battle map
 			other.Encode4(50);						// expected win rate
-			other.Encode2((short)1);				// ranks
-			other.Encode2((short)1);
-			other.Encode2((short)10);				// rank points for a win, a loss
-			other.Encode2((short)-10);
+			other.Encode2(1);				// ranks
+			other.Encode2(1);
+			other.Encode2(10);				// rank points for a win, a loss
+			other.Encode2(-10);
 			session.Send(other);
 		}
 
@@ -457,7 +457,7 @@ namespace GameServer
 		static void EncodePvPRoom(OutPacket reply, PlayerState player, PlayerState target, bool siege, int formation)
 		{
 			reply.Encode8(PvPRoomSrl);
-			reply.Encode8((long)target.CSN);
+			reply.Encode8(target.CSN);
 			reply.Encode4(0);						// stage index
 			EncodeSide(reply, player, DeckHeroes(player), formation, null, true);
 			if (siege)
@@ -465,9 +465,9 @@ namespace GameServer
 			else
 				EncodeSide(reply, target, DeckHeroes(target), 1, null, false);
 			for (int i = 0; i < 4; i++)
-				reply.Encode1((byte)0);			// no usable items
+				reply.Encode1(0);			// no usable items
 			for (int i = 1; i < ResourceTypeCount; i++)
-				reply.Encode8((long)0);
+				reply.Encode8(0);
 		}
 
 		readonly Random _pvpRandom = new Random();
@@ -556,7 +556,7 @@ namespace GameServer
 			p.Encode8(target.Food);
 			p.Encode8(target.Gold);
 			p.Encode8(target.ManaStone);
-			p.Encode8((long)0);
+			p.Encode8(0);
 		}
 
 		// CStructureManager.DecodefromForPVP, RuneInfoManager.Decodefrom, then the food, gold and
@@ -578,11 +578,11 @@ namespace GameServer
 				p.Encode8(s.Srl);
 				p.Encode4(s.ID);
 				p.Encode2(s.Level);
-				p.Encode8((long)0);					// no effect running
+				p.Encode8(0);					// no effect running
 				p.Encode2(s.X);
 				p.Encode2(s.Y);
 			}
-			p.Encode1((byte)0);						// no runes
+			p.Encode1(0);						// no runes
 		}
 
 		// the level of the castle (structure type 28), 1 without one

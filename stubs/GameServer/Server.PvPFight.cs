@@ -51,7 +51,7 @@ namespace GameServer
 			p.Encode1((byte)(AttackerWin ? 1 : 0));
 			p.Encode1(Stars);
 			p.Encode1((byte)(AttackerWin ? 100 : 0));	// destroyed percent
-			p.Encode8((long)0);
+			p.Encode8(0);
 			Packets.EncodeDateTime(p, ClearTime);
 			p.Encode1((byte)(DefenderChecked ? 1 : 0));
 			p.Encode1(Revenge);
@@ -127,14 +127,14 @@ namespace GameServer
 			SendRecorded(session, playing, fight.Sent);
 
 			OutPacket move = Packets.Reply(IC.IC_BattleActorMove);
-			move.Encode1((byte)1);
-			move.Encode1((byte)0);					// the player's side
-			move.Encode2((short)1);					// its first hero
-			move.Encode1((byte)2);					// CAMM_MOVE_ATTACK
-			move.Encode2((short)0);					// from (tenths)
-			move.Encode2((short)0);
-			move.Encode2((short)90);				// to the other side
-			move.Encode2((short)190);
+			move.Encode1(1);
+			move.Encode1(0);					// the player's side
+			move.Encode2(1);					// its first hero
+			move.Encode1(2);					// CAMM_MOVE_ATTACK
+			move.Encode2(0);					// from (tenths)
+			move.Encode2(0);
+			move.Encode2(90);				// to the other side
+			move.Encode2(190);
 			SendRecorded(session, move, fight.Sent);
 			if (fight.Friend)
 				return EndFriendBattle(session, target, fight.Siege);
@@ -173,12 +173,12 @@ namespace GameServer
 			die.Encode1((byte)count);
 			for (int i = 0; i < count; i++)
 			{
-				die.Encode1((byte)3);				// UCM_DIE
-				die.Encode1((byte)0);
-				die.Encode1((byte)1);				// the target's side
+				die.Encode1(3);				// UCM_DIE
+				die.Encode1(0);
+				die.Encode1(1);				// the target's side
 				die.Encode2((short)(firstSrl + i));
 				die.Encode2(x);
-				die.Encode2((short)200);
+				die.Encode2(200);
 				die.Encode4(0);						// no skill
 			}
 			SendRecorded(session, die, record);
@@ -209,13 +209,13 @@ namespace GameServer
 			OutPacket end = Packets.Reply(IC.IC_PVPMatchBattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
 			end.Encode4(player.CSN);				// the attacker: the player's side of the end
-			end.Encode2((short)PvPWinFightMoney);
-			end.Encode8((long)0);					// no material used up
-			end.Encode8((long)0);
+			end.Encode2(PvPWinFightMoney);
+			end.Encode8(0);					// no material used up
+			end.Encode8(0);
 			EncodeFightHeroes(end, player);
-			end.Encode8((long)0);					// bonus food, gold, mana stone
+			end.Encode8(0);					// bonus food, gold, mana stone
 			end.Encode8(MatchWinGold);
-			end.Encode8((long)0);
+			end.Encode8(0);
 			match.Encode(end);
 			EncodeTotals(end, player);
 			session.Send(end);
@@ -263,23 +263,23 @@ namespace GameServer
 			// the first hero strikes the first building (a siege's combat packets mark a unit 1 and
 			// a building 0), robs it, and the buildings fall
 			OutPacket attack = Packets.Reply(IC.IC_BattleUnitCombat);
-			attack.Encode1((byte)1);
-			attack.Encode1((byte)0);				// UCM_ATTACK
-			attack.Encode1((byte)0);				// attack type
-			attack.Encode1((byte)1);				// the player's first hero
-			attack.Encode2((short)1);
-			attack.Encode2((short)90);
-			attack.Encode2((short)190);
-			attack.Encode1((byte)0);				// the first building
-			attack.Encode2((short)0);
-			attack.Encode2((short)100);
-			attack.Encode2((short)200);
+			attack.Encode1(1);
+			attack.Encode1(0);				// UCM_ATTACK
+			attack.Encode1(0);				// attack type
+			attack.Encode1(1);				// the player's first hero
+			attack.Encode2(1);
+			attack.Encode2(90);
+			attack.Encode2(190);
+			attack.Encode1(0);				// the first building
+			attack.Encode2(0);
+			attack.Encode2(100);
+			attack.Encode2(200);
 			SendRecorded(session, attack, sent);
 			for (int i = 1; i < ResourceTypeCount; i++)
 			{
 				OutPacket steal = Packets.Reply(IC.IC_BattleStealResource);
-				steal.Encode1((byte)0);				// from the first building
-				steal.Encode2((short)0);
+				steal.Encode1(0);				// from the first building
+				steal.Encode2(0);
 				steal.Encode1((byte)i);				// RESOURCE_TYPE
 				steal.Encode2((short)Math.Min(siege.Stolen[i], short.MaxValue));
 				SendRecorded(session, steal, sent);
@@ -301,9 +301,9 @@ namespace GameServer
 			OutPacket end = Packets.Reply(IC.IC_PVPSiegeBattleEnd);
 			end.Encode4((int)ErrorCode.SUCCESS);
 			end.Encode4(player.CSN);				// the attacker: the player's side of the end
-			end.Encode2((short)PvPWinFightMoney);
-			end.Encode8((long)0);					// no material used up
-			end.Encode8((long)0);
+			end.Encode2(PvPWinFightMoney);
+			end.Encode8(0);					// no material used up
+			end.Encode8(0);
 			EncodeFightHeroes(end, player);
 			for (int i = 1; i < ResourceTypeCount; i++)
 				end.Encode8(siege.Stolen[i]);		// resources won
@@ -313,11 +313,11 @@ namespace GameServer
 			for (int i = 1; i < ResourceTypeCount; i++)
 				end.Encode8(siege.Stolen[i]);		// the result window's resources won
 			for (int i = 1; i < ResourceTypeCount; i++)
-				end.Encode8((long)0);				// defence buffs
+				end.Encode8(0);				// defence buffs
 			for (int i = 1; i < ResourceTypeCount; i++)
-				end.Encode8((long)0);				// attack bonus
+				end.Encode8(0);				// attack bonus
 			siege.Encode(end);
-			end.Encode1((byte)0);					// buildings broken
+			end.Encode1(0);					// buildings broken
 			EncodeTotals(end, reader);
 			return end;
 		}
@@ -360,25 +360,25 @@ namespace GameServer
 				p.Encode4(target.CSN);
 				p.Encode8(s.Srl);
 				p.Encode2((short)i);
-				p.Encode1((byte)1);					// a structure
-				p.Encode1((byte)0);					// not a hero
-				p.Encode1((byte)1);					// the target's side
-				p.Encode1((byte)0);
+				p.Encode1(1);					// a structure
+				p.Encode1(0);					// not a hero
+				p.Encode1(1);					// the target's side
+				p.Encode1(0);
 				p.Encode4(s.ID);
-				p.Encode1((byte)0);					// group 0, index i
+				p.Encode1(0);					// group 0, index i
 				p.Encode2((short)i);
 				p.Encode1((byte)s.Level);
-				p.Encode1((byte)0);					// rank
+				p.Encode1(0);					// rank
 				p.Encode4(0);						// no skill
-				p.Encode1((byte)0);					// soldiers
-				p.Encode1((byte)0);
+				p.Encode1(0);					// soldiers
+				p.Encode1(0);
 				p.Encode2((short)((26.5f - s.X) * 10));	// on the map (ConvertGridToVector3 of a 1x1 tile), tenths
 				p.Encode2((short)((26.5f - s.Y) * 10));
-				p.Encode1((byte)0);					// siege direction
+				p.Encode1(0);					// siege direction
 				int[] stat = { 100, 10, 5, 5, 0 };	// STAT_TYPE: HP, ATK, DEF, DEX, MOVE_SPEED
 				for (int j = 0; j < stat.Length; j++)
 					p.Encode4(stat[j]);
-				p.Encode1((byte)0);					// pvp resource
+				p.Encode1(0);					// pvp resource
 				p.Encode4(0);
 			}
 		}

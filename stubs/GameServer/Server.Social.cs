@@ -433,17 +433,17 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_UseShopResult);
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode4(shopID);
-			reply.Encode8((long)price);
+			reply.Encode8(price);
 			reply.Encode8(shieldSeconds);
 			Packets.EncodeDateTime(reply, shieldSeconds > 0 ? player.ShieldEnd : now);
 			reply.Encode8(player.Food);
 			reply.Encode8(player.Gold);
 			reply.Encode8(player.ManaStone);
 			reply.Encode8(player.Gem);
-			reply.Encode1((byte)0);
-			reply.Encode1((byte)0);
-			reply.Encode1((byte)0);
-			reply.Encode1((byte)0);
+			reply.Encode1(0);
+			reply.Encode1(0);
+			reply.Encode1(0);
+			reply.Encode1(0);
 			reply.Encode4(player.VIPLevel);
 			session.Send(reply);
 		}

@@ -354,7 +354,7 @@ namespace GameServer
 			reply.Encode1((byte)(atOnce ? 1 : 0));
 			reply.Encode2(player.Level);
 			reply.Encode8(player.Exp);
-			reply.Encode1((byte)0);
+			reply.Encode1(0);
 			session.Send(reply);
 			if (atOnce)
 				CountLevelAchievement(player, s.TypeID);
@@ -426,7 +426,7 @@ namespace GameServer
 			reply.Encode1((byte)(atOnce ? 1 : 0));
 			reply.Encode2(player.Level);
 			reply.Encode8(player.Exp);
-			reply.Encode1((byte)0);
+			reply.Encode1(0);
 			session.Send(reply);
 			if (atOnce)
 				CountLevelAchievement(player, s.TypeID);
@@ -477,7 +477,7 @@ namespace GameServer
 					for (int i = 0; i < done.Count; i++)
 					{
 						push.Encode8(done[i].Srl);
-						push.Encode8((long)0);
+						push.Encode8(0);
 						Packets.EncodeDateTime(push, DateTime.Now);
 						push.Encode8(builders[i]);
 					}
@@ -526,7 +526,7 @@ namespace GameServer
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode8(s.Srl);
 			Packets.EncodeDateTime(reply, now);
-			reply.Encode8((long)0);
+			reply.Encode8(0);
 			reply.Encode8(player.Gem);
 			reply.Encode8(builderSrl);
 			reply.Encode2(player.Level);
@@ -679,7 +679,7 @@ namespace GameServer
 			OutPacket reply = Packets.Reply(IC.IC_TreasureOpenResult);
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode8(srl);
-			reply.Encode1((byte)3);				// TREASURE_REWARD_TYPE_FOOD
+			reply.Encode1(3);				// TREASURE_REWARD_TYPE_FOOD
 			reply.Encode8(amount);
 			reply.Encode8(amount);				// the food it gives
 			session.Send(reply);
@@ -730,7 +730,7 @@ namespace GameServer
 			reply.Encode4((int)ErrorCode.SUCCESS);
 			reply.Encode8(srl);
 			Packets.EncodeDateTime(reply, now);
-			reply.Encode8((long)0);
+			reply.Encode8(0);
 			reply.Encode4(type);
 			reply.Encode8(GetResource(player, type));
 			session.Send(reply);

@@ -381,10 +381,10 @@ namespace GameServer
 			{
 				reply.Encode4((int)ErrorCode.COMMUTER_NOT_EXIST_DB_DATA);
 				reply.Encode4(0);
-				reply.Encode1((byte)0);
-				reply.Encode1((byte)0);
+				reply.Encode1(0);
+				reply.Encode1(0);
 				for (int i = 0; i < 25; i++)
-					reply.Encode1((byte)0);
+					reply.Encode1(0);
 			}
 			else
 			{
@@ -421,9 +421,9 @@ namespace GameServer
 			if (player == null)
 			{
 				reply.Encode4((int)ErrorCode.SOMETHING_WRONG);
-				reply.Encode1((byte)0);
+				reply.Encode1(0);
 				for (int i = 0; i < 7; i++)
-					reply.Encode1((byte)0);
+					reply.Encode1(0);
 				session.Send(reply);
 				return;
 			}
