@@ -482,7 +482,7 @@ public class ItemWiring : SceneWiring
 		if (row != null && row.Count >= count)
 			return;
 		System.Type part = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
-		row = f.FieldType.IsArray ? (IList)System.Array.CreateInstance(part, count) : (IList)System.Activator.CreateInstance(f.FieldType);
+		row = f.FieldType.IsArray ? System.Array.CreateInstance(part, count) : (IList)System.Activator.CreateInstance(f.FieldType);
 		for (int i = 0; i < count; i++)
 		{
 			Component c = (Component)Resources.Load(Constants.PREFABS_UI_PATH + "/" + prefab.name + "/Part" + s_Parts++, part);

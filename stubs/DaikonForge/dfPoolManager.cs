@@ -107,7 +107,7 @@ public class dfPoolManager : MonoBehaviour
 			}
 			else if (MaxInstances < 0 || _spawned.Count < MaxInstances)
 			{
-				instance = (GameObject)Object.Instantiate(_prefab, position, rotation);
+				instance = Object.Instantiate(_prefab, position, rotation);
 				instance.name = _prefab.name;
 				instance.transform.parent = _container;
 			}

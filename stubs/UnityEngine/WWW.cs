@@ -17,7 +17,7 @@ namespace UnityEngine
 		string m_Error;
 		Texture2D m_Texture;
 
-		public WWW(string url) : this(url, (byte[])null) { }
+		public WWW(string url) : this(url, null) { }
 
 		public WWW(string url, byte[] postData)
 		{

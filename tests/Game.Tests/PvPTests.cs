@@ -47,7 +47,7 @@ public class PvPTests
 		target.Fame = 5;
 		TestGame.Find<BattleInfoPvPTerritory>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the siege's battle room");
-		Assert.Equal((long)target.CSN, room.nBattleInfoSrl);
+		Assert.Equal(target.CSN, room.nBattleInfoSrl);
 		Assert.Equal(me.Decks[me.CurrentDeck].Count(srl => srl != 0), room.dictUnit[0].Count);
 
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory with the battle reward");
@@ -136,7 +136,7 @@ public class PvPTests
 		TestGame.RunUntil(() => Object.FindObjectsOfType<BattleInfoHeroPosition>().Any(h => h.Coord == new Vector3(4, 0, 2)), 10, "the seventh formation");
 		TestGame.Find<BattleRevengeDualWindow>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the revenge's battle room");
-		Assert.Equal((long)attacker.CSN, room.nBattleInfoSrl);
+		Assert.Equal(attacker.CSN, room.nBattleInfoSrl);
 		Assert.Single(room.dictUnit[1]);
 		Assert.Equal(new Vector3(4, 0, 2), room.dictUnit[0][1].vecPos);		// formation 7's first: DATA_battle_position 8
 		Assert.Equal(new Vector3(0, 0, 12), room.dictUnit[1][101].vecPos);	// 11, the window's enemy first (formation 1)
@@ -189,7 +189,7 @@ public class PvPTests
 		room.nRoomSrl = 0;
 		TestGame.Find<BattleInfoPvPTerritory>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the revenge siege's battle room");
-		Assert.Equal((long)attacker.CSN, room.nBattleInfoSrl);
+		Assert.Equal(attacker.CSN, room.nBattleInfoSrl);
 		TestGame.RunUntil(() => TestGame.Find<BattleRewardWindow>() != null && TestGame.Find<LoadingSceneMain>() == null, 60, "the territory after the revenge");
 		Assert.Contains(attacker.PVPSiegeDefenses, h => h.AttackerCSN == avenger.CSN && h.AttackerWin);
 	}
@@ -335,7 +335,7 @@ public class PvPTests
 		Assert.Equal(me.RankPoint, ClassSingleton<LordManager>.Instance.Rank);
 		Assert.Equal(me.FightMoney, user.UserInfo.FightMoney);
 		Assert.False(user.bIsPVPControl);
-		Assert.Equal(0u, (uint)pvp.PVPUserInfo.CSN);
+		Assert.Equal(0u, pvp.PVPUserInfo.CSN);
 	}
 
 	// Search again and give up: the live match window's search again ends the match and the
@@ -349,16 +349,16 @@ public class PvPTests
 		PlayerState me = ToLiveMatchWindow(p => p.Food = p.Level * 20, one, two);	// the cost, to the last
 		PVPUserData pvp = GSingleton<UserManager>.UniqueInstance.pvpUserData;
 		server::GameServer.LiveMatchState first = TestGame.Server.LiveMatches.Last();
-		Assert.Equal((uint)pvp.PVPUserInfo.CSN, first.Defender.CSN);
+		Assert.Equal(pvp.PVPUserInfo.CSN, first.Defender.CSN);
 		long food = me.Food;
 
 		TestGame.Find<BattleInfoPvPDualControlMatchWindow>().ClickResearchBtn();
 		TestGame.RunUntil(() => TestGame.Find<MessagePopupWindow>() != null, 20, "the search again's popup");
 		TestGame.Find<MessagePopupWindow>().ClickConfirmBtn();
-		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualControlMatchWindow>() != null && pvp.PVPUserInfo.CSN != 0 && (uint)pvp.PVPUserInfo.CSN != first.Defender.CSN, 60, "the other waiting player");
+		TestGame.RunUntil(() => TestGame.Find<BattleInfoPvPDualControlMatchWindow>() != null && pvp.PVPUserInfo.CSN != 0 && pvp.PVPUserInfo.CSN != first.Defender.CSN, 60, "the other waiting player");
 		server::GameServer.LiveMatchState second = TestGame.Server.LiveMatches.Last();
 		Assert.True(first.Ended);
-		Assert.Equal((uint)pvp.PVPUserInfo.CSN, second.Defender.CSN);
+		Assert.Equal(pvp.PVPUserInfo.CSN, second.Defender.CSN);
 		Assert.Contains(first.Defender, TestGame.Server.PVPLobby);
 		Assert.Equal(food - me.Level * 20, me.Food);
 		Assert.Equal(me.Food, GSingleton<UserManager>.UniqueInstance.UserInfo.Food);
@@ -391,7 +391,7 @@ public class PvPTests
 		long fame = friend.Fame;
 		TestGame.Find<BattleFriendPvPDualWindow>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the friend match's room");
-		Assert.Equal((long)friend.CSN, room.nBattleInfoSrl);
+		Assert.Equal(friend.CSN, room.nBattleInfoSrl);
 		Assert.Equal(friend.Decks[friend.CurrentDeck].Count(srl => srl != 0), room.dictUnit[1].Count);
 
 		// the territory drops the result at once (no reward for a friend battle): keep it to look at
@@ -419,7 +419,7 @@ public class PvPTests
 		long gold = friend.Gold;
 		TestGame.Find<BattleFriendPvPSiegeWindow>().ClickBattleStartBtn();
 		TestGame.RunUntil(() => room.nRoomSrl != 0, 30, "the friend siege's room");
-		Assert.Equal((long)friend.CSN, room.nBattleInfoSrl);
+		Assert.Equal(friend.CSN, room.nBattleInfoSrl);
 		// the result: none of the player's soldiers fell, of all its deck's
 		Assert.Equal(DeckSoldiers(me) + " / " + DeckSoldiers(me), ShownSoldiers());
 		BattleResultReceiver result = BattleResultReceiver.Instance;
