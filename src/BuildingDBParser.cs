@@ -118,16 +118,15 @@ public class TPCreateBuilding : TerritoryPacket
                     // the end of the method.
                     if( ClassSingleton<BuildingManger>.Instance.GetTypeCount(targetType) < limit )
                     {
+                        // GameObject.Find only finds an active object with exactly this name. Both
+                        // GetComponent calls need BuildControl on it.
+                        GameObject buildControler = GameObject.Find( "BuildController" );
 
-                    // GameObject.Find only finds an active object with exactly this name. Both
-                    // GetComponent calls need BuildControl on it.
-                    GameObject buildControler = GameObject.Find( "BuildController" );
-
-                    // 더미 추가
-                    buildControler.GetComponent<BuildControl>().SetNextFenceDummy( buildObject._fixedData.Srl );
-                    BuildingParam buildController = new BuildingParam();
-                    buildController.targetObject = buildControler.GetComponent<BuildControl>().GetIndicatorObject();
-                    LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.BUILDING_UI,buildController);
+                        // 더미 추가
+                        buildControler.GetComponent<BuildControl>().SetNextFenceDummy( buildObject._fixedData.Srl );
+                        BuildingParam buildController = new BuildingParam();
+                        buildController.targetObject = buildControler.GetComponent<BuildControl>().GetIndicatorObject();
+                        LimitedSingleton<UIManager>.Instance.OpenWindow(UIWindow.BUILDING_UI,buildController);
                     }
                 }
 
