@@ -387,8 +387,8 @@ public class LoginController : MonoSingleton<LoginController>
             }
         }
 
-        // Only the result of the last Connect call counts here. The loading popup opened in
-        // SetAuthen is closed on this path, and the maintenance message is shown.
+        // bRet is false only if no try connected. The loading popup opened in SetAuthen is
+        // closed on this path, and the maintenance message is shown.
         if (!bRet)
         {
             LimitedSingleton<UIManager>.Instance.CloseLoadingPopup();

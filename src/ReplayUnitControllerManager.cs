@@ -1464,8 +1464,8 @@ public class ReplayUnitControllerManager : BaseManager
 
         if (buffType == Constant.COMBAT_BUFF_MESSAGE_TYPE.COMBAT_BUFF_MESSAGE_TYPE_ADD)
         {
-            // In siege, enemy serials point into _buildingController. An enemy serial whose slot
-            // is empty falls through to the unit lookup.
+            // In siege, enemy serials point into _buildingController. An enemy serial with no
+            // building of that serial at its index falls through to the unit lookup.
             if (GSingleton<UserManager>.UniqueInstance.BattleType == Constant.BATTLE_TYPE.BT_SIEGE)
             {
                 if (isPlayer == false && _buildingController.Length > srl && _buildingController[srl] != null && _buildingController[srl].attribute._srl == srl)

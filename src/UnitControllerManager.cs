@@ -1556,8 +1556,7 @@ public class UnitControllerManager : BaseManager
 		}
 		if (GSingleton<UserManager>.UniqueInstance.bIsDefendingView)
 		{
-			// Heal is passed with the opposite sign to damage amounts. If this side has no
-			// controller dictionary, the heal goes to a building instead.
+			// Heal is passed with the opposite sign to damage amounts.
 			_battleStageManager.SetCountHPProgressBar(userGroup != Constant.COMBAT_UNIT_GROUP.CUG_ALLY, 0f - heal);
 		}
 		else
