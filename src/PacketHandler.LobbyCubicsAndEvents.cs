@@ -186,6 +186,15 @@ public partial class PacketHandler : GSingleton<PacketHandler>
         int csn = (int)iPacket.Decode4();
     } 
 
+    // The message, where a UIManager is there to show it; without one its action runs at once.
+    void OpenMessageOrRun(MessagePopupWindowParam param)
+    {
+        if (LimitedSingleton<UIManager>.Instance != null)
+            LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.MESSAGE, param);
+        else
+            param.delAction();
+    }
+
     public void OnLobbyRescreeningResult(InPacket iPacket, InPacket iPacketForReplay = null, bool bIsBattle = false)
     {
         if ( LimitedSingleton<UIManager>.Instance != null )
@@ -227,10 +236,7 @@ public partial class PacketHandler : GSingleton<PacketHandler>
                 GSingleton<UserManager>.UniqueInstance.pvpUserData.Reset();
                 GSingleton<UserManager>.UniqueInstance.bIsPVPControl = false;
             };
-            if (LimitedSingleton<UIManager>.Instance != null)
-                LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.MESSAGE, param);
-            else
-                param.delAction();
+            OpenMessageOrRun(param);
         }
         else
         {
@@ -250,10 +256,7 @@ public partial class PacketHandler : GSingleton<PacketHandler>
                 GSingleton<UserManager>.UniqueInstance.pvpUserData.Reset();
                 GSingleton<UserManager>.UniqueInstance.bIsPVPControl = false;
             };
-            if (LimitedSingleton<UIManager>.Instance != null)
-                LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.MESSAGE, param);
-            else
-                param.delAction();
+            OpenMessageOrRun(param);
         }        
     }
 
@@ -338,10 +341,7 @@ public partial class PacketHandler : GSingleton<PacketHandler>
                 GSingleton<UserManager>.UniqueInstance.pvpUserData.Reset();
                 GSingleton<UserManager>.UniqueInstance.bIsPVPControl = false;
             };
-            if (LimitedSingleton<UIManager>.Instance != null)
-                LimitedSingleton<UIManager>.Instance.OpenPopupWindow(PopupUIWindow.MESSAGE, param);
-            else
-                param.delAction();
+            OpenMessageOrRun(param);
         }
 
     }
