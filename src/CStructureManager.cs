@@ -19,7 +19,7 @@ public class CStructureManager
 
     /// <summary>
     /// Clears the upgrade link on both the structure and its target, and copies the remaining
-    /// upgrade time.
+    /// upgrade time and its date.
     /// </summary>
     public void UpdateDataBySimple(CSimpleStructure pData)
     {
@@ -36,6 +36,7 @@ public class CStructureManager
         {
             pStructure.TargetStructureSrl = 0;
             pStructure.UpgradeRemainTime = pData.UpgradeRemainTime;
+            pStructure.dtUpgradeRemainTime = pData.dtUpgradeRemainTime;
         }
         if (pTarget != null)
         {

@@ -105,6 +105,8 @@ public class TerritoryTests
 		Assert.True(Math.Abs(offered.x) >= 3 || Math.Abs(offered.z) >= 3, "the store offered " + offered + " off the inn");
 		Window<BuildBoostPopupWindow>().ClickNoBtn();
 		Built(10, 1);
+		// the finished inn keeps the end date the server sent with it, not the one it was begun with
+		Assert.True(GSingleton<UserManager>.UniqueInstance.StructureManager.GetStructure(inn.Srl).dtUpgradeRemainTime <= DateTime.Now);
 		PlaceFromBuildMenu(4, 1801);
 		Built(18, 1);
 		StructureState store = ServerStructure(player, 18);
