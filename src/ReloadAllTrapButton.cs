@@ -65,6 +65,7 @@ public class ReloadAllTrapButton : MonoBehaviour {
 		int priceCount = 0;
 		int _totalMaxCount = 0;
 		int nowCount = 0;
+		bool isCharging = false;
 		// Each trap is matched by scanning trap rows from ID 1 up to the first missing ID.
 		// Example: two traps with RECHARGE 100 and 150 give a price of 250.
 		for(int i = 0; i < _trapList.Count; i++)
@@ -76,10 +77,11 @@ public class ReloadAllTrapButton : MonoBehaviour {
 				{
 					CStructure _st= UserManager.UniqueInstance.StructureManager.GetStructure(_trapList[i].FixedData.Srl);
 					// チャージ中のトラップがあった場合は全体の再チャージを不可にする.
-					if (_st.ChargeCount > 0)
+					if (_st != null && _st.ChargeCount > 0)
 					{
-						// A trap that still holds charges leaves the loop here and adds nothing to
-						// the price or the max count.
+						// A trap that still holds charges adds nothing to the price or the max
+						// count, and the button shows as full below.
+						isCharging = true;
 						break;
 					}
 					
@@ -105,13 +107,14 @@ public class ReloadAllTrapButton : MonoBehaviour {
 
 		_price = priceCount;
 		_maxCount = _totalMaxCount;
-		// With a zero price the button keeps its prefab look and the price label is never written.
-		if(_price == 0)
+		// With a zero price and no trap holding charges the button keeps its prefab look and the
+		// price label is never written.
+		if(_price == 0 && !isCharging)
 		{
 			return;
 		}
 		//罠が満タンだったら匕数を上げない
-		if(nowCount == _totalMaxCount)
+		if(nowCount == _totalMaxCount || isCharging)
 		{
 			// Half alpha on the sprite and on every button colour marks the button as spent, and
 			// the flag makes clicks return early.
@@ -205,10 +208,20 @@ public class ReloadAllTrapButton : MonoBehaviour {
 		}
 
 		CStructure _st= UserManager.UniqueInstance.StructureManager.GetStructure(_targetData.Srl);
+		// The traps' charges, summed: as in Start, a trap that holds any blocks the recharge of all.
+		int nowCount = 0;
+		for(int i = 0; i < _trapList.Count; i++)
+		{
+			CStructure trap = UserManager.UniqueInstance.StructureManager.GetStructure(_trapList[i].FixedData.Srl);
+			if (trap != null)
+			{
+				nowCount += trap.ChargeCount;
+			}
+		}
 		//罠が満タンだったら匕数を上げない
 		if (_st != null)
 		{
-			if (_st.ChargeCount == _maxCount)
+			if (nowCount == _maxCount || nowCount > 0)
 			{
 				_btnSprite.alpha = 0.5f;
 				GetComponent<UIButton>().defaultColor = new Color(1, 1, 1, 0.5f);

@@ -424,6 +424,25 @@ public class TerritoryTests
 		Assert.Equal(0, player.Gold);
 	}
 
+	// One trap still charged: the castle's reload-all shows as spent and reloads none
+	[Fact]
+	public void ATrapStillChargedBlocksReloadingAll()
+	{
+		PlayerState player = Enter(p =>
+		{
+			p.AddStructure(29, 20, 30).ChargeCount = 1;
+			p.AddStructure(29, 22, 30);
+			p.Gold = 1000;
+		});
+
+		Select(ServerStructure(player, 28).Srl);
+		Assert.Equal(0.5f, Window<ReloadAllTrapButton>().GetComponent<UIButton>().defaultColor.a);
+		Window<ReloadAllTrapButton>().OnButtonClick();
+		EngineHost.RunUntil(() => false, 0.5f);
+		Assert.Equal(1, player.Structures.Where(s => s.TypeID == 29).Sum(s => (int)s.ChargeCount));
+		Assert.Equal(1000, player.Gold);
+	}
+
 	// The fame ranking's row of another player: its visit button loads that territory for a
 	// visit; back returns
 	[Fact]
