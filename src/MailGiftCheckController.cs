@@ -241,6 +241,7 @@ public class MailGiftCheckController : MonoBehaviour
                     }
                     else
                     {
+                        NGUITools.SetActive(this.textureIcon.gameObject, false);
                         NGUITools.SetActive(this.labelQustionMark.gameObject, true);
                         string strItem = GSingleton<StringTable>.UniqueInstance.GetString(438);
                         string strItemName = GSingleton<StringTable>.UniqueInstance.GetString((int)StringMaster.STRING_ID.STRING_ID_MAIL_MENU_RANDOM_EQUIPITEM_NAME);
@@ -354,7 +355,7 @@ public class MailGiftCheckController : MonoBehaviour
                         NGUITools.SetActive(this.textureIcon.gameObject, false);
                         NGUITools.SetActive(this.labelQustionMark.gameObject, true);
                         string strRune = GSingleton<StringTable>.UniqueInstance.GetString(438);
-                        this.labelType.text = strRune + GSingleton<StringTable>.UniqueInstance.GetString((int)StringMaster.STRING_ID.STRING_ID_MAIL_MENU_RANDOM_RUNE_NAME);
+                        this.labelType.text = strRune + GSingleton<StringTable>.UniqueInstance.GetString((int)StringMaster.STRING_ID.STRING_ID_MAIL_MENU_RANDOM_PIECE_NAME);
                     }
                 }
                 break;

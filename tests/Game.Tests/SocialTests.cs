@@ -39,6 +39,21 @@ public class SocialTests
 		return UnityEngine.Object.FindObjectsOfType<T>().First(b => b._ID == shopID && b.GetType() == typeof(T));
 	}
 
+	// a mail of 300 for each gift type, today's gift taken (no mail of its own)
+	static void GiftMails(PlayerState p, params byte[] types)
+	{
+		p.DailyGiftDate = DateTime.Today;
+		foreach (byte type in types)
+		{
+			MailState mail = new MailState();
+			mail.Srl = p.NextSrl();
+			mail.Message = "A gift from the king";
+			mail.PresentType = type;
+			mail.Amount = 300;
+			p.Mails.Add(mail);
+		}
+	}
+
 	// Mails with gifts come with the mail list on entering the territory; the mailbox
 	// (battle history window) shows them, their gift checkers closed; taking one adds the gems,
 	// names them and removes the mail, taking the exp raises the level past level.csv's USER_EXP
@@ -46,19 +61,7 @@ public class SocialTests
 	[Fact]
 	public void MailGiftIsListedAndTaken()
 	{
-		PlayerState player = TestGame.ToFreshTerritory(p =>
-		{
-			p.DailyGiftDate = DateTime.Today;	// today's gift taken: no mail of its own
-			foreach (byte type in new[] { StandInServer.MailEXP, StandInServer.MailGEM })
-			{
-				MailState mail = new MailState();
-				mail.Srl = p.NextSrl();
-				mail.Message = "A gift from the king";
-				mail.PresentType = type;
-				mail.Amount = 300;
-				p.Mails.Add(mail);
-			}
-		});
+		PlayerState player = TestGame.ToFreshTerritory(p => GiftMails(p, StandInServer.MailEXP, StandInServer.MailGEM));
 		CMailManager mails = GSingleton<UserManager>.UniqueInstance.MailManager;
 		TestGame.RunUntil(() => mails.GetCount() == 2, 10, "the mail list");
 		UILabel badge = LimitedSingleton<BasicUI>.Instance.labelMailReceivedCount;
@@ -83,6 +86,34 @@ public class SocialTests
 		Assert.Equal(2, player.Level);
 		Assert.Equal(2, User.Level);
 		Assert.False(badge.gameObject.activeInHierarchy);
+	}
+
+	// A row's gift checker shows the gold with its icon; once the gold is taken the same row holds
+	// a random equipment gift (the newest mail is listed first): the question mark alone, the icon
+	// gone; a random piece is named so
+	[Fact]
+	public void GiftCheckerShowsARandomGiftWithoutTheIconBefore()
+	{
+		TestGame.ToFreshTerritory(p => GiftMails(p, (byte)Constant.MAIL_PRESENT_TYPE.MAIL_PRESENT_TYPE_PIECE, (byte)Constant.MAIL_PRESENT_TYPE.MAIL_PRESENT_TYPE_EQUIPITEM, StandInServer.MailGOLD));
+		CMailManager mails = GSingleton<UserManager>.UniqueInstance.MailManager;
+		TestGame.RunUntil(() => mails.GetCount() == 3, 10, "the mail list");
+		TestGame.Find<TerritoryManageUIController>().OnPVPBattleHistoryWindowClick();
+		MailController box = TestGame.Find<MailController>();
+		TestGame.RunUntil(() => box.labelGiftCount.text == "3", 10, "the mailbox page");
+
+		box.pList[0].OpenCheckGift();
+		MailGiftCheckController checker = TestGame.Find<MailGiftCheckController>();
+		Assert.True(checker.textureIcon.gameObject.activeSelf);
+		checker.OnClickClose();
+		box.pList[0].ClickReceive();
+		TestGame.RunUntil(() => mails.GetCount() == 2, 10, "the gold");
+		box.pList[0].OpenCheckGift();
+		Assert.True(checker.labelQustionMark.gameObject.activeSelf);
+		Assert.False(checker.textureIcon.gameObject.activeSelf);
+		checker.OnClickClose();
+
+		box.pList[1].OpenCheckGift();
+		Assert.Equal(GSingleton<StringTable>.UniqueInstance.GetString(438) + "Random Piece", TestGame.Find<MailGiftCheckController>().labelType.text);
 	}
 
 	// A shield bought with gems from the shop, through the payment confirmation; a second
