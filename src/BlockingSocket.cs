@@ -530,7 +530,7 @@ public class BlockingSocket
             }
             else
             {
-                ProcessPacket();
+                // Fewer than 12 bytes wait in the buffer for the rest of the block.
             }
         }
     }

@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using NetworkModule;
 using Xunit;
 
@@ -50,5 +54,40 @@ public class NetworkWireTests
 		InPacket ip = RoundTrip(op, 99u);
 		Assert.Equal((ushort)PacketProtocol.ECLIENTINTER.CI_NewChar, ip.Decode2());
 		Assert.Equal(name, ip.DecodeStr());
+	}
+
+	// The 12-byte sequence block of a new connection, come in two reads: the first half waits for
+	// the second, and the whole block is read (a send sequence of 0x8000 makes the half a header
+	// of negative length)
+	[Fact]
+	public void SequenceBlockSplitAcrossTwoReadsIsReadWhole()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		BlockingSocket socket = new BlockingSocket();
+		bool received = false;
+		socket.RecvedSeqInfoHandler = delegate { received = true; };
+		Assert.True(socket.CreateSocket());
+		socket.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+		using (TcpClient server = listener.AcceptTcpClient())
+		{
+			byte[] block = new byte[12];
+			BitConverter.GetBytes(0x8000u).CopyTo(block, 4);
+			server.GetStream().Write(block, 0, 6);
+			for (int i = 0; i < 20; i++)
+			{
+				Thread.Sleep(10);
+				socket.UpdateData();
+			}
+			server.GetStream().Write(block, 6, 6);
+			for (int i = 0; i < 200 && !received; i++)
+			{
+				Thread.Sleep(10);
+				socket.UpdateData();
+			}
+		}
+		listener.Stop();
+		Assert.True(received);
+		Assert.False(socket.bDisconnected);
 	}
 }
