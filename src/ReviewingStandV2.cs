@@ -94,12 +94,13 @@ public class ReviewingStandV2 : BuildingObject
 
     /// <summary>
     /// Rebuilds the whole display for a hero. The soldier count comes from user data and is 0 when
-    /// the hero is not found there. _SoldierStandList must hold a slot for every index up to
-    /// MaxCount - 1.
+    /// the hero is not found there. The slots are those of the chosen layer, which must hold a slot
+    /// for every index up to MaxCount - 1.
     /// </summary>
     public void SetInspect(Hero hero, bool init = false)
     {
         _hero = hero;
+        _SoldierStandList = _TroopPosLIst[_maxSoldierCount];
         CHero heroData = GSingleton<UserManager>.UniqueInstance.HeroManager.GetHeroBySrl(_hero.FixedData.Srl);
         int _count = 0;
         if (heroData != null)
