@@ -97,6 +97,7 @@ public class UnitAttribute
 	public float _runAddSpeed = 1.0f;
 	public float _unitSize = 1.0f;	
 	public SkillInfo _skillInfo;
+	public SkillInfo _skillInfoMain;
 	public SkillInfo _skillInfoOnSpawn;
 	public SkillInfo _skillInfoOnDie;
 	public float _attackSpeed;

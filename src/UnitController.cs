@@ -505,7 +505,10 @@ public class UnitController : BaseController
 		_skillReadyEffect = null;
 
 		// The spawn or death skill is swapped in before entering SkillStart, because that state
-		// reads attribute._skillInfo for its sound, weapon effect and animation.
+		// reads attribute._skillInfo for its sound, weapon effect and animation; the unit's own
+		// skill is put back first, for any other skill.
+		if (_attribute._skillInfoMain != null)
+			_attribute._skillInfo = _attribute._skillInfoMain;
 		if (_attribute._skillInfoOnSpawn != null && _attribute._skillInfoOnSpawn._id == nSkillID)
 			_attribute._skillInfo = _attribute._skillInfoOnSpawn;
 		if (_attribute._skillInfoOnDie != null && _attribute._skillInfoOnDie._id == nSkillID)

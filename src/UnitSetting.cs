@@ -93,7 +93,7 @@ public class UnitSetting
 
         if (unit.nSkillID != 0)
         {
-            unitAttribute._skillInfo = new SkillInfo(unit.nSkillID, _skillEffectManager);
+            unitAttribute._skillInfo = unitAttribute._skillInfoMain = new SkillInfo(unit.nSkillID, _skillEffectManager);
             CSVData skillData = ClassSingleton<CSVDataManager>.Instance.GetData("skill_client");
 
             string skillAnimationClipName = skillData.GetStringValue(unit.nSkillID, "Animation");
@@ -145,7 +145,7 @@ public class UnitSetting
                         break;
                 }
 
-                if (skillCheckFrame >= 0)
+                if (skillCheckFrame >= 0 && unit.nSkillID == 0)
                 {
                     unitAttribute._skillFrame = skillCheckFrame / body.GetComponent<Animation>().GetClip(skillAnimationClipName).frameRate;
                 }
@@ -176,7 +176,7 @@ public class UnitSetting
                         break;
                 }
 
-                if (skillCheckFrame >= 0)
+                if (skillCheckFrame >= 0 && unit.nSkillID == 0)
                 {
                     unitAttribute._skillFrame = skillCheckFrame / body.GetComponent<Animation>().GetClip(skillAnimationClipName).frameRate;
                 }
