@@ -29,9 +29,10 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
     }
 
     /// <summary>
-    /// Keeps the object alive across scene loads.
+    /// Keeps the object alive across scene loads. A subclass with an Awake of its own replaces this
+    /// one.
     /// </summary>
-    public MonoSingleton()
+    void Awake()
     {
         DontDestroyOnLoad(this);
     }
