@@ -195,6 +195,7 @@ public class MailGiftCheckController : MonoBehaviour
                     // This replaces the title set above, passing the rank text as the only
                     // template parameter.
                     labelTitle.text = string.Format(GSingleton<StringTable>.UniqueInstance.GetString(pMail.nTextID), strRank);
+                    NGUITools.SetActive(this.textureIcon.gameObject, false);
                     NGUITools.SetActive(this.labelQustionMark.gameObject, true);
                     // String 438 is the prefix for every random gift label in this method.
                     string strHero = GSingleton<StringTable>.UniqueInstance.GetString(438);
