@@ -507,8 +507,8 @@ public class BlockingSocket
         else
         {
             // The first 12 bytes are read as three uint values: key offset, send sequence, then
-            // receive sequence. Any bytes after them stay buffered and are only parsed on the next
-            // OnReceive call.
+            // receive sequence. Fewer than 12 wait in the buffer for the rest of the block. Any
+            // bytes after them stay buffered and are only parsed on the next OnReceive call.
             if (m_RecvBuffer.Length >= 12)
             {
                 byte[] buffer = new byte[8];
@@ -527,10 +527,6 @@ public class BlockingSocket
                 {
                     RecvedSeqInfoHandler();
                 }
-            }
-            else
-            {
-                // Fewer than 12 bytes wait in the buffer for the rest of the block.
             }
         }
     }
